@@ -1,0 +1,484 @@
+using LitJson;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Tizen.TV.Service.AppsTab.Widget
+{
+  /// <summary>
+  /// Singleton that caches two views of home-screen vconf: the categories the home screen defines
+  /// and the category ids the current model supports. It answers whether an app can be added to a
+  /// category and sends the add request.
+  /// </summary>
+  public class ATHomeCategoryManager
+  {
+    /// <summary>
+    /// Keyed by each entry's CategoryName, not by its JSON member key, so widget-category lookups
+    /// such as GetCategoryInfo must pass the CategoryName value.
+    /// </summary>
+    public Dictionary<string, HomeCategoryInfo> HomeCategoryDic = new Dictionary<string, HomeCategoryInfo>();
+    /// <summary>
+    /// Used as a set: every key maps to itself, and only ContainsKey is read.
+    /// </summary>
+    private Dictionary<string, string> SupportedCateDic = new Dictionary<string, string>();
+    /// <summary>
+    /// Created eagerly, so both vconf values are parsed once when the type is first used. Later
+    /// vconf changes show up only after Init is called again.
+    /// </summary>
+    private static ATHomeCategoryManager instance = new ATHomeCategoryManager();
+
+    public static ATHomeCategoryManager Instance
+    {
+      get
+      {
+        return ATHomeCategoryManager.instance;
+      }
+    }
+
+    private ATHomeCategoryManager()
+    {
+      ATWidgetLogger.Error("", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",".ctor",41);
+      this.Init();
+    }
+
+    /// <summary>
+    /// Clears both caches before reloading, so a repeat call drops categories that have left vconf
+    /// instead of merging old and new.
+    /// </summary>
+    public void Init()
+    {
+      this.HomeCategoryDic.Clear();
+      this.SupportedCateDic.Clear();
+      this.GetHomeCategoryInfo();
+      this.GetSupportedCategoryInCurrentModel();
+    }
+
+    /// <summary>
+    /// Reads vconf on every call rather than using the cached dictionaries, so it reflects the
+    /// current value even if Init has not run again.
+    /// </summary>
+    public bool IsHomeCategoryVconfExist()
+    {
+      if (string.IsNullOrEmpty(VconfWrapper.GetString(ATWidgetCommonDefine.DB_HOME_CATEGORYINFO, true)))
+      {
+        ATWidgetLogger.Error("vconf of DB_HOME_CATEGORYINFO doesn't exist or has no value", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (IsHomeCategoryVconfExist),58);
+        return false;
+      }
+      return true;
+    }
+
+    /// <summary>
+    /// Always returns null; its effect is filling HomeCategoryDic. An exception mid-loop is only
+    /// logged, so entries parsed before it stay in the dictionary.
+    /// </summary>
+    private string GetHomeCategoryInfo()
+    {
+      try
+      {
+        if (this.IsHomeCategoryVconfExist())
+        {
+          JsonData jsonData = JsonMapper.ToObject(VconfWrapper.GetString(ATWidgetCommonDefine.DB_HOME_CATEGORYINFO, true));
+          if (jsonData != null)
+          {
+            JsonData jsonData1 = jsonData["category_infos"];
+            if (jsonData1 != null)
+            {
+              ATWidgetLogger.Error("categoryItems.Count = " + (object) jsonData1.Count, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetHomeCategoryInfo),81);
+              // category_infos is a JSON object, so each member comes back as a name/value pair.
+              foreach (KeyValuePair<string, JsonData> keyValuePair in (IEnumerable) jsonData1)
+              {
+                string key = keyValuePair.Key;
+                JsonData jsonData2 = keyValuePair.Value;
+                if (jsonData2 != null)
+                {
+                  ATWidgetLogger.Error("categoryKey :" + key + ",categoryValue = " + jsonData2.ToString(), "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetHomeCategoryInfo),88);
+                  HomeCategoryInfo homeCategoryInfo = new HomeCategoryInfo();
+                  homeCategoryInfo.CategoryKey = key;
+                  homeCategoryInfo.CategoryName = jsonData2["CategoryName"]?.ToString();
+                  homeCategoryInfo.ProcessName = jsonData2["ProcessName"]?.ToString();
+                  homeCategoryInfo.LauncherVconf = jsonData2["LauncherVconf"]?.ToString();
+                  homeCategoryInfo.TranslatedStr = jsonData2["MenuSID"]?.ToString();
+                  // Duplicate CategoryName values collapse into one entry, and the last one read
+                  // wins.
+                  if (this.HomeCategoryDic.ContainsKey(homeCategoryInfo.CategoryName))
+                  {
+                    ATWidgetLogger.Error("cur category already exists,just update value.", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetHomeCategoryInfo),99);
+                    this.HomeCategoryDic[homeCategoryInfo.CategoryName] = homeCategoryInfo;
+                  }
+                  else
+                    this.HomeCategoryDic.Add(homeCategoryInfo.CategoryName, homeCategoryInfo);
+                }
+              }
+              ATWidgetLogger.Error("HomeCategoryDic = " + (object) this.HomeCategoryDic.Count, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetHomeCategoryInfo),109);
+            }
+          }
+        }
+      }
+      catch (Exception ex)
+      {
+        ATWidgetLogger.Error("Exception = " + ex.Message, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetHomeCategoryInfo),116);
+      }
+      return (string) null;
+    }
+
+    private bool IsCategorySupportedOnCurrentModel(string widgetCategory)
+    {
+      if (widgetCategory != null && this.SupportedCateDic.ContainsKey(widgetCategory))
+        return true;
+      ATWidgetLogger.Error(widgetCategory + " doesn't supported on current model", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (IsCategorySupportedOnCurrentModel),128);
+      return false;
+    }
+
+    private void GetSupportedCategoryInCurrentModel()
+    {
+      JsonData jsonData1 = JsonMapper.ToObject(VconfWrapper.GetString(ATWidgetCommonDefine.DB_EDEN_CATEGORY_LIST, true));
+      if (jsonData1 != null && jsonData1["categories"] != null)
+      {
+        JsonData jsonData2 = jsonData1["categories"];
+        if (jsonData2 != null)
+        {
+          for (int index = 0; index < jsonData2.Count; ++index)
+          {
+            JsonData jsonData3 = jsonData2[index];
+            if (jsonData3 != null && jsonData3["id"] != null)
+            {
+              string key = jsonData3["id"]?.ToString();
+              // A repeated id collapses into one entry, so the set holds each supported category
+              // once.
+              if (this.SupportedCateDic.ContainsKey(key))
+              {
+                ATWidgetLogger.Error("cur category already exists,just update value.", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetSupportedCategoryInCurrentModel),149);
+                this.SupportedCateDic[key] = key;
+              }
+              else
+                this.SupportedCateDic.Add(key, key);
+            }
+          }
+        }
+      }
+    }
+
+    public bool IsCategoryExistOnHomeCatVconf(string widgetCategory)
+    {
+      if (widgetCategory != null && this.HomeCategoryDic.ContainsKey(widgetCategory))
+        return true;
+      ATWidgetLogger.Error(widgetCategory + " doesn't exist on Home categoryinfo vconf", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (IsCategoryExistOnHomeCatVconf),169);
+      return false;
+    }
+
+    /// <summary>
+    /// Returns null for a null or unknown key, so callers must check before reading LauncherVconf
+    /// or ProcessName.
+    /// </summary>
+    public HomeCategoryInfo GetCategoryInfo(string categoryKey)
+    {
+      HomeCategoryInfo homeCategoryInfo = (HomeCategoryInfo) null;
+      if (categoryKey != null && this.HomeCategoryDic.ContainsKey(categoryKey))
+        return this.HomeCategoryDic[categoryKey];
+      return homeCategoryInfo;
+    }
+
+    /// <summary>
+    /// Returns an empty string when the category is unknown, which GetTargetCategory treats as "use
+    /// the main home label".
+    /// </summary>
+    private string GetTranslatedText(string appWidgetCategory)
+    {
+      string str = "";
+      if (appWidgetCategory != null && this.IsCategoryExistOnHomeCatVconf(appWidgetCategory))
+        str = this.HomeCategoryDic[appWidgetCategory].TranslatedStr;
+      ATWidgetLogger.Error("translatedStr :" + str, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetTranslatedText),190);
+      return str;
+    }
+
+    /// <summary>
+    /// Builds the localized "add to &lt;category&gt;" label. It returns an empty string for a null
+    /// argument. If an exception occurs, it returns whatever was appended before it, normally
+    /// nothing.
+    /// </summary>
+    public string GetTargetCategory(string appWidgetCategory, string appId)
+    {
+      System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder("");
+      if (appId == null || appWidgetCategory == null)
+        return stringBuilder.ToString();
+      try
+      {
+        ATWidgetLogger.Error("appId :" + appId + ", appWidgetCategory :" + appWidgetCategory, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetTargetCategory),205);
+        // For an installed app, the category stored in the app DB replaces the caller's value
+        // whenever it is non-empty and differs.
+        if (this.IsInstalledApp(appId))
+        {
+          JsonData appInfo = this.GetAppInfo(appId);
+          if (appInfo != null)
+          {
+            string str = appInfo["app_widget_category"]?.ToString();
+            if (!string.IsNullOrEmpty(str) && !appWidgetCategory.Equals(str))
+              appWidgetCategory = str;
+            ATWidgetLogger.Error("wasWgtCate :" + str + ", final appWidgetCategory :" + appWidgetCategory, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetTargetCategory),216);
+          }
+        }
+        // The category is named only if the home vconf exists and the model supports the id;
+        // otherwise the label falls back to the main home name.
+        if (this.IsHomeCategoryVconfExist() && this.IsCategorySupportedOnCurrentModel(appWidgetCategory))
+        {
+          // This category is labelled with a fixed "Daily+" string instead of its MenuSID text.
+          if (appWidgetCategory.Equals("d/lifeplus.category"))
+          {
+            stringBuilder.Append(AppsLanguageResources.GetText("COM_SID_SHOME_MIX_CCOCT_ADD_TO_CATEGORY_NOUN_SINGULAR").Replace("{0}", "Daily+"));
+          }
+          else
+          {
+            string translatedText = this.GetTranslatedText(appWidgetCategory);
+            // A supported category with no translation text still yields a label, using the main
+            // home name.
+            if (string.IsNullOrEmpty(translatedText))
+              stringBuilder.Append(AppsLanguageResources.GetText("COM_SID_SHOME_MIX_CCOCT_ADD_TO_CATEGORY_NOUN_SINGULAR").Replace("{0}", AppsLanguageResources.GetText("COM_SID_HOME_M_MAIN")));
+            else
+              stringBuilder.Append(AppsLanguageResources.GetText("COM_SID_SHOME_MIX_CCOCT_ADD_TO_CATEGORY_NOUN_SINGULAR").Replace("{0}", translatedText));
+          }
+        }
+        else
+          stringBuilder.Append(AppsLanguageResources.GetText("COM_SID_SHOME_MIX_CCOCT_ADD_TO_CATEGORY_NOUN_SINGULAR").Replace("{0}", AppsLanguageResources.GetText("COM_SID_HOME_M_MAIN")));
+      }
+      catch (Exception ex)
+      {
+        ATWidgetLogger.Error("Exception Happen! ex = " + (object) ex, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetTargetCategory),246);
+      }
+      ATWidgetLogger.Error("finalStr :" + stringBuilder.ToString(), "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetTargetCategory),249);
+      return stringBuilder.ToString();
+    }
+
+    /// <summary>
+    /// Defaults to true. It returns false only when the app is already listed in the category's
+    /// launcher vconf, so null arguments, an unknown category and exceptions all leave the add
+    /// option available.
+    /// </summary>
+    public bool IsAvailableAddToCategory(string appWgtCategory, string appId)
+    {
+      ATWidgetLogger.Error("appWgtCategory:" + appWgtCategory, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (IsAvailableAddToCategory),255);
+      if (appId == null || appWgtCategory == null)
+        return true;
+      try
+      {
+        // Instance is this same object, since the constructor is private and only one is created.
+        HomeCategoryInfo categoryInfo = ATHomeCategoryManager.Instance.GetCategoryInfo(appWgtCategory);
+        if (categoryInfo != null)
+        {
+          string str = VconfWrapper.GetString(categoryInfo.LauncherVconf, true);
+          AppsPPUtils.Instance.PrintfWholeStr(appWgtCategory + " Launcher value :", str);
+          if (this.FindAppInHome(appId, str))
+          {
+            ATWidgetLogger.Error("Find this app in " + appWgtCategory + " Launcher list,  just return!", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (IsAvailableAddToCategory),273);
+            return false;
+          }
+        }
+      }
+      catch (Exception ex)
+      {
+        ATWidgetLogger.Error("Exception Happen! ex = " + (object) ex, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (IsAvailableAddToCategory),280);
+      }
+      ATWidgetLogger.Error("end", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (IsAvailableAddToCategory),282);
+      return true;
+    }
+
+    /// <summary>
+    /// Two steps, in this order. First the home app, whose id comes from the HOME_ID config, is
+    /// launched and switched to the category page. Then the category's process gets an add request
+    /// carrying the app id.
+    /// </summary>
+    public void AddAppToHomeCategory(string appWgtCategory, string appId)
+    {
+      ATWidgetLogger.Error("", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (AddAppToHomeCategory),288);
+      if (appId == null || appWgtCategory == null)
+        return;
+      try
+      {
+        HomeCategoryInfo categoryInfo = this.GetCategoryInfo(appWgtCategory);
+        if (categoryInfo != null)
+        {
+          string processName = categoryInfo.ProcessName;
+          string categoryName = categoryInfo.CategoryName;
+          Dictionary<string, string> dictionary1 = new Dictionary<string, string>();
+          dictionary1.Add("switch_page", categoryName);
+          string str;
+          Tizen.TV.Service.CoBA.Common.FSConfigAdapter.GetInstance().GetConfigStr(Tizen.TV.Service.CoBA.Common.FSConfigAdapter.StrKey.HOME_ID, out str);
+          ATWidgetLogger.Error("homeId :" + str, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (AddAppToHomeCategory),306);
+          Tizen.TV.Service.CoBA.Core.Util.AppLauncher.LaunchApp(str, dictionary1, false);
+          Dictionary<string, string> dictionary2 = new Dictionary<string, string>();
+          dictionary2.Add("addToHomeType", "app");
+          dictionary2.Add("addToHomeId", appId);
+          Tizen.Applications.AppControl appControl = new Tizen.Applications.AppControl();
+          appControl.ApplicationId = processName;
+          // If ExtraData is null, the request still goes out, but without addToHomeType or
+          // addToHomeId.
+          if (appControl.ExtraData != null)
+          {
+            foreach (KeyValuePair<string, string> keyValuePair in dictionary2)
+              appControl.ExtraData.Add(keyValuePair.Key, keyValuePair.Value);
+          }
+          // No reply callback is given, so success or failure of the add is not reported back
+          // here.
+          Tizen.Applications.AppControl.SendLaunchRequest(appControl, (Tizen.Applications.AppControlReplyCallback) null);
+        }
+      }
+      catch (Exception ex)
+      {
+        ATWidgetLogger.Error("Exception Happen! ex = " + (object) ex, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (AddAppToHomeCategory),330);
+      }
+      ATWidgetLogger.Error("end", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (AddAppToHomeCategory),332);
+    }
+
+    /// <summary>
+    /// Returns null for an empty id, for "DownloadedOption", or when the DB throws. Otherwise it
+    /// returns a JSON snapshot of the app's DB record.
+    /// </summary>
+    public JsonData GetAppInfo(string appID)
+    {
+      if (string.IsNullOrEmpty(appID) || appID.Equals("DownloadedOption"))
+        return (JsonData) null;
+      ATWidgetLogger.Info(appID, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetAppInfo),346);
+      try
+      {
+        Tizen.TV.DownloadableApplications.AppDB appDb = new Tizen.TV.DownloadableApplications.AppDB();
+        // Created before the lookup. An id with no DB record therefore returns this empty object
+        // rather than null.
+        JsonData jsonData = new JsonData();
+        Tizen.TV.DownloadableApplications.DownloadableApp downloadableApp = appDb.GetDownloadableApp(appID);
+        if (downloadableApp != null)
+        {
+          jsonData["app_id"] = (JsonData) downloadableApp.StoreId;
+          jsonData["app_title"] = (JsonData) downloadableApp.Title;
+          jsonData["app_installed_path"] = (JsonData) downloadableApp.InstalledPath;
+          jsonData["app_icon_path"] = (JsonData) downloadableApp.IconPath;
+          jsonData["app_panel_icon_path"] = (JsonData) downloadableApp.AppsPanelIconPath;
+          jsonData["app_version"] = (JsonData) downloadableApp.Version;
+          jsonData["install_date"] = (JsonData) downloadableApp.InstallDate;
+          jsonData["app_tizen_id"] = (JsonData) downloadableApp.AppId;
+          jsonData["app_package_name"] = (JsonData) downloadableApp.PackageName;
+          string widgetCategory = downloadableApp.WidgetCategory;
+          // An app with no widget category is reported as "d/media.category", so
+          // app_widget_category is never empty for a found app.
+          jsonData["app_widget_category"] = (JsonData) (string.IsNullOrEmpty(widgetCategory) ? "d/media.category" : widgetCategory);
+          jsonData["app_runtitle"] = (JsonData) downloadableApp.Runtitle;
+          jsonData["type"] = (JsonData) downloadableApp.Type;
+          jsonData["app_firstscreen_icon_path"] = (JsonData) downloadableApp.FirstscreenIconPath;
+          jsonData["app_size"] = (JsonData) (int) downloadableApp.Size;
+          jsonData["use_count"] = (JsonData) (int) downloadableApp.UseCount;
+          jsonData["app_index"] = (JsonData) downloadableApp.AppIndex;
+          Tizen.TV.DownloadableApplications.DownloadableApp.AppsFeature featured = downloadableApp.Featured;
+          // app_featured holds the enum's numeric value, while app_type and is_premium_game hold
+          // enum names; readers must parse them differently.
+          jsonData["app_featured"] = (JsonData) (int) featured;
+          Tizen.TV.DownloadableApplications.DownloadableApp.AppsType appType = downloadableApp.AppType;
+          jsonData["app_type"] = (JsonData) appType.ToString();
+          jsonData["installState"] = (JsonData) downloadableApp.InstallState;
+          jsonData["is_hidden"] = (JsonData) downloadableApp.IsHidden;
+          jsonData["is_support_voice"] = (JsonData) downloadableApp.IsSupportVoice;
+          jsonData["is_support_gesture"] = (JsonData) downloadableApp.IsSupportGesture;
+          jsonData["is_network"] = (JsonData) downloadableApp.IsNetwork;
+          jsonData["is_removable"] = (JsonData) downloadableApp.IsRemovable;
+          jsonData["is_display"] = (JsonData) downloadableApp.IsDisplay;
+          jsonData["is_lock"] = (JsonData) downloadableApp.IsLocked;
+          Tizen.TV.DownloadableApplications.DownloadableApp.AppsPremiumGame isPremiumGame = downloadableApp.IsPremiumGame;
+          jsonData["is_premium_game"] = (JsonData) isPremiumGame.ToString();
+          jsonData["is_need_login"] = (JsonData) downloadableApp.IsNeedLogin;
+          jsonData["is_need_update"] = (JsonData) downloadableApp.IsNeedUpdate;
+          jsonData["installed_source_type"] = (JsonData) downloadableApp.InstalledSourceType;
+          jsonData["is_updated"] = (JsonData) downloadableApp.IsUpdated;
+          jsonData["is_ticker"] = (JsonData) downloadableApp.IsTicker;
+          jsonData["is_multi_screen2"] = (JsonData) downloadableApp.IsMultiScreen2;
+          jsonData["is_multi_tasking"] = (JsonData) downloadableApp.IsMultiTasking;
+          jsonData["is_usb_app"] = (JsonData) downloadableApp.IsUSBApp;
+          jsonData["is_age_auth"] = (JsonData) downloadableApp.IsAgeAuth;
+          jsonData["app_age_limit"] = (JsonData) downloadableApp.AgeLimit;
+          jsonData["gamepad"] = (JsonData) downloadableApp.Gamepad;
+          jsonData["is_need_uninstall"] = (JsonData) downloadableApp.IsNeedUninstall;
+          AppsPPUtils.Instance.PrintfWholeStr("GetAppInfo = ", jsonData != null ? jsonData.ToString() : (string) null);
+        }
+        return jsonData;
+      }
+      catch (Exception ex)
+      {
+        ATWidgetLogger.Error("GetAppInfo Exception: " + (object) ex, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetAppInfo),406);
+        return (JsonData) null;
+      }
+    }
+
+    /// <summary>
+    /// True whenever GetAppInfo returns an object. Because an id missing from the DB still yields
+    /// an empty object, true does not prove a DB record exists.
+    /// </summary>
+    public bool IsInstalledApp(string appID)
+    {
+      try
+      {
+        JsonData appInfo = this.GetAppInfo(appID);
+        ATWidgetLogger.Error(appID + ": " + ((object) appInfo != null).ToString(), "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (IsInstalledApp),432);
+        if (appInfo == null)
+          return false;
+        return true;
+      }
+      catch (Exception ex)
+      {
+        ATWidgetLogger.Error("Exception = " + ex.Message, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (IsInstalledApp),444);
+        return false;
+      }
+    }
+
+    /// <summary>
+    /// Expects launcher JSON shaped as app_layer.list, an array of entries each with "id" and
+    /// optional "exclusive". Malformed JSON is logged and reported as not found.
+    /// </summary>
+    private bool FindAppInHome(string appId, string homeData)
+    {
+      try
+      {
+        JsonData jsonData1 = JsonMapper.ToObject(homeData);
+        if (jsonData1 != null && jsonData1["app_layer"] != null)
+        {
+          JsonData jsonData2 = jsonData1["app_layer"];
+          if (jsonData2 != null && jsonData2["list"] != null)
+          {
+            int count = jsonData2["list"].Count;
+            ATWidgetLogger.Info("list count = " + (object) count, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (FindAppInHome),462);
+            for (int index = 0; index < count; ++index)
+            {
+              JsonData jsonData3 = jsonData2["list"][index];
+              if (jsonData3 != null && jsonData3["id"] != null)
+              {
+                ATWidgetLogger.Info("id:" + jsonData3["id"]?.ToString(), "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (FindAppInHome),470);
+                if (jsonData3["id"].ToString().Equals(appId))
+                {
+                  ATWidgetLogger.Info("Find " + appId + " in home, exclusive: " + (jsonData3["exclusive"] != null ? jsonData3["exclusive"]?.ToString() : ""), "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (FindAppInHome),475);
+                  // A matching id counts as present only when exclusive is "T" or absent. Any
+                  // other exclusive value skips that entry and the scan continues.
+                  if (jsonData3["exclusive"] != null)
+                  {
+                    string str = jsonData3["exclusive"]?.ToString();
+                    if (str != null && str == "T")
+                    {
+                      ATWidgetLogger.Error("app is exclusive", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (FindAppInHome),480);
+                      return true;
+                    }
+                  }
+                  if (jsonData3["exclusive"] == null)
+                  {
+                    ATWidgetLogger.Error("no exclusive parameter", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (FindAppInHome),486);
+                    return true;
+                  }
+                }
+              }
+            }
+          }
+        }
+        ATWidgetLogger.Error("Didn't find this app.", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (FindAppInHome),494);
+      }
+      catch (Exception ex)
+      {
+        ATWidgetLogger.Error("Exception Happen! e = " + ex.Message, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (FindAppInHome),498);
+      }
+      return false;
+    }
+  }
+}

@@ -1,0 +1,12 @@
+namespace com.quavilor.tv.CSBilling.Core
+{
+    /// <summary>
+    /// Only the BillingBaseModel defaults apply; the explicit base() call changes nothing.
+    /// </summary>
+    public class BillingPaymentMethodModel:BillingBaseModel
+    {
+        public BillingPaymentMethodModel(): base()
+        {
+        }
+    }
+}

@@ -1,0 +1,102 @@
+using System;
+using System.Text.Json.Nodes;
+using Billing.Core;
+using Billing.Utils;
+
+namespace com.quavilor.tv.CSBilling.Core
+{
+    /// <summary>
+    /// One row of the promotion list: a coupon, a gift card, or the placeholder for an empty list.
+    /// The placeholder has no Model, so every text property returns "".
+    /// </summary>
+    public class BillingPromotionCodesItemViewModel
+    {
+        public string UniqueId { get; }
+        public string status { get; set; }
+        public string strResultInfo { get; set; }
+        public string strResultTitle { get; set; }
+        public PROMOTION_ITEM_TYPE ItemType { get; set; }
+        public int ItemCount { get; set; }
+        public bool Selected { get; set; }
+
+        public BillingPromotionCodesItemModel? Model { get; set; } = null;
+
+        public BillingPromotionCodesItemViewModel()
+        {
+            // Each instance gets a new id, so rebuilding the list gives the same coupon a
+            // different UniqueId.
+            UniqueId = Guid.NewGuid().ToString();
+        }
+
+        public string Title => Model != null ? Model.Title : "";
+        public string Content => Model != null ? Model.Content : "";
+        public string DueDate => Model != null ? Model.DueDate : "";
+        public string BenefitId => Model != null ? Model.BenefitId : "";
+        public string Description => Model != null ? Model.Description : "";
+        public string AppName => Model != null ? Model.AppName : "";
+        public string UseType => Model != null ? Model.UseType : "";
+        public string ApplyYN => Model != null ? Model.ApplyYN : "";
+        public string SubscribeYN => Model != null ? Model.SubscribeYN : "";
+        public string CurrSmbl => Model != null ? Model.CurrSmbl : "";
+        public string CurrSmblPst => Model != null ? Model.CurrSmblPst : "";
+    }
+
+    class BillingPromotionCodeParse
+    {
+        /// <summary>
+        /// Maps one gift card object to an item. Missing keys become "". Returns null only when the
+        /// object itself is null.
+        /// </summary>
+        public static BillingPromotionCodesItemModel? ParseGiftCard(JsonObject? giftCards)
+        {
+            BillingLogger.Info("");
+            if (giftCards == null)
+            {
+                return null;
+            }
+
+            BillingPromotionCodesItemModel item = new BillingPromotionCodesItemModel();
+            item.Title = JsonParser.ParsingString(giftCards, "displayName", "");
+            item.Content = JsonParser.ParsingString(giftCards, "v_balanceAmount", "");
+            item.DueDate = JsonParser.ParsingString(giftCards, "userExpireDateGMT0", "");
+            item.BenefitId = JsonParser.ParsingString(giftCards, "giftCardCode", "");
+            item.Description = JsonParser.ParsingString(giftCards, "displayDescription", "");
+            item.AppName = JsonParser.ParsingString(giftCards, "appName", "");
+            item.UseType = JsonParser.ParsingString(giftCards, "useType", "");
+            item.CurrSmbl = JsonParser.ParsingString(giftCards, "currSmbl", "");
+            item.CurrSmblPst = JsonParser.ParsingString(giftCards, "currSmblPst", "");
+
+
+            return item;
+        }
+
+        /// <summary>
+        /// Coupons use different keys from gift cards. Description, AppName, UseType and the
+        /// currency fields are not set here.
+        /// </summary>
+        public static BillingPromotionCodesItemModel? ParseCoupon(JsonObject? couponInfo)
+        {
+            BillingLogger.Info("");
+            if (couponInfo == null)
+            {
+                return null;
+            }
+
+            BillingPromotionCodesItemModel item = new BillingPromotionCodesItemModel();
+            item.Title = JsonParser.ParsingString(couponInfo, "couponName");
+            item.DueDate = JsonParser.ParsingString(couponInfo, "useValidEndDate");
+            item.ApplyYN = JsonParser.ParsingString(couponInfo, "applyYN");
+            item.SubscribeYN = JsonParser.ParsingString(couponInfo, "subscribeYN");
+            item.BenefitId = JsonParser.ParsingString(couponInfo, "couponId");
+            item.Content = "";
+            // Content holds the app name from productDetail; it stays "" when productDetail is
+            // absent or null.
+            if (couponInfo.ContainsKey("productDetail") && couponInfo!["productDetail"] != null)
+            {
+                item.Content = JsonParser.ParsingString(couponInfo!["productDetail"]!.AsObject(), "appName");
+            }
+
+            return item;
+        }
+    }
+}

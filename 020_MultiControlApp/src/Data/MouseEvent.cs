@@ -1,0 +1,9 @@
+namespace MultiControlApp.Data
+{
+    /// <summary>
+    /// Declares no members, so an instance carries no data.
+    /// </summary>
+    class MouseEvent
+    {
+    }
+}

@@ -1,0 +1,23 @@
+using Tizen.NUI;
+using Tizen.TV.FLUX.Component;
+using Tizen.TV.NUI.GraphicsEffect;
+using com.quavilor.tv.CSBilling.Core;
+using static com.quavilor.tv.CSBilling.Core.BillingKPILog;
+using Tizen.Applications;
+using com.quavilor.tv.CSBilling.FluxView.CommonAppModel;
+using com.quavilor.tv.CSBilling.FluxView.AppCommon.Providers;
+
+namespace com.quavilor.tv.CSBilling.FluxView
+{
+    /// <summary>
+    /// Button1Click to Button3Click are 1 to 3, matching button position. XF86Back is 0.
+    /// </summary>
+    public enum QuavilorPayPopupBackEventType
+    {
+        XF86Back = 0,
+        Button1Click,
+        Button2Click,
+        Button3Click
+    }
+
+}
