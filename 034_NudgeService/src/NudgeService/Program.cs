@@ -35,6 +35,7 @@ namespace NudgeService
             ComponentEntry.Initialize();
 
             Util.InitMenuLanguage();
+            TtsWrapper.Instance.Init();
             Window.Instance.SetTransparency(false);
             Window.Instance.BackgroundColor = Color.Transparent;
 
@@ -139,6 +140,7 @@ namespace NudgeService
         {
             Logger.Start();
             ComponentEntry.CleanUp();
+            TtsWrapper.Instance.Deinitialize();
             // Null when the page was never shown because an account was logged in.
             startPage?.DestroyView(); 
             Window.Instance.FocusChanged -= Instance_FocusChanged;

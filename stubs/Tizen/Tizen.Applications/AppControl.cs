@@ -1,0 +1,128 @@
+// Stand-in for the platform's AppControl: a launch request. Requests to other apps are written to
+// standard error and nothing is launched; a reply callback is answered on the main loop with an
+// empty reply, as the platform does once the request has been handed on.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Tizen.Applications
+{
+    public class AppControl
+    {
+        public AppControl()
+        {
+            ExtraData = new ExtraDataCollection();
+        }
+
+        public AppControl(bool enableAppStartedResultEvent) : this()
+        {
+        }
+
+        public string ApplicationId { get; set; }
+        public string Operation { get; set; }
+        public string Mime { get; set; }
+        public string Uri { get; set; }
+        public string Category { get; set; }
+        public AppControlLaunchMode LaunchMode { get; set; }
+        public ExtraDataCollection ExtraData { get; }
+
+        public override string ToString()
+        {
+            return "app=" + ApplicationId + " operation=" + Operation + (Uri != null ? " uri=" + Uri : "") + " extra={" + ExtraData + "}";
+        }
+
+        public static void SendLaunchRequest(AppControl launchRequest)
+        {
+            SendLaunchRequest(launchRequest, null);
+        }
+
+        public static void SendLaunchRequest(AppControl launchRequest, AppControlReplyCallback replyAfterLaunching)
+        {
+            if (launchRequest == null) throw new ArgumentNullException(nameof(launchRequest));
+            Log.Write("I", "APPCONTROL", "launch " + launchRequest);
+            if (replyAfterLaunching != null)
+            {
+                MainLoop.Post(() => replyAfterLaunching(launchRequest, new AppControl(), AppControlReplyResult.Succeeded));
+            }
+        }
+
+        public class ExtraDataCollection : IEnumerable<KeyValuePair<string, object>>
+        {
+            private readonly List<KeyValuePair<string, object>> items = new List<KeyValuePair<string, object>>();
+
+            public void Add(string key, string value) => Put(key, value);
+            public void Add(string key, IEnumerable<string> value) => Put(key, value.ToList());
+
+            private void Put(string key, object value)
+            {
+                if (key == null) throw new ArgumentNullException(nameof(key));
+                if (TryGetObject(key, out _)) throw new ArgumentException("key exists: " + key);
+                items.Add(new KeyValuePair<string, object>(key, value));
+            }
+
+            private bool TryGetObject(string key, out object value)
+            {
+                foreach (var pair in items)
+                {
+                    if (pair.Key == key) { value = pair.Value; return true; }
+                }
+                value = null;
+                return false;
+            }
+
+            public T Get<T>(string key) where T : class
+            {
+                if (!TryGetObject(key, out object v)) throw new KeyNotFoundException(key);
+                return v as T;
+            }
+
+            public object Get(string key)
+            {
+                if (!TryGetObject(key, out object v)) throw new KeyNotFoundException(key);
+                return v;
+            }
+
+            public bool TryGet(string key, out string value)
+            {
+                bool found = TryGetObject(key, out object v);
+                value = v as string;
+                return found && value != null;
+            }
+
+            public bool TryGet(string key, out IEnumerable<string> value)
+            {
+                bool found = TryGetObject(key, out object v);
+                value = v as IEnumerable<string>;
+                return found && !(v is string) && value != null;
+            }
+
+            public IEnumerable<string> GetKeys() => items.Select(p => p.Key).ToList();
+            public bool Exists(string key) => TryGetObject(key, out _);
+            public bool IsCollection(string key) => TryGetObject(key, out object v) && !(v is string);
+            public int Count => items.Count;
+
+            public bool Remove(string key)
+            {
+                int index = items.FindIndex(p => p.Key == key);
+                if (index < 0) return false;
+                items.RemoveAt(index);
+                return true;
+            }
+
+            public IEnumerator<KeyValuePair<string, object>> GetEnumerator() => items.GetEnumerator();
+            IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+
+            public override string ToString()
+            {
+                return string.Join(", ", items.Select(p => p.Key + "=" + (p.Value is string s ? s : string.Join("|", (IEnumerable<string>)p.Value))));
+            }
+        }
+    }
+
+    public enum AppControlLaunchMode
+    {
+        Single = 0,
+        Group,
+    }
+}

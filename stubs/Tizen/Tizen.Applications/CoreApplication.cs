@@ -1,0 +1,68 @@
+// Stand-in for the platform's CoreApplication: Run(args) builds the launch request from the
+// command line and drives the lifecycle on the stand-in host's main loop.
+using System;
+
+namespace Tizen.Applications
+{
+    public class CoreApplication : Application
+    {
+        public event EventHandler Created;
+        public event EventHandler Terminated;
+        public event EventHandler<AppControlReceivedEventArgs> AppControlReceived;
+
+        public override void Run(string[] args)
+        {
+            base.Run(args);
+            DeviceStore.Load();
+            MainLoop.Reset();
+            OnPreCreate();
+            OnCreate();
+            OnAppControlReceived(new AppControlReceivedEventArgs(ReceivedAppControl.FromArguments(args)));
+            HostResume();
+            MainLoop.Run();
+            HostEnd();
+            HostPause();
+            OnTerminate();
+        }
+
+        protected virtual void OnPreCreate()
+        {
+        }
+
+        protected virtual void OnCreate()
+        {
+            Created?.Invoke(this, EventArgs.Empty);
+        }
+
+        protected virtual void OnAppControlReceived(AppControlReceivedEventArgs e)
+        {
+            AppControlReceived?.Invoke(this, e);
+        }
+
+        protected virtual void OnTerminate()
+        {
+            Terminated?.Invoke(this, EventArgs.Empty);
+        }
+
+        protected virtual void OnLocaleChanged(LocaleChangedEventArgs e)
+        {
+        }
+
+        protected virtual void OnLowMemory(LowMemoryEventArgs e)
+        {
+        }
+
+        internal virtual void HostResume()
+        {
+        }
+
+        internal virtual void HostPause()
+        {
+        }
+
+        /// <summary>The run has ended (Exit or end of input), before OnPause and OnTerminate.</summary>
+        internal virtual void HostEnd()
+        {
+        }
+    }
+}

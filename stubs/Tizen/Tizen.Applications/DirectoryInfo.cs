@@ -1,0 +1,22 @@
+// Stand-in for the platform's application folders: all point into the program's output folder.
+using System;
+using System.IO;
+
+namespace Tizen.Applications
+{
+    public class DirectoryInfo
+    {
+        private static string Folder(string name)
+        {
+            return Path.Combine(AppContext.BaseDirectory, name) + Path.DirectorySeparatorChar;
+        }
+
+        public string Resource => Folder("res");
+        public string Data => Folder("data");
+        public string Cache => Folder("cache");
+        public string SharedResource => Folder(Path.Combine("shared", "res"));
+        public string SharedData => Folder(Path.Combine("shared", "data"));
+        public string SharedTrusted => Folder(Path.Combine("shared", "trusted"));
+        public string ExpansionPackageResource => Folder("res");
+    }
+}

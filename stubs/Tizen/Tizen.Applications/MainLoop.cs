@@ -1,0 +1,235 @@
+// Stand-in host: the one-thread main loop that owns the UI. It runs posted work, idle callbacks,
+// timers (on a clock that "wait N" moves) and await continuations, and reads remote keys from standard input.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Threading;
+
+namespace Tizen.Applications
+{
+    public static class MainLoop
+    {
+        private sealed class LoopContext : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object state) => MainLoop.Post(new Action(() => d(state)));
+            public override void Send(SendOrPostCallback d, object state)
+            {
+                if (Thread.CurrentThread == loopThread) d(state); else MainLoop.Post(new Action(() => d(state)));
+            }
+            public override SynchronizationContext CreateCopy() => this;
+        }
+
+        private sealed class TimerEntry
+        {
+            public long Due;
+            public long Order;
+            public Action Fire;
+        }
+
+        private static readonly object sync = new object();
+        private static readonly Queue<Action> work = new Queue<Action>();
+        private static readonly Queue<string> input = new Queue<string>();
+        private static readonly List<TimerEntry> timers = new List<TimerEntry>();
+        private static readonly List<Func<bool>> idlers = new List<Func<bool>>();
+        private static bool inputEnded;
+        private static bool quit;
+        private static long order;
+        private static Thread loopThread;
+
+        /// <summary>Milliseconds of the loop's clock since the run started; only "wait N" moves it.</summary>
+        public static long Now { get; private set; }
+
+        /// <summary>Where lines come from; standard input unless a test sets another reader.</summary>
+        public static TextReader Input { get; set; }
+
+        /// <summary>Called with each remote key name read from the input (press, then release).</summary>
+        public static event Action<string> KeyReceived;
+
+        public static bool IsLoopThread => Thread.CurrentThread == loopThread;
+
+        public static void Post(Action action)
+        {
+            lock (sync)
+            {
+                work.Enqueue(action);
+                Monitor.PulseAll(sync);
+            }
+        }
+
+        /// <summary>Runs the callback while it returns true, whenever the loop has nothing else to do.</summary>
+        public static void AddIdle(Func<bool> callback)
+        {
+            lock (sync) { idlers.Add(callback); Monitor.PulseAll(sync); }
+        }
+
+        public static object AddTimer(long milliseconds, Action fire)
+        {
+            var entry = new TimerEntry { Due = Now + Math.Max(0, milliseconds), Order = ++order, Fire = fire };
+            lock (sync) { timers.Add(entry); }
+            return entry;
+        }
+
+        public static void RemoveTimer(object handle)
+        {
+            lock (sync) { timers.Remove(handle as TimerEntry); }
+        }
+
+        public static void Quit()
+        {
+            lock (sync) { quit = true; Monitor.PulseAll(sync); }
+        }
+
+        /// <summary>Prepares a new run: clears what an earlier run left and makes this thread the loop's.</summary>
+        internal static void Reset()
+        {
+            lock (sync)
+            {
+                work.Clear(); input.Clear(); timers.Clear(); idlers.Clear();
+                inputEnded = false; quit = false; Now = 0;
+            }
+            loopThread = Thread.CurrentThread;
+            SynchronizationContext.SetSynchronizationContext(new LoopContext());
+            TextReader reader = Input ?? Console.In;
+            var readerThread = new Thread(() =>
+            {
+                string line;
+                while ((line = SafeRead(reader)) != null)
+                {
+                    lock (sync) { input.Enqueue(line); Monitor.PulseAll(sync); }
+                }
+                lock (sync) { inputEnded = true; Monitor.PulseAll(sync); }
+            }) { IsBackground = true };
+            readerThread.Start();
+        }
+
+        private static string SafeRead(TextReader reader)
+        {
+            try { return reader.ReadLine(); } catch (IOException) { return null; }
+        }
+
+        /// <summary>Runs the loop until Quit is called or the input has ended and nothing is left to do.</summary>
+        internal static void Run()
+        {
+            while (true)
+            {
+                RunPending();
+                if (quit) return;
+                FireDueTimers(Now);
+                if (quit) return;
+                RunIdlers();
+                string line = null;
+                lock (sync)
+                {
+                    if (work.Count > 0 || quit) continue;
+                    if (input.Count == 0 && !inputEnded)
+                    {
+                        Monitor.Wait(sync, 50);
+                        continue;
+                    }
+                    if (input.Count > 0) line = input.Dequeue();
+                }
+                if (line == null)
+                {
+                    // Input ended: give work still in flight on other threads a moment to come back.
+                    if (!Settle()) return;
+                    continue;
+                }
+                HandleLine(line.Trim());
+            }
+        }
+
+        private static bool Settle()
+        {
+            lock (sync)
+            {
+                if (work.Count == 0) Monitor.Wait(sync, 200);
+                return work.Count > 0;
+            }
+        }
+
+        private static void HandleLine(string line)
+        {
+            if (line.Length == 0) return;
+            if (line.StartsWith("wait", StringComparison.Ordinal))
+            {
+                double seconds = 0;
+                double.TryParse(line.Substring(4).Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out seconds);
+                Wait((long)(seconds * 1000));
+                return;
+            }
+            KeyReceived?.Invoke(line);
+        }
+
+        /// <summary>Lets the given milliseconds of timers run, with the posted work they cause.</summary>
+        public static void Wait(long milliseconds)
+        {
+            long end = Now + milliseconds;
+            while (!quit)
+            {
+                RunPending();
+                long next;
+                lock (sync)
+                {
+                    next = long.MaxValue;
+                    foreach (var t in timers) next = Math.Min(next, t.Due);
+                }
+                if (next > end) break;
+                Now = Math.Max(Now, next);
+                FireDueTimers(Now);
+            }
+            if (!quit) Now = end;
+            lock (sync) { if (work.Count == 0) Monitor.Wait(sync, 20); }
+            RunPending();
+        }
+
+        private static void RunPending()
+        {
+            while (!quit)
+            {
+                Action next;
+                lock (sync)
+                {
+                    if (work.Count == 0) return;
+                    next = work.Dequeue();
+                }
+                next();
+            }
+        }
+
+        private static void FireDueTimers(long now)
+        {
+            while (!quit)
+            {
+                TimerEntry due = null;
+                lock (sync)
+                {
+                    foreach (var t in timers)
+                    {
+                        if (t.Due <= now && (due == null || t.Due < due.Due || (t.Due == due.Due && t.Order < due.Order))) due = t;
+                    }
+                    if (due == null) return;
+                    timers.Remove(due);
+                }
+                due.Fire();
+                RunPending();
+            }
+        }
+
+        private static bool RunIdlers()
+        {
+            List<Func<bool>> current;
+            lock (sync)
+            {
+                if (idlers.Count == 0) return false;
+                current = new List<Func<bool>>(idlers);
+                idlers.Clear();
+            }
+            foreach (var idle in current)
+            {
+                if (idle()) lock (sync) { idlers.Add(idle); }
+            }
+            return true;
+        }
+    }
+}

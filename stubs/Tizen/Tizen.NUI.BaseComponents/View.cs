@@ -1,0 +1,158 @@
+// Stand-in for NUI's View: a node of the window's view tree, with name, visibility, focus and
+// key/touch events. Nothing is drawn; the tree is printed when the run ends.
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace Tizen.NUI.BaseComponents
+{
+    public class View : Container
+    {
+        internal Container parent;
+        private bool visible = true;
+
+        public View()
+        {
+        }
+
+        public class KeyEventArgs : EventArgs
+        {
+            public Key Key { get; set; }
+        }
+
+        public class TouchEventArgs : EventArgs
+        {
+            public Touch Touch { get; set; }
+        }
+
+        public event EventHandlerWithReturnType<object, KeyEventArgs, bool> KeyEvent;
+        public event EventHandlerWithReturnType<object, TouchEventArgs, bool> TouchEvent;
+        public event EventHandler FocusGained;
+        public event EventHandler FocusLost;
+
+        public string Name { get; set; } = "";
+        public bool Focusable { get; set; }
+        public Color BackgroundColor { get; set; }
+        public ClippingModeType ClippingMode { get; set; }
+        public float Opacity { get; set; } = 1;
+        public Size2D Size2D { get; set; } = new Size2D(0, 0);
+        public Position2D Position2D { get; set; } = new Position2D(0, 0);
+
+        public bool Visibility => visible;
+
+        public View Parent => parent as View;
+
+        public View GetParent() => parent as View;
+
+        internal bool IsOnWindow
+        {
+            get
+            {
+                Container node = this;
+                while (node is View v) node = v.parent;
+                return node is Layer layer && layer.window != null;
+            }
+        }
+
+        public void Show() => visible = true;
+
+        public void Hide() => visible = false;
+
+        public bool HasFocus() => FocusManager.Instance.GetCurrentFocusView() == this;
+
+        /// <summary>Drawing order only: nothing is drawn, so the tree keeps its order.</summary>
+        public void RaiseToTop()
+        {
+        }
+
+        public void LowerToBottom()
+        {
+        }
+
+        public void Unparent()
+        {
+            parent?.Remove(this);
+        }
+
+        public View FindChildByName(string name)
+        {
+            foreach (var child in children)
+            {
+                if (child.Name == name) return child;
+                View found = child.FindChildByName(name);
+                if (found != null) return found;
+            }
+            return null;
+        }
+
+        internal void RaiseFocusGained() => FocusGained?.Invoke(this, EventArgs.Empty);
+
+        internal void RaiseFocusLost() => FocusLost?.Invoke(this, EventArgs.Empty);
+
+        /// <summary>Gives the key to this view's handlers, then to its parents' until one consumes it.</summary>
+        internal bool DispatchKey(Key key)
+        {
+            for (View v = this; v != null; v = v.parent as View)
+            {
+                if (v.RaiseKey(key)) return true;
+            }
+            return false;
+        }
+
+        internal bool RaiseKey(Key key)
+        {
+            var handler = KeyEvent;
+            if (handler == null || disposed) return false;
+            bool consumed = false;
+            var args = new KeyEventArgs { Key = key };
+            foreach (EventHandlerWithReturnType<object, KeyEventArgs, bool> h in handler.GetInvocationList())
+            {
+                consumed |= h(this, args);
+            }
+            return consumed;
+        }
+
+        internal bool RaiseTouch(Touch touch)
+        {
+            var handler = TouchEvent;
+            return handler != null && handler(this, new TouchEventArgs { Touch = touch });
+        }
+
+        /// <summary>The text the tree shows for this view, where it has one.</summary>
+        internal virtual string TreeText => null;
+
+        /// <summary>The resource the tree shows for this view, where it has one.</summary>
+        internal virtual string TreeUrl => null;
+
+        internal void CollectFocusable(List<View> into, bool shown)
+        {
+            foreach (var child in children)
+            {
+                bool childShown = shown && child.visible;
+                if (childShown && child.Focusable && !child.disposed) into.Add(child);
+                child.CollectFocusable(into, childShown);
+            }
+        }
+
+        internal void PrintTree(StringBuilder into, int depth)
+        {
+            into.Append(' ', depth * 2).Append(GetType().Name);
+            if (!string.IsNullOrEmpty(Name)) into.Append(" name=\"").Append(Name).Append('"');
+            if (TreeText != null) into.Append(" text=\"").Append(TreeText).Append('"');
+            if (TreeUrl != null) into.Append(" url=\"").Append(TreeUrl).Append('"');
+            into.Append(visible ? " shown" : " hidden");
+            into.Append('\n');
+            foreach (var child in children)
+            {
+                child.PrintTree(into, depth + 1);
+            }
+        }
+
+        protected override void Dispose(DisposeTypes type)
+        {
+            if (disposed) return;
+            Unparent();
+            base.Dispose(type);
+        }
+    }
+}

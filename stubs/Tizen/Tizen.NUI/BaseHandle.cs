@@ -1,0 +1,29 @@
+// Stand-in for NUI's BaseHandle: the disposable base of every view.
+using System;
+
+namespace Tizen.NUI
+{
+    public enum DisposeTypes
+    {
+        Explicit = 1,
+        Implicit = 2,
+    }
+
+    public class BaseHandle : IDisposable
+    {
+        protected bool disposed;
+
+        public bool Disposed => disposed;
+
+        public void Dispose()
+        {
+            Dispose(DisposeTypes.Explicit);
+            GC.SuppressFinalize(this);
+        }
+
+        protected virtual void Dispose(DisposeTypes type)
+        {
+            disposed = true;
+        }
+    }
+}

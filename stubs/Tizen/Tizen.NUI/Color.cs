@@ -1,0 +1,23 @@
+// Stand-in for NUI's Color.
+namespace Tizen.NUI
+{
+    public class Color
+    {
+        public Color(float r, float g, float b, float a)
+        {
+            R = r; G = g; B = b; A = a;
+        }
+
+        public float R { get; set; }
+        public float G { get; set; }
+        public float B { get; set; }
+        public float A { get; set; }
+
+        public static readonly Color Transparent = new Color(0, 0, 0, 0);
+        public static readonly Color Black = new Color(0, 0, 0, 1);
+        public static readonly Color White = new Color(1, 1, 1, 1);
+        public static readonly Color Red = new Color(1, 0, 0, 1);
+        public static readonly Color Green = new Color(0, 1, 0, 1);
+        public static readonly Color Blue = new Color(0, 0, 1, 1);
+    }
+}

@@ -1,0 +1,71 @@
+// Stand-in for NUI's FocusManager: keeps the focused view and moves focus on arrow keys between the
+// shown, focusable views of the window, in tree order.
+using System;
+using System.Collections.Generic;
+using Tizen.NUI.BaseComponents;
+
+namespace Tizen.NUI
+{
+    public class FocusManager
+    {
+        private static readonly FocusManager instance = new FocusManager();
+        private View current;
+
+        public static FocusManager Instance => instance;
+
+        public enum Direction
+        {
+            Left,
+            Right,
+            Up,
+            Down,
+            PageUp,
+            PageDown,
+        }
+
+        public class FocusChangedEventArgs : EventArgs
+        {
+            public View Previous { get; set; }
+            public View Current { get; set; }
+        }
+
+        public event EventHandler<FocusChangedEventArgs> FocusChanged;
+
+        public View GetCurrentFocusView()
+        {
+            if (current != null && (current.Disposed || !current.IsOnWindow)) current = null;
+            return current;
+        }
+
+        public bool SetCurrentFocusView(View view)
+        {
+            if (view == null || view.Disposed || !view.Focusable) return false;
+            View previous = GetCurrentFocusView();
+            if (previous == view) return true;
+            current = view;
+            previous?.RaiseFocusLost();
+            view.RaiseFocusGained();
+            FocusChanged?.Invoke(this, new FocusChangedEventArgs { Previous = previous, Current = view });
+            return true;
+        }
+
+        public void ClearFocus()
+        {
+            View previous = GetCurrentFocusView();
+            current = null;
+            previous?.RaiseFocusLost();
+        }
+
+        public bool MoveFocus(Direction direction)
+        {
+            var candidates = new List<View>();
+            Window.Instance.CollectFocusable(candidates);
+            if (candidates.Count == 0) return false;
+            int index = candidates.IndexOf(GetCurrentFocusView());
+            int step = direction == Direction.Left || direction == Direction.Up || direction == Direction.PageUp ? -1 : 1;
+            int next = index < 0 ? 0 : index + step;
+            if (next < 0 || next >= candidates.Count) return false;
+            return SetCurrentFocusView(candidates[next]);
+        }
+    }
+}

@@ -1,0 +1,29 @@
+// Stand-in for NUI's Touch: the points of a touch event.
+namespace Tizen.NUI
+{
+    public enum PointStateType
+    {
+        Started = 0,
+        Down = Started,
+        Finished = 1,
+        Up = Finished,
+        Motion = 2,
+        Leave = 3,
+        Stationary = 4,
+        Interrupted = 5,
+    }
+
+    public class Touch
+    {
+        private readonly PointStateType[] states;
+
+        public Touch(params PointStateType[] states)
+        {
+            this.states = states;
+        }
+
+        public uint GetPointCount() => (uint)states.Length;
+
+        public PointStateType GetState(uint point) => point < states.Length ? states[point] : PointStateType.Finished;
+    }
+}

@@ -1,0 +1,156 @@
+// Stand-in for NUI's Window: holds the layers of the view tree, gets the remote keys from the
+// main loop (focused view first, then the window's key handlers, then arrow-key focus moves) and
+// prints its view tree to standard output when the run ends.
+using System;
+using System.Collections.Generic;
+using System.Text;
+using Tizen.NUI.BaseComponents;
+
+namespace Tizen.NUI
+{
+    public class Window : BaseHandle
+    {
+        private static readonly Window instance = new Window();
+        private readonly List<Layer> layers = new List<Layer>();
+        private bool acceptFocus = true;
+
+        public Window()
+        {
+            var layer = new Layer { Name = "DefaultLayer" };
+            layer.window = this;
+            layers.Add(layer);
+        }
+
+        public static Window Instance => instance;
+
+        public class KeyEventArgs : EventArgs
+        {
+            public Key Key { get; set; }
+        }
+
+        public class FocusChangedEventArgs : EventArgs
+        {
+            public bool FocusGained { get; set; }
+        }
+
+        public class TouchEventArgs : EventArgs
+        {
+            public Touch Touch { get; set; }
+        }
+
+        public event EventHandler<KeyEventArgs> KeyEvent;
+        public event EventHandler<FocusChangedEventArgs> FocusChanged;
+        public event EventHandler<TouchEventArgs> TouchEvent;
+
+        public Color BackgroundColor { get; set; }
+        public bool Visible { get; private set; } = true;
+        public Size2D WindowSize { get; set; } = new Size2D(1920, 1080);
+        public string Title { get; set; }
+
+        public Layer GetDefaultLayer() => layers[0];
+
+        public uint LayerCount => (uint)layers.Count;
+
+        public Layer GetLayer(uint depth) => depth < layers.Count ? layers[(int)depth] : null;
+
+        public void Add(View view) => GetDefaultLayer().Add(view);
+
+        public void Remove(View view) => GetDefaultLayer().Remove(view);
+
+        public void AddLayer(Layer layer)
+        {
+            if (layer == null || layers.Contains(layer)) return;
+            layer.window = this;
+            layers.Add(layer);
+        }
+
+        public void RemoveLayer(Layer layer)
+        {
+            if (layer != null && layers.Remove(layer)) layer.window = null;
+        }
+
+        internal void Move(Layer layer, bool top)
+        {
+            if (!layers.Remove(layer)) return;
+            if (top) layers.Add(layer); else layers.Insert(0, layer);
+        }
+
+        public void SetTransparency(bool transparent)
+        {
+        }
+
+        public void Show() => Visible = true;
+
+        public void Hide() => Visible = false;
+
+        public void Raise()
+        {
+        }
+
+        public void Lower()
+        {
+        }
+
+        public bool IsFocusAcceptable() => acceptFocus;
+
+        public void SetAcceptFocus(bool accept) => acceptFocus = accept;
+
+        internal void RaiseFocusChanged(bool gained) => FocusChanged?.Invoke(this, new FocusChangedEventArgs { FocusGained = gained });
+
+        internal void CollectFocusable(List<View> into)
+        {
+            foreach (var layer in layers)
+            {
+                if (!layer.Visibility) continue;
+                foreach (var child in layer.children)
+                {
+                    if (!child.Visibility) continue;
+                    if (child.Focusable && !child.Disposed) into.Add(child);
+                    child.CollectFocusable(into, true);
+                }
+            }
+        }
+
+        /// <summary>Delivers a key press and release from the main loop.</summary>
+        internal void DeliverKey(string keyName)
+        {
+            foreach (var state in new[] { Key.StateType.Down, Key.StateType.Up })
+            {
+                var key = new Key(keyName, state);
+                View focused = FocusManager.Instance.GetCurrentFocusView();
+                if (focused != null && focused.DispatchKey(key)) continue;
+                KeyEvent?.Invoke(this, new KeyEventArgs { Key = key });
+                if (state == Key.StateType.Down) MoveFocus(keyName);
+            }
+        }
+
+        private static void MoveFocus(string keyName)
+        {
+            switch (keyName)
+            {
+                case "Up": FocusManager.Instance.MoveFocus(FocusManager.Direction.Up); break;
+                case "Down": FocusManager.Instance.MoveFocus(FocusManager.Direction.Down); break;
+                case "Left": FocusManager.Instance.MoveFocus(FocusManager.Direction.Left); break;
+                case "Right": FocusManager.Instance.MoveFocus(FocusManager.Direction.Right); break;
+            }
+        }
+
+        /// <summary>The screen of a run: one line a view, indented by depth.</summary>
+        public string PrintTree()
+        {
+            var text = new StringBuilder();
+            text.Append("Window").Append(Visible ? " shown" : " hidden").Append('\n');
+            foreach (var layer in layers)
+            {
+                text.Append("  Layer");
+                if (!string.IsNullOrEmpty(layer.Name)) text.Append(" name=\"").Append(layer.Name).Append('"');
+                text.Append(layer.Visibility ? " shown" : " hidden").Append('\n');
+                foreach (var child in layer.children)
+                {
+                    child.PrintTree(text, 2);
+                }
+            }
+            return text.ToString();
+        }
+    }
+}

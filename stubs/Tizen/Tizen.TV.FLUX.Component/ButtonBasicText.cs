@@ -1,0 +1,16 @@
+// Stand-in for the TV UI framework's text button: focusable; its text shows in the printed tree.
+namespace Tizen.TV.FLUX.Component
+{
+    public class ButtonBasicText : ComponentBase
+    {
+        public ButtonBasicText(string style = "C_ButtonBasicText_01")
+        {
+            Preset = style;
+            Focusable = true;
+        }
+
+        public string Text { get; set; } = "";
+
+        internal override string TreeText => Text;
+    }
+}

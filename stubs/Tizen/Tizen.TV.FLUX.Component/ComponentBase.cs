@@ -1,0 +1,47 @@
+// Stand-in for the TV UI framework's component base: unit sizes, layout parameters, a disabled
+// state, and the key handler each component gets (OnKeyEvent).
+using Tizen.NUI;
+using Tizen.NUI.BaseComponents;
+
+namespace Tizen.TV.FLUX.Component
+{
+    public class ComponentBase : View
+    {
+        public ComponentBase()
+        {
+            KeyEvent += OnKeyEvent;
+        }
+
+        public UnitSize UnitSize { get; set; }
+        public UnitSize MinimumUnitSize { get; set; }
+        public UnitSize MaximumUnitSize { get; set; }
+        public int UnitSizeWidth { get; set; }
+        public int UnitSizeHeight { get; set; }
+        public FluxLayoutParam LayoutParam { get; set; } = new FluxLayoutParam();
+        public bool Disabled { get; set; }
+        public string Preset { get; protected set; }
+
+        public void UpdateLayout()
+        {
+        }
+
+        /// <summary>A named part of the component, where its preset has one.</summary>
+        public View GetElement(string name) => FindChildByName(name);
+
+        protected virtual bool OnKeyEvent(object sender, View.KeyEventArgs e) => false;
+
+        public virtual void OnFocusGained()
+        {
+        }
+
+        public virtual void OnFocusLost()
+        {
+        }
+
+        protected override void Dispose(DisposeTypes type)
+        {
+            if (!disposed) KeyEvent -= OnKeyEvent;
+            base.Dispose(type);
+        }
+    }
+}

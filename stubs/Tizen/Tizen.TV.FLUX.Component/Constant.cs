@@ -1,0 +1,11 @@
+// Stand-in for the TV UI framework's text size constants (the number is the point size).
+namespace Tizen.TV.FLUX.Component
+{
+    public static class Constant
+    {
+        public const int T20 = 20;
+        public const int T28 = 28;
+        public const int T32 = 32;
+        public const int T60 = 60;
+    }
+}

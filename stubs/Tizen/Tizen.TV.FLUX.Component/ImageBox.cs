@@ -1,0 +1,14 @@
+// Stand-in for the TV UI framework's image box: loads nothing; its URL shows in the printed tree.
+namespace Tizen.TV.FLUX.Component
+{
+    public class ImageBox : ComponentBase
+    {
+        public ImageBox()
+        {
+        }
+
+        public string ResourceUrl { get; set; } = "";
+
+        internal override string TreeUrl => ResourceUrl;
+    }
+}

@@ -1,0 +1,24 @@
+// Stand-in for the TV UI framework's text box: its text shows in the printed tree.
+using Tizen.NUI;
+
+namespace Tizen.TV.FLUX.Component
+{
+    public class TextBox : ComponentBase
+    {
+        public TextBox(string preset = "C_TextBoxSingleLine_01")
+        {
+            Preset = preset;
+        }
+
+        public string Text { get; set; } = "";
+        public float PointSize { get; set; }
+        public string ThemeTextColorChip { get; set; }
+        public HorizontalAlignment HorizontalAlign { get; set; }
+        public VerticalAlignment VerticalAlign { get; set; }
+        public int OverflowOption { get; set; }
+        public string TextWeight { get; set; }
+        public bool MultiLine { get; set; }
+
+        internal override string TreeText => Text;
+    }
+}

@@ -1,0 +1,19 @@
+// Stand-in for the TV UI framework's single-line text tile, with its optional check box.
+namespace Tizen.TV.FLUX.Component
+{
+    public class TextTileSingleLine : ComponentBase
+    {
+        public TextTileSingleLine(string preset = "C_TextTileSingleLine_01", bool checkBox = false)
+        {
+            Preset = preset;
+            Focusable = true;
+            CheckBoxVisibility = checkBox;
+        }
+
+        public string MainText { get; set; } = "";
+        public bool CheckBoxVisibility { get; set; }
+        public bool Checked { get; set; }
+
+        internal override string TreeText => MainText + (CheckBoxVisibility ? (Checked ? " [x]" : " [ ]") : "");
+    }
+}

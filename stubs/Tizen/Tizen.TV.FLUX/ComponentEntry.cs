@@ -1,0 +1,14 @@
+// Stand-in for the TV UI framework's component set-up: nothing to load here.
+namespace Tizen.TV.FLUX
+{
+    public static class ComponentEntry
+    {
+        public static void Initialize()
+        {
+        }
+
+        public static void CleanUp()
+        {
+        }
+    }
+}

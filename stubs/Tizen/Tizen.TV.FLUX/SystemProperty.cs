@@ -1,0 +1,17 @@
+// Stand-in for the TV UI framework's system properties: the UI direction comes from the device
+// store (key "flux/ui_direction", RTL or LTR).
+namespace Tizen.TV.FLUX
+{
+    public enum UIDirection
+    {
+        LTR,
+        RTL,
+    }
+
+    public class SystemProperty
+    {
+        public static SystemProperty Instance { get; } = new SystemProperty();
+
+        public UIDirection UIDirection => DeviceStore.GetString("flux/ui_direction") == "RTL" ? UIDirection.RTL : UIDirection.LTR;
+    }
+}

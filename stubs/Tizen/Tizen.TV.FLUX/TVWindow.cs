@@ -1,0 +1,30 @@
+// Stand-in for the TV window helper: key grabs are recorded in the log; every key already reaches
+// this program's window in the stand-in host.
+using Tizen.NUI;
+
+namespace Tizen.TV.FLUX
+{
+    public enum TVKeyGrabModes
+    {
+        Topmost,
+        Shared,
+        SharedTopPosition,
+        Exclusive,
+        OverrideExclusive,
+    }
+
+    public static class TVWindow
+    {
+        public static bool GrabKey(Window window, string keyName, TVKeyGrabModes mode)
+        {
+            Log.Write("I", "TVWINDOW", "grab " + keyName + " " + mode);
+            return true;
+        }
+
+        public static bool UngrabKey(Window window, string keyName)
+        {
+            Log.Write("I", "TVWINDOW", "ungrab " + keyName);
+            return true;
+        }
+    }
+}

@@ -1,0 +1,61 @@
+// Stand-in for the device's vconf key store, over the stand-in host's DeviceStore: a write fires
+// the key's change callbacks on the main loop.
+using System;
+using System.Collections.Generic;
+
+namespace Tizen.TV.System
+{
+    public static class Vconf
+    {
+        public delegate void VconfCallBack(IntPtr node, IntPtr userData);
+
+        private static readonly List<KeyValuePair<VconfCallBack, Action<string>>> callbacks = new List<KeyValuePair<VconfCallBack, Action<string>>>();
+        private static readonly Dictionary<IntPtr, string> nodes = new Dictionary<IntPtr, string>();
+
+        public static bool GetBool(string key, out bool value) { value = DeviceStore.GetBool(key); return true; }
+        public static bool GetInt(string key, out int value) { value = DeviceStore.GetInt(key); return true; }
+        public static bool GetString(string key, out string value) { value = DeviceStore.GetString(key); return true; }
+        public static bool GetDouble(string key, out double value) { value = DeviceStore.GetDouble(key); return true; }
+        public static bool GetBool(string key) => DeviceStore.GetBool(key);
+        public static int GetInt(string key) => DeviceStore.GetInt(key);
+        public static string GetString(string key) => DeviceStore.GetString(key);
+
+        public static bool SetBool(string key, bool value) { DeviceStore.Set(key, value); return true; }
+        public static bool SetInt(string key, int value) { DeviceStore.Set(key, value); return true; }
+        public static bool SetString(string key, string value) { DeviceStore.Set(key, value); return true; }
+        public static bool SetDouble(string key, double value) { DeviceStore.Set(key, value); return true; }
+
+        /// <summary>The key of the node that a change callback gets.</summary>
+        public static string GetKeyName(IntPtr node)
+        {
+            lock (nodes) { return nodes.TryGetValue(node, out string key) ? key : ""; }
+        }
+
+        private static IntPtr NodeOf(string key)
+        {
+            IntPtr node = (IntPtr)(key.GetHashCode() | 1);
+            lock (nodes) { nodes[node] = key; }
+            return node;
+        }
+
+        public static bool NotifyKeyChanged(string key, VconfCallBack callback, IntPtr userData)
+        {
+            Action<string> fire = k => callback(NodeOf(k), userData);
+            lock (callbacks) { callbacks.Add(new KeyValuePair<VconfCallBack, Action<string>>(callback, fire)); }
+            DeviceStore.Watch(key, fire);
+            return true;
+        }
+
+        public static bool IgnoreKeyChanged(string key, VconfCallBack callback)
+        {
+            lock (callbacks)
+            {
+                int index = callbacks.FindIndex(p => p.Key.Equals(callback));
+                if (index < 0) return false;
+                DeviceStore.Unwatch(key, callbacks[index].Value);
+                callbacks.RemoveAt(index);
+            }
+            return true;
+        }
+    }
+}

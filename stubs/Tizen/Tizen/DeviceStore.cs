@@ -1,0 +1,97 @@
+// Stand-in host: the one in-memory store of device values (vconf, system settings, system info,
+// preferences). An unknown key reads as 0, "" or false; a write fires the key's change callbacks on
+// the main loop; STUB_SETTINGS names a file of key=value lines that seeds the store at the start of a run.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using Tizen.Applications;
+
+namespace Tizen
+{
+    public static class DeviceStore
+    {
+        private static readonly object sync = new object();
+        private static readonly Dictionary<string, string> values = new Dictionary<string, string>();
+        private static readonly Dictionary<string, List<Action<string>>> watchers = new Dictionary<string, List<Action<string>>>();
+
+        /// <summary>Empties the store and seeds it from the file that STUB_SETTINGS names.</summary>
+        public static void Load()
+        {
+            lock (sync)
+            {
+                values.Clear();
+                watchers.Clear();
+                string file = Environment.GetEnvironmentVariable("STUB_SETTINGS");
+                if (string.IsNullOrEmpty(file) || !File.Exists(file)) return;
+                foreach (string line in File.ReadAllLines(file))
+                {
+                    int eq = line.IndexOf('=');
+                    if (eq > 0) values[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim();
+                }
+            }
+        }
+
+        public static bool Contains(string key)
+        {
+            lock (sync) { return values.ContainsKey(key); }
+        }
+
+        public static string GetString(string key)
+        {
+            lock (sync) { return values.TryGetValue(key, out string v) ? v : ""; }
+        }
+
+        public static int GetInt(string key)
+        {
+            int.TryParse(GetString(key), NumberStyles.Integer, CultureInfo.InvariantCulture, out int v);
+            return v;
+        }
+
+        public static double GetDouble(string key)
+        {
+            double.TryParse(GetString(key), NumberStyles.Float, CultureInfo.InvariantCulture, out double v);
+            return v;
+        }
+
+        public static bool GetBool(string key)
+        {
+            string v = GetString(key);
+            return v == "1" || string.Equals(v, "true", StringComparison.OrdinalIgnoreCase);
+        }
+
+        public static void Set(string key, object value)
+        {
+            string text = value is bool b ? (b ? "true" : "false") : Convert.ToString(value, CultureInfo.InvariantCulture) ?? "";
+            List<Action<string>> callbacks;
+            lock (sync)
+            {
+                values[key] = text;
+                callbacks = watchers.TryGetValue(key, out var list) ? new List<Action<string>>(list) : null;
+            }
+            Log.Write("I", "DEVICE", "set " + key + "=" + text);
+            if (callbacks == null) return;
+            foreach (var callback in callbacks)
+            {
+                MainLoop.Post(() => callback(key));
+            }
+        }
+
+        public static void Watch(string key, Action<string> callback)
+        {
+            lock (sync)
+            {
+                if (!watchers.TryGetValue(key, out var list)) watchers[key] = list = new List<Action<string>>();
+                list.Add(callback);
+            }
+        }
+
+        public static void Unwatch(string key, Action<string> callback)
+        {
+            lock (sync)
+            {
+                if (watchers.TryGetValue(key, out var list)) list.Remove(callback);
+            }
+        }
+    }
+}
