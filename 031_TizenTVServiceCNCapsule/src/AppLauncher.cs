@@ -140,7 +140,7 @@ namespace Tizen.TV.Service.CNCapsule
                 return downloadableApp != null ? true : false;
 
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 Logger.Log("e.Message = ", e.Message);
                 return false;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Components;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 

@@ -3,7 +3,6 @@ using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX.Component;
 using TextResources;
 using Tizen.TV.FLUX;
-using Tizen.TV.Service.Service;
 
 namespace Tizen.TV.Service.CNCapsule
 {

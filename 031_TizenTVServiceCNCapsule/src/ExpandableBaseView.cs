@@ -4,6 +4,7 @@ using Tizen.NUI;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.FLUX;
 using Tizen.TV.NUI.Component;
+using DeviceOrientation = Tizen.TV.Service.CNCapsule.CommonDefine.Orientation;
 
 namespace Tizen.TV.Service.CNCapsule
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Tizen.NUI;
-using Tizen.NUI.Components;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 namespace Tizen.TV.Service.CNCapsule
@@ -114,7 +113,7 @@ namespace Tizen.TV.Service.CNCapsule
             EventMediator.TriggerEvent(Events.EVENT_EXIT_PROGRAM, null);
         }
 
-        private bool ListView_KeyEvent(object source, NUI.BaseComponents.View.KeyEventArgs e)
+        private bool ListView_KeyEvent(object source, global::Tizen.NUI.BaseComponents.View.KeyEventArgs e)
         {
             Logger.Log("key " + e.Key.KeyPressedName);
             // Any key restarts the timer. Returning false leaves the key to the list's own

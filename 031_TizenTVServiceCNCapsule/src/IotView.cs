@@ -1,5 +1,4 @@
 using Tizen.NUI;
-using Tizen.NUI.Components;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.System;
 using System;

@@ -2,7 +2,6 @@ using LitJson;
 using System;
 using System.IO;
 using System.Collections.Generic;
-using Tizen.Multimedia;
 
 namespace Tizen.TV.Service.CNCapsule
 {
@@ -39,6 +38,17 @@ namespace Tizen.TV.Service.CNCapsule
         public bool isRegenerateFlag;
 
         public bool isNotStopTTSFlag;
+
+        /// <summary>
+        /// Status values of an answer: END when it is complete, START for its first chunk and
+        /// HALFWAY for a later one.
+        /// </summary>
+        public static class QA_STATUS
+        {
+            public const int END = 0;
+            public const int START = 1;
+            public const int HALFWAY = 7;
+        }
 
         public int Status { get; set; }
          public bool isAdditem { get; set; }

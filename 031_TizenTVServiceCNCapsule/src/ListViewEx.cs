@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Tizen.NUI;
-using Tizen.NUI.Components;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 

@@ -39,7 +39,7 @@ namespace Tizen.TV.Service.CNCapsule
                   exitTimer.Interval = 200;
                   exitTimer.Start();
               }
-            } catch (System.Exception e){
+            } catch (global::System.Exception e){
                 Logger.Log(e.ToString());
             }
     	}

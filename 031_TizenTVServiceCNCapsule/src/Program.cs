@@ -18,8 +18,7 @@ namespace Tizen.TV.Service.CNCapsule
         /// <summary>
         /// Native hint library. Its resources are released first in OnTerminate.
         /// </summary>
-        [DllImport("/opt/usr/apps/com.quavilor.tv.cnvoice-assistant/lib/libhints-recommender-api.so", EntryPoint = "releaseVoiceHint")]
-        internal static extern void releaseVoiceHint();
+        internal static void releaseVoiceHint() => Tizen.Native.HintsRecommenderApi.releaseVoiceHint();
 
         public Program() : base(Tizen.NUI.NUIApplication.WindowMode.Transparent)
         {
@@ -64,7 +63,7 @@ namespace Tizen.TV.Service.CNCapsule
                 MessageConnectionStub.Instance.Init();
                 EventMediator.ListenEvent(Events.EVENT_EXIT_PROGRAM, new _EventHandler(OnExitProgram));
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 Logger.Log("Catch Exception : " + e);
                 ExitApp();
@@ -164,7 +163,7 @@ namespace Tizen.TV.Service.CNCapsule
                 MessageConnectionStub.Instance.Finish();
                 base.OnTerminate();
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 Logger.Log("Catch Exception : " + e);
             }
@@ -195,7 +194,7 @@ namespace Tizen.TV.Service.CNCapsule
                     myProgram.Run(args);
                 }
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 Logger.Log("Catch Exception : " + e);
             }

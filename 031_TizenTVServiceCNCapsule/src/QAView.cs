@@ -631,7 +631,7 @@ namespace Tizen.TV.Service.CNCapsule
             return false;
         }
 
-        private void OnUpDateVoiceAppState(System.IntPtr node, System.IntPtr userData)
+        private void OnUpDateVoiceAppState(global::System.IntPtr node, global::System.IntPtr userData)
         {
             Logger.Log("change vconf start.");
             VconfKeyNode keyNode = Marshal.PtrToStructure<VconfKeyNode>(node);

@@ -5,6 +5,7 @@ using LitJson;
 using Tizen.NUI;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
+using View = Tizen.NUI.BaseComponents.View;
 
 namespace Tizen.TV.Service.CNCapsule
 {

@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 using Tizen.NUI;
 using Tizen.TV.System;
 using Tizen.TV.FLUX.Component;
-using Tizen.Applications.MessagePort;
 using Tizen.TV.Application;
 
 namespace Tizen.TV.Service.CNCapsule

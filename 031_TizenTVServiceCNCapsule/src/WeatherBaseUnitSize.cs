@@ -1,5 +1,6 @@
 using Tizen.TV.FLUX;
-using CommonDefine;
+using Tizen.TV.FLUX.Component;
+using static Tizen.TV.Service.CNCapsule.CommonDefine;
 namespace Tizen.TV.Service.CNCapsule
 {
     /// <summary>

@@ -1,15 +1,12 @@
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
-using Tizen.TV.FLUX.Millennium;
 using Tizen.NUI;
-using Tizen.NUI.Constants;
 using Tizen.NUI.BaseComponents;
 using View = Tizen.NUI.BaseComponents.View;
 using System;
 using System.Collections.Generic;
-using Object = Tizen.NUI.Object;
 using Layout = Tizen.TV.FLUX.Component.Layout;
-using CommonDefine;
+using static Tizen.TV.Service.CNCapsule.CommonDefine;
 using Newtonsoft.Json.Linq;
 
 namespace Tizen.TV.Service.CNCapsule

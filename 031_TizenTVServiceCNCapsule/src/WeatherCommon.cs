@@ -1,8 +1,6 @@
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
-using Tizen.TV.FLUX.Millennium;
 using Tizen.NUI;
-using Tizen.NUI.Constants;
 using Tizen.NUI.BaseComponents;
 using View = Tizen.NUI.BaseComponents.View;
 

@@ -4,7 +4,6 @@ using Tizen.TV.FLUX.Component;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Tizen.TV.System.Settings;
 using Tizen.NUI.BaseComponents;
 using Tizen.NUI;
 

@@ -136,7 +136,7 @@ namespace Tizen.TV.Service.CNCapsule
 
         private void CreateTemperature()
         {
-            weatherStatusArea = new Layout(Layout.LayoutTypes.ROW)
+            weatherStatusArea = new Layout(LayoutTypes.ROW)
             {
                 Name = "weatherStatusArea",
                 UnitSize = new UnitSize(70, 15)
@@ -148,7 +148,7 @@ namespace Tizen.TV.Service.CNCapsule
             weatherStatusArea.LayoutParam.Rearrange = RearrangeRules.REASSIGN_SIZE;
             wm.AddView(scrollArea, weatherStatusArea);
 
-            weatherStatusBg = new Layout(Layout.LayoutTypes.ROW)
+            weatherStatusBg = new Layout(LayoutTypes.ROW)
             {
                 UnitSize = new UnitSize(64, 14)
             };
@@ -197,7 +197,7 @@ namespace Tizen.TV.Service.CNCapsule
         /// </summary>
         private void CreateAirQuality()
         {
-            airQualityArea = new Layout(Layout.LayoutTypes.ROW)
+            airQualityArea = new Layout(LayoutTypes.ROW)
             {
                 Name = "airQualityArea",
                 UnitSize = new UnitSize(70, 9)
@@ -249,7 +249,7 @@ namespace Tizen.TV.Service.CNCapsule
 
         private void CreateUpHline()
         {
-            HLineBase = new Layout(Layout.LayoutTypes.ABSOLUTE)
+            HLineBase = new Layout(LayoutTypes.ABSOLUTE)
             {
                 Name = "HLineBase",
                 UnitSize = new UnitSize(70, 4)
@@ -269,14 +269,14 @@ namespace Tizen.TV.Service.CNCapsule
         /// </summary>
         private void CreateIndexPanel()
         {
-            indexArea = new Layout(Layout.LayoutTypes.ABSOLUTE)
+            indexArea = new Layout(LayoutTypes.ABSOLUTE)
             {
                 UnitSize = new UnitSize(70, 27)
             };
             indexArea.LayoutParam.ItemGap = 2;
             wm.AddView(scrollArea, indexArea);
 
-            indexUpArea = new Layout(Layout.LayoutTypes.ROW)
+            indexUpArea = new Layout(LayoutTypes.ROW)
             {
                 UnitSize = new UnitSize(70, 12)
             };
@@ -284,7 +284,7 @@ namespace Tizen.TV.Service.CNCapsule
             indexUpArea.LayoutParam.ItemGap = 2;
             wm.AddView(indexArea, indexUpArea);
 
-            indexDownArea = new Layout(Layout.LayoutTypes.ROW)
+            indexDownArea = new Layout(LayoutTypes.ROW)
             {
                 UnitSize = new UnitSize(70, 13)
             };
@@ -331,7 +331,7 @@ namespace Tizen.TV.Service.CNCapsule
 
         private void CreateForecastDay()
         {
-            forecastDayArea = new Layout(Layout.LayoutTypes.ABSOLUTE)
+            forecastDayArea = new Layout(LayoutTypes.ABSOLUTE)
             {
                 UnitSize = new UnitSize(70, 28)
             };

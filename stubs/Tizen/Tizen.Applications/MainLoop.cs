@@ -32,6 +32,7 @@ namespace Tizen.Applications
         private static readonly Queue<string> input = new Queue<string>();
         private static readonly List<TimerEntry> timers = new List<TimerEntry>();
         private static readonly List<Func<bool>> idlers = new List<Func<bool>>();
+        private static readonly Dictionary<string, Action<string>> commands = new Dictionary<string, Action<string>>();
         private static bool inputEnded;
         private static bool quit;
         private static long order;
@@ -47,6 +48,12 @@ namespace Tizen.Applications
         public static event Action<string> KeyReceived;
 
         public static bool IsLoopThread => Thread.CurrentThread == loopThread;
+
+        /// <summary>An input line "WORD rest" goes to the stand-in that added WORD (messages from other apps), not to the keys.</summary>
+        public static void AddCommand(string word, Action<string> run)
+        {
+            lock (sync) { commands[word] = run; }
+        }
 
         public static void Post(Action action)
         {
@@ -158,6 +165,10 @@ namespace Tizen.Applications
                 Wait((long)(seconds * 1000));
                 return;
             }
+            int space = line.IndexOf(' ');
+            Action<string> command = null;
+            lock (sync) { if (space > 0) commands.TryGetValue(line.Substring(0, space), out command); }
+            if (command != null) { command(line.Substring(space + 1)); return; }
             KeyReceived?.Invoke(line);
         }
 

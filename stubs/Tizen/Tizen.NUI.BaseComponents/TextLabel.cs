@@ -16,6 +16,7 @@ namespace Tizen.NUI.BaseComponents
         public float PointSize { get; set; }
         public Color TextColor { get; set; }
         public bool MultiLine { get; set; }
+        public string FontFamily { get; set; }
         public HorizontalAlignment HorizontalAlignment { get; set; }
         public VerticalAlignment VerticalAlignment { get; set; }
 

@@ -56,6 +56,8 @@ namespace Tizen.NUI
             previous?.RaiseFocusLost();
         }
 
+        public bool MoveFocus(View.FocusDirection direction) => MoveFocus((Direction)(int)direction);
+
         public bool MoveFocus(Direction direction)
         {
             var candidates = new List<View>();

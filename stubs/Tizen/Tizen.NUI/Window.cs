@@ -79,6 +79,20 @@ namespace Tizen.NUI
         {
         }
 
+        public WindowType Type { get; set; }
+
+        public NotificationLevel NotificationLevel { get; private set; }
+
+        public bool SetNotificationLevel(NotificationLevel level)
+        {
+            NotificationLevel = level;
+            return true;
+        }
+
+        public uint AddAuxiliaryHint(string hint, string value) => 0;
+
+        public bool IsVisible() => Visible;
+
         public void Show() => Visible = true;
 
         public void Hide() => Visible = false;
@@ -152,5 +166,22 @@ namespace Tizen.NUI
             }
             return text.ToString();
         }
+    }
+
+    public enum WindowType
+    {
+        Normal,
+        Notification,
+        Utility,
+        Dialog,
+    }
+
+    public enum NotificationLevel
+    {
+        None = -1,
+        Base = 10,
+        Medium = 20,
+        High = 30,
+        Top = 40,
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the TV UI framework's text button: focusable; its text shows in the printed tree.
 namespace Tizen.TV.FLUX.Component
 {
-    public class ButtonBasicText : ComponentBase
+    public class ButtonBasicText : Component
     {
         public ButtonBasicText(string style = "C_ButtonBasicText_01")
         {

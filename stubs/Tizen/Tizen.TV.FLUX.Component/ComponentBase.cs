@@ -5,28 +5,15 @@ using Tizen.NUI.BaseComponents;
 
 namespace Tizen.TV.FLUX.Component
 {
-    public class ComponentBase : View
+    public class ComponentBase : FluxView
     {
         public ComponentBase()
         {
             KeyEvent += OnKeyEvent;
         }
 
-        public UnitSize UnitSize { get; set; }
-        public UnitSize MinimumUnitSize { get; set; }
-        public UnitSize MaximumUnitSize { get; set; }
-        public int UnitSizeWidth { get; set; }
-        public int UnitSizeHeight { get; set; }
-        public FluxLayoutParam LayoutParam { get; set; } = new FluxLayoutParam();
         public bool Disabled { get; set; }
         public string Preset { get; protected set; }
-
-        public void UpdateLayout()
-        {
-        }
-
-        /// <summary>A named part of the component, where its preset has one.</summary>
-        public View GetElement(string name) => FindChildByName(name);
 
         protected virtual bool OnKeyEvent(object sender, View.KeyEventArgs e) => false;
 

@@ -1,13 +1,24 @@
 // Stand-in for the TV UI framework's image box: loads nothing; its URL shows in the printed tree.
 namespace Tizen.TV.FLUX.Component
 {
-    public class ImageBox : ComponentBase
+    public class ImageBox : Component
     {
         public ImageBox()
         {
         }
 
         public string ResourceUrl { get; set; } = "";
+        public ScaleTypes ScaleType { get; set; }
+        public string AlphaMaskUrl { get; set; }
+        public bool CropToMask { get; set; }
+
+        public enum ScaleTypes
+        {
+            FitXY,
+            CenterInside,
+            CenterCrop,
+            FitCenterCrop,
+        }
 
         internal override string TreeUrl => ResourceUrl;
     }

@@ -22,5 +22,6 @@ namespace Tizen.TV.FLUX.Component
     {
         public int ItemGap { get; set; }
         public RearrangeRules Rearrange { get; set; }
+        public bool ExpandWidthToUIArea { get; set; }
     }
 }

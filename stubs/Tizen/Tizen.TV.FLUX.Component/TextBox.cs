@@ -3,7 +3,7 @@ using Tizen.NUI;
 
 namespace Tizen.TV.FLUX.Component
 {
-    public class TextBox : ComponentBase
+    public class TextBox : Component
     {
         public TextBox(string preset = "C_TextBoxSingleLine_01")
         {
@@ -18,6 +18,11 @@ namespace Tizen.TV.FLUX.Component
         public int OverflowOption { get; set; }
         public string TextWeight { get; set; }
         public bool MultiLine { get; set; }
+        public Color TextColor { get; set; }
+        public bool EnableMarkup { get; set; }
+
+        /// <summary>The text's own size in pixels: nothing is measured, so 0 x 0.</summary>
+        public Size2D NaturalSize { get; } = new Size2D(0, 0);
 
         internal override string TreeText => Text;
     }

@@ -6,6 +6,8 @@ namespace Tizen.TV.FLUX
     {
         LTR,
         RTL,
+        Ltr = LTR,
+        Rtl = RTL,
     }
 
     public class SystemProperty

@@ -5,5 +5,24 @@ namespace Tizen.TV.Service.Sso
     public static class Sso
     {
         public static int GetLoginStatus() => DeviceStore.GetInt("sso/login_status");
+
+        /// <summary>The signed-in account ("sso/user_id", "sso/user_name", "sso/user_icon").</summary>
+        public static int GetLoginInfo(out LoginInfo info)
+        {
+            info = new LoginInfo
+            {
+                UserId = DeviceStore.GetString("sso/user_id"),
+                UserName = DeviceStore.GetString("sso/user_name"),
+                UserIcon = DeviceStore.GetString("sso/user_icon"),
+            };
+            return 0;
+        }
+
+        public struct LoginInfo
+        {
+            public string UserId;
+            public string UserName;
+            public string UserIcon;
+        }
     }
 }

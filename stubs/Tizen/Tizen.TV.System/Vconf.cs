@@ -2,6 +2,7 @@
 // the key's change callbacks on the main loop.
 using System;
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
 
 namespace Tizen.TV.System
 {
@@ -31,16 +32,45 @@ namespace Tizen.TV.System
             lock (nodes) { return nodes.TryGetValue(node, out string key) ? key : ""; }
         }
 
+        /// <summary>A key node in native memory holding the key's current value, as the device passes it.</summary>
         private static IntPtr NodeOf(string key)
         {
-            IntPtr node = (IntPtr)(key.GetHashCode() | 1);
+            string text = DeviceStore.GetString(key);
+            var value = new VconfKeyNode
+            {
+                keyname = Marshal.StringToCoTaskMemUTF8(key),
+                intValue = DeviceStore.GetBool(key) ? 1 : DeviceStore.GetInt(key),
+                strValue = Marshal.StringToCoTaskMemUTF8(text),
+                doubleValue = DeviceStore.GetDouble(key),
+            };
+            IntPtr node = Marshal.AllocCoTaskMem(Marshal.SizeOf<VconfKeyNode>());
+            Marshal.StructureToPtr(value, node, false);
             lock (nodes) { nodes[node] = key; }
             return node;
         }
 
+        private static void Free(IntPtr node)
+        {
+            var value = Marshal.PtrToStructure<VconfKeyNode>(node);
+            Marshal.FreeCoTaskMem(value.keyname);
+            Marshal.FreeCoTaskMem(value.strValue);
+            Marshal.FreeCoTaskMem(node);
+            lock (nodes) { nodes.Remove(node); }
+        }
+
+        public static string KeynodeGetName(ref VconfKeyNode node) => Marshal.PtrToStringUTF8(node.keyname);
+        public static string KeynodeGetStr(ref VconfKeyNode node) => Marshal.PtrToStringUTF8(node.strValue);
+        public static int KeynodeGetInt(ref VconfKeyNode node) => node.intValue;
+        public static int KeynodeGetBool(ref VconfKeyNode node) => node.intValue != 0 ? 1 : 0;
+        public static double KeynodeGetDbl(ref VconfKeyNode node) => node.doubleValue;
+
         public static bool NotifyKeyChanged(string key, VconfCallBack callback, IntPtr userData)
         {
-            Action<string> fire = k => callback(NodeOf(k), userData);
+            Action<string> fire = k =>
+            {
+                IntPtr node = NodeOf(k);
+                try { callback(node, userData); } finally { Free(node); }
+            };
             lock (callbacks) { callbacks.Add(new KeyValuePair<VconfCallBack, Action<string>>(callback, fire)); }
             DeviceStore.Watch(key, fire);
             return true;
@@ -57,5 +87,16 @@ namespace Tizen.TV.System
             }
             return true;
         }
+    }
+
+    /// <summary>The device's key node: name and value of a changed key.</summary>
+    [StructLayout(LayoutKind.Sequential)]
+    public struct VconfKeyNode
+    {
+        public IntPtr keyname;
+        public int type;
+        public int intValue;
+        public IntPtr strValue;
+        public double doubleValue;
     }
 }

@@ -26,7 +26,7 @@ namespace Tizen.TV.CNCapsule
                     {
                         jo = JArray.Parse(iconInfo);   
                     }
-                    catch (System.Exception e)
+                    catch (global::System.Exception e)
                     {
                         return "";
                     }

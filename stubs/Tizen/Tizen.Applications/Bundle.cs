@@ -1,0 +1,48 @@
+// Stand-in for the platform's Bundle: string items (or string lists) by key, for launch data and message ports.
+using System;
+using System.Collections.Generic;
+
+namespace Tizen.Applications
+{
+    public class Bundle : IDisposable
+    {
+        private readonly Dictionary<string, object> items = new Dictionary<string, object>();
+
+        public int Count => items.Count;
+
+        public IEnumerable<string> Keys => items.Keys;
+
+        public void AddItem(string key, string value) => items.Add(key, value);
+
+        public void AddItem(string key, IEnumerable<string> value) => items.Add(key, new List<string>(value));
+
+        public object GetItem(string key) => items.TryGetValue(key, out object value) ? value : null;
+
+        public T GetItem<T>(string key) => (T)GetItem(key);
+
+        public bool TryGetItem(string key, out string value)
+        {
+            bool found = items.TryGetValue(key, out object v) && v is string;
+            value = found ? (string)v : null;
+            return found;
+        }
+
+        public bool Contains(string key) => items.ContainsKey(key);
+
+        public bool RemoveItem(string key) => items.Remove(key);
+
+        public override string ToString()
+        {
+            var parts = new List<string>();
+            foreach (var pair in items)
+            {
+                parts.Add(pair.Key + "=" + (pair.Value is string s ? s : string.Join("|", (IEnumerable<string>)pair.Value)));
+            }
+            return string.Join(", ", parts);
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+}

@@ -1,0 +1,21 @@
+// Stand-in for the TV application context extension: the UI type the program declares is logged.
+namespace Tizen.TV.Application
+{
+    public enum UIType
+    {
+        VISUAL,
+        PARTIALVISUAL,
+        NOVISUAL,
+    }
+
+    public static class AppContextExtension
+    {
+        public static UIType CurrentUIType { get; private set; }
+
+        public static void SetUIType(UIType type)
+        {
+            CurrentUIType = type;
+            Log.Write("I", "APPCONTEXT", "ui type " + type);
+        }
+    }
+}

@@ -1,0 +1,27 @@
+// Stand-in for the TV UI framework's icon button: focusable; its icon shows in the printed tree.
+namespace Tizen.TV.FLUX.Component
+{
+    public class ButtonBasicIcon : Component
+    {
+        public ButtonBasicIcon(string style = "C_ButtonBasicIcon_01")
+        {
+            Preset = style;
+            Focusable = true;
+        }
+
+        public UnitSize IconSize { get; set; }
+        public string IconResourceURL { get; set; } = "";
+
+        /// <summary>The tooltip shown with the button: a child of it in the tree.</summary>
+        public void AttachTooltip(Tooltip tooltip, Tooltip.ArrowImagePosition position)
+        {
+            if (tooltip == null) return;
+            tooltip.ArrowPosition = position;
+            Add(tooltip);
+        }
+
+        internal override string TreeUrl => IconResourceURL;
+
+        internal override string TreeText => Disabled ? "(disabled)" : null;
+    }
+}

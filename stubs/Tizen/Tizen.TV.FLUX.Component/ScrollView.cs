@@ -1,0 +1,35 @@
+// Stand-in for the TV UI framework's scroll view: Up/Down move its content by GetScrollAmount.
+using Tizen.NUI;
+using Tizen.NUI.BaseComponents;
+
+namespace Tizen.TV.FLUX.Component
+{
+    public class ScrollView : Component
+    {
+        public ScrollView(string direction = "Vertical")
+        {
+            Direction = direction;
+            Focusable = true;
+        }
+
+        public string Direction { get; }
+
+        public override bool OnKey(Key key)
+        {
+            if (key.State != Key.StateType.Down || ChildCount == 0) return false;
+            if (key.KeyPressedName != "Up" && key.KeyPressedName != "Down") return false;
+            View content = GetChildAt(0);
+            Vector2 amount = GetScrollAmount(key.KeyPressedName, content);
+            if (amount == null) return false;
+            content.PositionX += amount.X;
+            content.PositionY += amount.Y;
+            return true;
+        }
+
+        public void RequestChildOnScreen(FluxView child, bool flagMotion)
+        {
+        }
+
+        protected virtual Vector2 GetScrollAmount(string direction, View content) => null;
+    }
+}

@@ -1,0 +1,11 @@
+// Stand-in for the TV UI framework's text overflow options (the values a text box's OverflowOption takes).
+namespace Tizen.TV.FLUX.Component
+{
+    public static class TextOverflowOption
+    {
+        public const int None = 0;
+        public const int Line = 1;
+        public const int Ellipsis = 2;
+        public const int AutoScroll = 4;
+    }
+}

@@ -1,0 +1,29 @@
+// Stand-in for the TV UI framework's tooltip: its text shows in the printed tree.
+namespace Tizen.TV.FLUX.Component
+{
+    public class Tooltip : Component
+    {
+        public Tooltip(string style = "C_Tooltip_01")
+        {
+            Preset = style;
+        }
+
+        public Tooltip(string style, string text) : this(style)
+        {
+            Text = text;
+        }
+
+        public enum ArrowImagePosition
+        {
+            PositionUp,
+            PositionDown,
+            PositionLeft,
+            PositionRight,
+        }
+
+        public string Text { get; set; } = "";
+        public ArrowImagePosition ArrowPosition { get; set; }
+
+        internal override string TreeText => Text;
+    }
+}
