@@ -73,6 +73,10 @@ namespace Tizen.TV.Service.CNCapsule
         /// </summary>
         public void ResetTime()
         {
+            if (exitTimer == null)
+            {
+                return;
+            }
             ViewManager.Instance.timeOut = false;
             exitTimer.Stop();
             exitTimer.Interval = EXIT_TIME;

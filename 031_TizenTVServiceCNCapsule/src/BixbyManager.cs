@@ -88,7 +88,7 @@ namespace Tizen.TV.Service.CNCapsule
                     Logger.Log("NoneSearch");
                     jsond.Add("description", "NoneSearch");
                 }
-                bixby.CompleteExecutionRequestHandler(e.ActionHandlerKey, jsond.ToString());
+                bixby.CompleteExecutionRequestHandler(e.ActionHandlerKey, jsond.ToJson());
                 Logger.Log("e.ActionHandlerKey: " + e.ActionHandlerKey.ToString());
             }
         }
@@ -128,7 +128,7 @@ namespace Tizen.TV.Service.CNCapsule
                 {
                     jsond.Add("result_code", "FAILED");
                 }
-                bixby.CompleteExecutionRequestHandler(e.ActionHandlerKey, jsond.ToString());
+                bixby.CompleteExecutionRequestHandler(e.ActionHandlerKey, jsond.ToJson());
                 Logger.Log("e.ActionHandlerKey: " + e.ActionHandlerKey.ToString());
             }
         }
@@ -158,7 +158,7 @@ namespace Tizen.TV.Service.CNCapsule
                     SearchUiData.Instance.CheckNavigation(navigationNumber, out string retjsonstring);
                     jsond.Add("NavigationMultiCpInfo", retjsonstring);
                     jsond.Add("result_code", "FAILED");
-                    bixby.CompleteExecutionRequestHandler(e.ActionHandlerKey, jsond.ToString());
+                    bixby.CompleteExecutionRequestHandler(e.ActionHandlerKey, jsond.ToJson());
                     Logger.Log("e.ActionHandlerKey: " + e.ActionHandlerKey.ToString());
                     return;
                 }
@@ -190,7 +190,7 @@ namespace Tizen.TV.Service.CNCapsule
                     }
                     jsond.Add("result_code", "FAILED"); ;
                 }
-                bixby.CompleteExecutionRequestHandler(e.ActionHandlerKey, jsond.ToString());
+                bixby.CompleteExecutionRequestHandler(e.ActionHandlerKey, jsond.ToJson());
                 Logger.Log("e.ActionHandlerKey: " + e.ActionHandlerKey.ToString());
             }
         }
@@ -228,7 +228,7 @@ namespace Tizen.TV.Service.CNCapsule
                 {
                     jsond.Add("result_code", "FAILED");
                 }
-                bixby.CompleteExecutionRequestHandler(e.ActionHandlerKey, jsond.ToString());
+                bixby.CompleteExecutionRequestHandler(e.ActionHandlerKey, jsond.ToJson());
                 Logger.Log("e.ActionHandlerKey: " + e.ActionHandlerKey.ToString());
             }
         }
@@ -242,7 +242,7 @@ namespace Tizen.TV.Service.CNCapsule
             {
                 JsonData jsond = new JsonData();
                 jsond.Add("result_code", "ShowToast");
-                bixby.CompleteExecutionRequestHandler(e.ActionHandlerKey, jsond.ToString());
+                bixby.CompleteExecutionRequestHandler(e.ActionHandlerKey, jsond.ToJson());
                 Logger.Log("e.ActionHandlerKey: " + e.ActionHandlerKey.ToString());
             }
         }

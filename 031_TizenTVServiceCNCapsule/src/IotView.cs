@@ -76,7 +76,7 @@ namespace Tizen.TV.Service.CNCapsule
                 var sendData = new JsonData();
                 sendData["tabData"] = tabData;
 
-                MessageConnectionStub.Instance.SendVoiceClickDataMessageToVC("CNIoT_Data", sendData.ToString());
+                MessageConnectionStub.Instance.SendVoiceClickDataMessageToVC("CNIoT_Data", sendData.ToJson());
                 ResetTime();
                 EventMediator.TriggerEvent(Events.IOT_SHOW_RESULT_INDEX, true);
             }

@@ -22,7 +22,7 @@ namespace Tizen.TV.Service.CNCapsule
             JsonData js = new JsonData();
             js["item"] = item;
             js["time"] = time;
-            eventStr += string.Format("selected_item={0};", js.ToString());
+            eventStr += string.Format("selected_item={0};", js.ToJson());
             // A missing indicator is written as the bare token null and a present one as a quoted
             // string, so the two stay distinguishable.
             if (voice_indicator == null)
@@ -63,7 +63,7 @@ namespace Tizen.TV.Service.CNCapsule
             js["cp"] = HttpUtility.UrlEncode(cp);
             js["row"] = row;
             js["colume"] = col;
-            eventStr += string.Format("selected_item={0};", js.ToString());
+            eventStr += string.Format("selected_item={0};", js.ToJson());
 
             if (voice_indicator == null)
             {
@@ -110,7 +110,7 @@ namespace Tizen.TV.Service.CNCapsule
                 // capsule_respond rather than as a nested object.
                 js["contents"] = contents.ToString();
             }
-            eventStr += string.Format("capsule_respond={0}", js.ToString());
+            eventStr += string.Format("capsule_respond={0}", js.ToJson());
             eventStr += ";appver=" + Logger.version;
             eventStr += ";voice_assistant=org.tizen.voice-app";
             eventStr += "}";
@@ -151,7 +151,7 @@ namespace Tizen.TV.Service.CNCapsule
                 }
                 string eventStr = "{";
                 eventStr += "session_id=\"" + session_id + "\";";
-                eventStr += "hints=" + hints.ToString();
+                eventStr += "hints=" + hints.ToJson();
                 eventStr += ";appver=" + Logger.version;
                 eventStr += ";voice_assistant=org.tizen.voice-app";
                 eventStr += "}";

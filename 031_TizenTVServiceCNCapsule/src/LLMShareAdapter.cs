@@ -163,7 +163,7 @@ namespace Tizen.TV.Service.CNCapsule
             if(imageurl != "")
                 js["imageurl"] = imageurl;
             js["content"] = ans;
-            string str = js.ToString();
+            string str = js.ToJson();
             Logger.Log("bodyStr: " + str);
             return str;
         }

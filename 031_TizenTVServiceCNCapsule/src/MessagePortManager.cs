@@ -311,14 +311,14 @@ namespace Tizen.TV.Service.CNCapsule
             // Cleared before the command is sent, so it already reads false when the request
             // leaves.
             ViewManager.Instance.ttsFinished = false;
-            SendMsgToVCClient(js.ToString());
+            SendMsgToVCClient(js.ToJson());
         }
         public void SendStopTTSCmd()
         {
             JsonData js = new JsonData();
             js["intent_request"] = "";
             js["play_tts"] = false;
-            SendMsgToVCClient(js.ToString());
+            SendMsgToVCClient(js.ToJson());
         }
         public void SendItemSelectedCmd(string actionId, string domain, string index)
         {
@@ -329,14 +329,14 @@ namespace Tizen.TV.Service.CNCapsule
             js["domain"] = domain;
             // index is sent as a string, not a number.
             js["index"] = index;
-            SendMsgToVCClient(js.ToString());
+            SendMsgToVCClient(js.ToJson());
         }
         public void SendSearchFailedCmd()
         {
             JsonData js = new JsonData();
             js["intent_request"] = "";
             js["search_failed"] = "failed";
-            SendMsgToVCClient(js.ToString());
+            SendMsgToVCClient(js.ToJson());
         }
     }
 }

@@ -126,6 +126,7 @@ namespace Tizen.NUI.BaseComponents
             var args = new KeyEventArgs { Key = key };
             foreach (EventHandlerWithReturnType<object, KeyEventArgs, bool> h in handler.GetInvocationList())
             {
+                if (disposed) break;
                 consumed |= h(this, args);
             }
             return consumed;

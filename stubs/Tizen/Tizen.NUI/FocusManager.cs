@@ -56,12 +56,24 @@ namespace Tizen.NUI
             previous?.RaiseFocusLost();
         }
 
+        private static bool Contains(View outer, View inner)
+        {
+            for (View v = inner?.GetParent(); v != null; v = v.GetParent())
+            {
+                if (v == outer) return true;
+            }
+            return false;
+        }
+
         public bool MoveFocus(View.FocusDirection direction) => MoveFocus((Direction)(int)direction);
 
         public bool MoveFocus(Direction direction)
         {
             var candidates = new List<View>();
             Window.Instance.CollectFocusable(candidates);
+            // A focusable view's focusable parts are inside it: moves go between views, not into the focused one.
+            View focused = GetCurrentFocusView();
+            if (focused != null) candidates.RemoveAll(v => v != focused && (Contains(focused, v) || Contains(v, focused)));
             if (candidates.Count == 0) return false;
             int index = candidates.IndexOf(GetCurrentFocusView());
             int step = direction == Direction.Left || direction == Direction.Up || direction == Direction.PageUp ? -1 : 1;

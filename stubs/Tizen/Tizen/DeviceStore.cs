@@ -15,9 +15,15 @@ namespace Tizen
         private static readonly Dictionary<string, string> values = new Dictionary<string, string>();
         private static readonly Dictionary<string, List<Action<string>>> watchers = new Dictionary<string, List<Action<string>>>();
 
-        /// <summary>Empties the store and seeds it from the file that STUB_SETTINGS names.</summary>
+        /// <summary>Empties the store and seeds it from the file that STUB_SETTINGS names; an input line
+        /// "set key=value" then changes a value during the run, as the device would.</summary>
         public static void Load()
         {
+            MainLoop.AddCommand("set", line =>
+            {
+                int eq = line.IndexOf('=');
+                if (eq > 0) Set(line.Substring(0, eq).Trim(), line.Substring(eq + 1).Trim());
+            });
             lock (sync)
             {
                 values.Clear();
