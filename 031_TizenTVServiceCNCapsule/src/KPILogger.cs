@@ -108,7 +108,7 @@ namespace Tizen.TV.Service.CNCapsule
             {
                 // contents is embedded as its JSON text, so it appears as a string value inside
                 // capsule_respond rather than as a nested object.
-                js["contents"] = contents.ToString();
+                js["contents"] = contents.ToJson();
             }
             eventStr += string.Format("capsule_respond={0}", js.ToJson());
             eventStr += ";appver=" + Logger.version;

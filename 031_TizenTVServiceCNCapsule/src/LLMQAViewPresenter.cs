@@ -40,14 +40,14 @@ namespace Tizen.TV.Service.CNCapsule
         public bool isNotStopTTSFlag;
 
         /// <summary>
-        /// Status values of an answer: END when it is complete, START for its first chunk and
-        /// HALFWAY for a later one.
+        /// Status values of an answer's chunks: START opens a new answer (SaveHistoryData archives
+        /// the previous one), HALFWAY continues it, END completes it.
         /// </summary>
         public static class QA_STATUS
         {
-            public const int END = 0;
-            public const int START = 1;
-            public const int HALFWAY = 7;
+            public const int START = 0;
+            public const int HALFWAY = 1;
+            public const int END = 2;
         }
 
         public int Status { get; set; }

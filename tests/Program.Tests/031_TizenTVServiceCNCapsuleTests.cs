@@ -10,6 +10,12 @@ namespace Program.Tests
         private const string MessageReply = "send vivResponse={\"type\":\"65535\",\"viv\":{\"uitype\":\"message\",\"message\":\"你好，我在\",\"domain\":\"chat\"}}\n";
         private const string TtsFinished = "send vivResponse={\"type\":\"0\",\"finishTTS\":1}\n";
 
+        private static string Llm(string response, int status) =>
+            "port BIXBY_VIEWER_API LLM_RESPONSE={\"asr\":\"北京有什么好玩的\",\"response\":\"" + response + "\",\"status\":" + status + "}\n";
+
+        /// <summary>A JSON string holding the given JSON text, as the capsule nests its parts.</summary>
+        private static string Quote(string json) => "\"" + json.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
+
         private static ProgramRun Run(string input, Dictionary<string, string> settings = null, params string[] args)
         {
             var all = new Dictionary<string, string> { ["db/multi-assistant/default_assistant_appid"] = "org.tizen.voice-app" };
@@ -95,6 +101,75 @@ namespace Program.Tests
             var run = Run(MessageReply + "wait 11\n" + TtsFinished + "set db/voice-app/voice_app_status=1\nwait 6\n");
             Assert.Contains("reset timer", run.Err);
             Assert.StartsWith("Window shown", run.Out);
+        }
+
+        [Fact]
+        public void LlmResponseShowsTheQaViewAndInitStateIsAnswered()
+        {
+            var run = Run(Llm("故宫", 0) + Llm("、长城。", 1) + "port BIXBY_VIEWER_API INIT_LLM_VIEW_STATE=1\n");
+            Assert.Contains("QuestionItemView shown", run.Out);
+            Assert.Contains("TextBox text=\"北京有什么好玩的\" shown", run.Out);
+            Assert.Contains("TextBox text=\"故宫、长城。...\" shown", run.Out);
+            Assert.Contains("[initLLMViewState] 1", run.Err);
+            Assert.Equal(3, run.Err.Split("port=VOICE_CLIENT_HMP_API {ViewState=half}").Length);
+        }
+
+        [Fact]
+        public void QaStopButtonStopsTheSpeech()
+        {
+            var settings = new Dictionary<string, string> { ["db/mybixby/bixby_setting_config"] = "{\"VoiceResponse\":\"True\"}" };
+            var run = Run(Llm("故宫", 0) + "Return\n", settings);
+            Assert.Contains("selected_item={\"item\":\"stopTTSButton\",\"time\":1}", run.Err);
+            Assert.Contains("{viewerRequest={\"intent_request\":\"\",\"play_tts\":false}}", run.Err);
+            Assert.Contains("ButtonBasicIcon name=\"stopTTSButton\" text=\"(disabled)\"", run.Out);
+        }
+
+        [Fact]
+        public void QaShareWhileGeneratingShowsAToast()
+        {
+            var run = Run(Llm("故宫", 0) + "Right\nReturn\n");
+            Assert.Contains("selected_item={\"item\":\"shareButton\",\"time\":1}", run.Err);
+            Assert.Contains("text=\"TV_SID_AOT_BIXBY_CEAUG_GENERATING_AN_ANSWER_SHARING_IS_NOT_CURRENTLY_AVAILABLE\" shown", run.Out);
+        }
+
+        [Fact]
+        public void VoiceTouchMatchesTheHomeItemsByPinyin()
+        {
+            string items = "port CNVOICE_ASSISTANT_API CNMedia_Data={\"tabData\":[{\"id\":1,\"title\":\"爱奇艺\"},{\"id\":2,\"title\":\"腾讯视频\"}]}\n";
+            var run = Run(items + "bixby homeVoiceTouch.CNVoiceCheck asr=腾讯视频 sid=s1\nbixby homeVoiceTouch.CNVoiceCheck asr=优酷 sid=s2\nbixby state\n");
+            Assert.Contains("port=VOICE_CLIENT_HMP_API {CNMedia_Data={\"tabData\"", run.Err);
+            Assert.Contains("complete 1 {\"sid\":\"s1\",\"result_code\":\"SUCCESS\",\"titleInfo\":\"{\\\"id\\\":2,", run.Err);
+            Assert.Contains("\"dataType\":\"Home\"}", run.Err);
+            Assert.Contains("complete 2 {\"sid\":\"s2\",\"result_code\":\"FAILED\"}", run.Err);
+            Assert.Contains("I/BIXBY: state Running", run.Err);
+        }
+
+        [Fact]
+        public void NoResultIsClassifiedByThePredictor()
+        {
+            var settings = new Dictionary<string, string>
+            {
+                ["hints/prediction/我想听音乐"] = "{\"Domain\":\"Music\",\"Goal\":\"Play\",\"Hint1\":\"播放\",\"Hint2\":\"下一首\",\"Hint3\":\"暂停\"}",
+            };
+            var run = Run("bixby nluNoResult.CNVoiceCheck asr=我想听音乐 session_id=s3\nbixby nluNoResult.CNVoiceCheck asr=打开设置 session_id=s4\n", settings);
+            Assert.Contains("complete 1 {\"result_code\":\"SUCCESS\",\"description\":\"RedirectToSearch\"}", run.Err);
+            Assert.Contains("I/KPI: 24_localservice VC_VOICE_HINTS EV006_VC {session_id=\"s3\"", run.Err);
+            Assert.Contains("complete 2 {\"result_code\":\"SUCCESS\",\"description\":\"NoneSearch\"}", run.Err);
+        }
+
+        [Fact]
+        public void HintsAreLoggedAndTheEndPausesAndReleases()
+        {
+            string iflytek = "{\"domain\":\"VoiceChat\",\"text\":\"你好\",\"params\":{\"text\":\"你好\"}}";
+            string recommend = "{\"list\":[\"打开设置\",\"看电影\",\"今天天气\"]}";
+            string parameters = "{\"iflytek\":" + Quote(iflytek) + ",\"recommend\":" + Quote(recommend) + "}";
+            var run = Run("send vivResponse={\"type\":\"65535\",\"viv\":{\"uitype\":\"message\",\"message\":\"你好\",\"session_id\":\"k1\",\"params\":" + Quote(parameters) + "}}\n");
+            Assert.Contains("I/KPI: 24_localservice VC_VOICE_HINTS", run.Err);
+            Assert.Contains("session_id=\"k1\"", run.Err);
+            Assert.Contains("TextBox text=\"看电影\" shown", run.Out);
+            int pause = run.Err.LastIndexOf("{ViewState=hide}");
+            Assert.True(pause > 0 && run.Err.IndexOf("I/HINTS: release", pause) > pause);
+            Assert.Contains("Finish...", run.Err);
         }
     }
 }
