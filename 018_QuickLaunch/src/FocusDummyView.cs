@@ -2,7 +2,6 @@ using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Constants;
 using System.Runtime.CompilerServices;
 namespace QuickLaunch
 {
@@ -17,7 +16,7 @@ namespace QuickLaunch
         /// <summary>
         /// Returning true consumes every key, so none travels on to other handlers.
         /// </summary>
-        private bool OnKeyEvent(object source, View.KeyEventArgs e)
+        private bool OnKeyEvent(object source, Tizen.NUI.BaseComponents.View.KeyEventArgs e)
         {
             Log.E($"{e.Key.KeyPressedName}");
             return true;

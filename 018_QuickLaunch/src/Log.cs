@@ -18,7 +18,7 @@ namespace QuickLaunch
         /// Caller attributes sit on the delegate, so each call site fills in its own file, member
         /// and line.
         /// </summary>
-        public delegate void ContentLog(object errText, string color = "", string tag = LOG_TAG, [CallerFilePath] string file = "", [CallerMemberName] string func = "", [CallerLineNumber] int line = 0);
+        public delegate void ContentLog(object errText = null, string color = "", string tag = LOG_TAG, [CallerFilePath] string file = "", [CallerMemberName] string func = "", [CallerLineNumber] int line = 0);
 
         /// <summary>
         /// The color argument is ignored, and errText is cast to string, so it must be a string or

@@ -1,10 +1,11 @@
 using System.Runtime.CompilerServices;
-using Log = Tizen.Log;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.System;
 
 namespace QuickLaunch.Accessibility
 {
+    using Log = Tizen.Log;
+
     /// <summary>
     /// Caches the high-contrast setting, keeps it in step with the config key, and raises
     /// OnHighContrastChanged when the key changes.

@@ -2,11 +2,10 @@ using System;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
-using Tizen.TV.Log;
 using Tizen.TV.Service.CoBA.Common;
 using QuickLaunch.LifeCycle;
 
-using QuickLaunch.Main.MainFactory;
+using static QuickLaunch.Main.MainFactory;
 using QuickLaunch.System;
 using Tizen.TV.Broadcast.TVService;
 using System.Dynamic;

@@ -6,7 +6,6 @@ using Tizen.TV.System;
 using Tizen.Uix.VoiceControl;
 using Tizen.Applications;
 using QuickLaunch.Config;
-using QuickLaunch.Control;
 
 namespace QuickLaunch.Common
 {

@@ -2,7 +2,7 @@ using QuickLaunch.Apps.Model;
 using QuickLaunch.Common;
 using QuickLaunch.Common.System.Key;
 using QuickLaunch.Config;
-using QuickLaunch.Main.MainFactory;
+using static QuickLaunch.Main.MainFactory;
 using System;
 using System.Collections.Generic;
 using System.Linq;

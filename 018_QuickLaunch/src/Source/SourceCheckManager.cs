@@ -6,7 +6,7 @@ using Tizen.TV.Broadcast.TVService;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.SourceList;
 using QuickLaunch.Kpi;
-using QuickLaunch.Data.KPI.KPIDataConstants;
+using static QuickLaunch.Data.KPI.KPIDataConstants;
 
 using Vconf = Tizen.TV.System.Vconf;
 
@@ -368,11 +368,11 @@ namespace QuickLaunch.Source
             Log.E("Reading Default Service App data");
             DefaultNotServiceAppList.Clear();
 
-            if (new System.IO.FileInfo(aiHintAppListFilePath).Exists)
+            if (new global::System.IO.FileInfo(aiHintAppListFilePath).Exists)
             {
                 try
                 {
-                    using (System.IO.StreamReader streamReader = new System.IO.StreamReader(aiHintAppListFilePath))
+                    using (global::System.IO.StreamReader streamReader = new global::System.IO.StreamReader(aiHintAppListFilePath))
                     {
                         string line;
 

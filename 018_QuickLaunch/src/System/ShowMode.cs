@@ -10,5 +10,6 @@ namespace QuickLaunch.System
         Apps_AIHint,
         Apps_Gadget,
         Apps_Gadget_AIHint,
+        AppsList = Apps,
     }
 }

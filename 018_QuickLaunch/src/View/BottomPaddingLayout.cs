@@ -3,7 +3,6 @@ using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.CoBA.Common;
 using QuickLaunch.Apps.View;
-using QuickLaunch.Setting.View;
 using QuickLaunch.System;
 
 namespace QuickLaunch.View

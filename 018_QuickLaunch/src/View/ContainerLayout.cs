@@ -1,4 +1,3 @@
-using QuickLaunch.User.View;
 
 namespace QuickLaunch.View
 {

@@ -2,7 +2,6 @@ using Tizen.NUI;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.CoBA.Common;
 using QuickLaunch.System;
-using Tizen.NUI.Gadget;
 using QuickLaunch.Apps.Model;
 using QuickLaunch.Apps.View;
 using QuickLaunch.System.AppLaunch;

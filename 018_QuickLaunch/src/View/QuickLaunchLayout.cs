@@ -16,7 +16,6 @@ namespace QuickLaunch.View
     using global::QuickLaunch.Config;
     using global::QuickLaunch.Common.System;
     using global::QuickLaunch.Gadget;
-    using global::QuickLaunch.Common.Global;
     using global::QuickLaunch.TTS;
 
     class QuickLaunchLayout : Layout
@@ -618,7 +617,7 @@ namespace QuickLaunch.View
         /// move, so they never reach the list. Left is consumed only when focus is off the apps
         /// row; otherwise it falls through so the list can move.
         /// </summary>
-        private bool OnKeyEvent(object source, View.KeyEventArgs e)
+        private bool OnKeyEvent(object source, Tizen.NUI.BaseComponents.View.KeyEventArgs e)
         {
             if (e.Key.State == Key.StateType.Down)
             {

@@ -37,6 +37,12 @@ namespace Tizen.Applications
             SendLaunchRequest(launchRequest, null);
         }
 
+        public static global::System.Threading.Tasks.Task<AppControlResult> SendLaunchRequestAsync(AppControl launchRequest, AppControlReplyCallback replyAfterLaunching)
+        {
+            SendLaunchRequest(launchRequest, replyAfterLaunching);
+            return global::System.Threading.Tasks.Task.FromResult(AppControlResult.None);
+        }
+
         public static void SendLaunchRequest(AppControl launchRequest, AppControlReplyCallback replyAfterLaunching)
         {
             if (launchRequest == null) throw new ArgumentNullException(nameof(launchRequest));
@@ -118,6 +124,13 @@ namespace Tizen.Applications
                 return string.Join(", ", items.Select(p => p.Key + "=" + (p.Value is string s ? s : string.Join("|", (IEnumerable<string>)p.Value))));
             }
         }
+    }
+
+    public enum AppControlResult
+    {
+        None = 0,
+        AppNotFound = -2,
+        LaunchRejected = -3,
     }
 
     public enum AppControlLaunchMode

@@ -15,6 +15,9 @@ namespace Tizen.Applications
 
         public ApplicationInfo ApplicationInfo => new ApplicationInfo(AppId);
 
+        /// <summary>This program's version: its assembly's.</summary>
+        public string Version => GetType().Assembly.GetName().Version?.ToString() ?? "";
+
         /// <summary>This program's application id: the one set by the program, else its assembly name.</summary>
         internal static string AppId => current?.GetType().Assembly.GetName().Name ?? "";
 

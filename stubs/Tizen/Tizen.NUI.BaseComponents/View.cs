@@ -25,8 +25,14 @@ namespace Tizen.NUI.BaseComponents
             public Touch Touch { get; set; }
         }
 
+        public class HoverEventArgs : EventArgs
+        {
+            public Hover Hover { get; set; }
+        }
+
         public event EventHandlerWithReturnType<object, KeyEventArgs, bool> KeyEvent;
         public event EventHandlerWithReturnType<object, TouchEventArgs, bool> TouchEvent;
+        public event EventHandlerWithReturnType<object, HoverEventArgs, bool> HoverEvent;
         public event EventHandler FocusGained;
         public event EventHandler FocusLost;
 
@@ -37,6 +43,9 @@ namespace Tizen.NUI.BaseComponents
         public float Opacity { get; set; } = 1;
         public Size2D Size2D { get; set; } = new Size2D(0, 0);
         public Position2D Position2D { get; set; } = new Position2D(0, 0);
+        public ParentOrigin ParentOrigin { get; set; }
+        public PivotPoint PivotPoint { get; set; }
+        public bool PositionUsesPivotPoint { get; set; }
 
         public bool Visibility => visible;
 

@@ -27,6 +27,7 @@ namespace Tizen.NUI
         public string LogicalKey { get; set; }
         public StateType State { get; set; }
         public int KeyCode { get; set; }
+        public uint Time { get; set; }
         public string DeviceName { get; set; } = "";
     }
 }

@@ -19,6 +19,12 @@ namespace Tizen.NUI
         {
         }
 
+        public enum WindowMode
+        {
+            Opaque = 0,
+            Transparent = 1,
+        }
+
         public event EventHandler Resumed;
         public event EventHandler Paused;
 

@@ -8,6 +8,23 @@ using Tizen.NUI.BaseComponents;
 
 namespace Tizen.NUI
 {
+    public enum WindowType
+    {
+        Normal,
+        Notification,
+        Utility,
+        Dialog,
+    }
+
+    public enum NotificationLevel
+    {
+        None = -1,
+        Base = 10,
+        Medium = 20,
+        High = 30,
+        Top = 40,
+    }
+
     public class Window : BaseHandle
     {
         private static readonly Window instance = new Window();
@@ -46,6 +63,19 @@ namespace Tizen.NUI
         public bool Visible { get; private set; } = true;
         public Size2D WindowSize { get; set; } = new Size2D(1920, 1080);
         public string Title { get; set; }
+        public WindowType Type { get; set; }
+        public NotificationLevel NotificationLevel { get; private set; }
+
+        /// <summary>Window-manager hints: kept, nothing acts on them here.</summary>
+        public void AddAuxiliaryHint(string hint, string value)
+        {
+        }
+
+        public void SetNotificationLevel(NotificationLevel level) => NotificationLevel = level;
+
+        public void Activate()
+        {
+        }
 
         public Layer GetDefaultLayer() => layers[0];
 

@@ -5,7 +5,7 @@ using Tizen.NUI.BaseComponents;
 
 namespace Tizen.TV.FLUX.Component
 {
-    public class ComponentBase : View
+    public class ComponentBase : FluxView
     {
         public ComponentBase()
         {
@@ -20,6 +20,7 @@ namespace Tizen.TV.FLUX.Component
         public FluxLayoutParam LayoutParam { get; set; } = new FluxLayoutParam();
         public bool Disabled { get; set; }
         public string Preset { get; protected set; }
+        public ThemeColorCollection ThemeColor { get; } = new ThemeColorCollection();
 
         public void UpdateLayout()
         {

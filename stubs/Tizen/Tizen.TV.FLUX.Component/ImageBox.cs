@@ -7,6 +7,11 @@ namespace Tizen.TV.FLUX.Component
         {
         }
 
+        public ImageBox(string preset)
+        {
+            Preset = preset;
+        }
+
         public string ResourceUrl { get; set; } = "";
 
         internal override string TreeUrl => ResourceUrl;

@@ -16,6 +16,8 @@ namespace Tizen.TV.FLUX.Component
         public Aligns Align { get; set; }
         public int Weight { get; set; }
         public Padding Padding { get; } = new Padding();
+        public int Priority { get; set; }
+        public bool ExpandWidthToUIArea { get; set; }
     }
 
     public class FluxLayoutParam : LayoutItemParam

@@ -7,6 +7,15 @@ namespace Tizen.TV.FLUX.Component
         FixedLayout,
         RelativeLayout,
         GridLayout,
+        Free,
+        Custom,
+        Normal,
+        Flux,
+        VBox,
+        AbsoluteLayout,
+        Grid,
+        LinearHorizontal,
+        LINEAR_HORIZONTAL,
     }
 
     public enum ResizePolicyTypes
@@ -15,6 +24,11 @@ namespace Tizen.TV.FLUX.Component
         FillToParent,
         FitToChildren,
         Layout,
+        Fill,
+        FILL_TO_PARENT,
+        UseNaturalSize,
+        Original,
+        AspectWidth,
     }
 
     public enum Aligns
@@ -29,6 +43,10 @@ namespace Tizen.TV.FLUX.Component
         BottomCenter,
         BottomRight,
         Fill,
+        Bottom,
+        Center,
+        CENTER,
+        BEGIN,
     }
 
     public enum RearrangeRules

@@ -18,6 +18,21 @@ namespace Tizen.TV.FLUX.Component
         public int OverflowOption { get; set; }
         public string TextWeight { get; set; }
         public bool MultiLine { get; set; }
+        public int OutStrokeWidth { get; set; }
+
+        public static class OverflowOptionTypes
+        {
+            public const int ELLIPSIS = OverflowOptionType.Ellipsis;
+        }
+
+        /// <summary>Text focus (the cursor and marquee): nothing to draw here.</summary>
+        public void SetFocus()
+        {
+        }
+
+        public void KillFocus()
+        {
+        }
 
         internal override string TreeText => Text;
     }

@@ -15,11 +15,19 @@ namespace Tizen.TV.FLUX
         {
         }
 
-        public FluxApplication(WindowMode mode)
+        public FluxApplication(Tizen.TV.FLUX.WindowMode mode)
         {
             Mode = mode;
         }
 
-        public WindowMode Mode { get; }
+        public FluxApplication(NUIApplication.WindowMode mode)
+        {
+            Mode = mode == NUIApplication.WindowMode.Transparent ? Tizen.TV.FLUX.WindowMode.Transparent : Tizen.TV.FLUX.WindowMode.Opaque;
+        }
+
+        public Tizen.TV.FLUX.WindowMode Mode { get; }
+
+        /// <summary>Whether every view scales with the screen's unit grid: kept, nothing is drawn.</summary>
+        public bool IsAllScalable { get; set; }
     }
 }

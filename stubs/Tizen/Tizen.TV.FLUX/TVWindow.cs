@@ -1,5 +1,6 @@
 // Stand-in for the TV window helper: key grabs are recorded in the log; every key already reaches
 // this program's window in the stand-in host.
+using System.Collections.Generic;
 using Tizen.NUI;
 
 namespace Tizen.TV.FLUX
@@ -11,6 +12,8 @@ namespace Tizen.TV.FLUX
         SharedTopPosition,
         Exclusive,
         OverrideExclusive,
+        TV_KEY_EXCLUSIVE_GRAB,
+        TV_KEY_SHARED_GRAB,
     }
 
     public static class TVWindow
@@ -25,6 +28,16 @@ namespace Tizen.TV.FLUX
         {
             Log.Write("I", "TVWINDOW", "ungrab " + keyName);
             return true;
+        }
+
+        public static void GrabKeyList(Window window, List<KeyValuePair<string, TVKeyGrabModes>> keys)
+        {
+            foreach (var key in keys) GrabKey(window, key.Key, key.Value);
+        }
+
+        public static void UnGrabKeyList(Window window, List<KeyValuePair<string, TVKeyGrabModes>> keys)
+        {
+            foreach (var key in keys) UngrabKey(window, key.Key);
         }
     }
 }

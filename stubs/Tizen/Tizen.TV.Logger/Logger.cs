@@ -9,6 +9,11 @@ namespace Tizen.TV.Logger
             return 0;
         }
 
+        public static int AddEventLogAsync(string serviceName, string eventName, string category, string description)
+        {
+            return AddEventLogSync(serviceName, eventName, category, description);
+        }
+
         public static int AddEventLog(string serviceName, string eventName, string category, string description)
         {
             return AddEventLogSync(serviceName, eventName, category, description);

@@ -5,5 +5,8 @@ namespace Tizen.TV.Service.Sso
     public static class Sso
     {
         public static int GetLoginStatus() => DeviceStore.GetInt("sso/login_status");
+
+        /// <summary>The package id of the account (sign-in) UI.</summary>
+        public static string GetAccountUIApplicationPackageID() => "com.quavilor.tv.account";
     }
 }

@@ -2,9 +2,17 @@
 // the key's change callbacks on the main loop.
 using System;
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
 
 namespace Tizen.TV.System
 {
+    [StructLayout(LayoutKind.Sequential)]
+    public struct VconfKeyNode
+    {
+        public IntPtr KeyName;
+        public int Type;
+    }
+
     public static class Vconf
     {
         public delegate void VconfCallBack(IntPtr node, IntPtr userData);
@@ -12,18 +20,19 @@ namespace Tizen.TV.System
         private static readonly List<KeyValuePair<VconfCallBack, Action<string>>> callbacks = new List<KeyValuePair<VconfCallBack, Action<string>>>();
         private static readonly Dictionary<IntPtr, string> nodes = new Dictionary<IntPtr, string>();
 
-        public static bool GetBool(string key, out bool value) { value = DeviceStore.GetBool(key); return true; }
-        public static bool GetInt(string key, out int value) { value = DeviceStore.GetInt(key); return true; }
-        public static bool GetString(string key, out string value) { value = DeviceStore.GetString(key); return true; }
-        public static bool GetDouble(string key, out double value) { value = DeviceStore.GetDouble(key); return true; }
+        /// <summary>The getters and setters return 0 on success, as the platform does.</summary>
+        public static int GetBool(string key, out bool value) { value = DeviceStore.GetBool(key); return 0; }
+        public static int GetInt(string key, out int value) { value = DeviceStore.GetInt(key); return 0; }
+        public static int GetString(string key, out string value) { value = DeviceStore.GetString(key); return 0; }
+        public static int GetDouble(string key, out double value) { value = DeviceStore.GetDouble(key); return 0; }
         public static bool GetBool(string key) => DeviceStore.GetBool(key);
         public static int GetInt(string key) => DeviceStore.GetInt(key);
         public static string GetString(string key) => DeviceStore.GetString(key);
 
-        public static bool SetBool(string key, bool value) { DeviceStore.Set(key, value); return true; }
-        public static bool SetInt(string key, int value) { DeviceStore.Set(key, value); return true; }
-        public static bool SetString(string key, string value) { DeviceStore.Set(key, value); return true; }
-        public static bool SetDouble(string key, double value) { DeviceStore.Set(key, value); return true; }
+        public static int SetBool(string key, bool value) { DeviceStore.Set(key, value); return 0; }
+        public static int SetInt(string key, int value) { DeviceStore.Set(key, value); return 0; }
+        public static int SetString(string key, string value) { DeviceStore.Set(key, value); return 0; }
+        public static int SetDouble(string key, double value) { DeviceStore.Set(key, value); return 0; }
 
         /// <summary>The key of the node that a change callback gets.</summary>
         public static string GetKeyName(IntPtr node)
@@ -31,31 +40,48 @@ namespace Tizen.TV.System
             lock (nodes) { return nodes.TryGetValue(node, out string key) ? key : ""; }
         }
 
+        /// <summary>A node in unmanaged memory (a VconfKeyNode naming the key), one per key for the run.</summary>
         private static IntPtr NodeOf(string key)
         {
-            IntPtr node = (IntPtr)(key.GetHashCode() | 1);
-            lock (nodes) { nodes[node] = key; }
-            return node;
+            lock (nodes)
+            {
+                foreach (var pair in nodes)
+                {
+                    if (pair.Value == key) return pair.Key;
+                }
+                IntPtr node = Marshal.AllocHGlobal(Marshal.SizeOf<VconfKeyNode>());
+                Marshal.StructureToPtr(new VconfKeyNode { KeyName = Marshal.StringToHGlobalAnsi(key) }, node, false);
+                nodes[node] = key;
+                return node;
+            }
         }
 
-        public static bool NotifyKeyChanged(string key, VconfCallBack callback, IntPtr userData)
+        /// <summary>0 on success, as the platform returns.</summary>
+        public static int NotifyKeyChanged(string key, VconfCallBack callback, IntPtr userData)
         {
             Action<string> fire = k => callback(NodeOf(k), userData);
             lock (callbacks) { callbacks.Add(new KeyValuePair<VconfCallBack, Action<string>>(callback, fire)); }
             DeviceStore.Watch(key, fire);
-            return true;
+            return 0;
         }
 
-        public static bool IgnoreKeyChanged(string key, VconfCallBack callback)
+        /// <summary>0 on success, -1 when the callback was not registered.</summary>
+        public static int IgnoreKeyChanged(string key, VconfCallBack callback)
         {
             lock (callbacks)
             {
                 int index = callbacks.FindIndex(p => p.Key.Equals(callback));
-                if (index < 0) return false;
+                if (index < 0) return -1;
                 DeviceStore.Unwatch(key, callbacks[index].Value);
                 callbacks.RemoveAt(index);
             }
-            return true;
+            return 0;
+        }
+
+        /// <summary>The current string value of the key a change callback's node names.</summary>
+        public static string KeynodeGetStr(ref VconfKeyNode node)
+        {
+            return DeviceStore.GetString(Marshal.PtrToStringAnsi(node.KeyName) ?? "");
         }
     }
 }

@@ -3,6 +3,9 @@ namespace Tizen.TV.UIFW.UIConfig
 {
     public static class ResourceUtility
     {
+        /// <summary>A 4K (high-dimension) screen when the device store says "systeminfo/high_dimension=true".</summary>
+        public static bool IsHighDimension => DeviceStore.GetBool("systeminfo/high_dimension");
+
         public static string GetResourcePath(string packageId, string fileName)
         {
             return "/usr/apps/" + packageId + "/shared/res/" + fileName;

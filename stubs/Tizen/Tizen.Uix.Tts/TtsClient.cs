@@ -45,6 +45,9 @@ namespace Tizen.Uix.Tts
         public Mode CurrentMode { get; set; }
         public uint MaxTextSize => 2000;
 
+        /// <summary>The screen reader is on when the device store says "db/setting/accessibility/tts=true".</summary>
+        public bool IsScreenReaderOn => DeviceStore.GetBool("db/setting/accessibility/tts");
+
         private void Move(State next)
         {
             State previous = CurrentState;

@@ -15,6 +15,9 @@ namespace Tizen
         public static void Info(string tag, string message, [CallerFilePath] string file = "", [CallerMemberName] string func = "", [CallerLineNumber] int line = 0) => Write("I", tag, message);
         public static void Warn(string tag, string message, [CallerFilePath] string file = "", [CallerMemberName] string func = "", [CallerLineNumber] int line = 0) => Write("W", tag, message);
         public static void Error(string tag, string message, [CallerFilePath] string file = "", [CallerMemberName] string func = "", [CallerLineNumber] int line = 0) => Write("E", tag, message);
+        /// <summary>The TV platform's short forms: the tag is the calling file's name.</summary>
+        public static void E(string message, [CallerFilePath] string file = "", [CallerMemberName] string func = "", [CallerLineNumber] int line = 0) => Write("E", global::System.IO.Path.GetFileNameWithoutExtension(file.Replace('\\', '/')), message);
+        public static void I(string message, [CallerFilePath] string file = "", [CallerMemberName] string func = "", [CallerLineNumber] int line = 0) => Write("I", global::System.IO.Path.GetFileNameWithoutExtension(file.Replace('\\', '/')), message);
         public static void Fatal(string tag, string message, [CallerFilePath] string file = "", [CallerMemberName] string func = "", [CallerLineNumber] int line = 0) => Write("F", tag, message);
     }
 }

@@ -1,20 +1,16 @@
 using System;
 using System.Collections.Generic;
 using Tizen.NUI;
-using Tizen.NUI.Components;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.CoBA.Common;
 
 using QuickLaunch.AIHint.View.Model;
 using QuickLaunch.System;
+using QuickLaunch.Common.System;
 using QuickLaunch.Apps.Model;
-using QuickLaunch.Data.Config;
 using QuickLaunch.Data.AIHint;
 using QuickLaunch.Data.KPI;
-using QuickLaunch.Data.Resource;
-using QuickLaunch.StarPlayerUtil;
-using QuickLaunch.Appmatic;
 using QuickLaunch.Kpi;
 using QuickLaunch.TTS;
 using QuickLaunch.Config;

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using Tizen.Applications;
 using Tizen.TV.FLUX;
-using Tizen.TV.Log;
 using Tizen.TV.Service.CoBA.Common;
 
-using NUIApplication = Tizen.NUI.CoreApplication;
 
 using QuickLaunch.Action.ToastPopup.Popup;
 using QuickLaunch.Action.ToastPopup.Toast;

@@ -10,6 +10,11 @@ namespace QuickLaunch.Apps.Model
         ControlUI,
         ConnectedDevice,
         QuickSettings,
-        SmartThings
+        SmartThings,
+        NotDefined = None,
+        App1 = ControlUI,
+        App2 = ConnectedDevice,
+        App3 = QuickSettings,
+        App4 = SmartThings
     }
 }

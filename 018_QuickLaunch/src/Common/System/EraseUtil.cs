@@ -2,10 +2,15 @@ using Tizen.TV.System;
 using QuickLaunch.System;
 namespace QuickLaunch.Common.System
 {
-    /// <summary>
-    /// Declares no members, so it has no state or behavior.
-    /// </summary>
     class EraseUtil
     {
+        /// <summary>
+        /// Disposes the object the reference holds, if any, and sets the reference to null.
+        /// </summary>
+        public static void DisposeAndErase<T>(ref T target) where T : class, global::System.IDisposable
+        {
+            target?.Dispose();
+            target = null;
+        }
     }
 }

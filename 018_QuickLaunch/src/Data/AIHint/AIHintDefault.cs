@@ -99,7 +99,7 @@ namespace QuickLaunch.Data.AIHint
                 Log.E($"emanual is {appId}");
                 return appId;
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 Log.E($"Fail to get {FMS_EMANUAL_APP_ID}. error {e.Message}");
                 return DEFAULT_EMANUAL_APP_ID;

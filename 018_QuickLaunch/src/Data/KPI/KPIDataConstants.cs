@@ -24,7 +24,13 @@ namespace QuickLaunch.Data.KPI
             EV003,
             EV003_VW,
             EV004,
-            EV004_VW
+            EV004_VW,
+            MAIN = EV002
+        }
+
+        public enum KPISelectedType
+        {
+            HORIZONTAL = 1
         }
 
         /// <summary>

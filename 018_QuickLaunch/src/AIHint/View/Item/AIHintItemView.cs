@@ -3,8 +3,6 @@ using QuickLaunch.AIHint.View.Model;
 using QuickLaunch.Apps.Model;
 using QuickLaunch.Data.ActionMap;
 using QuickLaunch.Data.AIHint;
-using QuickLaunch.Data.Deck;
-using QuickLaunch.Service.Dbus;
 using QuickLaunch.System;
 using QuickLaunch.System.AutoRotation;
 using QuickLaunch.TextResource;
@@ -13,7 +11,6 @@ using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.CoBA.Common;
-using Tizen.TV.Service.CoBA.Core.MenuItem;
 using static Tizen.TV.FLUX.Component.Loading;
 using static Tizen.TV.FLUX.Component.StateUtility;
 

@@ -4,7 +4,6 @@ using Tizen.NUI;
 using Tizen.TV.Service.CoBA.Common;
 using QuickLaunch.Accessibility;
 using QuickLaunch.Data.ActionMap;
-using QuickLaunch.Data.AppData;
 using QuickLaunch.Apps.Model;
 
 namespace QuickLaunch.AIHint.View.Model

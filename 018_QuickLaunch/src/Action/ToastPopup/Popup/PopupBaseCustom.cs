@@ -43,7 +43,7 @@ namespace QuickLaunch.Action.ToastPopup.Popup
             }
         }
 
-        public EventHandlerWithReturnType<object, View.KeyEventArgs, bool> KeyEvent
+        public EventHandlerWithReturnType<object, Tizen.NUI.BaseComponents.View.KeyEventArgs, bool> KeyEvent
         {
             set
             {
@@ -56,7 +56,7 @@ namespace QuickLaunch.Action.ToastPopup.Popup
         private RootLayout rootLayout;
         private PopupBottom popupBase;
         private EventHandler<PopupBase.ButtonEventArgs> btnEventCb;
-        private EventHandlerWithReturnType<object, View.KeyEventArgs, bool> keyEventCb;
+        private EventHandlerWithReturnType<object, Tizen.NUI.BaseComponents.View.KeyEventArgs, bool> keyEventCb;
         private bool isShow = false;
 
         public PopupBaseCustom()

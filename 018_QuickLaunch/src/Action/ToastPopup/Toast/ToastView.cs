@@ -2,7 +2,6 @@ using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
-using Tizen.TV.Log;
 using Tizen.TV.Service.CoBA.Common;
 
 using QuickLaunch.TTS;

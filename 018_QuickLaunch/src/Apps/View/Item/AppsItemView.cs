@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using QuickLaunch.Apps.Model;
-using QuickLaunch.Data.LinearGauge;
 using QuickLaunch.View.Apps.View;
 using QuickLaunch.System;
 using Tizen.NUI;

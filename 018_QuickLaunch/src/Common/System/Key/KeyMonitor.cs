@@ -1,10 +1,9 @@
 using System.Collections.Generic;
 using Tizen.TV.FLUX;
-using Tizen.TV.Log;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.NUI;
 
-using QuickLaunch.Main.MainFactory;
+using static QuickLaunch.Main.MainFactory;
 using QuickLaunch.System;
 using Tizen.Applications;
 

@@ -1,4 +1,3 @@
-using Tizen.TV.Log;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.System;
 using Tizen.TV.System.Manager;

@@ -1,7 +1,6 @@
 using Tizen.NUI;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
-using QuickLaunch.Data.Resource;
 using QuickLaunch.System;
 
 namespace QuickLaunch.View.AIHint.View.Item

@@ -1,5 +1,5 @@
 // Stand-in for the TV UI framework's component set-up: nothing to load here.
-namespace Tizen.TV.FLUX
+namespace Tizen.TV.FLUX.Component
 {
     public static class ComponentEntry
     {

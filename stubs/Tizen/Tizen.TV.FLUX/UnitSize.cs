@@ -1,5 +1,5 @@
 // Stand-in for the TV UI framework's grid unit size.
-namespace Tizen.TV.FLUX.Component
+namespace Tizen.TV.FLUX
 {
     public class UnitSize
     {

@@ -1,0 +1,49 @@
+// Stand-in for the platform's application event receiver: Received is raised on the main loop for
+// each event published under its name (see ApplicationEventManager.Publish).
+using System;
+using System.Collections.Generic;
+
+namespace Tizen.Applications.EventManager
+{
+    public class EventManagerEventArgs : EventArgs
+    {
+        public EventManagerEventArgs(string name, Bundle data)
+        {
+            Name = name;
+            Data = data;
+        }
+
+        public string Name { get; }
+        public Bundle Data { get; }
+    }
+
+    public class EventReceiver
+    {
+        private static readonly List<EventReceiver> receivers = new List<EventReceiver>();
+
+        public EventReceiver(string eventName)
+        {
+            EventName = eventName;
+            lock (receivers) { receivers.Add(this); }
+        }
+
+        public event EventHandler<EventManagerEventArgs> Received;
+
+        public string EventName { get; }
+
+        internal static List<EventReceiver> For(string eventName)
+        {
+            var found = new List<EventReceiver>();
+            lock (receivers)
+            {
+                foreach (var receiver in receivers)
+                {
+                    if (receiver.EventName == eventName) found.Add(receiver);
+                }
+            }
+            return found;
+        }
+
+        internal void Raise(Bundle data) => Received?.Invoke(this, new EventManagerEventArgs(EventName, data));
+    }
+}

@@ -1,0 +1,13 @@
+// Stand-in for NUI's Animation base and its end actions.
+namespace Tizen.NUI
+{
+    public class Animation : BaseHandle
+    {
+        public enum EndActions
+        {
+            Cancel,
+            Discard,
+            StopFinal,
+        }
+    }
+}

@@ -1,0 +1,17 @@
+// Stand-in for NUI's Hover: the points of a hover (pointer) event.
+namespace Tizen.NUI
+{
+    public class Hover
+    {
+        private readonly PointStateType[] states;
+
+        public Hover(params PointStateType[] states)
+        {
+            this.states = states;
+        }
+
+        public uint GetPointCount() => (uint)states.Length;
+
+        public PointStateType GetState(uint point) => point < states.Length ? states[point] : PointStateType.Finished;
+    }
+}

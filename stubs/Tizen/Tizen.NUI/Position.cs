@@ -1,0 +1,44 @@
+// Stand-in for NUI's Position and the named anchor points (ParentOrigin, PivotPoint): a view's
+// ParentOrigin and PivotPoint are kept, nothing is laid out.
+namespace Tizen.NUI
+{
+    public class Position
+    {
+        public Position(float x, float y, float z = 0)
+        {
+            X = x;
+            Y = y;
+            Z = z;
+        }
+
+        public float X { get; set; }
+        public float Y { get; set; }
+        public float Z { get; set; }
+    }
+
+    public class ParentOrigin : Position
+    {
+        public ParentOrigin(float x, float y, float z = 0) : base(x, y, z)
+        {
+        }
+
+        public static ParentOrigin TopLeft => new ParentOrigin(0, 0);
+        public static ParentOrigin TopCenter => new ParentOrigin(0.5f, 0);
+        public static ParentOrigin Center => new ParentOrigin(0.5f, 0.5f);
+        public static ParentOrigin BottomLeft => new ParentOrigin(0, 1);
+        public static ParentOrigin BottomCenter => new ParentOrigin(0.5f, 1);
+    }
+
+    public class PivotPoint : Position
+    {
+        public PivotPoint(float x, float y, float z = 0) : base(x, y, z)
+        {
+        }
+
+        public static PivotPoint TopLeft => new PivotPoint(0, 0);
+        public static PivotPoint TopCenter => new PivotPoint(0.5f, 0);
+        public static PivotPoint Center => new PivotPoint(0.5f, 0.5f);
+        public static PivotPoint BottomLeft => new PivotPoint(0, 1);
+        public static PivotPoint BottomCenter => new PivotPoint(0.5f, 1);
+    }
+}

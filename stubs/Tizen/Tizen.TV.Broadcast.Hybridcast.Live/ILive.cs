@@ -1,0 +1,12 @@
+// Stand-in for the hybrid broadcast live API (a set-top box's channels and programmes).
+using System.Collections.Generic;
+using Tizen.TV.Broadcast.Hybridcast.Types;
+
+namespace Tizen.TV.Broadcast.Hybridcast.Live
+{
+    public interface ILive
+    {
+        bool GetLiveProgramByProgramSourceID(LiveContentActivity activity, string programSourceId, ulong time, out LiveProgramAttribute program);
+        bool GetTunableChannelList(LiveContentActivity activity, out List<LiveChannelAttribute> channels);
+    }
+}

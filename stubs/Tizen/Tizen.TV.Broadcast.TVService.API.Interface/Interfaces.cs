@@ -1,0 +1,23 @@
+// Stand-in for the TV service's API interfaces: navigation, service data and source control.
+using System;
+using System.Collections.Generic;
+using Tizen.TV.Broadcast.TVService.Types;
+
+namespace Tizen.TV.Broadcast.TVService.API.Interface
+{
+    public interface IServiceNavigation : IDisposable
+    {
+        int GetCurrentServiceInfo(CriteriaHelper criteria, ServiceData data);
+        int GetServiceList(CriteriaHelper criteria, List<ServiceData> list);
+    }
+
+    public interface IServiceDataUtility : IDisposable
+    {
+        bool GetServiceName(ulong serviceId, ref string name, bool displayName);
+    }
+
+    public interface ISourceControl : IDisposable
+    {
+        int GetCurrentSourceInfo(ref Source source);
+    }
+}

@@ -1,0 +1,52 @@
+// Stand-in for the TV service's types: profiles, sources, service data tags and search criteria.
+namespace Tizen.TV.Broadcast.TVService.Types
+{
+    public enum Profile
+    {
+        TV = 0,
+        HYBRIDCAST,
+    }
+
+    public enum Source
+    {
+        TUNER = 0,
+        AV1,
+        COMP1,
+        HDMI1,
+        HDMI2,
+        HDMI3,
+        HDMI4,
+        USB,
+        SCREEN_MIRRORING,
+    }
+
+    public enum ServiceDataTag
+    {
+        CHANNEL_MAJOR,
+        CHANNEL_MINOR,
+        SERVICE_ID,
+        SERVICE_NAME,
+        CHANNEL_TYPE,
+    }
+
+    public enum ServiceDataTagValue
+    {
+        CHANNEL_TYPE_TV = 0,
+        CHANNEL_TYPE_TV_HYBRIDCAST,
+    }
+
+    public enum SearchFilter
+    {
+        CHANNEL_TYPE,
+    }
+
+    public enum NavigationMode
+    {
+        ALL,
+    }
+
+    public enum NavigationSortMode
+    {
+        ORDER_BY_NUMBER,
+    }
+}

@@ -1,0 +1,93 @@
+// Stand-in for the TV service (tuner, channels, sources), over the stand-in host's DeviceStore:
+// "tvservice/source" is the current source (a Source name or number; unknown reads as TUNER),
+// "tvservice/current" the current channel ("major,minor,serviceId"), "tvservice/services" the
+// channel list ("major,minor,serviceId" entries separated by ';') and
+// "tvservice/service/<serviceId>/name" a channel's name. No channel is known unless a run sets one.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using Tizen.TV.Broadcast.TVService.API.Interface;
+using Tizen.TV.Broadcast.TVService.Types;
+
+namespace Tizen.TV.Broadcast.TVService
+{
+    public class TVServiceAPI
+    {
+        private static readonly TVServiceAPI instance = new TVServiceAPI();
+
+        public static TVServiceAPI Instance() => instance;
+
+        public IServiceNavigation CreateServiceNavigation(Profile profile, int windowId) => new Navigation();
+
+        public IServiceDataUtility CreateServiceDataUtility(Profile profile, int windowId) => new DataUtility();
+
+        public ISourceControl CreateSourceControl(Profile profile, ushort windowId) => new SourceControl();
+
+        private static bool TryParseService(string text, ServiceData data)
+        {
+            string[] parts = text.Split(',');
+            if (parts.Length < 3
+                || !int.TryParse(parts[0], NumberStyles.Integer, CultureInfo.InvariantCulture, out int major)
+                || !int.TryParse(parts[1], NumberStyles.Integer, CultureInfo.InvariantCulture, out int minor)
+                || !ulong.TryParse(parts[2], NumberStyles.Integer, CultureInfo.InvariantCulture, out ulong id))
+            {
+                return false;
+            }
+            data.Set(ServiceDataTag.CHANNEL_MAJOR, major);
+            data.Set(ServiceDataTag.CHANNEL_MINOR, minor);
+            data.Set(ServiceDataTag.SERVICE_ID, id);
+            return true;
+        }
+
+        private sealed class Navigation : IServiceNavigation
+        {
+            public int GetCurrentServiceInfo(CriteriaHelper criteria, ServiceData data)
+            {
+                return TryParseService(DeviceStore.GetString("tvservice/current"), data) ? 1 : 0;
+            }
+
+            public int GetServiceList(CriteriaHelper criteria, List<ServiceData> list)
+            {
+                foreach (string entry in DeviceStore.GetString("tvservice/services").Split(';', StringSplitOptions.RemoveEmptyEntries))
+                {
+                    var data = new ServiceData();
+                    if (TryParseService(entry.Trim(), data)) list.Add(data);
+                }
+                return list.Count;
+            }
+
+            public void Dispose()
+            {
+            }
+        }
+
+        private sealed class DataUtility : IServiceDataUtility
+        {
+            public bool GetServiceName(ulong serviceId, ref string name, bool displayName)
+            {
+                string key = "tvservice/service/" + serviceId.ToString(CultureInfo.InvariantCulture) + "/name";
+                if (!DeviceStore.Contains(key)) return false;
+                name = DeviceStore.GetString(key);
+                return true;
+            }
+
+            public void Dispose()
+            {
+            }
+        }
+
+        private sealed class SourceControl : ISourceControl
+        {
+            public int GetCurrentSourceInfo(ref Source source)
+            {
+                string text = DeviceStore.GetString("tvservice/source");
+                source = Enum.TryParse(text, out Source parsed) ? parsed : Source.TUNER;
+                return 0;
+            }
+
+            public void Dispose()
+            {
+            }
+        }
+    }
+}

@@ -1,0 +1,23 @@
+// Stand-in for the TV UI framework's list bridge: the list asks it for item counts and item views,
+// and it tells its list when the data is reset or changed.
+namespace Tizen.TV.FLUX.Component
+{
+    public abstract class Bridge
+    {
+        internal ListBase list;
+
+        public abstract int GetGroupCount();
+
+        public abstract int GetItemCount(int groupIndex);
+
+        public abstract Component OnCreateItemView(string viewType);
+
+        public abstract void OnBindItemView(Component itemView, int groupIndex, int itemIndex);
+
+        public abstract void OnDestroyItemView(Component itemView);
+
+        public void NotifyDataReset(bool resetPosition) => list?.Rebuild();
+
+        public void NotifyDataChanged(int groupIndex, int itemIndex, int count) => list?.Rebind(groupIndex, itemIndex, count);
+    }
+}

@@ -1,0 +1,132 @@
+// Stand-in for the TV UI framework's list: it holds one item view per item of its bridge's first
+// group, moves focus between them on Left/Right, raises ItemClickEvent on Return, and raises ListEvent
+// whenever focus moves onto, within or off its items. ListEventArgs.param is
+// { previous group, previous index, current group, current index }, -1 where focus is not on an item.
+using System;
+using System.Collections.Generic;
+using Tizen.NUI;
+using Tizen.NUI.BaseComponents;
+
+namespace Tizen.TV.FLUX.Component
+{
+    public class ListBase : ComponentBase
+    {
+        public class ListEventArgs : EventArgs
+        {
+            public int[] param = new int[4];
+        }
+
+        private readonly List<Component> items = new List<Component>();
+        private Bridge bridge;
+
+        public ListBase()
+        {
+            FocusManager.Instance.FocusChanged += OnFocusChanged;
+        }
+
+        public event EventHandler<ListEventArgs> ListEvent;
+        public event EventHandler<ItemClickEventArgs> ItemClickEvent;
+
+        public bool BounceBackEnabled { get; set; }
+        public bool LongPressMotionEnabled { get; set; }
+        public Extents ClippingOffset { get; set; }
+        public Extents Padding { get; set; }
+        public int ColumnGap { get; set; }
+        public string PlayingMotion { get; private set; }
+
+        public void SetBridge(Bridge bridge)
+        {
+            if (this.bridge != null) this.bridge.list = null;
+            this.bridge = bridge;
+            if (bridge != null) bridge.list = this;
+            Rebuild();
+        }
+
+        public void SetFocusTo(int groupIndex, int itemIndex)
+        {
+            if (itemIndex >= 0 && itemIndex < items.Count) FocusManager.Instance.SetCurrentFocusView(items[itemIndex]);
+        }
+
+        /// <summary>Motions are not played; the name is kept.</summary>
+        public void PlayMotion(string name) => PlayingMotion = name;
+
+        public void StopMotion(string name)
+        {
+            if (PlayingMotion == name) PlayingMotion = null;
+        }
+
+        internal void Rebuild()
+        {
+            int focused = items.IndexOf(FocusManager.Instance.GetCurrentFocusView() as Component);
+            foreach (var item in items)
+            {
+                Remove(item);
+                bridge?.OnDestroyItemView(item);
+            }
+            items.Clear();
+            int count = bridge == null ? 0 : bridge.GetItemCount(0);
+            for (int i = 0; i < count; i++)
+            {
+                Component view = bridge.OnCreateItemView("");
+                if (view == null) continue;
+                items.Add(view);
+                Add(view);
+                bridge.OnBindItemView(view, 0, i);
+            }
+            if (focused >= 0 && items.Count > 0) SetFocusTo(0, Math.Min(focused, items.Count - 1));
+        }
+
+        internal void Rebind(int groupIndex, int itemIndex, int count)
+        {
+            for (int i = itemIndex; i < itemIndex + count && i < items.Count; i++)
+            {
+                if (i >= 0) bridge?.OnBindItemView(items[i], groupIndex, i);
+            }
+        }
+
+        protected override bool OnKeyEvent(object sender, View.KeyEventArgs e)
+        {
+            int index = items.IndexOf(FocusManager.Instance.GetCurrentFocusView() as Component);
+            if (index < 0) return false;
+            switch (e.Key.KeyPressedName)
+            {
+                case "Left":
+                case "Right":
+                    if (e.Key.State == Key.StateType.Down)
+                    {
+                        bool rtl = SystemProperty.Instance.UIDirection == UIDirection.RTL;
+                        int step = (e.Key.KeyPressedName == "Right") != rtl ? 1 : -1;
+                        SetFocusTo(0, index + step);
+                    }
+                    return true;
+                case "Return":
+                    if (e.Key.State == Key.StateType.Up)
+                    {
+                        ItemClickEvent?.Invoke(this, new ItemClickEventArgs { ItemView = items[index], GroupIndex = 0, ItemIndex = index });
+                    }
+                    return true;
+            }
+            return false;
+        }
+
+        private void OnFocusChanged(object sender, FocusManager.FocusChangedEventArgs e)
+        {
+            if (disposed) return;
+            int previous = items.IndexOf(e.Previous as Component);
+            int current = items.IndexOf(e.Current as Component);
+            if (previous < 0 && current < 0) return;
+            var args = new ListEventArgs();
+            args.param[0] = previous < 0 ? -1 : 0;
+            args.param[1] = previous;
+            args.param[2] = current < 0 ? -1 : 0;
+            args.param[3] = current;
+            ListEvent?.Invoke(this, args);
+        }
+
+        protected override void Dispose(DisposeTypes type)
+        {
+            if (!disposed) FocusManager.Instance.FocusChanged -= OnFocusChanged;
+            base.Dispose(type);
+        }
+    }
+}

@@ -1,0 +1,21 @@
+// Stand-in for the TV UI framework's loading indicator: a view in the tree, nothing spins.
+namespace Tizen.TV.FLUX.Component
+{
+    public class Loading : ComponentBase
+    {
+        public enum IndicatorSizeType
+        {
+            MiniSmallMedium,
+            Small,
+            Medium,
+            Large,
+        }
+
+        public Loading(string preset = "C_Loading_01")
+        {
+            Preset = preset;
+        }
+
+        public IndicatorSizeType IndicatorSize { get; set; }
+    }
+}

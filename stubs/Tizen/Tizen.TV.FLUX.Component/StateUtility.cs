@@ -1,0 +1,22 @@
+// Stand-in for the TV UI framework's component state names and per-state property values.
+using System.Collections.Generic;
+
+namespace Tizen.TV.FLUX.Component
+{
+    public static class StateUtility
+    {
+        public const string Normal = "Normal";
+        public const string NormalFocused = "NormalFocused";
+        public const string StateAll = "StateAll";
+    }
+
+    /// <summary>The values a component takes in each state: kept, nothing animates them.</summary>
+    public class ComponentState
+    {
+        private readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+        public void ChangeStatePropertyValue(string state, string property, object value) => values[state + "/" + property] = value;
+
+        public object GetStatePropertyValue(string state, string property) => values.TryGetValue(state + "/" + property, out var v) ? v : null;
+    }
+}

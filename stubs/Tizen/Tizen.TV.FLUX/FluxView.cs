@@ -1,0 +1,20 @@
+// Stand-in for the TV UI framework's view base: unit-grid position and the text overflow options.
+using Tizen.NUI.BaseComponents;
+
+namespace Tizen.TV.FLUX
+{
+    public class FluxView : View
+    {
+        public static class OverflowOptionType
+        {
+            public const int Clip = 0;
+            public const int Ellipsis = 1;
+            public const int WrapWord = 2;
+            public const int Marquee = 3;
+        }
+
+        public UnitPosition UnitPosition { get; set; } = new UnitPosition(0, 0);
+        public int UnitPositionX { get; set; }
+        public int UnitPositionY { get; set; }
+    }
+}

@@ -1,0 +1,21 @@
+// Stand-in for the CoBA service library's Singleton base: one instance of T per program, made on first use.
+namespace Tizen.TV.Service.CoBA.Common
+{
+    public class Singleton<T> where T : class, new()
+    {
+        private static readonly object sync = new object();
+        private static T instance;
+
+        public static T GetInstance()
+        {
+            if (instance == null)
+            {
+                lock (sync)
+                {
+                    if (instance == null) instance = new T();
+                }
+            }
+            return instance;
+        }
+    }
+}

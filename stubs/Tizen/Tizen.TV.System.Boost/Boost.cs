@@ -1,0 +1,35 @@
+// Stand-in for the TV's CPU boost service: a boost request is written to the log.
+namespace Tizen.TV.System.Boost
+{
+    public enum BoostTypeFramework
+    {
+        BoostTypeNone,
+        BoostTypeOsp,
+    }
+
+    public enum BoostKeyEvent
+    {
+        BoostKeyEventNone,
+        BoostKeyEventMovement,
+    }
+
+    public struct BoostParent
+    {
+        public BoostTypeFramework frameworkType;
+    }
+
+    public struct BoostKeyInfo
+    {
+        public BoostParent parent;
+        public BoostKeyEvent keyEvent;
+    }
+
+    public class Boost
+    {
+        public int BoostRequestByAppId(string appId, int pid, ref BoostKeyInfo info)
+        {
+            Log.Write("I", "BOOST", "boost " + appId + " " + info.keyEvent);
+            return 0;
+        }
+    }
+}

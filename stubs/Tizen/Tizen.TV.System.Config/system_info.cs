@@ -1,0 +1,27 @@
+// Stand-in for the TV's system information and feature configuration, over the stand-in host's
+// DeviceStore ("systeminfo/" and the key, like Tizen.TV.System.Information).
+namespace Tizen.TV.System.Config
+{
+    public enum SystemInfoKeye
+    {
+        DTV_TYPE,
+    }
+
+    public enum SystemInfoDtvTypeE
+    {
+        Normal = 0,
+        Atsc,
+        Dvb,
+        Isdb,
+    }
+
+    public static class system_info
+    {
+        private static string StoreKey(string key) => "systeminfo/" + key;
+
+        public static bool GetCustomBoolean(string key) => DeviceStore.GetBool(StoreKey(key));
+        public static int GetCustomInt(string key) => DeviceStore.GetInt(StoreKey(key));
+        public static string GetCustomString(string key) => DeviceStore.GetString(StoreKey(key));
+        public static int GetInt(SystemInfoKeye key) => DeviceStore.GetInt(StoreKey(key.ToString()));
+    }
+}

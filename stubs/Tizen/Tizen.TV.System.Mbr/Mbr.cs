@@ -1,0 +1,14 @@
+// Stand-in for the TV's multi-brand remote (set-top box control): on when the device store says
+// "mbr/mode=true"; a channel sent to the box is a device-value write ("mbr/channel").
+namespace Tizen.TV.System.Mbr
+{
+    public static class Mbr
+    {
+        public static bool MBRMode() => DeviceStore.GetBool("mbr/mode");
+
+        public static void SendChannelNumber(int major, int minor)
+        {
+            DeviceStore.Set("mbr/channel", major + "-" + minor);
+        }
+    }
+}
