@@ -7,6 +7,6 @@ namespace Tizen.TV.Service.Sso
         public static int GetLoginStatus() => DeviceStore.GetInt("sso/login_status");
 
         /// <summary>The package id of the account (sign-in) UI.</summary>
-        public static string GetAccountUIApplicationPackageID() => "com.quavilor.tv.account";
+        public static string GetAccountUIApplicationPackageID() => "org.tizen.sso";
     }
 }
