@@ -6,6 +6,7 @@ namespace Quavilor.Tizen.Mcf
     {
         Unavailable = 0,
         Available = 1,
+        Ready = 2,
         Invalid = -1,
     }
 
@@ -14,6 +15,7 @@ namespace Quavilor.Tizen.Mcf
         AutoSwitch = 1,
         Handoff = 3,
         Client = 6,
+        MultiControl = 7,
     }
 
     /// <summary>
@@ -25,6 +27,8 @@ namespace Quavilor.Tizen.Mcf
         NotSelected = -1,
         BT = 0,
         WiFi = 1,
+        Wifi = WiFi,
+        WiFiDirect = 2,
     }
 
     public enum FrameVersion
@@ -40,6 +44,8 @@ namespace Quavilor.Tizen.Mcf
         Normal = 0,
         MaxThroughput = 1,
         LowDelay = 2,
+        SECURED = 3,
+        PRIORITIZED = 4,
     }
 
     public enum ScanDuty
@@ -88,12 +94,15 @@ namespace Quavilor.Tizen.Mcf
         NotSelected = -1,
         PointToPoint = 0,
         Star = 1,
+        Mesh = 2,
     }
 
     public enum MessageType
     {
         TCP = 0x00000000,
         UDP = 0x00000001,
+        DATA = TCP,
+        RAW_INPUT = UDP,
     }
 
     /// <summary>
@@ -103,10 +112,15 @@ namespace Quavilor.Tizen.Mcf
     [Flags]
     public enum WiFiType
     {
+        NotSelected = -1,
         Invalid = 0x00000000,
         Ap = 0x00000001,
+        Station = 0x00000002,
         P2p = 0x00000004,
+        DirectClient = 0x00000008,
         ApSwitching = 0x00000010,
+        Infra = 0x00000020,
+        Local = 0x00000040,
         Any = 0x000000FF,
     }
 
@@ -123,10 +137,13 @@ namespace Quavilor.Tizen.Mcf
         Success = 8,
         Failed = 9,
         Closed = 10,
+        Downloading = 11,
+        Downloaded = 12,
     }
 
     public enum SessionStatus
     {
+        Invalid = -1,
         Busy = 0,
         Idle = 1,
     }
@@ -137,17 +154,93 @@ namespace Quavilor.Tizen.Mcf
     public enum McfErrorCode
     {
         None = 0x00000000,
+        Success = None,
 
         InvalidOperation = -38,
         InvalidParameter = -22,
         OutOfMemory = -12,
         PermissionDenined = -13,
+        PermissionDenied = PermissionDenined,
         IOError = -5,
+        IoError = IOError,
         NoData = -61,
 
         NotSupported = -1073741822,
         InternalError = -1073741825,
         LowerVersion = -1073741826,
         NoDevice = -1073741827,
+        DeviceNotFounded = NoDevice,
+    }
+
+    public enum ContextType
+    {
+        MultiControl = 1,
+    }
+
+    public enum CommandType
+    {
+        Invalid = 0,
+        Request = 1,
+        Response = 2,
+    }
+
+    /// <summary>
+    /// The answer to a file offer: Yes receives the file at the given path, No refuses it.
+    /// </summary>
+    public enum FileConfirm
+    {
+        Yes = 0,
+        No = 1,
+    }
+
+    /// <summary>
+    /// Accept is zero: ResponseConnection accepts on zero and sends every other value as a deny code.
+    /// </summary>
+    public enum ConfirmType
+    {
+        Accept = 0,
+        Reject = 1,
+        Busy = 2,
+    }
+
+    public enum FailReason
+    {
+        None = 0,
+        Unclassified = 1,
+        AuthFail = 2,
+        Busy = 3,
+        Cancel = 4,
+        DeviceNotFound = 5,
+        DuplicatedConnection = 6,
+        NoSession = 7,
+        NotSameAP = 8,
+        PeerBusy = 9,
+        PeerNoSession = 10,
+        PeerOtherConnection = 11,
+        PeerReject = 12,
+        PeerUnavailableNetwork = 13,
+        SocketException = 14,
+        Timeout = 15,
+        UnAvailableNetwork = 16,
+    }
+
+    public enum DeviceType
+    {
+        Unknown = 0,
+        Phone = 1,
+        Tablet = 2,
+        Watch = 3,
+        Tv = 4,
+        Pc = 5,
+        Projector = 6,
+        Monitor = 7,
+        Sm = 8,
+    }
+
+    public enum ApStatus
+    {
+        SameAp = 0,
+        DifferentAp = 1,
+        NotConnected = 2,
     }
 }

@@ -5,6 +5,9 @@ namespace Quavilor.Tizen.Mcf
     // Maps from option module's return type to CSharp Exception.
     internal static class McfError
     {
+        internal const McfErrorCode None = McfErrorCode.None;
+        internal const McfErrorCode MCF_ERROR_NONE = McfErrorCode.None;
+
         /// <summary>
         /// Maps a native code to an exception without throwing it. Any code not listed, None
         /// included, falls through to InvalidOperationException carrying the numeric code.

@@ -390,6 +390,16 @@ namespace Quavilor.Tizen.Mcf
         }
 
         /// <summary>
+        /// Adds the persistent context of the service with no context data.
+        /// </summary>
+        /// <param name="type">The context type</param>
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        public void AddPersistentContext(ContextType type)
+        {
+            AddPersistentContext(type, null, 0);
+        }
+
+        /// <summary>
         /// Removes the persistent context of the service.
         /// </summary>
         /// <exception cref="NotSupportedException">Not supported</exception>
