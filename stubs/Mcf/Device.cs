@@ -13,6 +13,7 @@ namespace McfNative
     {
         internal readonly int Index;
         internal readonly Dictionary<int, byte[]> Contexts = new Dictionary<int, byte[]>();
+        internal readonly HashSet<int> Persistent = new HashSet<int>();
 
         internal DeviceRec(int index)
         {

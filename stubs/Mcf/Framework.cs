@@ -26,7 +26,7 @@ namespace McfNative
             return Errors.None;
         }
 
-        /// <summary>Disconnects from the framework: every service becomes unavailable.</summary>
+        /// <summary>Disconnects from the framework: every registration ends and each service becomes unavailable.</summary>
         public static int Deinitialize()
         {
             List<ServiceRec> services;
@@ -37,7 +37,7 @@ namespace McfNative
                 connectionCallback = null;
                 services = new List<ServiceRec>(Host.Services);
             }
-            foreach (var s in services) Service.SetState(s, ServiceRec.Unavailable);
+            foreach (var s in services) Service.Detach(s, ServiceRec.Unavailable);
             return Errors.None;
         }
     }
@@ -108,7 +108,7 @@ namespace McfNative
 
         internal static ServiceRec ServiceByAddress(string address)
         {
-            lock (Sync) { return Services.Find(s => s.Device.Address == address); }
+            lock (Sync) { return Services.Find(s => s.Device != null && s.Device.Address == address); }
         }
 
         /// <summary>Runs the callback with a handle that lives only during the call, as a native callback's argument does.</summary>

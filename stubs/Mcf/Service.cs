@@ -19,9 +19,9 @@ namespace McfNative
         internal int AppId;
         internal int ScanDuty;
         internal int State = Available;
+        /// <summary>The device this service stands for while it is registered; null otherwise.</summary>
         internal DeviceRec Device;
         internal bool Discovering;
-        internal readonly HashSet<int> Persistent = new HashSet<int>();
         internal readonly Dictionary<string, DeviceRec> Found = new Dictionary<string, DeviceRec>();
         internal SessionRec Session;
 
@@ -36,7 +36,7 @@ namespace McfNative
         internal Action<string, string, string, IntPtr> InstantMessageReceived;
         internal readonly Dictionary<string, IntPtr> UserData = new Dictionary<string, IntPtr>();
 
-        internal bool Advertising => State == Ready && (Persistent.Count > 0 || Device.Contexts.Count > 0);
+        internal bool Advertising => State == Ready && Device != null && Device.Contexts.Count > 0;
     }
 
     public static class Service
@@ -46,13 +46,7 @@ namespace McfNative
         public static int Create(int type, out IntPtr handle)
         {
             var s = new ServiceRec { Type = type };
-            lock (Host.Sync)
-            {
-                int index = 0;
-                while (Host.Services.Exists(o => o.Device.Index == index)) index++;
-                s.Device = DeviceRec.Of(index);
-                Host.Services.Add(s);
-            }
+            lock (Host.Sync) { Host.Services.Add(s); }
             handle = s.Handle = Host.Add(s);
             return Errors.None;
         }
@@ -61,7 +55,7 @@ namespace McfNative
         {
             var s = Rec(handle);
             if (s == null) return Errors.InvalidParameter;
-            if (s.State == ServiceRec.Ready) Unregister(handle);
+            if (s.Device != null) Unregister(handle);
             lock (Host.Sync) { Host.Services.Remove(s); }
             Host.Remove(handle);
             return Errors.None;
@@ -71,7 +65,14 @@ namespace McfNative
         {
             var s = Rec(handle);
             if (s == null) return Errors.InvalidParameter;
-            if (s.State == ServiceRec.Ready) return Errors.NotSupported;
+            lock (Host.Sync)
+            {
+                if (s.Device != null) return Errors.NotSupported;
+                // A registered service stands for the first device no other registered service holds.
+                int index = 0;
+                while (Host.Services.Exists(o => o.Device != null && o.Device.Index == index)) index++;
+                s.Device = DeviceRec.Of(index);
+            }
             Host.Post(() =>
             {
                 SetState(s, ServiceRec.Ready);
@@ -85,11 +86,32 @@ namespace McfNative
         {
             var s = Rec(handle);
             if (s == null) return Errors.InvalidParameter;
-            if (s.State != ServiceRec.Ready) return Errors.NotSupported;
-            if (s.Session != null) Session.Close(s.Session.Handle);
-            SetState(s, ServiceRec.Available);
-            Announce(s);
+            if (s.Device == null) return Errors.NotSupported;
+            Detach(s, ServiceRec.Available);
             return Errors.None;
+        }
+
+        /// <summary>Ends the registration: the session's peers are let go, the device and its contexts
+        /// (all but the persistent ones) are released, and the services that found it lose it.</summary>
+        internal static void Detach(ServiceRec s, int state)
+        {
+            SessionRec session;
+            lock (Host.Sync) { session = s.Session; s.Session = null; }
+            if (session != null) Session.DisconnectAll(session.Handle);
+            lock (Host.Sync)
+            {
+                if (s.Device != null)
+                {
+                    foreach (int type in new List<int>(s.Device.Contexts.Keys))
+                    {
+                        if (!s.Device.Persistent.Contains(type)) s.Device.Contexts.Remove(type);
+                    }
+                }
+                s.Device = null;
+                s.Discovering = false;
+            }
+            SetState(s, state);
+            Announce(s);
         }
 
         internal static void SetState(ServiceRec s, int state)
@@ -228,16 +250,17 @@ namespace McfNative
             var s = Rec(handle);
             if (s == null) return Errors.InvalidParameter;
             if (context != null && (len < 0 || len > context.Length)) return Errors.InvalidParameter;
+            if (s.Device == null) return Errors.InvalidOperation;
             lock (Host.Sync)
             {
                 if (remove)
                 {
-                    if (persistent) s.Persistent.Remove(type);
+                    if (persistent) s.Device.Persistent.Remove(type);
                     s.Device.Contexts.Remove(type);
                 }
                 else
                 {
-                    if (persistent) s.Persistent.Add(type);
+                    if (persistent) s.Device.Persistent.Add(type);
                     byte[] copy = new byte[context == null ? 0 : len];
                     if (context != null) Array.Copy(context, copy, len);
                     s.Device.Contexts[type] = copy;
@@ -246,11 +269,12 @@ namespace McfNative
             Announce(s);
             List<ServiceRec> all;
             lock (Host.Sync) { all = new List<ServiceRec>(Host.Services); }
+            DeviceRec device = s.Device;
             foreach (var o in all)
             {
                 bool knows;
-                lock (Host.Sync) { knows = o.Found.ContainsKey(s.Device.Address); }
-                if (o != s && knows) Host.Post(() => Host.WithTemp(s.Device, d => o.ContextChanged?.Invoke(d, Data(o, "context"))));
+                lock (Host.Sync) { knows = o.Found.ContainsKey(device.Address); }
+                if (o != s && knows) Host.Post(() => Host.WithTemp(device, d => o.ContextChanged?.Invoke(d, Data(o, "context"))));
             }
             return Errors.None;
         }
@@ -286,11 +310,12 @@ namespace McfNative
         }
 
         /// <summary>Delivers to the registered service at the address; the sender's callback gets the result.</summary>
-        private static int Send(IntPtr handle, string to, Action<ServiceRec, ServiceRec> deliver, Action<IntPtr, int, IntPtr> callback, IntPtr userData)
+        private static int Send(IntPtr handle, string to, Action<string, ServiceRec> deliver, Action<IntPtr, int, IntPtr> callback, IntPtr userData)
         {
             var s = Rec(handle);
             if (s == null) return Errors.InvalidParameter;
-            if (s.State != ServiceRec.Ready) return Errors.InvalidOperation;
+            string from = s.Device?.Address;
+            if (s.State != ServiceRec.Ready || from == null) return Errors.InvalidOperation;
             var peer = Host.ServiceByAddress(to);
             if (peer == null || peer.State != ServiceRec.Ready)
             {
@@ -299,7 +324,7 @@ namespace McfNative
             }
             Host.Post(() =>
             {
-                deliver(s, peer);
+                deliver(from, peer);
                 callback(handle, Errors.None, userData);
             });
             return Errors.None;
@@ -309,10 +334,10 @@ namespace McfNative
         {
             var m = Host.Get<AddressedMessage>(message);
             if (m == null) return Errors.InvalidParameter;
-            return Send(handle, m.Address, (s, peer) =>
+            return Send(handle, m.Address, (from, peer) =>
             {
                 IntPtr data = Memory.Bytes(m.Data, out int len);
-                try { peer.SimpleMessageReceived?.Invoke(s.Device.Address, data, len, Data(peer, "simple")); }
+                try { peer.SimpleMessageReceived?.Invoke(from, data, len, Data(peer, "simple")); }
                 finally { Memory.Free(data); }
             }, callback, userData);
         }
@@ -321,17 +346,17 @@ namespace McfNative
         {
             var m = Host.Get<AddressedMessage>(message);
             if (m == null) return Errors.InvalidParameter;
-            return Send(handle, m.Address, (s, peer) =>
-                peer.InstantMessageReceived?.Invoke(s.Device.Address, Encoding.UTF8.GetString(m.Data), "", Data(peer, "instant")), callback, userData);
+            return Send(handle, m.Address, (from, peer) =>
+                peer.InstantMessageReceived?.Invoke(from, Encoding.UTF8.GetString(m.Data), "", Data(peer, "instant")), callback, userData);
         }
 
         public static int SendCommand(IntPtr handle, IntPtr command, Action<IntPtr, int, IntPtr> callback, IntPtr userData)
         {
             var c = Host.Get<CommandRec>(command);
             if (c == null) return Errors.InvalidParameter;
-            return Send(handle, c.Address, (s, peer) =>
+            return Send(handle, c.Address, (from, peer) =>
             {
-                var received = new CommandRec { Address = s.Device.Address, Type = c.Type, Id = c.Id, Payload = c.Payload };
+                var received = new CommandRec { Address = from, Type = c.Type, Id = c.Id, Payload = c.Payload };
                 Host.WithTemp(received, h => peer.CommandReceived?.Invoke(h, Data(peer, "command")));
             }, callback, userData);
         }

@@ -28,7 +28,7 @@ namespace McfNative
         internal Action<IntPtr, IntPtr, IntPtr> FileInfoReceived;
         internal readonly Dictionary<string, IntPtr> UserData = new Dictionary<string, IntPtr>();
 
-        internal string Address => Service.Device.Address;
+        internal string Address;
 
         internal IntPtr Data(string key)
         {
@@ -51,9 +51,9 @@ namespace McfNative
             session = IntPtr.Zero;
             var s = Host.Get<ServiceRec>(service);
             if (s == null) return Errors.InvalidParameter;
-            if (s.State != ServiceRec.Ready) return Errors.InvalidOperation;
+            if (s.State != ServiceRec.Ready || s.Device == null) return Errors.InvalidOperation;
             if (s.Session != null) return Errors.NotSupported;
-            var rec = new SessionRec { Service = s };
+            var rec = new SessionRec { Service = s, Address = s.Device.Address };
             session = rec.Handle = Host.Add(rec);
             lock (Host.Sync) { s.Session = rec; }
             return Errors.None;
@@ -222,7 +222,11 @@ namespace McfNative
             if (other != null)
             {
                 bool linked;
-                lock (Host.Sync) { linked = other.Peers.ContainsKey(s.Address); }
+                lock (Host.Sync)
+                {
+                    other.Pending.Remove(s.Address);
+                    linked = other.Peers.ContainsKey(s.Address);
+                }
                 if (linked) Fail(other, s.Address, SessionRec.ReasonNone, 0);
             }
             return Errors.None;
