@@ -185,12 +185,13 @@ namespace Quavilor.Tizen.Mcf
     }
 
     /// <summary>
-    /// The answer to a file offer: Yes receives the file at the given path, No refuses it.
+    /// Whether receiving an offered file waits for the platform's own confirmation first: No receives
+    /// it at once at the given path. An offer is refused with Session.CancelFile.
     /// </summary>
     public enum FileConfirm
     {
-        Yes = 0,
-        No = 1,
+        No = 0,
+        Yes = 1,
     }
 
     /// <summary>

@@ -1,7 +1,8 @@
 // Stand-in for the native framework's device records and its device id table. Device n is the
 // device of the n-th live service of this process; its values are device values (Tizen.DeviceStore):
 // mcf/device<n>/address (else 02:00:00:00:00:<n+1>), /name, /model, /type, /screen, /wifi,
-// /frame_version, /app_version, /core_version, /platform_version.
+// /frame_version, /app_version, /core_version, /platform_version, and /ap: the access point it is
+// connected to (devices with the same value, empty included, share one access point).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -34,6 +35,7 @@ namespace McfNative
 
         internal string Name => DeviceStore.GetString(Key("name"));
         internal string Model => DeviceStore.GetString(Key("model"));
+        internal string Ap => DeviceStore.GetString(Key("ap"));
         internal int Type => DeviceStore.GetInt(Key("type"));
         internal int Screen => DeviceStore.Contains(Key("screen")) ? DeviceStore.GetInt(Key("screen")) : 1;
         internal int WiFi => DeviceStore.Contains(Key("wifi")) ? DeviceStore.GetInt(Key("wifi")) : 2;
@@ -119,11 +121,13 @@ namespace McfNative
             return Errors.None;
         }
 
-        /// <summary>Every device of this process is on the one access point: state 0 (same AP).</summary>
+        /// <summary>State 0 when the device is on this device's access point, else 1.</summary>
         public static int CheckApStatus(IntPtr device, Action<IntPtr, int, int, IntPtr> callback, IntPtr userData)
         {
-            if (Rec(device) == null) return Errors.InvalidParameter;
-            Host.Post(() => callback(device, Errors.None, 0, userData));
+            var d = Rec(device);
+            if (d == null) return Errors.InvalidParameter;
+            int state = d.Ap == DeviceRec.Of(0).Ap ? 0 : 1;
+            Host.Post(() => callback(device, Errors.None, state, userData));
             return Errors.None;
         }
 

@@ -34,8 +34,7 @@ namespace McfNative
 
     public static class File
     {
-        private const int Requesting = 1, Denied = 3, Sending = 4, Canceled = 7, Success = 8, Failed = 9, Downloading = 11, Downloaded = 12;
-        private const int ConfirmYes = 0;
+        private const int Requesting = 1, Sending = 4, Canceled = 7, Success = 8, Failed = 9, Downloading = 11, Downloaded = 12;
         private static int sequence;
 
         private static Transfer Of(IntPtr file) => Host.Get<FileRef>(file)?.Transfer;
@@ -141,18 +140,15 @@ namespace McfNative
             return Errors.None;
         }
 
-        /// <summary>Yes saves a copy of the offered file at the path; any other answer refuses it.</summary>
+        /// <summary>Saves a copy of the offered file at the path. The confirm value asks for the platform's
+        /// own confirmation first (Yes) or not (No); the stand-in shows none, so both receive.
+        /// A receiver refuses an offer with CancelFile.</summary>
         internal static int Respond(SessionRec s, IntPtr file, int confirm, string path)
         {
             var t = Of(file);
             if (s == null || t == null || string.IsNullOrEmpty(path)) return Errors.InvalidParameter;
             if (t.To != s || t.Done) return Errors.InvalidOperation;
             t.Done = true;
-            if (confirm != ConfirmYes)
-            {
-                Status(t, t.From, Denied, 0);
-                return Errors.None;
-            }
             Status(t, t.From, Sending, 0);
             Status(t, s, Downloading, 0);
             Host.Post(() =>

@@ -12,6 +12,7 @@ namespace McfNative
         internal int RequiredWiFi;
         internal int DisconnectableWiFi;
         internal int ConnectedInterfaces;
+        internal bool InterfaceConnected;
         internal int[] Desired = new int[0];
 
         internal PolicyRec Copy() => (PolicyRec)MemberwiseClone();
@@ -84,7 +85,7 @@ namespace McfNative
         public static int SetNetworkTopology(IntPtr h, int v) => v < -1 ? Errors.InvalidParameter : Objects.With<PolicyRec>(h, p => p.NetworkTopology = v);
         public static int GetRequiredWiFiInterface(IntPtr h, out int v) { int r = 0; int ret = Objects.With<PolicyRec>(h, p => r = p.RequiredWiFi); v = r; return ret; }
         public static int GetDisconnectableWiFiInterface(IntPtr h, out int v) { int r = 0; int ret = Objects.With<PolicyRec>(h, p => r = p.DisconnectableWiFi); v = r; return ret; }
-        public static int IsWiFiInterfaceConnected(IntPtr h, out bool v) { bool r = false; int ret = Objects.With<PolicyRec>(h, p => r = p.ConnectedInterfaces != 0); v = r; return ret; }
+        public static int IsWiFiInterfaceConnected(IntPtr h, out bool v) { bool r = false; int ret = Objects.With<PolicyRec>(h, p => r = p.InterfaceConnected); v = r; return ret; }
 
         public static int SetDesiredWiFiInterfaces(IntPtr h, int connectedInterfaces, int[] available, int count)
         {

@@ -38,7 +38,7 @@ namespace McfNative
 
     public static class Session
     {
-        private const int WiFiTypeP2p = 0x04, WiFiTypeInfra = 0x20, NetworkTypeWiFiDirect = 2;
+        private const int WiFiTypeAp = 0x01, WiFiTypeP2p = 0x04, WiFiTypeInfra = 0x20, NetworkTypeWiFiDirect = 2;
         private const int RoleSta = 0, RoleGroupOwner = 1, RoleGroupClient = 2;
         private const int ConfirmAccept = 0, ConfirmBusy = 2;
 
@@ -157,7 +157,12 @@ namespace McfNative
                 Fail(s, peer, peerService == null ? SessionRec.ReasonDeviceNotFound : SessionRec.ReasonPeerNoSession, 0);
                 return Errors.None;
             }
+            // The receiver hears which interface the request needs, and whether it is already on it:
+            // Wi-Fi Direct needs none in common, the access point needs the same one on both devices.
             PolicyRec copy = p.Copy();
+            bool direct = p.NetworkType == NetworkTypeWiFiDirect;
+            copy.RequiredWiFi = direct ? WiFiTypeP2p : WiFiTypeAp;
+            copy.InterfaceConnected = direct || s.Service.Device?.Ap == peerService.Device.Ap;
             lock (Host.Sync) { other.Pending[s.Address] = copy; }
             Host.Post(() => Host.WithTemp(copy.Copy(), ph => other.ConnectionRequestReceived?.Invoke(other.Handle, s.Address, ph, other.Data("request"))));
             return Errors.None;

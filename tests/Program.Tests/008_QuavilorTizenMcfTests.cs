@@ -158,7 +158,7 @@ namespace Program.Tests
                     {
                         var file = e.File.Clone();
                         file.FileStatusUpdated += (o, u) => { if (u.Status == FileStatus.Downloaded) downloaded.TrySetResult(u); };
-                        pair.SB.ResponseReceiveFile(file, FileConfirm.Yes, target);
+                        pair.SB.ResponseReceiveFile(file, FileConfirm.No, target);
                     };
                     await pair.Request();
 
