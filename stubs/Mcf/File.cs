@@ -117,6 +117,7 @@ namespace McfNative
             if (t == null || Host.Get<SessionRec>(session) == null) return Errors.InvalidParameter;
             if (t.Done) return Errors.InvalidOperation;
             t.Done = true;
+            Host.Log("file canceled " + t.Path);
             Status(t, t.From, Canceled, 0);
             Status(t, t.To, Canceled, 0);
             return Errors.None;
@@ -135,6 +136,7 @@ namespace McfNative
                 t.To = other;
                 t.Sequence = ++sequence;
             }
+            Host.Log("file offer " + s.Address + " -> " + peer + " " + t.Path);
             Status(t, s, Requesting, 0);
             Host.Post(() => Host.WithTemp(new FileRef { Transfer = t }, fh => other.FileInfoReceived?.Invoke(other.Handle, fh, other.Data("file"))));
             return Errors.None;
@@ -158,6 +160,7 @@ namespace McfNative
                     string dir = System.IO.Path.GetDirectoryName(path);
                     if (!string.IsNullOrEmpty(dir)) Directory.CreateDirectory(dir);
                     System.IO.File.Copy(t.Path, path, true);
+                    Host.Log("file received " + s.Address + " " + path);
                     Status(t, s, Downloaded, 100);
                     Status(t, t.From, Success, 100);
                 }

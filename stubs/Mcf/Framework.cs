@@ -22,6 +22,7 @@ namespace McfNative
                 return Errors.IOError;
             }
             lock (Host.Sync) { connectionCallback = callback; Host.Initialized = true; }
+            Host.Log("initialize");
             Host.Post(() => callback?.Invoke(Errors.None, userData));
             return Errors.None;
         }
@@ -37,6 +38,7 @@ namespace McfNative
                 connectionCallback = null;
                 services = new List<ServiceRec>(Host.Services);
             }
+            Host.Log("deinitialize");
             foreach (var s in services) Service.Detach(s, ServiceRec.Unavailable);
             return Errors.None;
         }
@@ -102,6 +104,9 @@ namespace McfNative
         {
             lock (Sync) { return handles.Remove(h); }
         }
+
+        /// <summary>What reaches the framework, in the log under the tag MCF.</summary>
+        internal static void Log(string message) => global::Tizen.Log.Info("MCF", message);
 
         /// <summary>Answers on the host's main loop, as the framework's callbacks come on the app's loop.</summary>
         internal static void Post(Action a) => MainLoop.Post(a);

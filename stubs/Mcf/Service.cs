@@ -73,6 +73,7 @@ namespace McfNative
                 while (Host.Services.Exists(o => o.Device != null && o.Device.Index == index)) index++;
                 s.Device = DeviceRec.Of(index);
             }
+            Host.Log("register " + s.Device.Address);
             Host.Post(() =>
             {
                 SetState(s, ServiceRec.Ready);
@@ -95,6 +96,7 @@ namespace McfNative
         /// (all but the persistent ones) are released, and the services that found it lose it.</summary>
         internal static void Detach(ServiceRec s, int state)
         {
+            Host.Log("unregister " + s.Device?.Address);
             SessionRec session;
             lock (Host.Sync) { session = s.Session; s.Session = null; }
             if (session != null) Session.DisconnectAll(session.Handle);
@@ -172,6 +174,7 @@ namespace McfNative
             if (s == null) return Errors.InvalidParameter;
             if (s.State != ServiceRec.Ready) return Errors.InvalidOperation;
             lock (Host.Sync) { s.Discovering = true; }
+            Host.Log("start discovery " + s.Device?.Address);
             Host.Post(() => Discover(s));
             return Errors.None;
         }
@@ -181,6 +184,7 @@ namespace McfNative
             var s = Rec(handle);
             if (s == null) return Errors.InvalidParameter;
             lock (Host.Sync) { s.Discovering = false; }
+            Host.Log("stop discovery " + s.Device?.Address);
             return Errors.None;
         }
 
@@ -270,6 +274,7 @@ namespace McfNative
             List<ServiceRec> all;
             lock (Host.Sync) { all = new List<ServiceRec>(Host.Services); }
             DeviceRec device = s.Device;
+            Host.Log((remove ? "remove " : "add ") + (persistent ? "persistent " : "") + "context " + type + " " + device.Address);
             foreach (var o in all)
             {
                 bool knows;
@@ -316,6 +321,7 @@ namespace McfNative
             if (s == null) return Errors.InvalidParameter;
             string from = s.Device?.Address;
             if (s.State != ServiceRec.Ready || from == null) return Errors.InvalidOperation;
+            Host.Log("send " + from + " -> " + to);
             var peer = Host.ServiceByAddress(to);
             if (peer == null || peer.State != ServiceRec.Ready)
             {

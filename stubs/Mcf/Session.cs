@@ -149,6 +149,7 @@ namespace McfNative
             var p = Host.Get<PolicyRec>(policy);
             if (s == null || p == null || string.IsNullOrEmpty(peer)) return Errors.InvalidParameter;
             lock (Host.Sync) { if (s.Peers.ContainsKey(peer)) return Errors.InvalidOperation; }
+            Host.Log("request connection " + s.Address + " -> " + peer);
             PeerStatus(s, peer, SessionRec.PeerConnecting);
             var peerService = Host.ServiceByAddress(peer);
             var other = peerService?.Session;
@@ -183,6 +184,7 @@ namespace McfNative
             }
             var requester = ByAddress(peer);
             if (requester == null) return Errors.InvalidOperation;
+            Host.Log("accept connection " + s.Address + " <- " + peer);
             bool direct = requested.NetworkType == NetworkTypeWiFiDirect;
             lock (Host.Sync)
             {
@@ -209,6 +211,7 @@ namespace McfNative
             {
                 if (!s.Pending.Remove(peer)) return Errors.InvalidOperation;
             }
+            Host.Log("deny connection " + s.Address + " <- " + peer + " " + confirm);
             var requester = ByAddress(peer);
             if (requester != null)
             {
@@ -222,6 +225,7 @@ namespace McfNative
             var s = Rec(h);
             if (s == null || string.IsNullOrEmpty(peer)) return Errors.InvalidParameter;
             lock (Host.Sync) { if (!s.Peers.ContainsKey(peer)) return Errors.InvalidOperation; }
+            Host.Log("disconnect " + s.Address + " - " + peer);
             Fail(s, peer, SessionRec.ReasonNone, 0);
             var other = ByAddress(peer);
             if (other != null)
@@ -257,6 +261,7 @@ namespace McfNative
             var other = ByAddress(peer);
             if (other == null) return Errors.InvalidOperation;
             byte[] data = m.Data;
+            Host.Log("message " + s.Address + " -> " + peer + " " + data.Length + " bytes");
             Host.Post(() =>
             {
                 IntPtr p = Memory.Bytes(data, out int len);
