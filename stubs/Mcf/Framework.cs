@@ -14,11 +14,13 @@ namespace McfNative
         private static Action<int, IntPtr> connectionCallback;
 
         /// <summary>Connects to the framework; the status (0 when connected) comes back through the callback.
-        /// The device value mcf/down=true stands for a framework that is not running.</summary>
+        /// The device value mcf/up_after=N: the framework is not running until N seconds of the run
+        /// (the main loop's clock) have passed, and connecting fails with an I/O error before that.</summary>
         public static int Initialize(Action<int, IntPtr> callback, IntPtr userData)
         {
-            if (DeviceStore.GetBool("mcf/down"))
+            if (MainLoop.Now < DeviceStore.GetDouble("mcf/up_after") * 1000)
             {
+                Host.Log("initialize: the framework is not running");
                 return Errors.IOError;
             }
             lock (Host.Sync) { connectionCallback = callback; Host.Initialized = true; }

@@ -26,9 +26,9 @@ namespace Program.Tests
         }
 
         /// <summary>Runs the flow on the main loop until nothing is left to do; rethrows what it threw.</summary>
-        private static void OnLoop(Func<Task> flow)
+        private static void OnLoop(Func<Task> flow, string input = "")
         {
-            MainLoop.Input = new StringReader("");
+            MainLoop.Input = new StringReader(input);
             var host = new LoopHost(flow);
             try { host.Run(new string[0]); } finally { MainLoop.Input = null; }
             Assert.True(host.Flow.IsCompleted, "the flow waits for a callback that never came");
@@ -72,7 +72,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void InitializeAnswersSuccessOnTheLoopAndFailsWhenTheFrameworkIsDown()
+        public void InitializeFailsWhileTheFrameworkIsDownAndLaterAnswersSuccessOnTheLoop()
         {
             McfErrorCode status = McfErrorCode.InternalError;
             EventHandler<ConnectionStatusEventArgs> handler = (s, e) => status = e.Status;
@@ -81,13 +81,18 @@ namespace Program.Tests
             {
                 OnLoop(async () =>
                 {
-                    McfManager.Initialize();
-                    Assert.Equal(McfErrorCode.InternalError, status);
-                    await Task.Yield();
-                    DeviceStore.Set("mcf/down", "true");
+                    DeviceStore.Set("mcf/up_after", "5");
                     var e = Assert.Throws<InvalidOperationException>(() => McfManager.Initialize());
                     Assert.Equal("IOError", e.Message);
-                });
+                    var retried = new TaskCompletionSource<bool>();
+                    MainLoop.AddTimer(5000, () =>
+                    {
+                        McfManager.Initialize();
+                        Assert.Equal(McfErrorCode.InternalError, status);
+                        retried.SetResult(true);
+                    });
+                    await retried.Task;
+                }, "wait 5\n");
                 Assert.Equal(McfErrorCode.Success, status);
                 McfManager.Deinitialize();
             }
