@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using Quavilor.Tizen.Mcf;
@@ -35,23 +36,26 @@ namespace Program.Tests
             host.Flow.GetAwaiter().GetResult();
         }
 
-        /// <summary>Two registered services and their open sessions; b advertises and a finds it.</summary>
+        /// <summary>Two registered services and their open sessions; b advertises its context and a finds it.</summary>
         private sealed class Pair : IDisposable
         {
             public Service A = new Service(ServiceType.MultiControl), B = new Service(ServiceType.MultiControl);
             public Session SA = new Session(), SB = new Session();
-            public string AddressA, AddressB;
+            public string AddressB;
 
             public async Task Start()
             {
                 await A.Register();
                 await B.Register();
+                byte[] context = Guid.NewGuid().ToByteArray();
                 var found = new TaskCompletionSource<string>();
-                A.DeviceFound += (s, e) => found.TrySetResult(e.Device.Address);
+                A.DeviceFound += (s, e) =>
+                {
+                    if (context.SequenceEqual(e.Device.GetContext((int)ServiceType.MultiControl, (int)ContextType.MultiControl) ?? new byte[0])) found.TrySetResult(e.Device.Address);
+                };
                 A.StartDiscovery();
-                B.AddPersistentContext(ContextType.MultiControl);
+                B.AddPersistentContext(ContextType.MultiControl, context, context.Length);
                 AddressB = await found.Task;
-                AddressA = Service.ThisDevice.Address;
                 SA.Open(A);
                 SB.Open(B);
             }
@@ -110,7 +114,12 @@ namespace Program.Tests
                 using var pair = new Pair();
                 await pair.Start();
                 Assert.Equal(ServiceState.Ready, pair.A.State);
-                pair.SB.ConnectionRequestReceived += (s, e) => pair.SB.ResponseConnection(e.PeerMac, ConfirmType.Accept, e.Policy);
+                string requester = null;
+                pair.SB.ConnectionRequestReceived += (s, e) =>
+                {
+                    requester = e.PeerMac;
+                    pair.SB.ResponseConnection(e.PeerMac, ConfirmType.Accept, e.Policy);
+                };
                 var received = new TaskCompletionSource<MessageReceivedEventArgs>();
                 pair.SB.MessageReceived += (s, e) => received.TrySetResult(e);
 
@@ -119,7 +128,8 @@ namespace Program.Tests
                 await pair.SA.SendMessage(pair.AddressB, new SessionMessage(Encoding.UTF8.GetBytes("{\"MSG\":\"HELLO\"}")) { MessageType = MessageType.DATA, TrafficType = TrafficType.SECURED });
                 var message = await received.Task;
 
-                Assert.Equal(pair.AddressA, message.PeerMac);
+                Assert.Equal(requester, message.PeerMac);
+                Assert.NotEqual(pair.AddressB, requester);
                 Assert.Equal("{\"MSG\":\"HELLO\"}", Encoding.UTF8.GetString(message.Message));
                 Assert.Equal(WiFiType.Infra, pair.SA.ConnectedWifiType);
             });
