@@ -1,5 +1,6 @@
 // Stand-in for the platform's Bundle: string items (or string lists) by key, for launch data and message ports.
 using System;
+// Stand-in for the platform's Bundle: string items by key.
 using System.Collections.Generic;
 
 namespace Tizen.Applications
@@ -7,6 +8,9 @@ namespace Tizen.Applications
     public class Bundle : IDisposable
     {
         private readonly Dictionary<string, object> items = new Dictionary<string, object>();
+    public class Bundle
+    {
+        private readonly Dictionary<string, string> items = new Dictionary<string, string>();
 
         public int Count => items.Count;
 
@@ -43,6 +47,17 @@ namespace Tizen.Applications
 
         public void Dispose()
         {
+        public void AddItem(string key, string value) => items[key] = value;
+
+        public bool Contains(string key) => items.ContainsKey(key);
+
+        public bool TryGetItem(string key, out string value) => items.TryGetValue(key, out value);
+
+        public override string ToString()
+        {
+            var pairs = new List<string>();
+            foreach (var pair in items) pairs.Add(pair.Key + "=" + pair.Value);
+            return string.Join(", ", pairs);
         }
     }
 }

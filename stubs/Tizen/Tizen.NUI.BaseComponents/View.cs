@@ -25,8 +25,14 @@ namespace Tizen.NUI.BaseComponents
             public Touch Touch { get; set; }
         }
 
+        public class HoverEventArgs : EventArgs
+        {
+            public Hover Hover { get; set; }
+        }
+
         public event EventHandlerWithReturnType<object, KeyEventArgs, bool> KeyEvent;
         public event EventHandlerWithReturnType<object, TouchEventArgs, bool> TouchEvent;
+        public event EventHandlerWithReturnType<object, HoverEventArgs, bool> HoverEvent;
         public event EventHandler FocusGained;
         public event EventHandler FocusLost;
 
@@ -56,6 +62,9 @@ namespace Tizen.NUI.BaseComponents
             PageUp,
             PageDown,
         }
+        public ParentOrigin ParentOrigin { get; set; }
+        public PivotPoint PivotPoint { get; set; }
+        public bool PositionUsesPivotPoint { get; set; }
 
         public bool Visibility => visible;
 

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 
+// Stand-in for NUI's Animation base and its end actions.
 namespace Tizen.NUI
 {
     public class Animation : BaseHandle
@@ -68,5 +69,11 @@ namespace Tizen.NUI
         }
 
         public BuiltinFunctions Function { get; }
+        public enum EndActions
+        {
+            Cancel,
+            Discard,
+            StopFinal,
+        }
     }
 }

@@ -6,6 +6,10 @@ namespace Tizen.NUI
         public Extents(ushort start, ushort end, ushort top, ushort bottom)
         {
             Start = start; End = end; Top = top; Bottom = bottom;
+            Start = start;
+            End = end;
+            Top = top;
+            Bottom = bottom;
         }
 
         public ushort Start { get; set; }

@@ -6,6 +6,8 @@ namespace Tizen.NUI
         public Vector2(float x, float y)
         {
             X = x; Y = y;
+            X = x;
+            Y = y;
         }
 
         public float X { get; set; }

@@ -14,6 +14,7 @@ namespace Tizen.TV.FLUX.Component
 
         public bool Disabled { get; set; }
         public string Preset { get; protected set; }
+        public ThemeColorCollection ThemeColor { get; } = new ThemeColorCollection();
 
         protected virtual bool OnKeyEvent(object sender, View.KeyEventArgs e) => false;
 

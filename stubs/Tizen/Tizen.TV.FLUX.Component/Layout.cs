@@ -5,6 +5,7 @@ namespace Tizen.TV.FLUX.Component
     public class Layout : Component
     {
         public Layout() : this(LayoutTypes.None)
+        public Layout() : this(LayoutTypes.LinearLayout)
         {
         }
 

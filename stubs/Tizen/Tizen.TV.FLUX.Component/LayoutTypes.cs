@@ -21,6 +21,15 @@ namespace Tizen.TV.FLUX.Component
         None,
         ROW,
         StackLayout,
+        Free,
+        Custom,
+        Normal,
+        Flux,
+        VBox,
+        AbsoluteLayout,
+        Grid,
+        LinearHorizontal,
+        LINEAR_HORIZONTAL,
     }
 
     public enum ResizePolicyTypes
@@ -48,6 +57,11 @@ namespace Tizen.TV.FLUX.Component
         UnitSize,
         UseNaturalSize,
         UseOwn,
+        Fill,
+        FILL_TO_PARENT,
+        UseNaturalSize,
+        Original,
+        AspectWidth,
     }
 
     public enum Aligns
@@ -82,6 +96,10 @@ namespace Tizen.TV.FLUX.Component
         VCENTER,
         VCenter,
         VerticalCenter,
+        Bottom,
+        Center,
+        CENTER,
+        BEGIN,
     }
 
     public enum RearrangeRules

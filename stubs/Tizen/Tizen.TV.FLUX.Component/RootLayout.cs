@@ -37,5 +37,9 @@ namespace Tizen.TV.FLUX.Component
 
         public event EventHandler<AngleChangeEventArgs> AngleChangeEventHandler;
         public event EventHandler<UpdateLayoutFinishedEventArgs> UpdateLayoutFinished;
+        public RootLayout(Layer layer, LayoutTypes type) : base(type)
+        {
+            layer?.Add(this);
+        }
     }
 }

@@ -23,6 +23,21 @@ namespace Tizen.TV.FLUX.Component
 
         /// <summary>The text's own size in pixels: nothing is measured, so 0 x 0.</summary>
         public Size2D NaturalSize { get; } = new Size2D(0, 0);
+        public int OutStrokeWidth { get; set; }
+
+        public static class OverflowOptionTypes
+        {
+            public const int ELLIPSIS = OverflowOptionType.Ellipsis;
+        }
+
+        /// <summary>Text focus (the cursor and marquee): nothing to draw here.</summary>
+        public void SetFocus()
+        {
+        }
+
+        public void KillFocus()
+        {
+        }
 
         internal override string TreeText => Text;
     }

@@ -10,6 +10,7 @@ namespace Tizen.TV.Logger
         }
 
         public static int AddEventLogAsync(string serviceName, string eventName, string category, string description, object callback, global::System.IntPtr userData)
+        public static int AddEventLogAsync(string serviceName, string eventName, string category, string description)
         {
             return AddEventLogSync(serviceName, eventName, category, description);
         }
