@@ -14,7 +14,7 @@ namespace Tizen.TV.Service.CNCapsule
         /// <summary>
         /// Easing shared by the panel animations.
         /// </summary>
-        public static readonly AlphaFunction animationFunction = new AlphaFunction(AlphaFunction.BuiltinFunctions.EaseInOut);
+        public static readonly AlphaFunction animationFunction = new AlphaFunction(new Vector2(0.42f, 0f), new Vector2(0.58f, 1f));
 
         public static void Dispose(IDisposable target)
         {

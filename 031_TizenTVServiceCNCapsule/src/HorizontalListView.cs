@@ -99,7 +99,7 @@ namespace Tizen.TV.Service.CNCapsule
             base.UpdateLayout();
         }
 
-        private void ListView_ItemClickEvent(object sender, ListBase.ItemClickEventArgs e)
+        private void ListView_ItemClickEvent(object sender, ItemClickEventArgs e)
         {
             Logger.Log("ItemIndex " + e.ItemIndex);
             // The entry is looked up by the focused item's local index, not e.ItemIndex. The value

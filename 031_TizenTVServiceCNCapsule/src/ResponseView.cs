@@ -285,7 +285,7 @@ namespace Tizen.TV.Service.CNCapsule
             return false;
         }
 
-        private void FlexContainer_ItemClickEvent(object sender, ListBase.ItemClickEventArgs e)
+        private void FlexContainer_ItemClickEvent(object sender, ItemClickEventArgs e)
         {
             Logger.Log($"FlexContainer_ItemClickEvent {e.ItemIndex.ToString()}");
 

@@ -2,6 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using LitJson;
 using Tizen.TV.System;
+using Config = Tizen.TV.System.Config;
 
 namespace Tizen.TV.Service.CNCapsule
 {

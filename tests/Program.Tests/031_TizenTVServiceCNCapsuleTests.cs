@@ -52,7 +52,7 @@ namespace Program.Tests
             var run = Run("wait 1\n", null, "Toast=NoWakeUp");
             Assert.Contains("NoWakeUp Toast Show", run.Err);
             Assert.StartsWith("Window shown", run.Out);
-            Assert.Contains("PopupToast name=\"PopupToast\" text=\"TV_SID_CHI_VOICE_CDFEB_FUNTION_NOT_SUPPORTED_CONTINUOUS_DIALOGUE\" shown", run.Out);
+            Assert.Contains("PopupToast name=\"PopupToast\" text=\" | TV_SID_CHI_VOICE_CDFEB_FUNTION_NOT_SUPPORTED_CONTINUOUS_DIALOGUE\" shown", run.Out);
         }
 
         [Fact]
@@ -129,7 +129,7 @@ namespace Program.Tests
         {
             var run = Run(Llm("故宫", 0) + "Right\nReturn\n");
             Assert.Contains("selected_item={\"item\":\"shareButton\",\"time\":1}", run.Err);
-            Assert.Contains("text=\"TV_SID_AOT_BIXBY_CEAUG_GENERATING_AN_ANSWER_SHARING_IS_NOT_CURRENTLY_AVAILABLE\" shown", run.Out);
+            Assert.Contains("text=\" | TV_SID_AOT_BIXBY_CEAUG_GENERATING_AN_ANSWER_SHARING_IS_NOT_CURRENTLY_AVAILABLE\" shown", run.Out);
         }
 
         [Fact]

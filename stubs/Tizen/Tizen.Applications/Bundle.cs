@@ -1,6 +1,5 @@
 // Stand-in for the platform's Bundle: string items (or string lists) by key, for launch data and message ports.
 using System;
-// Stand-in for the platform's Bundle: string items by key.
 using System.Collections.Generic;
 
 namespace Tizen.Applications
@@ -8,17 +7,14 @@ namespace Tizen.Applications
     public class Bundle : IDisposable
     {
         private readonly Dictionary<string, object> items = new Dictionary<string, object>();
-    public class Bundle
-    {
-        private readonly Dictionary<string, string> items = new Dictionary<string, string>();
 
         public int Count => items.Count;
 
         public IEnumerable<string> Keys => items.Keys;
 
-        public void AddItem(string key, string value) => items.Add(key, value);
+        public void AddItem(string key, string value) => items[key] = value;
 
-        public void AddItem(string key, IEnumerable<string> value) => items.Add(key, new List<string>(value));
+        public void AddItem(string key, IEnumerable<string> value) => items[key] = new List<string>(value);
 
         public object GetItem(string key) => items.TryGetValue(key, out object value) ? value : null;
 
@@ -47,17 +43,6 @@ namespace Tizen.Applications
 
         public void Dispose()
         {
-        public void AddItem(string key, string value) => items[key] = value;
-
-        public bool Contains(string key) => items.ContainsKey(key);
-
-        public bool TryGetItem(string key, out string value) => items.TryGetValue(key, out value);
-
-        public override string ToString()
-        {
-            var pairs = new List<string>();
-            foreach (var pair in items) pairs.Add(pair.Key + "=" + pair.Value);
-            return string.Join(", ", pairs);
         }
     }
 }

@@ -43,15 +43,16 @@ namespace Tizen.NUI.BaseComponents
         public float Opacity { get; set; } = 1;
         public Size2D Size2D { get; set; } = new Size2D(0, 0);
         public Position2D Position2D { get; set; } = new Position2D(0, 0);
+        public ParentOrigin ParentOrigin { get; set; }
+        public PivotPoint PivotPoint { get; set; }
+        public bool PositionUsesPivotPoint { get; set; }
+        public Position Position { get; set; }
         public string BackgroundImage { get; set; }
         public float SizeWidth { get; set; }
         public float SizeHeight { get; set; }
         public float PositionX { get; set; }
         public float PositionY { get; set; }
         public Extents Padding { get; set; }
-        public ParentOrigin ParentOrigin { get; set; }
-        public Position PivotPoint { get; set; }
-        public Position Position { get; set; }
 
         public enum FocusDirection
         {
@@ -62,9 +63,6 @@ namespace Tizen.NUI.BaseComponents
             PageUp,
             PageDown,
         }
-        public ParentOrigin ParentOrigin { get; set; }
-        public PivotPoint PivotPoint { get; set; }
-        public bool PositionUsesPivotPoint { get; set; }
 
         public bool Visibility => visible;
 

@@ -5,7 +5,6 @@ namespace Tizen.NUI
     {
         public Extents(ushort start, ushort end, ushort top, ushort bottom)
         {
-            Start = start; End = end; Top = top; Bottom = bottom;
             Start = start;
             End = end;
             Top = top;

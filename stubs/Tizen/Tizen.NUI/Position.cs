@@ -1,4 +1,3 @@
-// Stand-in for NUI's Position and the ParentOrigin/PivotPoint constants.
 // Stand-in for NUI's Position and the named anchor points (ParentOrigin, PivotPoint): a view's
 // ParentOrigin and PivotPoint are kept, nothing is laid out.
 namespace Tizen.NUI
@@ -7,7 +6,6 @@ namespace Tizen.NUI
     {
         public Position(float x, float y, float z = 0)
         {
-            X = x; Y = y; Z = z;
             X = x;
             Y = y;
             Z = z;
@@ -20,14 +18,6 @@ namespace Tizen.NUI
 
     public class ParentOrigin : Position
     {
-        public ParentOrigin(float x, float y, float z) : base(x, y, z)
-        {
-        }
-
-        public static ParentOrigin TopLeft => new ParentOrigin(0, 0, 0.5f);
-        public static ParentOrigin TopCenter => new ParentOrigin(0.5f, 0, 0.5f);
-        public static ParentOrigin Center => new ParentOrigin(0.5f, 0.5f, 0.5f);
-        public static ParentOrigin BottomLeft => new ParentOrigin(0, 1, 0.5f);
         public ParentOrigin(float x, float y, float z = 0) : base(x, y, z)
         {
         }

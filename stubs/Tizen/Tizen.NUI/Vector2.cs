@@ -5,7 +5,6 @@ namespace Tizen.NUI
     {
         public Vector2(float x, float y)
         {
-            X = x; Y = y;
             X = x;
             Y = y;
         }

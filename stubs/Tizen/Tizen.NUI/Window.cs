@@ -109,21 +109,9 @@ namespace Tizen.NUI
         {
         }
 
-        public WindowType Type { get; set; }
-
-        public NotificationLevel NotificationLevel { get; private set; }
-
-        public bool SetNotificationLevel(NotificationLevel level)
-        {
-            NotificationLevel = level;
-            return true;
-        }
-
-        public uint AddAuxiliaryHint(string hint, string value) => 0;
+        public void Show() => Visible = true;
 
         public bool IsVisible() => Visible;
-
-        public void Show() => Visible = true;
 
         public void Hide() => Visible = false;
 
@@ -164,7 +152,8 @@ namespace Tizen.NUI
                 View focused = FocusManager.Instance.GetCurrentFocusView();
                 if (focused != null && focused.DispatchKey(key)) continue;
                 KeyEvent?.Invoke(this, new KeyEventArgs { Key = key });
-                if (state == Key.StateType.Down) MoveFocus(keyName);
+                // A view that moved the focus itself has already handled the arrow.
+                if (state == Key.StateType.Down && FocusManager.Instance.GetCurrentFocusView() == focused) MoveFocus(keyName);
             }
         }
 
@@ -196,22 +185,5 @@ namespace Tizen.NUI
             }
             return text.ToString();
         }
-    }
-
-    public enum WindowType
-    {
-        Normal,
-        Notification,
-        Utility,
-        Dialog,
-    }
-
-    public enum NotificationLevel
-    {
-        None = -1,
-        Base = 10,
-        Medium = 20,
-        High = 30,
-        Top = 40,
     }
 }

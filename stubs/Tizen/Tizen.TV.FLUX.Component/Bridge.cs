@@ -1,27 +1,9 @@
-// Stand-in for the TV UI framework's list adapter: the list asks it for item views and binds them;
-// a Notify call rebuilds the list's items.
 // Stand-in for the TV UI framework's list bridge: the list asks it for item counts and item views,
 // and it tells its list when the data is reset or changed.
 namespace Tizen.TV.FLUX.Component
 {
     public abstract class Bridge
     {
-        internal ListBase List { get; set; }
-
-        public abstract int GetGroupCount();
-        public abstract int GetItemCount(int groupIndex);
-        public abstract Component OnCreateItemView(string viewType);
-        public abstract void OnBindItemView(Component itemView, int groupIndex, int itemIndex);
-        public abstract void OnDestroyItemView(Component itemView);
-
-        public virtual UnitSize GetItemSize(int groupIndex, int itemIndex, string state) => new UnitSize(0, 0);
-
-        public virtual bool IsNeedItemDivider(int groupIndex, int itemIndex) => false;
-
-        public void NotifyDataReset() => List?.Rebuild();
-        public void NotifyDataAdded(int groupIndex, int count) => List?.Rebuild();
-        public void NotifyDataRemoved(int groupIndex, int fromIndex, int count) => List?.Rebuild();
-        public void NotifyDataChanged(int groupIndex, int fromIndex, int count) => List?.Rebuild();
         internal ListBase list;
 
         public abstract int GetGroupCount();
@@ -35,6 +17,16 @@ namespace Tizen.TV.FLUX.Component
         public abstract void OnDestroyItemView(Component itemView);
 
         public void NotifyDataReset(bool resetPosition) => list?.Rebuild();
+
+        public void NotifyDataReset() => list?.Rebuild();
+
+        public void NotifyDataAdded(int groupIndex, int count) => list?.Rebuild();
+
+        public void NotifyDataRemoved(int groupIndex, int fromIndex, int count) => list?.Rebuild();
+
+        public virtual UnitSize GetItemSize(int groupIndex, int itemIndex, string state) => new UnitSize(0, 0);
+
+        public virtual bool IsNeedItemDivider(int groupIndex, int itemIndex) => false;
 
         public void NotifyDataChanged(int groupIndex, int itemIndex, int count) => list?.Rebind(groupIndex, itemIndex, count);
     }

@@ -1,15 +1,15 @@
-// Stand-in for the TV UI framework's component: a focusable part with an Execute event (fired on
-// Return while it has focus), an OnKey hook and its own focus look (SetFocus/KillFocus).
+// Stand-in for the TV UI framework's Component: the kind of view a list's bridge creates and binds.
+// Its key handler gives the key to OnKey, then Return (while enabled) raises Execute; SetFocus and
+// KillFocus switch its focused look.
 using System;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 
-// Stand-in for the TV UI framework's Component: the kind of view a list's bridge creates and binds.
 namespace Tizen.TV.FLUX.Component
 {
     public class Component : ComponentBase
     {
-        private static int lastId;
+        private static uint lastId;
 
         public class ExecuteEventArgs : EventArgs
         {
@@ -17,12 +17,10 @@ namespace Tizen.TV.FLUX.Component
 
         public event EventHandler<ExecuteEventArgs> Execute;
 
-        public uint ID { get; } = (uint)++lastId;
+        public uint ID { get; } = ++lastId;
 
         /// <summary>True while the component shows its focused look.</summary>
         public bool Focused { get; private set; }
-
-        public virtual bool OnKey(Key key) => false;
 
         protected override bool OnKeyEvent(object sender, View.KeyEventArgs e)
         {

@@ -18,6 +18,9 @@ namespace Tizen.TV.FLUX.Component
 
         protected virtual bool OnKeyEvent(object sender, View.KeyEventArgs e) => false;
 
+        /// <summary>The component's own handling of a key; true when it used the key.</summary>
+        public virtual bool OnKey(Key key) => false;
+
         public virtual void OnFocusGained()
         {
         }

@@ -1,7 +1,7 @@
 // Stand-in for the TV UI framework's image box: loads nothing; its URL shows in the printed tree.
 namespace Tizen.TV.FLUX.Component
 {
-    public class ImageBox : Component
+    public class ImageBox : ComponentBase
     {
         public ImageBox()
         {

@@ -2,9 +2,8 @@
 // added and found by name through the indexer.
 namespace Tizen.TV.FLUX.Component
 {
-    public class Layout : Component
+    public class Layout : ComponentBase
     {
-        public Layout() : this(LayoutTypes.None)
         public Layout() : this(LayoutTypes.LinearLayout)
         {
         }

@@ -24,6 +24,5 @@ namespace Tizen.TV.FLUX.Component
     {
         public int ItemGap { get; set; }
         public RearrangeRules Rearrange { get; set; }
-        public bool ExpandWidthToUIArea { get; set; }
     }
 }

@@ -1,5 +1,3 @@
-// Stand-in for the TV UI framework's list: its items are the views its bridge makes (children in
-// order); focus moves between them by the window's arrow-key focus; Return raises ItemClickEvent.
 // Stand-in for the TV UI framework's list: it holds one item view per item of its bridge's first
 // group, moves focus between them on Left/Right, raises ItemClickEvent on Return, and raises ListEvent
 // whenever focus moves onto, within or off its items. ListEventArgs.param is
@@ -11,75 +9,6 @@ using Tizen.NUI.BaseComponents;
 
 namespace Tizen.TV.FLUX.Component
 {
-    public class ListBase : Component
-    {
-        private readonly List<Component> items = new List<Component>();
-        private Bridge bridge;
-
-        public ListBase(string style)
-        {
-            Preset = style;
-        }
-
-        public class ItemClickEventArgs : EventArgs
-        {
-            public int GroupIndex { get; set; }
-            public int ItemIndex { get; set; }
-        }
-
-        public event EventHandler<ItemClickEventArgs> ItemClickEvent;
-
-        public int RowGap { get; set; }
-        public int ColumnGap { get; set; }
-        public bool BounceBackEnabled { get; set; }
-
-        public Bridge GetBridge() => bridge;
-
-        public void SetBridge(Bridge newBridge)
-        {
-            if (bridge != null) bridge.List = null;
-            bridge = newBridge;
-            if (bridge != null) bridge.List = this;
-            Rebuild();
-        }
-
-        internal void Rebuild()
-        {
-            foreach (var item in items)
-            {
-                Remove(item);
-                bridge?.OnDestroyItemView(item);
-            }
-            items.Clear();
-            if (bridge == null) return;
-            for (int group = 0; group < bridge.GetGroupCount(); group++)
-            {
-                for (int index = 0; index < bridge.GetItemCount(group); index++)
-                {
-                    Component view = bridge.OnCreateItemView("");
-                    if (view == null) continue;
-                    bridge.OnBindItemView(view, group, index);
-                    items.Add(view);
-                    Add(view);
-                }
-            }
-        }
-
-        public int GetFocusedItemIndex(out int groupIndex, out int localIndex)
-        {
-            groupIndex = 0;
-            localIndex = -1;
-            View focused = FocusManager.Instance.GetCurrentFocusView();
-            for (int i = 0; i < items.Count; i++)
-            {
-                for (View v = focused; v != null; v = v.GetParent())
-                {
-                    if (v == items[i]) localIndex = i;
-                }
-            }
-            return localIndex;
-        }
-
     public class ListBase : ComponentBase
     {
         public class ListEventArgs : EventArgs
@@ -118,31 +47,6 @@ namespace Tizen.TV.FLUX.Component
             if (itemIndex >= 0 && itemIndex < items.Count) FocusManager.Instance.SetCurrentFocusView(items[itemIndex]);
         }
 
-        public void MoveNextPage() => FocusManager.Instance.MoveFocus(FocusManager.Direction.Down);
-
-        public void MovePreviousPage() => FocusManager.Instance.MoveFocus(FocusManager.Direction.Up);
-
-        public override bool OnKey(Key key)
-        {
-            if (key.State != Key.StateType.Down || key.KeyPressedName != "Return") return false;
-            int index = GetFocusedItemIndex(out int group, out int local);
-            if (index < 0) return false;
-            ItemClickEvent?.Invoke(this, new ItemClickEventArgs { GroupIndex = group, ItemIndex = local });
-            return true;
-        }
-    }
-
-    public class ListH : ListBase
-    {
-        public ListH(string style = "P_ListH_01") : base(style)
-        {
-        }
-    }
-
-    public class ListV : ListBase
-    {
-        public ListV(string style = "P_ListV_01") : base(style)
-        {
         /// <summary>Motions are not played; the name is kept.</summary>
         public void PlayMotion(string name) => PlayingMotion = name;
 
@@ -180,23 +84,32 @@ namespace Tizen.TV.FLUX.Component
             }
         }
 
-        protected override bool OnKeyEvent(object sender, View.KeyEventArgs e)
+        protected override bool OnKeyEvent(object sender, View.KeyEventArgs e) => OnKey(e.Key);
+
+        /// <summary>A vertical list moves between its items on Up/Down instead of Left/Right.</summary>
+        protected virtual bool Vertical => false;
+
+        public override bool OnKey(Key key)
         {
-            int index = items.IndexOf(FocusManager.Instance.GetCurrentFocusView() as Component);
+            int index = GetFocusedItemIndex(out _, out _);
             if (index < 0) return false;
-            switch (e.Key.KeyPressedName)
+            switch (key.KeyPressedName)
             {
                 case "Left":
                 case "Right":
-                    if (e.Key.State == Key.StateType.Down)
+                case "Up":
+                case "Down":
+                    bool forward = key.KeyPressedName == "Right" || key.KeyPressedName == "Down";
+                    bool along = Vertical == (key.KeyPressedName == "Up" || key.KeyPressedName == "Down");
+                    if (!along) return false;
+                    if (key.State == Key.StateType.Down)
                     {
-                        bool rtl = SystemProperty.Instance.UIDirection == UIDirection.RTL;
-                        int step = (e.Key.KeyPressedName == "Right") != rtl ? 1 : -1;
-                        SetFocusTo(0, index + step);
+                        bool rtl = !Vertical && SystemProperty.Instance.UIDirection == UIDirection.RTL;
+                        SetFocusTo(0, index + (forward != rtl ? 1 : -1));
                     }
                     return true;
                 case "Return":
-                    if (e.Key.State == Key.StateType.Up)
+                    if (key.State == Key.StateType.Up)
                     {
                         ItemClickEvent?.Invoke(this, new ItemClickEventArgs { ItemView = items[index], GroupIndex = 0, ItemIndex = index });
                     }
@@ -204,6 +117,26 @@ namespace Tizen.TV.FLUX.Component
             }
             return false;
         }
+
+        public int RowGap { get; set; }
+
+        public Bridge GetBridge() => bridge;
+
+        /// <summary>The index of the item that holds the focus (-1 when none does).</summary>
+        public int GetFocusedItemIndex(out int groupIndex, out int localIndex)
+        {
+            groupIndex = 0;
+            localIndex = -1;
+            for (View v = FocusManager.Instance.GetCurrentFocusView(); v != null && localIndex < 0; v = v.GetParent())
+            {
+                localIndex = items.IndexOf(v as Component);
+            }
+            return localIndex;
+        }
+
+        public void MoveNextPage() => SetFocusTo(0, GetFocusedItemIndex(out _, out _) + 1);
+
+        public void MovePreviousPage() => SetFocusTo(0, GetFocusedItemIndex(out _, out _) - 1);
 
         private void OnFocusChanged(object sender, FocusManager.FocusChangedEventArgs e)
         {

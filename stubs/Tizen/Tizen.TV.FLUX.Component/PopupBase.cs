@@ -36,6 +36,7 @@ namespace Tizen.TV.FLUX.Component
         public string MessageText { get; set; } = "";
         public int CustomHeight { get; set; }
         public int FocusedButtonIndex { get; set; }
+        public int MessageOverflowOption { get; set; }
 
         public int ButtonCount
         {

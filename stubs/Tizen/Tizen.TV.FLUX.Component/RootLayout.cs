@@ -1,21 +1,26 @@
-// Stand-in for the TV UI framework's root layout: the layout that fills a layer. Its unit size is
-// the window's size on the 8-pixel grid; rotation events fire only when code raises them.
-using System;
+// Stand-in for the TV UI framework's root layout: the layout that fills a layer.
 using Tizen.NUI;
 
 namespace Tizen.TV.FLUX.Component
 {
     public class RootLayout : Layout
     {
-        public RootLayout(Layer layer) : this(layer, LayoutTypes.FixedLayout, false)
+        public RootLayout(Layer layer) : base(LayoutTypes.FixedLayout)
         {
+            layer?.Add(this);
         }
 
-        public RootLayout(Layer layer, LayoutTypes type, bool rotatable) : base(type)
+        public RootLayout(Layer layer, LayoutTypes type) : base(type)
+        {
+            layer?.Add(this);
+        }
+
+        /// <summary>Its unit size is the window's size on the 8-pixel grid; rotation events fire only
+        /// when code raises them.</summary>
+        public RootLayout(Layer layer, LayoutTypes type, bool rotatable) : this(layer, type)
         {
             Size2D size = Window.Instance.WindowSize;
             UnitSize = new UnitSize(size.Width / 8, size.Height / 8);
-            layer?.Add(this);
         }
 
         public enum UpdateLayoutFinishedTypes
@@ -24,22 +29,18 @@ namespace Tizen.TV.FLUX.Component
             AngleChangeEventHandler,
         }
 
-        public class AngleChangeEventArgs : EventArgs
+        public class AngleChangeEventArgs : global::System.EventArgs
         {
             public int Angle { get; set; }
             public UnitSize RotatedUnitSize { get; set; }
         }
 
-        public class UpdateLayoutFinishedEventArgs : EventArgs
+        public class UpdateLayoutFinishedEventArgs : global::System.EventArgs
         {
             public UpdateLayoutFinishedTypes Types { get; set; }
         }
 
-        public event EventHandler<AngleChangeEventArgs> AngleChangeEventHandler;
-        public event EventHandler<UpdateLayoutFinishedEventArgs> UpdateLayoutFinished;
-        public RootLayout(Layer layer, LayoutTypes type) : base(type)
-        {
-            layer?.Add(this);
-        }
+        public event global::System.EventHandler<AngleChangeEventArgs> AngleChangeEventHandler;
+        public event global::System.EventHandler<UpdateLayoutFinishedEventArgs> UpdateLayoutFinished;
     }
 }

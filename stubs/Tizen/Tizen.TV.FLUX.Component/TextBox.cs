@@ -18,12 +18,12 @@ namespace Tizen.TV.FLUX.Component
         public int OverflowOption { get; set; }
         public string TextWeight { get; set; }
         public bool MultiLine { get; set; }
+        public int OutStrokeWidth { get; set; }
         public Color TextColor { get; set; }
         public bool EnableMarkup { get; set; }
 
         /// <summary>The text's own size in pixels: nothing is measured, so 0 x 0.</summary>
         public Size2D NaturalSize { get; } = new Size2D(0, 0);
-        public int OutStrokeWidth { get; set; }
 
         public static class OverflowOptionTypes
         {

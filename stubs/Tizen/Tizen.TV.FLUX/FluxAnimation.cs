@@ -1,10 +1,3 @@
-// Stand-in for the TV UI framework's animation: the NUI animation stand-in.
-namespace Tizen.TV.FLUX
-{
-    public class FluxAnimation : Tizen.NUI.Animation
-    {
-        public FluxAnimation(int durationMilliSeconds) : base(durationMilliSeconds)
-        {
 // Stand-in for the TV UI framework's animation: nothing moves; when its duration has passed on the
 // main loop's clock, each animated property takes its end value and Finished is raised.
 using System;
@@ -27,6 +20,8 @@ namespace Tizen.TV.FLUX
         public event EventHandler Finished;
 
         public int Duration { get; set; }
+
+        public override States State => timer == null ? States.Stopped : States.Playing;
 
         public void AnimateTo(FluxView view, string property, object destinationValue, AlphaFunction alphaFunction = null)
         {

@@ -10,6 +10,10 @@ namespace Tizen.TV.Logger
         }
 
         public static int AddEventLogAsync(string serviceName, string eventName, string category, string description, object callback, global::System.IntPtr userData)
+        {
+            return AddEventLogSync(serviceName, eventName, category, description);
+        }
+
         public static int AddEventLogAsync(string serviceName, string eventName, string category, string description)
         {
             return AddEventLogSync(serviceName, eventName, category, description);

@@ -24,6 +24,7 @@ namespace Tizen.TV.Service.Sso
             public string UserName;
             public string UserIcon;
         }
+
         /// <summary>The package id of the account (sign-in) UI.</summary>
         public static string GetAccountUIApplicationPackageID() => "org.tizen.sso";
     }

@@ -5,6 +5,16 @@ namespace Tizen.TV.System.Config
     public enum SystemInfoKeye
     {
         DTV_TYPE,
+        TizenVersion,
+        SmartTv,
+    }
+
+    public enum SystemInfoPlatformTypeE
+    {
+        SMARTTV_NONE = 0,
+        SMARTTV_BASIC,
+        SMARTTV_STANDARD,
+        SMARTTV_PREMIUM,
     }
 
     public enum SystemInfoDtvTypeE
@@ -23,5 +33,6 @@ namespace Tizen.TV.System.Config
         public static int GetCustomInt(string key) => DeviceStore.GetInt(StoreKey(key));
         public static string GetCustomString(string key) => DeviceStore.GetString(StoreKey(key));
         public static int GetInt(SystemInfoKeye key) => DeviceStore.GetInt(StoreKey(key.ToString()));
+        public static string GetString(SystemInfoKeye key) => DeviceStore.GetString(StoreKey(key.ToString()));
     }
 }

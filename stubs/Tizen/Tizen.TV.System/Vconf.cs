@@ -11,6 +11,8 @@ namespace Tizen.TV.System
     {
         public IntPtr KeyName;
         public int Type;
+        /// <summary>The key's int (or bool: 1/0) value when the callback was called.</summary>
+        public int intValue;
     }
 
     public static class Vconf
@@ -40,50 +42,21 @@ namespace Tizen.TV.System
             lock (nodes) { return nodes.TryGetValue(node, out string key) ? key : ""; }
         }
 
-        /// <summary>A key node in native memory holding the key's current value, as the device passes it.</summary>
-        private static IntPtr NodeOf(string key)
-        {
-            string text = DeviceStore.GetString(key);
-            var value = new VconfKeyNode
-            {
-                keyname = Marshal.StringToCoTaskMemUTF8(key),
-                intValue = DeviceStore.GetBool(key) ? 1 : DeviceStore.GetInt(key),
-                strValue = Marshal.StringToCoTaskMemUTF8(text),
-                doubleValue = DeviceStore.GetDouble(key),
-            };
-            IntPtr node = Marshal.AllocCoTaskMem(Marshal.SizeOf<VconfKeyNode>());
-            Marshal.StructureToPtr(value, node, false);
-            lock (nodes) { nodes[node] = key; }
-            return node;
-        }
-
-        private static void Free(IntPtr node)
-        {
-            var value = Marshal.PtrToStructure<VconfKeyNode>(node);
-            Marshal.FreeCoTaskMem(value.keyname);
-            Marshal.FreeCoTaskMem(value.strValue);
-            Marshal.FreeCoTaskMem(node);
-            lock (nodes) { nodes.Remove(node); }
-        }
-
-        public static string KeynodeGetName(ref VconfKeyNode node) => Marshal.PtrToStringUTF8(node.keyname);
-        public static string KeynodeGetStr(ref VconfKeyNode node) => Marshal.PtrToStringUTF8(node.strValue);
-        public static int KeynodeGetInt(ref VconfKeyNode node) => node.intValue;
-        public static int KeynodeGetBool(ref VconfKeyNode node) => node.intValue != 0 ? 1 : 0;
-        public static double KeynodeGetDbl(ref VconfKeyNode node) => node.doubleValue;
-
-        public static bool NotifyKeyChanged(string key, VconfCallBack callback, IntPtr userData)
-        /// <summary>A node in unmanaged memory (a VconfKeyNode naming the key), one per key for the run.</summary>
+        /// <summary>A node in unmanaged memory (a VconfKeyNode naming the key and holding its int value
+        /// now), one per key for the run.</summary>
         private static IntPtr NodeOf(string key)
         {
             lock (nodes)
             {
+                int value = DeviceStore.GetBool(key) ? 1 : DeviceStore.GetInt(key);
                 foreach (var pair in nodes)
                 {
-                    if (pair.Value == key) return pair.Key;
+                    if (pair.Value != key) continue;
+                    Marshal.WriteInt32(pair.Key, (int)Marshal.OffsetOf<VconfKeyNode>(nameof(VconfKeyNode.intValue)), value);
+                    return pair.Key;
                 }
                 IntPtr node = Marshal.AllocHGlobal(Marshal.SizeOf<VconfKeyNode>());
-                Marshal.StructureToPtr(new VconfKeyNode { KeyName = Marshal.StringToHGlobalAnsi(key) }, node, false);
+                Marshal.StructureToPtr(new VconfKeyNode { KeyName = Marshal.StringToHGlobalAnsi(key), intValue = value }, node, false);
                 nodes[node] = key;
                 return node;
             }
@@ -92,11 +65,7 @@ namespace Tizen.TV.System
         /// <summary>0 on success, as the platform returns.</summary>
         public static int NotifyKeyChanged(string key, VconfCallBack callback, IntPtr userData)
         {
-            Action<string> fire = k =>
-            {
-                IntPtr node = NodeOf(k);
-                try { callback(node, userData); } finally { Free(node); }
-            };
+            Action<string> fire = k => callback(NodeOf(k), userData);
             lock (callbacks) { callbacks.Add(new KeyValuePair<VconfCallBack, Action<string>>(callback, fire)); }
             DeviceStore.Watch(key, fire);
             return 0;
@@ -115,21 +84,16 @@ namespace Tizen.TV.System
             return 0;
         }
 
+        public static string KeynodeGetName(ref VconfKeyNode node) => Marshal.PtrToStringAnsi(node.KeyName) ?? "";
+
+        public static int KeynodeGetInt(ref VconfKeyNode node) => node.intValue;
+
+        public static int KeynodeGetBool(ref VconfKeyNode node) => node.intValue != 0 ? 1 : 0;
+
         /// <summary>The current string value of the key a change callback's node names.</summary>
         public static string KeynodeGetStr(ref VconfKeyNode node)
         {
             return DeviceStore.GetString(Marshal.PtrToStringAnsi(node.KeyName) ?? "");
         }
-    }
-
-    /// <summary>The device's key node: name and value of a changed key.</summary>
-    [StructLayout(LayoutKind.Sequential)]
-    public struct VconfKeyNode
-    {
-        public IntPtr keyname;
-        public int type;
-        public int intValue;
-        public IntPtr strValue;
-        public double doubleValue;
     }
 }
