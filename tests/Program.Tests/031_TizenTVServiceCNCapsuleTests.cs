@@ -1,4 +1,9 @@
+using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using Xunit;
 
 namespace Program.Tests
@@ -12,6 +17,23 @@ namespace Program.Tests
 
         private static string Llm(string response, int status) =>
             "port BIXBY_VIEWER_API LLM_RESPONSE={\"asr\":\"北京有什么好玩的\",\"response\":\"" + response + "\",\"status\":" + status + "}\n";
+
+        /// <summary>Starts a local replacement server of stubs/ on a free port of 127.0.0.1; returns its base URL.</summary>
+        private static Process StartServer(string name, string dataFile, out string url)
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            var info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
+            info.ArgumentList.Add(ProgramRun.Output("stubs/" + name, name));
+            info.ArgumentList.Add(port.ToString());
+            if (dataFile != null) info.ArgumentList.Add(dataFile);
+            var server = Process.Start(info);
+            Assert.StartsWith("listening", server.StandardOutput.ReadLine());
+            url = "http://127.0.0.1:" + port;
+            return server;
+        }
 
         /// <summary>A JSON string holding the given JSON text, as the capsule nests its parts.</summary>
         private static string Quote(string json) => "\"" + json.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
@@ -125,11 +147,21 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void QaShareWhileGeneratingShowsAToast()
+        public void QaShareShowsTheLinkAsAQrCode()
         {
-            var run = Run(Llm("故宫", 0) + "Right\nReturn\n");
-            Assert.Contains("selected_item={\"item\":\"shareButton\",\"time\":1}", run.Err);
-            Assert.Contains("text=\" | TV_SID_AOT_BIXBY_CEAUG_GENERATING_AN_ANSWER_SHARING_IS_NOT_CURRENTLY_AVAILABLE\" shown", run.Out);
+            var server = StartServer("HomeContentServer", null, out string url);
+            try
+            {
+                var run = Run(Llm("故宫", 0) + Llm("", 2) + "Right\nReturn\n", new Dictionary<string, string> { ["rtc/db/comss/gpmurl/homeui"] = url });
+                Assert.Contains("get LLMShare data SUCCESS", run.Err);
+                Assert.Contains("I/BARCODE: qr " + url + "/homescreen/service/v1/content/1 ->", run.Err);
+                Assert.Contains("PopupBottom name=\"QRPopup\"", run.Out);
+                Assert.Contains("ImageBox url=\"/opt/usr/home/owner/apps_rw/com.quavilor.tv.cnvoice-assistant/data/test-barcode-generate-new.png\" shown", run.Out);
+            }
+            finally
+            {
+                server.Kill();
+            }
         }
 
         [Fact]
@@ -170,6 +202,34 @@ namespace Program.Tests
             int pause = run.Err.LastIndexOf("{ViewState=hide}");
             Assert.True(pause > 0 && run.Err.IndexOf("I/HINTS: release", pause) > pause);
             Assert.Contains("Finish...", run.Err);
+        }
+
+        [Fact]
+        public void WeatherTodayIsRequestedAndShown()
+        {
+            string data = Path.GetTempFileName();
+            File.WriteAllText(data, "{\"北京\":{\"weather\":{\"location\":\"北京\",\"date\":\"05/01\",\"weekday\":\"周三\",\"response\":\"北京今天晴\","
+                + "\"now\":{\"image\":\"sunny.png\",\"temperature\":\"25\",\"temperature_max\":\"28\",\"temperature_min\":\"15\"},"
+                + "\"pm25\":{\"title\":\"空气质量\",\"value\":\"35\",\"desc\":\"优\",\"icon\":\"good.png\"},\"index\":[],\"hours\":[{\"time\":\"14:00\",\"image\":\"sunny.png\",\"temperature\":\"26\"}]}}}");
+            var server = StartServer("WeatherServer", data, out string url);
+            try
+            {
+                string iflytek = "{\"domain\":\"Weather\",\"Action\":\"Weather_1\",\"params\":{\"location\":\"北京\"}}";
+                string reply = "send vivResponse={\"type\":\"65535\",\"viv\":{\"uitype\":\"weather\",\"params\":" + Quote("{\"iflytek\":" + Quote(iflytek) + "}") + "}}\n";
+                var run = Run(reply, new Dictionary<string, string> { ["rtc/db/comss/gpmurl/ciel"] = url });
+                Assert.Contains("weather response: SUCCESS", run.Err);
+                Assert.Contains("view_type=\"weather_today_half_view\"", run.Err);
+                Assert.Contains("TextBox text=\"北京\" shown", run.Out);
+                Assert.Contains("TextBox text=\"25°\" shown", run.Out);
+                Assert.Contains("TextBox text=\"28°/15°\" shown", run.Out);
+                Assert.Contains("TextBox text=\"14:00\" shown", run.Out);
+                Assert.Contains("TextBox text=\"北京今天晴\" shown", run.Out);
+            }
+            finally
+            {
+                server.Kill();
+                File.Delete(data);
+            }
         }
     }
 }
