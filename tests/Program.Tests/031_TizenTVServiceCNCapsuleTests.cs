@@ -147,6 +147,15 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void QaRegenerateAsksForANewAnswerOnce()
+        {
+            var run = Run(Llm("故宫", 0) + Llm("", 2) + "Right\nRight\nReturn\nReturn\n");
+            Assert.Contains("port=VOICE_CLIENT_HMP_API {RegenerateQA=北京有什么好玩的}", run.Err);
+            Assert.Single(run.Err.Split('\n'), line => line.Contains("{RegenerateQA="));
+            Assert.Contains("TV_SID_AOT_BIXBY_CEAUG_GENERATING_AN_ANSWER_REGENERATION_IS_NOT_CURRENTLY_AVAILABLE", run.Out);
+        }
+
+        [Fact]
         public void QaShareShowsTheLinkAsAQrCode()
         {
             var server = StartServer("HomeContentServer", null, out string url);
