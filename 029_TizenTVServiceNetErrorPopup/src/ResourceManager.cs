@@ -10,6 +10,7 @@ using System.Security.Principal;
 
 using Tizen.NUI;
 using Tizen.TV.System.Information;
+using Tizen.TV.System;
 using Tizen.TV.Service.SAFCommonPluginLog;
 using Tizen.TV.Service.SAFSdk;
 using Tizen.TV.FLUX;

@@ -37,6 +37,9 @@ namespace Tizen.NUI.BaseComponents
         public float Opacity { get; set; } = 1;
         public Size2D Size2D { get; set; } = new Size2D(0, 0);
         public Position2D Position2D { get; set; } = new Position2D(0, 0);
+        public Position ParentOrigin { get; set; }
+        public Position PivotPoint { get; set; }
+        public bool PositionUsesPivotPoint { get; set; }
 
         public bool Visibility => visible;
 

@@ -5,23 +5,20 @@ using Tizen.NUI.BaseComponents;
 
 namespace Tizen.TV.FLUX.Component
 {
-    public class ComponentBase : View
+    public class ComponentBase : Tizen.TV.FLUX.FluxView
     {
         public ComponentBase()
         {
             KeyEvent += OnKeyEvent;
         }
 
-        public UnitSize UnitSize { get; set; }
         public UnitSize MinimumUnitSize { get; set; }
         public UnitSize MaximumUnitSize { get; set; }
-        public int UnitSizeWidth { get; set; }
-        public int UnitSizeHeight { get; set; }
         public FluxLayoutParam LayoutParam { get; set; } = new FluxLayoutParam();
         public bool Disabled { get; set; }
         public string Preset { get; protected set; }
 
-        public void UpdateLayout()
+        public virtual void UpdateLayout()
         {
         }
 

@@ -16,6 +16,12 @@ namespace Tizen.TV.FLUX.Component
         public HorizontalAlignment HorizontalAlign { get; set; }
         public VerticalAlignment VerticalAlign { get; set; }
         public int OverflowOption { get; set; }
+
+        /// <summary>Values of OverflowOption.</summary>
+        public static class OverFlowOptions
+        {
+            public const int NONE = 0;
+        }
         public string TextWeight { get; set; }
         public bool MultiLine { get; set; }
 

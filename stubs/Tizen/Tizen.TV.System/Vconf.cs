@@ -46,6 +46,8 @@ namespace Tizen.TV.System
             return true;
         }
 
+        public static bool NotifyKeyChanged(string key, VconfCallBack callback) => NotifyKeyChanged(key, callback, IntPtr.Zero);
+
         public static bool IgnoreKeyChanged(string key, VconfCallBack callback)
         {
             lock (callbacks)

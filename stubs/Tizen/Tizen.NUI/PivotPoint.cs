@@ -1,0 +1,9 @@
+// Stand-in for NUI's PivotPoint: named points of a view, as fractions of its size.
+namespace Tizen.NUI
+{
+    public static class PivotPoint
+    {
+        public static Position TopLeft => new Position(0, 0, 0.5f);
+        public static Position Center => new Position(0.5f, 0.5f, 0.5f);
+    }
+}
