@@ -1,0 +1,383 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using MvpdBoxServer;
+using Tizen;
+using Tizen.Applications;
+using Tizen.NUI;
+using Tizen.TV.FLUX.Component;
+using Tizen.TV.Service.SAFSdk;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// The SAF plug-ins 002, 007, 019, 027, 029 and 030, each created through the factory call its
+    /// caller makes and driven in this process on the stand-in host.
+    /// </summary>
+    [Collection("Host")]
+    public class SafPlugInsTests
+    {
+        private sealed class Host : NUIApplication
+        {
+            private readonly Action created;
+
+            public Host(Action created)
+            {
+                this.created = created;
+            }
+
+            protected override void OnCreate()
+            {
+                base.OnCreate();
+                created();
+            }
+        }
+
+        /// <summary>Runs the stand-in host: created runs in OnCreate, then the keys; returns the tree and the log.</summary>
+        private static (string Out, string Err) Run(string input, Action created)
+        {
+            var output = new StringWriter();
+            var error = new StringWriter();
+            TextWriter oldOut = Console.Out, oldErr = Console.Error;
+            Console.SetOut(TextWriter.Synchronized(output));
+            Console.SetError(TextWriter.Synchronized(error));
+            MainLoop.Input = new StringReader(input);
+            try
+            {
+                new Host(created).Run(new string[0]);
+            }
+            finally
+            {
+                Console.SetOut(oldOut);
+                Console.SetError(oldErr);
+                MainLoop.Input = null;
+            }
+            return (output.ToString(), error.ToString());
+        }
+
+        /// <summary>The log of work done outside a host run, with the device values given.</summary>
+        private static StringWriter currentLog;
+
+        /// <summary>What the current Log call has logged so far.</summary>
+        private static string LogSoFar()
+        {
+            lock (Console.Error) { return currentLog.ToString(); }
+        }
+
+        private static string Log(Dictionary<string, string> settings, Action work)
+        {
+            var error = currentLog = new StringWriter();
+            TextWriter oldErr = Console.Error;
+            Console.SetError(TextWriter.Synchronized(error));
+            try
+            {
+                DeviceStore.Load();
+                foreach (var pair in settings) DeviceStore.Set(pair.Key, pair.Value);
+                work();
+            }
+            finally
+            {
+                Console.SetError(oldErr);
+            }
+            return error.ToString();
+        }
+
+        private static Layout AddRoot(string name)
+        {
+            var root = new Layout(LayoutTypes.FixedLayout) { Name = name };
+            Window.Instance.GetDefaultLayer().Add(root);
+            return root;
+        }
+
+        private static string EventType(object data) => (data as System.Text.Json.Nodes.JsonObject)?["eventType"]?.ToString();
+
+        private static readonly Dictionary<string, string> UsTvMaLocked = new Dictionary<string, string>
+        {
+            ["db/comss/countrycode"] = "US",
+            ["systeminfo/model_year"] = "2023",
+            ["db/menu/security/parental_lock"] = "true",
+            ["db/menu/broadcasting/program-rating-lock"] = "true",
+            ["db/menu/broadcasting/program_rating_lock/tv_rating/tv_ma"] = "1",
+        };
+
+        [Fact]
+        public void ParentLockFollowsTheUsRatingLocksAndReloadsThemOnChange()
+        {
+            IUtilityPlugInBase plugin = null;
+            object before = null;
+            Run("wait 1\n", () =>
+            {
+                foreach (var pair in UsTvMaLocked) DeviceStore.Set(pair.Key, pair.Value);
+                plugin = UtilityPlugInFactory.Instance.CreateUtilityPlugIn("SAFParentLockPlugin");
+                before = plugin.CallAPI("CheckAdultLock", "TV-MA");
+                Tizen.TV.System.Vconf.SetInt("db/menu/broadcasting/program_rating_lock/tv_rating/tv_ma", 0);
+            });
+            Assert.Equal(true, before);
+            Assert.Equal(false, plugin.CallAPI("CheckAdultLock", "TV-MA"));
+            // An empty US rating maps to 18 and locks.
+            Assert.Equal(18, plugin.CallAPI("TransferRatingValue", ""));
+            Assert.Equal(true, plugin.CallAPI("CheckAdultLock", ""));
+        }
+
+        [Fact]
+        public void ParentLockDvbCountriesCompareTheAgeWithTheMenuRating()
+        {
+            Log(new Dictionary<string, string> { ["db/comss/countrycode"] = "DE", ["db/menu/broadcasting/program-rating-lock-dvb"] = "9" }, () =>
+            {
+                var plugin = UtilityPlugInFactory.Instance.CreateUtilityPlugIn("SAFParentLockPlugin");
+                Assert.Equal(16, plugin.CallAPI("TransferRatingValue", "FSK: 16"));
+                Assert.Equal(true, plugin.CallAPI("CheckAdultLock", "FSK: 16"));
+                Assert.Equal(false, plugin.CallAPI("CheckAdultLock", "FSK: 6"));
+                Assert.Equal(false, plugin.CallAPI("CheckAdultLockUsingMultiJsonString", "{\"TVRating\":\"TV-MA\"}"));
+            });
+        }
+
+        [Fact]
+        public void ParentLockCanadaChecksEachRatingSystemOfTheSet()
+        {
+            Log(new Dictionary<string, string>
+            {
+                ["db/comss/countrycode"] = "CA",
+                ["db/menu/broadcasting/program-rating-lock"] = "true",
+                ["db/menu/broadcasting/program_rating_lock/movie_rating"] = "4",
+                ["db/menu/broadcasting/program_rating_lock/canadian_french_rating"] = "3",
+            }, () =>
+            {
+                var plugin = UtilityPlugInFactory.Instance.CreateUtilityPlugIn("SAFParentLockPlugin");
+                Assert.Equal(true, plugin.CallAPI("CheckAdultLockUsingMultiJsonString", "{\"MPAA\":\"R\"}"));
+                Assert.Equal(false, plugin.CallAPI("CheckAdultLockUsingMultiJsonString", "{\"MPAA\":\"PG-13\"}"));
+                Assert.Equal(true, plugin.CallAPI("CheckAdultLockUsingMultiJsonString", "{\"TVRating\":\"G\",\"CQC\":\"13 ans+\"}"));
+                Assert.Equal(true, plugin.CallAPI("CheckAdultLockUsingMultiJsonString", ""));
+                Assert.Equal(true, plugin.CallAPI("CheckAdultLockUsingMultiJsonString", "[1]"));
+            });
+        }
+
+        private static IUtilityPlugInBase CreateTunePlugin()
+        {
+            // As CommonSearch's TuneWrapper creates it.
+            return UtilityPlugInFactory.Instance.CreateUtilityPlugIn(
+                "SAFTuneUtilPlugin",
+                "com.quavilor.tv.SAFCommonPlugin",
+                "/opt/usr/apps/com.quavilor.tv.SAFCommonPlugin/shared/lib/netcoreapp2.0/SAFTuneUtilPlugin.dll",
+                "SAFTuneUtilPlugin.dll",
+                "Tizen.TV.Service.TuneUtilPlugin.TuneUtilPlugin");
+        }
+
+        private static readonly Dictionary<string, string> Channels = new Dictionary<string, string>
+        {
+            ["db/comss/countrycode"] = "US",
+            ["tvservice/services"] = "101,7-1,SRC7;102,9-2,SRC9",
+        };
+
+        [Fact]
+        public void TuneUtilListsChannelsAndTunesRfMbrIpAovAndTvPlus()
+        {
+            var plugin = CreateTunePlugin();
+            string rf = Log(Channels, () =>
+            {
+                Assert.Equal(new List<string> { "7-1", "9-2" }, plugin.CallAPI("GetChannelNumberList", null));
+                Assert.Equal(new List<string> { "SRC7", "SRC9" }, plugin.CallAPI("GetSourceIdList", null));
+                Assert.Equal("9-2", plugin.CallAPI("GetChannelNumber", new string[] { "102" }));
+                plugin.CallAPI("SetTuneWithAOVChecking", new object[] { "9-2", "SRC9" });
+            });
+            Assert.Contains("set tvservice/service_id=102", rf);
+            Assert.Contains("launch app=org.tizen.tv-viewer", rf);
+
+            string mbr = Log(new Dictionary<string, string>(Channels) { ["db/comss/mso_config"] = "mbr", ["db/menu/source/tv_source"] = "14" },
+                () => plugin.CallAPI("SetTuneWithAOVChecking", new object[] { "7-1", "" }));
+            Assert.Contains("send channel major=7 minor=1 source=14", mbr);
+
+            string aov = Log(new Dictionary<string, string>(Channels) { ["db/multi-assistant/aov_mode"] = "true" },
+                () => plugin.CallAPI("SetTuneWithAOVChecking", new object[] { "7-1", "SRC7" }));
+            Assert.Contains("aov_mode=true", aov);
+            Assert.DoesNotContain("tvservice/service_id", aov);
+
+            using (var box = MvpdBox.Start())
+            {
+                string ip = Log(new Dictionary<string, string> { ["db/comss/mso_config"] = "ip", ["db/menu/source/mvpd_type"] = "livetv_dish", ["db/menu/source/tv_source"] = "13" }, () =>
+                {
+                    plugin.CallAPI("SetTuneWithAOVChecking", new object[] { "7", "" });
+                    Assert.True(box.WaitFor("GET /api/v1/dish/tune/7 ", 10000));
+                    WaitUntil(() => LogSoFar().Contains("tv-viewer"));
+                });
+                Assert.Contains("set tvservice/source=13", ip);
+                Assert.Contains("launch app=org.tizen.tv-viewer", ip);
+            }
+
+            string tvPlus = Log(new Dictionary<string, string>(), () =>
+            {
+                Assert.Equal(true, plugin.CallAPI("SetTVPlusChannel", new object[] { null, "3", "5", "live", "p1", "News" }));
+                Assert.Equal("12884901893", plugin.CallAPI("GetTVPLUSServiceID", new object[] { "5", "3" }).ToString());
+            });
+            Assert.Contains("deep link {", tvPlus);
+            Assert.Contains("\"TCServiceId\": \"12884901893\"", tvPlus);
+        }
+
+        [Fact]
+        public void TuneUtilTvPlusWithoutValidIdsDoesNotTune()
+        {
+            var plugin = CreateTunePlugin();
+            string log = Log(new Dictionary<string, string>(), () =>
+                Assert.Equal(false, plugin.CallAPI("SetTVPlusChannel", new object[] { null, "x", "5", "live", "p1", "News" })));
+            Assert.DoesNotContain("deep link", log);
+        }
+
+        private const string MsgBoxJson = "{\"popupType\":3,\"title\":\"Delete\",\"message\":\"Delete the app?\",\"buttonNum\":2,\"button0Text\":\"Delete\",\"button1Text\":\"Cancel\",\"defaultFocus\":0}";
+
+        [Fact]
+        public void MessageBoxShowsItsButtonsReportsFocusAndClicksAndHidesOnBack()
+        {
+            var events = new List<string>();
+            UIPlugIn plugin = null;
+            Layout root = null;
+            var run = Run("Right\nReturn\nXF86Back\n", () =>
+            {
+                root = AddRoot("MsgBoxRoot");
+                plugin = UIPlugInFactory.Instance.CreateUIPlugIn("SAFMessageBoxPlugin");
+                plugin.Init(root, null, (s, d) => events.Add(EventType(d) + " " + (d as System.Text.Json.Nodes.JsonObject)?["FocusButtonIndex"]));
+                plugin.Show(MsgBoxJson);
+                Assert.Contains("PopupBottom name=\"MessageBoxPopup\" text=\"Delete\" shown", Window.Instance.PrintTree());
+                Assert.Contains("ButtonBasicText name=\"Button1\" text=\"Cancel\" shown", Window.Instance.PrintTree());
+            });
+            Window.Instance.GetDefaultLayer().Remove(root);
+            Assert.Equal(new List<string>
+            {
+                "event_msgbox_shown ",
+                "event_msgbox_button_focus_changed 1",
+                "event_msgbox_button_clicked 1",
+                "event_msgbox_hidden ",
+            }, events);
+            Assert.DoesNotContain("MessageBoxPopup", run.Out);
+
+            // Without keys the popup hides itself after its timer (60 s).
+            events.Clear();
+            Run("wait 59\nwait 2\n", () =>
+            {
+                root = AddRoot("MsgBoxRoot");
+                plugin.Init(root, null, (s, d) => events.Add(EventType(d) + " " + MainLoop.Now / 1000));
+                plugin.Show(MsgBoxJson);
+            });
+            Window.Instance.GetDefaultLayer().Remove(root);
+            Assert.Equal(new List<string> { "event_msgbox_shown 0", "event_msgbox_hidden 60" }, events);
+        }
+
+        [Fact]
+        public void PinPopupComparesTheEnteredPinWithTheCallersAndHidesOnBack()
+        {
+            var events = new List<string>();
+            Layout root = null;
+            string tree = null;
+            Run("1\n2\n3\n5\nwait 1\n1\n2\n3\n4\nwait 1\nXF86Back\n", () =>
+            {
+                root = AddRoot("PinRoot");
+                UIPlugIn plugin = UIPlugInFactory.Instance.CreateUIPlugIn("SAFPinPopupPlugin");
+                plugin.Init(root, null, (s, d) => events.Add(EventType(d)));
+                plugin.Show("{\"popupType\":7,\"title\":\"Unlock\",\"message\":\"Enter your PIN\",\"buttonText\":\"Close\",\"pinCode\":\"1234\",\"timer\":60000}");
+                tree = Window.Instance.PrintTree();
+            });
+            Window.Instance.GetDefaultLayer().Remove(root);
+            Assert.Contains("PopupBottom name=\"PinPopup\" text=\"Unlock\" shown", tree);
+            Assert.Contains("Pin1Line text=\"Enter your PIN [----]\" shown", tree);
+            Assert.Equal(new List<string>
+            {
+                "event_pin_popup_shown",
+                "event_pin_popup_pins_incorrect_try_again",
+                "event_pin_popup_pins_correct",
+                "event_pin_popup_hidden",
+            }, events);
+        }
+
+        [Fact]
+        public void NetErrorPopupOffersWifiOrTroubleshootAndReportsTheClickWithTheNetworkType()
+        {
+            var events = new List<string>();
+            Layout root = null;
+            string tree = null;
+            Run("Return\n", () =>
+            {
+                DeviceStore.Set("db/menu/network/network_type", "Wireless");
+                root = AddRoot("NetRoot");
+                UIPlugIn plugin = UIPlugInFactory.Instance.CreateUIPlugIn("SAFNetErrorPopupPlugIn");
+                plugin.Init(root, "com.quavilor.tv.store", (s, d) =>
+                {
+                    var json = (System.Text.Json.Nodes.JsonObject)d;
+                    events.Add(json["eventType"] + " " + json["userParam"] + " " + json["FocusButtonIndex"] + " " + json["networkType"]);
+                });
+                plugin.Show();
+                tree = Window.Instance.PrintTree();
+            });
+            Window.Instance.GetDefaultLayer().Remove(root);
+            Assert.Contains("PopupBottom name=\"NetErrorPopup\" text=\"TV_SID_CBJAN_NO_WIFI_CONNECTION\" shown", tree);
+            Assert.Contains("ButtonBasicText name=\"Button0\" text=\"TV_SID_CONNECT\" shown", tree);
+            Assert.Equal("event_net_error_popup_shown wifi_connect_error  ", events[0]);
+            Assert.Equal("event_net_error_popup_button_clicked wifi_connect_error 0 Wireless", events[1]);
+
+            Run("", () =>
+            {
+                DeviceStore.Set("db/menu/network/network_type", "Wired");
+                root = AddRoot("NetRoot");
+                UIPlugIn plugin = UIPlugInFactory.Instance.CreateUIPlugIn("SAFNetErrorPopupPlugIn");
+                plugin.Init(root, "com.quavilor.tv.store", null);
+                plugin.Show();
+                tree = Window.Instance.PrintTree();
+                plugin.Hide();
+            });
+            Window.Instance.GetDefaultLayer().Remove(root);
+            Assert.Contains("PopupBottom name=\"NetErrorPopup\" text=\"TV_SID_FRAMETV_NETWORK_ERROR\" shown", tree);
+            Assert.Contains("ButtonBasicText name=\"Button0\" text=\"COM_TV_SID_TROUBLESHOOT\" shown", tree);
+        }
+
+        private static void WaitUntil(Func<bool> done)
+        {
+            for (int i = 0; i < 200 && !done(); i++) Thread.Sleep(50);
+            Assert.True(done());
+        }
+
+        [Fact]
+        public void ImageCacheAddsImagesKeepsTheirIndexAcrossInstancesAndClears()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "saf-cache-" + Guid.NewGuid().ToString("N"));
+            string images = dir + "-src";
+            Directory.CreateDirectory(images);
+            try
+            {
+                var urls = new List<string>();
+                for (int i = 0; i < 3; i++)
+                {
+                    string file = Path.Combine(images, "image" + i + ".jpg");
+                    File.WriteAllBytes(file, new byte[2048 * (i + 1)]);
+                    urls.Add("file://" + file);
+                }
+                Log(new Dictionary<string, string>(), () =>
+                {
+                    var cache = UtilityPlugInFactory.Instance.CreateUtilityPlugIn("SAFImageCachePlugin");
+                    Assert.Equal(true, cache.CallAPI("InitEnv", dir));
+                    Assert.Equal(urls[0], cache.CallAPI("GetCachedImagePath", urls[0]));
+                    cache.CallAPI("AddImage", urls[0], false);
+                    cache.CallAPI("AddImageList", urls.Skip(1).ToList(), false);
+                    WaitUntil(() => (string)cache.CallAPI("GetCachedImagePath", urls[2]) == dir + "/2.jpg");
+                    Assert.Equal(dir + "/0.jpg", cache.CallAPI("GetCachedImagePath", urls[0]));
+                    cache.CallAPI("SaveCacheInfo");
+                    WaitUntil(() => File.ReadAllText(dir + "/CacheInfo.data").EndsWith("SAFEEND"));
+
+                    // A new instance with the same limits reads the saved index back.
+                    var again = UtilityPlugInFactory.Instance.CreateUtilityPlugIn("SAFImageCachePlugin");
+                    Assert.Equal(true, again.CallAPI("InitEnv", dir));
+                    Assert.Equal(dir + "/1.jpg", again.CallAPI("GetCachedImagePath", urls[1]));
+
+                    again.CallAPI("ClearAll");
+                    WaitUntil(() => !File.Exists(dir + "/1.jpg"));
+                    Assert.Equal(urls[1], again.CallAPI("GetCachedImagePath", urls[1]));
+                });
+            }
+            finally
+            {
+                Directory.Delete(images, true);
+                if (Directory.Exists(dir)) Directory.Delete(dir, true);
+            }
+        }
+    }
+}
