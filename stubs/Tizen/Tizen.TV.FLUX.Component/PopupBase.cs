@@ -18,6 +18,7 @@ namespace Tizen.TV.FLUX.Component
             Clicked,
             Click = Clicked,
             ButtonClicked = Clicked,
+            ButtonSelected = Clicked,
         }
 
         public class ButtonEventArgs : EventArgs
