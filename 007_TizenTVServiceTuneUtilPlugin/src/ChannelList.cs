@@ -25,9 +25,9 @@ namespace Tizen.TV.Service.TuneUtilPlugin
         public static List<string> GetChannelNumberList(string channelType)
         {
             var list = new List<string>();
-            foreach (ServiceInfo service in CommonFunctions.GetServices())
+            foreach (ServiceData service in CommonFunctions.GetServices())
             {
-                list.Add(service.Major + "-" + service.Minor);
+                list.Add(CommonFunctions.GetChannelNumber(service));
             }
             PluginLogger.I(channelType + ": " + string.Join(",", list));
             return list;
@@ -55,11 +55,12 @@ namespace Tizen.TV.Service.TuneUtilPlugin
         public static List<string> GetSourceIdList()
         {
             var list = new List<string>();
-            foreach (ServiceInfo service in CommonFunctions.GetServices())
+            foreach (ServiceData service in CommonFunctions.GetServices())
             {
-                if (!string.IsNullOrEmpty(service.ProgramSourceId))
+                string sourceId = CommonFunctions.GetProgramSourceId(service);
+                if (!string.IsNullOrEmpty(sourceId))
                 {
-                    list.Add(service.ProgramSourceId);
+                    list.Add(sourceId);
                 }
             }
             return list;

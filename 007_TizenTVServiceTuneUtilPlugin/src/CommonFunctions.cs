@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Text.Json.Nodes;
 using Tizen.Applications;
 using Tizen.TV.Broadcast.TVService;
+using Tizen.TV.Broadcast.TVService.API.Interface;
 using Tizen.TV.Broadcast.TVService.Types;
 using Tizen.TV.Service.SAFCommonPluginLog;
 using Tizen.TV.System;
@@ -100,11 +101,31 @@ namespace Tizen.TV.Service.TuneUtilPlugin
             return listOfChannelsCountries.Contains(countryCode);
         }
 
-        public static List<ServiceInfo> GetServices()
+        /// <summary>
+        /// The TV service's channels in number order, with their major, minor, service id and
+        /// program source id.
+        /// </summary>
+        public static List<ServiceData> GetServices()
         {
-            TVServiceAPI.Instance().CreateServiceList(Profile.HYBRID, 0).GetServiceList(out List<ServiceInfo> services);
-            return services ?? new List<ServiceInfo>();
+            var services = new List<ServiceData>();
+            using (IServiceNavigation serviceNavigation = TVServiceAPI.Instance().CreateServiceNavigation(Profile.TV, 0))
+            {
+                CriteriaHelper criteria = new CriteriaHelper();
+                NavigationModeHelper.GetNavigationCriteria(NavigationMode.ALL, ref criteria, NavigationSortMode.ORDER_BY_NUMBER);
+                criteria.Fetch((int)ServiceDataTag.CHANNEL_MAJOR);
+                criteria.Fetch((int)ServiceDataTag.CHANNEL_MINOR);
+                criteria.Fetch((int)ServiceDataTag.SERVICE_ID);
+                criteria.Fetch((int)ServiceDataTag.PROGRAM_SOURCE_ID);
+                serviceNavigation.GetServiceList(criteria, services);
+            }
+            return services;
         }
+
+        public static ulong GetServiceId(ServiceData service) => (ulong)service.Get(ServiceDataTag.SERVICE_ID);
+
+        public static string GetChannelNumber(ServiceData service) => service.Get(ServiceDataTag.CHANNEL_MAJOR) + "-" + service.Get(ServiceDataTag.CHANNEL_MINOR);
+
+        public static string GetProgramSourceId(ServiceData service) => service.Get(ServiceDataTag.PROGRAM_SOURCE_ID) as string ?? "";
 
         /// <summary>
         /// Returns false, with tcServiceId 0, when no channel has that program source id.
@@ -112,11 +133,11 @@ namespace Tizen.TV.Service.TuneUtilPlugin
         public static bool GetTCServiceIdByProgramSourceID(string sourceId, out ulong tcServiceId)
         {
             tcServiceId = 0;
-            foreach (ServiceInfo service in GetServices())
+            foreach (ServiceData service in GetServices())
             {
-                if (!string.IsNullOrEmpty(sourceId) && service.ProgramSourceId == sourceId)
+                if (!string.IsNullOrEmpty(sourceId) && GetProgramSourceId(service) == sourceId)
                 {
-                    tcServiceId = service.ServiceId;
+                    tcServiceId = GetServiceId(service);
                     return true;
                 }
             }
@@ -131,11 +152,11 @@ namespace Tizen.TV.Service.TuneUtilPlugin
         {
             major = -1;
             minor = -1;
-            ServiceInfo service = FindService(serviceID);
+            ServiceData service = FindService(serviceID);
             if (service != null)
             {
-                major = service.Major;
-                minor = service.Minor;
+                major = (int)service.Get(ServiceDataTag.CHANNEL_MAJOR);
+                minor = (int)service.Get(ServiceDataTag.CHANNEL_MINOR);
             }
         }
 
@@ -144,19 +165,19 @@ namespace Tizen.TV.Service.TuneUtilPlugin
         /// </summary>
         public static string GetChannelNumber(string tcServiceId)
         {
-            ServiceInfo service = FindService(tcServiceId);
-            return service == null ? "" : service.Major + "-" + service.Minor;
+            ServiceData service = FindService(tcServiceId);
+            return service == null ? "" : GetChannelNumber(service);
         }
 
-        private static ServiceInfo FindService(string serviceID)
+        private static ServiceData FindService(string serviceID)
         {
             if (!ulong.TryParse(serviceID, NumberStyles.Integer, CultureInfo.InvariantCulture, out ulong id))
             {
                 return null;
             }
-            foreach (ServiceInfo service in GetServices())
+            foreach (ServiceData service in GetServices())
             {
-                if (service.ServiceId == id)
+                if (GetServiceId(service) == id)
                 {
                     return service;
                 }

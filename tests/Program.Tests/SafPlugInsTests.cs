@@ -169,7 +169,8 @@ namespace Program.Tests
         private static readonly Dictionary<string, string> Channels = new Dictionary<string, string>
         {
             ["db/comss/countrycode"] = "US",
-            ["tvservice/services"] = "101,7-1,SRC7;102,9-2,SRC9",
+            ["tvservice/services"] = "7,1,101,SRC7;9,2,102,SRC9",
+            ["hybridcast/channels"] = "7-1;9-2",
         };
 
         [Fact]
@@ -188,7 +189,8 @@ namespace Program.Tests
 
             string mbr = Log(new Dictionary<string, string>(Channels) { ["db/comss/mso_config"] = "mbr", ["db/menu/source/tv_source"] = "14" },
                 () => plugin.CallAPI("SetTuneWithAOVChecking", new object[] { "7-1", "" }));
-            Assert.Contains("send channel major=7 minor=1 source=14", mbr);
+            Assert.Contains("set mbr/source=14", mbr);
+            Assert.Contains("set mbr/channel=7-1", mbr);
 
             string aov = Log(new Dictionary<string, string>(Channels) { ["db/multi-assistant/aov_mode"] = "true" },
                 () => plugin.CallAPI("SetTuneWithAOVChecking", new object[] { "7-1", "SRC7" }));
@@ -239,7 +241,7 @@ namespace Program.Tests
                 plugin = UIPlugInFactory.Instance.CreateUIPlugIn("SAFMessageBoxPlugin");
                 plugin.Init(root, null, (s, d) => events.Add(EventType(d) + " " + (d as System.Text.Json.Nodes.JsonObject)?["FocusButtonIndex"]));
                 plugin.Show(MsgBoxJson);
-                Assert.Contains("PopupBottom name=\"MessageBoxPopup\" text=\"Delete\" shown", Window.Instance.PrintTree());
+                Assert.Contains("PopupBottom name=\"MessageBoxPopup\" text=\"Delete | Delete the app? [Delete|Cancel]\" shown", Window.Instance.PrintTree());
                 Assert.Contains("ButtonBasicText name=\"Button1\" text=\"Cancel\" shown", Window.Instance.PrintTree());
             });
             Window.Instance.GetDefaultLayer().Remove(root);
@@ -279,7 +281,7 @@ namespace Program.Tests
                 tree = Window.Instance.PrintTree();
             });
             Window.Instance.GetDefaultLayer().Remove(root);
-            Assert.Contains("PopupBottom name=\"PinPopup\" text=\"Unlock\" shown", tree);
+            Assert.Contains("PopupBottom name=\"PinPopup\" text=\"Unlock [Close]\" shown", tree);
             Assert.Contains("Pin1Line text=\"Enter your PIN [----]\" shown", tree);
             Assert.Equal(new List<string>
             {
@@ -310,7 +312,7 @@ namespace Program.Tests
                 tree = Window.Instance.PrintTree();
             });
             Window.Instance.GetDefaultLayer().Remove(root);
-            Assert.Contains("PopupBottom name=\"NetErrorPopup\" text=\"TV_SID_CBJAN_NO_WIFI_CONNECTION\" shown", tree);
+            Assert.Contains("PopupBottom name=\"NetErrorPopup\" text=\"TV_SID_CBJAN_NO_WIFI_CONNECTION | COM_SID_TV_CONNECT_WIFI_CONNECTION_CONNECT_WIFI_NETWORK_KR_PRINCIPLE [TV_SID_CONNECT|COM_SID_CANCEL]\" shown", tree);
             Assert.Contains("ButtonBasicText name=\"Button0\" text=\"TV_SID_CONNECT\" shown", tree);
             Assert.Equal("event_net_error_popup_shown wifi_connect_error  ", events[0]);
             Assert.Equal("event_net_error_popup_button_clicked wifi_connect_error 0 Wireless", events[1]);
@@ -326,7 +328,7 @@ namespace Program.Tests
                 plugin.Hide();
             });
             Window.Instance.GetDefaultLayer().Remove(root);
-            Assert.Contains("PopupBottom name=\"NetErrorPopup\" text=\"TV_SID_FRAMETV_NETWORK_ERROR\" shown", tree);
+            Assert.Contains("PopupBottom name=\"NetErrorPopup\" text=\"TV_SID_FRAMETV_NETWORK_ERROR | TV_SID_CBJAN_UNABLE_CONNECT_NW_TROUBLESHOOT_CONNECTION [COM_TV_SID_TROUBLESHOOT|COM_SID_CANCEL]\" shown", tree);
             Assert.Contains("ButtonBasicText name=\"Button0\" text=\"COM_TV_SID_TROUBLESHOOT\" shown", tree);
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for the hybrid broadcast live channel lists.
+// Stand-in for the hybrid broadcast live API (a set-top box's channels and programmes).
 using System.Collections.Generic;
 using Tizen.TV.Broadcast.Hybridcast.Types;
 
@@ -7,6 +7,7 @@ namespace Tizen.TV.Broadcast.Hybridcast.Live
     public interface ILive
     {
         bool GetFeaturedChannels(LiveContentActivity activity, out List<LiveChannelAttribute> channels);
+        bool GetLiveProgramByProgramSourceID(LiveContentActivity activity, string programSourceId, ulong time, out LiveProgramAttribute program);
         bool GetTunableChannelList(LiveContentActivity activity, out List<LiveChannelAttribute> channels);
     }
 }

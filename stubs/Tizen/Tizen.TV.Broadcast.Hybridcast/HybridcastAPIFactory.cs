@@ -1,8 +1,10 @@
-// Stand-in for the hybrid broadcast API factory: the TV Plus version comes from the device store ("tvplus/freesia_version").
-// The live channels are the TV service's scanned channels ("tvservice/services"); the featured ones
-// are those whose number is listed in "hybridcast/featured" ("major-minor" entries separated by ';').
-// A TV Plus deep link is written to standard error.
+// Stand-in for the hybrid broadcast API factory. Its live API knows a set-top box's channels only
+// where the device store lists them ("hybridcast/channels", "major-minor" entries separated by ';';
+// the featured ones in "hybridcast/featured") and no programmes; the service finder gives the TV
+// service's id of the channel with that number ("tvservice/services"). The TV Plus version comes
+// from the device store ("tvplus/freesia_version"); a TV Plus deep link is written to standard error.
 using System.Collections.Generic;
+using System.Globalization;
 using Tizen.TV.Broadcast.Hybridcast.Live;
 using Tizen.TV.Broadcast.Hybridcast.TVPlus;
 using Tizen.TV.Broadcast.Hybridcast.Types;
@@ -13,11 +15,74 @@ namespace Tizen.TV.Broadcast.Hybridcast
 {
     public static class HybridcastAPIFactory
     {
-        private class TVPlusAPI : ITVPlus
+        public static ILive GetLiveAPI() => new LiveAPI();
+
+        public static IServiceFinder GetServiceFinderAPI() => new ServiceFinder();
+
+        public static ITVPlus GetTVPlusAPI() => new TVPlusAPI();
+
+        private static List<LiveChannelAttribute> Channels(string key)
+        {
+            var channels = new List<LiveChannelAttribute>();
+            foreach (string entry in DeviceStore.GetString(key).Split(';'))
+            {
+                string[] number = entry.Trim().Split('-');
+                if (number.Length != 2
+                    || !int.TryParse(number[0], NumberStyles.Integer, CultureInfo.InvariantCulture, out int major)
+                    || !int.TryParse(number[1], NumberStyles.Integer, CultureInfo.InvariantCulture, out int minor))
+                {
+                    continue;
+                }
+                channels.Add(new LiveChannelAttribute { ChannelNumber = entry.Trim(), Major = major, Minor = minor });
+            }
+            return channels;
+        }
+
+        private sealed class LiveAPI : ILive
+        {
+            public bool GetLiveProgramByProgramSourceID(LiveContentActivity activity, string programSourceId, ulong time, out LiveProgramAttribute program)
+            {
+                program = new LiveProgramAttribute();
+                return false;
+            }
+
+            public bool GetFeaturedChannels(LiveContentActivity activity, out List<LiveChannelAttribute> channels)
+            {
+                channels = Channels("hybridcast/featured");
+                return channels.Count > 0;
+            }
+
+            public bool GetTunableChannelList(LiveContentActivity activity, out List<LiveChannelAttribute> channels)
+            {
+                channels = Channels("hybridcast/channels");
+                return channels.Count > 0;
+            }
+        }
+
+        private sealed class ServiceFinder : IServiceFinder
+        {
+            public bool GetServiceIDByLiveChannel(LiveContentActivity activity, LiveChannelAttribute channel, out ulong serviceId)
+            {
+                serviceId = 0;
+                var list = new List<ServiceData>();
+                TVServiceAPI.Instance().CreateServiceNavigation(Profile.TV, 0).GetServiceList(new CriteriaHelper(), list);
+                foreach (ServiceData service in list)
+                {
+                    if ((int)service.Get(ServiceDataTag.CHANNEL_MAJOR) == channel.Major && (int)service.Get(ServiceDataTag.CHANNEL_MINOR) == channel.Minor)
+                    {
+                        serviceId = (ulong)service.Get(ServiceDataTag.SERVICE_ID);
+                        return true;
+                    }
+                }
+                return false;
+            }
+        }
+
+        private sealed class TVPlusAPI : ITVPlus
         {
             public bool GetFreesiaVersion(ref string version)
             {
-                version = Tizen.DeviceStore.GetString("tvplus/freesia_version");
+                version = DeviceStore.GetString("tvplus/freesia_version");
                 return version != "";
             }
 
@@ -27,55 +92,5 @@ namespace Tizen.TV.Broadcast.Hybridcast
                 return true;
             }
         }
-
-        private class LiveAPI : ILive, IServiceFinder
-        {
-            private static List<ServiceInfo> Services()
-            {
-                TVServiceAPI.Instance().CreateServiceList(Profile.HYBRID, 0).GetServiceList(out List<ServiceInfo> services);
-                return services;
-            }
-
-            public bool GetFeaturedChannels(LiveContentActivity activity, out List<LiveChannelAttribute> channels)
-            {
-                var featured = new List<string>(Tizen.DeviceStore.GetString("hybridcast/featured").Split(';'));
-                channels = new List<LiveChannelAttribute>();
-                foreach (var service in Services())
-                {
-                    if (featured.Contains(service.Major + "-" + service.Minor)) channels.Add(new LiveChannelAttribute { Major = service.Major, Minor = service.Minor });
-                }
-                return true;
-            }
-
-            public bool GetTunableChannelList(LiveContentActivity activity, out List<LiveChannelAttribute> channels)
-            {
-                channels = new List<LiveChannelAttribute>();
-                foreach (var service in Services())
-                {
-                    channels.Add(new LiveChannelAttribute { Major = service.Major, Minor = service.Minor });
-                }
-                return true;
-            }
-
-            public bool GetServiceIDByLiveChannel(LiveContentActivity activity, LiveChannelAttribute channel, out ulong serviceId)
-            {
-                serviceId = 0;
-                foreach (var service in Services())
-                {
-                    if (service.Major == channel.Major && service.Minor == channel.Minor)
-                    {
-                        serviceId = service.ServiceId;
-                        return true;
-                    }
-                }
-                return false;
-            }
-        }
-
-        public static ITVPlus GetTVPlusAPI() => new TVPlusAPI();
-
-        public static ILive GetLiveAPI() => new LiveAPI();
-
-        public static IServiceFinder GetServiceFinderAPI() => new LiveAPI();
     }
 }

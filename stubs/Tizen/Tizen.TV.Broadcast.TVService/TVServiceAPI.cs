@@ -1,6 +1,11 @@
-// Stand-in for the TV service: the scanned channels come from the device store
-// ("tvservice/services": "serviceId,major-minor,programSourceId" entries separated by ';'); a source
-// change is written to the device store ("tvservice/source", "tvservice/service_id").
+// Stand-in for the TV service (tuner, channels, sources), over the stand-in host's DeviceStore:
+// "tvservice/source" is the current source (a Source name or number; unknown reads as TUNER),
+// "tvservice/current" the current channel ("major,minor,serviceId"), "tvservice/services" the
+// channel list ("major,minor,serviceId" entries, with ",programSourceId" where a channel has one,
+// separated by ';') and
+// "tvservice/service/<serviceId>/name" a channel's name. No channel is known unless a run sets one.
+// Setting the source writes "tvservice/source" (its number) and, with a service, "tvservice/service_id".
+using System;
 using System.Collections.Generic;
 using System.Globalization;
 using Tizen.TV.Broadcast.TVService.API.Interface;
@@ -14,12 +19,75 @@ namespace Tizen.TV.Broadcast.TVService
 
         public static TVServiceAPI Instance() => instance;
 
-        public ISourceControl CreateSourceControl(Profile profile, int index) => new SourceControl();
+        public IServiceNavigation CreateServiceNavigation(Profile profile, int windowId) => new Navigation();
 
-        public IServiceList CreateServiceList(Profile profile, int index) => new ServiceList();
+        public IServiceDataUtility CreateServiceDataUtility(Profile profile, int windowId) => new DataUtility();
+
+        public ISourceControl CreateSourceControl(Profile profile, ushort windowId) => new SourceControl();
+
+        private static bool TryParseService(string text, ServiceData data)
+        {
+            string[] parts = text.Split(',');
+            if (parts.Length < 3
+                || !int.TryParse(parts[0], NumberStyles.Integer, CultureInfo.InvariantCulture, out int major)
+                || !int.TryParse(parts[1], NumberStyles.Integer, CultureInfo.InvariantCulture, out int minor)
+                || !ulong.TryParse(parts[2], NumberStyles.Integer, CultureInfo.InvariantCulture, out ulong id))
+            {
+                return false;
+            }
+            data.Set(ServiceDataTag.CHANNEL_MAJOR, major);
+            data.Set(ServiceDataTag.CHANNEL_MINOR, minor);
+            data.Set(ServiceDataTag.SERVICE_ID, id);
+            if (parts.Length > 3) data.Set(ServiceDataTag.PROGRAM_SOURCE_ID, parts[3]);
+            return true;
+        }
+
+        private sealed class Navigation : IServiceNavigation
+        {
+            public int GetCurrentServiceInfo(CriteriaHelper criteria, ServiceData data)
+            {
+                return TryParseService(DeviceStore.GetString("tvservice/current"), data) ? 1 : 0;
+            }
+
+            public int GetServiceList(CriteriaHelper criteria, List<ServiceData> list)
+            {
+                foreach (string entry in DeviceStore.GetString("tvservice/services").Split(';', StringSplitOptions.RemoveEmptyEntries))
+                {
+                    var data = new ServiceData();
+                    if (TryParseService(entry.Trim(), data)) list.Add(data);
+                }
+                return list.Count;
+            }
+
+            public void Dispose()
+            {
+            }
+        }
+
+        private sealed class DataUtility : IServiceDataUtility
+        {
+            public bool GetServiceName(ulong serviceId, ref string name, bool displayName)
+            {
+                string key = "tvservice/service/" + serviceId.ToString(CultureInfo.InvariantCulture) + "/name";
+                if (!DeviceStore.Contains(key)) return false;
+                name = DeviceStore.GetString(key);
+                return true;
+            }
+
+            public void Dispose()
+            {
+            }
+        }
 
         private sealed class SourceControl : ISourceControl
         {
+            public int GetCurrentSourceInfo(ref Source source)
+            {
+                string text = DeviceStore.GetString("tvservice/source");
+                source = Enum.TryParse(text, out Source parsed) ? parsed : Source.TUNER;
+                return 0;
+            }
+
             public int SetSource(Source source, string option) => SetSource(source, 0, option);
 
             public int SetSource(Source source, ulong serviceId, string option)
@@ -31,25 +99,6 @@ namespace Tizen.TV.Broadcast.TVService
 
             public void Dispose()
             {
-            }
-        }
-
-        private sealed class ServiceList : IServiceList
-        {
-            public int GetServiceList(out List<ServiceInfo> services)
-            {
-                services = new List<ServiceInfo>();
-                foreach (string entry in DeviceStore.GetString("tvservice/services").Split(';'))
-                {
-                    string[] parts = entry.Split(',');
-                    if (parts.Length < 2 || !ulong.TryParse(parts[0].Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out ulong id)) continue;
-                    string[] number = parts[1].Trim().Split('-');
-                    int.TryParse(number[0], NumberStyles.Integer, CultureInfo.InvariantCulture, out int major);
-                    int minor = 0;
-                    if (number.Length > 1) int.TryParse(number[1], NumberStyles.Integer, CultureInfo.InvariantCulture, out minor);
-                    services.Add(new ServiceInfo { ServiceId = id, Major = major, Minor = minor, ProgramSourceId = parts.Length > 2 ? parts[2].Trim() : "" });
-                }
-                return 0;
             }
         }
     }

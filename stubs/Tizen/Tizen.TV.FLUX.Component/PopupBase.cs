@@ -1,6 +1,8 @@
-// Stand-in for the TV UI framework's popup base: title, message, a custom area and a row of buttons.
-// A button that gains focus raises a focus event; Left/Right move between the buttons, Down goes
-// from the custom area to them, Up back; Return on a button raises a click event.
+// Stand-in for the TV UI framework's popup base: title, message (the "Message" element), a custom
+// area and a row of buttons. Setting FocusedButtonIndex focuses that button; a button that gains
+// focus raises a Focused event. Left/Right move between the buttons, Down goes from the custom area
+// to them and Up back; Return on a button raises a Clicked event. The tree shows the title, the
+// message and the button texts on the popup's line.
 using System;
 using System.Collections.Generic;
 using Tizen.NUI;
@@ -13,9 +15,9 @@ namespace Tizen.TV.FLUX.Component
         public enum EventTypes
         {
             Focused,
+            Clicked,
             Focus = Focused,
             ButtonFocusChanged = Focused,
-            Clicked,
             Click = Clicked,
             ButtonClicked = Clicked,
             ButtonSelected = Clicked,
@@ -23,19 +25,24 @@ namespace Tizen.TV.FLUX.Component
 
         public class ButtonEventArgs : EventArgs
         {
-            public EventTypes EventType { get; set; }
             public int ButtonIndex { get; set; }
+            public EventTypes EventType { get; set; }
             public string ButtonText { get; set; }
         }
 
         private readonly TextBox message = new TextBox("C_TextBoxMultiLine_01") { Name = "Message" };
-        private readonly Layout custom = new Layout(LayoutTypes.FixedLayout) { Name = "Custom" };
-        private readonly Layout buttonArea = new Layout(LayoutTypes.FixedLayout) { Name = "Buttons" };
+        private readonly Layout custom = new Layout(LayoutTypes.LinearLayout) { Name = "Custom" };
+        private readonly Layout buttonArea = new Layout(LayoutTypes.LinearLayout) { Name = "Buttons" };
         private readonly List<ButtonBasicText> buttons = new List<ButtonBasicText>();
         private int focusedButtonIndex;
 
-        public PopupBase()
+        public PopupBase() : this(null)
         {
+        }
+
+        public PopupBase(string preset)
+        {
+            Preset = preset;
             Add(message);
             Add(custom);
             Add(buttonArea);
@@ -82,47 +89,49 @@ namespace Tizen.TV.FLUX.Component
             set
             {
                 if (value < 0 || value >= buttons.Count) return;
+                focusedButtonIndex = value;
                 FocusManager.Instance.SetCurrentFocusView(buttons[value]);
             }
         }
+
+        internal override string TreeText => TitleText + (string.IsNullOrEmpty(MessageText) ? "" : " | " + MessageText) + (buttons.Count > 0 ? " [" + string.Join("|", buttons.ConvertAll(b => b.Text)) + "]" : "");
 
         public void SetButtonText(int index, string text)
         {
             if (index >= 0 && index < buttons.Count) buttons[index].Text = text ?? "";
         }
 
-        public void AddToCustom(View view) => custom.Add(view);
+        public string GetButtonText(int index) => index >= 0 && index < buttons.Count ? buttons[index].Text : "";
 
-        public void RemoveFromCustom(View view) => custom.Remove(view);
+        public void AddToCustom(View view) => custom.Add(view);
 
         public override void Remove(View child)
         {
             if (custom.Children.Contains(child)) custom.Remove(child); else base.Remove(child);
         }
 
-        internal override string TreeText => TitleText;
+        /// <summary>Nothing animates: the popup is shown at once.</summary>
+        public void ShowWithAppearAnimation() => Show();
 
         private void OnButtonFocused(int index)
         {
             focusedButtonIndex = index;
-            ButtonEvent?.Invoke(this, new ButtonEventArgs { EventType = EventTypes.Focused, ButtonIndex = index, ButtonText = buttons[index].Text });
+            ButtonEvent?.Invoke(this, new ButtonEventArgs { ButtonIndex = index, EventType = EventTypes.Focused, ButtonText = buttons[index].Text });
         }
 
         protected override bool OnKeyEvent(object sender, View.KeyEventArgs e)
         {
-            if (e.Key.State != Key.StateType.Down || buttons.Count == 0) return false;
-            View focused = FocusManager.Instance.GetCurrentFocusView();
-            int index = buttons.IndexOf(focused as ButtonBasicText);
+            if (buttons.Count == 0 || e.Key.State != Key.StateType.Down) return false;
+            int index = buttons.IndexOf(FocusManager.Instance.GetCurrentFocusView() as ButtonBasicText);
             switch (e.Key.KeyPressedName)
             {
                 case "Left":
                 case "Right":
                     if (index < 0) return false;
-                    FocusedButtonIndex = index + (e.Key.KeyPressedName == "Left" ? -1 : 1);
+                    FocusedButtonIndex = index + (e.Key.KeyPressedName == "Right" ? 1 : -1);
                     return true;
                 case "Down":
-                    if (index >= 0) return true;
-                    FocusedButtonIndex = focusedButtonIndex;
+                    if (index < 0) FocusedButtonIndex = focusedButtonIndex;
                     return true;
                 case "Up":
                     if (index < 0) return false;
@@ -133,7 +142,7 @@ namespace Tizen.TV.FLUX.Component
                     return true;
                 case "Return":
                     if (index < 0) return false;
-                    ButtonEvent?.Invoke(this, new ButtonEventArgs { EventType = EventTypes.Clicked, ButtonIndex = index, ButtonText = buttons[index].Text });
+                    ButtonEvent?.Invoke(this, new ButtonEventArgs { ButtonIndex = index, EventType = EventTypes.Clicked, ButtonText = buttons[index].Text });
                     return true;
             }
             return false;

@@ -3,9 +3,8 @@ namespace Tizen.TV.FLUX.Component
 {
     public class PopupBottom : PopupBase
     {
-        public PopupBottom(string presetName = null)
+        public PopupBottom(string preset = "P_PopupBasicBottom_01") : base(preset)
         {
-            Preset = presetName;
         }
     }
 }

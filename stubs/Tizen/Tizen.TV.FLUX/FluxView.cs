@@ -1,5 +1,5 @@
-// Stand-in for the TV UI framework's view base: the view every FLUX component and root layout is,
-// with its size in grid units (width and height are the unit size's).
+// Stand-in for the TV UI framework's view base: unit-grid size and position (width and height are
+// the unit size's) and the text overflow options.
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX.Component;
 
@@ -7,6 +7,14 @@ namespace Tizen.TV.FLUX
 {
     public class FluxView : View
     {
+        public static class OverflowOptionType
+        {
+            public const int Clip = 0;
+            public const int Ellipsis = 1;
+            public const int WrapWord = 2;
+            public const int Marquee = 3;
+        }
+
         public UnitSize UnitSize { get; set; }
 
         public int UnitSizeWidth
@@ -20,5 +28,9 @@ namespace Tizen.TV.FLUX
             get => UnitSize?.Height ?? 0;
             set => UnitSize = new UnitSize(UnitSize?.Width ?? 0, value);
         }
+
+        public UnitPosition UnitPosition { get; set; } = new UnitPosition(0, 0);
+        public int UnitPositionX { get; set; }
+        public int UnitPositionY { get; set; }
     }
 }
