@@ -10,6 +10,16 @@ namespace Tizen.TV.Service.SAFSdk
 {
     internal static class PlugInLoader
     {
+        static PlugInLoader()
+        {
+            // A plug-in's own references (its text resources, for example) come from the program's folder too.
+            AssemblyLoadContext.Default.Resolving += (context, name) =>
+            {
+                string file = Path.Combine(AppContext.BaseDirectory, name.Name + ".dll");
+                return File.Exists(file) ? context.LoadFromAssemblyPath(file) : null;
+            };
+        }
+
         /// <summary>
         /// The named DLL from the program's folder, its type created by full name; with no type name,
         /// the one class in it that derives from the given plug-in base.
