@@ -360,18 +360,21 @@ namespace Program.Tests
                     Assert.Equal(urls[0], cache.CallAPI("GetCachedImagePath", urls[0]));
                     cache.CallAPI("AddImage", urls[0], false);
                     cache.CallAPI("AddImageList", urls.Skip(1).ToList(), false);
-                    WaitUntil(() => (string)cache.CallAPI("GetCachedImagePath", urls[2]) == dir + "/2.jpg");
-                    Assert.Equal(dir + "/0.jpg", cache.CallAPI("GetCachedImagePath", urls[0]));
+                    // The two adds run on their own tasks, so either may take the first slots.
+                    Func<List<string>> paths = () => urls.ConvertAll(u => (string)cache.CallAPI("GetCachedImagePath", u));
+                    WaitUntil(() => paths().TrueForAll(p => p.StartsWith(dir + "/")));
+                    List<string> cached = paths();
+                    Assert.Equal(new[] { "0.jpg", "1.jpg", "2.jpg" }, cached.ConvertAll(Path.GetFileName).OrderBy(n => n));
                     cache.CallAPI("SaveCacheInfo");
                     WaitUntil(() => File.ReadAllText(dir + "/CacheInfo.data").EndsWith("SAFEEND"));
 
                     // A new instance with the same limits reads the saved index back.
                     var again = UtilityPlugInFactory.Instance.CreateUtilityPlugIn("SAFImageCachePlugin");
                     Assert.Equal(true, again.CallAPI("InitEnv", dir));
-                    Assert.Equal(dir + "/1.jpg", again.CallAPI("GetCachedImagePath", urls[1]));
+                    Assert.Equal(cached[1], again.CallAPI("GetCachedImagePath", urls[1]));
 
                     again.CallAPI("ClearAll");
-                    WaitUntil(() => !File.Exists(dir + "/1.jpg"));
+                    WaitUntil(() => !File.Exists(cached[1]));
                     Assert.Equal(urls[1], again.CallAPI("GetCachedImagePath", urls[1]));
                 });
             }
