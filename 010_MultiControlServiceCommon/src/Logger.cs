@@ -1,5 +1,5 @@
 using System.Runtime.CompilerServices;
-using Tizen.Log;
+using Log = Tizen.Log;
 
 namespace MultiControlService.Common
 {

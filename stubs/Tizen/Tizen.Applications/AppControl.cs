@@ -1,6 +1,8 @@
 // Stand-in for the platform's AppControl: a launch request. Requests to other apps are written to
 // standard error and nothing is launched; a reply callback is answered on the main loop with an
-// empty reply, as the platform does once the request has been handed on.
+// empty reply, as the platform does once the request has been handed on. Where the device store
+// holds "appcontrol/<app id>/reply", that is the launched app's reply instead: its extra data as
+// key=value pairs joined by '&', sent once the value is not empty (an empty value: no reply yet).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -41,10 +43,32 @@ namespace Tizen.Applications
         {
             if (launchRequest == null) throw new ArgumentNullException(nameof(launchRequest));
             Log.Write("I", "APPCONTROL", "launch " + launchRequest);
-            if (replyAfterLaunching != null)
+            if (replyAfterLaunching == null) return;
+            string replyKey = "appcontrol/" + launchRequest.ApplicationId + "/reply";
+            if (!DeviceStore.Contains(replyKey))
             {
                 MainLoop.Post(() => replyAfterLaunching(launchRequest, new AppControl(), AppControlReplyResult.Succeeded));
+                return;
             }
+            bool replied = false;
+            Action<string> answer = null;
+            answer = key =>
+            {
+                string extra = DeviceStore.GetString(key);
+                if (replied || extra.Length == 0) return;
+                replied = true;
+                DeviceStore.Unwatch(key, answer);
+                var reply = new AppControl();
+                foreach (string pair in extra.Split('&'))
+                {
+                    int eq = pair.IndexOf('=');
+                    if (eq > 0) reply.ExtraData.Add(pair.Substring(0, eq), pair.Substring(eq + 1));
+                }
+                Log.Write("I", "APPCONTROL", "reply from " + launchRequest.ApplicationId + " extra={" + reply.ExtraData + "}");
+                replyAfterLaunching(launchRequest, reply, AppControlReplyResult.Succeeded);
+            };
+            DeviceStore.Watch(replyKey, answer);
+            MainLoop.Post(() => answer(replyKey));
         }
 
         public class ExtraDataCollection : IEnumerable<KeyValuePair<string, object>>

@@ -14,6 +14,7 @@ namespace Tizen.Applications
         {
             base.Run(args);
             DeviceStore.Load();
+            EventManager.EventReceiver.Clear();
             MainLoop.Reset();
             OnPreCreate();
             OnCreate();

@@ -1,5 +1,5 @@
 // Stand-in for the device's vconf key store, over the stand-in host's DeviceStore: a write fires
-// the key's change callbacks on the main loop.
+// the key's change callbacks on the main loop. A getter with an out value returns 0 (no error).
 using System;
 using System.Collections.Generic;
 
@@ -12,10 +12,10 @@ namespace Tizen.TV.System
         private static readonly List<KeyValuePair<VconfCallBack, Action<string>>> callbacks = new List<KeyValuePair<VconfCallBack, Action<string>>>();
         private static readonly Dictionary<IntPtr, string> nodes = new Dictionary<IntPtr, string>();
 
-        public static bool GetBool(string key, out bool value) { value = DeviceStore.GetBool(key); return true; }
-        public static bool GetInt(string key, out int value) { value = DeviceStore.GetInt(key); return true; }
-        public static bool GetString(string key, out string value) { value = DeviceStore.GetString(key); return true; }
-        public static bool GetDouble(string key, out double value) { value = DeviceStore.GetDouble(key); return true; }
+        public static int GetBool(string key, out bool value) { value = DeviceStore.GetBool(key); return 0; }
+        public static int GetInt(string key, out int value) { value = DeviceStore.GetInt(key); return 0; }
+        public static int GetString(string key, out string value) { value = DeviceStore.GetString(key); return 0; }
+        public static int GetDouble(string key, out double value) { value = DeviceStore.GetDouble(key); return 0; }
         public static bool GetBool(string key) => DeviceStore.GetBool(key);
         public static int GetInt(string key) => DeviceStore.GetInt(key);
         public static string GetString(string key) => DeviceStore.GetString(key);

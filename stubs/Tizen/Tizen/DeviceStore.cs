@@ -15,6 +15,9 @@ namespace Tizen
         private static readonly Dictionary<string, string> values = new Dictionary<string, string>();
         private static readonly Dictionary<string, List<Action<string>>> watchers = new Dictionary<string, List<Action<string>>>();
 
+        /// <summary>The file that seeds the store in place of STUB_SETTINGS (for runs inside a test's process).</summary>
+        public static string SettingsFile { get; set; }
+
         /// <summary>Empties the store and seeds it from the file that STUB_SETTINGS names.</summary>
         public static void Load()
         {
@@ -22,7 +25,7 @@ namespace Tizen
             {
                 values.Clear();
                 watchers.Clear();
-                string file = Environment.GetEnvironmentVariable("STUB_SETTINGS");
+                string file = SettingsFile ?? Environment.GetEnvironmentVariable("STUB_SETTINGS");
                 if (string.IsNullOrEmpty(file) || !File.Exists(file)) return;
                 foreach (string line in File.ReadAllLines(file))
                 {

@@ -1,12 +1,16 @@
 // Stand-in for the TV's system settings, over the stand-in host's DeviceStore: the key of a setting
-// is "systemsettings/" and its name.
-namespace Tizen.TV.System
+// is "systemsettings/" and its name (its number where the key has no name).
+using System;
+
+namespace Tizen.TV.System.Information
 {
     public enum SystemSettingsKey
     {
         LocaleLanguage,
         LocaleCountry,
     }
+
+    public delegate void SystemSettingsChangedCallback(SystemSettingsKey key, IntPtr userData);
 
     public static class SystemSettings
     {
@@ -27,6 +31,19 @@ namespace Tizen.TV.System
         public static bool GetValueBool(SystemSettingsKey key, out bool value)
         {
             value = DeviceStore.GetBool(StoreKey(key));
+            return true;
+        }
+
+        public static bool SetValueString(SystemSettingsKey key, string value)
+        {
+            DeviceStore.Set(StoreKey(key), value);
+            return true;
+        }
+
+        /// <summary>The callback runs on the main loop after each write of the setting.</summary>
+        public static bool SetChangedCb(SystemSettingsKey key, SystemSettingsChangedCallback callback, IntPtr userData)
+        {
+            DeviceStore.Watch(StoreKey(key), k => callback(key, userData));
             return true;
         }
     }
