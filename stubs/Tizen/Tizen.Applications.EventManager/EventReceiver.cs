@@ -9,14 +9,13 @@ namespace Tizen.Applications.EventManager
     public class EventReceiver
     {
         private static readonly List<EventReceiver> receivers = new List<EventReceiver>();
+        private readonly string eventName;
 
         public EventReceiver(string eventName)
         {
-            EventName = eventName;
+            this.eventName = eventName;
             lock (receivers) { receivers.Add(this); }
         }
-
-        public string EventName { get; }
 
         public event EventHandler<EventManagerEventArgs> Received;
 
@@ -28,7 +27,7 @@ namespace Tizen.Applications.EventManager
         internal static void Deliver(string eventName, Bundle eventData)
         {
             List<EventReceiver> targets;
-            lock (receivers) { targets = receivers.FindAll(r => r.EventName == eventName); }
+            lock (receivers) { targets = receivers.FindAll(r => r.eventName == eventName); }
             foreach (var receiver in targets)
             {
                 MainLoop.Post(() => receiver.Received?.Invoke(receiver, new EventManagerEventArgs(eventName, eventData)));
