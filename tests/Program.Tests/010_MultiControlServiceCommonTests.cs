@@ -21,7 +21,7 @@ namespace Program.Tests
     public class MultiControlServiceTests
     {
         internal const string Part = "010_MultiControlServiceCommon";
-        internal const string Supported = "com.quavilor/featureconf/multi_control.support";
+        internal const string Supported = "systeminfo/com.quavilor/featureconf/multi_control.support";
         internal const string AppReply = "appcontrol/com.quavilor.tv.MultiControlApp/reply";
 
         [Fact]
@@ -32,9 +32,9 @@ namespace Program.Tests
             Assert.DoesNotContain("MCEnableStatusManager object created", off.Err);
 
             // The heartbeat ticks on a real 30 s timer: keep the run going until it has logged.
-            string err = RunUntil("[running]", 45, new Dictionary<string, string> { [Supported] = "true", ["package/MultiControlService/version"] = "2.0.1" });
+            string err = RunUntil("[running]", 45, new Dictionary<string, string> { [Supported] = "true" });
             Assert.Contains("MCEnableStatusManager object created", err);
-            Assert.Contains("D/MULTI_CONTROL_SERVICE: MC Servcie [2.0.1] [running] /", err);
+            Assert.Contains("D/MULTI_CONTROL_SERVICE: MC Servcie [1.0.0.0] [running] /", err);
         }
 
         [Fact]
@@ -105,7 +105,7 @@ namespace Program.Tests
                 {
                     var data = new Bundle();
                     data.AddItem(status, "1");
-                    CustomEventPublisher.Publish("event.com.quavilor.tizen.quavilor-service-manager.update_status", data);
+                    ApplicationEventManager.Publish("event.com.quavilor.tizen.quavilor-service-manager.update_status", data);
                     Assert.True(run.WaitFor("==== [" + status + "] ===="));
                 }
                 Assert.True(run.WaitFor("extra={mode=SES_UPDATED}", 2));

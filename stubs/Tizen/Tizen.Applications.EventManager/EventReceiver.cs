@@ -1,40 +1,11 @@
-// Stand-in for the platform's event receiver: an event published by CustomEventPublisher reaches
-// the Received handlers of every receiver of its name on the main loop. A new run drops the
+// Stand-in for the platform's application event receiver: Received is raised on the main loop for
+// each event published under its name (see ApplicationEventManager.Publish). A new run drops the
 // receivers of the run before.
 using System;
 using System.Collections.Generic;
 
 namespace Tizen.Applications.EventManager
 {
-    public class EventReceiver
-    {
-        private static readonly List<EventReceiver> receivers = new List<EventReceiver>();
-        private readonly string eventName;
-
-        public EventReceiver(string eventName)
-        {
-            this.eventName = eventName;
-            lock (receivers) { receivers.Add(this); }
-        }
-
-        public event EventHandler<EventManagerEventArgs> Received;
-
-        internal static void Clear()
-        {
-            lock (receivers) { receivers.Clear(); }
-        }
-
-        internal static void Deliver(string eventName, Bundle eventData)
-        {
-            List<EventReceiver> targets;
-            lock (receivers) { targets = receivers.FindAll(r => r.eventName == eventName); }
-            foreach (var receiver in targets)
-            {
-                MainLoop.Post(() => receiver.Received?.Invoke(receiver, new EventManagerEventArgs(eventName, eventData)));
-            }
-        }
-    }
-
     public class EventManagerEventArgs : EventArgs
     {
         public EventManagerEventArgs(string name, Bundle data)
@@ -45,5 +16,40 @@ namespace Tizen.Applications.EventManager
 
         public string Name { get; }
         public Bundle Data { get; }
+    }
+
+    public class EventReceiver
+    {
+        private static readonly List<EventReceiver> receivers = new List<EventReceiver>();
+
+        public EventReceiver(string eventName)
+        {
+            EventName = eventName;
+            lock (receivers) { receivers.Add(this); }
+        }
+
+        public event EventHandler<EventManagerEventArgs> Received;
+
+        public string EventName { get; }
+
+        internal static void Clear()
+        {
+            lock (receivers) { receivers.Clear(); }
+        }
+
+        internal static List<EventReceiver> For(string eventName)
+        {
+            var found = new List<EventReceiver>();
+            lock (receivers)
+            {
+                foreach (var receiver in receivers)
+                {
+                    if (receiver.EventName == eventName) found.Add(receiver);
+                }
+            }
+            return found;
+        }
+
+        internal void Raise(Bundle data) => Received?.Invoke(this, new EventManagerEventArgs(EventName, data));
     }
 }
