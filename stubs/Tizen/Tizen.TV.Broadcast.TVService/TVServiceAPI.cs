@@ -23,7 +23,7 @@ namespace Tizen.TV.Broadcast.TVService
 
         public IServiceDataUtility CreateServiceDataUtility(Profile profile, int windowId) => new DataUtility();
 
-        public ISourceControl CreateSourceControl(Profile profile, ushort windowId) => new SourceControl();
+        public ISourceControl CreateSourceControl(Profile profile, ushort windowId = 0) => new SourceControl();
 
         private static bool TryParseService(string text, ServiceData data)
         {
