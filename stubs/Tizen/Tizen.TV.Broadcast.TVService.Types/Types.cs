@@ -5,6 +5,8 @@ namespace Tizen.TV.Broadcast.TVService.Types
     {
         TV = 0,
         HYBRIDCAST,
+        HYBRID,
+        LiveTV,
     }
 
     public enum Source
@@ -27,6 +29,7 @@ namespace Tizen.TV.Broadcast.TVService.Types
         SERVICE_ID,
         SERVICE_NAME,
         CHANNEL_TYPE,
+        PROGRAM_SOURCE_ID,
     }
 
     public enum ServiceDataTagValue

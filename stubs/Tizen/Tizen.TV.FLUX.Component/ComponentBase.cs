@@ -12,9 +12,19 @@ namespace Tizen.TV.FLUX.Component
             KeyEvent += OnKeyEvent;
         }
 
+        public UnitSize MinimumUnitSize { get; set; }
+        public UnitSize MaximumUnitSize { get; set; }
+        public FluxLayoutParam LayoutParam { get; set; } = new FluxLayoutParam();
         public bool Disabled { get; set; }
         public string Preset { get; protected set; }
         public ThemeColorCollection ThemeColor { get; } = new ThemeColorCollection();
+
+        public virtual void UpdateLayout()
+        {
+        }
+
+        /// <summary>A named part of the component, where its preset has one.</summary>
+        public View GetElement(string name) => FindChildByName(name);
 
         protected virtual bool OnKeyEvent(object sender, View.KeyEventArgs e) => false;
 

@@ -1,6 +1,8 @@
 // Stand-in for the TV UI framework's view base: unit-grid size and position, layout parameters and
 // the text overflow options. Nothing is laid out.
 using Tizen.NUI;
+// Stand-in for the TV UI framework's view base: unit-grid size and position (width and height are
+// the unit size's) and the text overflow options.
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX.Component;
 
@@ -42,6 +44,20 @@ namespace Tizen.TV.FLUX
 
         /// <summary>A named part of the view, where it has one.</summary>
         public FluxView GetElement(string name) => FindChildByName(name) as FluxView;
+
+        public UnitSize UnitSize { get; set; }
+
+        public int UnitSizeWidth
+        {
+            get => UnitSize?.Width ?? 0;
+            set => UnitSize = new UnitSize(value, UnitSize?.Height ?? 0);
+        }
+
+        public int UnitSizeHeight
+        {
+            get => UnitSize?.Height ?? 0;
+            set => UnitSize = new UnitSize(UnitSize?.Width ?? 0, value);
+        }
 
         public UnitPosition UnitPosition { get; set; } = new UnitPosition(0, 0);
         public int UnitPositionX { get; set; }

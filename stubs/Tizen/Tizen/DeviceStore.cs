@@ -17,6 +17,10 @@ namespace Tizen
 
         /// <summary>Empties the store and seeds it from the file that STUB_SETTINGS names; an input line
         /// "set key=value" then changes a value during the run, as the device would.</summary>
+        /// <summary>The file that seeds the store in place of STUB_SETTINGS (for runs inside a test's process).</summary>
+        public static string SettingsFile { get; set; }
+
+        /// <summary>Empties the store and seeds it from the file that STUB_SETTINGS names.</summary>
         public static void Load()
         {
             MainLoop.AddCommand("set", line =>
@@ -28,7 +32,7 @@ namespace Tizen
             {
                 values.Clear();
                 watchers.Clear();
-                string file = Environment.GetEnvironmentVariable("STUB_SETTINGS");
+                string file = SettingsFile ?? Environment.GetEnvironmentVariable("STUB_SETTINGS");
                 if (string.IsNullOrEmpty(file) || !File.Exists(file)) return;
                 foreach (string line in File.ReadAllLines(file))
                 {
