@@ -16,6 +16,11 @@ namespace Tizen.TV.FLUX.Component
         public UnitSize MaximumUnitSize { get; set; }
         public FluxLayoutParam LayoutParam { get; set; } = new FluxLayoutParam();
         public bool Disabled { get; set; }
+        public float UnitCornerRadius { get; set; }
+        public Extents UnitPadding { get; set; }
+        public string ThemeBackgroundColorPreset { get; set; }
+        public string ThemeBackgroundColorChip { get; set; }
+        public string ThemeOverlayColorChip { get; set; }
         public string Preset { get; protected set; }
         public ThemeColorCollection ThemeColor { get; } = new ThemeColorCollection();
 
@@ -24,7 +29,7 @@ namespace Tizen.TV.FLUX.Component
         }
 
         /// <summary>A named part of the component, where its preset has one.</summary>
-        public View GetElement(string name) => FindChildByName(name);
+        public ComponentBase GetElement(string name) => FindChildByName(name) as ComponentBase;
 
         protected virtual bool OnKeyEvent(object sender, View.KeyEventArgs e) => false;
 

@@ -53,7 +53,6 @@ namespace Tizen.TV.FLUX.Component
         public string TitleText { get; set; } = "";
         public string ThemeCustomAreaColorChip { get; set; }
         public int CustomHeight { get; set; }
-        public int FocusedButtonIndex { get; set; }
         public int MessageOverflowOption { get; set; }
 
         public string MessageText
