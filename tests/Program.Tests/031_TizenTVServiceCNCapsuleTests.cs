@@ -69,12 +69,16 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void LaunchRequestNoWakeUpShowsTheToast()
+        public void LaunchRequestShowsTheToastOrHidesThePanel()
         {
             var run = Run("wait 1\n", null, "Toast=NoWakeUp");
             Assert.Contains("NoWakeUp Toast Show", run.Err);
             Assert.StartsWith("Window shown", run.Out);
             Assert.Contains("PopupToast name=\"PopupToast\" text=\" | TV_SID_CHI_VOICE_CDFEB_FUNTION_NOT_SUPPORTED_CONTINUOUS_DIALOGUE\" shown", run.Out);
+            // wake_up ends the reading of the request: a Toast after it is not looked at.
+            var hide = Run("", null, "wake_up=0", "Toast=NoWakeUp");
+            Assert.Contains("FarField VoiceApp Hide", hide.Err);
+            Assert.DoesNotContain("NoWakeUp Toast Show", hide.Err);
         }
 
         [Fact]
