@@ -161,5 +161,52 @@ namespace Program.Tests
             Assert.DoesNotContain("OnExitTImerTick", run.Err);
             Assert.StartsWith("Window shown", run.Out);
         }
+
+        /// <summary>AI hints on, a context-aware setting hint "picture mode 1" that the settings service offers.</summary>
+        private static Dictionary<string, string> SettingHint() => new Dictionary<string, string>
+        {
+            ["systeminfo/com.quavilor/featureconf/quicklaunch.aihint_support"] = "true",
+            ["db/context-aware-service/setting_hintlist"] = "{\"settings\":{\"app\":[\"picturemode-1\"]}}",
+            ["settings/picturemode"] = "0",
+            ["settings/picture/enable"] = "true",
+            ["settings/picturemode/enable"] = "true",
+            ["settings/picturemode/visible"] = "true",
+            ["settings/picturemode/1/enable"] = "true",
+            ["settings/picturemode/1/visible"] = "true",
+        };
+
+        [Fact]
+        public void HintsComeFromTheContextAwareServiceAndDefaults()
+        {
+            var run = Run("wait 1\n", SettingHint());
+
+            Assert.Contains("TextBox text=\"TV_SID_PICTURE_MODE_DYNAMIC\" shown", run.Out);
+            Assert.Contains("TextBox text=\"COM_SID_SETTINGS_CDAUG_USER_GUIDE\" shown", run.Out);
+            Assert.Contains("TextBox text=\"COM_CONNECTION_GUIDE\" shown", run.Out);
+            Assert.Contains("ShowingMode : Apps_Gadget_AIHint", run.Err);
+            Assert.Contains("DISPLAY_HINT EV003", run.Err);
+        }
+
+        [Fact]
+        public void SettingHintClickSetsTheValueAndShowsTheToast()
+        {
+            var run = Run("wait 1\nUp\nReturn\nwait 1\n", SettingHint());
+
+            Assert.Contains("SELECT_HINT EV004 {session_id=", run.Err);
+            Assert.Contains(";selected_hint=picturemode-1;hint_position=0;", run.Err);
+            Assert.Contains("I/DEVICE: set settings/picturemode=1", run.Err);
+            Assert.Contains("I/DEVICE: set caf/selected_item={\"app\":\"QuickLaunch\",\"key\":\"picturemode\",\"value\":\"1\"}", run.Err);
+            Assert.Contains("I/APPCONTROL: launch app=org.tizen.alert-syspopup operation=http://tizen.org/appcontrol/operation/default extra={type=toast, text=TV_SID_QLAUNCH_CEJAN_SETTING_COMPLETE, timeout=3000", run.Err);
+            Assert.StartsWith("Window hidden", run.Out);
+        }
+
+        [Fact]
+        public void DefaultHintClickLaunchesItsGuideApp()
+        {
+            var run = Run("wait 1\nUp\nRight\nRight\nReturn\nwait 1\n", SettingHint());
+
+            Assert.Contains(";selected_hint=org.tizen.connection-guide-app;hint_position=2;", run.Err);
+            Assert.Contains("I/APPCONTROL: launch app=org.tizen.connection-guide-app", run.Err);
+        }
     }
 }

@@ -121,7 +121,7 @@ namespace Tizen.Applications
 
             public override string ToString()
             {
-                return string.Join(", ", items.Select(p => p.Key + "=" + (p.Value is string s ? s : string.Join("|", (IEnumerable<string>)p.Value))));
+                return string.Join(", ", items.Select(p => p.Key + "=" + (p.Value is IEnumerable<string> list && !(p.Value is string) ? string.Join("|", list) : p.Value as string)));
             }
         }
     }
