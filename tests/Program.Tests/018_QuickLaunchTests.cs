@@ -210,3 +210,136 @@ namespace Program.Tests
         }
     }
 }
+
+namespace Program.Tests
+{
+    using System;
+    using System.IO;
+    using System.Reflection;
+    using Tizen;
+    using Tizen.Applications;
+    using Tizen.Applications.EventManager;
+
+    /// <summary>
+    /// 018 QuickLaunch's jobs that start from events a command line cannot send (app events, device
+    /// value changes, a second launch request, a locale change): the program runs on the stand-in host
+    /// in this process, and a script line naming an action runs that action on the main loop there.
+    /// </summary>
+    [Collection("Host")]
+    public class QuickLaunchEventTests
+    {
+        private sealed class Result
+        {
+            public string Out;
+            public string Err;
+        }
+
+        private static Result Run(string script, params (string Line, Action<global::QuickLaunch.Program> Act)[] actions)
+        {
+            var program = new global::QuickLaunch.Program();
+            Action<string> onLine = line =>
+            {
+                foreach (var action in actions)
+                {
+                    if (action.Line == line) action.Act(program);
+                }
+            };
+            var output = new StringWriter();
+            var error = new StringWriter();
+            TextWriter oldOut = Console.Out, oldError = Console.Error;
+            MainLoop.KeyReceived += onLine;
+            MainLoop.Input = new StringReader(script);
+            Console.SetOut(output);
+            Console.SetError(error);
+            try
+            {
+                global::Tizen.TV.Service.CoBA.Common.FSEventManager.Initialize();
+                program.Run(new string[0]);
+            }
+            finally
+            {
+                Console.SetOut(oldOut);
+                Console.SetError(oldError);
+                MainLoop.Input = null;
+                MainLoop.KeyReceived -= onLine;
+            }
+            return new Result { Out = output.ToString(), Err = error.ToString() };
+        }
+
+        private static void Launch(global::QuickLaunch.Program program, string caller, string key, string value)
+        {
+            var request = new ReceivedAppControl { CallerApplicationId = caller };
+            request.ExtraData.Add(key, value);
+            typeof(CoreApplication).GetMethod("OnAppControlReceived", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(program, new object[] { new AppControlReceivedEventArgs(request) });
+        }
+
+        [Fact]
+        public void GadgetUiChangeEventHidesHintsAndAppsList()
+        {
+            var result = Run("wait 1\n@hide\nwait 1\n", ("@hide", p =>
+            {
+                var data = new Bundle();
+                data.AddItem("gadget_name", "QuickSettings");
+                data.AddItem("aihint", "hide");
+                data.AddItem("apps", "hide");
+                ApplicationEventManager.Publish("event.com.quavilor.tv.quicklaunch.UIChangeEvent", data);
+            }));
+
+            Assert.Contains("caller gadget : QuickSettings, aihint : hide, apps : hide", result.Err);
+            Assert.Contains("AppsListLayout name=\"AppsListLayout\" hidden", result.Out);
+            Assert.Contains("BottomPaddingLayout hidden", result.Out);
+            Assert.Contains("ShowingMode : Gadget,", result.Err);
+        }
+
+        [Fact]
+        public void PowerSuspendHidesTheOverlayAtOnce()
+        {
+            var result = Run("@suspend\n", ("@suspend", p => DeviceStore.Set("deviced/power_state", "SUSPEND")));
+
+            Assert.Contains("HideApp, exit reason : PowerOff, exit app : True", result.Err);
+            Assert.DoesNotContain("[mainLayout] Hide Window", result.Err);
+            Assert.StartsWith("Window hidden", result.Out);
+        }
+
+        [Fact]
+        public void FullScreenAppChangePausesTheOverlay()
+        {
+            var result = Run("@fullscreen\n", ("@fullscreen", p => DeviceStore.Set("memory/appfw/current_fullscreen_appid", "org.tizen.tv-viewer")));
+
+            Assert.Contains("Full Screen App is changed. So pause QuickLaunch.", result.Err);
+            Assert.Contains("HideApp, exit reason : SelfPause, exit app : True", result.Err);
+            Assert.StartsWith("Window hidden", result.Out);
+        }
+
+        [Fact]
+        public void LocaleChangeExits()
+        {
+            var result = Run("@locale\nwait 11\n", ("@locale", p =>
+                typeof(CoreApplication).GetMethod("OnLocaleChanged", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(p, new object[] { new LocaleChangedEventArgs("ko_KR") })));
+
+            Assert.Contains("OnLocaleChanged ko_KR", result.Err);
+            Assert.Contains("I/APPLICATION: Exit", result.Err);
+            Assert.DoesNotContain("OnExitTImerTick", result.Err);
+        }
+
+        [Fact]
+        public void NudgeButtonFromTheAlertPopupGoesToTheSmartThingsGadget()
+        {
+            var result = Run("@nudge\n", ("@nudge", p => Launch(p, "org.tizen.alert-syspopup", "button", "0")));
+
+            Assert.Contains("IsNudgePopupButtonClicked : True", result.Err);
+            Assert.Contains("I/GADGET: appcontrol org.tizen.appfw.gadget.SmartThingsNUIGadget extra={button=nudge_popup}", result.Err);
+        }
+
+        [Fact]
+        public void SmartThingsResultIsShownAsAToast()
+        {
+            var result = Run("@result\n", ("@result", p => Launch(p, "com.quavilor.tv.vd-sc-client-service", "ResultText", "Lamp on")));
+
+            Assert.Contains("IsSTResult : True", result.Err);
+            Assert.Contains("I/APPCONTROL: launch app=org.tizen.alert-syspopup operation=http://tizen.org/appcontrol/operation/default extra={type=toast, text=Lamp on, timeout=3000", result.Err);
+        }
+    }
+}
