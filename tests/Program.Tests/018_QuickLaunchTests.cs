@@ -201,6 +201,37 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void AppsOfTheAppListGetNoSourceHint()
+        {
+            var settings = SettingHint();
+            settings["memory/appfw/current_fullscreen_appid"] = "org.tizen.netflix-app";
+            var run = Run("wait 1\n", settings);
+
+            Assert.Contains("Do not service default", run.Err);
+            Assert.Contains("TextBox text=\"TV_SID_PICTURE_MODE_DYNAMIC\" shown", run.Out);
+            Assert.DoesNotContain("COM_CONNECTION_GUIDE", run.Out);
+        }
+
+        [Fact]
+        public void HighContrastUsesTheAccessiblePlates()
+        {
+            var run = Run("", new Dictionary<string, string> { ["db/menu/system/accessibility/highcontrast"] = "1" });
+
+            Assert.Contains("quicklaunch_button_plate_acc_unfocused.svg", run.Out);
+            Assert.DoesNotContain("quicklaunch_button_plate_unfocused.png", run.Out);
+        }
+
+        [Fact]
+        public void FocusedAppIsSpokenWhenTheScreenReaderIsOn()
+        {
+            var off = Run("Down\nLeft\n");
+            var on = Run("Down\nLeft\n", new Dictionary<string, string> { ["db/setting/accessibility/tts"] = "true" });
+
+            Assert.DoesNotContain("I/TTS: speak", off.Err);
+            Assert.Contains("I/TTS: speak COM_SID_MIX_BUTTON", on.Err);
+        }
+
+        [Fact]
         public void DefaultHintClickLaunchesItsGuideApp()
         {
             var run = Run("wait 1\nUp\nRight\nRight\nReturn\nwait 1\n", SettingHint());
@@ -322,6 +353,42 @@ namespace Program.Tests
             Assert.Contains("OnLocaleChanged ko_KR", result.Err);
             Assert.Contains("I/APPLICATION: Exit", result.Err);
             Assert.DoesNotContain("OnExitTImerTick", result.Err);
+        }
+
+        private static void Call(global::QuickLaunch.Program program, string method)
+        {
+            var found = typeof(global::QuickLaunch.Program).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic);
+            found.Invoke(program, new object[0]);
+        }
+
+        [Fact]
+        public void PauseTearsDownAndResumeShowsAgain()
+        {
+            var result = Run("@pause\n@resume\n", ("@pause", p => Call(p, "OnPause")), ("@resume", p => Call(p, "OnResume")));
+
+            int pause = result.Err.IndexOf("E/QuickLaunchApp: OnPause");
+            int resume = result.Err.IndexOf("E/QuickLaunchApp: OnResume", pause);
+            Assert.True(pause > 0 && resume > pause);
+            Assert.Contains(";show=0;", result.Err.Substring(pause, resume - pause));
+            Assert.Contains(";show=1;", result.Err.Substring(resume));
+            Assert.StartsWith("Window shown", result.Out);
+        }
+
+        [Fact]
+        public void RotationHidesTheOverlay()
+        {
+            var result = Run("@sensor\n@rotate\nwait 1\n",
+                ("@sensor", p =>
+                {
+                    DeviceStore.Set("systeminfo/auto_rotation_sensor", true);
+                    Call(p, "OnPause");
+                    Call(p, "OnResume");
+                }),
+                ("@rotate", p => DeviceStore.Set("sensor/rotation", "Degree_90")));
+
+            Assert.Contains("sensorSupport True", result.Err);
+            Assert.Contains("HideApp, exit reason : Rotation, exit app : True", result.Err);
+            Assert.StartsWith("Window hidden", result.Out);
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 // Stand-in for the platform's auto-rotation sensor: supported when the device store says
-// "systeminfo/auto_rotation_sensor=true"; the rotation is "sensor/rotation" (Degree_0 ...).
+// "systeminfo/auto_rotation_sensor=true"; the rotation is "sensor/rotation" (Degree_0 ...), and a
+// write of it raises DataUpdated on the main loop while the sensor is started.
 using System;
 
 namespace Tizen.Sensor
@@ -31,14 +32,31 @@ namespace Tizen.Sensor
     {
         public static bool IsSupported => DeviceStore.GetBool("systeminfo/auto_rotation_sensor");
 
+        private const string RotationKey = "sensor/rotation";
+
         public event EventHandler<AutoRotationSensorDataUpdatedEventArgs> DataUpdated;
 
-        public AutoRotationState Rotation => Enum.TryParse(DeviceStore.GetString("sensor/rotation"), out AutoRotationState state) ? state : AutoRotationState.Degree_0;
+        public AutoRotationState Rotation => Enum.TryParse(DeviceStore.GetString(RotationKey), out AutoRotationState state) ? state : AutoRotationState.Degree_0;
 
         public bool IsSensing { get; private set; }
 
-        public void Start() => IsSensing = true;
+        public void Start()
+        {
+            if (IsSensing) return;
+            IsSensing = true;
+            DeviceStore.Watch(RotationKey, OnStore);
+        }
 
-        public void Stop() => IsSensing = false;
+        public void Stop()
+        {
+            if (!IsSensing) return;
+            IsSensing = false;
+            DeviceStore.Unwatch(RotationKey, OnStore);
+        }
+
+        private void OnStore(string key)
+        {
+            DataUpdated?.Invoke(this, new AutoRotationSensorDataUpdatedEventArgs { Rotation = Rotation, Accuracy = SensorDataAccuracy.Good });
+        }
     }
 }
