@@ -12,6 +12,12 @@ namespace Program.Tests
         private const string Part = "018_QuickLaunch";
         private const string Assembly = "QuickLaunch";
 
+        /// <summary>
+        /// Lets the hints that the program reads on a worker thread arrive: each short wait also gives
+        /// the loop a moment of real time for the work to come back (up to about a second in all).
+        /// </summary>
+        internal static readonly string Settle = string.Concat(System.Linq.Enumerable.Repeat("wait 0.1\n", 50));
+
         private static ProgramRun Run(string input = "", IDictionary<string, string> settings = null, params string[] args)
         {
             return ProgramRun.Start(Part, Assembly, args, input, settings);
@@ -178,7 +184,7 @@ namespace Program.Tests
         [Fact]
         public void HintsComeFromTheContextAwareServiceAndDefaults()
         {
-            var run = Run("wait 1\n", SettingHint());
+            var run = Run(Settle, SettingHint());
 
             Assert.Contains("TextBox text=\"TV_SID_PICTURE_MODE_DYNAMIC\" shown", run.Out);
             Assert.Contains("TextBox text=\"COM_SID_SETTINGS_CDAUG_USER_GUIDE\" shown", run.Out);
@@ -190,7 +196,7 @@ namespace Program.Tests
         [Fact]
         public void SettingHintClickSetsTheValueAndShowsTheToast()
         {
-            var run = Run("wait 1\nUp\nReturn\nwait 1\n", SettingHint());
+            var run = Run(Settle + "Up\nReturn\nwait 1\n", SettingHint());
 
             Assert.Contains("SELECT_HINT EV004 {session_id=", run.Err);
             Assert.Contains(";selected_hint=picturemode-1;hint_position=0;", run.Err);
@@ -205,7 +211,7 @@ namespace Program.Tests
         {
             var settings = SettingHint();
             settings["memory/appfw/current_fullscreen_appid"] = "org.tizen.netflix-app";
-            var run = Run("wait 1\n", settings);
+            var run = Run(Settle, settings);
 
             Assert.Contains("Do not service default", run.Err);
             Assert.Contains("TextBox text=\"TV_SID_PICTURE_MODE_DYNAMIC\" shown", run.Out);
@@ -232,9 +238,43 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void ChannelHintClickTunesTheTvViewer()
+        {
+            var settings = new Dictionary<string, string>
+            {
+                ["systeminfo/com.quavilor/featureconf/quicklaunch.aihint_support"] = "true",
+                ["memory/appfw/current_fullscreen_appid"] = "org.tizen.tv-viewer",
+                ["db/context-aware-service/channel_hintlist"] = "{\"channels\":{\"livetv\":[{\"service_id\":\"101\",\"ch_number\":\"7\",\"ch_name\":\"News\"}]}}",
+                ["tvservice/service/101/name"] = "News 24",
+            };
+            var run = Run(Settle + "Up\nReturn\nwait 1\n", settings);
+
+            Assert.Contains("I/APPCONTROL: launch app=org.tizen.tv-viewer operation=http://tizen.org/appcontrol/operation/default extra={major=7, minor=0}", run.Err);
+            Assert.Contains("HideApp, exit reason : ClickHint", run.Err);
+            Assert.StartsWith("Window hidden", run.Out);
+        }
+
+        [Fact]
+        public void SmartThingsHintClickAsksTheClientServiceAndShowsLoading()
+        {
+            var settings = new Dictionary<string, string>
+            {
+                ["systeminfo/com.quavilor/featureconf/quicklaunch.aihint_support"] = "true",
+                ["systeminfo/com.quavilor/featureconf/digitalbutler.support"] = "true",
+                ["systeminfo/com.quavilor/featureconf/quicklaunch.smartthings_support"] = "true",
+                ["memory/vdscclient/ai_hint"] = "{\"aiHintList\":[\"lamp-1\"],\"lamp-1\":{\"displayName\":\"Desk lamp\"}}",
+            };
+            var run = Run(Settle + "Down\nRight\nwait 1\nUp\nUp\nReturn\nwait 1\n", settings);
+
+            Assert.Contains(";selected_hint=Desk lamp;hint_position=0;context=:app;focused_app=SmartThings;", run.Err);
+            Assert.Contains("I/APPCONTROL: launch app=com.quavilor.tv.vd-sc-client-service operation=http://tizen.org/appcontrol/operation/default extra={EventType=ExecuteSTAIHint, HintType=lamp-1}", run.Err);
+            Assert.Contains("TextBox text=\"Desk lamp\" shown\n                    Loading shown", run.Out);
+        }
+
+        [Fact]
         public void DefaultHintClickLaunchesItsGuideApp()
         {
-            var run = Run("wait 1\nUp\nRight\nRight\nReturn\nwait 1\n", SettingHint());
+            var run = Run(Settle + "Up\nRight\nRight\nReturn\nwait 1\n", SettingHint());
 
             Assert.Contains(";selected_hint=org.tizen.connection-guide-app;hint_position=2;", run.Err);
             Assert.Contains("I/APPCONTROL: launch app=org.tizen.connection-guide-app", run.Err);
@@ -308,7 +348,7 @@ namespace Program.Tests
         [Fact]
         public void GadgetUiChangeEventHidesHintsAndAppsList()
         {
-            var result = Run("wait 1\n@hide\nwait 1\n", ("@hide", p =>
+            var result = Run(QuickLaunchTests.Settle + "@hide\nwait 1\n", ("@hide", p =>
             {
                 var data = new Bundle();
                 data.AddItem("gadget_name", "QuickSettings");
