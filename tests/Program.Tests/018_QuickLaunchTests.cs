@@ -160,6 +160,16 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void AnyOtherKeyRestartsTheExitTimer()
+        {
+            var run = Run("Down\nwait 8\n1\nwait 8\n");
+
+            Assert.Contains("OnRootKeyEvent 1", run.Err);
+            Assert.DoesNotContain("OnExitTImerTick", run.Err);
+            Assert.StartsWith("Window shown", run.Out);
+        }
+
+        [Fact]
         public void ExitTimerStaysStoppedWhileTheGadgetHasFocus()
         {
             var run = Run("wait 30\n");
