@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 /// The app's log for files that read it through "using static Log": E() and the string.ErrorLog()
 /// extension write at error level under the app's tag, like QuickLaunch.Log.E.
 /// </summary>
-public static class Log
+internal static class Log
 {
     private const string LOG_TAG = "QuickLaunchApp";
 

@@ -315,9 +315,9 @@ namespace Program.Tests
             public string Err;
         }
 
-        private static Result Run(string script, params (string Line, Action<global::QuickLaunch.Program> Act)[] actions)
+        private static Result Run(string script, params (string Line, Action<CoreApplication> Act)[] actions)
         {
-            var program = new global::QuickLaunch.Program();
+            var program = (CoreApplication)Activator.CreateInstance(Type.GetType("QuickLaunch.Program, QuickLaunch", true), true);
             Action<string> onLine = line =>
             {
                 foreach (var action in actions)
@@ -347,11 +347,11 @@ namespace Program.Tests
             return new Result { Out = output.ToString(), Err = error.ToString() };
         }
 
-        private static void Launch(global::QuickLaunch.Program program, string caller, string key, string value)
+        private static void Launch(CoreApplication program, string caller, string key, string value)
         {
             var request = new ReceivedAppControl { CallerApplicationId = caller };
             request.ExtraData.Add(key, value);
-            typeof(CoreApplication).GetMethod("OnAppControlReceived", BindingFlags.Instance | BindingFlags.NonPublic)
+            program.GetType().GetMethod("OnAppControlReceived", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(program, new object[] { new AppControlReceivedEventArgs(request) });
         }
 
@@ -405,9 +405,9 @@ namespace Program.Tests
             Assert.DoesNotContain("OnExitTImerTick", result.Err);
         }
 
-        private static void Call(global::QuickLaunch.Program program, string method)
+        private static void Call(CoreApplication program, string method)
         {
-            var found = typeof(global::QuickLaunch.Program).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic);
+            var found = program.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic);
             found.Invoke(program, new object[0]);
         }
 
