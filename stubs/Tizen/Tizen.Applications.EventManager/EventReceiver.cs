@@ -1,5 +1,6 @@
 // Stand-in for the platform's application event receiver: Received is raised on the main loop for
-// each event published under its name (see ApplicationEventManager.Publish).
+// each event published under its name (see ApplicationEventManager.Publish). A new run drops the
+// receivers of the run before.
 using System;
 using System.Collections.Generic;
 
@@ -30,6 +31,11 @@ namespace Tizen.Applications.EventManager
         public event EventHandler<EventManagerEventArgs> Received;
 
         public string EventName { get; }
+
+        internal static void Clear()
+        {
+            lock (receivers) { receivers.Clear(); }
+        }
 
         internal static List<EventReceiver> For(string eventName)
         {

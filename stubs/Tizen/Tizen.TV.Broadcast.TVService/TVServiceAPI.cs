@@ -1,8 +1,10 @@
 // Stand-in for the TV service (tuner, channels, sources), over the stand-in host's DeviceStore:
 // "tvservice/source" is the current source (a Source name or number; unknown reads as TUNER),
 // "tvservice/current" the current channel ("major,minor,serviceId"), "tvservice/services" the
-// channel list ("major,minor,serviceId" entries separated by ';') and
+// channel list ("major,minor,serviceId" entries, with ",programSourceId" where a channel has one,
+// separated by ';') and
 // "tvservice/service/<serviceId>/name" a channel's name. No channel is known unless a run sets one.
+// Setting the source writes "tvservice/source" (its number) and, with a service, "tvservice/service_id".
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -21,7 +23,7 @@ namespace Tizen.TV.Broadcast.TVService
 
         public IServiceDataUtility CreateServiceDataUtility(Profile profile, int windowId) => new DataUtility();
 
-        public ISourceControl CreateSourceControl(Profile profile, ushort windowId) => new SourceControl();
+        public ISourceControl CreateSourceControl(Profile profile, ushort windowId = 0) => new SourceControl();
 
         private static bool TryParseService(string text, ServiceData data)
         {
@@ -36,6 +38,7 @@ namespace Tizen.TV.Broadcast.TVService
             data.Set(ServiceDataTag.CHANNEL_MAJOR, major);
             data.Set(ServiceDataTag.CHANNEL_MINOR, minor);
             data.Set(ServiceDataTag.SERVICE_ID, id);
+            if (parts.Length > 3) data.Set(ServiceDataTag.PROGRAM_SOURCE_ID, parts[3]);
             return true;
         }
 
@@ -82,6 +85,15 @@ namespace Tizen.TV.Broadcast.TVService
             {
                 string text = DeviceStore.GetString("tvservice/source");
                 source = Enum.TryParse(text, out Source parsed) ? parsed : Source.TUNER;
+                return 0;
+            }
+
+            public int SetSource(Source source, string option) => SetSource(source, 0, option);
+
+            public int SetSource(Source source, ulong serviceId, string option)
+            {
+                DeviceStore.Set("tvservice/source", (int)source);
+                if (serviceId != 0) DeviceStore.Set("tvservice/service_id", serviceId);
                 return 0;
             }
 

@@ -12,17 +12,14 @@ namespace Tizen.TV.FLUX.Component
             KeyEvent += OnKeyEvent;
         }
 
-        public UnitSize UnitSize { get; set; }
         public UnitSize MinimumUnitSize { get; set; }
         public UnitSize MaximumUnitSize { get; set; }
-        public int UnitSizeWidth { get; set; }
-        public int UnitSizeHeight { get; set; }
         public FluxLayoutParam LayoutParam { get; set; } = new FluxLayoutParam();
         public bool Disabled { get; set; }
         public string Preset { get; protected set; }
         public ThemeColorCollection ThemeColor { get; } = new ThemeColorCollection();
 
-        public void UpdateLayout()
+        public virtual void UpdateLayout()
         {
         }
 
