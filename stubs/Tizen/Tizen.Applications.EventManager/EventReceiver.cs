@@ -1,6 +1,6 @@
 // Stand-in for the platform's application event receiver: Received is raised on the main loop for
 // each event published under its name (see ApplicationEventManager.Publish). A new run drops the
-// receivers of the run before.
+// receivers of the run before; one that gets a Received handler again in the new run takes part again.
 using System;
 using System.Collections.Generic;
 
@@ -28,7 +28,20 @@ namespace Tizen.Applications.EventManager
             lock (receivers) { receivers.Add(this); }
         }
 
-        public event EventHandler<EventManagerEventArgs> Received;
+        private EventHandler<EventManagerEventArgs> received;
+
+        public event EventHandler<EventManagerEventArgs> Received
+        {
+            add
+            {
+                received += value;
+                lock (receivers) { if (!receivers.Contains(this)) receivers.Add(this); }
+            }
+            remove
+            {
+                received -= value;
+            }
+        }
 
         public string EventName { get; }
 
@@ -50,6 +63,6 @@ namespace Tizen.Applications.EventManager
             return found;
         }
 
-        internal void Raise(Bundle data) => Received?.Invoke(this, new EventManagerEventArgs(EventName, data));
+        internal void Raise(Bundle data) => received?.Invoke(this, new EventManagerEventArgs(EventName, data));
     }
 }
