@@ -1,4 +1,3 @@
-using com.quavilor.tv.CSBilling.Common;
 using System.Text.Json.Nodes;
 
 namespace com.quavilor.tv.CSBilling.Core

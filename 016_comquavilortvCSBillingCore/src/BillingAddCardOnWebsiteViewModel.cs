@@ -1,4 +1,3 @@
-using com.quavilor.tv.CSBilling.Common;
 
 namespace com.quavilor.tv.CSBilling.Core
 {

@@ -1,4 +1,4 @@
-using BillingTextResources;
+using TextResources = BillingTextResources.TextResources;
 
 namespace com.quavilor.tv.CSBilling.Core
 {

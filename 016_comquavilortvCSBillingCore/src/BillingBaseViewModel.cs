@@ -1,4 +1,3 @@
-using com.quavilor.tv.CSBilling.Common;
 using com.quavilor.tv.CSBilling.Core.Interfaces;
 using System.Text.Json.Nodes;
 
@@ -12,6 +11,7 @@ namespace com.quavilor.tv.CSBilling.Core
     {
         protected IRequestManager serverAPIRequestManager;
         protected BillingBaseModel baseModel;
+        protected const string Result100000 = CommonDefines.CHECKOUT_SERVER_RESPONSE_STATUS_OK;
 
         /// <summary>
         /// Recomputed from Status on every read.

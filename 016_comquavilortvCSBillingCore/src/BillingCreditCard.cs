@@ -1,4 +1,4 @@
-using com.quavilor.tv.CSBilling.Core.Utils;
+using static com.quavilor.tv.CSBilling.Core.Utils;
 using System;
 using System.Text.Json.Nodes;
 
@@ -140,11 +140,11 @@ namespace com.quavilor.tv.CSBilling.Core
             if (ServerData.ContainsKey(CC_KEY_NAME) && ServerData[CC_KEY_NAME] != null)
             {
                 JsonObject result = ServerData[CC_KEY_NAME].AsObject();
-                ccId = JsonParser.ParsingString(result, "cardId", "");
-                cc4Num = JsonParser.ParsingString(result, "cardAccountLast4Number", "");
-                ccType = JsonParser.ParsingString(result, "cardType", "");
-                ccName = JsonParser.ParsingString(result, "cardName", "");
-                ccZipCode = JsonParser.ParsingString(result, "zipCode", "");
+                ccId = Utils.JsonParser.ParsingString(result, "cardId", "");
+                cc4Num = Utils.JsonParser.ParsingString(result, "cardAccountLast4Number", "");
+                ccType = Utils.JsonParser.ParsingString(result, "cardType", "");
+                ccName = Utils.JsonParser.ParsingString(result, "cardName", "");
+                ccZipCode = Utils.JsonParser.ParsingString(result, "zipCode", "");
             }
         }
 

@@ -1,6 +1,6 @@
 using System.Text.Json.Nodes;
 using System;
-using Utils;
+using static com.quavilor.tv.CSBilling.Core.Utils;
 using com.quavilor.tv.CSBilling.Core.Interfaces;
 
 namespace com.quavilor.tv.CSBilling.Core
@@ -75,7 +75,7 @@ namespace com.quavilor.tv.CSBilling.Core
             // "". READY is raised for every parsed status.
             if (model.Status == "100000")
             {
-                String invoiceId = JsonParser.ParsingString(jRsp, "invoiceId", "");
+                String invoiceId = Utils.JsonParser.ParsingString(jRsp, "invoiceId", "");
                 BillingReturnDataManager.Instance.AddInvoiceIdToReturnData(invoiceId);
             }
             EventMediator.Trigger(BillingEvent.GetUniqueEventName("EVENT_REQUEST_DUMMY_PAYMENT_DATA_READY", viewID));

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using BillingTextResources;
+using TextResources = BillingTextResources.TextResources;
 using System.Text.Json.Nodes;
-using Utils;
+using static com.quavilor.tv.CSBilling.Core.Utils;
 
 namespace com.quavilor.tv.CSBilling.Core
 {
@@ -99,10 +99,10 @@ namespace com.quavilor.tv.CSBilling.Core
             var RespVal = JsonNode.Parse(obj as string).AsObject();
             // Each fallback equals the matching property initializer, so a field missing from the
             // response restores the error-popup default.
-            this.status = JsonParser.ParsingString(RespVal, "status", "1160003");
-            this.strResultInfo = JsonParser.ParsingString(RespVal, "result", TextResources.Resources.TV_SID_NETWORK_ERROR_OCCURRED_TRY_AGAIN);
-            this.strResultTitle = JsonParser.ParsingString(RespVal, "resultTitle", TextResources.Resources.COM_SID_ERROR_KR_ERROR);
-            this.strPopUpTitleYN = JsonParser.ParsingString(RespVal, "popUpTitleYN", "Y");
+            this.status = Utils.JsonParser.ParsingString(RespVal, "status", "1160003");
+            this.strResultInfo = Utils.JsonParser.ParsingString(RespVal, "result", TextResources.Resources.TV_SID_NETWORK_ERROR_OCCURRED_TRY_AGAIN);
+            this.strResultTitle = Utils.JsonParser.ParsingString(RespVal, "resultTitle", TextResources.Resources.COM_SID_ERROR_KR_ERROR);
+            this.strPopUpTitleYN = Utils.JsonParser.ParsingString(RespVal, "popUpTitleYN", "Y");
 
             BillingLogger.Info(this.status + ":" + this.strResultInfo + ":" + this.strResultTitle);
 
@@ -110,7 +110,7 @@ namespace com.quavilor.tv.CSBilling.Core
             // the cancel flags unchanged but still overwrites the result texts.
             if (this.status == "100000")
             {
-                this.CanceledDate = JsonParser.ParsingString(RespVal, "cancelTime", "");
+                this.CanceledDate = Utils.JsonParser.ParsingString(RespVal, "cancelTime", "");
                 this.IsCancellable = false;
                 this.IsCancelled = true;
             }
@@ -131,17 +131,17 @@ namespace com.quavilor.tv.CSBilling.Core
             }
 
             var RespVal = JsonNode.Parse(obj as string).AsObject();
-            this.status = JsonParser.ParsingString(RespVal, "status", "1160003");
-            this.strResultInfo = JsonParser.ParsingString(RespVal, "result", TextResources.Resources.TV_SID_NETWORK_ERROR_OCCURRED_TRY_AGAIN);
-            this.strResultTitle = JsonParser.ParsingString(RespVal, "resultTitle", TextResources.Resources.COM_SID_ERROR_KR_ERROR);
-            this.strPopUpTitleYN = JsonParser.ParsingString(RespVal, "popUpTitleYN", "Y");
+            this.status = Utils.JsonParser.ParsingString(RespVal, "status", "1160003");
+            this.strResultInfo = Utils.JsonParser.ParsingString(RespVal, "result", TextResources.Resources.TV_SID_NETWORK_ERROR_OCCURRED_TRY_AGAIN);
+            this.strResultTitle = Utils.JsonParser.ParsingString(RespVal, "resultTitle", TextResources.Resources.COM_SID_ERROR_KR_ERROR);
+            this.strPopUpTitleYN = Utils.JsonParser.ParsingString(RespVal, "popUpTitleYN", "Y");
             BillingLogger.Info($"status: {this.status}, strResultInfo: {this.strResultInfo}, strResultTitle: {this.strResultTitle}");
 
             if (this.status == "100000")
             {
                 // A subscription's cancel date comes from joinEndTime, not from cancelTime as it
                 // does for a payment.
-                this.CanceledDate = JsonParser.ParsingString(RespVal, "joinEndTime", "");
+                this.CanceledDate = Utils.JsonParser.ParsingString(RespVal, "joinEndTime", "");
                 this.IsCancellable = false;
                 this.IsCancelled = true;
             }
@@ -284,37 +284,37 @@ namespace com.quavilor.tv.CSBilling.Core
 
             HistoryItemModel item = new HistoryItemModel();
 
-            item.Seq = JsonParser.ParsingInt(DetailInfo, "seq", 0);
-            item.InvoiceId = JsonParser.ParsingString(DetailInfo, "invoiceId", "");
-            item.SubscriptionId = JsonParser.ParsingString(DetailInfo, "subscriptionId", "");
-            item.AppId = JsonParser.ParsingString(DetailInfo, "appId", "");
-            item.ProductId = JsonParser.ParsingString(DetailInfo, "productId", "");
-            item.ProductTitle = JsonParser.ParsingString(DetailInfo, "productTitle", "");
-            item.ProductType = JsonParser.ParsingString(DetailInfo, "productType", "");
-            item.OrderTime = JsonParser.ParsingString(DetailInfo, "orderTime", "");
-            item.ProductPeriod = JsonParser.ParsingString(DetailInfo, "productPeriod", "");
-            item.ProductPrice = JsonParser.ParsingString(DetailInfo, "productPrice", "");
-            item.V_ProductPrice = JsonParser.ParsingString(DetailInfo, "v_productPrice", "");
-            item.ProductCurrencyCode = JsonParser.ParsingString(DetailInfo, "productCurrencyCode", "");
-            item.CurrSmbl = JsonParser.ParsingString(DetailInfo, "currSmbl", "");
-            item.CurrSmblPst = JsonParser.ParsingString(DetailInfo, "currSmblPst", "");
+            item.Seq = Utils.JsonParser.ParsingInt(DetailInfo, "seq", 0);
+            item.InvoiceId = Utils.JsonParser.ParsingString(DetailInfo, "invoiceId", "");
+            item.SubscriptionId = Utils.JsonParser.ParsingString(DetailInfo, "subscriptionId", "");
+            item.AppId = Utils.JsonParser.ParsingString(DetailInfo, "appId", "");
+            item.ProductId = Utils.JsonParser.ParsingString(DetailInfo, "productId", "");
+            item.ProductTitle = Utils.JsonParser.ParsingString(DetailInfo, "productTitle", "");
+            item.ProductType = Utils.JsonParser.ParsingString(DetailInfo, "productType", "");
+            item.OrderTime = Utils.JsonParser.ParsingString(DetailInfo, "orderTime", "");
+            item.ProductPeriod = Utils.JsonParser.ParsingString(DetailInfo, "productPeriod", "");
+            item.ProductPrice = Utils.JsonParser.ParsingString(DetailInfo, "productPrice", "");
+            item.V_ProductPrice = Utils.JsonParser.ParsingString(DetailInfo, "v_productPrice", "");
+            item.ProductCurrencyCode = Utils.JsonParser.ParsingString(DetailInfo, "productCurrencyCode", "");
+            item.CurrSmbl = Utils.JsonParser.ParsingString(DetailInfo, "currSmbl", "");
+            item.CurrSmblPst = Utils.JsonParser.ParsingString(DetailInfo, "currSmblPst", "");
 
-            item.NextPaymentTime = JsonParser.ParsingString(DetailInfo, "nextPaymentTime", "");
-            item.NextPaymentPrice = JsonParser.ParsingString(DetailInfo, "nextPaymentPrice", "");
-            item.V_NextPaymentPrice = JsonParser.ParsingString(DetailInfo, "v_nextPaymentPrice", "");
+            item.NextPaymentTime = Utils.JsonParser.ParsingString(DetailInfo, "nextPaymentTime", "");
+            item.NextPaymentPrice = Utils.JsonParser.ParsingString(DetailInfo, "nextPaymentPrice", "");
+            item.V_NextPaymentPrice = Utils.JsonParser.ParsingString(DetailInfo, "v_nextPaymentPrice", "");
 
             // Boolean.Parse accepts only "true" or "false" (case-insensitive, with surrounding
             // whitespace allowed). Any other text throws FormatException.
-            item.IsCancelStatus = Boolean.Parse(JsonParser.ParsingString(DetailInfo, "cancelStatus", "true"));
-            item.CancelTime = JsonParser.ParsingString(DetailInfo, "cancelTime", "");
-            item.CancellableYN = JsonParser.ParsingString(DetailInfo, "cancellableYN", "");
+            item.IsCancelStatus = Boolean.Parse(Utils.JsonParser.ParsingString(DetailInfo, "cancelStatus", "true"));
+            item.CancelTime = Utils.JsonParser.ParsingString(DetailInfo, "cancelTime", "");
+            item.CancellableYN = Utils.JsonParser.ParsingString(DetailInfo, "cancellableYN", "");
 
-            item.IsAppliedStatus = Boolean.Parse(JsonParser.ParsingString(DetailInfo, "appliedStatus", "false"));
-            item.AppliedTime = JsonParser.ParsingString(DetailInfo, "appliedTime", "");
-            item.LimitEndTime = JsonParser.ParsingString(DetailInfo, "limitEndTime", "");
-            item.RemainTime = JsonParser.ParsingString(DetailInfo, "remainTime", "");
+            item.IsAppliedStatus = Boolean.Parse(Utils.JsonParser.ParsingString(DetailInfo, "appliedStatus", "false"));
+            item.AppliedTime = Utils.JsonParser.ParsingString(DetailInfo, "appliedTime", "");
+            item.LimitEndTime = Utils.JsonParser.ParsingString(DetailInfo, "limitEndTime", "");
+            item.RemainTime = Utils.JsonParser.ParsingString(DetailInfo, "remainTime", "");
 
-            item.PayMethod = JsonParser.ParsingString(DetailInfo, "payMethod", "");
+            item.PayMethod = Utils.JsonParser.ParsingString(DetailInfo, "payMethod", "");
 
             // PayMethodItem is always created, so the GCC and KCC branches of CnvtModel2ViewModel
             // never meet a null item even without card info.
@@ -323,16 +323,16 @@ namespace com.quavilor.tv.CSBilling.Core
             JsonObject CCInfo = DetailInfo.ContainsKey("creditCardInfo") ? DetailInfo["creditCardInfo"].AsObject() : null;
             if (CCInfo != null)
             {
-                item.PayMethodItem.CC4num = JsonParser.ParsingString(CCInfo, "cardAccountLast4Number", "");
-                item.PayMethodItem.CCType = JsonParser.ParsingString(CCInfo, "cardType", "");
-                item.PayMethodItem.CCName = JsonParser.ParsingString(CCInfo, "cardName", "");
-                item.PayMethodItem.CCardId = JsonParser.ParsingString(CCInfo, "cardId", "");
+                item.PayMethodItem.CC4num = Utils.JsonParser.ParsingString(CCInfo, "cardAccountLast4Number", "");
+                item.PayMethodItem.CCType = Utils.JsonParser.ParsingString(CCInfo, "cardType", "");
+                item.PayMethodItem.CCName = Utils.JsonParser.ParsingString(CCInfo, "cardName", "");
+                item.PayMethodItem.CCardId = Utils.JsonParser.ParsingString(CCInfo, "cardId", "");
             }
 
             JsonObject PAYPALInfo = DetailInfo.ContainsKey("paypalInfo") ? DetailInfo["paypalInfo"].AsObject() : null;
             if (PAYPALInfo != null)
             {
-                item.PayMethodItem.PPID = JsonParser.ParsingString(PAYPALInfo, "paypalId", "");
+                item.PayMethodItem.PPID = Utils.JsonParser.ParsingString(PAYPALInfo, "paypalId", "");
             }
 
             // log print

@@ -1,4 +1,4 @@
-using com.quavilor.tv.CSBilling.Core.Utils;
+using static com.quavilor.tv.CSBilling.Core.Utils;
 using System;
 using System.Text.Json.Nodes;
 
@@ -100,9 +100,9 @@ namespace com.quavilor.tv.CSBilling.Core
             if (serverData.ContainsKey(CC_KEY_NAME) && serverData[CC_KEY_NAME] != null)
             {
                 JsonObject result = serverData[CC_KEY_NAME].AsObject();
-                cc4Num = JsonParser.ParsingString(result, "cardAccountLast4Number", "");
-                ccType = JsonParser.ParsingString(result, "cardType", "");
-                kccName = JsonParser.ParsingString(result, "cardName", "");
+                cc4Num = Utils.JsonParser.ParsingString(result, "cardAccountLast4Number", "");
+                ccType = Utils.JsonParser.ParsingString(result, "cardType", "");
+                kccName = Utils.JsonParser.ParsingString(result, "cardName", "");
             }
         }
     }

@@ -1,5 +1,5 @@
 using System.Text.Json.Nodes;
-using com.quavilor.tv.CSBilling.Core.Utils;
+using static com.quavilor.tv.CSBilling.Core.Utils;
 
 namespace com.quavilor.tv.CSBilling.Core
 {
@@ -88,7 +88,7 @@ namespace com.quavilor.tv.CSBilling.Core
             if(model.Status == "100000")
             {
                 // PaymentStatus is written only on success. Otherwise it keeps its earlier value.
-                model.PaymentStatus = JsonParser.ParsingString(res, "paymentStatus");
+                model.PaymentStatus = Utils.JsonParser.ParsingString(res, "paymentStatus");
                 EventMediator.Trigger(BillingEvent.GetUniqueEventName("PAYMENT_AUTH_CHECK_PAY_STATUS_READY", viewID), null);
             }
             else

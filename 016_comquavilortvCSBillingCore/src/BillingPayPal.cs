@@ -1,5 +1,5 @@
 using System.Text.Json.Nodes;
-using BillingTextResources;
+using TextResources = BillingTextResources.TextResources;
 
 namespace com.quavilor.tv.CSBilling.Core
 {

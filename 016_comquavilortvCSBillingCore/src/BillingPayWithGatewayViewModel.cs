@@ -2,8 +2,8 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Text.Json.Nodes;
 using com.quavilor.tv.CSBilling.Core.Interfaces;
-using com.quavilor.tv.CSBilling.Core.Utils;
-using BillingTextResources;
+using static com.quavilor.tv.CSBilling.Core.Utils;
+using TextResources = BillingTextResources.TextResources;
 
 namespace com.quavilor.tv.CSBilling.Core
 {
@@ -163,18 +163,18 @@ namespace com.quavilor.tv.CSBilling.Core
             var res = JsonNode.Parse(obj as string).AsObject();
             // Status, result, title and popup flag are copied to the purchase view model, with the
             // given fallbacks for missing fields.
-            parentPurchaseViewModel.Status = JsonParser.ParsingString(res, "status", "1160003");
+            parentPurchaseViewModel.Status = Utils.JsonParser.ParsingString(res, "status", "1160003");
 
-            parentPurchaseViewModel.Result = JsonParser.ParsingString(res, "result", TextResources.Resources.TV_SID_NETWORK_ERROR_OCCURRED_TRY_AGAIN);
-            parentPurchaseViewModel.ResultTitle = JsonParser.ParsingString(res, "resultTitle", TextResources.Resources.COM_SID_ERROR_KR_ERROR);
-            parentPurchaseViewModel.PopUpTitleYN = JsonParser.ParsingString(res, "popUpTitleYN", "Y");
+            parentPurchaseViewModel.Result = Utils.JsonParser.ParsingString(res, "result", TextResources.Resources.TV_SID_NETWORK_ERROR_OCCURRED_TRY_AGAIN);
+            parentPurchaseViewModel.ResultTitle = Utils.JsonParser.ParsingString(res, "resultTitle", TextResources.Resources.COM_SID_ERROR_KR_ERROR);
+            parentPurchaseViewModel.PopUpTitleYN = Utils.JsonParser.ParsingString(res, "popUpTitleYN", "Y");
             // The branch below reads model.Status from the ProDetail taken from PurchaseViewModel.
             // The later success check reads status straight from the response.
             BillingLogger.Info("status: " + model.Status);
             if(model.Status == "100000")
             {
                 // InvoiceId is kept for AddInvoiceIdAndCouponIdToReturnData.
-                model.InvoiceId = JsonParser.ParsingString(res, "invoiceId");
+                model.InvoiceId = Utils.JsonParser.ParsingString(res, "invoiceId");
             }
             else
             {
@@ -188,7 +188,7 @@ namespace com.quavilor.tv.CSBilling.Core
                     return;
                 }
             }
-            if(JsonParser.ParsingString(res, "status") == "100000")
+            if(Utils.JsonParser.ParsingString(res, "status") == "100000")
             {
                 InvokePurchaseDoneEvent();
             }
@@ -196,10 +196,10 @@ namespace com.quavilor.tv.CSBilling.Core
             {
                 // Reads the same fields with the same fallbacks as above, and sends them to the
                 // error popup.
-                string ResultCode = JsonParser.ParsingString(res, "status", "1160003");
-                string ResultMsg = JsonParser.ParsingString(res, "result", TextResources.Resources.TV_SID_NETWORK_ERROR_OCCURRED_TRY_AGAIN);
-                string NoticeTitle = JsonParser.ParsingString(res, "resultTitle", TextResources.Resources.COM_SID_ERROR_KR_ERROR);
-                string popUpTitleYN = JsonParser.ParsingString(res,"popUpTitleYN", "Y");
+                string ResultCode = Utils.JsonParser.ParsingString(res, "status", "1160003");
+                string ResultMsg = Utils.JsonParser.ParsingString(res, "result", TextResources.Resources.TV_SID_NETWORK_ERROR_OCCURRED_TRY_AGAIN);
+                string NoticeTitle = Utils.JsonParser.ParsingString(res, "resultTitle", TextResources.Resources.COM_SID_ERROR_KR_ERROR);
+                string popUpTitleYN = Utils.JsonParser.ParsingString(res,"popUpTitleYN", "Y");
                 InvokeShowFeedbackPopupEvent(ResultCode, ResultMsg, NoticeTitle, popUpTitleYN);
             }
         }

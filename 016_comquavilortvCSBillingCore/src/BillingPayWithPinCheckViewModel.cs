@@ -1,5 +1,5 @@
 using System.Text.Json.Nodes;
-using com.quavilor.tv.CSBilling.Core.Utils;
+using static com.quavilor.tv.CSBilling.Core.Utils;
 
 namespace com.quavilor.tv.CSBilling.Core
 {
@@ -93,7 +93,7 @@ namespace com.quavilor.tv.CSBilling.Core
             // Listeners must check Status.
             if("100000" == model.Status)
             {
-                model.PublicKey = JsonParser.ParsingString(res, "publicKey");
+                model.PublicKey = Utils.JsonParser.ParsingString(res, "publicKey");
             }
             EventMediator.Trigger("PIN_CODE_GET_PUBLIC_KEY_STATUS_READY", null);
         }
@@ -118,9 +118,9 @@ namespace com.quavilor.tv.CSBilling.Core
             {
                 // The retry counts are kept as the strings sent by the server. Comparing them as
                 // numbers needs parsing first.
-                model.IsPinIdentical = JsonParser.ParsingBool(res, "isPinIdentical");
-                model.RetryCount = JsonParser.ParsingString(res, "retryCount");
-                model.MaxRetryCount = JsonParser.ParsingString(res, "maxRetryCount");
+                model.IsPinIdentical = Utils.JsonParser.ParsingBool(res, "isPinIdentical");
+                model.RetryCount = Utils.JsonParser.ParsingString(res, "retryCount");
+                model.MaxRetryCount = Utils.JsonParser.ParsingString(res, "maxRetryCount");
             }
             // READY fires for any parsed status. On failure the PIN result fields keep their
             // earlier values.

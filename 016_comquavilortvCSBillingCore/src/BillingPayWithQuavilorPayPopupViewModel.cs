@@ -4,7 +4,7 @@ using System.Buffers.Text;
 using System.Collections.Generic;
 using System.Xml.XPath;
 using System.Text.Json.Nodes;
-using BillingTextResources;
+using TextResources = BillingTextResources.TextResources;
 
 namespace com.quavilor.tv.CSBilling.Core
 {

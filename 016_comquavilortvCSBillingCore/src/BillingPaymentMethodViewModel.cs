@@ -1,6 +1,6 @@
 using System;
 using System.Text.Json.Nodes;
-using com.quavilor.tv.CSBilling.Core.Utils;
+using static com.quavilor.tv.CSBilling.Core.Utils;
 using BillingTextResources;
 using System.Collections.Generic;
 

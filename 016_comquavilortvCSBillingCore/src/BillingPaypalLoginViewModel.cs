@@ -1,5 +1,5 @@
 using System.Text.Json.Nodes;
-using com.quavilor.tv.CSBilling.Core.Utils;
+using static com.quavilor.tv.CSBilling.Core.Utils;
 
 namespace com.quavilor.tv.CSBilling.Core
 {
@@ -68,7 +68,7 @@ namespace com.quavilor.tv.CSBilling.Core
             // TokenStatus is written only on success. Otherwise it keeps its earlier value.
             if(model.Status == "100000")
             {
-                model.TokenStatus = JsonParser.ParsingString(res, "tokenStatus");
+                model.TokenStatus = Utils.JsonParser.ParsingString(res, "tokenStatus");
             }
 
         }

@@ -1,5 +1,3 @@
-using Billing.Core;
-using Billing.Utils;
 using System.Text.Json.Nodes;
 
 namespace com.quavilor.tv.CSBilling.Core
@@ -63,8 +61,8 @@ namespace com.quavilor.tv.CSBilling.Core
             // status they keep their earlier values, and READY is still triggered.
             if (Result100000 == model.Status)
             {
-                model.IsTvPay = JsonParser.ParsingBool(jRsp!, "isTvPay", false);
-                model.LastPaymethod = JsonParser.ParsingString(jRsp!, "lastPaymethod");
+                model.IsTvPay = Utils.JsonParser.ParsingBool(jRsp!, "isTvPay", false);
+                model.LastPaymethod = Utils.JsonParser.ParsingString(jRsp!, "lastPaymethod");
             }
             EventMediator.Trigger(BillingEvent.GetUniqueEventName("EVENT_PRELAUNCH_GET_TV_PAY_YN_READY", viewID));
         }

@@ -1,7 +1,5 @@
 using System;
 using System.Text.Json.Nodes;
-using Billing.Core;
-using Billing.Utils;
 
 namespace com.quavilor.tv.CSBilling.Core
 {
@@ -56,15 +54,15 @@ namespace com.quavilor.tv.CSBilling.Core
             }
 
             BillingPromotionCodesItemModel item = new BillingPromotionCodesItemModel();
-            item.Title = JsonParser.ParsingString(giftCards, "displayName", "");
-            item.Content = JsonParser.ParsingString(giftCards, "v_balanceAmount", "");
-            item.DueDate = JsonParser.ParsingString(giftCards, "userExpireDateGMT0", "");
-            item.BenefitId = JsonParser.ParsingString(giftCards, "giftCardCode", "");
-            item.Description = JsonParser.ParsingString(giftCards, "displayDescription", "");
-            item.AppName = JsonParser.ParsingString(giftCards, "appName", "");
-            item.UseType = JsonParser.ParsingString(giftCards, "useType", "");
-            item.CurrSmbl = JsonParser.ParsingString(giftCards, "currSmbl", "");
-            item.CurrSmblPst = JsonParser.ParsingString(giftCards, "currSmblPst", "");
+            item.Title = Utils.JsonParser.ParsingString(giftCards, "displayName", "");
+            item.Content = Utils.JsonParser.ParsingString(giftCards, "v_balanceAmount", "");
+            item.DueDate = Utils.JsonParser.ParsingString(giftCards, "userExpireDateGMT0", "");
+            item.BenefitId = Utils.JsonParser.ParsingString(giftCards, "giftCardCode", "");
+            item.Description = Utils.JsonParser.ParsingString(giftCards, "displayDescription", "");
+            item.AppName = Utils.JsonParser.ParsingString(giftCards, "appName", "");
+            item.UseType = Utils.JsonParser.ParsingString(giftCards, "useType", "");
+            item.CurrSmbl = Utils.JsonParser.ParsingString(giftCards, "currSmbl", "");
+            item.CurrSmblPst = Utils.JsonParser.ParsingString(giftCards, "currSmblPst", "");
 
 
             return item;
@@ -83,17 +81,17 @@ namespace com.quavilor.tv.CSBilling.Core
             }
 
             BillingPromotionCodesItemModel item = new BillingPromotionCodesItemModel();
-            item.Title = JsonParser.ParsingString(couponInfo, "couponName");
-            item.DueDate = JsonParser.ParsingString(couponInfo, "useValidEndDate");
-            item.ApplyYN = JsonParser.ParsingString(couponInfo, "applyYN");
-            item.SubscribeYN = JsonParser.ParsingString(couponInfo, "subscribeYN");
-            item.BenefitId = JsonParser.ParsingString(couponInfo, "couponId");
+            item.Title = Utils.JsonParser.ParsingString(couponInfo, "couponName");
+            item.DueDate = Utils.JsonParser.ParsingString(couponInfo, "useValidEndDate");
+            item.ApplyYN = Utils.JsonParser.ParsingString(couponInfo, "applyYN");
+            item.SubscribeYN = Utils.JsonParser.ParsingString(couponInfo, "subscribeYN");
+            item.BenefitId = Utils.JsonParser.ParsingString(couponInfo, "couponId");
             item.Content = "";
             // Content holds the app name from productDetail; it stays "" when productDetail is
             // absent or null.
             if (couponInfo.ContainsKey("productDetail") && couponInfo!["productDetail"] != null)
             {
-                item.Content = JsonParser.ParsingString(couponInfo!["productDetail"]!.AsObject(), "appName");
+                item.Content = Utils.JsonParser.ParsingString(couponInfo!["productDetail"]!.AsObject(), "appName");
             }
 
             return item;

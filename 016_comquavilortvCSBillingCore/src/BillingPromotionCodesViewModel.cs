@@ -1,5 +1,3 @@
-using Billing.Core;
-using Billing.Utils;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 using com.quavilor.tv.CSBilling.Core.Interfaces;
@@ -138,8 +136,8 @@ namespace com.quavilor.tv.CSBilling.Core
             // rebuilt. On failure, applyCouponId is kept.
             if (Status == Result100000)
             {
-                InvoiceId = JsonParser.ParsingString(jRsp, "invoiceId");
-                ActualPaymentDate = JsonParser.ParsingString(jRsp, "actualPaymentDate");
+                InvoiceId = Utils.JsonParser.ParsingString(jRsp, "invoiceId");
+                ActualPaymentDate = Utils.JsonParser.ParsingString(jRsp, "actualPaymentDate");
                 model.CouponList.RemoveAll(c => c.BenefitId == applyCouponId);
                 model.CouponCount = model.CouponList.Count;
                 PrepareViewListData();
@@ -165,9 +163,9 @@ namespace com.quavilor.tv.CSBilling.Core
 
             // The counts and benefitType are read before the status check, so they change even
             // when the lists are left untouched.
-            model.GiftCardCount = JsonParser.ParsingInt(jRsp, "giftCardCount");
-            model.CouponCount = JsonParser.ParsingInt(jRsp, "couponCount");
-            model.BenefitType = JsonParser.ParsingString(jRsp, "benefitType");
+            model.GiftCardCount = Utils.JsonParser.ParsingInt(jRsp, "giftCardCount");
+            model.CouponCount = Utils.JsonParser.ParsingInt(jRsp, "couponCount");
+            model.BenefitType = Utils.JsonParser.ParsingString(jRsp, "benefitType");
 
             BillingLogger.Info("GiftCardCount:" + model.GiftCardCount.ToString() + " CouponCount:" + model.CouponCount.ToString());
 
@@ -204,8 +202,8 @@ namespace com.quavilor.tv.CSBilling.Core
             ParseBase(jRsp);
             BillingLogger.Info($"status: {Status}, result: {Result}, resultTitle: {ResultTitle}");
 
-            model.GiftCardCount = JsonParser.ParsingInt(jRsp, "giftCardCount");
-            model.CouponCount = JsonParser.ParsingInt(jRsp, "couponCount");
+            model.GiftCardCount = Utils.JsonParser.ParsingInt(jRsp, "giftCardCount");
+            model.CouponCount = Utils.JsonParser.ParsingInt(jRsp, "couponCount");
 
             BillingLogger.Info("GiftCardCount:" + model.GiftCardCount.ToString() + " CouponCount:" + model.CouponCount.ToString());
 

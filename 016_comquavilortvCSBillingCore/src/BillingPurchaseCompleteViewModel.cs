@@ -1,5 +1,3 @@
-using Billing.Core;
-using Billing.Utils;
 using com.quavilor.tv.CSBilling.Core.Interfaces;
 using System.Text.Json.Nodes;
 
@@ -67,11 +65,11 @@ namespace com.quavilor.tv.CSBilling.Core
             // triggered either way.
             if (Result100000 == model.Status)
             {
-                model.EMail = JsonParser.ParsingString(jRsp!, "eMail");
-                model.BgwTid = JsonParser.ParsingString(jRsp!, "bgwTid");
-                model.AuthCode = JsonParser.ParsingString(jRsp!, "authCode");
-                model.AuthUrl = JsonParser.ParsingString(jRsp!, "authUrl");
-                model.SuccessUrl = JsonParser.ParsingString(jRsp!, "successUrl");
+                model.EMail = Utils.JsonParser.ParsingString(jRsp!, "eMail");
+                model.BgwTid = Utils.JsonParser.ParsingString(jRsp!, "bgwTid");
+                model.AuthCode = Utils.JsonParser.ParsingString(jRsp!, "authCode");
+                model.AuthUrl = Utils.JsonParser.ParsingString(jRsp!, "authUrl");
+                model.SuccessUrl = Utils.JsonParser.ParsingString(jRsp!, "successUrl");
                 // processingStatus takes precedence over tokenStatus. If both are absent or null,
                 // TokenStatus keeps its earlier value.
                 if (jRsp.ContainsKey("processingStatus") && jRsp!["processingStatus"] != null)

@@ -208,7 +208,7 @@ namespace com.quavilor.tv.CSBilling.Core
                 }
                 else
                 {
-                    return BillingTextResources.TextResources.Resources.TV_SID_BILLING_TAX_CALCULATED_CHECKOUT_SMASUNG_PAY;
+                    return BillingTextResources.TextResources.Resources.TV_SID_BILLING_TAX_CALCULATED_CHECKOUT_TELMEDEX_PAY;
                 }
                 
             }
@@ -284,7 +284,7 @@ namespace com.quavilor.tv.CSBilling.Core
             model = new ProDetail();
             // The base model and this model are the same instance, so ParseBase writes Status and
             // the other base fields straight into the object the properties here read.
-            base.baseModel = model as BaseModel;           
+            base.baseModel = model as BillingBaseModel;           
 
             EventMediator.On(BillingEvent.GetUniqueEventName("EVENT_PURCHASE_INIT_DATA_CB", viewID), OnPurcahseInitDataCB);
             EventMediator.On(BillingEvent.GetUniqueEventName("EVENT_PURCHASE_CALCULATE_DATA_CB", viewID), OnPurcahseCalculateDataCB);

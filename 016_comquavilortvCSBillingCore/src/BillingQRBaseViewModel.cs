@@ -1,5 +1,5 @@
 using com.quavilor.tv.CSBilling.Core.Interfaces;
-using com.quavilor.tv.CSBilling.Core.Utils;
+using static com.quavilor.tv.CSBilling.Core.Utils;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 
@@ -183,11 +183,11 @@ namespace com.quavilor.tv.CSBilling.Core
         /// </summary>
         protected void SetModelData(JsonObject res)
         {
-            model.AuthCode = JsonParser.ParsingString(res, "authCode");
-            model.CheckoutDomain = JsonParser.ParsingString(res, "checkoutDomain");
-            model.QrCode = JsonParser.ParsingString(res, "qrCode");
-            model.Timeout = JsonParser.ParsingString(res, "timeout");
-            model.DeeplinkUrl = JsonParser.ParsingString(res, "deeplinkUrl");
+            model.AuthCode = Utils.JsonParser.ParsingString(res, "authCode");
+            model.CheckoutDomain = Utils.JsonParser.ParsingString(res, "checkoutDomain");
+            model.QrCode = Utils.JsonParser.ParsingString(res, "qrCode");
+            model.Timeout = Utils.JsonParser.ParsingString(res, "timeout");
+            model.DeeplinkUrl = Utils.JsonParser.ParsingString(res, "deeplinkUrl");
         }
 
         protected void OnRequestAuthCodeCB(object obj)

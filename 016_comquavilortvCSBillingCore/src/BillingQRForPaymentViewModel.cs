@@ -1,5 +1,5 @@
 using com.quavilor.tv.CSBilling.Core.Interfaces;
-using com.quavilor.tv.CSBilling.Core.Utils;
+using static com.quavilor.tv.CSBilling.Core.Utils;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 
@@ -74,8 +74,8 @@ namespace com.quavilor.tv.CSBilling.Core
             // and no READY event fires.
             if (model.Status == "100000")
             {
-                model.PaymentStatus = JsonParser.ParsingString(res, "paymentStatus");
-                model.InvoiceId = JsonParser.ParsingString(res, "invoiceId");
+                model.PaymentStatus = Utils.JsonParser.ParsingString(res, "paymentStatus");
+                model.InvoiceId = Utils.JsonParser.ParsingString(res, "invoiceId");
                 EventMediator.Trigger(BillingEvent.GetUniqueEventName(BillingEvent.QR_FOR_PAYMENT_AUTH_STATUS_READY, viewID));
             }
             else
@@ -95,8 +95,8 @@ namespace com.quavilor.tv.CSBilling.Core
             BillingLogger.Info("status:" + model.Status);
             // Unlike the status handler, fields are copied and READY fires for any status, so
             // listeners must check Status themselves.
-            model.PaymentStatus = JsonParser.ParsingString(res, "paymentStatus");
-            model.InvoiceId = JsonParser.ParsingString(res, "invoiceId");
+            model.PaymentStatus = Utils.JsonParser.ParsingString(res, "paymentStatus");
+            model.InvoiceId = Utils.JsonParser.ParsingString(res, "invoiceId");
             EventMediator.Trigger(BillingEvent.GetUniqueEventName(BillingEvent.QR_FOR_PAYMENT_POLLING_STATUS_READY, viewID));
         }
 
@@ -138,14 +138,14 @@ namespace com.quavilor.tv.CSBilling.Core
             BillingLogger.Info("status:" + model.Status);
             if (model.Status == "100000")
             {
-                model.AuthCode = JsonParser.ParsingString(res, "authCode");
-                model.WebBillingClientPayUrl = JsonParser.ParsingString(res, "webBillingClientPayUrl");
-                model.DeeplinkUrl = JsonParser.ParsingString(res, "deeplinkUrl");
-                model.QrCode = JsonParser.ParsingString(res, "qrCode");
-                model.MaxRetryCount = JsonParser.ParsingString(res, "maxRetryCount");
-                model.Timeout = JsonParser.ParsingString(res, "timeout");
+                model.AuthCode = Utils.JsonParser.ParsingString(res, "authCode");
+                model.WebBillingClientPayUrl = Utils.JsonParser.ParsingString(res, "webBillingClientPayUrl");
+                model.DeeplinkUrl = Utils.JsonParser.ParsingString(res, "deeplinkUrl");
+                model.QrCode = Utils.JsonParser.ParsingString(res, "qrCode");
+                model.MaxRetryCount = Utils.JsonParser.ParsingString(res, "maxRetryCount");
+                model.Timeout = Utils.JsonParser.ParsingString(res, "timeout");
                 // maxRetryCount and isPinExist are read only here, not by the setup-PIN screen.
-                model.IsPinExist = JsonParser.ParsingBool(res, "isPinExist");
+                model.IsPinExist = Utils.JsonParser.ParsingBool(res, "isPinExist");
                 EventMediator.Trigger(BillingEvent.GetUniqueEventName(eventName, viewID));
             }
             else

@@ -1,5 +1,5 @@
 using com.quavilor.tv.CSBilling.Core.Interfaces;
-using com.quavilor.tv.CSBilling.Core.Utils;
+using static com.quavilor.tv.CSBilling.Core.Utils;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 
@@ -66,11 +66,11 @@ namespace com.quavilor.tv.CSBilling.Core
             BillingLogger.Info("status:" + model.Status + " ");
             if (model.Status == "100000")
             {
-                model.AuthCode = JsonParser.ParsingString(res, "authCode");
-                model.WebBillingClientPinUrl = JsonParser.ParsingString(res, "webBillingClientPinUrl");
-                model.DeeplinkUrl = JsonParser.ParsingString(res, "deeplinkUrl");
-                model.QrCode = JsonParser.ParsingString(res, "qrCode");
-                model.Timeout = JsonParser.ParsingString(res, "timeout");
+                model.AuthCode = Utils.JsonParser.ParsingString(res, "authCode");
+                model.WebBillingClientPinUrl = Utils.JsonParser.ParsingString(res, "webBillingClientPinUrl");
+                model.DeeplinkUrl = Utils.JsonParser.ParsingString(res, "deeplinkUrl");
+                model.QrCode = Utils.JsonParser.ParsingString(res, "qrCode");
+                model.Timeout = Utils.JsonParser.ParsingString(res, "timeout");
                 EventMediator.Trigger(BillingEvent.GetUniqueEventName(eventName, viewID));
             }
             else
@@ -91,7 +91,7 @@ namespace com.quavilor.tv.CSBilling.Core
             BillingLogger.Info("status:" + model.Status + " ");
             if (model.Status == "100000")
             {
-                model.PinStatus = JsonParser.ParsingString(res, "pinStatus");
+                model.PinStatus = Utils.JsonParser.ParsingString(res, "pinStatus");
                 EventMediator.Trigger(BillingEvent.GetUniqueEventName(BillingEvent.QR_FOR_SETUP_PIN_AUTH_CODE_STATUS_READY, viewID));
             }
             else
@@ -112,7 +112,7 @@ namespace com.quavilor.tv.CSBilling.Core
             BillingLogger.Info("status:" + model.Status);
             // PinStatus is copied and READY is raised for every status, so listeners must check
             // Status themselves.
-            model.PinStatus = JsonParser.ParsingString(res, "pinStatus");
+            model.PinStatus = Utils.JsonParser.ParsingString(res, "pinStatus");
             EventMediator.Trigger(BillingEvent.GetUniqueEventName(BillingEvent.QR_FOR_SETUP_PIN_POLLING_STATUS_READY, viewID));
         }
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
-using BillingTextResources;
+using TextResources = BillingTextResources.TextResources;
 using static com.quavilor.tv.CSBilling.Core.CommonDefines;
 
 namespace com.quavilor.tv.CSBilling.Core

@@ -64,7 +64,7 @@ namespace com.quavilor.tv.CSBilling.Core
         {
             get
             {
-                if (bootType == CommonDefines.WinBootType.eWinBootDefault ||
+                if (bootType == CommonDefines.WinBootType.eWinBootNone ||
                      bootType == CommonDefines.WinBootType.eWinBootPurchase ||
                      bootType == CommonDefines.WinBootType.eWinBootDummy)
                 {

@@ -6,9 +6,6 @@ using Tizen.TV.Security.SecureIME;
 
 namespace com.quavilor.tv.CSBilling.Core
 {
-    using com.quavilor.tv.CSBilling.Common.Reousrce;
-    using com.quavilor.tv.CSBilling.Common.Logger;
-    using Base;
     using Tizen.Uix.Tts;
     using Tizen.TV.System;
 
@@ -40,7 +37,7 @@ namespace com.quavilor.tv.CSBilling.Core
         public BillingSecureIMEViewModel(EncryptionType type)
         {
 
-            if (type == EncryptionType.eEncryptPassword)
+            if (type == EncryptionType.eEncryptPP)
             {
                 certFilePath = CommonReosurce.GetLocalCertResourceURL(CERTIFICATEPPPATH);
 

@@ -1,4 +1,4 @@
-using com.quavilor.tv.CSBilling.Core.Utils;
+using static com.quavilor.tv.CSBilling.Core.Utils;
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -165,8 +165,8 @@ namespace com.quavilor.tv.CSBilling.Core
         private void UpdateCreditCardBasicInformation(JsonObject serverData)
         {
             BillingLogger.Start();
-            string method = JsonParser.ParsingString(serverData, "payMethod", "");
-            string processType = JsonParser.ParsingString(serverData, "payProcessType", "");
+            string method = Utils.JsonParser.ParsingString(serverData, "payMethod", "");
+            string processType = Utils.JsonParser.ParsingString(serverData, "payProcessType", "");
             creditCardBasicInformation["payMethod"] = method;
             creditCardBasicInformation["payProcessType"] = processType;
         }

@@ -1,5 +1,5 @@
 using com.quavilor.tv.CSBilling.Core.Interfaces;
-using com.quavilor.tv.CSBilling.Core.Utils;
+using static com.quavilor.tv.CSBilling.Core.Utils;
 using System;
 
 namespace com.quavilor.tv.CSBilling.Core

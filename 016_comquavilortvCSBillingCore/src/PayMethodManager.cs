@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
 using System.Text.Json.Nodes;
-using Utils;
+using static com.quavilor.tv.CSBilling.Core.Utils;
 using com.quavilor.tv.CSBilling.Core.APIWrapper.SecureStorage;
 using com.quavilor.tv.CSBilling.Core.Interfaces;
 
@@ -340,7 +340,7 @@ namespace com.quavilor.tv.CSBilling.Core
             {
                 JsonObject jsonObject = JsonNode.Parse(jsonString)!.AsObject();
 
-                if (JsonParser.ParsingString(jsonObject, "status", "1160003") == "100000")
+                if (Utils.JsonParser.ParsingString(jsonObject, "status", "1160003") == "100000")
                 {
                     // Cleared only after the status check, so a rejected reply never empties the
                     // list.
@@ -375,7 +375,7 @@ namespace com.quavilor.tv.CSBilling.Core
             {
                 JsonObject jsonObject = JsonNode.Parse(jsonString)!.AsObject();
 
-                if (JsonParser.ParsingString(jsonObject, "status", "1160003") == "100000")
+                if (Utils.JsonParser.ParsingString(jsonObject, "status", "1160003") == "100000")
                 {
                     if (jsonObject.ContainsKey("payMethodInfos")
                         && jsonObject["payMethodInfos"] != null)
@@ -511,7 +511,7 @@ namespace com.quavilor.tv.CSBilling.Core
             // and the caller's catch then keeps only the methods added before it.
             foreach (JsonObject jsonObject in paymethodJsonData)
             {
-                var processType = JsonParser.ParsingString(jsonObject, "payProcessType", "");
+                var processType = Utils.JsonParser.ParsingString(jsonObject, "payProcessType", "");
                 PayMethods paymethod;
                 // An unrecognised payProcessType is logged and skipped, so the remaining methods
                 // are still added.
@@ -614,8 +614,8 @@ namespace com.quavilor.tv.CSBilling.Core
         {
             BillingLogger.Info();
             // A missing key keeps the previously stored value rather than blanking it.
-            availableMinPrice = JsonParser.ParsingString(payMethodInfo, "availableMinPrice", availableMinPrice);
-            v_AvailableMinPrice = JsonParser.ParsingString(payMethodInfo, "v_availableMinPrice", v_AvailableMinPrice);
+            availableMinPrice = Utils.JsonParser.ParsingString(payMethodInfo, "availableMinPrice", availableMinPrice);
+            v_AvailableMinPrice = Utils.JsonParser.ParsingString(payMethodInfo, "v_availableMinPrice", v_AvailableMinPrice);
         }
 
         private string GetPayMethodIDFromJsonData(JsonObject payMethodInfos)
@@ -636,13 +636,13 @@ namespace com.quavilor.tv.CSBilling.Core
                     // Korean cards have no cardId, so the ID is built by concatenation. For
                     // example, last4 "1234", type "VISA" and name "Main" give "KCC1234VISAMain".
                     return $"KCC" +
-                        $"{JsonParser.ParsingString(creditCardInfo, "cardAccountLast4Number", "")}" +
-                        $"{JsonParser.ParsingString(creditCardInfo, "cardType", "")}" +
-                        $"{JsonParser.ParsingString(creditCardInfo, "cardName", "")}";
+                        $"{Utils.JsonParser.ParsingString(creditCardInfo, "cardAccountLast4Number", "")}" +
+                        $"{Utils.JsonParser.ParsingString(creditCardInfo, "cardType", "")}" +
+                        $"{Utils.JsonParser.ParsingString(creditCardInfo, "cardName", "")}";
                 }
                 else
                 {
-                    return JsonParser.ParsingString(creditCardInfo, "cardId", "");
+                    return Utils.JsonParser.ParsingString(creditCardInfo, "cardId", "");
                 }
             }
             else if (payMethodInfos.ContainsKey(BillingPayPal.PP_KEY_NAME) &&
@@ -650,7 +650,7 @@ namespace com.quavilor.tv.CSBilling.Core
             {
                 var paypalInfo = payMethodInfos["paypalInfo"]?.AsObject();
 
-                return JsonParser.ParsingString(paypalInfo, "paypalId", "");
+                return Utils.JsonParser.ParsingString(paypalInfo, "paypalId", "");
             }
             else if (payMethodInfos.ContainsKey("quavilorPayInfo") &&
                      payMethodInfos["quavilorPayInfo"] != null)

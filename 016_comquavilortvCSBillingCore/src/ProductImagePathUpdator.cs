@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using com.quavilor.tv.CSBilling.Core.APIWrapper.SystemIOFileUtility;
 using com.quavilor.tv.CSBilling.Core.Interfaces;
-using Utils;
+using static com.quavilor.tv.CSBilling.Core.Utils;
 
 namespace com.quavilor.tv.CSBilling.Core
 {

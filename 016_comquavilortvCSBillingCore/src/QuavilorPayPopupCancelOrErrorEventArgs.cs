@@ -2,7 +2,6 @@ using System;
 
 namespace com.quavilor.tv.CSBilling.Core
 {
-    using com.quavilor.tv.CSBilling.Common.Logger;
 
     /// <summary>
     /// Cancel or error result for the pay popup. The title flag defaults to "Y" and exit to false.

@@ -1,6 +1,6 @@
 using System;
 using System.Text.Json.Nodes;
-using com.quavilor.tv.CSBilling.Core.Utils;
+using static com.quavilor.tv.CSBilling.Core.Utils;
 
 namespace com.quavilor.tv.CSBilling.Core
 {

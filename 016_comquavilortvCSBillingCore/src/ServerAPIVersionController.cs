@@ -1,4 +1,4 @@
-using com.quavilor.tv.CSBilling.Core.Utils;
+using static com.quavilor.tv.CSBilling.Core.Utils;
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -93,20 +93,20 @@ namespace com.quavilor.tv.CSBilling.Core
             // Parse throws on null or malformed text and AsObject throws on a non-object root;
             // either exception reaches the caller of UpdateRequestAPIName.
             JsonObject jsonNode = JsonNode.Parse(requestInfo).AsObject();
-            return JsonParser.ParsingString(jsonNode, "payMethod") == "GCC";
+            return Utils.JsonParser.ParsingString(jsonNode, "payMethod") == "GCC";
         }
         private bool IsPayMethodPP(string requestInfo)
         {
             BillingLogger.Start();
             JsonObject jsonNode = JsonNode.Parse(requestInfo).AsObject();
-            return JsonParser.ParsingString(jsonNode, "payMethod") == "PP";
+            return Utils.JsonParser.ParsingString(jsonNode, "payMethod") == "PP";
         }
         private bool IsOPPayMethodGCC(string optionalData)
         {
             BillingLogger.Start();
             // This reads "OpPayMethod" from optionalData, not "payMethod" from requestInfo.
             JsonObject optionalDataJson = JsonNode.Parse(optionalData).AsObject();
-            return JsonParser.ParsingString(optionalDataJson, "OpPayMethod") == "GCC";
+            return Utils.JsonParser.ParsingString(optionalDataJson, "OpPayMethod") == "GCC";
         }
         private bool IsUsingV3CheckIfGCCTokenCreate(string requestInfo, string optionalData)
         {

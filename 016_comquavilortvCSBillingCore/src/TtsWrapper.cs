@@ -1,6 +1,6 @@
 using System;
 using Tizen.Uix.Tts;
-using BillingTextResources;
+using TextResources = BillingTextResources.TextResources;
 using Tizen.TV.System;
 
 namespace com.quavilor.tv.CSBilling.Core

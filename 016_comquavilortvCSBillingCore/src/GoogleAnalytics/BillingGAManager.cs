@@ -5,7 +5,6 @@ using System.Net;
 using System.IO;
 using System.Web;
 using System.Threading;
-using com.quavilor.tv.CSBilling.Common.Logger;
 
 namespace com.quavilor.tv.CSBilling.Core.GoogleAnalytics
 {
@@ -15,7 +14,6 @@ namespace com.quavilor.tv.CSBilling.Core.GoogleAnalytics
     using System.Net;
     using System.IO;
     using System.Threading;
-    using com.quavilor.tv.CSBilling.Common.Logger;
 
     /// <summary>
     /// Singleton that builds analytics hits from four models parsed in Init. Every call is dropped

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text.Json;
 using System.Web;
 using System.Text.Json.Nodes;
-using com.quavilor.tv.CSBilling.Common.Logger;
 
 namespace com.quavilor.tv.CSBilling.Core.GoogleAnalytics
 {

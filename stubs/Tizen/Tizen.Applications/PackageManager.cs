@@ -7,14 +7,10 @@ namespace Tizen.Applications
         public static PackageInformation GetPackage(string packageId) => new PackageInformation(packageId);
     }
 
-    public class PackageInformation
+    public class PackageInformation : Package
     {
-        internal PackageInformation(string id)
+        internal PackageInformation(string id) : base(id)
         {
-            Id = id;
         }
-
-        public string Id { get; }
-        public string Version => DeviceStore.GetString("package/" + Id + "/version");
     }
 }

@@ -61,5 +61,12 @@ namespace Tizen.Multimedia.Vision
         {
             Log.Write("I", "BARCODE", "qr " + message + " -> " + imageConfig.Path + " " + imageConfig.Width + "x" + imageConfig.Height);
         }
+
+        /// <summary>The request is logged; the source holds no pixels.</summary>
+        public static MediaVisionSource GenerateSource(string message, QrConfiguration qrConfig)
+        {
+            Log.Write("I", "BARCODE", "qr " + message);
+            return new MediaVisionSource();
+        }
     }
 }

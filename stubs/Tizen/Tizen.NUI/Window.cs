@@ -62,6 +62,18 @@ namespace Tizen.NUI
         public Color BackgroundColor { get; set; }
         public bool Visible { get; private set; } = true;
         public Size2D WindowSize { get; set; } = new Size2D(1920, 1080);
+
+        public Size2D Size => WindowSize;
+
+        public enum WindowOrientation
+        {
+            Portrait = 0,
+            Landscape = 90,
+            PortraitInverse = 180,
+            LandscapeInverse = 270,
+        }
+
+        public WindowOrientation GetCurrentOrientation() => WindowOrientation.Landscape;
         public string Title { get; set; }
         public WindowType Type { get; set; }
         public NotificationLevel NotificationLevel { get; private set; }

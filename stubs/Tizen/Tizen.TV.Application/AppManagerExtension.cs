@@ -4,6 +4,9 @@ namespace Tizen.TV.Application
 {
     public static class AppManagerExtension
     {
+        /// <summary>Installed when the device store holds a version for it ("package/<id>/version").</summary>
+        public static bool IsApplicationInstalled(string appId) => DeviceStore.GetString("package/" + appId + "/version") != "";
+
         public static void PauseApp(string appId)
         {
             Log.Write("I", "APPCONTROL", "pause app=" + appId);

@@ -7,6 +7,7 @@ namespace Tizen.TV.System.Config
         DTV_TYPE,
         TizenVersion,
         SmartTv,
+        INT_TYPE_INFOLINK_SERVER_TYPE,
     }
 
     public enum SystemInfoPlatformTypeE

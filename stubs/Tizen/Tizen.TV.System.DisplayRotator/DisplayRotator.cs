@@ -11,6 +11,9 @@ namespace Tizen.TV.System.DisplayRotator
         FaceDownRight,
         FaceDownLeft,
         Normal,
+        Idle,
+        Started,
+        Rotating,
     }
 
     public enum DisplayRotatorOrientation
@@ -20,6 +23,12 @@ namespace Tizen.TV.System.DisplayRotator
         WindowIsRight,
         WindowIsTop,
         WindowIsBottom,
+        Landscape,
+        Portrait,
+        LandscapeInverted,
+        PortraitInverted,
+        LandscapeNormal,
+        PortraitNormal,
     }
 
     public class DisplayRotatorDataUpdatedEventArgs : EventArgs
@@ -33,7 +42,29 @@ namespace Tizen.TV.System.DisplayRotator
     {
         public static bool IsSupported => DeviceStore.GetBool("systeminfo/display_rotator");
 
-        public event EventHandler<DisplayRotatorDataUpdatedEventArgs> DataUpdated;
+        private EventHandler<DisplayRotatorDataUpdatedEventArgs> dataUpdated;
+
+        /// <summary>Raised when the device store's "systeminfo/display_rotator_orientation" is written (a
+        /// DisplayRotatorOrientation name), which is then the Orientation.</summary>
+        public event EventHandler<DisplayRotatorDataUpdatedEventArgs> DataUpdated
+        {
+            add
+            {
+                if (dataUpdated == null) DeviceStore.Watch("systeminfo/display_rotator_orientation", OnStore);
+                dataUpdated += value;
+            }
+            remove
+            {
+                dataUpdated -= value;
+                if (dataUpdated == null) DeviceStore.Unwatch("systeminfo/display_rotator_orientation", OnStore);
+            }
+        }
+
+        private void OnStore(string key)
+        {
+            if (Enum.TryParse(DeviceStore.GetString(key), out DisplayRotatorOrientation orientation)) Orientation = orientation;
+            dataUpdated?.Invoke(this, new DisplayRotatorDataUpdatedEventArgs { Status = Status, Orientation = Orientation });
+        }
 
         public DisplayRotatorStatus Status { get; internal set; } = DisplayRotatorStatus.Normal;
         public DisplayRotatorOrientation Orientation { get; internal set; } = DisplayRotatorOrientation.WindowIsBottom;

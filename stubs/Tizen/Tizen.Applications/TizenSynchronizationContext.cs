@@ -1,0 +1,18 @@
+// Stand-in for the platform's synchronization context: work posted to it runs on the main loop.
+using System.Threading;
+
+namespace Tizen.Applications
+{
+    public class TizenSynchronizationContext : SynchronizationContext
+    {
+        /// <summary>Makes the calling thread's context one that posts to the main loop.</summary>
+        public static void Initialize() => SetSynchronizationContext(new TizenSynchronizationContext());
+
+        public override void Post(SendOrPostCallback d, object state) => MainLoop.Post(() => d(state));
+
+        public override void Send(SendOrPostCallback d, object state)
+        {
+            if (MainLoop.IsLoopThread) d(state); else MainLoop.Post(() => d(state));
+        }
+    }
+}
