@@ -7,7 +7,7 @@ namespace com.quavilor.tv.CSBilling.Core
     /// Every level, Start included, writes through InternalLog.Error under the CSBilling tag;
     /// levels differ only in the text. Caller file, member and line are filled in at the call site.
     /// </summary>
-    internal class BillingLogger
+    public class BillingLogger
     {
         private static readonly string TAG = "CSBilling";
 

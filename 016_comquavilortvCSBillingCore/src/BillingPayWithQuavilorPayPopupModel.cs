@@ -19,7 +19,13 @@ namespace com.quavilor.tv.CSBilling.Core
             NULL = 0,
             NORMAL = 1,
             CHECKOUT_FAILED = 2,
-            PAYMENT_NOT_COMPELTE = 3
+            PAYMENT_NOT_COMPELTE = 3,
+            QuavilorPayWaitingForConnecting = 4,
+            QuavilorPayFail = 5,
+            QuavilorPayFailAfterConnecting = 6,
+            eQuavilorPayStatusConnectionErr = 7,
+            eQuavilorPayStatusItemNotAvailable = 8,
+            eQuavilorPayStatusUnknownErr = 9,
         }
         public enum ServerRequestType
         {

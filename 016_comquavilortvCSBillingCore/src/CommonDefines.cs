@@ -110,6 +110,10 @@ namespace com.quavilor.tv.CSBilling.Core
       ePressGetNewCode = 2,
       ePressCancel = 3,
       eXF86Back = 4,
+        NONE = eNull,
+        CONTINUE = ePressContinue,
+        NEW_CODE = ePressGetNewCode,
+        BACK = eXF86Back,
     }
 
     public const int PINCODE_CHECK_10_TIMES = 10;
@@ -237,7 +241,18 @@ namespace com.quavilor.tv.CSBilling.Core
       eWinBootBenifit = 5,
       eWinBootDummy = 6,
       eWinBootSubscriptions = 7,
-      eWinBootPaymentHistoryWithoutSubscriptions = 8
+      eWinBootPaymentHistoryWithoutSubscriptions = 8,
+      Invalid = eWinBootNone,
+      app_payment = eWinBootDummy,
+      app_preloading_payment = eWinBootPurchase,
+      AppControl_PurchaseOnly = app_payment,
+      AppControl_PurchaseResume = app_preloading_payment,
+      app_subscription = eWinBootManagement,
+      app_add_card = eWinBootAddCreditCard,
+      app_get_purchase_history = eWinBootHistory,
+      app_get_subscription_history = eWinBootSubscriptions,
+      app_get_complete_history = eWinBootPaymentHistoryWithoutSubscriptions,
+      app_accesspromotioncode = eWinBootBenifit,
     }
 
     /// <summary>

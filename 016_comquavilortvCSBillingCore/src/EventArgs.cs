@@ -18,7 +18,9 @@ namespace com.quavilor.tv.CSBilling.Core
         /// Starts at 1, so CARD_LIST_ITEM is 2 and 0 is not a named value.
         /// </summary>
         CARD_LIST_NO_ITEM = 1, // Directly create a card wrapper
-        CARD_LIST_ITEM
+        CARD_LIST_ITEM,
+        CARD_NO_ADD = CARD_LIST_NO_ITEM,
+        NORESULT = CARD_LIST_NO_ITEM,
     }
 
     public enum BillingRequestServerType
@@ -30,5 +32,9 @@ namespace com.quavilor.tv.CSBilling.Core
         Dev = 10006,
         Working = 10007,
         Dummy = 10008,              /* developer account */
+        Live = Prd,
+        Internal = Dev,
+        Stage = Working,
+        StageES = Dummy,
     }
 }

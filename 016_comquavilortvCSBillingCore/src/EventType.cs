@@ -8,7 +8,15 @@ namespace com.quavilor.tv.CSBilling.Core
         SURSCRIPTION_NO_ITEM = 1,
         SURSCRIPTION_ITEM,
         PURCHASE_NO_ITEM,
-        PURCHASE_ITEM
+        PURCHASE_ITEM,
+        ITEM_SUBSCRIPTION = SURSCRIPTION_ITEM,
+        ITEM_PURCHASE = PURCHASE_ITEM,
+        ITEM_NO_SUBSCRIPTION_ITEM = SURSCRIPTION_NO_ITEM,
+        ITEM_NO_PURCHASE_ITEM = PURCHASE_NO_ITEM,
+        NO_ITEM_PURCHASE_HISTORY = PURCHASE_NO_ITEM,
+        NO_ITEM = 5,
+        REFUND = 6,
+        UNSUBSCRIPTION = 7,
     }
 
     public enum PaymentState
@@ -16,6 +24,27 @@ namespace com.quavilor.tv.CSBilling.Core
         eSuccess = 0,
         eFail,
         eCancel,
+        None = 3,
+        NONE = None,
+        eIdle = None,
+        eUnknown = None,
+        PaymentNoAction = None,
+        Success = eSuccess,
+        PAYMENT_STATE_SUCCESS = eSuccess,
+        ePayStateSuccess = eSuccess,
+        Complete = eSuccess,
+        PaymentCompleted = eSuccess,
+        Cancel = eCancel,
+        Cancelled = eCancel,
+        CLIENT_CACNEL = eCancel,
+        ePayStateCancel = eCancel,
+        PaymentUserCancel = eCancel,
+        ePayStateFail = eFail,
+        PAYMENT_STATE_FAIL_TIMEOUT = eFail,
+        eFailVerifyLater = 4,
+        CardAdded = 5,
+        CardAddFailed = 6,
+        WinExit = 7,
     }
 
     public enum PROMOTION_ITEM_TYPE
@@ -24,7 +53,14 @@ namespace com.quavilor.tv.CSBilling.Core
         COUPON_ITEM,
         COUPON_FECH_FAIL,
         GIFT_CARD_ITEM,
-        GIFT_CARD_FECH_FAIL
+        GIFT_CARD_FECH_FAIL,
+        Coupon = COUPON_ITEM,
+        COUPON_CODE = COUPON_ITEM,
+        NoCoupon = GIFT_CARD_AND_COUPON_NO_ITEM,
+        NO_ITEM = GIFT_CARD_AND_COUPON_NO_ITEM,
+        Error = COUPON_FECH_FAIL,
+        FETCH_LIST_FAILED = COUPON_FECH_FAIL,
+        NetworkError = COUPON_FECH_FAIL,
     }
 
     /// <summary>
@@ -38,7 +74,25 @@ namespace com.quavilor.tv.CSBilling.Core
         eKCC = 0x4,
         eKPI = 0x8,
         eKSP = 0x10,
-        eWSP = 0x20
+        eWSP = 0x20,
+        None = eNull,
+        CREDIT_CARD = eGCC,
+        Card = eGCC,
+        CreditCard = eGCC,
+        StoredCreditCard = eGCC,
+        StoredKorCreditCard = eKCC,
+        PAYPAL = ePP,
+        PayPal = ePP,
+        QuavilorPay = eWSP,
+        QUAVILORPAY = eWSP,
+        QUAVILORPAY_V2 = eWSP,
+        UNIT_QUAVILOR_PAY = eWSP,
+        QuavilorCard = eKSP,
+        PAYPAL_VIA_INICIS = 0x40,
+        DIRECT_CARRIER = 0x80,
+        UnionCard = 0x100,
+        WEIXIN_PAY = 0x200,
+        UNIT_GROUP = 0x400,
     }
 
     public enum NetworkErrorType

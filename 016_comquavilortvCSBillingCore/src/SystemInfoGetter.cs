@@ -99,6 +99,13 @@ namespace com.quavilor.tv.CSBilling.Core
             }
         }
 
+        /// <summary>Product types of the "product.product_type" feature value.</summary>
+        public enum ProductType
+        {
+            TV = 0,
+            OTT = 1,
+        }
+
         public int GetProductType()
         {
             BillingLogger.Info();

@@ -1,6 +1,6 @@
 using System;
 using System.Globalization;
-using BillingTextResources;
+using TextResources = BillingTextResources.TextResources;
 using Tizen.Applications;
 using Tizen.NUI;
 using Tizen.TV.NUI;

@@ -27,7 +27,7 @@ namespace com.quavilor.tv.CSBilling
             InternalLog.Error(TAG, text, file, member, line);
         }
 
-        public static void Info(string text,
+        public static void Info(string text = "",
             [CallerFilePath] string file = "",
             [CallerMemberName] string member = "",
             [CallerLineNumber] int line = 0)

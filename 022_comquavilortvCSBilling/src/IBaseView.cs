@@ -8,7 +8,8 @@ namespace com.quavilor.tv.CSBilling
         eExitNull = 0,
         eExitPurchase,
         eExitDeeplinkCallback,
-        eExitDeeplinkNoCallback
+        eExitDeeplinkNoCallback,
+        eExitNoReturn = eExitDeeplinkNoCallback,
     }
 
 

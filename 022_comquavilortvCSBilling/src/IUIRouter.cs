@@ -12,7 +12,8 @@ namespace com.quavilor.tv.CSBilling
         ePreHistoryParaErr,
         ePreAddCard,
         ePreSubScription,
-        ePreProductDetailInvalidErr
+        ePreProductDetailInvalidErr,
+        ePreNormal = ePrePurchase,
     }
 
     /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using Tizen.NUI;
 using Tizen.TV.NUI;
+using Tizen.TV.FLUX;
 
 namespace com.quavilor.tv.CSBilling
 {

@@ -1,7 +1,6 @@
 using System;
 using Tizen.TV.Service.Sso;
 using Tizen.TV.System;
-using Tizen.TV.System.Feature;
 using Tizen.TV.System.Manager;
 
 namespace com.quavilor.tv.CSBilling
@@ -14,6 +13,20 @@ namespace com.quavilor.tv.CSBilling
         private static readonly SystemEventListener instance = new SystemEventListener();
 
         public static SystemEventListener Instance => instance;
+
+        /// <summary>
+        /// Registers the handlers below: power and ambient mode, accessibility and menu language
+        /// settings, and the account's sign-in state.
+        /// </summary>
+        public void Init()
+        {
+            BillingLogger.Start();
+            Deviced.StateChanged += OnPowerStateChanged;
+            Vconf.NotifyKeyChanged(Core.CommonDefines.Vconf.MENU_HIGHCONTRAST, OnHighContrastChanged);
+            Vconf.NotifyKeyChanged(Core.CommonDefines.Vconf.MENU_ENLARGE, OnEnlargeChanged);
+            Vconf.NotifyKeyChanged(Core.CommonDefines.Vconf.MENU_WIDGET_LANGUAGE, OnLanguageChanged);
+            Sso.SubscribeLoginState(OnLoginStateChanged, IntPtr.Zero);
+        }
 
         private static void OnPowerStateChanged(object sender, PowerStateChangedEventArgs e)
         {

@@ -1,6 +1,6 @@
 using System;
 using com.quavilor.tv.CSBilling.Core;
-using com.quavilor.tv.CSBilling.Core.Utils;
+using static com.quavilor.tv.CSBilling.Core.Utils;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 
@@ -28,14 +28,14 @@ namespace com.quavilor.tv.CSBilling
         /// </summary>
         public static bool IsPaySubscriptionWithQuavilorPaySecondJourney(string status)
         {
-            return Router.Instance.GetPreviousView() == typeof(BillingPreLaunchView).FullName
+            return Router.Instance.GetPreviousView() == Core.CommonDefines.ID_PRELAUNCH_VIEW
                 && status.Contains("410507")
                 && PaymentManager.Instance.CurrentPayMethodInfo.GetPayMethodType() == PaymethodType.QuavilorPay;
         }
 
         public static bool IsPaySubscriptionWithQuavilorPay(string status)
         {
-            return Router.Instance.GetPreviousView() != typeof(BillingPreLaunchView).FullName
+            return Router.Instance.GetPreviousView() != Core.CommonDefines.ID_PRELAUNCH_VIEW
                 && status.Contains("410507")
                 && PaymentManager.Instance.CurrentPayMethodInfo.GetPayMethodType() == PaymethodType.QuavilorPay;
         }
@@ -45,7 +45,7 @@ namespace com.quavilor.tv.CSBilling
         /// </summary>
         public static bool IsInvalidZipCodeWithPP(string status)
         {
-            return Router.Instance.GetPreviousView() == typeof(BillingPreLaunchView).FullName
+            return Router.Instance.GetPreviousView() == Core.CommonDefines.ID_PRELAUNCH_VIEW
                 && status.Contains("410524")
                 && PaymentManager.Instance.CurrentPayMethodInfo.GetPayMethodType() == PaymethodType.QuavilorCard
                 && TVStatusGetter.Instance.GetCountrycode() == "US";

@@ -40,7 +40,11 @@ namespace com.quavilor.tv.CSBilling.Core.GoogleAnalytics
             GA_ECOMMERCE_NONE = 0,
             GA_ECOMMERCE_01 = 1,
             GA_ECOMMERCE_02 = 2,
-            GA_ECOMMERCE_03 = 3
+            GA_ECOMMERCE_03 = 3,
+            NONE = GA_ECOMMERCE_NONE,
+            Init = GA_ECOMMERCE_NONE,
+            PURCHASE = GA_ECOMMERCE_01,
+            THIRD_STEP = GA_ECOMMERCE_03,
         };
 
         private struct EcommerceData

@@ -16,12 +16,12 @@ namespace com.quavilor.tv.CSBilling.Core.GoogleAnalytics
         
         private BillingGAManager.GAEcommerceStep ecommerceStep;
 
-        public BillingGASupportPage(string pageUrl, string pageTitle, string eventCategory, string eventAction, BillingGAManager.GAEcommerceStep ecommerceStep)
+        public BillingGASupportPage(string pageUrl, string pageTitle, string eventCategory, string eventAction, BillingGAManager.GAEcommerceStep ecommerceStep = BillingGAManager.GAEcommerceStep.GA_ECOMMERCE_NONE)
         {
             SetGAInformation(pageUrl, pageTitle, eventCategory, eventAction, ecommerceStep);
         }
 
-        public void SetGAInformation(string pageUrl, string pageTitle, string eventCategory, string eventAction, BillingGAManager.GAEcommerceStep ecommerceStep)
+        public void SetGAInformation(string pageUrl, string pageTitle, string eventCategory, string eventAction, BillingGAManager.GAEcommerceStep ecommerceStep = BillingGAManager.GAEcommerceStep.GA_ECOMMERCE_NONE)
         {
             this.pageUrl = pageUrl;
             this.pageTitle = pageTitle;

@@ -4,9 +4,7 @@ using com.quavilor.tv.CSBilling.Core;
 using GoogleAnalytics = com.quavilor.tv.CSBilling.Core.GoogleAnalytics;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Binding;
 using Tizen.TV.FLUX.Component;
-using Tizen.TV.NUI.GraphicsBuffer;
 
 namespace com.quavilor.tv.CSBilling.FluxView
 {

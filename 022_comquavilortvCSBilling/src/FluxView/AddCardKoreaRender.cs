@@ -36,7 +36,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
         /// Every Render call must run before RenderLayouts, which adds the fields they set to
         /// containers. Moving it earlier would add null children.
         /// </summary>
-        public AddCardKoreaRender(LayoutTypes type) : base(type, TitleType.TITLE_TYPE_TWO_LINE, SubTitleType.SUB_TITLE_TYPE_MULTI_LINE)
+        public AddCardKoreaRender(LayoutTypes type = LayoutTypes.LinearLayout) : base(type, TitleType.TITLE_TYPE_TWO_LINE, SubTitleType.SUB_TITLE_TYPE_MULTI_LINE)
         {
             BillingLogger.Info("");
             RenderImage();

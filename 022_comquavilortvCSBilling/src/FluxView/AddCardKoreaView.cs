@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using com.quavilor.tv.CSBilling.Core;
 using com.quavilor.tv.CSBilling.Core.GoogleAnalytics;
-using com.quavilor.tv.CSBilling.Core.Utils;
+using static com.quavilor.tv.CSBilling.Core.Utils;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
@@ -392,7 +392,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
                         }
                         return true;
                     }
-                    else if (InputValidationChecker.IsDigitKey(e.Key.KeyPressedName))
+                    else if (Utils.InputValidationChecker.IsDigitKey(e.Key.KeyPressedName))
                     {
                         OnDigitKeyEvent(e.Key.KeyPressedName);
                         return true;

@@ -9,7 +9,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
     /// </summary>
     class AddCardOnWebsiteRender : QRBaseRender
     {
-        public AddCardOnWebsiteRender(LayoutTypes type) : base(type)
+        public AddCardOnWebsiteRender(LayoutTypes type = LayoutTypes.LinearLayout) : base(type)
         {
             BillingLogger.Info("");
             RenderLayouts();

@@ -4,10 +4,8 @@ using com.quavilor.tv.CSBilling.Core;
 using Tizen.TV.FLUX.Component;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Components;
-using Tizen.NUI.Binding;
 using Tizen.TV.NUI;
-using com.quavilor.tv.CSBilling.Core.Utils;
+using static com.quavilor.tv.CSBilling.Core.Utils;
 using Tizen.Applications;
 namespace com.quavilor.tv.CSBilling.FluxView
 {

@@ -5,9 +5,7 @@ using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.System;
 using com.quavilor.tv.CSBilling.Core;
-using com.quavilor.tv.CSBilling.Core.Utils;
-using com.quavilor.tv.CSBilling.FluxComponent;
-using com.quavilor.tv.CSBilling.HomeLib.Utils;
+using static com.quavilor.tv.CSBilling.Core.Utils;
 
 namespace com.quavilor.tv.CSBilling.FluxView
 {
@@ -158,7 +156,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
         /// maxTextLength drives the counter's denominator, the field's limit and the panel's entry
         /// limit together.
         /// </summary>
-        public void RenderView(string title, int maxTextLength, string hintText, string initText = "")
+        public void RenderView(string title, int maxTextLength, string hintText = "", string initText = "")
         {
             BillingLogger.Info("");
             BillingKPILog.Instance.SetStartTime(Time.GetTimeOfDay());
@@ -334,7 +332,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             inputCharCount.Text = curText.Length.ToString() + "/" + maxTextLength.ToString();
             if (imeType == BillingImeType.eImeNormalEmail)
             {
-                inputField.EnableMetaKeyAtInputPanel(InputValidationChecker.ValidateEmail(curText), InputBox.InputPanelMetaKey.Send);
+                inputField.EnableMetaKeyAtInputPanel(Utils.InputValidationChecker.ValidateEmail(curText), InputBox.InputPanelMetaKey.Send);
                 SetEmailAutoKeywords(curText);
             }
             else if (imeType == BillingImeType.eImeNormalCoupon)

@@ -1,11 +1,9 @@
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.NUI;
-using Tizen.NUI.Accessibility;
 using Tizen.NUI.BaseComponents;
 using System;
 using com.quavilor.tv.CSBilling.Core;
-using Tizen.NUI.Binding;
 
 namespace com.quavilor.tv.CSBilling.FluxView
 {

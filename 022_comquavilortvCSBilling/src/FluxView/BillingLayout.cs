@@ -1,7 +1,6 @@
 using Tizen.NUI;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
-using Tizen.NUI.Accessibility;
 using System.Globalization;
 
 using Tizen.NUI.BaseComponents;

@@ -1,10 +1,7 @@
 using System;
 using Tizen.NUI;
 using Tizen.TV.FLUX.Component;
-using Tizen.NUI.Accessibility;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Components;
-using Tizen.NUI.Binding;
 
 namespace com.quavilor.tv.CSBilling.FluxView
 {

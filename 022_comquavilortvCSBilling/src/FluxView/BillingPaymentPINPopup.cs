@@ -2,11 +2,7 @@ using System;
 using System.Linq;
 
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Components;
 
-using Tizen.TV.NUI.GraphicsImpl;
-using Tizen.TV.NUI.GraphicsImpl.V2;
-using Tizen.TV.NUI.GraphicsImpl.V2.MaterialDesign;
 using Tizen.NUI;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;

@@ -1,17 +1,15 @@
 using log = com.quavilor.tv.CSBilling.Core.BillingLogger;
 using BillingKPILog = com.quavilor.tv.CSBilling.Core.BillingKPILog;
-using Time = com.quavilor.tv.CSBilling.Core.Utils.Time;
-using ReverseOSD = com.quavilor.tv.CSBilling.Core.Utils.ReverseOSD;
+using static com.quavilor.tv.CSBilling.Core.Utils;
 using CommonReosurce = com.quavilor.tv.CSBilling.Core.CommonReosurce;
 using TtsUtil = com.quavilor.tv.CSBilling.Core.TtsUtil;
 using TtsWrapper = com.quavilor.tv.CSBilling.Core.TtsWrapper;
 using System;
 using System.Collections.Generic;
 using Tizen.NUI;
-using Tizen.NUI.Components;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Binding;
 using Tizen.TV.FLUX.Component;
+using Tizen.TV.FLUX;
 
 namespace com.quavilor.tv.CSBilling.FluxView
 {

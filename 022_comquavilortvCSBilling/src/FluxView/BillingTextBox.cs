@@ -1,7 +1,7 @@
 using log = com.quavilor.tv.CSBilling.Core.BillingLogger;
 using Tizen.NUI;
-using Tizen.NUI.Components;
 using Tizen.TV.FLUX.Component;
+using Tizen.TV.FLUX;
 
 namespace com.quavilor.tv.CSBilling.FluxView
 {

@@ -1,6 +1,5 @@
 using log = com.quavilor.tv.CSBilling.Core.BillingLogger;
 using Tizen.NUI;
-using Tizen.NUI.Components;
 
 namespace com.quavilor.tv.CSBilling.FluxView
 {

@@ -1,4 +1,5 @@
 using Tizen.TV.FLUX.Component;
+using Tizen.TV.FLUX;
 using static com.quavilor.tv.CSBilling.FluxView.FluxBaseRender;
 
 namespace com.quavilor.tv.CSBilling.FluxView

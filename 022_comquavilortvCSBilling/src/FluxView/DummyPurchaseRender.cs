@@ -4,7 +4,6 @@ using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using com.quavilor.tv.CSBilling.Core;
 
-using BillingTextResource = global::BillingTextResources.BillingTextResource;
 
 
 namespace com.quavilor.tv.CSBilling.FluxView

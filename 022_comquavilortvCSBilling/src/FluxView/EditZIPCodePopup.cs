@@ -7,7 +7,7 @@ using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 
 using com.quavilor.tv.CSBilling.Core;
-using com.quavilor.tv.CSBilling.Core.Utils;
+using static com.quavilor.tv.CSBilling.Core.Utils;
 
 namespace com.quavilor.tv.CSBilling.FluxView
 {
@@ -277,7 +277,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
 
                 return true;
             }
-            else if (InputValidationChecker.IsDigitKey(e.Key.KeyPressedName))
+            else if (Utils.InputValidationChecker.IsDigitKey(e.Key.KeyPressedName))
             {
                 if (inputField.LabelText == CommonReosurce.GetTextResource("TV_SID_BILLING_ZIP_CODE_NOT_RECOGNIZED"))
                 {

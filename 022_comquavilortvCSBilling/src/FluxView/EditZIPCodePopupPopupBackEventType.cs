@@ -1,12 +1,8 @@
 using Tizen.NUI;
-using Tizen.NUI.Text;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
-using Tizen.TV.NUI.GraphicsEffect;
 using com.quavilor.tv.CSBilling.Core;
-using com.quavilor.tv.CSBilling.FluxView.AppCommon.Providers;
 using Tizen.TV.NUI;
-using com.quavilor.tv.CSBilling.FluxView.CommonAppModel;
 
 namespace com.quavilor.tv.CSBilling.FluxView
 {
@@ -19,7 +15,8 @@ namespace com.quavilor.tv.CSBilling.FluxView
         Cancel,
         APIUnavailable,
         ZipcodeUnavailable,
-        Processing
+        Processing,
+        Fail,
     }
 
 }

@@ -8,7 +8,7 @@ using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.Network.TVConnection;
 using com.quavilor.tv.CSBilling.Core;
-using com.quavilor.tv.CSBilling.Core.Utils;
+using static com.quavilor.tv.CSBilling.Core.Utils;
 
 namespace com.quavilor.tv.CSBilling.FluxView
 {
@@ -627,9 +627,9 @@ namespace com.quavilor.tv.CSBilling.FluxView
                 var temp = JsonNode.Parse(res).AsObject();
 
                 // A missing status defaults to "1160003", and that value picks the feedback mode.
-                string status = JsonParser.ParsingString(temp, "status", "1160003");
-                string result = JsonParser.ParsingString(temp, "result", CommonReosurce.GetTextResource("TV_SID_NETWORK_ERROR_OCCURRED_TRY_AGAIN"));
-                string resultTitle = JsonParser.ParsingString(temp, "resultTitle", CommonReosurce.GetTextResource("COM_SID_ERROR_KR_ERROR"));
+                string status = Utils.JsonParser.ParsingString(temp, "status", "1160003");
+                string result = Utils.JsonParser.ParsingString(temp, "result", CommonReosurce.GetTextResource("TV_SID_NETWORK_ERROR_OCCURRED_TRY_AGAIN"));
+                string resultTitle = Utils.JsonParser.ParsingString(temp, "resultTitle", CommonReosurce.GetTextResource("COM_SID_ERROR_KR_ERROR"));
 
                 int feedbackcode = FeedbackReturnModeManager.GetFeedbackReturnCode(status);
 

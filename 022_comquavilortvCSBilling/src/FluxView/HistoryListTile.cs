@@ -2,11 +2,10 @@ using System;
 using System.Collections.Generic;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.TV;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using com.quavilor.tv.CSBilling.Core;
-using com.quavilor.tv.CSBilling.Core.Utils;
+using static com.quavilor.tv.CSBilling.Core.Utils;
 
 namespace com.quavilor.tv.CSBilling.FluxView
 {

@@ -3,7 +3,6 @@ using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 
-using com.quavilor.tv.CSBilling.FluxView.ERROR;
 
 namespace com.quavilor.tv.CSBilling.FluxView
 {
@@ -21,7 +20,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
         public BillingLayout bottomLayout = null;
         public BillingButtonText okButton = null;
 
-        public HistoryRender(LayoutTypes type) : base(type, TitleType.TITLE_TYPE_ONE_LINE, SubTitleType.SUB_TITLE_TYPE_SINGLE_LINE)
+        public HistoryRender(LayoutTypes type = LayoutTypes.LinearLayout) : base(type, TitleType.TITLE_TYPE_ONE_LINE, SubTitleType.SUB_TITLE_TYPE_SINGLE_LINE)
         {
             BillingLogger.Info();
 

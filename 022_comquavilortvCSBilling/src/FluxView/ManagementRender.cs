@@ -1,7 +1,6 @@
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 
-using com.quavilor.tv.CSBilling.FluxView.ERROR;
 
 namespace com.quavilor.tv.CSBilling.FluxView
 {

@@ -642,7 +642,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
                      com.quavilor.tv.CSBilling.Core.CommonReosurce.GetTextResource("COM_TV_SID_DO_YOU_WANT_TO_SIGN_OUT"),
                      com.quavilor.tv.CSBilling.Core.CommonReosurce.GetTextResource("IDWS_MOIP_POPUP_EXIT_SIGN_OUT"),
                      com.quavilor.tv.CSBilling.Core.CommonReosurce.GetTextResource("COM_SID_CANCEL"),
-                     PopupBackEventType.Button2Click,
+                     (int)PopupBackEventType.Button2Click,
                      "N");
                     popup.PopupBackEvent += this.SignOutPopup_OnButtonClickEvent;
 
@@ -686,7 +686,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
                      com.quavilor.tv.CSBilling.Core.CommonReosurce.GetTextResource("TV_SID_BILLING_DELETE_THIS_CARD"),
                      com.quavilor.tv.CSBilling.Core.CommonReosurce.GetTextResource("SID_DELETE"),
                      com.quavilor.tv.CSBilling.Core.CommonReosurce.GetTextResource("COM_SID_CANCEL"),
-                     PopupBackEventType.Button2Click,
+                     (int)PopupBackEventType.Button2Click,
                      "Y");
                 popup.PopupBackEvent += this.DeleteCCPopup_OnButtonClickEvent;
 
@@ -963,7 +963,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
                 ShowPopup(viewModel.ResultTitle,
                     viewModel.Result,
                     com.quavilor.tv.CSBilling.Core.CommonReosurce.GetTextResource("COM_TV_SID_OK"), // Return button
-                    PopupBackEventType.Closed,
+                    (int)PopupBackEventType.Closed,
                     true,
                     viewModel.PopUpTitleYN
                     );

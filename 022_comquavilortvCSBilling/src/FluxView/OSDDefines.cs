@@ -11,6 +11,8 @@ namespace com.quavilor.tv.CSBilling.FluxView
     /// </summary>
     public static class OSDDefines
     {
+        public const string STRING_ID_COM_SK_OK = "COM_SK_OK";
+
         /// <summary>
         ///  Basic
         /// </summary>

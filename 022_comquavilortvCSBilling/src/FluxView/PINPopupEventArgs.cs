@@ -2,7 +2,6 @@ using System;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX.Component;
-using com.quavilor.billing.datamodels;
 using com.quavilor.tv.CSBilling.Core;
 
 namespace com.quavilor.tv.CSBilling.FluxView

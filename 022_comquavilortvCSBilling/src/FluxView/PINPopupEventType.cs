@@ -2,7 +2,6 @@ using com.quavilor.tv.CSBilling.Core;
 using Tizen.NUI;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
-using Tizen.TV.NUI.GraphicsEffect;
 using static com.quavilor.tv.CSBilling.Core.BillingKPILog;
 
 namespace com.quavilor.tv.CSBilling.FluxView
@@ -15,6 +14,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
         Hide = 0,
         NavigateToQRSetupPINPage = 1,
         CheckPINCode = 2,
+        Cancel = Hide,
     }
 
 }

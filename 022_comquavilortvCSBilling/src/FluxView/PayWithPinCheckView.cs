@@ -8,7 +8,6 @@ using System.IO.Pipes;
 using System.Runtime.InteropServices.ComTypes;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Binding;
 using Tizen.TV.FLUX;
 using System.Security.Cryptography;
 using System.Globalization;

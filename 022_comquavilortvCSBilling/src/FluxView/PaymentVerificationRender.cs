@@ -3,7 +3,6 @@ using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 
-using com.quavilor.tv.CSBilling.FluxView.ERROR;
 
 
 namespace com.quavilor.tv.CSBilling.FluxView

@@ -4,7 +4,7 @@ using Tizen.TV.UIFW.UIConfig;
 using System.Collections.Generic;
 using System.Text.Json;
 using com.quavilor.tv.CSBilling.Core;
-using com.quavilor.tv.CSBilling.Core.Logger;
+using GoogleAnalytics = com.quavilor.tv.CSBilling.Core.GoogleAnalytics;
 
 namespace com.quavilor.tv.CSBilling.FluxView
 {

@@ -2,7 +2,6 @@ using System;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.UIFW.UIConfig;
 using com.quavilor.tv.CSBilling.Core;
-using com.quavilor.tv.CSBilling.Core.Logger;
 
 namespace com.quavilor.tv.CSBilling.FluxView
 {
@@ -74,7 +73,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
                     {
                         // A new code is requested only after the check confirms the token is not
                         // yet created.
-                        viewModel.GetAuthCode();
+                        viewModel.GetAuthCode(payMethod);
                     }
                     else if (checkStatusType == CheckStatusType.eXF86Back)
                     {

@@ -9,6 +9,10 @@ namespace com.quavilor.tv.CSBilling.FluxView
     {
         XF86Back = 0,
         Button1Click,
-        Button2Click
+        Button2Click,
+        Back = XF86Back,
+        BackKey = XF86Back,
+        BackTriggerClick = Button1Click,
+        Closed = 3,
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Tizen.TV.FLUX.Component;
-using Tizen.TV.NUI.GraphicsImpl;
 using Tizen.TV.Service.Sso;
 using com.quavilor.tv.CSBilling.Core;
 using Tizen.NUI;
@@ -281,7 +280,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             viewModel = null;
         }
 
-        public override void ShowView(Tizen.TV.FLUX.NavigateInfo navigateInfo = null)
+        public override void ShowView(NavigateInfo navigateInfo = null)
         {
             BillingLogger.Info("ShowView ");
             mainLayout.UpdateLayout();
@@ -326,15 +325,15 @@ namespace com.quavilor.tv.CSBilling.FluxView
             }
         }
 
-        public override void HideView(Tizen.TV.FLUX.NavigateInfo navigateInfo = null)
+        public override void HideView(NavigateInfo navigateInfo = null)
         {
             BillingLogger.Start();
             HideMainLayout();
         }
 
-        public override void ResumeView(Tizen.TV.FLUX.NavigateInfo navigateInfo = null) { }
+        public override void ResumeView(NavigateInfo navigateInfo = null) { }
 
-        public override void PauseView(Tizen.TV.FLUX.NavigateInfo navigateInfo = null) { }
+        public override void PauseView(NavigateInfo navigateInfo = null) { }
 
         /// <summary>
         /// Every back type is treated alike: the popup closes and the whole billing process exits.

@@ -1,7 +1,5 @@
 using Tizen.NUI;
 using Tizen.TV.NUI;
-using Tizen.NUI.Components;
-using Tizen.NUI.Binding;
 using Tizen.NUI.BaseComponents;
 using Tizen.Applications;
 using Tizen.TV.FLUX;
@@ -36,7 +34,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
         /// Creates every component first because RenderLayouts adds these fields to containers; if
         /// it ran earlier it would add fields that are still null.
         /// </summary>
-        public PromotionCodesRender(LayoutTypes type) : base( type, FluxBaseRender.TitleType.TITLE_TYPE_ONE_LINE, FluxBaseRender.SubTitleType.SUB_TITLE_TYPE_SINGLE_LINE)
+        public PromotionCodesRender(LayoutTypes type) : base( type, TitleType.TITLE_TYPE_ONE_LINE, SubTitleType.SUB_TITLE_TYPE_SINGLE_LINE)
         {
             BillingLogger.Info("");
             RenderInputField();

@@ -5,7 +5,7 @@ using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 
 using com.quavilor.tv.CSBilling.Core;
-using com.quavilor.tv.CSBilling.Core.Utils;
+using static com.quavilor.tv.CSBilling.Core.Utils;
 
 namespace com.quavilor.tv.CSBilling.FluxView
 {
@@ -336,8 +336,8 @@ namespace com.quavilor.tv.CSBilling.FluxView
             this.Add(contentLayout);
 
             this.Focusable = true;
-            LayoutParam.WidthResizePolicy = Component.ResizePolicyTypes.Fraction;
-            LayoutParam.HeightResizePolicy = Component.ResizePolicyTypes.Fixed;
+            LayoutParam.WidthResizePolicy = Tizen.TV.FLUX.Component.ResizePolicyTypes.Fraction;
+            LayoutParam.HeightResizePolicy = Tizen.TV.FLUX.Component.ResizePolicyTypes.Fixed;
             // Width follows the parent as a fraction; height is fixed at PROMOTION_ITEM_H.
             UnitSizeHeight = OSDDefines.PROMOTION_ITEM_H;
             MinimumUnitSize = new UnitSize(1, 1);
@@ -359,12 +359,12 @@ namespace com.quavilor.tv.CSBilling.FluxView
 
             noItemText = new BillingTextBox("C_TextBoxSingleLine_01");
             noItemText.EnableMarkup = true;
-            noItemText.LayoutParam.WidthResizePolicy = Component.ResizePolicyTypes.Fraction;
-            noItemText.LayoutParam.HeightResizePolicy = Component.ResizePolicyTypes.Fraction;
+            noItemText.LayoutParam.WidthResizePolicy = Tizen.TV.FLUX.Component.ResizePolicyTypes.Fraction;
+            noItemText.LayoutParam.HeightResizePolicy = Tizen.TV.FLUX.Component.ResizePolicyTypes.Fraction;
             noItemText.HorizontalAlign = HorizontalAlignment.Center;
             noItemText.VerticalAlign = VerticalAlignment.Center;
             noItemText.TextWeight = OSDDefines.TEXT_FONTFAMILY_ONE500;
-            noItemText.PointSize = Component.Constant.T28;
+            noItemText.PointSize = Tizen.TV.FLUX.Component.Constant.T28;
             noItemText.ThemeTextColorPreset = "CP_Info150";
         }
         private void RenderNoItemLayout()
@@ -375,9 +375,9 @@ namespace com.quavilor.tv.CSBilling.FluxView
                 return;
             }
             
-            noItemLayout = new BillingLayout(Component.LayoutTypes.Linear);
+            noItemLayout = new BillingLayout(Tizen.TV.FLUX.Component.LayoutTypes.Linear);
             noItemLayout.UnitPosition = new UnitPosition(0, 0);
-            noItemLayout.LayoutParam.Align = Component.Aligns.Center;
+            noItemLayout.LayoutParam.Align = Tizen.TV.FLUX.Component.Aligns.Center;
             noItemLayout.Add(noItemText);
         }     
 
@@ -395,8 +395,8 @@ namespace com.quavilor.tv.CSBilling.FluxView
             textTile.Focusable = false;
             textTile.DefaultFocusMotionEnabled = false;
             textTile.ImageBoxVisibility = false;
-            textTile.LayoutParam.HeightResizePolicy = Component.ResizePolicyTypes.FillToParent;
-            textTile.LayoutParam.WidthResizePolicy = Component.ResizePolicyTypes.Fraction;
+            textTile.LayoutParam.HeightResizePolicy = Tizen.TV.FLUX.Component.ResizePolicyTypes.FillToParent;
+            textTile.LayoutParam.WidthResizePolicy = Tizen.TV.FLUX.Component.ResizePolicyTypes.Fraction;
             textTile.Execute += OnTextTileExecute;
 
 
@@ -424,13 +424,13 @@ namespace com.quavilor.tv.CSBilling.FluxView
 
 
             dueDataText = new BillingTextBox("C_TextBoxSingleLine_01");
-            dueDataText.LayoutParam.WidthResizePolicy = Component.ResizePolicyTypes.Fraction;
-            dueDataText.LayoutParam.HeightResizePolicy = Component.ResizePolicyTypes.Fraction;
+            dueDataText.LayoutParam.WidthResizePolicy = Tizen.TV.FLUX.Component.ResizePolicyTypes.Fraction;
+            dueDataText.LayoutParam.HeightResizePolicy = Tizen.TV.FLUX.Component.ResizePolicyTypes.Fraction;
             dueDataText.UnitSize = new UnitSize(21, 6);
             dueDataText.HorizontalAlign = HorizontalAlignment.End;
             dueDataText.VerticalAlign = VerticalAlignment.Center;
             dueDataText.TextWeight = OSDDefines.TEXT_FONTFAMILY_ONE400;
-            dueDataText.PointSize = Component.Constant.T28;
+            dueDataText.PointSize = Tizen.TV.FLUX.Component.Constant.T28;
             dueDataText.ThemeTextColorPreset = "CP_Info1100";
             dueDataText.OverflowOption = 4;
             // Component area is sized to match dueDataText at 21 by 6 units.
@@ -453,7 +453,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
                 return;
             }
             separateLine = new BillingDivider("DividerH");
-            separateLine.LayoutParam.WidthResizePolicy = Component.ResizePolicyTypes.Fraction;
+            separateLine.LayoutParam.WidthResizePolicy = Tizen.TV.FLUX.Component.ResizePolicyTypes.Fraction;
             separateLine.UnitSizeHeight = 1;
             separateLine.MinimumUnitSize = new UnitSize(1, 1);
         }
@@ -469,8 +469,8 @@ namespace com.quavilor.tv.CSBilling.FluxView
             applyButton.Focusable = false;
             applyButton.Name = "applyButton";
             applyButton.Text = CommonReosurce.GetTextResource("COM_IDS_TXT_HOLIDAY_APPLY");
-            applyButton.LayoutParam.WidthResizePolicy = Component.ResizePolicyTypes.Fraction;
-            applyButton.LayoutParam.HeightResizePolicy = Component.ResizePolicyTypes.Fixed;
+            applyButton.LayoutParam.WidthResizePolicy = Tizen.TV.FLUX.Component.ResizePolicyTypes.Fraction;
+            applyButton.LayoutParam.HeightResizePolicy = Tizen.TV.FLUX.Component.ResizePolicyTypes.Fixed;
             applyButton.UnitSizeHeight = OSDDefines.COMMON_TILE_BUTTON_H;
             applyButton.ClickedEvent += OnApplyButton_ClickedEvent;
             // Hidden until the row gains focus and the coupon qualifies.

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Binding;
-using Tizen.NUI.UIComponents;
 using com.quavilor.tv.CSBilling.Core;
 using Log = Tizen.Log;
 using Tizen.TV.FLUX;
@@ -252,7 +250,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
 
                 popup.HidePopup();
                 popup = null;
-                NavigateInfo navigateInfo = new NavigateInfo();
+                navigateInfo = new NavigateInfo();
                 navigateInfo.ClearLevel = 1;
                 navigateInfo.FromViewID = ".BillingPurchaseView";
                 navigateInfo.ToViewID = ".BillingPaymentMethodView";
@@ -633,7 +631,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
         protected void MinPriceLimited()
         {
             BillingLogger.Start();
-            HidePopup(needFocusLastView: false);
+            HidePopup(isSetFocus: false);
 
             // The flag is cleared before recalculating, so ResumeView does not come back here a
             // second time.
@@ -811,7 +809,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             BillingLogger.Start();
 
             // The failed ZIP update still reruns PaymentInit after the popup closes.
-            HidePopup(needFocusLastView: false);
+            HidePopup(isSetFocus: false);
 
             DoPaymentInitAgain();
         }
@@ -918,7 +916,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
         {
             BillingLogger.Info("Button back: " + e.BackType);
 
-            HidePopup(needFocusLastView: true);
+            HidePopup(isSetFocus: true);
         }
 
         /// <summary>
@@ -954,7 +952,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
         {
             BillingLogger.Info($"Button back: {e.BackType}");
 
-            HidePopup(needFocusLastView: true);
+            HidePopup(isSetFocus: true);
         }
 
         private BillingGAEcommerce3RdStepModel GetGAEcommerce3RdStepModel()

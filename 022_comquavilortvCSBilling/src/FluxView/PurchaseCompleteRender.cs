@@ -1,7 +1,5 @@
 using Tizen.NUI;
 using Tizen.TV.NUI;
-using Tizen.NUI.Components;
-using Tizen.NUI.Binding;
 using Tizen.NUI.BaseComponents;
 using Tizen.Applications;
 using Tizen.TV.FLUX;

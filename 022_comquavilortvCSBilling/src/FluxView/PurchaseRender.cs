@@ -69,8 +69,8 @@ namespace com.quavilor.tv.CSBilling.FluxView
         /// fields to their parents and would otherwise add nulls. Apart from that, the order of the
         /// creation calls does not matter, since each one only sets its own fields.
         /// </summary>
-        public PurchaseRender(LayoutTypes type)
-            : base(type, FluxBaseRender.TitleType.TITLE_TYPE_TWO_LINE, FluxBaseRender.SubTitleType.SUB_TITLE_TYPE_SINGLE_LINE)
+        public PurchaseRender(LayoutTypes type = LayoutTypes.LinearLayout)
+            : base(type, TitleType.TITLE_TYPE_TWO_LINE, SubTitleType.SUB_TITLE_TYPE_SINGLE_LINE)
         {
             RenderPaypalIcon();
             RenderCouponDropdown();

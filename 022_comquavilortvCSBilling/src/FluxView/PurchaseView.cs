@@ -1,13 +1,12 @@
 using System.Collections.Generic;
 using com.quavilor.tv.CSBilling.Core;
 using com.quavilor.tv.CSBilling.Core.GoogleAnalytics;
-using com.quavilor.tv.CSBilling.Core.Utils;
+using static com.quavilor.tv.CSBilling.Core.Utils;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
-using Tizen.TV.FLUX.Component.ListBase;
-using Tizen.TV.FLUX.Component.ViewBase;
+using static Tizen.TV.FLUX.Component.ListBase;
 using Component = Tizen.TV.FLUX.Component.Component;
 
 namespace com.quavilor.tv.CSBilling.FluxView
@@ -541,7 +540,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
         private void CheckIfBenefitNotUsed()
         {
             BillingLogger.Info(" ");
-            var couponPrice = JsonParser.DoubleTryParse(viewModel.CouponSavingAmount);
+            var couponPrice = Utils.JsonParser.DoubleTryParse(viewModel.CouponSavingAmount);
             // No saving means either an empty display amount or a parsed amount of 0. Both count
             // as no coupon applied.
             var bIsNoCouponPrice = viewModel.V_CouponSavingAmount == "" || couponPrice == 0;

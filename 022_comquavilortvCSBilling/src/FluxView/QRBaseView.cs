@@ -4,7 +4,6 @@ using com.quavilor.tv.CSBilling.Core;
 using com.quavilor.tv.CSBilling.Core.GoogleAnalytics;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Binding;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.UIFW.UIConfig;
@@ -78,6 +77,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
 
         protected string payMethod = "";
         protected string fromViewID = ""; // previous view ID
+        protected const string viewIDModifier = "."; // view IDs start with it
         protected string lastAuthCode = "";
         protected long qrCodeRemainingTime = 0;  // second, if time is over, new authenticationcode should be given.
         /// <summary>
@@ -670,7 +670,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
                 else if (fromViewID == ".BillingQRForSetupPINView")
                 {
                     // PIN setup goes back without a status check.
-                    Router.Instance.Back(showLoading: false);
+                    Router.Instance.Back(networkErrBack: false);
                 }
             }
 

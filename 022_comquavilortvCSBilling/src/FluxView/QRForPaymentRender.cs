@@ -13,7 +13,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
         /// Runs after the base constructor, so bottomLayout, line and both icon buttons already
         /// exist.
         /// </summary>
-        public QRForPaymentRender(LayoutTypes type)
+        public QRForPaymentRender(LayoutTypes type = LayoutTypes.LinearLayout)
             : base(type)
         {
             BillingLogger.Info();

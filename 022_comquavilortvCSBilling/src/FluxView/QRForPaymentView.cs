@@ -1,10 +1,8 @@
 using com.quavilor.tv.CSBilling.Core;
-using com.quavilor.tv.CSBilling.Core.Utils;
+using static com.quavilor.tv.CSBilling.Core.Utils;
 using System.Globalization;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Components;
-using Tizen.TV.UIControls.Generic;
 using EventArgs = System.EventArgs;
 
 namespace com.quavilor.tv.CSBilling.FluxView

@@ -8,7 +8,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
     /// </summary>
     internal class QRForSetupPINRender : QRBaseRender
     {
-        public QRForSetupPINRender(LayoutTypes type)
+        public QRForSetupPINRender(LayoutTypes type = LayoutTypes.LinearLayout)
             : base(type)
         {
             BillingLogger.Info();

@@ -1,11 +1,8 @@
 using Tizen.NUI;
 using Tizen.TV.FLUX.Component;
-using Tizen.TV.NUI.GraphicsEffect;
 using com.quavilor.tv.CSBilling.Core;
 using static com.quavilor.tv.CSBilling.Core.BillingKPILog;
 using Tizen.Applications;
-using com.quavilor.tv.CSBilling.FluxView.CommonAppModel;
-using com.quavilor.tv.CSBilling.FluxView.AppCommon.Providers;
 
 namespace com.quavilor.tv.CSBilling.FluxView
 {

@@ -1,11 +1,10 @@
 using com.quavilor.tv.CSBilling.Core;
-using com.quavilor.tv.CSBilling.Core.Utils;
+using static com.quavilor.tv.CSBilling.Core.Utils;
 using System;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.NUI;
-using Tizen.TV.NUI.GraphicsEffect;
 using Tizen.TV.Service.Sso;
 using static com.quavilor.tv.CSBilling.Core.BillingKPILog;
 

@@ -3,6 +3,11 @@ namespace Tizen.NUI.BaseComponents
 {
     public class TextLabel : View
     {
+        public bool EnableMarkup { get; set; }
+
+        /// <summary>No text is laid out here, so the height is zero.</summary>
+        public float GetHeightForWidth(float width) => 0;
+
         public TextLabel()
         {
         }

@@ -8,6 +8,15 @@ namespace Tizen.NUI.BaseComponents
 {
     public class View : Container
     {
+        public View UpFocusableView { get; set; }
+        public View DownFocusableView { get; set; }
+        public View LeftFocusableView { get; set; }
+        public View RightFocusableView { get; set; }
+        public Position ScreenPosition => new Position(PositionX, PositionY);
+
+        /// <summary>Raised after layout; no layout is done here, so it is not raised.</summary>
+        public event EventHandler Relayout;
+
         internal Container parent;
         private bool visible = true;
 
@@ -29,6 +38,21 @@ namespace Tizen.NUI.BaseComponents
         {
             public Hover Hover { get; set; }
         }
+
+        public class VisibilityChangedEventArgs : EventArgs
+        {
+            public View View { get; set; }
+            public bool Visibility { get; set; }
+            public VisibilityChangeType Type { get; set; } = VisibilityChangeType.Self;
+        }
+
+        public class WheelEventArgs : EventArgs
+        {
+            public Wheel Wheel { get; set; }
+        }
+
+        public event EventHandler<VisibilityChangedEventArgs> VisibilityChanged;
+        public event EventHandlerWithReturnType<object, WheelEventArgs, bool> WheelEvent;
 
         public event EventHandlerWithReturnType<object, KeyEventArgs, bool> KeyEvent;
         public event EventHandlerWithReturnType<object, TouchEventArgs, bool> TouchEvent;
@@ -80,9 +104,18 @@ namespace Tizen.NUI.BaseComponents
             }
         }
 
-        public void Show() => visible = true;
-
-        public void Hide() => visible = false;
+        public void Show()
+        {
+            bool changed = !visible;
+            visible = true;
+            if (changed) VisibilityChanged?.Invoke(this, new VisibilityChangedEventArgs { View = this, Visibility = true });
+        }
+        public void Hide()
+        {
+            bool changed = visible;
+            visible = false;
+            if (changed) VisibilityChanged?.Invoke(this, new VisibilityChangedEventArgs { View = this, Visibility = false });
+        }
 
         public bool HasFocus() => FocusManager.Instance.GetCurrentFocusView() == this;
 

@@ -3,6 +3,13 @@ namespace Tizen.NUI
 {
     public class Layer : Container
     {
+        /// <summary>Whether the layer keeps touch and hover events from the layers below; kept.</summary>
+        public bool TouchConsumed { get; private set; }
+        public bool HoverConsumed { get; private set; }
+
+        public void SetTouchConsumed(bool consume) => TouchConsumed = consume;
+        public void SetHoverConsumed(bool consume) => HoverConsumed = consume;
+
         public string Name { get; set; }
         public bool Visibility { get; set; } = true;
 

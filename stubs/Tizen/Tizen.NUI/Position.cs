@@ -24,6 +24,7 @@ namespace Tizen.NUI
 
         public static ParentOrigin TopLeft => new ParentOrigin(0, 0);
         public static ParentOrigin TopCenter => new ParentOrigin(0.5f, 0);
+        public static ParentOrigin TopRight => new ParentOrigin(1, 0);
         public static ParentOrigin Center => new ParentOrigin(0.5f, 0.5f);
         public static ParentOrigin BottomLeft => new ParentOrigin(0, 1);
         public static ParentOrigin BottomCenter => new ParentOrigin(0.5f, 1);
@@ -37,6 +38,7 @@ namespace Tizen.NUI
 
         public static PivotPoint TopLeft => new PivotPoint(0, 0);
         public static PivotPoint TopCenter => new PivotPoint(0.5f, 0);
+        public static PivotPoint TopRight => new PivotPoint(1, 0);
         public static PivotPoint Center => new PivotPoint(0.5f, 0.5f);
         public static PivotPoint BottomLeft => new PivotPoint(0, 1);
         public static PivotPoint BottomCenter => new PivotPoint(0.5f, 1);

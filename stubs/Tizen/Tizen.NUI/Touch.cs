@@ -15,6 +15,9 @@ namespace Tizen.NUI
 
     public class Touch
     {
+        /// <summary>No touch comes from a screen here, so every point is at the origin.</summary>
+        public Vector2 GetScreenPosition(uint point) => new Vector2(0, 0);
+
         private readonly PointStateType[] states;
 
         public Touch(params PointStateType[] states)

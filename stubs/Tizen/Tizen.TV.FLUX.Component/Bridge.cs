@@ -28,6 +28,8 @@ namespace Tizen.TV.FLUX.Component
 
         public virtual bool IsNeedItemDivider(int groupIndex, int itemIndex) => false;
 
+        public virtual bool IsNeedGroupDivider(int groupIndex) => false;
+
         public void NotifyDataChanged(int groupIndex, int itemIndex, int count) => list?.Rebind(groupIndex, itemIndex, count);
     }
 }

@@ -20,6 +20,11 @@ namespace Tizen.TV.FLUX.Component
             Add(tooltip);
         }
 
+        public void DettachTooltip(Tooltip tooltip)
+        {
+            if (tooltip != null) Remove(tooltip);
+        }
+
         internal override string TreeUrl => IconResourceURL;
 
         internal override string TreeText => Disabled ? "(disabled)" : null;

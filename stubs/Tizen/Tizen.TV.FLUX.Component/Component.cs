@@ -9,6 +9,16 @@ namespace Tizen.TV.FLUX.Component
 {
     public class Component : ComponentBase
     {
+        /// <summary>Which inputs (Tap, Hover, ...) the component takes; kept, nothing is disabled here.</summary>
+        public global::System.Collections.Generic.Dictionary<string, bool> InputEnabler { get; } = new global::System.Collections.Generic.Dictionary<string, bool>();
+        public bool DefaultFocusMotionEnabled { get; set; }
+        public bool EnablePropagateState { get; set; }
+        public bool ImageBoxVisibility { get; set; }
+        public ComponentState StateProperties { get; } = new ComponentState();
+
+        /// <summary>A property value for one state: kept, nothing animates it.</summary>
+        public void UpdateStateProperty(string state, string property, object value) => StateProperties.ChangeStatePropertyValue(state, property, value);
+
         private static uint lastId;
 
         public class ExecuteEventArgs : EventArgs

@@ -7,6 +7,13 @@ namespace Tizen.TV.FLUX.Component
 {
     public class ComponentBase : FluxView
     {
+        /// <summary>Drops the background color chip and preset.</summary>
+        public void ClearBackground()
+        {
+            ThemeBackgroundColorChip = null;
+            ThemeBackgroundColorPreset = null;
+        }
+
         public ComponentBase()
         {
             KeyEvent += OnKeyEvent;

@@ -8,5 +8,6 @@ namespace Tizen.TV.FLUX.Component
         public Component ItemView { get; set; }
         public int GroupIndex { get; set; }
         public int ItemIndex { get; set; }
+        public int Type { get; set; }
     }
 }

@@ -24,5 +24,7 @@ namespace Tizen.TV.FLUX.Component
     {
         public int ItemGap { get; set; }
         public RearrangeRules Rearrange { get; set; }
+        public OmissionRules Omission { get; set; }
+        public Margin Margin { get; set; } = new Margin();
     }
 }

@@ -11,10 +11,57 @@ namespace Tizen.TV.FLUX.Component
 {
     public class ListBase : ComponentBase
     {
+        /// <summary>The list's own name for its item click event argument.</summary>
+        public class ItemClickEventArgs : Tizen.TV.FLUX.Component.ItemClickEventArgs
+        {
+        }
+
+        public enum ListEventType
+        {
+            Focused,
+            Unfocused,
+            FocusChange = Focused,
+            FocusChanged = Focused,
+            ItemFocused = Focused,
+            FocusIn = Focused,
+            ActivationChanged,
+            AddChildAndAnimationFinished,
+            FirstListItemEnter,
+            ItemListChange,
+            ListRenderCompleted,
+        }
+
+        /// <summary>Indexes into ListEventArgs.param (FocusIndex: the focused item) and data (ViewIndex: its view).</summary>
+        public enum ListEventParam
+        {
+            PreviousGroupIndex = 0,
+            PreviousIndex = 1,
+            GroupIndex = 2,
+            FocusIndex = 3,
+            ViewIndex = 1,
+        }
+
+        /// <summary>The area around the list where items may still be drawn; kept.</summary>
+        public class ClippingArea
+        {
+            public string ExpandingType { get; set; }
+            public Extents ClippingUnitArea { get; set; }
+        }
+
         public class ListEventArgs : EventArgs
         {
+            /// <summary>Focused when focus is on one of the items after the move, else Unfocused.</summary>
+            public ListEventType EventType { get; set; }
             public int[] param = new int[4];
+            /// <summary>{ previous item view, current item view }.</summary>
+            public object data;
         }
+
+        public ClippingArea ExpandingClippingArea { get; set; }
+        public float ScrollbarGap { get; set; }
+        public bool ScrollBarEnable { get; set; }
+
+        public Component GetLoadedItemView(int groupIndex, int itemIndex) => itemIndex >= 0 && itemIndex < items.Count ? items[itemIndex] : null;
 
         private readonly List<Component> items = new List<Component>();
         private Bridge bridge;
@@ -149,6 +196,8 @@ namespace Tizen.TV.FLUX.Component
             args.param[1] = previous;
             args.param[2] = current < 0 ? -1 : 0;
             args.param[3] = current;
+            args.EventType = current < 0 ? ListEventType.Unfocused : ListEventType.Focused;
+            args.data = new object[] { e.Previous, e.Current };
             ListEvent?.Invoke(this, args);
         }
 

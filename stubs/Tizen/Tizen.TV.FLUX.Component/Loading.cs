@@ -3,6 +3,9 @@ namespace Tizen.TV.FLUX.Component
 {
     public class Loading : ComponentBase
     {
+        public string Text1 { get; set; } = "";
+        public string Text2 { get; set; } = "";
+
         public enum IndicatorSizeType
         {
             MiniSmallMedium,

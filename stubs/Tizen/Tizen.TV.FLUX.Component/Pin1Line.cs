@@ -3,6 +3,10 @@ namespace Tizen.TV.FLUX.Component
 {
     public class Pin1Line : PinBase
     {
+        public Pin1Line(string presetName, uint pinCount) : this(presetName, (int)pinCount)
+        {
+        }
+
         public Pin1Line(string presetName, int pinCount) : base(presetName, pinCount)
         {
         }

@@ -12,6 +12,14 @@ namespace Tizen.TV.FLUX.Component
 {
     public class PopupBase : ComponentBase
     {
+        public void RemoveFromCustom(View view) => custom.Remove(view);
+
+        /// <summary>A disabled button takes no clicks; kept.</summary>
+        public void DisableButton(int index, bool disable)
+        {
+            if (index >= 0 && index < buttons.Count) buttons[index].Disabled = disable;
+        }
+
         public enum EventTypes
         {
             Focused,
@@ -21,6 +29,9 @@ namespace Tizen.TV.FLUX.Component
             Click = Clicked,
             ButtonClicked = Clicked,
             ButtonSelected = Clicked,
+            ButtonFocused = Focused,
+            CLICK = Clicked,
+            FOCUS = Focused,
         }
 
         public class ButtonEventArgs : EventArgs

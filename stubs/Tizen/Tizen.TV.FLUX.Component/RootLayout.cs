@@ -5,6 +5,12 @@ namespace Tizen.TV.FLUX.Component
 {
     public class RootLayout : Layout
     {
+        public bool BackgroundEnabled { get; set; }
+
+        /// <summary>Raised when the screen turns to portrait or landscape; the screen does not turn here.</summary>
+        public event global::System.EventHandler<Tizen.NUI.Window.ResizedEventArgs> PortraitHandler;
+        public event global::System.EventHandler<Tizen.NUI.Window.ResizedEventArgs> LandscapeHandler;
+
         public RootLayout(Layer layer) : base(LayoutTypes.FixedLayout)
         {
             layer?.Add(this);

@@ -5,6 +5,12 @@ namespace Tizen.TV.FLUX.Component
 {
     public class TextBox : Component
     {
+        public static class Overflow
+        {
+            public const int END = OverflowOptionType.Ellipsis;
+            public const int END_ELLIPSIS = OverflowOptionType.Ellipsis;
+        }
+
         public TextBox(string preset = "C_TextBoxSingleLine_01")
         {
             Preset = preset;

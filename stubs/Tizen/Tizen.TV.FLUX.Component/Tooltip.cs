@@ -19,6 +19,9 @@ namespace Tizen.TV.FLUX.Component
             PositionDown,
             PositionLeft,
             PositionRight,
+            ArrowBottomRight,
+            ArrowRight,
+            ArrowTopRight,
         }
 
         public string Text { get; set; } = "";

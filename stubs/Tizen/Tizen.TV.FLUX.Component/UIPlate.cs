@@ -3,6 +3,8 @@ namespace Tizen.TV.FLUX.Component
 {
     public class UIPlate : ComponentBase
     {
+        public string PlateType { get; set; }
+
         public ComponentState States { get; } = new ComponentState();
 
         public void UpdateStateProperty(string state, string property, object value) => States.ChangeStatePropertyValue(state, property, value);

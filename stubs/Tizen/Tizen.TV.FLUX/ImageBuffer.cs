@@ -24,7 +24,24 @@ namespace Tizen.TV.FLUX
             }
         }
 
+        /// <summary>An image from raw pixels of the given size and format.</summary>
+        public ImageBuffer(byte[] buffer, uint bufferSize, uint width, uint height, Tizen.NUI.PixelFormat pixelFormat)
+        {
+            data = buffer ?? new byte[0];
+            Width = width;
+            Height = height;
+        }
+
         public string Url { get; }
+        public uint Width { get; private set; }
+        public uint Height { get; private set; }
+
+        /// <summary>Only the size changes: no pixels are drawn here.</summary>
+        public void Scale(uint width, uint height, Tizen.NUI.Interpolation interpolation)
+        {
+            Width = width;
+            Height = height;
+        }
 
         public void SaveToFile(string fileName) => File.WriteAllBytes(fileName, data);
 

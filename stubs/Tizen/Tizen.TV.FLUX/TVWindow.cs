@@ -14,6 +14,7 @@ namespace Tizen.TV.FLUX
         OverrideExclusive,
         TV_KEY_EXCLUSIVE_GRAB,
         TV_KEY_SHARED_GRAB,
+        GrabKeyShare = Shared,
     }
 
     public static class TVWindow
@@ -29,6 +30,8 @@ namespace Tizen.TV.FLUX
             Log.Write("I", "TVWINDOW", "ungrab " + keyName);
             return true;
         }
+
+        public static bool UnGrabKey(Window window, string keyName, TVKeyGrabModes mode) => UngrabKey(window, keyName);
 
         public static void GrabKeyList(Window window, List<KeyValuePair<string, TVKeyGrabModes>> keys)
         {

@@ -8,5 +8,11 @@ namespace Tizen.TV.Network.TVConnection
             state = DeviceStore.GetBool("wifi/activated") ? 1 : 0;
             return 0;
         }
+
+        public static int SetWifiState(bool on)
+        {
+            DeviceStore.Set("wifi/activated", on);
+            return 0;
+        }
     }
 }

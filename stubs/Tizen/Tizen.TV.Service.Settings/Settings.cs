@@ -10,6 +10,24 @@ namespace Tizen.TV.Service.Settings
 
         public static bool FlagServiceReady() => true;
 
+        private static readonly global::System.Collections.Generic.List<(string menuId, string appName)> disabled = new global::System.Collections.Generic.List<(string menuId, string appName)>();
+
+        /// <summary>An app disables a menu item: "settings/<menu id>/enable" becomes false.</summary>
+        public static bool DisableItem(string menuId, string appName)
+        {
+            disabled.Add((menuId, appName));
+            DeviceStore.Set(Key(menuId) + "/enable", false);
+            return true;
+        }
+
+        /// <summary>Enables again each menu item the app disabled.</summary>
+        public static bool RemoveDisabledItemsByAppname(string appName)
+        {
+            foreach (var item in disabled.FindAll(d => d.appName == appName)) DeviceStore.Set(Key(item.menuId) + "/enable", true);
+            disabled.RemoveAll(d => d.appName == appName);
+            return true;
+        }
+
         public static bool SetItemValue(string menuId, string value)
         {
             DeviceStore.Set(Key(menuId), value);

@@ -1,5 +1,6 @@
 // Stand-in for the TV's device daemon (power states), over the stand-in host's DeviceStore: a write
-// of "deviced/power_state" (ACTIVE, SUSPEND, ...) raises StateChanged on the main loop.
+// of "deviced/power_state" (ACTIVE, SUSPEND, ...) or "deviced/ambient_mode" (Normal, Zen, ...)
+// raises StateChanged on the main loop.
 using System;
 
 namespace Tizen.TV.System.Manager
@@ -16,6 +17,15 @@ namespace Tizen.TV.System.Manager
     {
         public PowerState PrevState { get; internal set; }
         public PowerState CurState { get; internal set; }
+        public AmbientMode PrevMode { get; internal set; }
+        public AmbientMode CurMode { get; internal set; }
+    }
+
+    public enum AmbientMode
+    {
+        Normal = 0,
+        Ambient,
+        Zen,
     }
 
     public static class Deviced
@@ -23,6 +33,10 @@ namespace Tizen.TV.System.Manager
         private const string Key = "deviced/power_state";
         private static EventHandler<PowerStateChangedEventArgs> stateChanged;
         private static PowerState current;
+        private const string ModeKey = "deviced/ambient_mode";
+        private static AmbientMode currentMode;
+
+        private static AmbientMode ReadMode() => Enum.TryParse(DeviceStore.GetString(ModeKey), out AmbientMode mode) ? mode : AmbientMode.Normal;
 
         public static event EventHandler<PowerStateChangedEventArgs> StateChanged
         {
@@ -31,14 +45,20 @@ namespace Tizen.TV.System.Manager
                 if (stateChanged == null)
                 {
                     current = Read();
+                    currentMode = ReadMode();
                     DeviceStore.Watch(Key, OnStore);
+                    DeviceStore.Watch(ModeKey, OnStore);
                 }
                 stateChanged += value;
             }
             remove
             {
                 stateChanged -= value;
-                if (stateChanged == null) DeviceStore.Unwatch(Key, OnStore);
+                if (stateChanged == null)
+                {
+                    DeviceStore.Unwatch(Key, OnStore);
+                    DeviceStore.Unwatch(ModeKey, OnStore);
+                }
             }
         }
 
@@ -49,8 +69,10 @@ namespace Tizen.TV.System.Manager
         private static void OnStore(string key)
         {
             PowerState previous = current;
+            AmbientMode previousMode = currentMode;
             current = Read();
-            stateChanged?.Invoke(null, new PowerStateChangedEventArgs { PrevState = previous, CurState = current });
+            currentMode = ReadMode();
+            stateChanged?.Invoke(null, new PowerStateChangedEventArgs { PrevState = previous, CurState = current, PrevMode = previousMode, CurMode = currentMode });
         }
     }
 }

@@ -8,6 +8,11 @@ namespace Tizen.TV.UIFW.UIConfig
     {
         public static ColorChipTable Instance { get; } = new ColorChipTable();
 
+        /// <summary>The custom table a program loads; its file is not read here.</summary>
+        public string CustomTable { get; private set; }
+
+        public void UpdateColorChipTable(string path) => CustomTable = path;
+
         public bool ExistColorChip(string name) => DeviceStore.GetString("colorchip/" + name) != "";
 
         public Color GetColor(string name)

@@ -1,0 +1,103 @@
+// Stand-in for the TV UI framework's stacked input field (label above the entry) with its on-screen
+// keyboard: while the keyboard is shown, a one-character key name types that character, "space" a
+// space, "BackSpace" deletes one, and other keys go to InputPanelKey ("Return" as "Select",
+// "XF86Back" as "Cancel", which also hides the keyboard).
+using System;
+using Tizen.NUI;
+
+namespace Tizen.TV.FLUX.Component
+{
+    public class InputFieldStack : Component
+    {
+        private string text = "";
+
+        public InputFieldStack(string preset = "C_InputFieldS_01")
+        {
+            Preset = preset;
+            Focusable = true;
+        }
+
+        public event EventHandler<string> TextChanged;
+        public event EventHandler<string> InputPanelKey;
+        public event EventHandler<int> MaxLengthReached;
+        public event EventHandler<string> InputPanelSpecificCommandReceived;
+        public event EventHandler<bool> InputPanelVisibilityChanged;
+        public event EventHandler<Rectangle> InputPanelAreaInfoChanged;
+
+        public string Text
+        {
+            get => text;
+            set
+            {
+                string next = value ?? "";
+                if (next == text) return;
+                text = next;
+                TextChanged?.Invoke(this, text);
+            }
+        }
+
+        public string HintText { get; set; } = "";
+        public string LabelText { get; set; } = "";
+        public bool StateLabelEnabled { get; set; }
+        public bool StateEnableAutoInputPanel { get; set; }
+        public bool EnableChangeStateFromFocusedToSelectedAutomatically { get; set; }
+        public bool TextPredictionEnabled { get; set; }
+        public int MaximumInputtedTextLength { get; set; } = int.MaxValue;
+        public InputBox.AutoCapitalTypes AutoCapitalType { get; set; }
+        public InputBox.InputMethodTypes InputMethodType { get; set; }
+        public bool InputPanelShown { get; private set; }
+
+        internal override string TreeText => (LabelText != "" ? LabelText + ": " : "") + (text == "" ? "(" + HintText + ")" : text);
+
+        public void ShowInputPanel()
+        {
+            if (InputPanelShown) return;
+            InputPanelShown = true;
+            Log.Write("I", "IME", "input panel shown");
+            InputPanelVisibilityChanged?.Invoke(this, true);
+        }
+
+        public void HideInputPanel()
+        {
+            if (!InputPanelShown) return;
+            InputPanelShown = false;
+            Log.Write("I", "IME", "input panel hidden");
+            InputPanelVisibilityChanged?.Invoke(this, false);
+        }
+
+        public void SendSpecificDataToInputPanel(string data)
+        {
+            Log.Write("D", "IME", "data: " + data);
+        }
+
+        public void EnableMetaKeyAtInputPanel(bool enable, InputBox.InputPanelMetaKey key)
+        {
+        }
+
+        public override bool OnKey(Key key)
+        {
+            if (!InputPanelShown) return false;
+            string name = key.KeyPressedName ?? "";
+            if (name.Length == 1 || name == "space")
+            {
+                if (text.Length >= MaximumInputtedTextLength)
+                {
+                    MaxLengthReached?.Invoke(this, MaximumInputtedTextLength);
+                    return true;
+                }
+                Text = text + (name == "space" ? " " : name);
+            }
+            else if (name == "BackSpace")
+            {
+                if (text.Length > 0) Text = text.Substring(0, text.Length - 1);
+            }
+            else
+            {
+                string panelKey = name == "Return" ? "Select" : name == "XF86Back" ? "Cancel" : name;
+                if (panelKey == "Cancel") HideInputPanel();
+                InputPanelKey?.Invoke(this, panelKey);
+            }
+            return true;
+        }
+    }
+}

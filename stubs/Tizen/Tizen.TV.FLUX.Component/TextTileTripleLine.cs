@@ -1,0 +1,26 @@
+// Stand-in for the TV UI framework's three-line text tile.
+namespace Tizen.TV.FLUX.Component
+{
+    public class TextTileTripleLine : Component
+    {
+        public string SubText1_1 { get; set; } = "";
+        public string SubText1_2 { get; set; } = "";
+        public string SubText1_3 { get; set; } = "";
+        public string SubText2_1 { get; set; } = "";
+        public UnitSize ComponentAreaUnitSize { get; set; }
+
+        public TextTileTripleLine(string preset = "C_TextTileTripleLine_01", bool checkBox = false)
+        {
+            Preset = preset;
+            Focusable = true;
+            CheckBoxVisibility = checkBox;
+        }
+
+        public string MainText { get; set; } = "";
+        public string SubText1 { get; set; } = "";
+        public string SubText2 { get; set; } = "";
+        public bool CheckBoxVisibility { get; set; }
+
+        internal override string TreeText => MainText + (SubText1 != "" ? " | " + SubText1 : "") + (SubText2 != "" ? " | " + SubText2 : "");
+    }
+}
