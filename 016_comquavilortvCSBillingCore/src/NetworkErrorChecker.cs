@@ -56,7 +56,7 @@ namespace com.quavilor.tv.CSBilling.Core
         public NetworkErrorType VerifyNetworkErrorType(string rsp)
         {
             string status = GetStatus(rsp);
-            bool isUnderMaintenance = status == "100000";
+            bool isUnderMaintenance = status == CommonDefines.CHECKOUT_SERVER_RESPONSE_STATUS_SERVER_UNDER_MAINTENANCE_ERROR;
             // Only these two codes lead to the device-side check. 1160003 is a network error for
             // IsNetworkError but ends as UNDEFINED_ERROR here.
             bool isNeedVerify = status == "1111666" || status == "1111111";
