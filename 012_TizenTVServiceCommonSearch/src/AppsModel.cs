@@ -1,7 +1,6 @@
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.FLUX.Component.Extension;
-using Tizen.TV.Service.CommonSearch.Types;
-using SearchTextResources;
+using TextResources = SearchTextResources.TextResources;
 using System;
 
 namespace Tizen.TV.Service.CommonSearch

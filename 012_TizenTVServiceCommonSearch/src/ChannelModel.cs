@@ -1,7 +1,6 @@
 using System;
-using SearchTextResources;
+using TextResources = SearchTextResources.TextResources;
 using SearchTextResources.TextResources;
-using Tizen.TV.Broadcast.TVService;
 
 namespace Tizen.TV.Service.CommonSearch
 {

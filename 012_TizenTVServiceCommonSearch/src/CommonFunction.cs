@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
-using FunctionProvider_ns;
 using System.Text.RegularExpressions;
 using Tizen.NUI;
 using Tizen.TV.FLUX.Component;

@@ -5,7 +5,6 @@ using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.FLUX.Component.Extension;
-using Tizen.TV.FLUX.Component.Style;
 
 using US = SearchTextResources.TextResources;
 

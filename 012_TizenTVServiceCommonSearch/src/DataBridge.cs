@@ -8,9 +8,10 @@ using Tizen.TV.UIFW.UIConfig;
 using System.Globalization;
 using System.Threading.Tasks;
 using Tizen.TV.FLUX;
+using Component = Tizen.TV.FLUX.Component;
 
 
-using SearchTextResources;
+using TextResources = SearchTextResources.TextResources;
 
 namespace Tizen.TV.Service.CommonSearch
 {

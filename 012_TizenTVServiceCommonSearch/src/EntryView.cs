@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.Service.Flux.SAF;
-using Tizen.TV.Service.Flux.SAF.Function;
 using Tizen.TV.System;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;

@@ -1,5 +1,5 @@
 using System;
-using SearchTextResources;
+using TextResources = SearchTextResources.TextResources;
 using SearchTextResources.TextResources;
 
 namespace Tizen.TV.Service.CommonSearch

@@ -1,7 +1,5 @@
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Binding;
-using Tizen.NUI.Constants;
 
 namespace Tizen.TV.Service.CommonSearch
 {

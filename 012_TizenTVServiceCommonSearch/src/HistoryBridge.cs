@@ -6,7 +6,6 @@ using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.Flux.SAF;
 using TextResources = SearchTextResources.TextResources;
-using CommonSearch;
 
 
 namespace Tizen.TV.Service.CommonSearch

@@ -4,11 +4,9 @@ using System.Linq;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.FLUX.Component.Extension;
 using Tizen.TV.Service.Flux.SAF;
-using SearchTextResources;
+using TextResources = SearchTextResources.TextResources;
 using Tizen.NUI.BaseComponents;
 using Tizen.NUI;
-using Tizen.NUI.Binding;
-using Tizen.NUI.Accessibility;
 
 namespace Tizen.TV.Service.CommonSearch
 {

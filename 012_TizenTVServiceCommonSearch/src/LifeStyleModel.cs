@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Globalization;
-using SearchTextResources;
+using TextResources = SearchTextResources.TextResources;
 using SearchTextResources.TextResources;
 
 

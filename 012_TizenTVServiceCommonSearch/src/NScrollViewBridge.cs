@@ -5,7 +5,6 @@ using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.FLUX.Component.Extension;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Constants;
 using NUIView = Tizen.NUI.BaseComponents.View;
 
 namespace Tizen.TV.Service.CommonSearch

@@ -1,24 +1,16 @@
 using Tizen;
 using Tizen.NUI;
-using Tizen.NUI.Components;
 using Tizen.NUI.BaseComponents;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.FLUX;
-using Tizen.TV.Service.HostControl;
-using Tizen.TV.Service.Flux;
 using Tizen.TV.Service.Flux.SAF;
-using Tizen.TV.Service.Log;
 using static Tizen.TV.Service.CommonSearch.StateMachine;
 using System.Diagnostics;
 using LitJson;
-using Tizen.TV.UIFW.UIConfig.ResourceUtil;
-using Tizen.TV.Service.Bixby;
-using Log = Tizen.TV.Service.Log.Log;
 using Resources = SearchTextResources.TextResources.Resources;
-using Tizen.TV.Service.CommonSearch.Dll;
 
 namespace Tizen.TV.Service.CommonSearch
 {

@@ -1,7 +1,7 @@
 using System.Linq;
 using System.Text.Json;
 using Tizen.TV.System;
-using SearchTextResources;
+using TextResources = SearchTextResources.TextResources;
 
 namespace Tizen.TV.Service.CommonSearch
 {

@@ -2,11 +2,10 @@ using System;
 using System.Collections.Generic;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Binding;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.Flux.SAF;
-using SearchTextResources;
+using TextResources = SearchTextResources.TextResources;
 
 namespace Tizen.TV.Service.CommonSearch
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Tizen.TV.Service.Flux.SAF;
-using SearchTextResources;
+using TextResources = SearchTextResources.TextResources;
 
 namespace Tizen.TV.Service.CommonSearch
 {
@@ -173,7 +173,7 @@ public class RecentSearchSelectionCollection : DataCollectionBase
     /// Returns the same list instance on every call, cleared and refilled, so a list held from an
     /// earlier call changes too.
     /// </summary>
-    public List <System.Object > GetRecentSearchSelectionDataList()
+    public List <global::System.Object > GetRecentSearchSelectionDataList()
     {
         SearchLogger.Log("");
         showDataList.Clear();
@@ -490,7 +490,7 @@ public class RecentSearchSelectionCollection : DataCollectionBase
     /// Each entry holds search_id, title, thumbnail, rawData (a JSON string) and type.
     /// </summary>
     private List < LitJson.JsonData > recentSearchSelectionDataArray = new List < LitJson.JsonData > ();
-    private List < System.Object > showDataList = new List < System.Object > ();
+    private List < global::System.Object > showDataList = new List < global::System.Object > ();
     private static readonly RecentSearchSelectionCollection instance = new RecentSearchSelectionCollection();
 }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Binding;
 using Tizen.TV.Service.Flux.SAF;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;

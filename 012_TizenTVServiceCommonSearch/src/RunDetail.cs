@@ -1,16 +1,13 @@
-using ChannelMapServiceSys;
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using Tizen.Applications;
-using Tizen.Multimedia;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.TV.DownloadableApplications;
 using Tizen.TV.Service.Flux.SAF;
-using Tizen.TV.Service.MultiMediaService.Media;
+using Tizen.TV.DownloadableApplications;
 using Tizen.TV.UIFW.UIConfig;
 namespace Tizen.TV.Service.CommonSearch
 {

@@ -2,13 +2,11 @@ using System;
 using System.Globalization;
 using Tizen.TV.Broadcast.Hybridcast.TVPlus;
 using Tizen.TV.Service.Flux.SAF;
-using Tizen.TV.Service.Vsm;
 using Tizen.TV.System.Manager;
-using Tizen.TV.DownloadableApplications;
 using SearchTextResources;
 using Tizen.TV.System.DisplayRotator;
 using Tizen.TV.System.Config;
-using StateMachine;
+using static Tizen.TV.Service.CommonSearch.StateMachine;
 
 namespace Tizen.TV.Service.CommonSearch
 {

@@ -4,7 +4,7 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using Tizen.TV.System;
 using Tizen.TV.Service.Flux.SAF;
-using Tizen.TV.Service.CommonSearch.StateMachine;
+using static Tizen.TV.Service.CommonSearch.StateMachine;
 using Tizen.TV.FLUX;
 using System.Globalization;
 using System.Linq;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Tizen.TV.FLUX.Component;
-using SearchTextResources;
+using TextResources = SearchTextResources.TextResources;
 using Tizen.TV.Service.Flux.SAF;
 
 using static CommonDefine;
@@ -166,7 +166,7 @@ namespace Tizen.TV.Service.CommonSearch
             FunctionProvider.Instance.UpdateLayout(this);
             SearchLogger.Log("UnitSizeWidth = " + UnitSizeWidth);
         }
-        private void TrySayingText_Relayout(object sender, System.EventArgs e)
+        private void TrySayingText_Relayout(object sender, global::System.EventArgs e)
         {
             SearchLogger.Log("");
             FunctionProvider.Instance.UpdateLayout(bixbyLogoArea);
@@ -246,7 +246,7 @@ namespace Tizen.TV.Service.CommonSearch
             SearchLogger.Log("");
             trySayingText.Text = TextResources.Resources.TV_SID_BIXBY_CANOV_TRY_SAYING;
         }
-        protected override void OnHighContrastChanged(object sender, System.EventArgs e)
+        protected override void OnHighContrastChanged(object sender, global::System.EventArgs e)
         {
             base.OnHighContrastChanged(sender, e);
             // Only a banner that already has a background gets the default image; an empty

@@ -2,12 +2,11 @@ using System;
 using System.Collections.Generic;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Binding;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.FLUX.Component.Extension;
 using Tizen.TV.Service.Flux.SAF;
-using SearchTextResources;
+using TextResources = SearchTextResources.TextResources;
 using Tizen.Applications;
 
 namespace Tizen.TV.Service.CommonSearch

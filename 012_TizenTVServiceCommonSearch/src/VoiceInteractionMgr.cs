@@ -1,11 +1,10 @@
 using System;
-using SearchTextResources;
+using TextResources = SearchTextResources.TextResources;
 using System.Threading.Tasks;
 using Tizen.Applications;
 using Tizen.NUI;
 using Tizen.TV.Service.VoiceInteraction;
 using Tizen.TV.Service.Flux.SAF;
-using Tizen.TV.Service.Flux;
 using System.Text.Json;
 using System.Text.Encodings.Web;
 

@@ -25,6 +25,25 @@ namespace Tizen.NUI.BaseComponents
             public Touch Touch { get; set; }
         }
 
+        public class VisibilityChangedEventArgs : EventArgs
+        {
+            public View View { get; set; }
+            public bool Visibility { get; set; }
+        }
+
+        public class HoverEventArgs : EventArgs
+        {
+        }
+
+        public class ChildRemovedEventArgs : EventArgs
+        {
+            public View Removed { get; set; }
+        }
+
+        public event EventHandler<VisibilityChangedEventArgs> VisibilityChanged;
+        public event EventHandlerWithReturnType<object, HoverEventArgs, bool> HoverEvent;
+        public event EventHandler<ChildRemovedEventArgs> ChildRemoved;
+
         public event EventHandlerWithReturnType<object, KeyEventArgs, bool> KeyEvent;
         public event EventHandlerWithReturnType<object, TouchEventArgs, bool> TouchEvent;
         public event EventHandler FocusGained;
@@ -54,9 +73,26 @@ namespace Tizen.NUI.BaseComponents
             }
         }
 
-        public void Show() => visible = true;
+        public void Show()
+        {
+            bool changed = !visible;
+            visible = true;
+            if (changed) VisibilityChanged?.Invoke(this, new VisibilityChangedEventArgs { View = this, Visibility = true });
+        }
 
-        public void Hide() => visible = false;
+        public void Hide()
+        {
+            bool changed = visible;
+            visible = false;
+            if (changed) VisibilityChanged?.Invoke(this, new VisibilityChangedEventArgs { View = this, Visibility = false });
+        }
+
+        public override void Remove(View child)
+        {
+            bool had = children.Contains(child);
+            base.Remove(child);
+            if (had) ChildRemoved?.Invoke(this, new ChildRemovedEventArgs { Removed = child });
+        }
 
         public bool HasFocus() => FocusManager.Instance.GetCurrentFocusView() == this;
 

@@ -38,6 +38,12 @@ namespace Tizen.NUI
             public Touch Touch { get; set; }
         }
 
+        public class ResizedEventArgs : EventArgs
+        {
+            public Size2D WindowSize { get; set; }
+        }
+
+        public event EventHandler<ResizedEventArgs> Resized;
         public event EventHandler<KeyEventArgs> KeyEvent;
         public event EventHandler<FocusChangedEventArgs> FocusChanged;
         public event EventHandler<TouchEventArgs> TouchEvent;

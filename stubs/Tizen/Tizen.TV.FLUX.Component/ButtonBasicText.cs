@@ -1,12 +1,17 @@
 // Stand-in for the TV UI framework's text button: focusable; its text shows in the printed tree.
 namespace Tizen.TV.FLUX.Component
 {
-    public class ButtonBasicText : ComponentBase
+    public class ButtonBasicText : ButtonBase
     {
         public ButtonBasicText(string style = "C_ButtonBasicText_01")
         {
             Preset = style;
             Focusable = true;
+        }
+
+        public ButtonBasicText(string presetName, string name, CapsuleTypes capsule = CapsuleTypes.NONE) : this(presetName)
+        {
+            if (name != null) Name = name;
         }
 
         public string Text { get; set; } = "";

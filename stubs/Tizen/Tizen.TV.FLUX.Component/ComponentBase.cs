@@ -5,7 +5,7 @@ using Tizen.NUI.BaseComponents;
 
 namespace Tizen.TV.FLUX.Component
 {
-    public class ComponentBase : View
+    public class ComponentBase : Tizen.TV.FLUX.FluxView
     {
         public ComponentBase()
         {
@@ -21,12 +21,16 @@ namespace Tizen.TV.FLUX.Component
         public bool Disabled { get; set; }
         public string Preset { get; protected set; }
 
-        public void UpdateLayout()
+        public virtual void UpdateLayout()
         {
         }
 
         /// <summary>A named part of the component, where its preset has one.</summary>
         public View GetElement(string name) => FindChildByName(name);
+
+        protected virtual void OnHighContrastChanged(object sender, global::System.EventArgs e)
+        {
+        }
 
         protected virtual bool OnKeyEvent(object sender, View.KeyEventArgs e) => false;
 

@@ -3,7 +3,7 @@ using Tizen.NUI;
 
 namespace Tizen.TV.FLUX.Component
 {
-    public class TextBox : ComponentBase
+    public class TextBox : Component
     {
         public TextBox(string preset = "C_TextBoxSingleLine_01")
         {

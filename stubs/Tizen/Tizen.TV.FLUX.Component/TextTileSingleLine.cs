@@ -1,7 +1,7 @@
 // Stand-in for the TV UI framework's single-line text tile, with its optional check box.
 namespace Tizen.TV.FLUX.Component
 {
-    public class TextTileSingleLine : ComponentBase
+    public class TextTileSingleLine : Component
     {
         public TextTileSingleLine(string preset = "C_TextTileSingleLine_01", bool checkBox = false)
         {

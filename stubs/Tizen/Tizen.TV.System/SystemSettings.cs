@@ -6,6 +6,7 @@ namespace Tizen.TV.System
     {
         LocaleLanguage,
         LocaleCountry,
+        MenuLanguage,
     }
 
     public static class SystemSettings

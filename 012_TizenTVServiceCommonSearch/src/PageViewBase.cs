@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+using Tizen.TV.FLUX.Component.Extension;
+
+namespace Tizen.TV.Service.CommonSearch
+{
+    /// <summary>
+    /// The base of the landing page and the result page: a scroll view whose rows are pageData,
+    /// with the shared loading and go-to-top rows and the row that had focus last.
+    /// </summary>
+    class PageViewBase : NScrollView
+    {
+        protected List<NScrollViewData> pageData = new List<NScrollViewData>();
+        protected NScrollViewData loadingData = new NScrollViewData(NScrollViewData.Types.Loading, "", null)
+        {
+            ScrollType = ScrollTypes.NoScroll,
+            Focusable = false
+        };
+        protected NScrollViewData gototop = new NScrollViewData(NScrollViewData.Types.GotoTop, "", null)
+        {
+            ScrollType = ScrollTypes.NoScroll
+        };
+        protected int lastFocusIndex = 0;
+
+        public PageViewBase() : base("P_NScrollView_01")
+        {
+        }
+
+        /// <summary>Focuses the row that had focus last, or the first row when setDefault is true.</summary>
+        public virtual void SetFocus(bool setDefault = false)
+        {
+            SetFocusTo(0, setDefault ? 0 : lastFocusIndex);
+        }
+
+        public virtual void OnWindowResize()
+        {
+            UpdateLayout();
+        }
+    }
+}

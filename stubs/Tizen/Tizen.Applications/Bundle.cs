@@ -1,0 +1,18 @@
+// Stand-in for the application framework's Bundle: string items by key.
+using System.Collections.Generic;
+
+namespace Tizen.Applications
+{
+    public class Bundle
+    {
+        private readonly Dictionary<string, string> items = new Dictionary<string, string>();
+
+        public int Count => items.Count;
+
+        public IEnumerable<string> Keys => items.Keys;
+
+        public void AddItem(string key, string value) => items[key] = value;
+
+        public bool TryGetItem(string key, out string value) => items.TryGetValue(key, out value);
+    }
+}

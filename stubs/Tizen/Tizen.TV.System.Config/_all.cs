@@ -1,0 +1,27 @@
+namespace Tizen.TV.System.Config
+{
+//> Stand-in for the system configuration keys.
+    public enum SystemInfoKeye
+    {
+        TV_SW_VERSION,
+        LIVETV_SUPPORTED_DTV_SYSTEM,
+        TCL_SYSTEM_INFO_KEY_PLATFORM_FEATURE_LOCAL_SET,
+    }
+
+//> Stand-in for the shared system configuration keys.
+    public enum SystemInfoKeyShare
+    {
+        FW_360VR_SUPPORT = 1000,
+    }
+
+//> Stand-in for the system configuration reader: values come from the device store ("systeminfo/<key>").
+    public static class system_info
+    {
+        public static string GetString(SystemInfoKeye key) => Tizen.DeviceStore.GetString("systeminfo/" + key);
+        public static int GetInt(SystemInfoKeye key) => Tizen.DeviceStore.GetInt("systeminfo/" + key);
+        public static bool GetBoolean(SystemInfoKeye key) => Tizen.DeviceStore.GetBool("systeminfo/" + key);
+        public static string GetCustomString(string key) => Tizen.DeviceStore.GetString(key);
+        public static int GetCustomInt(string key) => Tizen.DeviceStore.GetInt(key);
+        public static bool GetCustomBoolean(string key) => Tizen.DeviceStore.GetBool(key);
+    }
+}
