@@ -113,5 +113,43 @@ namespace SearchTextResources.TextResources
         public static string TV_SID_TEXT_BOX => ResourceManager.GetString("TV_SID_TEXT_BOX", Culture);
 
         public static string TV_SID_UB_CAMAY_PROVIDED_BY => ResourceManager.GetString("TV_SID_UB_CAMAY_PROVIDED_BY", Culture);
+
+        public static string COM_SID_ALL_AGES => ResourceManager.GetString("COM_SID_ALL_AGES", Culture);
+
+        public static string COM_SID_FREE_M_FREE => ResourceManager.GetString("COM_SID_FREE_M_FREE", Culture);
+
+        public static string COM_SID_LOCKED => ResourceManager.GetString("COM_SID_LOCKED", Culture);
+
+        public static string COM_SID_MIX_CHANNEL => ResourceManager.GetString("COM_SID_MIX_CHANNEL", Culture);
+
+        public static string COM_TV_SID_CHECKBOX => ResourceManager.GetString("COM_TV_SID_CHECKBOX", Culture);
+
+        public static string COM_TV_SID_CHECKED => ResourceManager.GetString("COM_TV_SID_CHECKED", Culture);
+
+        public static string COM_TV_SID_DO_YOU_WANT_TO_DELETE_THE_SELECTED_ITEMS => ResourceManager.GetString("COM_TV_SID_DO_YOU_WANT_TO_DELETE_THE_SELECTED_ITEMS", Culture);
+
+        public static string COM_TV_SID_RENT => ResourceManager.GetString("COM_TV_SID_RENT", Culture);
+
+        public static string COM_TV_SID_UNCHECKED => ResourceManager.GetString("COM_TV_SID_UNCHECKED", Culture);
+
+        public static string TV_SID_HOME_CDJUL_IMDB_RATING => ResourceManager.GetString("TV_SID_HOME_CDJUL_IMDB_RATING", Culture);
+
+        public static string TV_SID_HOME_CDSEP_AVAILABLE_WITH_A_SUBSCRIPTION => ResourceManager.GetString("TV_SID_HOME_CDSEP_AVAILABLE_WITH_A_SUBSCRIPTION", Culture);
+
+        public static string TV_SID_INSTALLED => ResourceManager.GetString("TV_SID_INSTALLED", Culture);
+
+        public static string TV_SID_PURCHASE => ResourceManager.GetString("TV_SID_PURCHASE", Culture);
+
+        public static string TV_SID_SEARCH_CBJUL_1_PIECE => ResourceManager.GetString("TV_SID_SEARCH_CBJUL_1_PIECE", Culture);
+
+        public static string TV_SID_SEARCH_CBJUL_HDR10_PLUS => ResourceManager.GetString("TV_SID_SEARCH_CBJUL_HDR10_PLUS", Culture);
+
+        public static string TV_SID_SEARCH_CDAUG_RECENT_SEARCHES => ResourceManager.GetString("TV_SID_SEARCH_CDAUG_RECENT_SEARCHES", Culture);
+
+        public static string TV_SID_SEARCH_CESEP_SEARCH_AGAIN => ResourceManager.GetString("TV_SID_SEARCH_CESEP_SEARCH_AGAIN", Culture);
+
+        public static string TV_SID_SEARCH_MIX_CBJUL_NUM_PIECES => ResourceManager.GetString("TV_SID_SEARCH_MIX_CBJUL_NUM_PIECES", Culture);
+
+        public static string TV_SID_UG_CCAPR_AUTHENTICATION_WHATCH_AFTER_SIGN_IN => ResourceManager.GetString("TV_SID_UG_CCAPR_AUTHENTICATION_WHATCH_AFTER_SIGN_IN", Culture);
     }
 }

@@ -61,7 +61,7 @@ namespace Tizen.TV.Service.CommonSearch
                 { //string to double
                     // "." is fixed as the decimal separator, so "4.5" parses as 4.5 whatever the
                     // device culture is.
-                    System.Globalization.NumberFormatInfo numFormat = new System.Globalization.NumberFormatInfo();
+                    global::System.Globalization.NumberFormatInfo numFormat = new global::System.Globalization.NumberFormatInfo();
                     numFormat.NumberDecimalSeparator = ".";
                     grade = Convert.ToDouble((string)app_info["evaluation_score"], numFormat);
                     // Math.Round rounds to even: 3.5 becomes 4 and 2.5 becomes 2.

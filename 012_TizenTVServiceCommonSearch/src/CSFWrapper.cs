@@ -333,7 +333,7 @@ namespace Tizen.TV.Service.CommonSearch
                         // continued. The next device's Disconnect and RequestList run on a pool
                         // thread, not inside this callback.
                         Task.Run(() => {
-                            System.Threading.Thread.Sleep(100);
+                            global::System.Threading.Thread.Sleep(100);
                             RequestDataByUSB(keyword, reqID);
                         });
                     }

@@ -3,6 +3,7 @@ using SearchTextResources.TextResources;
 using System;
 using System.Text;
 using Tizen.NUI;
+using TextResources = SearchTextResources.TextResources;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.Flux.SAF;

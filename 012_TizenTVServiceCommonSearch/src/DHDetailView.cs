@@ -4,6 +4,7 @@ using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.Flux.SAF;
+using Tizen.TV.Application;
 
 namespace Tizen.TV.Service.CommonSearch
 {

@@ -7,6 +7,7 @@ using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.Flux.SAF;
+using Tizen.TV.Application;
 using Layout = Tizen.TV.FLUX.Component.Layout;
 
 namespace Tizen.TV.Service.CommonSearch

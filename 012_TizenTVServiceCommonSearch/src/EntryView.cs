@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.Service.Flux.SAF;
+using TinyIoC;
 using Tizen.TV.System;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
@@ -142,7 +143,7 @@ namespace Tizen.TV.Service.CommonSearch
             SearchLogger.Log("DestoryView end");
         }
 
-        public void SetFocus(object o)
+        public void SetFocus(object o = null)
         {
             // In the partial result view the focus stays where it is, and nothing below runs.
             if(StateMachine.SearchResultViewState.shownViewType == StateMachine.Shown_View_Type.PARTIAL_SEARCH_RESULT_VIEW_TYPE)
@@ -1006,7 +1007,7 @@ namespace Tizen.TV.Service.CommonSearch
         {
             // Encoding.Default is UTF-8 on .NET 6, so "é" counts as 2 bytes. The result is only
             // logged.
-            return System.Text.Encoding.Default.GetByteCount(input);
+            return global::System.Text.Encoding.Default.GetByteCount(input);
         }
 
         private void ClearImeKeywords()

@@ -6,6 +6,7 @@ using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.Flux.SAF;
 using Tizen.TV.System;
+using Tizen.TV.System.Information;
 
 namespace Tizen.TV.Service
 {
@@ -141,7 +142,7 @@ namespace Tizen.TV.Service
             component?.UpdateLayout();
         }
 
-        public void VoiceGuide(string text)
+        public void VoiceGuide(string text, bool interrupt = true)
         {
             if (Vconf.GetBool("db/setting/accessibility/tts"))
             {

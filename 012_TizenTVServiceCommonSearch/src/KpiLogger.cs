@@ -42,6 +42,9 @@ namespace Tizen.TV.Service.CommonSearch
 
         public string pgExitMethod = "na";
 
+        /// <summary>How the keyboard was opened ("launch", "ok"…), for the exit event.</summary>
+        public string IMEShowMethod = "na";
+
         private string currentPage = KpiConstants.PageName.LandingPage;
         private DateTime pageEnterTime = DateTime.Now;
         private readonly HashSet<string> impressions = new HashSet<string>();
@@ -134,14 +137,14 @@ namespace Tizen.TV.Service.CommonSearch
             Send("EV008", utterance);
         }
 
-        public void SendSelectItemKpi(BaseModel model, int groupIndex, int itemIndex)
+        public void SendSelectItemKpi(BaseModel model, int groupIndex, int itemIndex, string isLocked = "n", string groupTag = null)
         {
             if (model == null)
             {
                 return;
             }
-            SendKpiEV003(model.search_id, model.GetType().Name, 1, "", "na", "na", "na", "n", model.title, "na",
-                model.group_pos, "na", (itemIndex + 1).ToString(), model.group_tag, StateMachine.SearchQueryState.isVoiceQuery);
+            SendKpiEV003(model.search_id, model.GetType().Name, 1, "", "na", "na", "na", isLocked, model.title, "na",
+                model.group_pos, "na", (itemIndex + 1).ToString(), groupTag ?? model.group_tag, StateMachine.SearchQueryState.isVoiceQuery);
         }
 
         /// <summary>Sends each row and content impression once per launch.</summary>

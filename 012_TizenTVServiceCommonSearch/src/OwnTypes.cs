@@ -29,10 +29,12 @@ namespace Tizen.TV.Service.CommonSearch
     /// <summary>A request body that writes itself as JSON, its public fields as members.</summary>
     public class JSONObject
     {
-        public override string ToString()
+        public string getSerializedJSONString()
         {
             return JsonSerializer.Serialize(this, GetType(), new JsonSerializerOptions { IncludeFields = true });
         }
+
+        public override string ToString() => getSerializedJSONString();
     }
 
     /// <summary>The go-to-full-view button under the partial result list.</summary>

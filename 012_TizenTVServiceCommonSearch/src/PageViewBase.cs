@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Tizen.TV.FLUX.Component;
 using Tizen.TV.FLUX.Component.Extension;
 
 namespace Tizen.TV.Service.CommonSearch
@@ -9,7 +10,7 @@ namespace Tizen.TV.Service.CommonSearch
     /// </summary>
     class PageViewBase : NScrollView
     {
-        protected List<NScrollViewData> pageData = new List<NScrollViewData>();
+        public List<NScrollViewData> pageData = new List<NScrollViewData>();
         protected NScrollViewData loadingData = new NScrollViewData(NScrollViewData.Types.Loading, "", null)
         {
             ScrollType = ScrollTypes.NoScroll,
@@ -19,7 +20,7 @@ namespace Tizen.TV.Service.CommonSearch
         {
             ScrollType = ScrollTypes.NoScroll
         };
-        protected int lastFocusIndex = 0;
+        public int lastFocusIndex = 0;
 
         public PageViewBase() : base("P_NScrollView_01")
         {
@@ -29,6 +30,16 @@ namespace Tizen.TV.Service.CommonSearch
         public virtual void SetFocus(bool setDefault = false)
         {
             SetFocusTo(0, setDefault ? 0 : lastFocusIndex);
+        }
+
+        /// <summary>The focused row grows to the given height (an animation where something is drawn).</summary>
+        public void PlayFocusedItemMorphing(int unitHeight)
+        {
+            GetFocusedItemIndex(out int groupIndex, out int itemIndex);
+            if (GetLoadedItemView(groupIndex, itemIndex) is Tizen.TV.FLUX.Component.ComponentBase row)
+            {
+                row.UnitSizeHeight = unitHeight;
+            }
         }
 
         public virtual void OnWindowResize()

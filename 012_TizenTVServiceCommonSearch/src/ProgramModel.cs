@@ -555,7 +555,7 @@ namespace Tizen.TV.Service.CommonSearch
                 channelNumber = major.ToString();
                 SearchLogger.E("MAJOR = " + major.ToString() + " MINOR = " + minor.ToString());
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 SearchLogger.E(e.Message);
             }

@@ -103,7 +103,7 @@ public class RecentSearchSelectionCollection : DataCollectionBase
                 WriteData();
             }
         }
-        catch (System.Exception e)
+        catch (global::System.Exception e)
         {
             // Entries added before the exception stay in memory, and nothing is written back.
             SearchLogger.Log("Catch Exception : " + e);
@@ -360,7 +360,7 @@ public class RecentSearchSelectionCollection : DataCollectionBase
 
             EventMediator.Trigger(CommonDefine.Event.COMMONSEARCH_UPDATE_RENCENT_SELECTION_VIEW, CommonDefine.HistoryChangeType.AddItem);
         }
-        catch (System.Exception e)
+        catch (global::System.Exception e)
         {
             SearchLogger.Log("Catch Exception : " + e);
         }

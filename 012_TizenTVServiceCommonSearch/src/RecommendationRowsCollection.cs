@@ -107,7 +107,7 @@ namespace Tizen.TV.Service.CommonSearch
 				// rejected cache leaves the row list empty.
 				if (cacheData == null ||
 					cacheData["timestamp"] == null ||
-					nowTime - long.Parse((string)cacheData[nameof(timestamp)], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture) > 3600000 ||
+					nowTime - long.Parse((string)cacheData[nameof(timestamp)], global::System.Globalization.NumberStyles.Any, global::System.Globalization.CultureInfo.InvariantCulture) > 3600000 ||
 					cacheData["countrycode"] == null ||
 					cacheData["vdlangcode"] == null ||
 					cacheData["cache_data"] == null ||
@@ -126,7 +126,7 @@ namespace Tizen.TV.Service.CommonSearch
 					{
 						// Restoring the stored timestamp makes IsDataExpired measure age from when
 						// the cache was written, not from launch.
-						timestamp = long.Parse((string)cacheData[nameof(timestamp)], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture);
+						timestamp = long.Parse((string)cacheData[nameof(timestamp)], global::System.Globalization.NumberStyles.Any, global::System.Globalization.CultureInfo.InvariantCulture);
 					}
 				}
 			}

@@ -2,6 +2,7 @@ using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
+using Tizen.TV.Service.Flux.SAF;
 
 namespace Tizen.TV.Service.CommonSearch
 {

@@ -11,6 +11,12 @@ namespace Tizen.TV.Service
     {
         private const string TAG = "COMMONSEARCH";
 
+        public const string START = "-----start";
+        public const string END = "-----end";
+        public const string START_LOG = "---start---";
+        public const string END_LOG = "---end---";
+        public const string START_WITH = "-----start with";
+
         private static string Format(string message, string file, string func, int line)
         {
             return Path.GetFileName(file) + ": " + func + "(" + line + ") > " + message;

@@ -1,6 +1,8 @@
 using Tizen.NUI;
+using TextResources = SearchTextResources.TextResources;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX.Component;
+using Tizen.TV.Service.Flux.SAF;
 using Tizen.TV.FLUX.Component.Extension;
 using System.Linq;
 
@@ -132,7 +134,7 @@ namespace Tizen.TV.Service.CommonSearch
                 // The guidance string is only built when TTS is supported.
                 if (SystemSettingsWrapper.Instance.GetTtsSupport())
                 {
-                    System.Text.StringBuilder speakingText = new System.Text.StringBuilder();
+                    global::System.Text.StringBuilder speakingText = new global::System.Text.StringBuilder();
                     speakingText.Append(TextResources.Resources.COM_TV_SID_HOTEL_NO_SEARCH_RESULTS_FOUND).Append(", ");
                     string cachedDomainHint = DomainCollection.GetCachedDomainHintString();
                     // The "try searching" sentence is added only when a cached domain hint is

@@ -1,6 +1,8 @@
 using Tizen.NUI;
+using TextResources = SearchTextResources.TextResources;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX.Component;
+using Tizen.TV.Service.Flux.SAF;
 using Tizen.TV.FLUX.Component.Extension;
 
 namespace Tizen.TV.Service.CommonSearch

@@ -504,7 +504,7 @@ namespace Tizen.TV.Service.CommonSearch
         private BaseModel ParseProgramModel(SafeJsonElement item, string type)
         {
             ProgramModel addModel = new ProgramModel(item);
-            if (addModel.availableType == ProgramModel.AvailableType.NOT_AVAILABLE)
+            if (addModel.availableType == CommonDefine.ProgramAvailableType.NONE)
             {
                 SearchLogger.Log("----- program item not available !!!  return !!! not add item to collection");
                 return null;

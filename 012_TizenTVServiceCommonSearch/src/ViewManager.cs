@@ -9,6 +9,8 @@ using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.FLUX.Component.Extension;
 using Tizen.TV.Service.Flux.SAF;
+using TinyIoC;
+using Tizen.TV.Application;
 using Tizen.TV.System.Information;
 using Tizen.TV.UIFW.UIConfig;
 using static Tizen.TV.FLUX.Component.Extension.NList;

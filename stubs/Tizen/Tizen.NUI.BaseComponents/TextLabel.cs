@@ -7,6 +7,8 @@ namespace Tizen.NUI.BaseComponents
         {
         }
 
+        public bool PositionUsesPivotPoint { get; set; }
+
         public TextLabel(string text)
         {
             Text = text;

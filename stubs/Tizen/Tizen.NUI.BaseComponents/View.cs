@@ -56,6 +56,12 @@ namespace Tizen.NUI.BaseComponents
         public float Opacity { get; set; } = 1;
         public Size2D Size2D { get; set; } = new Size2D(0, 0);
         public Position2D Position2D { get; set; } = new Position2D(0, 0);
+        public Size Size { get; set; } = new Size(0, 0);
+        public float SizeWidth { get => Size.Width; set => Size = new Size(value, Size.Height); }
+        public float SizeHeight { get => Size.Height; set => Size = new Size(Size.Width, value); }
+        public Position ScreenPosition { get; } = new Position(0, 0);
+        public Position PivotPoint { get; set; }
+        public Position ParentOrigin { get; set; }
 
         public bool Visibility => visible;
 
@@ -135,8 +141,12 @@ namespace Tizen.NUI.BaseComponents
             return false;
         }
 
+        /// <summary>A view that takes keys before its handlers (an on-screen keyboard) returns true.</summary>
+        internal virtual bool InterceptKey(Key key) => false;
+
         internal bool RaiseKey(Key key)
         {
+            if (!disposed && InterceptKey(key)) return true;
             var handler = KeyEvent;
             if (handler == null || disposed) return false;
             bool consumed = false;

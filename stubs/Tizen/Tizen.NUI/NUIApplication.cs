@@ -15,6 +15,17 @@ namespace Tizen.NUI
         {
         }
 
+        public enum WindowMode
+        {
+            Opaque,
+            Transparent,
+            Maximized,
+        }
+
+        public NUIApplication(WindowMode windowMode) : this()
+        {
+        }
+
         public NUIApplication(Size2D windowSize, Position2D windowPosition) : this()
         {
         }
@@ -24,7 +35,7 @@ namespace Tizen.NUI
 
         public Window Window => Window.Instance;
 
-        public Window GetDefaultWindow() => Window.Instance;
+        public static Window GetDefaultWindow() => Window.Instance;
 
         public override void Run(string[] args)
         {

@@ -23,6 +23,12 @@ namespace Tizen.NUI
 
         public static Window Instance => instance;
 
+        public static Window Default => instance;
+
+        public void Activate() => Visible = true;
+
+        public bool IsOpaqueState() => Visible;
+
         public class KeyEventArgs : EventArgs
         {
             public Key Key { get; set; }
@@ -51,6 +57,7 @@ namespace Tizen.NUI
         public Color BackgroundColor { get; set; }
         public bool Visible { get; private set; } = true;
         public Size2D WindowSize { get; set; } = new Size2D(1920, 1080);
+        public Size Size => new Size(WindowSize.Width, WindowSize.Height);
         public string Title { get; set; }
 
         public Layer GetDefaultLayer() => layers[0];
@@ -84,6 +91,8 @@ namespace Tizen.NUI
         public void SetTransparency(bool transparent)
         {
         }
+
+        public bool IsVisible() => Visible;
 
         public void Show() => Visible = true;
 

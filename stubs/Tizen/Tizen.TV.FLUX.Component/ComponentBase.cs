@@ -20,6 +20,30 @@ namespace Tizen.TV.FLUX.Component
         public FluxLayoutParam LayoutParam { get; set; } = new FluxLayoutParam();
         public bool Disabled { get; set; }
         public string Preset { get; protected set; }
+        public string BackgroundImage { get; set; }
+        public string ThemeBackgroundColorChip { get; set; }
+        public int UnitPositionX { get; set; }
+        public int UnitPositionY { get; set; }
+        public Vector4 UnitCornerRadius { get; set; }
+        public bool IsScalable { get; set; }
+        public bool InheritIsScalable { get; set; }
+        public bool BackgroundEnabled { get; set; }
+
+        public void ClearBackground()
+        {
+            BackgroundImage = null;
+            ThemeBackgroundColorChip = null;
+        }
+        public string ThemeTextColorPreset { get; set; }
+        public ThemeColorTable ThemeColor { get; } = new ThemeColorTable();
+
+        public void UpdateStateProperty(string state, string property, object value)
+        {
+        }
+
+        public void SetColorMode(ColorMode mode)
+        {
+        }
 
         public virtual void UpdateLayout()
         {

@@ -3,9 +3,12 @@ namespace Tizen.TV.FLUX.Component
 {
     public static class Constant
     {
+        public const int T16 = 16;
         public const int T20 = 20;
+        public const int T24 = 24;
         public const int T28 = 28;
         public const int T32 = 32;
+        public const int T36 = 36;
         public const int T60 = 60;
     }
 }

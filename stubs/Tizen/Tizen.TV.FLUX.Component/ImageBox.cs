@@ -12,7 +12,18 @@ namespace Tizen.TV.FLUX.Component
             Preset = presetName;
         }
 
+        public enum ScaleTypes
+        {
+            Fit,
+            Fill,
+            Stretch,
+        }
+
         public string ResourceUrl { get; set; } = "";
+        public bool AutoTransparencyEnabled { get; set; }
+        public Tizen.NUI.Color OverlayColor { get; set; }
+        public bool UseOverlayColor { get; set; }
+        public ScaleTypes ScaleType { get; set; }
 
         internal override string TreeUrl => ResourceUrl;
     }

@@ -4,6 +4,10 @@ namespace Tizen.TV.FLUX.Component
 {
     public class Layout : ComponentBase
     {
+        public Layout() : this(LayoutTypes.LinearLayout)
+        {
+        }
+
         public Layout(LayoutTypes type)
         {
             Type = type;

@@ -10,6 +10,8 @@ namespace Tizen.TV.FLUX.Component
             Preset = preset;
         }
 
+        public event global::System.EventHandler Relayout;
+
         public string Text { get; set; } = "";
         public float PointSize { get; set; }
         public string ThemeTextColorChip { get; set; }

@@ -13,6 +13,10 @@ namespace Tizen.TV.FLUX.Component
         public string MainText { get; set; } = "";
         public bool CheckBoxVisibility { get; set; }
         public bool Checked { get; set; }
+        public UnitSize ComponentAreaUnitSize { get; set; }
+        public int ID { get; set; }
+        public bool ImageBoxVisibility { get; set; } = true;
+        public string MainImageResourceURL { get; set; } = "";
 
         internal override string TreeText => MainText + (CheckBoxVisibility ? (Checked ? " [x]" : " [ ]") : "");
     }

@@ -3,10 +3,10 @@ namespace Tizen.TV.FLUX.Component
 {
     public class UnitSize
     {
-        public UnitSize(int width, int height)
+        public UnitSize(int unitWidth, int unitHeight)
         {
-            Width = width;
-            Height = height;
+            Width = unitWidth;
+            Height = unitHeight;
         }
 
         public int Width { get; set; }

@@ -10,5 +10,9 @@ namespace Tizen.TV.FLUX
         public static void CleanUp()
         {
         }
+
+        public static void PreInitializeAsync()
+        {
+        }
     }
 }

@@ -21,6 +21,16 @@ namespace Tizen.TV.FLUX
             return true;
         }
 
+        public static Tizen.TV.FLUX.Component.UnitPosition GetWindowUnitPosition(Window window)
+        {
+            return new Tizen.TV.FLUX.Component.UnitPosition(0, 0);
+        }
+
+        public static Tizen.TV.FLUX.Component.UnitSize GetWindowUnitSize(Window window)
+        {
+            return new Tizen.TV.FLUX.Component.UnitSize(DisplayMetrics.Instance.PixelToUnit(window.WindowSize.Width), DisplayMetrics.Instance.PixelToUnit(window.WindowSize.Height));
+        }
+
         public static bool UngrabKey(Window window, string keyName)
         {
             Log.Write("I", "TVWINDOW", "ungrab " + keyName);

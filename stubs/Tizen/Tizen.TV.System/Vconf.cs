@@ -1,6 +1,7 @@
 // Stand-in for the device's vconf key store, over the stand-in host's DeviceStore: a write fires
 // the key's change callbacks on the main loop.
 using System;
+using System.Runtime.InteropServices;
 using System.Collections.Generic;
 
 namespace Tizen.TV.System
@@ -31,12 +32,26 @@ namespace Tizen.TV.System
             lock (nodes) { return nodes.TryGetValue(node, out string key) ? key : ""; }
         }
 
+        private static readonly Dictionary<string, IntPtr> nodeByKey = new Dictionary<string, IntPtr>();
+
+        /// <summary>A key node in unmanaged memory (one per key, kept for the process), as the callback gets it.</summary>
         private static IntPtr NodeOf(string key)
         {
-            IntPtr node = (IntPtr)(key.GetHashCode() | 1);
-            lock (nodes) { nodes[node] = key; }
-            return node;
+            lock (nodes)
+            {
+                if (nodeByKey.TryGetValue(key, out IntPtr found)) return found;
+                IntPtr node = Marshal.AllocHGlobal(Marshal.SizeOf<VconfKeyNode>());
+                Marshal.StructureToPtr(new VconfKeyNode { keyname = Marshal.StringToHGlobalAnsi(key) }, node, false);
+                nodes[node] = key;
+                nodeByKey[key] = node;
+                return node;
+            }
         }
+
+        public static string KeynodeGetName(ref VconfKeyNode node) => Marshal.PtrToStringAnsi(node.keyname) ?? "";
+        public static string KeynodeGetStr(ref VconfKeyNode node) => DeviceStore.GetString(KeynodeGetName(ref node));
+        public static int KeynodeGetInt(ref VconfKeyNode node) => DeviceStore.GetInt(KeynodeGetName(ref node));
+        public static int KeynodeGetBool(ref VconfKeyNode node) => DeviceStore.GetBool(KeynodeGetName(ref node)) ? 1 : 0;
 
         public static bool NotifyKeyChanged(string key, VconfCallBack callback, IntPtr userData)
         {
@@ -57,5 +72,12 @@ namespace Tizen.TV.System
             }
             return true;
         }
+    }
+
+    /// <summary>Stand-in for vconf's key node: the key's name.</summary>
+    [StructLayout(LayoutKind.Sequential)]
+    public struct VconfKeyNode
+    {
+        public IntPtr keyname;
     }
 }

@@ -1,0 +1,21 @@
+// Stand-in for NUI's Extents: start, end, top and bottom margins.
+using System;
+
+namespace Tizen.NUI
+{
+    public class Extents
+    {
+        public Extents(int start, int end, int top, int bottom)
+        {
+            Start = start;
+            End = end;
+            Top = top;
+            Bottom = bottom;
+        }
+
+        public int Start { get; set; }
+        public int End { get; set; }
+        public int Top { get; set; }
+        public int Bottom { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for the network connection states.
+namespace Tizen.Network.Connection
+{
+    public enum ConnectionState
+    {
+        Deactivated,
+        Disconnected,
+        Connected,
+    }
+}

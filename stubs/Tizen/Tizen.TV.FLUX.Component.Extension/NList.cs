@@ -1,0 +1,218 @@
+// Stand-in for the TV UI framework's NList: a list whose items the bridge creates and binds; Return on an item is a click.
+using System;
+using System.Collections.Generic;
+using Tizen.NUI;
+using Tizen.NUI.BaseComponents;
+
+namespace Tizen.TV.FLUX.Component.Extension
+{
+    public class NList : Component
+    {
+        public enum ListEventType
+        {
+            FocusEvent, OverlapFocusEvent, Destroy, FocusGained, FocusLost, Focused, FocusIn, FocusOut, FOCUS, HIDE,
+            ItemFocused, ItemFocussed, ItemSelected, ItemUnSelected, ItemShown, Scrolled, GroupScrolled,
+            ColumnLineChanged, DataReceived, EnterKey, FocusMove, MovedIn, MovedOut,
+            FOCUS_SELECTED,
+            HIDE_INFO,
+        }
+
+        public class ListEventArgs : EventArgs
+        {
+            public ListEventType EventType { get; set; }
+            public int GroupIndex { get; set; }
+            public int ItemIndex { get; set; }
+            public int[] param { get; set; } = { -1, -1, -1, -1 };
+            public object[] data { get; set; } = new object[0];
+        }
+
+        public class ItemClickEventArgs : EventArgs
+        {
+            public string Type { get; set; }
+            public int GroupIndex { get; set; }
+            public int ItemIndex { get; set; }
+        }
+
+        private Bridge bridge;
+        private readonly List<(int group, int item, ComponentBase view)> items = new List<(int, int, ComponentBase)>();
+        private ComponentBase focusedItem;
+
+        public NList(string preset = "P_NListH_01", string name = null)
+        {
+            Preset = preset;
+            if (name != null) Name = name;
+        }
+
+        public event EventHandler<ListEventArgs> ListEvent;
+        public event EventHandler<ItemClickEventArgs> ItemClickEvent;
+
+        public int TitleUnitGap { get; set; }
+        public int ColumnUnitGap { get; set; }
+        public int GroupUnitGap { get; set; }
+        public int GroupDividerUnitSize { get; set; }
+        public int BufferAreaUnitSize { get; set; }
+        public bool ScrollBarEnabled { get; set; }
+        public bool UseVisibilityChange { get; set; }
+        public Extents UnitPadding { get; set; }
+        public float ItemFocusScaleValue { get; set; }
+        public VerticalAlignmentType CellVerticalAlignment { get; set; }
+        public HorizontalAlignmentType CellHorizontalAlignment { get; set; }
+        public ClippingArea ExpandingClippingArea { get; set; }
+        public bool BounceBackEnabled { get; set; }
+        public bool ClippingEnabled { get; set; }
+        public bool PressFeedbackEnabled { get; set; }
+        public string SubtitleMotionType { get; set; }
+        public int TitleGap { get; set; }
+        public Extents Padding { get; set; }
+
+        /// <summary>Nothing is drawn: scrolling moves no view.</summary>
+        public void ScrollTo(int groupIndex, int itemIndex = 0)
+        {
+        }
+
+        public void SetBridge(Bridge newBridge) => BindBridge(newBridge);
+
+        public void BindBridge(Bridge newBridge)
+        {
+            if (bridge != null) bridge.Changed -= Rebuild;
+            bridge = newBridge;
+            if (bridge != null) bridge.Changed += Rebuild;
+            Rebuild();
+        }
+
+        public void UnbindBridge()
+        {
+            if (bridge != null) bridge.Changed -= Rebuild;
+            Clear();
+            bridge = null;
+        }
+
+        public Bridge GetBridge() => bridge;
+
+        public View GetLoadedItemView(int groupIndex, int itemIndex)
+        {
+            foreach (var entry in items)
+            {
+                if (entry.group == groupIndex && entry.item == itemIndex) return entry.view;
+            }
+            return null;
+        }
+
+        public void GetFocusedItemIndex(out int groupIndex, out int itemIndex)
+        {
+            groupIndex = -1;
+            itemIndex = -1;
+            foreach (var entry in items)
+            {
+                if (entry.view == focusedItem)
+                {
+                    groupIndex = entry.group;
+                    itemIndex = entry.item;
+                }
+            }
+        }
+
+        public bool SetFocusTo(int groupIndex, int itemIndex, bool a = false)
+        {
+            View view = GetLoadedItemView(groupIndex, itemIndex);
+            if (view == null) return false;
+            if (view.Focusable) return FocusManager.Instance.SetCurrentFocusView(view);
+            View inner = FirstFocusable(view);
+            return inner != null && FocusManager.Instance.SetCurrentFocusView(inner);
+        }
+
+        public bool SetFocusToFirstItem() => SetFocusTo(0, 0);
+
+        public void KillFocus()
+        {
+            if (focusedItem != null && FocusManager.Instance.GetCurrentFocusView() == focusedItem) FocusManager.Instance.ClearFocus();
+        }
+
+        private static View FirstFocusable(View view)
+        {
+            foreach (View child in view.Children)
+            {
+                if (!child.Visibility) continue;
+                if (child.Focusable) return child;
+                View inner = FirstFocusable(child);
+                if (inner != null) return inner;
+            }
+            return null;
+        }
+
+        protected void RaiseListEvent(ListEventType type, int groupIndex = 0, int itemIndex = 0)
+        {
+            ListEvent?.Invoke(this, new ListEventArgs { EventType = type, GroupIndex = groupIndex, ItemIndex = itemIndex });
+        }
+
+        private void Clear()
+        {
+            foreach (var entry in items)
+            {
+                if (bridge is ScrollViewBridge sb) sb.OnDestroyItem(entry.view);
+                else bridge?.OnDestroyItemView(entry.view as Component);
+                entry.view.Unparent();
+            }
+            items.Clear();
+        }
+
+        /// <summary>Makes the item views again from the bridge, in group and item order.</summary>
+        private void Rebuild()
+        {
+            Clear();
+            if (bridge == null) return;
+            int groups = bridge.GetGroupCount();
+            for (int g = 0; g < groups; g++)
+            {
+                int count = bridge.GetItemCount(g);
+                for (int i = 0; i < count; i++)
+                {
+                    string type = bridge.GetItemViewType(g, i);
+                    ComponentBase view;
+                    if (bridge is ScrollViewBridge sb)
+                    {
+                        view = sb.OnCreateItem(type);
+                        if (view == null) continue;
+                        sb.OnBindItem(view, g, i);
+                    }
+                    else
+                    {
+                        Component c = bridge.OnCreateItemView(type);
+                        if (c == null) continue;
+                        bridge.OnBindItemView(c, g, i);
+                        view = c;
+                    }
+                    int group = g, item = i;
+                    view.FocusGained += (s, e) => OnItemFocused(view, group, item);
+                    view.KeyEvent += (s, e) => OnItemKey(view, e, group, item);
+                    items.Add((g, i, view));
+                    Add(view);
+                }
+            }
+        }
+
+        private void OnItemFocused(ComponentBase view, int group, int item)
+        {
+            bool entering = focusedItem == null || !ContainsFocus();
+            focusedItem = view;
+            if (entering) RaiseListEvent(ListEventType.FocusGained, group, item);
+            RaiseListEvent(ListEventType.ItemFocused, group, item);
+        }
+
+        private bool ContainsFocus()
+        {
+            for (View v = FocusManager.Instance.GetCurrentFocusView(); v != null; v = v.Parent)
+            {
+                if (v == this) return true;
+            }
+            return false;
+        }
+
+        private bool OnItemKey(ComponentBase view, View.KeyEventArgs e, int group, int item)
+        {
+            if (e.Key.State != Key.StateType.Down || e.Key.KeyPressedName != "Return") return false;
+            ItemClickEvent?.Invoke(this, new ItemClickEventArgs { Type = "Execute", GroupIndex = group, ItemIndex = item });
+            return ItemClickEvent != null;
+        }
+    }
+}

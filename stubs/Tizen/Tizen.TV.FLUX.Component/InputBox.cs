@@ -1,0 +1,30 @@
+// Stand-in for the TV UI framework's input box inside an input field.
+using System;
+using System.Collections.Generic;
+using Tizen.NUI;
+using Tizen.NUI.BaseComponents;
+
+namespace Tizen.TV.FLUX.Component
+{
+    public class InputBox : Component
+    {
+        public enum AutoCapitalTypes
+        {
+            None,
+            Word,
+            Sentence,
+        }
+
+        public enum InputPanelMetaKey
+        {
+            ReturnKey,
+        }
+
+        public bool Ellipsis { get; set; }
+
+        public void SetFocus()
+        {
+            FocusManager.Instance.SetCurrentFocusView(Focusable ? this : (Parent ?? this));
+        }
+    }
+}

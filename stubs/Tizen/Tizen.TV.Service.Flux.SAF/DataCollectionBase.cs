@@ -1,0 +1,31 @@
+// Stand-in for the SAF data collection base: a list of models.
+using System;
+using System.Collections.Generic;
+using Tizen.Applications;
+using Tizen.TV.FLUX;
+using Tizen.TV.FLUX.Component.Extension;
+
+namespace Tizen.TV.Service.Flux.SAF
+{
+    public class DataCollectionBase
+    {
+        public List<object> DataList { get; set; } = new List<object>();
+
+        public int ModelSize => DataList?.Count ?? 0;
+
+        public List<object> GetDataList() => DataList;
+
+        public object GetModel(int index) => DataList != null && index >= 0 && index < DataList.Count ? DataList[index] : null;
+
+        public void AddModel(object model) => DataList.Add(model);
+
+        public void InsertModel(int index, object model, bool notify = false) => DataList.Insert(Math.Min(Math.Max(index, 0), DataList.Count), model);
+
+        public void RemoveModel(int index, bool notify = false)
+        {
+            if (index >= 0 && index < DataList.Count) DataList.RemoveAt(index);
+        }
+
+        public virtual void ClearAll() => DataList.Clear();
+    }
+}

@@ -1,0 +1,64 @@
+// Stand-in host: loads a plug-in DLL from the program's own folder and calls plug-in methods by name.
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Loader;
+using Tizen.TV.FLUX;
+
+namespace Tizen.TV.Service.SAFSdk
+{
+    internal static class PlugInLoader
+    {
+        /// <summary>The named DLL from the program's folder (whatever device path is given), its type created by full name.</summary>
+        public static object Create(string dllName, string typeName)
+        {
+            string file = Path.Combine(AppContext.BaseDirectory, Path.GetFileName(dllName));
+            if (!File.Exists(file))
+            {
+                Log.Write("E", "SAF", "plug-in not found: " + dllName);
+                return null;
+            }
+            Assembly assembly;
+            try
+            {
+                assembly = Assembly.Load(new AssemblyName(Path.GetFileNameWithoutExtension(file)));
+            }
+            catch (IOException)
+            {
+                assembly = AssemblyLoadContext.Default.LoadFromAssemblyPath(file);
+            }
+            Type type = assembly.GetType(typeName);
+            if (type == null)
+            {
+                Log.Write("E", "SAF", "plug-in type not found: " + typeName);
+                return null;
+            }
+            return Activator.CreateInstance(type, true);
+        }
+
+        /// <summary>Calls the public method of that name whose parameter count fits; missing trailing arguments take their defaults.</summary>
+        public static object Call(object target, string name, object[] args)
+        {
+            args = args ?? new object[0];
+            foreach (MethodInfo method in target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
+            {
+                if (method.Name != name) continue;
+                ParameterInfo[] ps = method.GetParameters();
+                if (args.Length > ps.Length) continue;
+                if (ps.Skip(args.Length).Any(p => !p.HasDefaultValue)) continue;
+                object[] full = new object[ps.Length];
+                for (int i = 0; i < ps.Length; i++) full[i] = i < args.Length ? args[i] : ps[i].DefaultValue;
+                try
+                {
+                    return method.Invoke(target, full);
+                }
+                catch (TargetInvocationException e)
+                {
+                    throw e.InnerException ?? e;
+                }
+            }
+            throw new MissingMethodException(target.GetType().FullName, name);
+        }
+    }
+}

@@ -1,0 +1,59 @@
+// Stand-in for the SAF UI plug-in base: the calls a host makes on a plug-in that shows views.
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Loader;
+using Tizen.TV.FLUX;
+
+namespace Tizen.TV.Service.SAFSdk
+{
+    public abstract class UIPlugIn
+    {
+        public virtual void Init(FluxView parentView, string callerID, UIPlugInEventHandler callback = null)
+        {
+        }
+
+        public virtual void Show(object viewinfo = null)
+        {
+        }
+
+        public virtual void Hide(object viewinfo = null)
+        {
+        }
+
+        public virtual void Render(object viewinfo = null)
+        {
+        }
+
+        public virtual void Pause(object viewinfo = null)
+        {
+        }
+
+        public virtual void Resume(object viewinfo = null)
+        {
+        }
+
+        public virtual void Destroy(object viewinfo = null)
+        {
+        }
+
+        public virtual void Active(object viewinfo = null)
+        {
+        }
+
+        public virtual void Deactive(object viewinfo = null)
+        {
+        }
+
+        public virtual void SetData(object data)
+        {
+        }
+
+        public virtual object GetData() => null;
+
+        public virtual void SetFocus(object viewinfo = null)
+        {
+        }
+    }
+}

@@ -1,0 +1,21 @@
+// Stand-in for the SAF UI plug-in factory: creates a plug-in by DLL name and full type name.
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Loader;
+using Tizen.TV.FLUX;
+
+namespace Tizen.TV.Service.SAFSdk
+{
+    public class UIPlugInFactory
+    {
+        public static UIPlugInFactory Instance { get; } = new UIPlugInFactory();
+
+        public UIPlugIn CreateUIPlugIn(string pluginName, string appID, string path, string dllName, string typeName)
+        {
+            Log.Write("I", "SAF", "CreateUIPlugIn " + pluginName + " " + dllName + " " + typeName);
+            return PlugInLoader.Create(dllName, typeName) as UIPlugIn;
+        }
+    }
+}

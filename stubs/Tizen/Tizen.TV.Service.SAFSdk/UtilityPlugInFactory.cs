@@ -1,0 +1,21 @@
+// Stand-in for the SAF utility plug-in factory: creates a plug-in by DLL name and full type name.
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Loader;
+using Tizen.TV.FLUX;
+
+namespace Tizen.TV.Service.SAFSdk
+{
+    public class UtilityPlugInFactory
+    {
+        public static UtilityPlugInFactory Instance { get; } = new UtilityPlugInFactory();
+
+        public IUtilityPlugInBase CreateUtilityPlugIn(string pluginName, string appID, string path, string dllName, string typeName)
+        {
+            Log.Write("I", "SAF", "CreateUtilityPlugIn " + pluginName + " " + dllName + " " + typeName);
+            return PlugInLoader.Create(dllName, typeName) as IUtilityPlugInBase;
+        }
+    }
+}
