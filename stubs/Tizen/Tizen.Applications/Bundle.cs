@@ -1,4 +1,5 @@
 // Stand-in for the application framework's Bundle: string items by key.
+// Stand-in for the platform's Bundle: string items by key.
 using System.Collections.Generic;
 
 namespace Tizen.Applications
@@ -14,5 +15,15 @@ namespace Tizen.Applications
         public void AddItem(string key, string value) => items[key] = value;
 
         public bool TryGetItem(string key, out string value) => items.TryGetValue(key, out value);
+        public bool Contains(string key) => items.ContainsKey(key);
+
+        public bool TryGetItem(string key, out string value) => items.TryGetValue(key, out value);
+
+        public override string ToString()
+        {
+            var pairs = new List<string>();
+            foreach (var pair in items) pairs.Add(pair.Key + "=" + pair.Value);
+            return string.Join(", ", pairs);
+        }
     }
 }

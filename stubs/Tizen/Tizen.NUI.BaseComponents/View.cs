@@ -44,8 +44,14 @@ namespace Tizen.NUI.BaseComponents
         public event EventHandlerWithReturnType<object, HoverEventArgs, bool> HoverEvent;
         public event EventHandler<ChildRemovedEventArgs> ChildRemoved;
 
+        public class HoverEventArgs : EventArgs
+        {
+            public Hover Hover { get; set; }
+        }
+
         public event EventHandlerWithReturnType<object, KeyEventArgs, bool> KeyEvent;
         public event EventHandlerWithReturnType<object, TouchEventArgs, bool> TouchEvent;
+        public event EventHandlerWithReturnType<object, HoverEventArgs, bool> HoverEvent;
         public event EventHandler FocusGained;
         public event EventHandler FocusLost;
 
@@ -62,6 +68,9 @@ namespace Tizen.NUI.BaseComponents
         public Position ScreenPosition { get; } = new Position(0, 0);
         public Position PivotPoint { get; set; }
         public Position ParentOrigin { get; set; }
+        public ParentOrigin ParentOrigin { get; set; }
+        public PivotPoint PivotPoint { get; set; }
+        public bool PositionUsesPivotPoint { get; set; }
 
         public bool Visibility => visible;
 

@@ -1,5 +1,10 @@
 // Stand-in for the hybrid broadcast API factory: the TV Plus version comes from the device store ("tvplus/freesia_version").
 using Tizen.TV.Broadcast.Hybridcast.TVPlus;
+// Stand-in for the hybrid broadcast API factory: its live API knows no set-top box channels or
+// programmes here.
+using System.Collections.Generic;
+using Tizen.TV.Broadcast.Hybridcast.Live;
+using Tizen.TV.Broadcast.Hybridcast.Types;
 
 namespace Tizen.TV.Broadcast.Hybridcast
 {
@@ -15,5 +20,21 @@ namespace Tizen.TV.Broadcast.Hybridcast
         }
 
         public static ITVPlus GetTVPlusAPI() => new TVPlusAPI();
+        public static ILive GetLiveAPI() => new LiveAPI();
+
+        private sealed class LiveAPI : ILive
+        {
+            public bool GetLiveProgramByProgramSourceID(LiveContentActivity activity, string programSourceId, ulong time, out LiveProgramAttribute program)
+            {
+                program = new LiveProgramAttribute();
+                return false;
+            }
+
+            public bool GetTunableChannelList(LiveContentActivity activity, out List<LiveChannelAttribute> channels)
+            {
+                channels = new List<LiveChannelAttribute>();
+                return false;
+            }
+        }
     }
 }

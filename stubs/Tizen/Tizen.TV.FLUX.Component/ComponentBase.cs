@@ -6,6 +6,7 @@ using Tizen.NUI.BaseComponents;
 namespace Tizen.TV.FLUX.Component
 {
     public class ComponentBase : Tizen.TV.FLUX.FluxView
+    public class ComponentBase : FluxView
     {
         public ComponentBase()
         {
@@ -28,6 +29,7 @@ namespace Tizen.TV.FLUX.Component
         public bool IsScalable { get; set; }
         public bool InheritIsScalable { get; set; }
         public bool BackgroundEnabled { get; set; }
+        public ThemeColorCollection ThemeColor { get; } = new ThemeColorCollection();
 
         public void ClearBackground()
         {

@@ -17,6 +17,9 @@ namespace Tizen.TV.FLUX.Component
             Fit,
             Fill,
             Stretch,
+        public ImageBox(string preset)
+        {
+            Preset = preset;
         }
 
         public string ResourceUrl { get; set; } = "";

@@ -21,6 +21,15 @@ namespace Tizen.TV.FLUX.Component
         VLayout,
         VerticalLayout,
         WIDTH,
+        Free,
+        Custom,
+        Normal,
+        Flux,
+        VBox,
+        AbsoluteLayout,
+        Grid,
+        LinearHorizontal,
+        LINEAR_HORIZONTAL,
     }
 
     public enum ResizePolicyTypes
@@ -49,6 +58,11 @@ namespace Tizen.TV.FLUX.Component
         SizeRelativeToParent,
         USE_ELEMENT,
         USE_PARENT_SIZE,
+        Fill,
+        FILL_TO_PARENT,
+        UseNaturalSize,
+        Original,
+        AspectWidth,
     }
 
     public enum Aligns
@@ -80,6 +94,10 @@ namespace Tizen.TV.FLUX.Component
         VBottom,
         VcenterFill,
         Horizontal,
+        Bottom,
+        Center,
+        CENTER,
+        BEGIN,
     }
 
     public enum RearrangeRules

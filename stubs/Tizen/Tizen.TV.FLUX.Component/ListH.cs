@@ -10,6 +10,9 @@ namespace Tizen.TV.FLUX.Component
     {
         public ListH(string presetName = null) : base(presetName)
         {
+        public ListH(string preset = "P_ListH_01")
+        {
+            Preset = preset;
         }
     }
 }

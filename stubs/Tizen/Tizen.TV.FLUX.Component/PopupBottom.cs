@@ -11,6 +11,8 @@ namespace Tizen.TV.FLUX.Component
         public PopupBottom(string presetName = null)
         {
             Preset = presetName;
+        public PopupBottom(string preset = "P_PopupBasicBottom_01") : base(preset)
+        {
         }
     }
 }

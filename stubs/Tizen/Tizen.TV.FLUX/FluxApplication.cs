@@ -21,10 +21,14 @@ namespace Tizen.TV.FLUX
         }
 
         public FluxApplication(NUIApplication.WindowMode mode, bool useUIThread = false)
+        public FluxApplication(NUIApplication.WindowMode mode)
         {
             Mode = mode == NUIApplication.WindowMode.Transparent ? Tizen.TV.FLUX.WindowMode.Transparent : Tizen.TV.FLUX.WindowMode.Opaque;
         }
 
         public Tizen.TV.FLUX.WindowMode Mode { get; }
+
+        /// <summary>Whether every view scales with the screen's unit grid: kept, nothing is drawn.</summary>
+        public bool IsAllScalable { get; set; }
     }
 }

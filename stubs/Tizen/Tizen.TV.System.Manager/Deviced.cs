@@ -1,4 +1,6 @@
 // Stand-in for the device manager: ambient mode from the device store ("deviced/ambient_mode", "deviced/ambient_mode_type").
+// Stand-in for the TV's device daemon (power states), over the stand-in host's DeviceStore: a write
+// of "deviced/power_state" (ACTIVE, SUSPEND, ...) raises StateChanged on the main loop.
 using System;
 
 namespace Tizen.TV.System.Manager
@@ -10,5 +12,53 @@ namespace Tizen.TV.System.Manager
         public static AmbientMode GetAmbientMode() => (AmbientMode)Tizen.DeviceStore.GetInt("deviced/ambient_mode");
 
         public static AmbientModeType GetAmbientModeType() => (AmbientModeType)Tizen.DeviceStore.GetInt("deviced/ambient_mode_type");
+    public enum PowerState
+    {
+        ACTIVE = 0,
+        SCREEN_OFF,
+        SUSPEND,
+        POWER_OFF,
+    }
+
+    public class PowerStateChangedEventArgs : EventArgs
+    {
+        public PowerState PrevState { get; internal set; }
+        public PowerState CurState { get; internal set; }
+    }
+
+    public static class Deviced
+    {
+        private const string Key = "deviced/power_state";
+        private static EventHandler<PowerStateChangedEventArgs> stateChanged;
+        private static PowerState current;
+
+        public static event EventHandler<PowerStateChangedEventArgs> StateChanged
+        {
+            add
+            {
+                if (stateChanged == null)
+                {
+                    current = Read();
+                    DeviceStore.Watch(Key, OnStore);
+                }
+                stateChanged += value;
+            }
+            remove
+            {
+                stateChanged -= value;
+                if (stateChanged == null) DeviceStore.Unwatch(Key, OnStore);
+            }
+        }
+
+        public static string DevicePowerGetWakeupReason() => DeviceStore.GetString("deviced/wakeup_reason");
+
+        private static PowerState Read() => Enum.TryParse(DeviceStore.GetString(Key), out PowerState state) ? state : PowerState.ACTIVE;
+
+        private static void OnStore(string key)
+        {
+            PowerState previous = current;
+            current = Read();
+            stateChanged?.Invoke(null, new PowerStateChangedEventArgs { PrevState = previous, CurState = current });
+        }
     }
 }
