@@ -5,6 +5,7 @@ using System.Text;
 using Tizen.NUI;
 using TextResources = SearchTextResources.TextResources;
 using Tizen.NUI.BaseComponents;
+using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.Flux.SAF;
 

@@ -64,7 +64,7 @@ namespace Tizen.TV.Service.CommonSearch
         /// <summary>Leaving the normal power state ends the AOV mode of this search.</summary>
         public void OnPowerStateChanged(object sender, PowerStateChangedEventArgs e)
         {
-            SearchLogger.Log("[AOV] power state: " + e?.State);
+            SearchLogger.Log("[AOV] power state: " + e?.CurState);
             RestoreWindowLevelForcibily();
         }
     }
@@ -342,7 +342,7 @@ namespace Tizen.TV.Service.CommonSearch
             popup = new PopupBottom("P_PopupBasicBottom_01")
             {
                 Name = "bixbyDebugPopup",
-                Title = data.ContainsKey("title") ? (string)data["title"] : "",
+                TitleText = data.ContainsKey("title") ? (string)data["title"] : "",
             };
             popup.ButtonEvent += (s, e) => HidePopup();
             bgView?.Add(popup);

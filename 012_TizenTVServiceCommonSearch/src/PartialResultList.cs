@@ -160,7 +160,7 @@ namespace Tizen.TV.Service.CommonSearch
             return false;
         }
 
-        private void List_ItemClickEvent(object sender, ItemClickEventArgs e)
+        private void List_ItemClickEvent(object sender, NList.ItemClickEventArgs e)
         {
             SearchLogger.Log("-----start e.Type = " + e.Type);
             SearchLogger.Log("-----start e.GroupIndex = " + e.GroupIndex);

@@ -24,7 +24,7 @@ namespace Tizen.TV.Service.CommonSearch
             SearchLogger.Log("---start---");
             // Unsubscribed only on explicit dispose.
             list.ListEvent += new EventHandler<ListEventArgs>(List_ListEvent);
-            list.ItemClickEvent += new EventHandler<ItemClickEventArgs>(List_ItemClickEvent);
+            list.ItemClickEvent += new EventHandler<NList.ItemClickEventArgs>(List_ItemClickEvent);
             SearchLogger.Log("---end---");
         }
 
@@ -36,7 +36,7 @@ namespace Tizen.TV.Service.CommonSearch
             return;
         }
 
-        private void List_ItemClickEvent(object sender, ItemClickEventArgs e)
+        private void List_ItemClickEvent(object sender, NList.ItemClickEventArgs e)
         {
             SearchLogger.Log("-----start e.Type = " + e.Type);
             SearchLogger.Log("-----start e.GroupIndex = " + e.GroupIndex.ToString());
@@ -189,7 +189,7 @@ namespace Tizen.TV.Service.CommonSearch
                 // A new delegate over the same method and target compares equal, so this removes
                 // the handler added in the constructor.
                 list.ListEvent -= new EventHandler<ListEventArgs>(List_ListEvent);
-                list.ItemClickEvent -= new EventHandler<ItemClickEventArgs>(List_ItemClickEvent);
+                list.ItemClickEvent -= new EventHandler<NList.ItemClickEventArgs>(List_ItemClickEvent);
             }
 
             base.Dispose(type);

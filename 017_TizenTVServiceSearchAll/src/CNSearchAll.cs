@@ -101,7 +101,7 @@ namespace Tizen.TV.Service.SearchAll
             FunctionProvider.Instance.PerformanceCheck("ON_CREATE_START");
             FunctionProvider.Instance.PerformanceCheck("INIT_FLUX_START");
             UIConfig.SupportPointingMode = UIConfig.PointingMode.Hybrid;
-            global::Tizen.TV.FLUX.ComponentEntry.Initialize();
+            global::Tizen.TV.FLUX.Component.ComponentEntry.Initialize();
             global::Tizen.TV.FLUX.Component.Extension.ComponentExtensionEntry.Initialize();
             FunctionProvider.Instance.PerformanceCheck("INIT_FLUX_END");
             base.OnCreate();
@@ -286,7 +286,7 @@ namespace Tizen.TV.Service.SearchAll
             }
             // Kept outside the try so FLUX cleanup runs even when plug-in teardown or menu restore
             // throws. base.OnTerminate() comes last.
-            global::Tizen.TV.FLUX.ComponentEntry.CleanUp();
+            global::Tizen.TV.FLUX.Component.ComponentEntry.CleanUp();
             base.OnTerminate();
             SearchLogger.Log("OnTerminate end");
         }
@@ -323,7 +323,7 @@ namespace Tizen.TV.Service.SearchAll
                 FunctionProvider.Instance.PerformanceCheck("PreInitializeAsync_START");
                 // Started before Run so FLUX pre-initialization overlaps startup, ahead of
                 // OnCreate's Initialize calls.
-                global::Tizen.TV.FLUX.ComponentEntry.PreInitializeAsync();
+                global::Tizen.TV.FLUX.Component.ComponentEntry.PreInitializeAsync();
                 FunctionProvider.Instance.PerformanceCheck("PreInitializeAsync_END");
                 // Arguments are joined so the flag checks below match a marker in any single
                 // argument.

@@ -1,6 +1,6 @@
-// Stand-in for the application framework's ApplicationManager: an app runs when the device store
-// holds "running/<app id>=true"; this process is the app "application/id"; terminating an app is
-// written to standard error.
+// Stand-in for the application framework's ApplicationManager: an app runs when its device store
+// state ("appstate/<app id>", see ApplicationRunningContext) is Foreground, Background or Service;
+// this process is the app "application/id"; terminating an app is written to standard error.
 using System;
 
 namespace Tizen.Applications
@@ -14,38 +14,14 @@ namespace Tizen.Applications
 
         public static bool IsRunning(string applicationId)
         {
-            return DeviceStore.GetBool("running/" + applicationId);
+            var state = new ApplicationRunningContext(applicationId).State;
+            return state == ApplicationRunningContext.AppState.Foreground || state == ApplicationRunningContext.AppState.Background || state == ApplicationRunningContext.AppState.Service;
         }
 
         public static void TerminateBackgroundApplication(ApplicationRunningContext context)
         {
             Console.Error.WriteLine("TERMINATE: " + context.ApplicationId);
-            DeviceStore.Set("running/" + context.ApplicationId, false);
-        }
-    }
-
-    public class ApplicationRunningContext : IDisposable
-    {
-        public enum AppState
-        {
-            Undefined,
-            Foreground,
-            Background,
-            Service,
-            Terminated,
-        }
-
-        public ApplicationRunningContext(string applicationId)
-        {
-            ApplicationId = applicationId;
-        }
-
-        public string ApplicationId { get; }
-
-        public AppState State => ApplicationManager.IsRunning(ApplicationId) ? AppState.Background : AppState.Terminated;
-
-        public void Dispose()
-        {
+            DeviceStore.Set("appstate/" + context.ApplicationId, ApplicationRunningContext.AppState.Terminated.ToString());
         }
     }
 }

@@ -1,4 +1,3 @@
-// Stand-in for the application framework's Bundle: string items by key.
 // Stand-in for the platform's Bundle: string items by key.
 using System.Collections.Generic;
 
@@ -14,7 +13,6 @@ namespace Tizen.Applications
 
         public void AddItem(string key, string value) => items[key] = value;
 
-        public bool TryGetItem(string key, out string value) => items.TryGetValue(key, out value);
         public bool Contains(string key) => items.ContainsKey(key);
 
         public bool TryGetItem(string key, out string value) => items.TryGetValue(key, out value);

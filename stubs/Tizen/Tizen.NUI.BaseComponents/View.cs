@@ -25,14 +25,15 @@ namespace Tizen.NUI.BaseComponents
             public Touch Touch { get; set; }
         }
 
+        public class HoverEventArgs : EventArgs
+        {
+            public Hover Hover { get; set; }
+        }
+
         public class VisibilityChangedEventArgs : EventArgs
         {
             public View View { get; set; }
             public bool Visibility { get; set; }
-        }
-
-        public class HoverEventArgs : EventArgs
-        {
         }
 
         public class ChildRemovedEventArgs : EventArgs
@@ -41,13 +42,7 @@ namespace Tizen.NUI.BaseComponents
         }
 
         public event EventHandler<VisibilityChangedEventArgs> VisibilityChanged;
-        public event EventHandlerWithReturnType<object, HoverEventArgs, bool> HoverEvent;
         public event EventHandler<ChildRemovedEventArgs> ChildRemoved;
-
-        public class HoverEventArgs : EventArgs
-        {
-            public Hover Hover { get; set; }
-        }
 
         public event EventHandlerWithReturnType<object, KeyEventArgs, bool> KeyEvent;
         public event EventHandlerWithReturnType<object, TouchEventArgs, bool> TouchEvent;
@@ -62,15 +57,13 @@ namespace Tizen.NUI.BaseComponents
         public float Opacity { get; set; } = 1;
         public Size2D Size2D { get; set; } = new Size2D(0, 0);
         public Position2D Position2D { get; set; } = new Position2D(0, 0);
+        public ParentOrigin ParentOrigin { get; set; }
+        public PivotPoint PivotPoint { get; set; }
+        public bool PositionUsesPivotPoint { get; set; }
         public Size Size { get; set; } = new Size(0, 0);
         public float SizeWidth { get => Size.Width; set => Size = new Size(value, Size.Height); }
         public float SizeHeight { get => Size.Height; set => Size = new Size(Size.Width, value); }
         public Position ScreenPosition { get; } = new Position(0, 0);
-        public Position PivotPoint { get; set; }
-        public Position ParentOrigin { get; set; }
-        public ParentOrigin ParentOrigin { get; set; }
-        public PivotPoint PivotPoint { get; set; }
-        public bool PositionUsesPivotPoint { get; set; }
 
         public bool Visibility => visible;
 

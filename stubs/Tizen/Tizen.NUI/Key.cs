@@ -28,9 +28,8 @@ namespace Tizen.NUI
         public StateType State { get; set; }
         public int KeyCode { get; set; }
         public uint Time { get; set; }
-        public string DeviceName { get; set; } = "";
-        public uint Time { get; set; }
         public string DeviceClass { get; set; } = "";
         public string DeviceSubClass { get; set; } = "";
+        public string DeviceName { get; set; } = "";
     }
 }

@@ -15,17 +15,6 @@ namespace Tizen.NUI
         {
         }
 
-        public enum WindowMode
-        {
-            Opaque,
-            Transparent,
-            Maximized,
-        }
-
-        public NUIApplication(WindowMode windowMode) : this()
-        {
-        }
-
         public NUIApplication(Size2D windowSize, Position2D windowPosition) : this()
         {
         }
@@ -34,6 +23,11 @@ namespace Tizen.NUI
         {
             Opaque = 0,
             Transparent = 1,
+            Maximized = 2,
+        }
+
+        public NUIApplication(WindowMode windowMode) : this()
+        {
         }
 
         public event EventHandler Resumed;

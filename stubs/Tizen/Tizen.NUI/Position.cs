@@ -1,6 +1,3 @@
-// Stand-in for NUI's Position.
-using System;
-
 // Stand-in for NUI's Position and the named anchor points (ParentOrigin, PivotPoint): a view's
 // ParentOrigin and PivotPoint are kept, nothing is laid out.
 namespace Tizen.NUI

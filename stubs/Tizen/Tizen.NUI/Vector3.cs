@@ -1,6 +1,4 @@
 // Stand-in for NUI's Vector3.
-using System;
-
 namespace Tizen.NUI
 {
     public class Vector3

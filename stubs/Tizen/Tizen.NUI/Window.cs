@@ -42,9 +42,18 @@ namespace Tizen.NUI
 
         public static Window Default => instance;
 
-        public void Activate() => Visible = true;
-
         public bool IsOpaqueState() => Visible;
+
+        public bool IsVisible() => Visible;
+
+        public class ResizedEventArgs : EventArgs
+        {
+            public Size2D WindowSize { get; set; }
+        }
+
+        public event EventHandler<ResizedEventArgs> Resized;
+
+        public Size Size => new Size(WindowSize.Width, WindowSize.Height);
 
         public class KeyEventArgs : EventArgs
         {
@@ -61,12 +70,6 @@ namespace Tizen.NUI
             public Touch Touch { get; set; }
         }
 
-        public class ResizedEventArgs : EventArgs
-        {
-            public Size2D WindowSize { get; set; }
-        }
-
-        public event EventHandler<ResizedEventArgs> Resized;
         public event EventHandler<KeyEventArgs> KeyEvent;
         public event EventHandler<FocusChangedEventArgs> FocusChanged;
         public event EventHandler<TouchEventArgs> TouchEvent;
@@ -74,7 +77,6 @@ namespace Tizen.NUI
         public Color BackgroundColor { get; set; }
         public bool Visible { get; private set; } = true;
         public Size2D WindowSize { get; set; } = new Size2D(1920, 1080);
-        public Size Size => new Size(WindowSize.Width, WindowSize.Height);
         public string Title { get; set; }
         public WindowType Type { get; set; }
         public NotificationLevel NotificationLevel { get; private set; }
@@ -121,8 +123,6 @@ namespace Tizen.NUI
         public void SetTransparency(bool transparent)
         {
         }
-
-        public bool IsVisible() => Visible;
 
         public void Show() => Visible = true;
 

@@ -1,5 +1,3 @@
-// Stand-in for the hybrid broadcast API factory: the TV Plus version comes from the device store ("tvplus/freesia_version").
-using Tizen.TV.Broadcast.Hybridcast.TVPlus;
 // Stand-in for the hybrid broadcast API factory: its live API knows no set-top box channels or
 // programmes here.
 using System.Collections.Generic;
@@ -10,17 +8,19 @@ namespace Tizen.TV.Broadcast.Hybridcast
 {
     public static class HybridcastAPIFactory
     {
-        private class TVPlusAPI : ITVPlus
+        public static ILive GetLiveAPI() => new LiveAPI();
+
+        /// <summary>The TV Plus API: its version is the device store's "tvplus/freesia_version".</summary>
+        public static Tizen.TV.Broadcast.Hybridcast.TVPlus.ITVPlus GetTVPlusAPI() => new TVPlusAPI();
+
+        private sealed class TVPlusAPI : Tizen.TV.Broadcast.Hybridcast.TVPlus.ITVPlus
         {
             public bool GetFreesiaVersion(ref string version)
             {
-                version = Tizen.DeviceStore.GetString("tvplus/freesia_version");
+                version = DeviceStore.GetString("tvplus/freesia_version");
                 return version != "";
             }
         }
-
-        public static ITVPlus GetTVPlusAPI() => new TVPlusAPI();
-        public static ILive GetLiveAPI() => new LiveAPI();
 
         private sealed class LiveAPI : ILive
         {

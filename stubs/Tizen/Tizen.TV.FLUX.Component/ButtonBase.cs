@@ -1,7 +1,3 @@
-// Stand-in for the TV UI framework's button base: capsule shapes.
-using System;
-using System.Collections.Generic;
-using Tizen.NUI;
 // Stand-in for the TV UI framework's button base: focusable, with a selected flag and per-state
 // values; focus gained or lost calls OnFocusGained/OnFocusLost.
 using System;
@@ -11,23 +7,22 @@ namespace Tizen.TV.FLUX.Component
 {
     public class ButtonBase : Component
     {
-        public void AttachTooltip(Tooltip tooltip, Tooltip.ArrowImagePosition position)
-        {
-            tooltip.Hide();
-            Add(tooltip);
-        }
-
-        public enum CapsuleTypes
-        {
-            NONE,
-            BOTH,
-            PAIR,
-            Adaptive,
         public enum CapsuleTypes
         {
             Common,
             ONE_SIDE_FILLED,
             BOTH_SIDE_FILLED,
+            NONE,
+            BOTH,
+            PAIR,
+            Adaptive,
+        }
+
+        /// <summary>The tooltip becomes a hidden part of the button.</summary>
+        public void AttachTooltip(Tooltip tooltip, Tooltip.ArrowImagePosition position)
+        {
+            tooltip.Hide();
+            Add(tooltip);
         }
 
         public ButtonBase(string preset = "C_ButtonBasicText_01", string name = null, CapsuleTypes capsuleType = CapsuleTypes.Common)

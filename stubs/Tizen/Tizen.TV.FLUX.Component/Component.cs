@@ -1,10 +1,9 @@
-// Stand-in for the TV UI framework's component: a component base with an Execute event (Return on it).
+// Stand-in for the TV UI framework's Component: the kind of view a list's bridge creates and binds;
+// Return on it raises Execute when something listens.
 using System;
-using System.Collections.Generic;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 
-// Stand-in for the TV UI framework's Component: the kind of view a list's bridge creates and binds.
 namespace Tizen.TV.FLUX.Component
 {
     public class Component : ComponentBase
@@ -14,7 +13,6 @@ namespace Tizen.TV.FLUX.Component
         }
 
         public event EventHandler<ExecuteEventArgs> Execute;
-
 
         protected override bool OnKeyEvent(object sender, View.KeyEventArgs e)
         {

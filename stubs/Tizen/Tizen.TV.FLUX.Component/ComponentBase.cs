@@ -5,7 +5,6 @@ using Tizen.NUI.BaseComponents;
 
 namespace Tizen.TV.FLUX.Component
 {
-    public class ComponentBase : Tizen.TV.FLUX.FluxView
     public class ComponentBase : FluxView
     {
         public ComponentBase()
@@ -21,24 +20,22 @@ namespace Tizen.TV.FLUX.Component
         public FluxLayoutParam LayoutParam { get; set; } = new FluxLayoutParam();
         public bool Disabled { get; set; }
         public string Preset { get; protected set; }
+        public ThemeColorCollection ThemeColor { get; } = new ThemeColorCollection();
         public string BackgroundImage { get; set; }
         public string ThemeBackgroundColorChip { get; set; }
-        public int UnitPositionX { get; set; }
-        public int UnitPositionY { get; set; }
+        public string ThemeTextColorPreset { get; set; }
         public Vector4 UnitCornerRadius { get; set; }
         public bool IsScalable { get; set; }
         public bool InheritIsScalable { get; set; }
         public bool BackgroundEnabled { get; set; }
-        public ThemeColorCollection ThemeColor { get; } = new ThemeColorCollection();
 
         public void ClearBackground()
         {
             BackgroundImage = null;
             ThemeBackgroundColorChip = null;
         }
-        public string ThemeTextColorPreset { get; set; }
-        public ThemeColorTable ThemeColor { get; } = new ThemeColorTable();
 
+        /// <summary>Per-state values (scale…): kept, nothing animates.</summary>
         public void UpdateStateProperty(string state, string property, object value)
         {
         }
@@ -51,12 +48,12 @@ namespace Tizen.TV.FLUX.Component
         {
         }
 
-        /// <summary>A named part of the component, where its preset has one.</summary>
-        public View GetElement(string name) => FindChildByName(name);
-
         protected virtual void OnHighContrastChanged(object sender, global::System.EventArgs e)
         {
         }
+
+        /// <summary>A named part of the component, where its preset has one.</summary>
+        public View GetElement(string name) => FindChildByName(name);
 
         protected virtual bool OnKeyEvent(object sender, View.KeyEventArgs e) => false;
 

@@ -7,9 +7,9 @@ namespace Tizen.TV.FLUX.Component
         {
         }
 
-        public ImageBox(string presetName)
+        public ImageBox(string preset)
         {
-            Preset = presetName;
+            Preset = preset;
         }
 
         public enum ScaleTypes
@@ -17,9 +17,6 @@ namespace Tizen.TV.FLUX.Component
             Fit,
             Fill,
             Stretch,
-        public ImageBox(string preset)
-        {
-            Preset = preset;
         }
 
         public string ResourceUrl { get; set; } = "";

@@ -23,7 +23,6 @@ namespace Tizen.TV.FLUX.Component
     public class FluxLayoutParam : LayoutItemParam
     {
         public int ItemGap { get; set; }
-        public bool ExpandWidthToUIArea { get; set; }
         public RearrangeRules Rearrange { get; set; }
     }
 }

@@ -1,4 +1,3 @@
-// Stand-in for the TV UI framework's list base: a list of components that a bridge fills.
 // Stand-in for the TV UI framework's list: it holds one item view per item of its bridge's first
 // group, moves focus between them on Left/Right, raises ItemClickEvent on Return, and raises ListEvent
 // whenever focus moves onto, within or off its items. ListEventArgs.param is
@@ -10,14 +9,23 @@ using Tizen.NUI.BaseComponents;
 
 namespace Tizen.TV.FLUX.Component
 {
-    public class ListBase : Tizen.TV.FLUX.Component.Extension.NList
-    {
-        public ListBase(string presetName = null) : base(presetName)
-        {
     public class ListBase : ComponentBase
     {
+        /// <summary>The list's own name for its item click event argument.</summary>
+        public class ItemClickEventArgs : Tizen.TV.FLUX.Component.ItemClickEventArgs
+        {
+        }
+
+        public enum ListEventType
+        {
+            Focused,
+            Unfocused,
+        }
+
         public class ListEventArgs : EventArgs
         {
+            /// <summary>Focused when focus is on one of the items after the move, else Unfocused.</summary>
+            public ListEventType EventType { get; set; }
             public int[] param = new int[4];
         }
 
@@ -37,6 +45,17 @@ namespace Tizen.TV.FLUX.Component
         public Extents ClippingOffset { get; set; }
         public Extents Padding { get; set; }
         public int ColumnGap { get; set; }
+        public int TitleGap { get; set; }
+        public bool ClippingEnabled { get; set; }
+        public bool PressFeedbackEnabled { get; set; }
+        public string SubtitleMotionType { get; set; }
+
+        /// <summary>The group and index of the focused item; -1 and -1 when no item has focus.</summary>
+        public void GetFocusedItemIndex(out int groupIndex, out int itemIndex)
+        {
+            itemIndex = items.IndexOf(FocusManager.Instance.GetCurrentFocusView() as Component);
+            groupIndex = itemIndex < 0 ? -1 : 0;
+        }
         public string PlayingMotion { get; private set; }
 
         public void SetBridge(Bridge bridge)
@@ -72,7 +91,7 @@ namespace Tizen.TV.FLUX.Component
             int count = bridge == null ? 0 : bridge.GetItemCount(0);
             for (int i = 0; i < count; i++)
             {
-                Component view = bridge.OnCreateItemView("");
+                Component view = bridge.OnCreateItemView(bridge.GetItemViewType(0, i));
                 if (view == null) continue;
                 items.Add(view);
                 Add(view);
@@ -125,6 +144,7 @@ namespace Tizen.TV.FLUX.Component
             args.param[1] = previous;
             args.param[2] = current < 0 ? -1 : 0;
             args.param[3] = current;
+            args.EventType = current < 0 ? ListEventType.Unfocused : ListEventType.Focused;
             ListEvent?.Invoke(this, args);
         }
 

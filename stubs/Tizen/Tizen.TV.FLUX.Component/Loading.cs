@@ -1,21 +1,7 @@
-// Stand-in for the TV UI framework's loading animation.
-using System;
-using System.Collections.Generic;
-using Tizen.NUI;
-using Tizen.NUI.BaseComponents;
-
-namespace Tizen.TV.FLUX.Component
-{
-    public class Loading : Component
-    {
-        public Loading(string presetName = null)
-        {
-            Preset = presetName;
-        }
 // Stand-in for the TV UI framework's loading indicator: a view in the tree, nothing spins.
 namespace Tizen.TV.FLUX.Component
 {
-    public class Loading : ComponentBase
+    public class Loading : Component
     {
         public enum IndicatorSizeType
         {

@@ -11,7 +11,6 @@ namespace Tizen.TV.FLUX.Component
         }
 
         public RootLayout(Layer layer, LayoutTypes type, bool a = false) : base(type)
-        public RootLayout(Layer layer, LayoutTypes type) : base(type)
         {
             layer?.Add(this);
         }

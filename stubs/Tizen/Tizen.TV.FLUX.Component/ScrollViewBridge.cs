@@ -8,6 +8,12 @@ namespace Tizen.TV.FLUX.Component
 {
     public abstract class ScrollViewBridge : Bridge
     {
+        public override Component OnCreateItemView(string viewType) => OnCreateItem(viewType) as Component;
+
+        public override void OnBindItemView(Component itemView, int groupIndex, int itemIndex) => OnBindItem(itemView, groupIndex, itemIndex);
+
+        public override void OnDestroyItemView(Component itemView) => OnDestroyItem(itemView);
+
         public virtual ComponentBase OnCreateItem(string viewType) => null;
         public virtual void OnBindItem(ComponentBase itemView, int groupIndex, int itemIndex)
         {

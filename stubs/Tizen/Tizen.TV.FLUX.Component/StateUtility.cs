@@ -1,8 +1,3 @@
-// Stand-in for the TV UI framework's names of a component's visual states.
-using System;
-using System.Collections.Generic;
-using Tizen.NUI;
-using Tizen.NUI.BaseComponents;
 // Stand-in for the TV UI framework's component state names and per-state property values.
 using System.Collections.Generic;
 
@@ -11,11 +6,11 @@ namespace Tizen.TV.FLUX.Component
     public static class StateUtility
     {
         public const string Normal = "Normal";
+        public const string NormalFocused = "NormalFocused";
+        public const string StateAll = "StateAll";
         public const string Focused = "Focused";
         public const string Selected = "Selected";
         public const string Disabled = "Disabled";
-        public const string NormalFocused = "NormalFocused";
-        public const string StateAll = "StateAll";
     }
 
     /// <summary>The values a component takes in each state: kept, nothing animates them.</summary>

@@ -1,13 +1,3 @@
-// Stand-in for the TV UI framework's plate behind an input field.
-using System;
-using System.Collections.Generic;
-using Tizen.NUI;
-using Tizen.NUI.BaseComponents;
-
-namespace Tizen.TV.FLUX.Component
-{
-    public class UIPlate : Component
-    {
 // Stand-in for the TV UI framework's plate (a component's background element).
 namespace Tizen.TV.FLUX.Component
 {

@@ -21,7 +21,6 @@ namespace Tizen.TV.FLUX
         }
 
         public FluxApplication(NUIApplication.WindowMode mode, bool useUIThread = false)
-        public FluxApplication(NUIApplication.WindowMode mode)
         {
             Mode = mode == NUIApplication.WindowMode.Transparent ? Tizen.TV.FLUX.WindowMode.Transparent : Tizen.TV.FLUX.WindowMode.Opaque;
         }

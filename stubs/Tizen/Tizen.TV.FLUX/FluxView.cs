@@ -1,4 +1,3 @@
-// Stand-in for the TV UI framework's view base: the view every FLUX component and root layout is.
 // Stand-in for the TV UI framework's view base: unit-grid position and the text overflow options.
 using Tizen.NUI.BaseComponents;
 

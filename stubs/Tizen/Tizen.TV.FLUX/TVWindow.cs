@@ -24,14 +24,14 @@ namespace Tizen.TV.FLUX
             return true;
         }
 
-        public static Tizen.TV.FLUX.Component.UnitPosition GetWindowUnitPosition(Window window)
+        public static UnitPosition GetWindowUnitPosition(Window window)
         {
-            return new Tizen.TV.FLUX.Component.UnitPosition(0, 0);
+            return new UnitPosition(0, 0);
         }
 
-        public static Tizen.TV.FLUX.Component.UnitSize GetWindowUnitSize(Window window)
+        public static UnitSize GetWindowUnitSize(Window window)
         {
-            return new Tizen.TV.FLUX.Component.UnitSize(DisplayMetrics.Instance.PixelToUnit(window.WindowSize.Width), DisplayMetrics.Instance.PixelToUnit(window.WindowSize.Height));
+            return new UnitSize(DisplayMetrics.Instance.PixelToUnit(window.WindowSize.Width), DisplayMetrics.Instance.PixelToUnit(window.WindowSize.Height));
         }
 
         public static bool UngrabKey(Window window, string keyName)

@@ -1,38 +1,13 @@
-// Stand-in for the TV settings menu service: the menu items an app disables while it shows, kept
-// per app and written to the log.
-using System.Collections.Generic;
-
 // Stand-in for the TV's settings service, over the stand-in host's DeviceStore: an item's value is
 // "settings/<menu id>", its name "settings/<menu id>/name"; "settings/<menu id>/enable" and
 // "/visible" say whether the item is usable and shown, "settings/<menu id>/<value>/enable" and
 // "/visible" the same for one value of its list. The service is ready.
+using System.Collections.Generic;
+
 namespace Tizen.TV.Service.Settings
 {
     public static class Settings
     {
-        private static readonly Dictionary<string, List<string>> disabled = new Dictionary<string, List<string>>();
-
-        public static IReadOnlyList<string> GetDisabledItems(string appName)
-        {
-            lock (disabled) { return disabled.TryGetValue(appName, out var list) ? list.ToArray() : new string[0]; }
-        }
-
-        public static int DisableItemsByList(string[] items, int count, string appName)
-        {
-            lock (disabled)
-            {
-                if (!disabled.TryGetValue(appName, out var list)) disabled[appName] = list = new List<string>();
-                for (int i = 0; i < count && i < items.Length; i++) list.Add(items[i]);
-            }
-            Log.Write("I", "SETTINGS", "disabled by " + appName + ": " + string.Join(",", items, 0, global::System.Math.Min(count, items.Length)));
-            return 0;
-        }
-
-        public static int RemoveDisabledItemsByAppname(string appName)
-        {
-            lock (disabled) { disabled.Remove(appName); }
-            Log.Write("I", "SETTINGS", "enabled items of " + appName);
-            return 0;
         private static string Key(string menuId) => "settings/" + menuId;
 
         public static bool FlagServiceReady() => true;
@@ -66,6 +41,32 @@ namespace Tizen.TV.Service.Settings
         {
             enable = DeviceStore.GetBool(Key(menuId) + "/" + value + "/enable");
             return true;
+        }
+
+        private static readonly Dictionary<string, List<string>> disabled = new Dictionary<string, List<string>>();
+
+        /// <summary>The menu items an app disabled while it shows (written to the log too).</summary>
+        public static IReadOnlyList<string> GetDisabledItems(string appName)
+        {
+            lock (disabled) { return disabled.TryGetValue(appName, out var list) ? list.ToArray() : new string[0]; }
+        }
+
+        public static int DisableItemsByList(string[] items, int count, string appName)
+        {
+            lock (disabled)
+            {
+                if (!disabled.TryGetValue(appName, out var list)) disabled[appName] = list = new List<string>();
+                for (int i = 0; i < count && i < items.Length; i++) list.Add(items[i]);
+            }
+            Log.Write("I", "SETTINGS", "disabled by " + appName + ": " + string.Join(",", items, 0, global::System.Math.Min(count, items.Length)));
+            return 0;
+        }
+
+        public static int RemoveDisabledItemsByAppname(string appName)
+        {
+            lock (disabled) { disabled.Remove(appName); }
+            Log.Write("I", "SETTINGS", "enabled items of " + appName);
+            return 0;
         }
 
         public static bool GetItemDataListVisible(string menuId, string value, ref bool visible)

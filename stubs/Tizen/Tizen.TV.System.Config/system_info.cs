@@ -1,15 +1,3 @@
-// Stand-in for the system configuration reader: values come from the device store ("systeminfo/<key>").
-
-namespace Tizen.TV.System.Config
-{
-    public static class system_info
-    {
-        public static string GetString(SystemInfoKeye key) => Tizen.DeviceStore.GetString("systeminfo/" + key);
-        public static int GetInt(SystemInfoKeye key) => Tizen.DeviceStore.GetInt("systeminfo/" + key);
-        public static bool GetBoolean(SystemInfoKeye key) => Tizen.DeviceStore.GetBool("systeminfo/" + key);
-        public static string GetCustomString(string key) => Tizen.DeviceStore.GetString(key);
-        public static int GetCustomInt(string key) => Tizen.DeviceStore.GetInt(key);
-        public static bool GetCustomBoolean(string key) => Tizen.DeviceStore.GetBool(key);
 // Stand-in for the TV's system information and feature configuration, over the stand-in host's
 // DeviceStore ("systeminfo/" and the key, like Tizen.TV.System.Information).
 namespace Tizen.TV.System.Config
@@ -17,6 +5,9 @@ namespace Tizen.TV.System.Config
     public enum SystemInfoKeye
     {
         DTV_TYPE,
+        TV_SW_VERSION,
+        LIVETV_SUPPORTED_DTV_SYSTEM,
+        TCL_SYSTEM_INFO_KEY_PLATFORM_FEATURE_LOCAL_SET,
     }
 
     public enum SystemInfoDtvTypeE
@@ -35,5 +26,7 @@ namespace Tizen.TV.System.Config
         public static int GetCustomInt(string key) => DeviceStore.GetInt(StoreKey(key));
         public static string GetCustomString(string key) => DeviceStore.GetString(StoreKey(key));
         public static int GetInt(SystemInfoKeye key) => DeviceStore.GetInt(StoreKey(key.ToString()));
+        public static string GetString(SystemInfoKeye key) => DeviceStore.GetString(StoreKey(key.ToString()));
+        public static bool GetBoolean(SystemInfoKeye key) => DeviceStore.GetBool(StoreKey(key.ToString()));
     }
 }

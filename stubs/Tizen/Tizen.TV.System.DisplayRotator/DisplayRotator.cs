@@ -1,15 +1,9 @@
-// Stand-in for the display rotator: the orientation from the device store ("display/orientation").
 // Stand-in for the TV's display rotator (rotating screens): supported when the device store says
 // "systeminfo/display_rotator=true"; no rotation data arrives here.
 using System;
 
 namespace Tizen.TV.System.DisplayRotator
 {
-    public class DisplayRotator
-    {
-        public event EventHandler<DisplayRotatorDataUpdatedEventArgs> DataUpdated;
-
-        public DisplayRotatorOrientation Orientation => (DisplayRotatorOrientation)Tizen.DeviceStore.GetInt("display/orientation");
     public enum DisplayRotatorStatus
     {
         Unknown = 0,
@@ -17,6 +11,7 @@ namespace Tizen.TV.System.DisplayRotator
         FaceDownRight,
         FaceDownLeft,
         Normal,
+        Stable,
     }
 
     public enum DisplayRotatorOrientation
@@ -26,6 +21,8 @@ namespace Tizen.TV.System.DisplayRotator
         WindowIsRight,
         WindowIsTop,
         WindowIsBottom,
+        Normal,
+        Flipped,
     }
 
     public class DisplayRotatorDataUpdatedEventArgs : EventArgs

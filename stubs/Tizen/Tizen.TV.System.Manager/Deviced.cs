@@ -1,17 +1,9 @@
-// Stand-in for the device manager: ambient mode from the device store ("deviced/ambient_mode", "deviced/ambient_mode_type").
 // Stand-in for the TV's device daemon (power states), over the stand-in host's DeviceStore: a write
 // of "deviced/power_state" (ACTIVE, SUSPEND, ...) raises StateChanged on the main loop.
 using System;
 
 namespace Tizen.TV.System.Manager
 {
-    public static class Deviced
-    {
-        public static event EventHandler<PowerStateChangedEventArgs> StateChanged;
-
-        public static AmbientMode GetAmbientMode() => (AmbientMode)Tizen.DeviceStore.GetInt("deviced/ambient_mode");
-
-        public static AmbientModeType GetAmbientModeType() => (AmbientModeType)Tizen.DeviceStore.GetInt("deviced/ambient_mode_type");
     public enum PowerState
     {
         ACTIVE = 0,
@@ -49,6 +41,12 @@ namespace Tizen.TV.System.Manager
                 if (stateChanged == null) DeviceStore.Unwatch(Key, OnStore);
             }
         }
+
+        /// <summary>The ambient mode from the device store ("deviced/ambient_mode": Off, On, NotSupport).</summary>
+        public static AmbientMode GetAmbientMode() => Enum.TryParse(DeviceStore.GetString("deviced/ambient_mode"), out AmbientMode mode) ? mode : AmbientMode.Off;
+
+        /// <summary>The ambient mode type from the device store ("deviced/ambient_mode_type").</summary>
+        public static AmbientModeType GetAmbientModeType() => Enum.TryParse(DeviceStore.GetString("deviced/ambient_mode_type"), out AmbientModeType type) ? type : AmbientModeType.None;
 
         public static string DevicePowerGetWakeupReason() => DeviceStore.GetString("deviced/wakeup_reason");
 

@@ -1,7 +1,6 @@
 // Stand-in for the device's vconf key store, over the stand-in host's DeviceStore: a write fires
 // the key's change callbacks on the main loop.
 using System;
-using System.Runtime.InteropServices;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
@@ -41,19 +40,11 @@ namespace Tizen.TV.System
             lock (nodes) { return nodes.TryGetValue(node, out string key) ? key : ""; }
         }
 
-        private static readonly Dictionary<string, IntPtr> nodeByKey = new Dictionary<string, IntPtr>();
-
-        /// <summary>A key node in unmanaged memory (one per key, kept for the process), as the callback gets it.</summary>
         /// <summary>A node in unmanaged memory (a VconfKeyNode naming the key), one per key for the run.</summary>
         private static IntPtr NodeOf(string key)
         {
             lock (nodes)
             {
-                if (nodeByKey.TryGetValue(key, out IntPtr found)) return found;
-                IntPtr node = Marshal.AllocHGlobal(Marshal.SizeOf<VconfKeyNode>());
-                Marshal.StructureToPtr(new VconfKeyNode { keyname = Marshal.StringToHGlobalAnsi(key) }, node, false);
-                nodes[node] = key;
-                nodeByKey[key] = node;
                 foreach (var pair in nodes)
                 {
                     if (pair.Value == key) return pair.Key;
@@ -65,12 +56,6 @@ namespace Tizen.TV.System
             }
         }
 
-        public static string KeynodeGetName(ref VconfKeyNode node) => Marshal.PtrToStringAnsi(node.keyname) ?? "";
-        public static string KeynodeGetStr(ref VconfKeyNode node) => DeviceStore.GetString(KeynodeGetName(ref node));
-        public static int KeynodeGetInt(ref VconfKeyNode node) => DeviceStore.GetInt(KeynodeGetName(ref node));
-        public static int KeynodeGetBool(ref VconfKeyNode node) => DeviceStore.GetBool(KeynodeGetName(ref node)) ? 1 : 0;
-
-        public static bool NotifyKeyChanged(string key, VconfCallBack callback, IntPtr userData)
         /// <summary>0 on success, as the platform returns.</summary>
         public static int NotifyKeyChanged(string key, VconfCallBack callback, IntPtr userData)
         {
@@ -98,12 +83,9 @@ namespace Tizen.TV.System
         {
             return DeviceStore.GetString(Marshal.PtrToStringAnsi(node.KeyName) ?? "");
         }
-    }
 
-    /// <summary>Stand-in for vconf's key node: the key's name.</summary>
-    [StructLayout(LayoutKind.Sequential)]
-    public struct VconfKeyNode
-    {
-        public IntPtr keyname;
+        public static string KeynodeGetName(ref VconfKeyNode node) => Marshal.PtrToStringAnsi(node.KeyName) ?? "";
+        public static int KeynodeGetInt(ref VconfKeyNode node) => DeviceStore.GetInt(KeynodeGetName(ref node));
+        public static int KeynodeGetBool(ref VconfKeyNode node) => DeviceStore.GetBool(KeynodeGetName(ref node)) ? 1 : 0;
     }
 }
