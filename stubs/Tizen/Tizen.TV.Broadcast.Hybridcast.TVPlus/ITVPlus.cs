@@ -4,5 +4,6 @@ namespace Tizen.TV.Broadcast.Hybridcast.TVPlus
     public interface ITVPlus
     {
         bool GetFreesiaVersion(ref string version);
+        bool SetDeepLink(string deepLink);
     }
 }

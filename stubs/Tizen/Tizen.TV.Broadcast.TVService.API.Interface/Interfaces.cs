@@ -19,5 +19,7 @@ namespace Tizen.TV.Broadcast.TVService.API.Interface
     public interface ISourceControl : IDisposable
     {
         int GetCurrentSourceInfo(ref Source source);
+        int SetSource(Source source, string option);
+        int SetSource(Source source, ulong serviceId, string option);
     }
 }

@@ -5,6 +5,7 @@ namespace Tizen.TV.Broadcast.TVService.Types
     {
         TV = 0,
         HYBRIDCAST,
+        HYBRID,
     }
 
     public enum Source
@@ -27,6 +28,7 @@ namespace Tizen.TV.Broadcast.TVService.Types
         SERVICE_ID,
         SERVICE_NAME,
         CHANNEL_TYPE,
+        PROGRAM_SOURCE_ID,
     }
 
     public enum ServiceDataTagValue

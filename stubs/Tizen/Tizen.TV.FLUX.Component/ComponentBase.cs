@@ -12,11 +12,8 @@ namespace Tizen.TV.FLUX.Component
             KeyEvent += OnKeyEvent;
         }
 
-        public UnitSize UnitSize { get; set; }
         public UnitSize MinimumUnitSize { get; set; }
         public UnitSize MaximumUnitSize { get; set; }
-        public int UnitSizeWidth { get; set; }
-        public int UnitSizeHeight { get; set; }
         public FluxLayoutParam LayoutParam { get; set; } = new FluxLayoutParam();
         public bool Disabled { get; set; }
         public string Preset { get; protected set; }
@@ -49,6 +46,7 @@ namespace Tizen.TV.FLUX.Component
         }
 
         protected virtual void OnHighContrastChanged(object sender, global::System.EventArgs e)
+        public virtual void UpdateLayout()
         {
         }
 

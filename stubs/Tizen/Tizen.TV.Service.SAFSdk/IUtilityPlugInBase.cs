@@ -11,5 +11,6 @@ namespace Tizen.TV.Service.SAFSdk
     public interface IUtilityPlugInBase
     {
         object CallAPI(string apiName, object[] args);
+        object CallAPI(string apiName, params object[] args);
     }
 }

@@ -1,4 +1,6 @@
 // Stand-in host: loads a plug-in DLL from the program's own folder and calls plug-in methods by name.
+// Stand-in host for the SAF plug-in factories: loads a plug-in DLL from the program's own folder
+// (whatever device path is given), creates its type by full name, and calls plug-in methods by name.
 using System;
 using System.IO;
 using System.Linq;
@@ -14,6 +16,25 @@ namespace Tizen.TV.Service.SAFSdk
         public static object Create(string dllName, string typeName)
         {
             string file = Path.Combine(AppContext.BaseDirectory, Path.GetFileName(dllName));
+        static PlugInLoader()
+        {
+            // A plug-in's own references (its text resources, for example) come from the program's folder too.
+            AssemblyLoadContext.Default.Resolving += (context, name) =>
+            {
+                string file = Path.Combine(AppContext.BaseDirectory, name.Name + ".dll");
+                return File.Exists(file) ? context.LoadFromAssemblyPath(file) : null;
+            };
+        }
+
+        /// <summary>
+        /// The named DLL from the program's folder, its type created by full name; with no type name,
+        /// the one class in it that derives from the given plug-in base.
+        /// </summary>
+        public static object Create(string dllName, string typeName, Type baseType)
+        {
+            string name = Path.GetFileName(dllName ?? "");
+            if (!name.EndsWith(".dll", StringComparison.OrdinalIgnoreCase)) name += ".dll";
+            string file = Path.Combine(AppContext.BaseDirectory, name);
             if (!File.Exists(file))
             {
                 Log.Write("E", "SAF", "plug-in not found: " + dllName);
@@ -32,6 +53,12 @@ namespace Tizen.TV.Service.SAFSdk
             if (type == null)
             {
                 Log.Write("E", "SAF", "plug-in type not found: " + typeName);
+            Type type = string.IsNullOrEmpty(typeName)
+                ? assembly.GetTypes().FirstOrDefault(t => !t.IsAbstract && baseType.IsAssignableFrom(t))
+                : assembly.GetType(typeName);
+            if (type == null || !baseType.IsAssignableFrom(type))
+            {
+                Log.Write("E", "SAF", "plug-in type not found: " + (typeName ?? name));
                 return null;
             }
             return Activator.CreateInstance(type, true);

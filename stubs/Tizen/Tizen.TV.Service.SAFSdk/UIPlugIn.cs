@@ -8,6 +8,9 @@ using Tizen.TV.FLUX;
 
 namespace Tizen.TV.Service.SAFSdk
 {
+    /// <summary>What a plug-in calls to tell its host about itself (events, hide, results).</summary>
+    public delegate void UIPlugInEventHandler(object sender = null, object data = null);
+
     public abstract class UIPlugIn
     {
         public virtual void Init(FluxView parentView, string callerID, UIPlugInEventHandler callback = null)

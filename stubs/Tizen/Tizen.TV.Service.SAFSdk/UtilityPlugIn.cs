@@ -11,6 +11,7 @@ namespace Tizen.TV.Service.SAFSdk
     public class UtilityPlugIn : IUtilityPlugInBase
     {
         public virtual object CallAPI(string apiName, object[] args)
+        public virtual object CallAPI(string apiName, params object[] args)
         {
             return PlugInLoader.Call(this, apiName, args);
         }
