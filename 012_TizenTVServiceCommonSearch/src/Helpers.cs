@@ -130,8 +130,8 @@ namespace Tizen.TV.Service.CommonSearch
             try
             {
                 plugin = UtilityPlugInFactory.Instance.CreateUtilityPlugIn("ImageCachePlugin", "com.quavilor.tv.SAFCommonPlugin",
-                    "/opt/usr/apps/com.quavilor.tv.SAFCommonPlugin/shared/lib/netcoreapp2.0/ImageCachePlugin.dll",
-                    "ImageCachePlugin.dll", "Tizen.TV.Service.ImageCachePlugin.ImageCachePlugin");
+                    "/opt/usr/apps/com.quavilor.tv.SAFCommonPlugin/shared/lib/netcoreapp2.0/SAFImageCachePlugin.dll",
+                    "SAFImageCachePlugin.dll", "Tizen.TV.Service.ImageCachePlugin.ImageCachePlugin");
                 plugin?.CallAPI("InitEnv", new object[] { Tizen.Applications.Application.Current?.DirectoryInfo.Cache + "recent_selection_cache/" });
             }
             catch (Exception e)

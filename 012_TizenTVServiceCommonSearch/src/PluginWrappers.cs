@@ -180,8 +180,8 @@ namespace Tizen.TV.Service.CommonSearch
             try
             {
                 plugin = UtilityPlugInFactory.Instance.CreateUtilityPlugIn("ParentLockPlugin", "com.quavilor.tv.SAFCommonPlugin",
-                    "/opt/usr/apps/com.quavilor.tv.SAFCommonPlugin/shared/lib/netcoreapp2.0/ParentLockPlugin.dll",
-                    "ParentLockPlugin.dll", "Tizen.TV.Service.ParentLockPlugin.ParentLockPlugin");
+                    "/opt/usr/apps/com.quavilor.tv.SAFCommonPlugin/shared/lib/netcoreapp2.0/SAFParentLockPlugin.dll",
+                    "SAFParentLockPlugin.dll", "Tizen.TV.Service.ParentLockPlugin.ParentLockPlugin");
             }
             catch (Exception e)
             {
@@ -259,8 +259,8 @@ namespace Tizen.TV.Service.CommonSearch
             try
             {
                 plugin = UtilityPlugInFactory.Instance.CreateUtilityPlugIn("ImageCachePlugin", "com.quavilor.tv.SAFCommonPlugin",
-                    "/opt/usr/apps/com.quavilor.tv.SAFCommonPlugin/shared/lib/netcoreapp2.0/ImageCachePlugin.dll",
-                    "ImageCachePlugin.dll", "Tizen.TV.Service.ImageCachePlugin.ImageCachePlugin");
+                    "/opt/usr/apps/com.quavilor.tv.SAFCommonPlugin/shared/lib/netcoreapp2.0/SAFImageCachePlugin.dll",
+                    "SAFImageCachePlugin.dll", "Tizen.TV.Service.ImageCachePlugin.ImageCachePlugin");
                 plugin?.CallAPI("InitEnv", new object[] { Tizen.Applications.Application.Current?.DirectoryInfo.Cache + "search_image_cache/" });
             }
             catch (Exception e)

@@ -17,16 +17,6 @@ namespace Tizen.TV.Broadcast.Hybridcast
     {
         public static ILive GetLiveAPI() => new LiveAPI();
 
-        /// <summary>The TV Plus API: its version is the device store's "tvplus/freesia_version".</summary>
-        public static Tizen.TV.Broadcast.Hybridcast.TVPlus.ITVPlus GetTVPlusAPI() => new TVPlusAPI();
-
-        private sealed class TVPlusAPI : Tizen.TV.Broadcast.Hybridcast.TVPlus.ITVPlus
-        {
-            public bool GetFreesiaVersion(ref string version)
-            {
-                version = DeviceStore.GetString("tvplus/freesia_version");
-                return version != "";
-            }
         public static IServiceFinder GetServiceFinderAPI() => new ServiceFinder();
 
         public static ITVPlus GetTVPlusAPI() => new TVPlusAPI();

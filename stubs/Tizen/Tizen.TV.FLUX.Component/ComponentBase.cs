@@ -46,7 +46,6 @@ namespace Tizen.TV.FLUX.Component
         }
 
         protected virtual void OnHighContrastChanged(object sender, global::System.EventArgs e)
-        public virtual void UpdateLayout()
         {
         }
 

@@ -16,15 +16,15 @@ namespace Tizen.TV.FLUX.Component
         {
             Focused,
             Clicked,
-            FOCUSED = Focused,
-            CLICKED = Clicked,
-            ButtonFocused = Focused,
-            ButtonClick = Clicked,
             Focus = Focused,
             ButtonFocusChanged = Focused,
             Click = Clicked,
             ButtonClicked = Clicked,
             ButtonSelected = Clicked,
+            FOCUSED = Focused,
+            CLICKED = Clicked,
+            ButtonFocused = Focused,
+            ButtonClick = Clicked,
         }
 
         public class ButtonEventArgs : EventArgs

@@ -10,6 +10,8 @@ namespace Tizen.TV.FLUX.Component
             Preset = preset;
         }
 
+        public event global::System.EventHandler Relayout;
+
         public string Text { get; set; } = "";
         public float PointSize { get; set; }
         public string ThemeTextColorChip { get; set; }
@@ -25,8 +27,6 @@ namespace Tizen.TV.FLUX.Component
         public string TextWeight { get; set; }
         public bool MultiLine { get; set; }
         public int OutStrokeWidth { get; set; }
-
-        public event global::System.EventHandler Relayout;
 
         public static class OverflowOptionTypes
         {

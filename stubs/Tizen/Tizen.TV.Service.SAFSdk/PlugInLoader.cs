@@ -1,4 +1,3 @@
-// Stand-in host: loads a plug-in DLL from the program's own folder and calls plug-in methods by name.
 // Stand-in host for the SAF plug-in factories: loads a plug-in DLL from the program's own folder
 // (whatever device path is given), creates its type by full name, and calls plug-in methods by name.
 using System;
@@ -6,16 +5,11 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Loader;
-using Tizen.TV.FLUX;
 
 namespace Tizen.TV.Service.SAFSdk
 {
     internal static class PlugInLoader
     {
-        /// <summary>The named DLL from the program's folder (whatever device path is given), its type created by full name.</summary>
-        public static object Create(string dllName, string typeName)
-        {
-            string file = Path.Combine(AppContext.BaseDirectory, Path.GetFileName(dllName));
         static PlugInLoader()
         {
             // A plug-in's own references (its text resources, for example) come from the program's folder too.
@@ -49,10 +43,6 @@ namespace Tizen.TV.Service.SAFSdk
             {
                 assembly = AssemblyLoadContext.Default.LoadFromAssemblyPath(file);
             }
-            Type type = assembly.GetType(typeName);
-            if (type == null)
-            {
-                Log.Write("E", "SAF", "plug-in type not found: " + typeName);
             Type type = string.IsNullOrEmpty(typeName)
                 ? assembly.GetTypes().FirstOrDefault(t => !t.IsAbstract && baseType.IsAssignableFrom(t))
                 : assembly.GetType(typeName);

@@ -1,9 +1,4 @@
 // Stand-in for the SAF UI plug-in base: the calls a host makes on a plug-in that shows views.
-using System;
-using System.IO;
-using System.Linq;
-using System.Reflection;
-using System.Runtime.Loader;
 using Tizen.TV.FLUX;
 
 namespace Tizen.TV.Service.SAFSdk

@@ -1,11 +1,3 @@
-// Stand-in for the SAF utility plug-in factory: creates a plug-in by DLL name and full type name.
-using System;
-using System.IO;
-using System.Linq;
-using System.Reflection;
-using System.Runtime.Loader;
-using Tizen.TV.FLUX;
-
 // Stand-in for the SAF utility plug-in factory: creates a plug-in by its name (the DLL of that name)
 // or by DLL name and full type name, from the program's own folder.
 namespace Tizen.TV.Service.SAFSdk
@@ -14,10 +6,6 @@ namespace Tizen.TV.Service.SAFSdk
     {
         public static UtilityPlugInFactory Instance { get; } = new UtilityPlugInFactory();
 
-        public IUtilityPlugInBase CreateUtilityPlugIn(string pluginName, string appID, string path, string dllName, string typeName)
-        {
-            Log.Write("I", "SAF", "CreateUtilityPlugIn " + pluginName + " " + dllName + " " + typeName);
-            return PlugInLoader.Create(dllName, typeName) as IUtilityPlugInBase;
         public IUtilityPlugInBase CreateUtilityPlugIn(string pluginName)
         {
             Log.Write("I", "SAF", "CreateUtilityPlugIn " + pluginName);

@@ -67,6 +67,10 @@ namespace Tizen.TV.System
 
         public static int NotifyKeyChanged(string key, VconfCallBack callback) => NotifyKeyChanged(key, callback, IntPtr.Zero);
 
+        public static string KeynodeGetName(ref VconfKeyNode node) => Marshal.PtrToStringAnsi(node.KeyName) ?? "";
+        public static int KeynodeGetInt(ref VconfKeyNode node) => DeviceStore.GetInt(KeynodeGetName(ref node));
+        public static int KeynodeGetBool(ref VconfKeyNode node) => DeviceStore.GetBool(KeynodeGetName(ref node)) ? 1 : 0;
+
         /// <summary>0 on success, -1 when the callback was not registered.</summary>
         public static int IgnoreKeyChanged(string key, VconfCallBack callback)
         {
@@ -85,9 +89,5 @@ namespace Tizen.TV.System
         {
             return DeviceStore.GetString(Marshal.PtrToStringAnsi(node.KeyName) ?? "");
         }
-
-        public static string KeynodeGetName(ref VconfKeyNode node) => Marshal.PtrToStringAnsi(node.KeyName) ?? "";
-        public static int KeynodeGetInt(ref VconfKeyNode node) => DeviceStore.GetInt(KeynodeGetName(ref node));
-        public static int KeynodeGetBool(ref VconfKeyNode node) => DeviceStore.GetBool(KeynodeGetName(ref node)) ? 1 : 0;
     }
 }
