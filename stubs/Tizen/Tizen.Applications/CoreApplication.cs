@@ -15,6 +15,8 @@ namespace Tizen.Applications
             base.Run(args);
             DeviceStore.Load();
             MainLoop.Reset();
+            // A change of the locale language (systemsettings/LocaleLanguage) is the platform's locale change.
+            DeviceStore.Watch("systemsettings/LocaleLanguage", key => OnLocaleChanged(new LocaleChangedEventArgs(DeviceStore.GetString(key))));
             OnPreCreate();
             OnCreate();
             OnAppControlReceived(new AppControlReceivedEventArgs(ReceivedAppControl.FromArguments(args)));

@@ -1,5 +1,6 @@
 // Stand-in host: the one-thread main loop that owns the UI. It runs posted work, idle callbacks,
-// timers (on a clock that "wait N" moves) and await continuations, and reads remote keys from standard input.
+// timers (on a clock that "wait N" moves) and await continuations, and reads remote keys from standard input
+// ("set key=value" lines change a device value during the run).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -151,6 +152,14 @@ namespace Tizen.Applications
         private static void HandleLine(string line)
         {
             if (line.Length == 0) return;
+            if (line.StartsWith("set ", StringComparison.Ordinal))
+            {
+                // A device value changes during the run ("set key=value").
+                int eq = line.IndexOf('=');
+                if (eq > 4) DeviceStore.Set(line.Substring(4, eq - 4).Trim(), line.Substring(eq + 1).Trim());
+                RunPending();
+                return;
+            }
             if (line.StartsWith("wait", StringComparison.Ordinal))
             {
                 double seconds = 0;

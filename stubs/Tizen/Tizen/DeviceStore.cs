@@ -15,6 +15,12 @@ namespace Tizen
         private static readonly Dictionary<string, string> values = new Dictionary<string, string>();
         private static readonly Dictionary<string, List<Action<string>>> watchers = new Dictionary<string, List<Action<string>>>();
 
+        /// <summary>Values are there from the start of the process (a program's static fields may read them before Run).</summary>
+        static DeviceStore()
+        {
+            Load();
+        }
+
         /// <summary>Empties the store and seeds it from the file that STUB_SETTINGS names.</summary>
         public static void Load()
         {
