@@ -61,12 +61,12 @@ namespace Tizen.TV.Service.CommonSearch
 
         public SafeJsonElement this[string key]
         {
-            get { return node is JsonObject o && o.TryGetPropertyValue(key, out JsonNode v) ? Wrap(v) : null; }
+            get { return node is JsonObject o && o.TryGetPropertyValue(key, out JsonNode v) ? Wrap(v) : Missing; }
         }
 
         public SafeJsonElement this[int index]
         {
-            get { return node is JsonArray a && index >= 0 && index < a.Count ? Wrap(a[index]) : null; }
+            get { return node is JsonArray a && index >= 0 && index < a.Count ? Wrap(a[index]) : Missing; }
         }
 
         public SafeJsonElement GetValue(string key) => this[key];

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Text.Json;
+using SearchServer;
 using Xunit;
 
 namespace Program.Tests
@@ -74,6 +76,77 @@ namespace Program.Tests
             int exit = run.Err.IndexOf("> Exit searchall.");
             Assert.True(exit > run.Err.IndexOf("> menu language = ko_KR"));
             Assert.Contains("I/APPLICATION: Exit", run.Err.Substring(exit));
+        }
+
+        private static string App(int i, string title) =>
+            "{\"type\":\"app\",\"domain\":[\"app\"],\"app_info\":{\"id\":\"org.example.app" + i + "\",\"title\":\"" + title + "\",\"category\":\"Video\",\"poster\":{\"images\":{\"url\":\"http://127.0.0.1:1/a" + i + ".png\"}}}}";
+
+        private static SearchServerHost SearchServer() => SearchServerHost.Start(new Dictionary<string, string>
+        {
+            ["/search"] = "{\"rsp\":{\"uuid\":\"u-1\",\"categories\":[\"app\"],\"tvcontent\":[" + App(1, "News Today") + "," + App(2, "News World") + "]}}",
+            ["/autocomplete"] = "{\"keywords\":[\"news\",\"newsroom\"]}",
+            ["/recommend"] = "{\"data\":{\"rsp\":{\"payload\":{\"groups\":[{\"group_title\":\"Trending\",\"group_tag\":\"trend\",\"items\":[{\"content_detail\":{\"type\":\"movie\",\"title\":\"Blue Sky\",\"content_id\":\"c1\",\"poster\":{\"images\":{\"url\":\"http://127.0.0.1:1/sky.png\"}},\"providers\":[{\"type\":\"OTT\",\"app_id\":\"org.example.ott\",\"deeplink\":\"ott://c1\"}],\"providers_summary\":{\"list_of_apps\":[\"org.example.ott\"]}}}]}]}}}}",
+        });
+
+        private static Dictionary<string, string> Online(SearchServerHost server) => new Dictionary<string, string>
+        {
+            ["rtc/db/comss/gpmurl/searchall"] = server.Url,
+            ["rtc/db/comss/gpmurl/terra"] = server.Url,
+            ["db/smarthub/reset/searchall"] = "1",
+            ["db/smarthub/terms_and_conditions"] = "1",
+            ["memory/dnet/status"] = "1",
+            ["memory/wasdb/sync_state"] = "2",
+        };
+
+        [Fact]
+        public void LandingPageShowsRecentSelectionsVoiceHintsAndRecommendations()
+        {
+            using (var server = SearchServer())
+            {
+                var settings = Online(server);
+                // Stored as the program writes it: the items are JSON text inside the JSON, each item's rawData JSON text again.
+                string raw = JsonSerializer.Serialize(new { type = "app", app_info = new { id = "org.example.movies", title = "Movie Box", category = "Video" } });
+                string items = JsonSerializer.Serialize(new[] { new { title = "Movie Box", thumbnail = "http://127.0.0.1:1/m.png", rawData = raw } });
+                settings["preference/recent_search_selection"] = JsonSerializer.Serialize(new { state = true, stateApps = true, stateContents = true, items });
+                settings["db/multi-assistant/default_assistant_appid"] = "org.tizen.voice-app";
+                settings["systemsettings/MenuLanguage"] = "en_US";
+                settings["db/searchall/umd_support"] = "true";
+                var run = Run("wait 1\n", settings);
+                Assert.Contains(server.Requests, r => r.StartsWith("GET /recommend?"));
+                Assert.Contains("RecentSearchSelectionList", run.Out);
+                Assert.Contains("RecentAppsThumbView name=\"Movie Box\" text=\"Movie Box\"", run.Out);
+                Assert.Contains("NList name=\"VoiceHintList\" shown", run.Out);
+                Assert.Contains("HintTextButtonBasicText name=\"hintTextButton\"", run.Out);
+                Assert.Contains("UgList", run.Out);
+                Assert.Contains("UGThumbView name=\"Blue Sky\" text=\"Blue Sky\"", run.Out);
+            }
+        }
+
+        [Fact]
+        public void KeywordAsksAutoKeywordsAndSearchesAndShowsResults()
+        {
+            using (var server = SearchServer())
+            {
+                var run = Run("Up\nn\ne\nw\ns\nwait 2\nReturn\nwait 1\n", Online(server));
+                Assert.Contains(server.Requests, r => r.StartsWith("GET /autocomplete?keyword=news&method=text"));
+                Assert.Contains(server.Requests, r => r.StartsWith("GET /search?keyword=news&method=text"));
+                Assert.Contains("InputFieldWide name=\"InputFieldW\" text=\"news\"", run.Out);
+                Assert.Contains("LandingPageView name=\"landingPageScrollView\" hidden", run.Out);
+                Assert.Contains("NList name=\"best_match\" shown", run.Out);
+                Assert.Contains("AppsThumbView name=\"News Today\" text=\"News Today\" url=\"http://127.0.0.1:1/a1.png\" shown", run.Out);
+                Assert.Contains("NList name=\"app\" shown", run.Out);
+            }
+        }
+
+        [Fact]
+        public void ChoosingAnAppThatIsNotInstalledOpensItsStorePage()
+        {
+            using (var server = SearchServer())
+            {
+                var run = Run("Up\nn\ne\nw\ns\nwait 2\nReturn\nwait 1\nDown\nReturn\nwait 1\n", Online(server));
+                Assert.Contains("-----App Is Not Installed", run.Err);
+                Assert.Matches("I/APPCONTROL: launch app=com.quavilor.tv.store operation=\\S+ extra=\\{Sub_Menu=detail, widget_id=org.example.app\\d", run.Err);
+            }
         }
     }
 }

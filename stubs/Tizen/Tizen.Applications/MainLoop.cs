@@ -188,7 +188,8 @@ namespace Tizen.Applications
                 FireDueTimers(Now);
             }
             if (!quit) Now = end;
-            lock (sync) { if (work.Count == 0) Monitor.Wait(sync, 20); }
+            // Work in flight on other threads (a server's answer) gets up to half a second to come back.
+            lock (sync) { if (work.Count == 0) Monitor.Wait(sync, 500); }
             RunPending();
         }
 

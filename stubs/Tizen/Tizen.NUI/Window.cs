@@ -165,7 +165,8 @@ namespace Tizen.NUI
                 View focused = FocusManager.Instance.GetCurrentFocusView();
                 if (focused != null && focused.DispatchKey(key)) continue;
                 KeyEvent?.Invoke(this, new KeyEventArgs { Key = key });
-                if (state == Key.StateType.Down) MoveFocus(keyName);
+                // A handler that set the focus itself has moved it already.
+                if (state == Key.StateType.Down && FocusManager.Instance.GetCurrentFocusView() == focused) MoveFocus(keyName);
             }
         }
 

@@ -41,6 +41,13 @@ namespace Tizen.TV.FLUX.Component.Extension
         {
             Preset = preset;
             if (name != null) Name = name;
+            FocusManager.Instance.FocusChanged += OnFocusChanged;
+        }
+
+        protected override void Dispose(DisposeTypes type)
+        {
+            if (!disposed) FocusManager.Instance.FocusChanged -= OnFocusChanged;
+            base.Dispose(type);
         }
 
         public event EventHandler<ListEventArgs> ListEvent;
@@ -142,7 +149,40 @@ namespace Tizen.TV.FLUX.Component.Extension
 
         protected void RaiseListEvent(ListEventType type, int groupIndex = 0, int itemIndex = 0)
         {
-            ListEvent?.Invoke(this, new ListEventArgs { EventType = type, GroupIndex = groupIndex, ItemIndex = itemIndex });
+            ListEvent?.Invoke(this, new ListEventArgs { EventType = type, GroupIndex = groupIndex, ItemIndex = itemIndex, param = new[] { -1, -1, groupIndex, itemIndex }, data = new object[] { null, GetLoadedItemView(groupIndex, itemIndex) } });
+        }
+
+        /// <summary>The item (group, index and view) that holds the view, or null when it is not in this list.</summary>
+        private (int group, int item, ComponentBase view)? ItemOf(View view)
+        {
+            for (View v = view; v != null && v != this; v = v.Parent)
+            {
+                foreach (var entry in items)
+                {
+                    if (entry.view == v) return entry;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Focus moving onto this list raises FocusGained, every move onto an item Focused, and
+        /// focus leaving FocusLost; param is { previous group, previous item, current group,
+        /// current item } (-1 where focus is not on an item) and data { previous view, current view }.
+        /// </summary>
+        private void OnFocusChanged(object sender, FocusManager.FocusChangedEventArgs e)
+        {
+            if (disposed || ListEvent == null) return;
+            var previous = ItemOf(e.Previous);
+            var current = ItemOf(e.Current);
+            if (previous == null && current == null) return;
+            if (current != null) focusedItem = current.Value.view;
+            int[] param = { previous?.group ?? -1, previous?.item ?? -1, current?.group ?? -1, current?.item ?? -1 };
+            object[] data = { previous?.view, current?.view };
+            void Raise(ListEventType type) => ListEvent?.Invoke(this, new ListEventArgs { EventType = type, GroupIndex = param[2], ItemIndex = param[3], param = param, data = data });
+            if (current != null && previous == null) Raise(ListEventType.FocusGained);
+            if (current != null) Raise(ListEventType.Focused);
+            if (current == null) Raise(ListEventType.FocusLost);
         }
 
         private void Clear()
@@ -183,20 +223,11 @@ namespace Tizen.TV.FLUX.Component.Extension
                         view = c;
                     }
                     int group = g, item = i;
-                    view.FocusGained += (s, e) => OnItemFocused(view, group, item);
                     view.KeyEvent += (s, e) => OnItemKey(view, e, group, item);
                     items.Add((g, i, view));
                     Add(view);
                 }
             }
-        }
-
-        private void OnItemFocused(ComponentBase view, int group, int item)
-        {
-            bool entering = focusedItem == null || !ContainsFocus();
-            focusedItem = view;
-            if (entering) RaiseListEvent(ListEventType.FocusGained, group, item);
-            RaiseListEvent(ListEventType.ItemFocused, group, item);
         }
 
         private bool ContainsFocus()

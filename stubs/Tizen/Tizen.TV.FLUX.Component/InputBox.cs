@@ -24,7 +24,9 @@ namespace Tizen.TV.FLUX.Component
 
         public void SetFocus()
         {
-            FocusManager.Instance.SetCurrentFocusView(Focusable ? this : (Parent ?? this));
+            View target = this;
+            while (target != null && !target.Focusable) target = target.Parent;
+            if (target != null) FocusManager.Instance.SetCurrentFocusView(target);
         }
     }
 }
