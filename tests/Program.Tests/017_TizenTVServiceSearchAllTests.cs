@@ -111,7 +111,7 @@ namespace Program.Tests
                 settings["db/multi-assistant/default_assistant_appid"] = "org.tizen.voice-app";
                 settings["systemsettings/MenuLanguage"] = "en_US";
                 settings["db/searchall/umd_support"] = "true";
-                var run = Run("wait 1\n", settings);
+                var run = Run("wait 1\nwait 1\nwait 1\n", settings);
                 Assert.Contains(server.Requests, r => r.StartsWith("GET /recommend?"));
                 Assert.Contains("RecentSearchSelectionList", run.Out);
                 Assert.Contains("RecentAppsThumbView name=\"Movie Box\" text=\"Movie Box\"", run.Out);
@@ -127,7 +127,7 @@ namespace Program.Tests
         {
             using (var server = SearchServer())
             {
-                var run = Run("Up\nn\ne\nw\ns\nwait 2\nReturn\nwait 1\n", Online(server));
+                var run = Run("Up\nn\ne\nw\ns\nwait 2\nwait 1\nwait 1\nReturn\nwait 1\n", Online(server));
                 Assert.Contains(server.Requests, r => r.StartsWith("GET /autocomplete?keyword=news&method=text"));
                 Assert.Contains(server.Requests, r => r.StartsWith("GET /search?keyword=news&method=text"));
                 Assert.Contains("InputFieldWide name=\"InputFieldW\" text=\"news\"", run.Out);
@@ -143,7 +143,7 @@ namespace Program.Tests
         {
             using (var server = SearchServer())
             {
-                var run = Run("Up\nn\ne\nw\ns\nwait 2\nReturn\nwait 1\nDown\nReturn\nwait 1\n", Online(server));
+                var run = Run("Up\nn\ne\nw\ns\nwait 2\nwait 1\nwait 1\nReturn\nwait 1\nDown\nReturn\nwait 1\n", Online(server));
                 Assert.Contains("-----App Is Not Installed", run.Err);
                 Assert.Matches("I/APPCONTROL: launch app=com.quavilor.tv.store operation=\\S+ extra=\\{Sub_Menu=detail, widget_id=org.example.app\\d", run.Err);
             }
