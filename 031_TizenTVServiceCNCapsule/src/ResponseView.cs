@@ -5,6 +5,7 @@ using LitJson;
 using Tizen.NUI;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
+using View = Tizen.NUI.BaseComponents.View;
 
 namespace Tizen.TV.Service.CNCapsule
 {
@@ -284,7 +285,7 @@ namespace Tizen.TV.Service.CNCapsule
             return false;
         }
 
-        private void FlexContainer_ItemClickEvent(object sender, ListBase.ItemClickEventArgs e)
+        private void FlexContainer_ItemClickEvent(object sender, ItemClickEventArgs e)
         {
             Logger.Log($"FlexContainer_ItemClickEvent {e.ItemIndex.ToString()}");
 

@@ -56,7 +56,7 @@ namespace Program.Tests
         [Fact]
         public void ResumeDisablesMenuItemsHideKillsThePlayerAndTerminateDestroys()
         {
-            var run = Run("XF86Search\n", new Dictionary<string, string> { ["appstate/org.tizen.mycontent-video-player-tv"] = "Background" });
+            var run = Run("XF86Search\n", new Dictionary<string, string> { ["app/org.tizen.mycontent-video-player-tv/running"] = "true" });
             Assert.Contains("> ResumeView", run.Err);
             Assert.Contains("I/SETTINGS: disabled by com.quavilor.tv.searchall: picturesize,3d,pip,resetpicture,broadcasting,setup,osd-language,self-diagnosis-reset,sm-zoom-to-fill", run.Err);
             Assert.Contains("TERMINATE: org.tizen.mycontent-video-player-tv", run.Err);

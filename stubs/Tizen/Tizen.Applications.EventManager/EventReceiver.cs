@@ -1,5 +1,6 @@
 // Stand-in for the platform's application event receiver: Received is raised on the main loop for
-// each event published under its name (see ApplicationEventManager.Publish).
+// each event published under its name (see ApplicationEventManager.Publish). A new run drops the
+// receivers of the run before; one that gets a Received handler again in the new run takes part again.
 using System;
 using System.Collections.Generic;
 
@@ -27,9 +28,27 @@ namespace Tizen.Applications.EventManager
             lock (receivers) { receivers.Add(this); }
         }
 
-        public event EventHandler<EventManagerEventArgs> Received;
+        private EventHandler<EventManagerEventArgs> received;
+
+        public event EventHandler<EventManagerEventArgs> Received
+        {
+            add
+            {
+                received += value;
+                lock (receivers) { if (!receivers.Contains(this)) receivers.Add(this); }
+            }
+            remove
+            {
+                received -= value;
+            }
+        }
 
         public string EventName { get; }
+
+        internal static void Clear()
+        {
+            lock (receivers) { receivers.Clear(); }
+        }
 
         internal static List<EventReceiver> For(string eventName)
         {
@@ -44,6 +63,6 @@ namespace Tizen.Applications.EventManager
             return found;
         }
 
-        internal void Raise(Bundle data) => Received?.Invoke(this, new EventManagerEventArgs(EventName, data));
+        internal void Raise(Bundle data) => received?.Invoke(this, new EventManagerEventArgs(EventName, data));
     }
 }

@@ -14,6 +14,7 @@ namespace Tizen.Applications
         {
             base.Run(args);
             DeviceStore.Load();
+            EventManager.EventReceiver.Clear();
             MainLoop.Reset();
             // A change of the locale language (systemsettings/LocaleLanguage) is the platform's locale change.
             DeviceStore.Watch("systemsettings/LocaleLanguage", key => OnLocaleChanged(new LocaleChangedEventArgs(DeviceStore.GetString(key))));

@@ -1,6 +1,6 @@
 // Stand-in host: the one-thread main loop that owns the UI. It runs posted work, idle callbacks,
 // timers (on a clock that "wait N" moves) and await continuations, and reads remote keys from standard input
-// ("set key=value" lines change a device value during the run).
+// (commands such as "set key=value" are lines too).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -33,6 +33,7 @@ namespace Tizen.Applications
         private static readonly Queue<string> input = new Queue<string>();
         private static readonly List<TimerEntry> timers = new List<TimerEntry>();
         private static readonly List<Func<bool>> idlers = new List<Func<bool>>();
+        private static readonly Dictionary<string, Action<string>> commands = new Dictionary<string, Action<string>>();
         private static bool inputEnded;
         private static bool quit;
         private static long order;
@@ -48,6 +49,12 @@ namespace Tizen.Applications
         public static event Action<string> KeyReceived;
 
         public static bool IsLoopThread => Thread.CurrentThread == loopThread;
+
+        /// <summary>An input line "WORD rest" goes to the stand-in that added WORD (messages from other apps), not to the keys.</summary>
+        public static void AddCommand(string word, Action<string> run)
+        {
+            lock (sync) { commands[word] = run; }
+        }
 
         public static void Post(Action action)
         {
@@ -152,14 +159,6 @@ namespace Tizen.Applications
         private static void HandleLine(string line)
         {
             if (line.Length == 0) return;
-            if (line.StartsWith("set ", StringComparison.Ordinal))
-            {
-                // A device value changes during the run ("set key=value").
-                int eq = line.IndexOf('=');
-                if (eq > 4) DeviceStore.Set(line.Substring(4, eq - 4).Trim(), line.Substring(eq + 1).Trim());
-                RunPending();
-                return;
-            }
             if (line.StartsWith("wait", StringComparison.Ordinal))
             {
                 double seconds = 0;
@@ -167,6 +166,10 @@ namespace Tizen.Applications
                 Wait((long)(seconds * 1000));
                 return;
             }
+            int space = line.IndexOf(' ');
+            Action<string> command = null;
+            lock (sync) { if (space > 0) commands.TryGetValue(line.Substring(0, space), out command); }
+            if (command != null) { command(line.Substring(space + 1)); return; }
             KeyReceived?.Invoke(line);
         }
 

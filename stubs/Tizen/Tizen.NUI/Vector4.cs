@@ -17,5 +17,8 @@ namespace Tizen.NUI
         public float Y { get; set; }
         public float Z { get; set; }
         public float W { get; set; }
+
+        /// <summary>One value for all four (a corner radius given as a single number).</summary>
+        public static implicit operator Vector4(float value) => new Vector4(value, value, value, value);
     }
 }

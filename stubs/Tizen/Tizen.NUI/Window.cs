@@ -165,7 +165,7 @@ namespace Tizen.NUI
                 View focused = FocusManager.Instance.GetCurrentFocusView();
                 if (focused != null && focused.DispatchKey(key)) continue;
                 KeyEvent?.Invoke(this, new KeyEventArgs { Key = key });
-                // A handler that set the focus itself has moved it already.
+                // A view that moved the focus itself has already handled the arrow.
                 if (state == Key.StateType.Down && FocusManager.Instance.GetCurrentFocusView() == focused) MoveFocus(keyName);
             }
         }

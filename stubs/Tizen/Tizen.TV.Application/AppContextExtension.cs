@@ -1,21 +1,29 @@
-// Stand-in for the TV application framework's app context extension: the UI type an app has set, kept per process.
-using System.Collections.Generic;
-
+// Stand-in for the TV application context extension: the UI type the program declares is logged.
 namespace Tizen.TV.Application
 {
+    public enum UIType
+    {
+        VISUAL,
+        PARTIALVISUAL,
+        NOVISUAL,
+        NotSet,
+        NORMAL,
+        Partial,
+        NORMAL_FULL,
+        NORMAL_PARTIAL,
+    }
+
     public static class AppContextExtension
     {
-        private static readonly Dictionary<string, UIType> types = new Dictionary<string, UIType>();
-        private static UIType current = UIType.NotSet;
+        public static UIType CurrentUIType { get; private set; }
 
         public static void SetUIType(UIType type)
         {
-            current = type;
+            CurrentUIType = type;
+            Log.Write("I", "APPCONTEXT", "ui type " + type);
         }
 
-        public static UIType GetUITypeByApplicationId(this string appId)
-        {
-            return current;
-        }
+        /// <summary>The UI type this program declared (the only app that runs here).</summary>
+        public static UIType GetUITypeByApplicationId(this string appId) => CurrentUIType;
     }
 }

@@ -6,6 +6,7 @@ namespace Tizen.TV.Broadcast.TVService.Types
         TV = 0,
         HYBRIDCAST,
         HYBRID,
+        LiveTV,
     }
 
     public enum Source

@@ -84,6 +84,26 @@ namespace Tizen.TV.FLUX.Component
             Changed?.Invoke();
         }
 
+        public void NotifyDataReset()
+        {
+            list?.Rebuild();
+            Changed?.Invoke();
+        }
+
+        public void NotifyDataAdded(int groupIndex, int count)
+        {
+            list?.Rebuild();
+            Changed?.Invoke();
+        }
+
+        public void NotifyDataRemoved(int groupIndex, int fromIndex, int count)
+        {
+            list?.Rebuild();
+            Changed?.Invoke();
+        }
+
+        public virtual bool IsNeedItemDivider(int groupIndex, int itemIndex) => false;
+
         public void NotifyTitleChanged(int groupIndex) => Changed?.Invoke();
     }
 }

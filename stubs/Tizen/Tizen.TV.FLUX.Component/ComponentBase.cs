@@ -16,10 +16,13 @@ namespace Tizen.TV.FLUX.Component
         public UnitSize MaximumUnitSize { get; set; }
         public FluxLayoutParam LayoutParam { get; set; } = new FluxLayoutParam();
         public bool Disabled { get; set; }
+        public Extents UnitPadding { get; set; }
+        public string ThemeBackgroundColorPreset { get; set; }
+        public string ThemeBackgroundColorChip { get; set; }
+        public string ThemeOverlayColorChip { get; set; }
         public string Preset { get; protected set; }
         public ThemeColorCollection ThemeColor { get; } = new ThemeColorCollection();
         public string BackgroundImage { get; set; }
-        public string ThemeBackgroundColorChip { get; set; }
         public string ThemeTextColorPreset { get; set; }
         public Vector4 UnitCornerRadius { get; set; }
         public bool IsScalable { get; set; }
@@ -50,9 +53,12 @@ namespace Tizen.TV.FLUX.Component
         }
 
         /// <summary>A named part of the component, where its preset has one.</summary>
-        public View GetElement(string name) => FindChildByName(name);
+        public ComponentBase GetElement(string name) => FindChildByName(name) as ComponentBase;
 
         protected virtual bool OnKeyEvent(object sender, View.KeyEventArgs e) => false;
+
+        /// <summary>The component's own handling of a key; true when it used the key.</summary>
+        public virtual bool OnKey(Key key) => false;
 
         public virtual void OnFocusGained()
         {

@@ -1,4 +1,4 @@
-// Stand-in for the TV UI framework's text size constants (the number is the point size).
+// Stand-in for the TV UI framework's text size constants (the number is the point size) and theme names.
 namespace Tizen.TV.FLUX.Component
 {
     public static class Constant
@@ -10,5 +10,20 @@ namespace Tizen.TV.FLUX.Component
         public const int T32 = 32;
         public const int T36 = 36;
         public const int T60 = 60;
+
+        public static class TextWeight
+        {
+            public const string W400 = "QuavilorOneUI_400";
+        }
+
+        public static class TextChip
+        {
+            public const string T170 = "T170";
+        }
+
+        public static class BackgroundPreset
+        {
+            public const string P270 = "P270";
+        }
     }
 }

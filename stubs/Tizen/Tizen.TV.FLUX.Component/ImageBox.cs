@@ -12,18 +12,24 @@ namespace Tizen.TV.FLUX.Component
             Preset = preset;
         }
 
+        public string ResourceUrl { get; set; } = "";
+        public ScaleTypes ScaleType { get; set; }
+        public string AlphaMaskUrl { get; set; }
+        public bool CropToMask { get; set; }
+
         public enum ScaleTypes
         {
-            Fit,
-            Fill,
+            FitXY,
+            CenterInside,
+            CenterCrop,
+            FitCenterCrop,
             Stretch,
+            Fit,
         }
 
-        public string ResourceUrl { get; set; } = "";
         public bool AutoTransparencyEnabled { get; set; }
         public Tizen.NUI.Color OverlayColor { get; set; }
         public bool UseOverlayColor { get; set; }
-        public ScaleTypes ScaleType { get; set; }
 
         internal override string TreeUrl => ResourceUrl;
     }

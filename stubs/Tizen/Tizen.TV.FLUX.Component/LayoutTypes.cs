@@ -29,6 +29,17 @@ namespace Tizen.TV.FLUX.Component
         VLayout,
         VerticalLayout,
         WIDTH,
+        ABSOLUTE,
+        Absolute,
+        Border,
+        Flex,
+        FlexLayout,
+        FlowLayout,
+        Horizontal,
+        HorizontalLayout,
+        None,
+        ROW,
+        StackLayout,
     }
 
     public enum ResizePolicyTypes
@@ -60,6 +71,20 @@ namespace Tizen.TV.FLUX.Component
         SizeRelativeToParent,
         USE_ELEMENT,
         USE_PARENT_SIZE,
+        ExtendToPadding,
+        FillByFillRatio,
+        FillToParentConstraint,
+        FillToParentRatio,
+        FitToChildrenPlusPadding,
+        FitToContents,
+        FixedToParent,
+        OriginalSize,
+        ResizeToChildren,
+        ResizeToParent,
+        SameToSibling,
+        USE_NATURAL_SIZE_AND_KEEP_ASPECT_RATIO,
+        UnitSize,
+        UseOwn,
     }
 
     public enum Aligns
@@ -93,6 +118,19 @@ namespace Tizen.TV.FLUX.Component
         VBottom,
         VcenterFill,
         Horizontal,
+        BOTTOM,
+        CenterHorizontal,
+        HorizontalCenter,
+        LeadingTop,
+        MiddleCenter,
+        MiddleLeft,
+        MiddleOfBottom,
+        MiddleOfTop,
+        MiddleRight,
+        TOP,
+        VCENTER,
+        VCenter,
+        VerticalCenter,
     }
 
     public enum RearrangeRules
@@ -102,5 +140,9 @@ namespace Tizen.TV.FLUX.Component
         Center,
         FullFill,
         Horizontal,
+        LeftRight,
+        LeftToRight,
+        REASSIGN_SIZE,
+        Vertical,
     }
 }

@@ -57,6 +57,7 @@ namespace Tizen.TV.FLUX.Component
         public string TitleText { get; set; } = "";
         public string ThemeCustomAreaColorChip { get; set; }
         public int CustomHeight { get; set; }
+        public int MessageOverflowOption { get; set; }
 
         public string MessageText
         {

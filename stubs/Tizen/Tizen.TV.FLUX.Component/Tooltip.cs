@@ -1,30 +1,42 @@
-// Stand-in for the TV UI framework's tooltip: a label attached to a component.
-using System;
-using System.Collections.Generic;
-using Tizen.NUI;
-using Tizen.NUI.BaseComponents;
-
+// Stand-in for the TV UI framework's tooltip: its text shows in the printed tree.
 namespace Tizen.TV.FLUX.Component
 {
     public class Tooltip : Component
     {
+        public Tooltip(string style = "C_Tooltip_01")
+        {
+            Preset = style;
+        }
+
+        public Tooltip(string style, string text) : this(style)
+        {
+            Text = text;
+        }
+
+        /// <summary>The tooltip's text under its other name.</summary>
+        public string Label
+        {
+            get => Text;
+            set => Text = value;
+        }
+
+        public int MultiLineMaxWidth { get; set; }
+
         public enum ArrowImagePosition
         {
+            PositionUp,
+            PositionDown,
+            PositionLeft,
+            PositionRight,
             TOP,
             BOTTOM,
             LEFT,
             RIGHT,
         }
 
-        public Tooltip(string presetName = null, string name = null)
-        {
-            Preset = presetName;
-            if (name != null) Name = name;
-        }
+        public string Text { get; set; } = "";
+        public ArrowImagePosition ArrowPosition { get; set; }
 
-        public string Label { get; set; } = "";
-        public int MultiLineMaxWidth { get; set; }
-
-        internal override string TreeText => Label;
+        internal override string TreeText => Text;
     }
 }

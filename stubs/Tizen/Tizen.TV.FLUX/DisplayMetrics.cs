@@ -1,18 +1,14 @@
-// Stand-in for the TV UI framework's display metrics: one grid unit is 10 pixels of the 1920-wide screen.
-using System;
-
+// Stand-in for the TV UI framework's display metrics: one layout unit is 8 pixels.
 namespace Tizen.TV.FLUX
 {
     public class DisplayMetrics
     {
-        private const int PIXELS_PER_UNIT = 10;
-
         public static DisplayMetrics Instance { get; } = new DisplayMetrics();
 
-        public int UnitToPixel(int unit) => unit * PIXELS_PER_UNIT;
+        public int UnitToPixel(int unit) => unit * 8;
 
-        public int PixelToUnit(int pixel) => pixel / PIXELS_PER_UNIT;
+        public int PixelToUnit(int pixel) => pixel / 8;
 
-        public int PixelToUnit(float pixel) => (int)(pixel / PIXELS_PER_UNIT);
+        public int PixelToUnit(float pixel) => (int)(pixel / 8);
     }
 }

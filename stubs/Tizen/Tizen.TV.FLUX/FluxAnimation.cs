@@ -21,6 +21,8 @@ namespace Tizen.TV.FLUX
 
         public int Duration { get; set; }
 
+        public override States State => timer == null ? States.Stopped : States.Playing;
+
         public void AnimateTo(FluxView view, string property, object destinationValue, AlphaFunction alphaFunction = null)
         {
             targets.Add(new KeyValuePair<object, KeyValuePair<string, object>>(view, new KeyValuePair<string, object>(property, destinationValue)));

@@ -8,6 +8,16 @@ namespace Tizen.TV.System.Config
         TV_SW_VERSION,
         LIVETV_SUPPORTED_DTV_SYSTEM,
         TCL_SYSTEM_INFO_KEY_PLATFORM_FEATURE_LOCAL_SET,
+        TizenVersion,
+        SmartTv,
+    }
+
+    public enum SystemInfoPlatformTypeE
+    {
+        SMARTTV_NONE = 0,
+        SMARTTV_BASIC,
+        SMARTTV_STANDARD,
+        SMARTTV_PREMIUM,
     }
 
     public enum SystemInfoDtvTypeE

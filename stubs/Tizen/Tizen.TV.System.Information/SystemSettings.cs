@@ -1,15 +1,19 @@
 // Stand-in for the TV's system settings, over the stand-in host's DeviceStore: the key of a setting
-// is "systemsettings/" and its name.
+// is "systemsettings/" and its name (its number where the key has no name).
+using System;
+
 namespace Tizen.TV.System.Information
 {
     public enum SystemSettingsKey
     {
         LocaleLanguage,
         LocaleCountry,
-        MenuLanguage,
         I18nSndrVoiceNavigationAction,
         I18nSndrVoiceNavigationStep,
+        MenuLanguage,
     }
+
+    public delegate void SystemSettingsChangedCallback(SystemSettingsKey key, IntPtr userData);
 
     public static class SystemSettings
     {
@@ -30,6 +34,19 @@ namespace Tizen.TV.System.Information
         public static bool GetValueBool(SystemSettingsKey key, out bool value)
         {
             value = DeviceStore.GetBool(StoreKey(key));
+            return true;
+        }
+
+        public static bool SetValueString(SystemSettingsKey key, string value)
+        {
+            DeviceStore.Set(StoreKey(key), value);
+            return true;
+        }
+
+        /// <summary>The callback runs on the main loop after each write of the setting.</summary>
+        public static bool SetChangedCb(SystemSettingsKey key, SystemSettingsChangedCallback callback, IntPtr userData)
+        {
+            DeviceStore.Watch(StoreKey(key), k => callback(key, userData));
             return true;
         }
     }
