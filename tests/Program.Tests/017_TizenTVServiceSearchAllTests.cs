@@ -148,5 +148,33 @@ namespace Program.Tests
                 Assert.Matches("I/APPCONTROL: launch app=com.quavilor.tv.store operation=\\S+ extra=\\{Sub_Menu=detail, widget_id=org.example.app\\d", run.Err);
             }
         }
+
+        [Fact]
+        public void PopupsFromThePlugInsAnswerTheirButtons()
+        {
+            // No network: the network error popup (029); troubleshoot opens the connection test.
+            var offline = Run("Up\nn\ne\nw\ns\nwait 2\nReturn\nwait 1\n", new Dictionary<string, string> { ["db/smarthub/reset/searchall"] = "1", ["db/smarthub/terms_and_conditions"] = "1" });
+            Assert.Contains("\"eventType\": \"event_net_error_popup_shown\"", offline.Err);
+            Assert.Contains("> type = ask_check_network, FocusButtonIndex = 0", offline.Err);
+            Assert.Contains("I/APPCONTROL: launch app=org.tizen.smarthub-connection-test", offline.Err);
+            // Terms not agreed: the message box (019); its first button opens the set-up wizard.
+            var terms = Run("Up\nn\ne\nw\ns\nwait 2\nReturn\nwait 1\n", new Dictionary<string, string> { ["db/smarthub/reset/searchall"] = "1", ["memory/dnet/status"] = "1" });
+            Assert.Contains("PopupBottom name=\"MessageBoxPopup\" text=\"COM_TV_TERMS_AND_CONDITIONS | TV_SID_AGREE_TERMS_CONDITIONS_FEATURE_NOW [COM_STR_SETUP|COM_TV_SID_CANCEL]\"", terms.Out);
+            Assert.Contains("> type = ask_check_terms_condition, FocusButtonIndex = 0", terms.Err);
+            Assert.Contains("I/APPCONTROL: launch app=org.tizen.wizard operation=http://tizen.org/appcontrol/operation/default extra={type=SMARTHUB_SETUP, launcher=com.quavilor.tv.searchall}", terms.Err);
+        }
+
+        [Fact]
+        public void VoiceSearchAsksTheServerAndShowsResults()
+        {
+            using (var server = SearchServer())
+            {
+                var run = Run("wait 1\nvoice search {\"search_terms\":[{\"field\":\"title\",\"keyword\":\"news\"},{\"field\":\"utterance\",\"keyword\":\"find news\"}]}\nwait 2\nwait 1\nwait 1\nvoice selection 1\nwait 1\n", Online(server));
+                Assert.Contains(server.Requests, r => r.StartsWith("GET /search?keyword=find%20news&method=voice"));
+                Assert.Contains("I/VOICE: search handled", run.Err);
+                Assert.Contains("AppsThumbView name=\"News Today\" text=\"News Today\"", run.Out);
+                Assert.Contains("I/VOICE: selection handled", run.Err);
+            }
+        }
     }
 }

@@ -13,7 +13,7 @@ namespace Tizen.Applications
         public override void Run(string[] args)
         {
             base.Run(args);
-            DeviceStore.Load();
+            DeviceStore.LoadForRun();
             EventManager.EventReceiver.Clear();
             MainLoop.Reset();
             // A change of the locale language (systemsettings/LocaleLanguage) is the platform's locale change.
@@ -26,6 +26,7 @@ namespace Tizen.Applications
             HostEnd();
             HostPause();
             OnTerminate();
+            DeviceStore.FinishedRuns++;
         }
 
         protected virtual void OnPreCreate()

@@ -13,6 +13,40 @@ namespace Tizen.TV.Service.VoiceInteraction
         {
             Current = this;
             Log.Write("I", "VOICE", "listening");
+            Tizen.Applications.MainLoop.AddCommand("voice", Deliver);
+        }
+
+        /// <summary>
+        /// A voice command from the input, to the listening handler: "voice search {json}" (the
+        /// bundle's raw search term), "voice navigation MORE", "voice selection 2", "voice title
+        /// text". The handler's answer is written to the log.
+        /// </summary>
+        private static void Deliver(string line)
+        {
+            VoiceInteractionHandler handler = Current;
+            if (handler == null) return;
+            int space = line.IndexOf(' ');
+            string verb = space < 0 ? line : line.Substring(0, space);
+            string arg = space < 0 ? "" : line.Substring(space + 1).Trim();
+            bool handled = false;
+            switch (verb)
+            {
+                case "search":
+                    var bundle = new Bundle();
+                    bundle.AddItem("raw", arg);
+                    handled = handler.OnSearch(bundle);
+                    break;
+                case "navigation":
+                    handled = global::System.Enum.TryParse(arg, out VoiceNavigation navigation) && handler.OnNavigation(navigation);
+                    break;
+                case "selection":
+                    handled = int.TryParse(arg, out int index) && handler.OnSelection((VoiceSelection)index);
+                    break;
+                case "title":
+                    handled = handler.OnTitleSelection(arg);
+                    break;
+            }
+            Log.Write("I", "VOICE", verb + " " + (handled ? "handled" : "not handled"));
         }
 
         public void StopListeningVoiceInteractionAction()

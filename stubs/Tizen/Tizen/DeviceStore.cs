@@ -14,6 +14,11 @@ namespace Tizen
         private static readonly object sync = new object();
         private static readonly Dictionary<string, string> values = new Dictionary<string, string>();
         private static readonly Dictionary<string, List<Action<string>>> watchers = new Dictionary<string, List<Action<string>>>();
+        // The number of finished runs when each callback was added: a new run drops the ones of earlier runs.
+        private static readonly Dictionary<Action<string>, int> watcherRun = new Dictionary<Action<string>, int>();
+
+        /// <summary>Runs of a program in this process that have ended (the host counts them).</summary>
+        internal static int FinishedRuns { get; set; }
 
         /// <summary>Values are there from the start of the process (a program's static fields may read them before Run).</summary>
         static DeviceStore()
@@ -28,6 +33,18 @@ namespace Tizen
         /// "set key=value" then changes a value during the run, as the device would.</summary>
         public static void Load()
         {
+            lock (sync)
+            {
+                watchers.Clear();
+                watcherRun.Clear();
+            }
+            LoadForRun();
+        }
+
+        /// <summary>As Load, for the start of a program's run: callbacks added before the run started (by the
+        /// program's constructor) stay; those of earlier runs in this process go.</summary>
+        internal static void LoadForRun()
+        {
             MainLoop.AddCommand("set", line =>
             {
                 int eq = line.IndexOf('=');
@@ -36,7 +53,11 @@ namespace Tizen
             lock (sync)
             {
                 values.Clear();
-                watchers.Clear();
+                // Callbacks added before this run started (a program's constructor) stay; those of earlier runs go.
+                foreach (var list in watchers.Values)
+                {
+                    list.RemoveAll(c => !watcherRun.TryGetValue(c, out int run) || run < FinishedRuns);
+                }
                 string file = SettingsFile ?? Environment.GetEnvironmentVariable("STUB_SETTINGS");
                 if (string.IsNullOrEmpty(file) || !File.Exists(file)) return;
                 foreach (string line in File.ReadAllLines(file))
@@ -97,6 +118,7 @@ namespace Tizen
             lock (sync)
             {
                 if (!watchers.TryGetValue(key, out var list)) watchers[key] = list = new List<Action<string>>();
+                watcherRun[callback] = FinishedRuns;
                 list.Add(callback);
             }
         }
