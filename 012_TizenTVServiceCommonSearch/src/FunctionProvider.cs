@@ -77,7 +77,7 @@ namespace Tizen.TV.Service
 
         public string GetPinCode()
         {
-            return Vconf.GetString("db/parental/pin");
+            return Vconf.GetString("db/menu/system/change_pin");
         }
 
         public int GetCPIconPixelSize()

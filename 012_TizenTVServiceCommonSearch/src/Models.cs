@@ -52,12 +52,22 @@ namespace Tizen.TV.Service.CommonSearch
         }
     }
 
-    /// <summary>A channel of the TV Plus virtual channels (vc_channel): tuned or opened by deep link.</summary>
+    /// <summary>
+    /// A channel of the TV Plus virtual channels (vc_channel): tuned or opened by deep link. As
+    /// for broadcast channels, the programme on it (umd_program) gives the title and the ratings.
+    /// </summary>
     public class VCChannelModel : BaseModel
     {
         public VCChannelModel(SafeJsonElement model) : base(model)
         {
-            channeNo = (string)model?["vc_channel"]?["number"] ?? "";
+            channeNo = (string)model["vc_channel"]["number"] ?? "";
+            title = (string)model["umd_program"]["title"] ?? (string)model["vc_channel"]["name"] ?? "";
+            originalRatingValue = (string)model["umd_program"]["rating"] ?? "";
+            if (model["umd_program"]["parental_rating_multi"].IsObject)
+            {
+                originalMultiRatingJsonString = model["umd_program"]["parental_rating_multi"].ToPrettyJsonString();
+            }
+            imagePath = (string)model["vc_channel"]["logo"] ?? "";
             itemViewType = (int)ItemViewTypes.VC_CHANNEL;
         }
     }

@@ -176,5 +176,33 @@ namespace Program.Tests
                 Assert.Contains("I/VOICE: selection handled", run.Err);
             }
         }
+
+        [Fact]
+        public void LockedChannelAsksThePinThenTunes()
+        {
+            string channel = "{\"type\":\"vc\",\"domain\":[\"vc\"],\"vc_channel\":{\"number\":\"9-2\"},\"umd_program\":{\"title\":\"Late Movie\",\"rating\":\"TV-MA\"}}";
+            using (var server = SearchServerHost.Start(new Dictionary<string, string>
+            {
+                ["/search"] = "{\"rsp\":{\"uuid\":\"u-1\",\"categories\":[\"vc\"],\"tvcontent\":[" + channel + "]}}",
+                ["/autocomplete"] = "{\"keywords\":[]}",
+            }))
+            {
+                var settings = Online(server);
+                settings["db/comss/countrycode"] = "US";
+                settings["systeminfo/model_year"] = "2023";
+                settings["db/menu/security/parental_lock"] = "true";
+                settings["db/menu/broadcasting/program-rating-lock"] = "true";
+                settings["db/menu/broadcasting/program_rating_lock/tv_rating/tv_ma"] = "1";
+                settings["tvservice/services"] = "9,2,102,SRC9";
+                settings["db/menu/system/change_pin"] = "1234";
+                var run = Run("Up\nl\na\nt\ne\nwait 2\nwait 1\nwait 1\nReturn\nwait 1\nDown\nReturn\nwait 1\n1\n2\n3\n4\nwait 1\n", settings);
+                Assert.Contains("ChannelThumbView name=\"Late Movie\"", run.Out);
+                int pin = run.Err.IndexOf("\"eventType\": \"event_pin_popup_shown\"");
+                int correct = run.Err.IndexOf("\"eventType\": \"event_pin_popup_pins_correct\"");
+                int tune = run.Err.IndexOf("> tune vc channel 9-2");
+                Assert.True(pin > 0 && pin < correct && correct < tune);
+                Assert.Contains("I/APPCONTROL: launch app=org.tizen.tv-viewer", run.Err.Substring(tune));
+            }
+        }
     }
 }
