@@ -9,7 +9,7 @@ namespace Tizen.TV.Service.CoBA.Common
         private readonly string name;
         private readonly Stopwatch watch = Stopwatch.StartNew();
 
-        public CheckTime(string name)
+        public CheckTime(string name = "", bool needLogging = false)
         {
             this.name = name;
         }

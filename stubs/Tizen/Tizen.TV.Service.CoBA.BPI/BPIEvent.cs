@@ -1,0 +1,11 @@
+// Stand-in for the CoBA business-plug-in interface's life-cycle events and their delegate.
+namespace Tizen.TV.Service.CoBA.BPI
+{
+    public enum BPIEvent
+    {
+        LOAD,
+        UNLOAD,
+    }
+
+    public delegate void BPIEventDelegate(BPIEvent bpiEvent);
+}

@@ -1,0 +1,16 @@
+// Stand-in for the CoBA business-plug-in interface's element of an entity and its menu items.
+using System.Collections.Generic;
+
+namespace Tizen.TV.Service.CoBA.BPI
+{
+    public class Element
+    {
+        public string ElementID { get; set; }
+        public List<MenuItem> Menu { get; set; }
+    }
+
+    public class MenuItem
+    {
+        public string ID { get; set; }
+    }
+}

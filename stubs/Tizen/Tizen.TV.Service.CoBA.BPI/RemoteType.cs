@@ -1,0 +1,11 @@
+// Stand-in for the CoBA business-plug-in interface's kind of remote that made a selection.
+namespace Tizen.TV.Service.CoBA.BPI
+{
+    public enum RemoteType
+    {
+        None,
+        Remote,
+        Touch,
+        Voice,
+    }
+}

@@ -1,0 +1,35 @@
+// Stand-in for the CoBA business-plug-in interface's database rows: entity, element and menu item.
+namespace Tizen.TV.Service.CoBA.BPI
+{
+    public class TableEntity
+    {
+        public int UID { get; set; }
+        public int parentUID { get; set; }
+        public string entityID { get; set; }
+        public string componentID { get; set; }
+        public bool visible { get; set; }
+        public int elementCount { get; set; }
+        public int elementIndex { get; set; }
+        public string childElementList { get; set; }
+        public int menuItemCount { get; set; }
+        public string childMenuItemList { get; set; }
+        public string childEntityList { get; set; }
+    }
+
+    public class TableElement
+    {
+        public int UID { get; set; }
+        public int entityUID { get; set; }
+        public string elementID { get; set; }
+        public int menuItemCount { get; set; }
+        public string childMenuItemList { get; set; }
+    }
+
+    public class TableMenuItem
+    {
+        public int UID { get; set; }
+        public int entityUID { get; set; }
+        public int elementUID { get; set; }
+        public string menuItemID { get; set; }
+    }
+}

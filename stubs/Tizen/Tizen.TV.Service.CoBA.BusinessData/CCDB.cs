@@ -1,0 +1,8 @@
+// Stand-in for the CoBA business data's view database file: it lies in the program's folder.
+namespace Tizen.TV.Service.CoBA.BusinessData
+{
+    public static class CCDB
+    {
+        public static string PATH => global::System.IO.Path.Combine(global::System.AppContext.BaseDirectory, "ccdb.db");
+    }
+}
