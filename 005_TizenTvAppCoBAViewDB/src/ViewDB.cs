@@ -1738,7 +1738,7 @@ namespace Tizen.Tv.App.CoBA.ViewDB
         /// when attempts run out, when RetrySleep stops the loop, or on a non-retryable error. A
         /// retryCnt of 0 or less runs nothing and returns false.
         /// </summary>
-        public bool ExecuteDBWithRetry(Action dbAction, bool isReadOnly, int retryCnt = 5)
+        public bool ExecuteDBWithRetry(Action dbAction, bool isReadOnly = false, int retryCnt = 5)
         {
             try
             {

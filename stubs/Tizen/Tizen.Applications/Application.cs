@@ -16,6 +16,9 @@ namespace Tizen.Applications
         public ApplicationInfo ApplicationInfo => new ApplicationInfo(AppId);
 
         /// <summary>This program's version: its assembly's.</summary>
+        /// <summary>The application's name: its app id.</summary>
+        public string Name => AppId;
+
         public string Version => GetType().Assembly.GetName().Version?.ToString() ?? "";
 
         /// <summary>This program's application id: the one set by the program, else its assembly name.</summary>

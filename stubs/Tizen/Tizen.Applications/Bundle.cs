@@ -8,6 +8,21 @@ namespace Tizen.Applications
     {
         private readonly Dictionary<string, object> items = new Dictionary<string, object>();
 
+        public Bundle()
+        {
+        }
+
+        /// <summary>A new bundle with a copy of the items of the bundle behind the handle.</summary>
+        public Bundle(SafeBundleHandle handle)
+        {
+            if (handle?.Owner != null)
+            {
+                foreach (var pair in handle.Owner.items) items[pair.Key] = pair.Value;
+            }
+        }
+
+        public SafeBundleHandle SafeBundleHandle => new SafeBundleHandle(this);
+
         public int Count => items.Count;
 
         public IEnumerable<string> Keys => items.Keys;
@@ -15,6 +30,8 @@ namespace Tizen.Applications
         public void AddItem(string key, string value) => items[key] = value;
 
         public void AddItem(string key, IEnumerable<string> value) => items[key] = new List<string>(value);
+
+        public void AddItem(string key, byte[] value) => items[key] = value;
 
         public object GetItem(string key) => items.TryGetValue(key, out object value) ? value : null;
 

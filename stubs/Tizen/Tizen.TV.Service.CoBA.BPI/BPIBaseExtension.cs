@@ -7,7 +7,7 @@ namespace Tizen.TV.Service.CoBA.BPI
     public abstract class BPIBaseExtension
     {
         public delegate void InvokeReplyCallback(string command, Dictionary<string, string> values);
-        public delegate void CommonEventCallback(Bundle bundle);
+        public delegate void CommonEventCallback(Dictionary<string, string> values);
 
         public virtual bool RequestMenu(object obj) => false;
         public virtual void RequestLoadPage(object obj) { }

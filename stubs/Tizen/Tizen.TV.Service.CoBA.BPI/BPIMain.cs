@@ -1,4 +1,7 @@
-// Stand-in for the CoBA business-plug-in interface's module that the service app runs.
+// Stand-in for the CoBA business-plug-in interface's module that the service app runs, and its launch arguments.
+using System.Collections.Generic;
+using Tizen.Applications;
+
 namespace Tizen.TV.Service.CoBA.BPI
 {
     public interface BPIMain
@@ -7,5 +10,13 @@ namespace Tizen.TV.Service.CoBA.BPI
         void OnTerminate();
         void OnLowMemory();
         void OnLocaleChanged(string locale);
+        void OnAppControlReceived(AppControlEventArgs args);
+    }
+
+    public class AppControlEventArgs
+    {
+        public ReceivedAppControl receivedApp;
+        public string CallerAppId;
+        public Dictionary<string, string> control;
     }
 }

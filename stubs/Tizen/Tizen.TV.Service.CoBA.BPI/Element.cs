@@ -6,6 +6,8 @@ namespace Tizen.TV.Service.CoBA.BPI
     public class Element
     {
         public string ElementID { get; set; }
+        public bool Focusable { get; set; }
+        public string UIJson { get; set; }
         public List<MenuItem> Menu { get; set; }
     }
 

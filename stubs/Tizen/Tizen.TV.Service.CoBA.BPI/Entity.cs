@@ -1,13 +1,21 @@
-// Stand-in for the CoBA business-plug-in interface's entity (a view item and its elements).
-using System.Collections.Generic;
-
+// Stand-in for the CoBA business-plug-in interface's entity (a view item and its elements): the view database
+// calls its On… methods when the view reports a selection, a move, showing, hiding or focus.
 namespace Tizen.TV.Service.CoBA.BPI
 {
     public class Entity
     {
         public string ID { get; set; }
-        public string ComponentID { get; set; }
+        public bool Visible { get; set; } = true;
         public int ElementIndex { get; set; }
-        public List<Element> Elements { get; set; } = new List<Element>();
+        public Element[] Elements { get; set; } = new Element[0];
+
+        public virtual void OnSelected(Element element) { }
+        public virtual void OnMenuSelected(int menuIndex) { }
+        /// <summary>False when the entity does not take the move.</summary>
+        public virtual bool OnMove(int from, int to) => false;
+        public virtual void OnShow() { }
+        public virtual void OnHide() { }
+        public virtual void OnFocused() { }
+        public virtual void OnUnfocused() { }
     }
 }

@@ -1,7 +1,8 @@
-// Stand-in for the CoBA business-plug-in interface's listener for entity events.
+// Stand-in for the CoBA business-plug-in interface's listener of life-cycle events.
 namespace Tizen.TV.Service.CoBA.BPI
 {
     public interface OnBPIListener
     {
+        void OnBPIEvent(BPIEvent e);
     }
 }

@@ -58,7 +58,7 @@ namespace Tizen.TV.Service.CoBA.BusinessData
 
         public TableEntity CreateEntityData(ControlDBHandler handler, int parentUID, Entity entity)
         {
-            var row = new TableEntity { UID = ++lastUID, parentUID = parentUID, entityID = entity?.ID, componentID = entity?.ComponentID, visible = true };
+            var row = new TableEntity { UID = ++lastUID, parentUID = parentUID, entityID = entity?.ID, componentID = entity?.ID, visible = true };
             entities[row.UID] = row;
             return row;
         }
@@ -77,7 +77,7 @@ namespace Tizen.TV.Service.CoBA.BusinessData
             return row.UID;
         }
 
-        public bool CompareEntity(Entity entity, TableEntity dbEntity) => entity?.ID == dbEntity?.entityID && entity?.ComponentID == dbEntity?.componentID;
+        public bool CompareEntity(Entity entity, TableEntity dbEntity) => entity?.ID == dbEntity?.entityID && entity?.Visible == dbEntity?.visible;
         public bool CompareElement(Element element, TableElement dbElement) => element?.ElementID == dbElement?.elementID;
         public bool CompareMenuItem(MenuItem menuItem, TableMenuItem dbMenuItem) => menuItem?.ID == dbMenuItem?.menuItemID;
         public int GetCurrentElementIndex(Entity entity) => entity?.ElementIndex ?? 0;

@@ -3,7 +3,7 @@ using System;
 
 namespace Tizen.TV.Service.CoBA.Common.CustomIPC.Stub
 {
-    public class Stub
+    public class Stub : IDisposable
     {
         private readonly string port;
         private Type serviceType;
@@ -19,5 +19,10 @@ namespace Tizen.TV.Service.CoBA.Common.CustomIPC.Stub
         }
 
         public bool IsListening() => serviceType != null;
+
+        public void Dispose()
+        {
+            serviceType = null;
+        }
     }
 }

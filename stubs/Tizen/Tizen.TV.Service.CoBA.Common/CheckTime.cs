@@ -14,6 +14,12 @@ namespace Tizen.TV.Service.CoBA.Common
             this.name = name;
         }
 
+        /// <summary>Logs the time taken up to this step.</summary>
+        public void Check(string step)
+        {
+            Log.Write("D", "CHECKTIME", name + " " + step + " " + watch.ElapsedMilliseconds + " ms");
+        }
+
         public void Dispose()
         {
             Log.Write("D", "CHECKTIME", name + " " + watch.ElapsedMilliseconds + " ms");

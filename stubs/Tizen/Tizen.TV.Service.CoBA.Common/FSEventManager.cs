@@ -33,5 +33,10 @@ namespace Tizen.TV.Service.CoBA.Common
         {
             MainLoop.Post(() => callback(o));
         }
+
+        public static void Send<T>(FunctionCallback<T> callback, T o = default, Priority priority = Priority.Normal)
+        {
+            MainLoop.Post(() => callback(o));
+        }
     }
 }

@@ -23,18 +23,19 @@ namespace Tizen.TV.Service.CoBA.Common
         public static void UnregisterException(IExceptionLog log) { lock (exceptionLogs) exceptionLogs.Remove(log); }
 
         /// <summary>
-        /// "%s1".."%s6" take s1..s6 and "%d1".."%d4" take d1..d4 when any d is given; otherwise the
-        /// arguments fill the markers in the order the markers appear.
+        /// "%dN" takes dN and "%sN" takes sN; a marker whose argument was not given takes the
+        /// arguments in the order they were given, in the order the markers appear.
         /// </summary>
-        private static string Format(string format, object s1, object s2, object s3, object s4, object s5, object s6, object d1, object d2, object d3, object d4)
+        private static string Format(string format, object d1, object d2, object d3, object d4, object s1, object s2, object s3, object s4, object s5, object s6)
         {
             string text = format ?? "";
-            object[] s = { s1, s2, s3, s4, s5, s6 };
             object[] d = { d1, d2, d3, d4 };
-            bool named = d1 != null || d2 != null || d3 != null || d4 != null;
-            var matches = global::System.Text.RegularExpressions.Regex.Matches(text, "%([a-z])([0-9])");
+            object[] s = { s1, s2, s3, s4, s5, s6 };
+            var given = new List<object>();
+            foreach (object value in d) if (value != null) given.Add(value);
+            foreach (object value in s) if (value != null) given.Add(value);
             var seen = new List<string>();
-            foreach (global::System.Text.RegularExpressions.Match m in matches)
+            foreach (global::System.Text.RegularExpressions.Match m in global::System.Text.RegularExpressions.Regex.Matches(text, "%([a-z])([0-9])"))
             {
                 if (!seen.Contains(m.Value)) seen.Add(m.Value);
             }
@@ -42,24 +43,23 @@ namespace Tizen.TV.Service.CoBA.Common
             {
                 string marker = seen[i];
                 int n = marker[2] - '1';
-                object value;
-                if (named) value = marker[1] == 'd' ? (n >= 0 && n < d.Length ? d[n] : null) : (n >= 0 && n < s.Length ? s[n] : null);
-                else value = i < s.Length ? s[i] : null;
+                object value = marker[1] == 'd' ? (n >= 0 && n < d.Length ? d[n] : null) : (n >= 0 && n < s.Length ? s[n] : null);
+                if (value == null && i < given.Count) value = given[i];
                 text = text.Replace(marker, value?.ToString() ?? "(null)");
             }
             return text;
         }
 
-        public static void Debug(string format, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null, object d1 = null, object d2 = null, object d3 = null, object d4 = null) => Log.Write("D", tag, Format(format, s1, s2, s3, s4, s5, s6, d1, d2, d3, d4));
-        public static void DebugC(string format, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null, object d1 = null, object d2 = null, object d3 = null, object d4 = null) => Log.Write("D", tag, Format(format, s1, s2, s3, s4, s5, s6, d1, d2, d3, d4));
-        public static void Info(string format, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null, object d1 = null, object d2 = null, object d3 = null, object d4 = null) => Log.Write("I", tag, Format(format, s1, s2, s3, s4, s5, s6, d1, d2, d3, d4));
-        public static void InfoC(string format, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null, object d1 = null, object d2 = null, object d3 = null, object d4 = null) => Log.Write("I", tag, Format(format, s1, s2, s3, s4, s5, s6, d1, d2, d3, d4));
-        public static void Error(string format, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null, object d1 = null, object d2 = null, object d3 = null, object d4 = null) => Log.Write("E", tag, Format(format, s1, s2, s3, s4, s5, s6, d1, d2, d3, d4));
-        public static void ErrorC(string format, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null, object d1 = null, object d2 = null, object d3 = null, object d4 = null) => Log.Write("E", tag, Format(format, s1, s2, s3, s4, s5, s6, d1, d2, d3, d4));
+        public static void Debug(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("D", tag, Format(format, d1, d2, d3, d4, s1, s2, s3, s4, s5, s6));
+        public static void DebugC(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("D", tag, Format(format, d1, d2, d3, d4, s1, s2, s3, s4, s5, s6));
+        public static void Info(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("I", tag, Format(format, d1, d2, d3, d4, s1, s2, s3, s4, s5, s6));
+        public static void InfoC(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("I", tag, Format(format, d1, d2, d3, d4, s1, s2, s3, s4, s5, s6));
+        public static void Error(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("E", tag, Format(format, d1, d2, d3, d4, s1, s2, s3, s4, s5, s6));
+        public static void ErrorC(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("E", tag, Format(format, d1, d2, d3, d4, s1, s2, s3, s4, s5, s6));
         public static void Error(Exception e) => Log.Write("E", tag, e?.ToString());
         public static void Exception(Exception e) => Log.Write("E", tag, e?.ToString());
-        public static void CheckTime(string format, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null, object d1 = null, object d2 = null, object d3 = null, object d4 = null) => Log.Write("I", tag, Format(format, s1, s2, s3, s4, s5, s6, d1, d2, d3, d4));
-        public static void CheckTimeC(string format, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null, object d1 = null, object d2 = null, object d3 = null, object d4 = null) => Log.Write("I", tag, Format(format, s1, s2, s3, s4, s5, s6, d1, d2, d3, d4));
+        public static void CheckTime(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("I", tag, Format(format, d1, d2, d3, d4, s1, s2, s3, s4, s5, s6));
+        public static void CheckTimeC(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("I", tag, Format(format, d1, d2, d3, d4, s1, s2, s3, s4, s5, s6));
 
         public static void Assert(bool condition, string message)
         {

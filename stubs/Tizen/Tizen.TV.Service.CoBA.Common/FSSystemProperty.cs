@@ -1,9 +1,14 @@
 // Stand-in for the CoBA service library's system properties: the platform year comes from the
-// device store ("systeminfo/tizen_year").
+// device store ("systeminfo/tizen_year", "systeminfo/chipset", …).
 namespace Tizen.TV.Service.CoBA.Common
 {
     public static class FSSystemProperty
     {
         public static string TizenYear => DeviceStore.GetString("systeminfo/tizen_year");
+        public static string Chipset => DeviceStore.GetString("systeminfo/chipset");
+        public static bool IsLightHome => DeviceStore.GetBool("systeminfo/light_home");
+        public static bool IsTizenLite => DeviceStore.GetBool("systeminfo/tizen_lite");
+        public static bool IsDebugMode => DeviceStore.GetBool("systeminfo/debug_mode");
+        public static bool IsAndroidTV => DeviceStore.GetBool("systeminfo/android_tv");
     }
 }

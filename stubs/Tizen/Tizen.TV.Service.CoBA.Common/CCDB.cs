@@ -1,5 +1,5 @@
-// Stand-in for the CoBA business data's view database file: it lies in the program's folder.
-namespace Tizen.TV.Service.CoBA.BusinessData
+// Stand-in for the CoBA service library's view database file: it lies in the program's folder.
+namespace Tizen.TV.Service.CoBA.Common
 {
     public static class CCDB
     {

@@ -1,0 +1,16 @@
+// Stand-in for the CoBA service library's worker threads: a task runs the work on the thread pool.
+using System;
+using System.Threading.Tasks;
+
+namespace Tizen.TV.Service.CoBA.Common
+{
+    public static class FSParallelThread
+    {
+        public static Task<object> Task(Func<object, object> work, object param, bool wait = false, int timeout = -1)
+        {
+            var task = global::System.Threading.Tasks.Task.Run(() => work(param));
+            if (wait) task.Wait(timeout);
+            return task;
+        }
+    }
+}

@@ -1,0 +1,15 @@
+// Stand-in for the CoBA service library's debug value board: custom keys and their last values.
+using System.Collections.Generic;
+
+namespace Tizen.TV.Service.CoBA.Common
+{
+    public class Vdb : Singleton<Vdb>
+    {
+        private readonly Dictionary<string, string> keys = new Dictionary<string, string>();
+
+        public void SetCustomKey(string key, string value)
+        {
+            lock (keys) keys[key] = value;
+        }
+    }
+}
