@@ -12,6 +12,12 @@ namespace Program.Tests
         private const string Part = "018_QuickLaunch";
         private const string Assembly = "QuickLaunch";
 
+        /// <summary>
+        /// Lets the hints that the program reads on a worker thread arrive: each short wait also gives
+        /// the loop a moment of real time for the work to come back (up to about a second in all).
+        /// </summary>
+        internal static readonly string Settle = string.Concat(System.Linq.Enumerable.Repeat("wait 0.1\n", 50));
+
         private static ProgramRun Run(string input = "", IDictionary<string, string> settings = null, params string[] args)
         {
             return ProgramRun.Start(Part, Assembly, args, input, settings);
@@ -154,12 +160,303 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void AnyOtherKeyRestartsTheExitTimer()
+        {
+            var run = Run("Down\nwait 8\n1\nwait 8\n");
+
+            Assert.Contains("OnRootKeyEvent 1", run.Err);
+            Assert.DoesNotContain("OnExitTImerTick", run.Err);
+            Assert.StartsWith("Window shown", run.Out);
+        }
+
+        [Fact]
         public void ExitTimerStaysStoppedWhileTheGadgetHasFocus()
         {
             var run = Run("wait 30\n");
 
             Assert.DoesNotContain("OnExitTImerTick", run.Err);
             Assert.StartsWith("Window shown", run.Out);
+        }
+
+        /// <summary>AI hints on, a context-aware setting hint "picture mode 1" that the settings service offers.</summary>
+        private static Dictionary<string, string> SettingHint() => new Dictionary<string, string>
+        {
+            ["systeminfo/com.quavilor/featureconf/quicklaunch.aihint_support"] = "true",
+            ["db/context-aware-service/setting_hintlist"] = "{\"settings\":{\"app\":[\"picturemode-1\"]}}",
+            ["settings/picturemode"] = "0",
+            ["settings/picture/enable"] = "true",
+            ["settings/picturemode/enable"] = "true",
+            ["settings/picturemode/visible"] = "true",
+            ["settings/picturemode/1/enable"] = "true",
+            ["settings/picturemode/1/visible"] = "true",
+        };
+
+        [Fact]
+        public void HintsComeFromTheContextAwareServiceAndDefaults()
+        {
+            var run = Run(Settle, SettingHint());
+
+            Assert.Contains("TextBox text=\"TV_SID_PICTURE_MODE_DYNAMIC\" shown", run.Out);
+            Assert.Contains("TextBox text=\"COM_SID_SETTINGS_CDAUG_USER_GUIDE\" shown", run.Out);
+            Assert.Contains("TextBox text=\"COM_CONNECTION_GUIDE\" shown", run.Out);
+            Assert.Contains("ShowingMode : Apps_Gadget_AIHint", run.Err);
+            Assert.Contains("DISPLAY_HINT EV003", run.Err);
+        }
+
+        [Fact]
+        public void SettingHintClickSetsTheValueAndShowsTheToast()
+        {
+            var run = Run(Settle + "Up\nReturn\nwait 1\n", SettingHint());
+
+            Assert.Contains("SELECT_HINT EV004 {session_id=", run.Err);
+            Assert.Contains(";selected_hint=picturemode-1;hint_position=0;", run.Err);
+            Assert.Contains("I/DEVICE: set settings/picturemode=1", run.Err);
+            Assert.Contains("I/DEVICE: set caf/selected_item={\"app\":\"QuickLaunch\",\"key\":\"picturemode\",\"value\":\"1\"}", run.Err);
+            Assert.Contains("I/APPCONTROL: launch app=org.tizen.alert-syspopup operation=http://tizen.org/appcontrol/operation/default extra={type=toast, text=TV_SID_QLAUNCH_CEJAN_SETTING_COMPLETE, timeout=3000", run.Err);
+            Assert.StartsWith("Window hidden", run.Out);
+        }
+
+        [Fact]
+        public void AppsOfTheAppListGetNoSourceHint()
+        {
+            var settings = SettingHint();
+            settings["memory/appfw/current_fullscreen_appid"] = "org.tizen.netflix-app";
+            var run = Run(Settle, settings);
+
+            Assert.Contains("Do not service default", run.Err);
+            Assert.Contains("TextBox text=\"TV_SID_PICTURE_MODE_DYNAMIC\" shown", run.Out);
+            Assert.DoesNotContain("COM_CONNECTION_GUIDE", run.Out);
+        }
+
+        [Fact]
+        public void HighContrastUsesTheAccessiblePlates()
+        {
+            var run = Run("", new Dictionary<string, string> { ["db/menu/system/accessibility/highcontrast"] = "1" });
+
+            Assert.Contains("quicklaunch_button_plate_acc_unfocused.svg", run.Out);
+            Assert.DoesNotContain("quicklaunch_button_plate_unfocused.png", run.Out);
+        }
+
+        [Fact]
+        public void FocusedAppIsSpokenWhenTheScreenReaderIsOn()
+        {
+            var off = Run("Down\nLeft\n");
+            var on = Run("Down\nLeft\n", new Dictionary<string, string> { ["db/setting/accessibility/tts"] = "true" });
+
+            Assert.DoesNotContain("I/TTS: speak", off.Err);
+            Assert.Contains("I/TTS: speak COM_SID_MIX_BUTTON", on.Err);
+        }
+
+        [Fact]
+        public void ChannelHintClickTunesTheTvViewer()
+        {
+            var settings = new Dictionary<string, string>
+            {
+                ["systeminfo/com.quavilor/featureconf/quicklaunch.aihint_support"] = "true",
+                ["memory/appfw/current_fullscreen_appid"] = "org.tizen.tv-viewer",
+                ["db/context-aware-service/channel_hintlist"] = "{\"channels\":{\"livetv\":[{\"service_id\":\"101\",\"ch_number\":\"7\",\"ch_name\":\"News\"}]}}",
+                ["tvservice/service/101/name"] = "News 24",
+            };
+            var run = Run(Settle + "Up\nReturn\nwait 1\n", settings);
+
+            Assert.Contains("I/APPCONTROL: launch app=org.tizen.tv-viewer operation=http://tizen.org/appcontrol/operation/default extra={major=7, minor=0}", run.Err);
+            Assert.Contains("HideApp, exit reason : ClickHint", run.Err);
+            Assert.StartsWith("Window hidden", run.Out);
+        }
+
+        [Fact]
+        public void SmartThingsHintClickAsksTheClientServiceAndShowsLoading()
+        {
+            var settings = new Dictionary<string, string>
+            {
+                ["systeminfo/com.quavilor/featureconf/quicklaunch.aihint_support"] = "true",
+                ["systeminfo/com.quavilor/featureconf/digitalbutler.support"] = "true",
+                ["systeminfo/com.quavilor/featureconf/quicklaunch.smartthings_support"] = "true",
+                ["memory/vdscclient/ai_hint"] = "{\"aiHintList\":[\"lamp-1\"],\"lamp-1\":{\"displayName\":\"Desk lamp\"}}",
+            };
+            var run = Run(Settle + "Down\nRight\nwait 1\nUp\nUp\nReturn\nwait 1\n", settings);
+
+            Assert.Contains(";selected_hint=Desk lamp;hint_position=0;context=:app;focused_app=SmartThings;", run.Err);
+            Assert.Contains("I/APPCONTROL: launch app=com.quavilor.tv.vd-sc-client-service operation=http://tizen.org/appcontrol/operation/default extra={EventType=ExecuteSTAIHint, HintType=lamp-1}", run.Err);
+            Assert.Contains("TextBox text=\"Desk lamp\" shown\n                    Loading shown", run.Out);
+        }
+
+        [Fact]
+        public void DefaultHintClickLaunchesItsGuideApp()
+        {
+            var run = Run(Settle + "Up\nRight\nRight\nReturn\nwait 1\n", SettingHint());
+
+            Assert.Contains(";selected_hint=org.tizen.connection-guide-app;hint_position=2;", run.Err);
+            Assert.Contains("I/APPCONTROL: launch app=org.tizen.connection-guide-app", run.Err);
+        }
+    }
+}
+
+namespace Program.Tests
+{
+    using System;
+    using System.IO;
+    using System.Reflection;
+    using Tizen;
+    using Tizen.Applications;
+    using Tizen.Applications.EventManager;
+
+    /// <summary>
+    /// 018 QuickLaunch's jobs that start from events a command line cannot send (app events, device
+    /// value changes, a second launch request, a locale change): the program runs on the stand-in host
+    /// in this process, and a script line naming an action runs that action on the main loop there.
+    /// </summary>
+    [Collection("Host")]
+    public class QuickLaunchEventTests
+    {
+        private sealed class Result
+        {
+            public string Out;
+            public string Err;
+        }
+
+        private static Result Run(string script, params (string Line, Action<CoreApplication> Act)[] actions)
+        {
+            var program = (CoreApplication)Activator.CreateInstance(Type.GetType("QuickLaunch.Program, QuickLaunch", true), true);
+            Action<string> onLine = line =>
+            {
+                foreach (var action in actions)
+                {
+                    if (action.Line == line) action.Act(program);
+                }
+            };
+            var output = new StringWriter();
+            var error = new StringWriter();
+            TextWriter oldOut = Console.Out, oldError = Console.Error;
+            MainLoop.KeyReceived += onLine;
+            MainLoop.Input = new StringReader(script);
+            Console.SetOut(output);
+            Console.SetError(error);
+            try
+            {
+                global::Tizen.TV.Service.CoBA.Common.FSEventManager.Initialize();
+                program.Run(new string[0]);
+            }
+            finally
+            {
+                Console.SetOut(oldOut);
+                Console.SetError(oldError);
+                MainLoop.Input = null;
+                MainLoop.KeyReceived -= onLine;
+            }
+            return new Result { Out = output.ToString(), Err = error.ToString() };
+        }
+
+        private static void Launch(CoreApplication program, string caller, string key, string value)
+        {
+            var request = new ReceivedAppControl { CallerApplicationId = caller };
+            request.ExtraData.Add(key, value);
+            program.GetType().GetMethod("OnAppControlReceived", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(program, new object[] { new AppControlReceivedEventArgs(request) });
+        }
+
+        [Fact]
+        public void GadgetUiChangeEventHidesHintsAndAppsList()
+        {
+            var result = Run(QuickLaunchTests.Settle + "@hide\nwait 1\n", ("@hide", p =>
+            {
+                var data = new Bundle();
+                data.AddItem("gadget_name", "QuickSettings");
+                data.AddItem("aihint", "hide");
+                data.AddItem("apps", "hide");
+                ApplicationEventManager.Publish("event.com.quavilor.tv.quicklaunch.UIChangeEvent", data);
+            }));
+
+            Assert.Contains("caller gadget : QuickSettings, aihint : hide, apps : hide", result.Err);
+            Assert.Contains("AppsListLayout name=\"AppsListLayout\" hidden", result.Out);
+            Assert.Contains("BottomPaddingLayout hidden", result.Out);
+            Assert.Contains("ShowingMode : Gadget,", result.Err);
+        }
+
+        [Fact]
+        public void PowerSuspendHidesTheOverlayAtOnce()
+        {
+            var result = Run("@suspend\n", ("@suspend", p => DeviceStore.Set("deviced/power_state", "SUSPEND")));
+
+            Assert.Contains("HideApp, exit reason : PowerOff, exit app : True", result.Err);
+            Assert.DoesNotContain("[mainLayout] Hide Window", result.Err);
+            Assert.StartsWith("Window hidden", result.Out);
+        }
+
+        [Fact]
+        public void FullScreenAppChangePausesTheOverlay()
+        {
+            var result = Run("@fullscreen\n", ("@fullscreen", p => DeviceStore.Set("memory/appfw/current_fullscreen_appid", "org.tizen.tv-viewer")));
+
+            Assert.Contains("Full Screen App is changed. So pause QuickLaunch.", result.Err);
+            Assert.Contains("HideApp, exit reason : SelfPause, exit app : True", result.Err);
+            Assert.StartsWith("Window hidden", result.Out);
+        }
+
+        [Fact]
+        public void LocaleChangeExits()
+        {
+            var result = Run("@locale\nwait 11\n", ("@locale", p =>
+                typeof(CoreApplication).GetMethod("OnLocaleChanged", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(p, new object[] { new LocaleChangedEventArgs("ko_KR") })));
+
+            Assert.Contains("OnLocaleChanged ko_KR", result.Err);
+            Assert.Contains("I/APPLICATION: Exit", result.Err);
+            Assert.DoesNotContain("OnExitTImerTick", result.Err);
+        }
+
+        private static void Call(CoreApplication program, string method)
+        {
+            var found = program.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic);
+            found.Invoke(program, new object[0]);
+        }
+
+        [Fact]
+        public void PauseTearsDownAndResumeShowsAgain()
+        {
+            var result = Run("@pause\n@resume\n", ("@pause", p => Call(p, "OnPause")), ("@resume", p => Call(p, "OnResume")));
+
+            int pause = result.Err.IndexOf("E/QuickLaunchApp: OnPause");
+            int resume = result.Err.IndexOf("E/QuickLaunchApp: OnResume", pause);
+            Assert.True(pause > 0 && resume > pause);
+            Assert.Contains(";show=0;", result.Err.Substring(pause, resume - pause));
+            Assert.Contains(";show=1;", result.Err.Substring(resume));
+            Assert.StartsWith("Window shown", result.Out);
+        }
+
+        [Fact]
+        public void RotationHidesTheOverlay()
+        {
+            var result = Run("@sensor\n@rotate\nwait 1\n",
+                ("@sensor", p =>
+                {
+                    DeviceStore.Set("systeminfo/auto_rotation_sensor", true);
+                    Call(p, "OnPause");
+                    Call(p, "OnResume");
+                }),
+                ("@rotate", p => DeviceStore.Set("sensor/rotation", "Degree_90")));
+
+            Assert.Contains("sensorSupport True", result.Err);
+            Assert.Contains("HideApp, exit reason : Rotation, exit app : True", result.Err);
+            Assert.StartsWith("Window hidden", result.Out);
+        }
+
+        [Fact]
+        public void NudgeButtonFromTheAlertPopupGoesToTheSmartThingsGadget()
+        {
+            var result = Run("@nudge\n", ("@nudge", p => Launch(p, "org.tizen.alert-syspopup", "button", "0")));
+
+            Assert.Contains("IsNudgePopupButtonClicked : True", result.Err);
+            Assert.Contains("I/GADGET: appcontrol org.tizen.appfw.gadget.SmartThingsNUIGadget extra={button=nudge_popup}", result.Err);
+        }
+
+        [Fact]
+        public void SmartThingsResultIsShownAsAToast()
+        {
+            var result = Run("@result\n", ("@result", p => Launch(p, "com.quavilor.tv.vd-sc-client-service", "ResultText", "Lamp on")));
+
+            Assert.Contains("IsSTResult : True", result.Err);
+            Assert.Contains("I/APPCONTROL: launch app=org.tizen.alert-syspopup operation=http://tizen.org/appcontrol/operation/default extra={type=toast, text=Lamp on, timeout=3000", result.Err);
         }
     }
 }

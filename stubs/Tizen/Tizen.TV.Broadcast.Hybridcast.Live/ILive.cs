@@ -6,6 +6,7 @@ namespace Tizen.TV.Broadcast.Hybridcast.Live
 {
     public interface ILive
     {
+        bool GetFeaturedChannels(LiveContentActivity activity, out List<LiveChannelAttribute> channels);
         bool GetLiveProgramByProgramSourceID(LiveContentActivity activity, string programSourceId, ulong time, out LiveProgramAttribute program);
         bool GetTunableChannelList(LiveContentActivity activity, out List<LiveChannelAttribute> channels);
     }

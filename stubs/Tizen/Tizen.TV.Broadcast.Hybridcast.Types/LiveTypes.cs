@@ -5,6 +5,7 @@ namespace Tizen.TV.Broadcast.Hybridcast.Types
     {
         WATCH,
         RECORD,
+        LiveContentActivityHybridTv,
     }
 
     public class LiveProgramAttribute

@@ -5,6 +5,7 @@ namespace Tizen.TV.Broadcast.TVService.Types
     {
         TV = 0,
         HYBRIDCAST,
+        HYBRID,
         LiveTV,
     }
 
@@ -28,6 +29,7 @@ namespace Tizen.TV.Broadcast.TVService.Types
         SERVICE_ID,
         SERVICE_NAME,
         CHANNEL_TYPE,
+        PROGRAM_SOURCE_ID,
     }
 
     public enum ServiceDataTagValue
