@@ -46,6 +46,23 @@ namespace Tizen.NUI.BaseComponents
         public ParentOrigin ParentOrigin { get; set; }
         public PivotPoint PivotPoint { get; set; }
         public bool PositionUsesPivotPoint { get; set; }
+        public Position Position { get; set; }
+        public string BackgroundImage { get; set; }
+        public float SizeWidth { get; set; }
+        public float SizeHeight { get; set; }
+        public float PositionX { get; set; }
+        public float PositionY { get; set; }
+        public Extents Padding { get; set; }
+
+        public enum FocusDirection
+        {
+            Left,
+            Right,
+            Up,
+            Down,
+            PageUp,
+            PageDown,
+        }
 
         public bool Visibility => visible;
 
@@ -116,6 +133,7 @@ namespace Tizen.NUI.BaseComponents
             var args = new KeyEventArgs { Key = key };
             foreach (EventHandlerWithReturnType<object, KeyEventArgs, bool> h in handler.GetInvocationList())
             {
+                if (disposed) break;
                 consumed |= h(this, args);
             }
             return consumed;

@@ -9,5 +9,14 @@ namespace Tizen.NUI
             Discard,
             StopFinal,
         }
+
+        public enum States
+        {
+            Stopped,
+            Playing,
+            Paused,
+        }
+
+        public virtual States State => States.Stopped;
     }
 }

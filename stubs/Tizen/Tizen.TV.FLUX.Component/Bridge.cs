@@ -18,6 +18,16 @@ namespace Tizen.TV.FLUX.Component
 
         public void NotifyDataReset(bool resetPosition) => list?.Rebuild();
 
+        public void NotifyDataReset() => list?.Rebuild();
+
+        public void NotifyDataAdded(int groupIndex, int count) => list?.Rebuild();
+
+        public void NotifyDataRemoved(int groupIndex, int fromIndex, int count) => list?.Rebuild();
+
+        public virtual UnitSize GetItemSize(int groupIndex, int itemIndex, string state) => new UnitSize(0, 0);
+
+        public virtual bool IsNeedItemDivider(int groupIndex, int itemIndex) => false;
+
         public void NotifyDataChanged(int groupIndex, int itemIndex, int count) => list?.Rebind(groupIndex, itemIndex, count);
     }
 }

@@ -13,6 +13,17 @@ namespace Tizen.TV.FLUX.Component
         }
 
         public string ResourceUrl { get; set; } = "";
+        public ScaleTypes ScaleType { get; set; }
+        public string AlphaMaskUrl { get; set; }
+        public bool CropToMask { get; set; }
+
+        public enum ScaleTypes
+        {
+            FitXY,
+            CenterInside,
+            CenterCrop,
+            FitCenterCrop,
+        }
 
         internal override string TreeUrl => ResourceUrl;
     }

@@ -16,6 +16,19 @@ namespace Tizen.TV.FLUX.Component
         Grid,
         LinearHorizontal,
         LINEAR_HORIZONTAL,
+        ABSOLUTE,
+        Absolute,
+        Border,
+        Flex,
+        FlexLayout,
+        FlowLayout,
+        FrameLayout,
+        Horizontal,
+        HorizontalLayout,
+        Linear,
+        None,
+        ROW,
+        StackLayout,
     }
 
     public enum ResizePolicyTypes
@@ -29,6 +42,22 @@ namespace Tizen.TV.FLUX.Component
         UseNaturalSize,
         Original,
         AspectWidth,
+        ExtendToPadding,
+        FIT_TO_CHILDREN,
+        FillByFillRatio,
+        FillToParentConstraint,
+        FillToParentRatio,
+        FitToChildrenPlusPadding,
+        FitToContents,
+        FixedToParent,
+        OriginalSize,
+        ResizeToChildren,
+        ResizeToParent,
+        SameToSibling,
+        SizeRelativeToParent,
+        USE_NATURAL_SIZE_AND_KEEP_ASPECT_RATIO,
+        UnitSize,
+        UseOwn,
     }
 
     public enum Aligns
@@ -47,11 +76,34 @@ namespace Tizen.TV.FLUX.Component
         Center,
         CENTER,
         BEGIN,
+        BOTTOM,
+        BOTTOM_LEFT,
+        CenterHorizontal,
+        HCenter,
+        HorizontalCenter,
+        LeadingTop,
+        Left,
+        MiddleCenter,
+        MiddleLeft,
+        MiddleOfBottom,
+        MiddleOfTop,
+        MiddleRight,
+        Right,
+        TOP,
+        Top,
+        VCENTER,
+        VCenter,
+        VerticalCenter,
     }
 
     public enum RearrangeRules
     {
         None,
         KeepItemSize,
+        Horizontal,
+        LeftRight,
+        LeftToRight,
+        REASSIGN_SIZE,
+        Vertical,
     }
 }

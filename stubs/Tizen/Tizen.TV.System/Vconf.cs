@@ -11,6 +11,8 @@ namespace Tizen.TV.System
     {
         public IntPtr KeyName;
         public int Type;
+        /// <summary>The key's int (or bool: 1/0) value when the callback was called.</summary>
+        public int intValue;
     }
 
     public static class Vconf
@@ -40,17 +42,21 @@ namespace Tizen.TV.System
             lock (nodes) { return nodes.TryGetValue(node, out string key) ? key : ""; }
         }
 
-        /// <summary>A node in unmanaged memory (a VconfKeyNode naming the key), one per key for the run.</summary>
+        /// <summary>A node in unmanaged memory (a VconfKeyNode naming the key and holding its int value
+        /// now), one per key for the run.</summary>
         private static IntPtr NodeOf(string key)
         {
             lock (nodes)
             {
+                int value = DeviceStore.GetBool(key) ? 1 : DeviceStore.GetInt(key);
                 foreach (var pair in nodes)
                 {
-                    if (pair.Value == key) return pair.Key;
+                    if (pair.Value != key) continue;
+                    Marshal.WriteInt32(pair.Key, (int)Marshal.OffsetOf<VconfKeyNode>(nameof(VconfKeyNode.intValue)), value);
+                    return pair.Key;
                 }
                 IntPtr node = Marshal.AllocHGlobal(Marshal.SizeOf<VconfKeyNode>());
-                Marshal.StructureToPtr(new VconfKeyNode { KeyName = Marshal.StringToHGlobalAnsi(key) }, node, false);
+                Marshal.StructureToPtr(new VconfKeyNode { KeyName = Marshal.StringToHGlobalAnsi(key), intValue = value }, node, false);
                 nodes[node] = key;
                 return node;
             }
@@ -79,6 +85,12 @@ namespace Tizen.TV.System
             }
             return 0;
         }
+
+        public static string KeynodeGetName(ref VconfKeyNode node) => Marshal.PtrToStringAnsi(node.KeyName) ?? "";
+
+        public static int KeynodeGetInt(ref VconfKeyNode node) => node.intValue;
+
+        public static int KeynodeGetBool(ref VconfKeyNode node) => node.intValue != 0 ? 1 : 0;
 
         /// <summary>The current string value of the key a change callback's node names.</summary>
         public static string KeynodeGetStr(ref VconfKeyNode node)

@@ -15,12 +15,19 @@ namespace Tizen
         private static readonly Dictionary<string, string> values = new Dictionary<string, string>();
         private static readonly Dictionary<string, List<Action<string>>> watchers = new Dictionary<string, List<Action<string>>>();
 
+        /// <summary>Empties the store and seeds it from the file that STUB_SETTINGS names; an input line
+        /// "set key=value" then changes a value during the run, as the device would.</summary>
         /// <summary>The file that seeds the store in place of STUB_SETTINGS (for runs inside a test's process).</summary>
         public static string SettingsFile { get; set; }
 
         /// <summary>Empties the store and seeds it from the file that STUB_SETTINGS names.</summary>
         public static void Load()
         {
+            MainLoop.AddCommand("set", line =>
+            {
+                int eq = line.IndexOf('=');
+                if (eq > 0) Set(line.Substring(0, eq).Trim(), line.Substring(eq + 1).Trim());
+            });
             lock (sync)
             {
                 values.Clear();
