@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Components;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.UIFW.UIConfig;
 using Tizen.TV.Service.Flux.SAF;
-using CommonSearch;
 using static Tizen.TV.FLUX.Component.ButtonBase;
 using EventHandler = global::System.EventHandler;
 using Tizen.TV.FLUX;
@@ -102,7 +100,7 @@ namespace Tizen.TV.Service.CommonSearch
             SearchLogger.Log("e.Key.KeyPressedName : " + e.Key.KeyPressedName);
             // Only the key-down of Return is handled here. Returning true consumes it, and every
             // other key passes on.
-            if (e.Key.State == NUI.Key.StateType.Down && e.Key.KeyPressedName == "Return")
+            if (e.Key.State == global::Tizen.NUI.Key.StateType.Down && e.Key.KeyPressedName == "Return")
             {
                 KpiLogger.Instance.SendKpiEV003("", "GotoTop", 1, "", "na", "na", "na", "n", "GotoTop", "na", "last/last", "na", "1/1", "GotoTop", false);
                 GotoTopHandler?.Invoke();

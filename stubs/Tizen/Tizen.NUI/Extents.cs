@@ -1,9 +1,9 @@
-// Stand-in for NUI's Extents (start, end, top, bottom).
+// Stand-in for NUI's Extents: start, end, top and bottom margins.
 namespace Tizen.NUI
 {
     public class Extents
     {
-        public Extents(ushort start, ushort end, ushort top, ushort bottom)
+        public Extents(int start, int end, int top, int bottom)
         {
             Start = start;
             End = end;
@@ -11,9 +11,9 @@ namespace Tizen.NUI
             Bottom = bottom;
         }
 
-        public ushort Start { get; set; }
-        public ushort End { get; set; }
-        public ushort Top { get; set; }
-        public ushort Bottom { get; set; }
+        public int Start { get; set; }
+        public int End { get; set; }
+        public int Top { get; set; }
+        public int Bottom { get; set; }
     }
 }

@@ -6,6 +6,11 @@ namespace Tizen.TV.Application
         VISUAL,
         PARTIALVISUAL,
         NOVISUAL,
+        NotSet,
+        NORMAL,
+        Partial,
+        NORMAL_FULL,
+        NORMAL_PARTIAL,
     }
 
     public static class AppContextExtension
@@ -17,5 +22,8 @@ namespace Tizen.TV.Application
             CurrentUIType = type;
             Log.Write("I", "APPCONTEXT", "ui type " + type);
         }
+
+        /// <summary>The UI type this program declared (the only app that runs here).</summary>
+        public static UIType GetUITypeByApplicationId(this string appId) => CurrentUIType;
     }
 }

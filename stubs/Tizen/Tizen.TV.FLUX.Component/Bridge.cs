@@ -1,10 +1,26 @@
-// Stand-in for the TV UI framework's list bridge: the list asks it for item counts and item views,
-// and it tells its list when the data is reset or changed.
+// Stand-in for the TV UI framework's list bridge: the list asks it for groups, items, their view
+// types and views, and it tells its list when the data is reset, changed, inserted or removed.
+using System;
+using System.Collections.Generic;
+
 namespace Tizen.TV.FLUX.Component
 {
     public abstract class Bridge
     {
         internal ListBase list;
+        internal Action Changed;
+
+        /// <summary>Told when an item view changed its size after binding.</summary>
+        public Action<ComponentBase> SizeChanged;
+
+        /// <summary>How the list keeps focus while it scrolls.</summary>
+        public class ListInformation
+        {
+            public bool FixedFocus { get; set; }
+            public bool PushBackEnabled { get; set; }
+        }
+
+        public ListInformation ListInfo { get; } = new ListInformation();
 
         public abstract int GetGroupCount();
 
@@ -16,18 +32,78 @@ namespace Tizen.TV.FLUX.Component
 
         public abstract void OnDestroyItemView(Component itemView);
 
-        public void NotifyDataReset(bool resetPosition) => list?.Rebuild();
+        public virtual string GetItemViewType(int groupIndex, int itemIndex) => "";
 
-        public void NotifyDataReset() => list?.Rebuild();
+        public virtual void OnUnBindItemView(string itemViewType, Component itemView)
+        {
+        }
 
-        public void NotifyDataAdded(int groupIndex, int count) => list?.Rebuild();
+        public virtual Component OnCreateGroupTitle(string titleType) => null;
 
-        public void NotifyDataRemoved(int groupIndex, int fromIndex, int count) => list?.Rebuild();
+        public virtual void OnBindGroupTitle(Component titleView, int groupIndex)
+        {
+        }
+
+        public virtual void OnDestroyGroupTitle(Component titleView)
+        {
+        }
+
+        public virtual string GetTitleText(int groupIndex) => "";
+
+        public virtual void GetTitleTextProperty(int groupIndex, Dictionary<string, object> propertyMap)
+        {
+        }
 
         public virtual UnitSize GetItemSize(int groupIndex, int itemIndex, string state) => new UnitSize(0, 0);
 
+        public virtual UnitSize ExpectedItemUnitSize(int groupIndex, int itemIndex) => new UnitSize(0, 0);
+
+        public virtual int GetExpectedWidth(int groupIndex, int itemIndex) => 0;
+
+        public void NotifyDataReset(bool focus = false)
+        {
+            list?.Rebuild();
+            Changed?.Invoke();
+        }
+
+        public void NotifyDataChanged(int groupIndex, int itemIndex, int count)
+        {
+            list?.Rebind(groupIndex, itemIndex, count);
+            Changed?.Invoke();
+        }
+
+        public void NotifyDataInserted(int groupIndex, int itemIndex, int count, bool a = false, bool b = false)
+        {
+            list?.Rebuild();
+            Changed?.Invoke();
+        }
+
+        public void NotifyDataRemoved(int groupIndex, int itemIndex, int count, bool a = false)
+        {
+            list?.Rebuild();
+            Changed?.Invoke();
+        }
+
+        public void NotifyDataReset()
+        {
+            list?.Rebuild();
+            Changed?.Invoke();
+        }
+
+        public void NotifyDataAdded(int groupIndex, int count)
+        {
+            list?.Rebuild();
+            Changed?.Invoke();
+        }
+
+        public void NotifyDataRemoved(int groupIndex, int fromIndex, int count)
+        {
+            list?.Rebuild();
+            Changed?.Invoke();
+        }
+
         public virtual bool IsNeedItemDivider(int groupIndex, int itemIndex) => false;
 
-        public void NotifyDataChanged(int groupIndex, int itemIndex, int count) => list?.Rebind(groupIndex, itemIndex, count);
+        public void NotifyTitleChanged(int groupIndex) => Changed?.Invoke();
     }
 }
