@@ -1,7 +1,7 @@
 // Stand-in for the TV UI framework's loading indicator: a view in the tree, nothing spins.
 namespace Tizen.TV.FLUX.Component
 {
-    public class Loading : ComponentBase
+    public class Loading : Component
     {
         public enum IndicatorSizeType
         {

@@ -21,6 +21,10 @@ namespace Tizen.TV.FLUX.Component
             Click = Clicked,
             ButtonClicked = Clicked,
             ButtonSelected = Clicked,
+            FOCUSED = Focused,
+            CLICKED = Clicked,
+            ButtonFocused = Focused,
+            ButtonClick = Clicked,
         }
 
         public class ButtonEventArgs : EventArgs

@@ -24,6 +24,16 @@ namespace Tizen.TV.FLUX
             return true;
         }
 
+        public static UnitPosition GetWindowUnitPosition(Window window)
+        {
+            return new UnitPosition(0, 0);
+        }
+
+        public static UnitSize GetWindowUnitSize(Window window)
+        {
+            return new UnitSize(DisplayMetrics.Instance.PixelToUnit(window.WindowSize.Width), DisplayMetrics.Instance.PixelToUnit(window.WindowSize.Height));
+        }
+
         public static bool UngrabKey(Window window, string keyName)
         {
             Log.Write("I", "TVWINDOW", "ungrab " + keyName);

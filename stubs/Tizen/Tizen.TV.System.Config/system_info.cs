@@ -5,6 +5,9 @@ namespace Tizen.TV.System.Config
     public enum SystemInfoKeye
     {
         DTV_TYPE,
+        TV_SW_VERSION,
+        LIVETV_SUPPORTED_DTV_SYSTEM,
+        TCL_SYSTEM_INFO_KEY_PLATFORM_FEATURE_LOCAL_SET,
         TizenVersion,
         SmartTv,
     }
@@ -34,5 +37,6 @@ namespace Tizen.TV.System.Config
         public static string GetCustomString(string key) => DeviceStore.GetString(StoreKey(key));
         public static int GetInt(SystemInfoKeye key) => DeviceStore.GetInt(StoreKey(key.ToString()));
         public static string GetString(SystemInfoKeye key) => DeviceStore.GetString(StoreKey(key.ToString()));
+        public static bool GetBoolean(SystemInfoKeye key) => DeviceStore.GetBool(StoreKey(key.ToString()));
     }
 }

@@ -42,6 +42,12 @@ namespace Tizen.TV.System.Manager
             }
         }
 
+        /// <summary>The ambient mode from the device store ("deviced/ambient_mode": Off, On, NotSupport).</summary>
+        public static AmbientMode GetAmbientMode() => Enum.TryParse(DeviceStore.GetString("deviced/ambient_mode"), out AmbientMode mode) ? mode : AmbientMode.Off;
+
+        /// <summary>The ambient mode type from the device store ("deviced/ambient_mode_type").</summary>
+        public static AmbientModeType GetAmbientModeType() => Enum.TryParse(DeviceStore.GetString("deviced/ambient_mode_type"), out AmbientModeType type) ? type : AmbientModeType.None;
+
         public static string DevicePowerGetWakeupReason() => DeviceStore.GetString("deviced/wakeup_reason");
 
         private static PowerState Read() => Enum.TryParse(DeviceStore.GetString(Key), out PowerState state) ? state : PowerState.ACTIVE;

@@ -73,6 +73,7 @@ namespace Tizen.TV.System
 
         public static int NotifyKeyChanged(string key, VconfCallBack callback) => NotifyKeyChanged(key, callback, IntPtr.Zero);
 
+
         /// <summary>0 on success, -1 when the callback was not registered.</summary>
         public static int IgnoreKeyChanged(string key, VconfCallBack callback)
         {

@@ -15,12 +15,17 @@ namespace Tizen
         private static readonly Dictionary<string, string> values = new Dictionary<string, string>();
         private static readonly Dictionary<string, List<Action<string>>> watchers = new Dictionary<string, List<Action<string>>>();
 
-        /// <summary>Empties the store and seeds it from the file that STUB_SETTINGS names; an input line
-        /// "set key=value" then changes a value during the run, as the device would.</summary>
+        /// <summary>Values are there from the start of the process (a program's static fields may read them before Run).</summary>
+        static DeviceStore()
+        {
+            Load();
+        }
+
         /// <summary>The file that seeds the store in place of STUB_SETTINGS (for runs inside a test's process).</summary>
         public static string SettingsFile { get; set; }
 
-        /// <summary>Empties the store and seeds it from the file that STUB_SETTINGS names.</summary>
+        /// <summary>Empties the store and seeds it from the file that STUB_SETTINGS names; an input line
+        /// "set key=value" then changes a value during the run, as the device would.</summary>
         public static void Load()
         {
             MainLoop.AddCommand("set", line =>
