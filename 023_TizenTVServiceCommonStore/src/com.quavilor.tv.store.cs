@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.Applications;
-using Tizen.Applications.CoreBackend;
 
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;

@@ -4,7 +4,7 @@ using Tizen.NUI;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.Flux.SAF;
-using Tizen.TV.System.Vconf;
+using static Tizen.TV.System.Vconf;
 
 namespace Tizen.TV.Service.CommonStore
 {
@@ -151,7 +151,7 @@ namespace Tizen.TV.Service.CommonStore
                 SetProgressValue(bd.InstallProgress);
                 UpdateItemContents(true);
             }
-            else if (bd.InstallStatus == AppModel.AppInstallStatus.Status_Uninstalled)
+            else if (bd.InstallStatus == AppModel.AppInstallStatus.Status_None)
             {
                 HideProgress();
                 UpdateItemContents(false);

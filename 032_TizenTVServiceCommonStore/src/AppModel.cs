@@ -83,7 +83,7 @@ namespace Tizen.TV.Service.CommonStore
             Reset();
             if (BrazilLockController.Instance.IsAgeLockSupport())
             {
-                SAF.EventMediator.On("EVENT_APP_SYNC_COMPLETED", OnAppSyncFinished);
+                Flux.SAF.EventMediator.On("EVENT_APP_SYNC_COMPLETED", OnAppSyncFinished);
             }
             
         }

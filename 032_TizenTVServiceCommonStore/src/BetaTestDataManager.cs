@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.Flux.SAF;
-using Tizen.TV.System.Vconf;
+using static Tizen.TV.System.Vconf;
 using LitJson;
 using System.Threading.Tasks;
 

@@ -6,6 +6,7 @@ using System.Text.RegularExpressions;
 using LitJson;
 using Tizen.NUI;
 using Tizen.TV.FLUX;
+using Tizen.TV.Service.Flux.SAF;
 using Tizen.TV.FLUX.Component;
 using Tizen.NUI.BaseComponents;
 using System.Diagnostics;
@@ -103,7 +104,7 @@ namespace Tizen.TV.Service.CommonStore
                 if (CommonFunctions.GetGraphicsUIType() == "4k")
                 {
                     iconPath = partIconPath + "448x448.png";
-                    bFileExist = System.IO.File.Exists(iconPath);
+                    bFileExist = global::System.IO.File.Exists(iconPath);
                     AppsLogger.Log("GetDownloadAppThumbnail 4k bFileExist = " + bFileExist.ToString());
                     if (bFileExist)
                     {
@@ -113,7 +114,7 @@ namespace Tizen.TV.Service.CommonStore
                 }
 
                 iconPath = partIconPath + "304x304.png";
-                bFileExist = System.IO.File.Exists(iconPath);
+                bFileExist = global::System.IO.File.Exists(iconPath);
                 AppsLogger.Log("GetDownloadAppThumbnail 2k bFileExist = " + bFileExist.ToString());
                 if (bFileExist)
                 {
@@ -122,7 +123,7 @@ namespace Tizen.TV.Service.CommonStore
                 }
 
                 iconPath = partIconPath + "224x224.png";
-                bFileExist = System.IO.File.Exists(iconPath);
+                bFileExist = global::System.IO.File.Exists(iconPath);
                 AppsLogger.Log("GetDownloadAppThumbnail 224x224 bFileExist = " + bFileExist.ToString());
                 if (bFileExist)
                 {
@@ -154,7 +155,7 @@ namespace Tizen.TV.Service.CommonStore
             if (CommonFunctions.GetGraphicsUIType() == "4k")
             {
                 iconPath = partIconPath + "448x448.png";
-                bFileExist = System.IO.File.Exists(iconPath);
+                bFileExist = global::System.IO.File.Exists(iconPath);
                 AppsLogger.Log("GetDownloadAppThumbnail 4k isFileExist = " + bFileExist.ToString());
                 if (bFileExist)
                 {
@@ -164,7 +165,7 @@ namespace Tizen.TV.Service.CommonStore
             }
 
             iconPath = partIconPath + "304x304.png";
-            bFileExist = System.IO.File.Exists(iconPath);
+            bFileExist = global::System.IO.File.Exists(iconPath);
             AppsLogger.Log("GetDownloadAppThumbnail 2k isFileExist = " + bFileExist.ToString());
             if (bFileExist)
             {
@@ -173,7 +174,7 @@ namespace Tizen.TV.Service.CommonStore
             }
 
             iconPath = partIconPath + "224x224.png";
-            bFileExist = System.IO.File.Exists(iconPath);
+            bFileExist = global::System.IO.File.Exists(iconPath);
             AppsLogger.Log("GetDownloadAppThumbnail 224x224 bFileExist = " + bFileExist.ToString());
             if (bFileExist)
             {
@@ -420,7 +421,7 @@ namespace Tizen.TV.Service.CommonStore
                     // Dispose is found by name, so any object with a public parameterless Dispose
                     // works, not only views. Any exception, including one thrown inside Dispose,
                     // is logged and swallowed.
-                    System.Reflection.MethodInfo type = obj.GetType().GetMethod("Dispose");
+                    global::System.Reflection.MethodInfo type = obj.GetType().GetMethod("Dispose");
                     if (null != type)
                     {
                         type.Invoke(obj, null);

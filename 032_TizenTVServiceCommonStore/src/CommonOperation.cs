@@ -5,8 +5,6 @@ using Tizen.TV.FLUX;
 using Tizen.Applications;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Components;
-using Tizen.TV.FLUX.UI;
 using Tizen.TV.Service.Flux.SAF;
 using LitJson;
 

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using Tizen.TV.DownloadableApplications;
 using Tizen.TV.Logger;
-using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.Service.Sso;
 using Tizen.TV.System.Config;
 using Tizen.TV.System.Information;

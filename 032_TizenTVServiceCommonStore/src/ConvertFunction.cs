@@ -8,8 +8,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using Tizen.Applications;
 using System.Linq;
-using Tizen.Security;
-using CommonAPI;
 
 namespace Tizen.TV.Service.CommonStore
 {
@@ -347,7 +345,7 @@ namespace Tizen.TV.Service.CommonStore
             int year = modifyData.Year;
             int month = modifyData.Month;
             int day = modifyData.Day;
-            int dtvType = Config.system_info.GetInt(Config.SystemInfoKeye.DTV_TYPE);
+            int dtvType = System.Config.system_info.GetInt(System.Config.SystemInfoKeye.DTV_TYPE);
             AppsLogger.Log("dtvType = " + dtvType.ToString());
             if (DeviceInfo.Instance.Countrycode == "KR")
             {

@@ -3,7 +3,6 @@ using Tizen.TV.DownloadableApplications;
 using System.Text.RegularExpressions;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
-using Tizen.TV.Service.Flux;
 using Tizen.TV.Service.Flux.SAF;
 using Tizen.TV.Service.Sso;
 using System.Text;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Binding;
 using Tizen.TV.Service.Flux.SAF;
 using Tizen.TV.System;
 using Tizen.TV.FLUX;

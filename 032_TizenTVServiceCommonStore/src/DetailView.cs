@@ -7,7 +7,6 @@ using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
-using Tizen.TV.Log;
 using Tizen.TV.Service.Flux.SAF;
 using static Tizen.TV.Service.CommonStore.CommonDefines;
 
@@ -436,7 +435,7 @@ namespace Tizen.TV.Service.CommonStore
                 AppsLogger.Log("[DetailView] RenderAndShowDetailView End");
                 AppsLogger.Log("[Perf][Appstore Detail Entering] End");
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 AppsLogger.Log("Exception :" + e.ToString());
             }
@@ -656,7 +655,7 @@ namespace Tizen.TV.Service.CommonStore
                 // "4"), privilege text when present, Install button text plus the button word, the
                 // disabled word when the button is disabled, then the whole-message text.
                 // CheckWholeMsgByte with DETAIL_MORE_TTS_OFFSET produces the final string.
-                System.Text.StringBuilder strVoice = new System.Text.StringBuilder(detailViewModel.model.title);
+                global::System.Text.StringBuilder strVoice = new global::System.Text.StringBuilder(detailViewModel.model.title);
                 string category = detailViewModel.model.category;
                 if (category != null && category.Length > 0)
                 {
@@ -1120,7 +1119,7 @@ namespace Tizen.TV.Service.CommonStore
                     {
                         if (DeviceInfo.Instance.TTSOn)
                         {
-                            System.Text.StringBuilder strVoice = new System.Text.StringBuilder(StoreResources.GetText("COM_SID_INSTALL"));
+                            global::System.Text.StringBuilder strVoice = new global::System.Text.StringBuilder(StoreResources.GetText("COM_SID_INSTALL"));
                             VoiceGuideMgr.Instance.VoiceGuide(
                                 strVoice.Append(StoreResources.GetText("TV_SID_MIX_COMPLETE").Replace("{0}", " "))
                                     .Append(",").Append(StoreResources.GetText("COM_TV_OPEN_M_START_KR_RUN"))

@@ -7,7 +7,7 @@ namespace Tizen.TV.Service.CommonStore
     using Tizen.TV.FLUX;
     using Tizen.TV.FLUX.Component;
     using Tizen.TV.Service.Flux.SAF;
-    using Tizen.TV.System.Vconf;
+    using static Tizen.TV.System.Vconf;
 
     /// <summary>
     /// DevModeSettingPopupView.
@@ -101,7 +101,7 @@ namespace Tizen.TV.Service.CommonStore
                 AppsLogger.Log("HideView test 000. i = " + i);
                 if (inputFieldArray.Count > 0 && inputFieldArray[i] != null)
                 {
-                    inputFieldArray[i].FocusGained -= OnFocusGained;
+                    inputFieldArray[i].FocusGained -= OnInputFocusGained;
                     inputFieldArray[i].KeyEvent -= InputBtnKeyEventHandler;
 
                     CommonFunctions.ComponentDispose(inputFieldArray[i]);

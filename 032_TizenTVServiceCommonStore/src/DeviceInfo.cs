@@ -5,7 +5,7 @@ using System.Text;
 using System.Text.Json;
 using Tizen.TV.Service.Flux.SAF;
 using Tizen.TV.System.Config;
-using Tizen.TV.System.Vconf;
+using static Tizen.TV.System.Vconf;
 
 namespace Tizen.TV.Service.CommonStore
 {

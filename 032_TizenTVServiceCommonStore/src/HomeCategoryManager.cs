@@ -2,12 +2,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Tizen.TV.Service.CoBA.Common;
-using Tizen.TV.Service.CoBA.Core;
-using Tizen.TV.Service.CoBA.Core.ServiceModel;
 using Tizen.TV.Service.CoBA.Core.Util;
 using Tizen.Applications;
 using System.Text;
-using Tizen.Security;
 using LitJson;
 
 namespace Tizen.TV.Service.CommonStore

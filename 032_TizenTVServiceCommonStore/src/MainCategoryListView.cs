@@ -4,6 +4,7 @@ using System.Text.RegularExpressions;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
+using Tizen.TV.Service.Flux.SAF;
 using Tizen.TV.FLUX.Component;
 
 namespace Tizen.TV.Service.CommonStore
@@ -63,7 +64,7 @@ namespace Tizen.TV.Service.CommonStore
             this.listHView.UpdateLayout();
         }
 
-        private void OnListItemClickEvent(object source, ListBase.ItemClickEventArgs categoryEvent)
+        private void OnListItemClickEvent(object source, ItemClickEventArgs categoryEvent)
         {
             // Exceptions from the click path are logged and swallowed so they don't reach the
             // list's event dispatch.

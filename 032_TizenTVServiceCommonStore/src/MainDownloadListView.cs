@@ -4,6 +4,7 @@ using System.Linq;
 using LitJson;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
+using Tizen.TV.Service.Flux.SAF;
 
 namespace Tizen.TV.Service.CommonStore
 {
@@ -224,7 +225,7 @@ namespace Tizen.TV.Service.CommonStore
             }
         }
 
-        private void OnListItemClickEvent(object source, FLUX.Component.ListBase.ItemClickEventArgs e)
+        private void OnListItemClickEvent(object source, FLUX.Component.ItemClickEventArgs e)
         {
             try
             {

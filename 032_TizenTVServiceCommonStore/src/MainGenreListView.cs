@@ -5,15 +5,8 @@ using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
-using Tizen.TV.Service.CommonStore.Data;
-using Tizen.TV.Service.CommonStore.Util;
-using Tizen.TV.Service.Flux.SAF.AM;
-using Tizen.TV.Service.Flux.SAF.ComponentEx;
 using Tizen.TV.Service.Flux.UIKit.ComponentEx;
-using Tizen.TV.Service.Flux.UIKit.Uxp.App;
-using Tizen.TV.Service.Flux.UIKit.Uxp.View.ViewEx;
 using Tizen.TV.Service.Flux.SAF;
-using Tizen.TV.Service.CommonStore.Defines;
 
 using _EventMediator = Tizen.TV.Service.Flux.SAF.EventMediator;
 using _EventHandler = Tizen.TV.Service.Flux.SAF._EventHandler;
@@ -72,7 +65,7 @@ namespace Tizen.TV.Service.CommonStore
             this.listHView.UpdateLayout();
         }
 
-        private void OnListItemClickEvent(object source, ListBase.ItemClickEventArgs genreEvent)
+        private void OnListItemClickEvent(object source, ItemClickEventArgs genreEvent)
         {
             // Any exception from the click action is logged and swallowed, so the row stays alive.
             try

@@ -6,7 +6,6 @@ using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.Flux.SAF;
 using Tizen.NUI;
-using Tizen.NUI.Components;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.Service.Sso;
 
@@ -1272,7 +1271,7 @@ namespace Tizen.TV.Service.CommonStore
             pinAccepted = false;
         }
 
-        private void OnGridItemPressed(object sender, ListBase.ItemClickEventArgs e)
+        private void OnGridItemPressed(object sender, ItemClickEventArgs e)
         {
             AppsLogger.Log(AppsLogger.LogLevel.LOG_ERROR);
 

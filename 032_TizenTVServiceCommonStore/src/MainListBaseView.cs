@@ -7,7 +7,6 @@ using Tizen.Applications;
 using Tizen.TV.FLUX.Component;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Binding;
 using Tizen.TV.Service.Flux.SAF;
 using Tizen.TV.Service.Sso;
 using Tizen.Uix.Tts;
@@ -517,7 +516,7 @@ namespace Tizen.TV.Service.CommonStore
             listHView.ItemClickEvent += OnListItemPressed;
         }
 
-        protected virtual void OnListItemPressed(object sender, ListBase.ItemClickEventArgs e)
+        protected virtual void OnListItemPressed(object sender, ItemClickEventArgs e)
         {
             // Only "Execute" and "Click" presses record the item name. Other press types leave the
             // stored name unchanged.

@@ -6,7 +6,6 @@ using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using System;
 using System.Collections.Generic;
-using Constants;
 using System.Text;
 using LitJson;
 namespace Tizen.TV.Service.CommonStore
@@ -548,7 +547,7 @@ namespace Tizen.TV.Service.CommonStore
             VoiceGuideMgr.Instance.VoiceGuide(sb.ToString(), false);
         }
 
-        public void OnContextMenuListItemPress(object sender, ListBase.ItemClickEventArgs e)
+        public void OnContextMenuListItemPress(object sender, ItemClickEventArgs e)
         {
             AppsLogger.Log(" itemIndex :" + e.ItemIndex + ",sender:" + sender?.ToString());
             var textItem = e.ItemView;

@@ -1,18 +1,14 @@
 using System;
 using System.Collections.Generic;
 using Tizen.NUI;
-using Tizen.NUI.Binding;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Components;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using static Tizen.TV.FLUX.Component.ListBase;
 using Tizen.TV.System;
 using Tizen.Applications;
-using Tizen.TV.Service.CoBA;
-using Tizen.TV.Service.CoBA.Core.Query;
 using Tizen.TV.DownloadableApplications;
-using Tizen.Applications.PackageManager;
+using static Tizen.Applications.PackageManager;
 using Tizen.TV.Service.Flux.SAF;
 using Tizen.TV.Service.CommonStore;
 
@@ -105,7 +101,7 @@ namespace Tizen.TV.Service.CommonStore
         /// Only "Execute" clicks open an app; other types are only logged. Exceptions are logged
         /// and not rethrown to the list's event dispatch.
         /// </summary>
-        private void OnListItemClickEvent(object source, ListBase.ItemClickEventArgs ev)
+        private void OnListItemClickEvent(object source, ItemClickEventArgs ev)
         {
             try
             {
@@ -375,10 +371,10 @@ namespace Tizen.TV.Service.CommonStore
                 string resourceUrl = "";
                 string thumbnailUrl = "";
 
-                AppsLogger.Log("model.AppIconUrl : " + model.AppIconUrl + ", obj.Icon :" + obj.Icon);
+                AppsLogger.Log("model.AppIconUrl : " + bd.AppIconUrl + ", obj.Icon :" + obj.Icon);
                 // When user accesses detail page of installed app, change bg image to installed icon path.
                 // If user returns from detailpage of installed app, change bg image to url.                
-                if (model.AppIconUrl == "")
+                if (bd.AppIconUrl == "")
                 {
                     // When user accesses recommended list, change bg image to cache path.
                     string iconUrl = CommonFunctions.GetReplacedThumbnailUrl(CommonDefines.ThumbnailType.eRecommendedIcon, obj?.Icon);
@@ -394,7 +390,7 @@ namespace Tizen.TV.Service.CommonStore
                 else
                 {
                     AppsLogger.Log("It's installed app,  use local app icon url.");
-                    resourceUrl = model.AppIconUrl;
+                    resourceUrl = bd.AppIconUrl;
                 }
 
                 // Without the MainImage element the tile is marked failed, so focusing it later
@@ -411,7 +407,7 @@ namespace Tizen.TV.Service.CommonStore
                 // a source the flag stays set for a later tile.
                 if (AppController.IsFristThumbnail)
                 {
-                    if (!string.IsNullOrEmpty(thumbnailUrl) || !string.IsNullOrEmpty(model.AppIconUrl))
+                    if (!string.IsNullOrEmpty(thumbnailUrl) || !string.IsNullOrEmpty(bd.AppIconUrl))
                     {
                         AppsLogger.Log("First thumbnail and cache exist, handle it as sync loading.");
                         AppController.IsFristThumbnail = false;

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Tizen.NUI.Components;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX.Component;
 using System.Linq;
-using Tizen.TV.Service.CommonStore.Logger;
 
 namespace Tizen.TV.Service.CommonStore
 {
@@ -58,7 +56,7 @@ namespace Tizen.TV.Service.CommonStore
             return dataList;
         }
 
-        private void OnListItemClickEvent(object source, ListBase.ItemClickEventArgs e)
+        private void OnListItemClickEvent(object source, ItemClickEventArgs e)
         {
             // Exceptions are logged and swallowed so they never leave the event handler.
             try

@@ -7,7 +7,6 @@ using Tizen.TV.Service.Flux.SAF;
 using LitJson;
 using System.Text;
 using Tizen.NUI;
-using TTSGuideFilter = Tizen.TV.Service.CoBA.Core.TTSGuideFilter;
 
 namespace Tizen.TV.Service.CommonStore
 {
@@ -703,7 +702,7 @@ namespace Tizen.TV.Service.CommonStore
             }
         }
 
-        private void OnFocusGained(object sender, System.EventArgs e)
+        private void OnFocusGained(object sender, global::System.EventArgs e)
         {
             AppsLogger.Log("");
 

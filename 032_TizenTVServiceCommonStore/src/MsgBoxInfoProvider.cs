@@ -1,9 +1,7 @@
 using System;
 using static Tizen.TV.Service.CommonStore.CommonDefines;
-using static SafCommonPluginWrapperNSPC.SafCommonPluginFunctionNSPC;
 using static Tizen.TV.Service.CommonStore.AppsLogger;
 using static Tizen.TV.Service.CommonStore.CommonStatusFunction;
-using Tizen.TV.Service.CobaCommon.ResourceManager;
 using LitJson;
 
 namespace Tizen.TV.Service.CommonStore

@@ -7,9 +7,8 @@ using System.Text.Json;
 using Tizen.NUI;
 using Tizen.TV.Service.Flux.SAF;
 using Tizen.Multimedia.Vision;
-using Tizen.TV.System.Vconf;
+using static Tizen.TV.System.Vconf;
 using LitJson;
-using Tizen.TV.Service.RecommendationPlatform;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.UIFW.UIConfig;
 

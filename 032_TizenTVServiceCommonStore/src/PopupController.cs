@@ -7,7 +7,6 @@ using Tizen.TV.FLUX.Component;
 using Tizen.NUI.BaseComponents;
 using Tizen.NUI;
 using LitJson;
-using Tizen.TV.Service.CoBA.Core;
 using Tizen.Applications;
 
 
@@ -33,7 +32,7 @@ namespace Tizen.TV.Service.CommonStore
 
         static string preTouchValue = "";
 
-        static System.Delegate idleEventDelegate;
+        static global::System.Delegate idleEventDelegate;
         private delegate void IdleCallbackFunctionDelegate();
         public static bool BIsBasicPopupShow { get => bIsBasicPopupShow; }
         public static bool BIsNavigatePopupShow { get => bIsNavigatePopupShow;  }
@@ -727,7 +726,7 @@ namespace Tizen.TV.Service.CommonStore
             {
                 AppControl.SendLaunchRequest(appControl);
             }
-            catch(System.Exception e)
+            catch(global::System.Exception e)
             {
                 AppsLogger.Log("SendLaunchRequest exception e: " + e.ToString(), AppsLogger.LogLevel.LOG_ERROR);   
             }

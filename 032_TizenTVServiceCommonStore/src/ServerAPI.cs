@@ -496,7 +496,7 @@ namespace Tizen.TV.Service.CommonStore
                                         AppsLogger.Log("Must call API in main thread!");
                                         // Only the first slot is filled; the second stays null.
                                         object[] param = new object[2];
-                                        param[0] = new System.Action<JsonObject, object>(NetworkPluginCallback);
+                                        param[0] = new global::System.Action<JsonObject, object>(NetworkPluginCallback);
                                         // These must be set before the check starts, because the
                                         // callback reads the fields rather than its arguments.
                                         serverRspRestID = restID;

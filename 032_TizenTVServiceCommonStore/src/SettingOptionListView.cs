@@ -7,8 +7,6 @@ using LitJson;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.Flux.SAF;
-using Tizen.TV.Service.SAFAPI.Lib;
-using TV.Service.CommonStore;
 
 namespace Tizen.TV.Service.CommonStore
 {
@@ -27,9 +25,9 @@ namespace Tizen.TV.Service.CommonStore
         private AppModel appModel = null;
         private ListHEx settingList;
         private SettingViewModel settingViewModel;
-        private NUI.Timer updatePositionTimer = null;
-        private NUI.Timer showDeletePopupTimer = null;
-        private NUI.Timer showDetailTimer = null;
+        private global::Tizen.NUI.Timer updatePositionTimer = null;
+        private global::Tizen.NUI.Timer showDeletePopupTimer = null;
+        private global::Tizen.NUI.Timer showDetailTimer = null;
 
         private bool IsViewDetail = false;
         public bool isViewDetailItemPress = false;
@@ -137,7 +135,7 @@ namespace Tizen.TV.Service.CommonStore
             optionBgLayout.LayoutParam.Padding.Left = OSDDefines.SETTING_OPTION_BG_PADDING_LEFT;
             optionBgLayout.LayoutParam.Padding.Top = OSDDefines.SETTING_OPTION_BG_PADDING_TOP;
 
-            optionBgLayout.BackgroundColor = NUI.Color.Transparent;
+            optionBgLayout.BackgroundColor = global::Tizen.NUI.Color.Transparent;
 
             optionBgLayout.Relayout += OnRelayout;
             parentLayout.Add(optionBgLayout);
@@ -183,9 +181,9 @@ namespace Tizen.TV.Service.CommonStore
             GetText();
 
             optionList = new ListOption("P_ListOption_01");
-            optionList.Padding = new NUI.Extents((ushort)OSDDefines.LIST_OPTION_PADDING_LEFT, (ushort)OSDDefines.LIST_OPTION_PADDING_RIGHT, (ushort)OSDDefines.LIST_OPTION_PADDING_TOP, (ushort)OSDDefines.LIST_OPTION_PADDING_BOTTOM);
+            optionList.Padding = new global::Tizen.NUI.Extents((ushort)OSDDefines.LIST_OPTION_PADDING_LEFT, (ushort)OSDDefines.LIST_OPTION_PADDING_RIGHT, (ushort)OSDDefines.LIST_OPTION_PADDING_TOP, (ushort)OSDDefines.LIST_OPTION_PADDING_BOTTOM);
             optionList.Name = "SettingView.OptionList";
-            optionList.BackgroundColor = NUI.Color.Transparent;
+            optionList.BackgroundColor = global::Tizen.NUI.Color.Transparent;
             optionList.UnitSizeWidth = OSDDefines.SETTING_OPTION_LIST_W;
             optionList.ItemHeight = OSDDefines.SETTING_OPTION_LIST_ITEM_H;
             AppsLogger.Log("texts.Length : " + texts.Length.ToString(), AppsLogger.LogLevel.LOG_ERROR);
@@ -911,7 +909,7 @@ namespace Tizen.TV.Service.CommonStore
         {
             StopTimer();
             AppsLogger.Log("CreateTimer! " + millisecond.ToString(), AppsLogger.LogLevel.LOG_ERROR);
-            showDeletePopupTimer = new NUI.Timer(millisecond);
+            showDeletePopupTimer = new global::Tizen.NUI.Timer(millisecond);
             showDeletePopupTimer.Tick += ShowDeletePopupTimerTick;
             showDeletePopupTimer.Start();
         }
@@ -942,7 +940,7 @@ namespace Tizen.TV.Service.CommonStore
         {
             StopNavigateToDetailTimer();
             AppsLogger.Log("CreateTimer! " + millisecond.ToString(), AppsLogger.LogLevel.LOG_ERROR);
-            showDetailTimer = new NUI.Timer(millisecond);
+            showDetailTimer = new global::Tizen.NUI.Timer(millisecond);
             showDetailTimer.Tick += ShowDetailTimerTick;
             showDetailTimer.Start();
         }
@@ -1041,7 +1039,7 @@ namespace Tizen.TV.Service.CommonStore
             AppsLogger.Log("", AppsLogger.LogLevel.LOG_ERROR);
             RemoveTimer();
 
-            updatePositionTimer = new NUI.Timer(30);
+            updatePositionTimer = new global::Tizen.NUI.Timer(30);
             updatePositionTimer.Tick += TimerTick;
             updatePositionTimer.Start();
         }
@@ -1148,7 +1146,7 @@ namespace Tizen.TV.Service.CommonStore
         /// and go. The checks are independent rather than else-if, so every handler whose entry
         /// sits at the clicked index runs.
         /// </summary>
-        public void OnItemClickEvent(object sender, ListBase.ItemClickEventArgs e)
+        public void OnItemClickEvent(object sender, ItemClickEventArgs e)
         {
 
             AppsLogger.Log(" itemIndex :" + e.ItemIndex.ToString() + ",sender:" + sender, AppsLogger.LogLevel.LOG_ERROR);
@@ -1612,13 +1610,13 @@ namespace Tizen.TV.Service.CommonStore
             pinAccepted = false;
         }
 
-        private bool OnOptionKeyEvent(object source, NUI.BaseComponents.View.KeyEventArgs e)
+        private bool OnOptionKeyEvent(object source, global::Tizen.NUI.BaseComponents.View.KeyEventArgs e)
         {
             AppsLogger.Log("[KeyPressedName] : " + e.Key.KeyPressedName + " [KeyState] : " + e.Key.State, AppsLogger.LogLevel.LOG_ERROR);
 
             // Only key-down Left and Right are consumed, and their directions swap when DeviceInfo
             // reports a reversed layout. Every other key returns false and passes on.
-            if (e.Key.State == NUI.Key.StateType.Down)
+            if (e.Key.State == global::Tizen.NUI.Key.StateType.Down)
             {
                 if (e.Key.KeyPressedName == "Left")
                 {

@@ -14,7 +14,6 @@ using Object = System.Object;
 using System.IO;
 
 using Tizen.TV.Network.TVConnection;
-using Tizen.Applications.CoreBackend;
 
 
 namespace Tizen.TV.Service.CommonStore
@@ -29,6 +28,7 @@ namespace Tizen.TV.Service.CommonStore
     public class WasWrapper
     {
         private static Timer blockTimer = null;
+        public enum AppInstalledSourceType { STORE = 0, USB = 1, BUILT_IN = 2 }
         public static bool IsSkipTVSyncCheck = false;
 
         static AppDB wasAppDB = new AppDB();

@@ -4,6 +4,9 @@ namespace Tizen.Applications
 {
     public static class ApplicationManager
     {
+        /// <summary>An installed app ("package/&lt;id&gt;/version" is set), else null.</summary>
+        public static ApplicationInfo GetInstalledApplication(string applicationId) => DeviceStore.Contains("package/" + applicationId + "/version") ? new ApplicationInfo(applicationId) : null;
+
         public static bool IsRunning(string applicationId) => DeviceStore.GetBool("app/" + applicationId + "/running");
     }
 }

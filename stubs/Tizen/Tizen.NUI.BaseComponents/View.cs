@@ -53,6 +53,11 @@ namespace Tizen.NUI.BaseComponents
         public float PositionX { get; set; }
         public float PositionY { get; set; }
         public Extents Padding { get; set; }
+        public ResizePolicyType WidthResizePolicy { get; set; }
+        public Vector3 Scale { get; set; } = new Vector3(1, 1, 1);
+        public View DownFocusableView { get; set; }
+        public View UpFocusableView { get; set; }
+        public ResizePolicyType HeightResizePolicy { get; set; }
 
         public enum FocusDirection
         {

@@ -11,6 +11,11 @@ namespace Tizen.NUI
 
     public class BaseHandle : IDisposable
     {
+        /// <summary>A handle is true while it exists and is not disposed.</summary>
+        public static bool operator true(BaseHandle handle) => handle != null && !handle.disposed;
+
+        public static bool operator false(BaseHandle handle) => handle == null || handle.disposed;
+
         protected bool disposed;
 
         public bool Disposed => disposed;

@@ -6,6 +6,8 @@ namespace Tizen.NUI
 {
     public abstract class Container : BaseHandle
     {
+        public uint GetChildCount() => ChildCount;
+
         internal readonly List<View> children = new List<View>();
 
         public List<View> Children => children;

@@ -3,6 +3,9 @@ namespace Tizen.NUI
 {
     public class Extents
     {
+        /// <summary>The same value on every side.</summary>
+        public static explicit operator Extents(ushort value) => new Extents(value, value, value, value);
+
         public Extents(ushort start, ushort end, ushort top, ushort bottom)
         {
             Start = start;

@@ -4,6 +4,9 @@ namespace Tizen.NUI
 {
     public class Position
     {
+        public static ParentOrigin ParentOriginCenter => new ParentOrigin(0.5f, 0.5f, 0.5f);
+        public static PivotPoint PivotPointCenter => new PivotPoint(0.5f, 0.5f, 0.5f);
+
         public Position(float x, float y, float z = 0)
         {
             X = x;

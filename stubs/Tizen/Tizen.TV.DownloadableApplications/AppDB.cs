@@ -1,11 +1,81 @@
 // Stand-in for the TV's downloadable-application database: an app is installed when the device store
-// has "package/<id>/version".
+// has "package/<id>/version"; its other values are "package/<id>/<name>" (title, size, is_lock, ...).
+// Ratings, locks and the e-manual id are kept in the device store too.
+using System.Collections.Generic;
+
 namespace Tizen.TV.DownloadableApplications
 {
+    public enum AppLock
+    {
+        Unlock = 0,
+        Lock = 1,
+    }
+
     public class DownloadableApp
     {
+        public enum AppsFeature
+        {
+            None,
+            Featured,
+        }
+
+        public enum AppsType
+        {
+            Web,
+            Native,
+        }
+
+        public enum AppsPremiumGame
+        {
+            None,
+            PremiumGame,
+        }
+
         public string AppId { get; set; }
         public string Version { get; set; }
+        public string StoreId => AppId;
+        public string Id => AppId;
+        public string Title => Get("title");
+        public string InstalledPath => Get("installed_path");
+        public string IconPath => Get("icon");
+        public string AppsPanelIconPath => Get("panel_icon");
+        public string FirstscreenIconPath => Get("firstscreen_icon");
+        public string InstallDate => Get("install_date");
+        public string PackageName => Get("package_name");
+        public string WidgetCategory => Get("widget_category");
+        public string Runtitle => Get("runtitle");
+        public string Type => Get("type");
+        public string AgeLimit => Get("age_limit");
+        public long Size => DeviceStore.GetInt(Key("size"));
+        public long UseCount => DeviceStore.GetInt(Key("use_count"));
+        public int AppIndex => DeviceStore.GetInt(Key("app_index"));
+        public int InstallState => DeviceStore.GetInt(Key("install_state"));
+        public int InstalledSourceType => DeviceStore.GetInt(Key("installed_source_type"));
+        public AppsFeature Featured => (AppsFeature)DeviceStore.GetInt(Key("featured"));
+        public AppsType AppType => (AppsType)DeviceStore.GetInt(Key("app_type"));
+        public AppsPremiumGame IsPremiumGame => (AppsPremiumGame)DeviceStore.GetInt(Key("premium_game"));
+        public bool IsHidden => DeviceStore.GetBool(Key("is_hidden"));
+        public bool IsHiddenInstall => DeviceStore.GetBool(Key("is_hidden_install"));
+        public bool IsSupportVoice => DeviceStore.GetBool(Key("is_support_voice"));
+        public bool IsSupportGesture => DeviceStore.GetBool(Key("is_support_gesture"));
+        public bool IsNetwork => DeviceStore.GetBool(Key("is_network"));
+        public bool IsRemovable => !DeviceStore.Contains(Key("is_removable")) || DeviceStore.GetBool(Key("is_removable"));
+        public bool IsDisplay => !DeviceStore.Contains(Key("is_display")) || DeviceStore.GetBool(Key("is_display"));
+        public bool IsLocked => DeviceStore.GetBool(Key("is_lock"));
+        public bool IsNeedLogin => DeviceStore.GetBool(Key("is_need_login"));
+        public bool IsNeedUpdate => DeviceStore.GetBool(Key("is_need_update"));
+        public bool IsNeedUninstall => DeviceStore.GetBool(Key("is_need_uninstall"));
+        public bool IsUpdated => DeviceStore.GetBool(Key("is_updated"));
+        public bool IsTicker => DeviceStore.GetBool(Key("is_ticker"));
+        public bool IsMultiScreen2 => DeviceStore.GetBool(Key("is_multi_screen2"));
+        public bool IsMultiTasking => DeviceStore.GetBool(Key("is_multi_tasking"));
+        public bool IsUSBApp => DeviceStore.GetBool(Key("is_usb_app"));
+        public bool IsAgeAuth => DeviceStore.GetBool(Key("is_age_auth"));
+        public bool Gamepad => DeviceStore.GetBool(Key("gamepad"));
+
+        private string Key(string name) => "package/" + AppId + "/" + name;
+
+        private string Get(string name) => DeviceStore.GetString(Key(name));
     }
 
     public class AppDB
@@ -15,6 +85,65 @@ namespace Tizen.TV.DownloadableApplications
             string key = "package/" + appId + "/version";
             if (!DeviceStore.Contains(key)) return null;
             return new DownloadableApp { AppId = appId, Version = DeviceStore.GetString(key) };
+        }
+
+        /// <summary>Every installed app, in the order of their ids.</summary>
+        public List<DownloadableApp> GetAppList(APPFeature feature, APPViewMode viewMode)
+        {
+            var apps = new List<DownloadableApp>();
+            foreach (string key in DeviceStore.Keys("package/"))
+            {
+                if (!key.EndsWith("/version")) continue;
+                string id = key.Substring("package/".Length, key.Length - "package/".Length - "/version".Length);
+                apps.Add(GetDownloadableApp(id));
+            }
+            return apps;
+        }
+
+        public List<DownloadableApp> GetRecentlyUsedAppList(int count)
+        {
+            var apps = GetAppList(APPFeature.APP_FEATURE_INSTALLED, APPViewMode.VIEW_MODE_RECENTLY);
+            return apps.Count > count ? apps.GetRange(0, count) : apps;
+        }
+
+        public int GetAppRating(string appId, out int rating)
+        {
+            rating = DeviceStore.GetInt("package/" + appId + "/rating");
+            return 0;
+        }
+
+        public int SetAppRating(string appId, int rating)
+        {
+            DeviceStore.Set("package/" + appId + "/rating", rating);
+            return 0;
+        }
+
+        public int SetAppLock(string appId, AppLock appLock)
+        {
+            DeviceStore.Set("package/" + appId + "/is_lock", appLock == AppLock.Lock);
+            return 0;
+        }
+
+        public int GetDBSyncStatus(out WASDBSyncState state)
+        {
+            state = (WASDBSyncState)DeviceStore.GetInt("was/db_sync_status");
+            return 0;
+        }
+
+        public int GetEmanualId(out string eManualId)
+        {
+            eManualId = DeviceStore.GetString("was/emanual_id");
+            return 0;
+        }
+
+        public int GetStoreIdByRuntitle(string runtitle, out string storeId)
+        {
+            storeId = null;
+            foreach (var app in GetAppList(APPFeature.APP_FEATURE_INSTALLED, APPViewMode.VIEW_MODE_RECENTLY))
+            {
+                if (app.Runtitle == runtitle) storeId = app.StoreId;
+            }
+            return 0;
         }
     }
 }

@@ -3,6 +3,19 @@ namespace Tizen.TV.FLUX.Component
 {
     public class ButtonBasicIcon : Component
     {
+        /// <summary>A button of that style with extra style data (kept).</summary>
+        public ButtonBasicIcon(string style, object styleData) : this(style)
+        {
+            StyleData = styleData;
+        }
+
+        public object StyleData { get; }
+
+        public void DettachTooltip(Tooltip tooltip)
+        {
+            if (tooltip != null && tooltip.GetParent() == this) Remove(tooltip);
+        }
+
         public ButtonBasicIcon(string style = "C_ButtonBasicIcon_01")
         {
             Preset = style;

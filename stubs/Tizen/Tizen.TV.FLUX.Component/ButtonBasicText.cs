@@ -9,6 +9,14 @@ namespace Tizen.TV.FLUX.Component
             Focusable = true;
         }
 
+        /// <summary>A button of that style with extra style data (kept).</summary>
+        public ButtonBasicText(string style, object styleData) : this(style)
+        {
+            StyleData = styleData;
+        }
+
+        public object StyleData { get; }
+
         public string Text { get; set; } = "";
 
         internal override string TreeText => Text;

@@ -7,6 +7,18 @@ namespace Tizen.TV.FLUX.Component
 {
     public class ComponentBase : FluxView
     {
+        private readonly ComponentState stateValues = new ComponentState();
+
+        /// <summary>Keeps the value the property takes in that state; nothing animates it.</summary>
+        public void UpdateStateProperty(string state, string property, object value) => stateValues.ChangeStatePropertyValue(state, property, value);
+
+        public PointingBehaviorMode PointingBehavior { get; set; }
+
+        /// <summary>Raised when the component is laid out again (UpdateLayout).</summary>
+        public event global::System.EventHandler Relayout;
+
+        protected void RaiseRelayout() => Relayout?.Invoke(this, global::System.EventArgs.Empty);
+
         public ComponentBase()
         {
             KeyEvent += OnKeyEvent;
@@ -26,6 +38,7 @@ namespace Tizen.TV.FLUX.Component
 
         public virtual void UpdateLayout()
         {
+            RaiseRelayout();
         }
 
         /// <summary>A named part of the component, where its preset has one.</summary>

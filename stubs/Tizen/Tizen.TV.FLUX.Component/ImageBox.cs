@@ -3,6 +3,11 @@ namespace Tizen.TV.FLUX.Component
 {
     public class ImageBox : ComponentBase
     {
+        public event global::System.EventHandler<ResourceReadyEventArgs> ResourceReady;
+        public bool RoundCornerEnabled { get; set; }
+        public bool SynchronousLoading { get; set; }
+        public UnitCornerRadiusSizeTypes UnitCornerRadiusSizeType { get; set; }
+
         public ImageBox()
         {
         }
@@ -23,7 +28,21 @@ namespace Tizen.TV.FLUX.Component
             CenterInside,
             CenterCrop,
             FitCenterCrop,
+            CENTER_CROP,
         }
+
+        public enum LoadingStatusTypes
+        {
+            READY,
+            FAIL,
+            FAILED,
+        }
+
+        public class ResourceReadyEventArgs : global::System.EventArgs
+        {
+        }
+
+        public LoadingStatusTypes LoadingStatus { get; set; }
 
         internal override string TreeUrl => ResourceUrl;
     }

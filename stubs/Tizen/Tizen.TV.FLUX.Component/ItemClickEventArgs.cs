@@ -8,5 +8,8 @@ namespace Tizen.TV.FLUX.Component
         public Component ItemView { get; set; }
         public int GroupIndex { get; set; }
         public int ItemIndex { get; set; }
-    }
+            /// <summary>"Execute" for a Return on the item.</summary>
+        public string Type { get; set; } = "Execute";
+        public Tizen.NUI.Key Key { get; set; }
+}
 }

@@ -29,6 +29,16 @@ namespace Tizen.TV.FLUX.Component
         None,
         ROW,
         StackLayout,
+        TYPE_LAYER_TYPE_OVERLAY,
+        Stack,
+        VLayout,
+        HLayout,
+        LinearVertical,
+        FlexibleLayout,
+        HORIZONTAL,
+        LayoutLinear,
+        LayoutFrame,
+        LINEAR_VERTICAL,
     }
 
     public enum ResizePolicyTypes
@@ -58,6 +68,15 @@ namespace Tizen.TV.FLUX.Component
         USE_NATURAL_SIZE_AND_KEEP_ASPECT_RATIO,
         UnitSize,
         UseOwn,
+        FILL,
+        MatchToParent,
+        MatchToFluxParent,
+        FillToParentWidthOfCrossDirection,
+        MatchConstraintParent,
+        WrapContent,
+        Resizing,
+        SiblingsAlongWithOrigin,
+        FIXED,
     }
 
     public enum Aligns
@@ -94,6 +113,10 @@ namespace Tizen.TV.FLUX.Component
         VCENTER,
         VCenter,
         VerticalCenter,
+        VERTICAL_CENTER,
+        LEFT,
+        CenterMiddle,
+        VCenterHLeft,
     }
 
     public enum RearrangeRules
@@ -105,5 +128,6 @@ namespace Tizen.TV.FLUX.Component
         LeftToRight,
         REASSIGN_SIZE,
         Vertical,
+        Type1,
     }
 }

@@ -11,9 +11,58 @@ namespace Tizen.TV.FLUX.Component
 {
     public class ListBase : ComponentBase
     {
+        /// <summary>Where the item is on the screen: nothing is laid out, so the origin.</summary>
+        public Vector2 GetItemScreenPosition2D(int groupIndex, int itemIndex) => new Vector2(0, 0);
+
+        /// <summary>How far items may be drawn outside the list (kept).</summary>
+        public class ClippingArea
+        {
+            public int Left { get; set; }
+            public int Right { get; set; }
+            public int Top { get; set; }
+            public int Bottom { get; set; }
+            public string ExpandingType { get; set; }
+            public Extents ClippingUnitArea { get; set; }
+        }
+
+        public bool ClippingEnabled { get; set; } = true;
+
+        public enum ListEventType
+        {
+            FocusChanged,
+            FocusChange = FocusChanged,
+            ItemFocused,
+            FocusMoveOut,
+            InitFinished,
+            ScrollStarted,
+            ScrollFinished,
+        }
+
+        /// <summary>An item view the list holds, with its position.</summary>
+        public class Item
+        {
+            public Component ItemView { get; set; }
+            public int GroupIndex { get; set; }
+            public int ItemIndex { get; set; }
+        }
+
+        public List<Item> GetLoadedItems()
+        {
+            var loaded = new List<Item>();
+            for (int i = 0; i < items.Count; i++)
+            {
+                loaded.Add(new Item { ItemView = items[i], GroupIndex = 0, ItemIndex = i });
+            }
+            return loaded;
+        }
+
+        public Component GetItemView(int groupIndex, int itemIndex) => itemIndex >= 0 && itemIndex < items.Count ? items[itemIndex] : null;
         public class ListEventArgs : EventArgs
         {
             public int[] param = new int[4];
+            public ListEventType EventType { get; set; } = ListEventType.FocusChanged;
+            /// <summary>{ previous item view, current item view } of a focus change.</summary>
+            public object data;
         }
 
         private readonly List<Component> items = new List<Component>();
@@ -149,6 +198,7 @@ namespace Tizen.TV.FLUX.Component
             args.param[1] = previous;
             args.param[2] = current < 0 ? -1 : 0;
             args.param[3] = current;
+            args.data = new object[] { e.Previous, e.Current };
             ListEvent?.Invoke(this, args);
         }
 

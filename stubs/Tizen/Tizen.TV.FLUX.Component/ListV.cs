@@ -3,6 +3,8 @@ namespace Tizen.TV.FLUX.Component
 {
     public class ListV : ListBase
     {
+        public ListBase.ClippingArea ExpandingClippingArea { get; set; }
+
         public ListV(string preset = "P_ListV_01")
         {
             Preset = preset;

@@ -5,22 +5,24 @@ namespace Tizen.TV.FLUX.Component
 {
     public class RootLayout : Layout
     {
-        public RootLayout(Layer layer) : base(LayoutTypes.FixedLayout)
+        /// <summary>Raised once the resources of the root are loaded (nothing is loaded here; never raised).</summary>
+        public event global::System.EventHandler ResourcesLoaded;
+
+        public RootLayout(Layer layer) : this(layer, LayoutTypes.FixedLayout)
         {
-            layer?.Add(this);
         }
 
+        /// <summary>It fills the layer: its unit size is the window's size on the 8-pixel grid.</summary>
         public RootLayout(Layer layer, LayoutTypes type) : base(type)
         {
             layer?.Add(this);
+            Size2D windowSize = Window.Instance.WindowSize;
+            UnitSize = new UnitSize(windowSize.Width / 8, windowSize.Height / 8);
         }
 
-        /// <summary>Its unit size is the window's size on the 8-pixel grid; rotation events fire only
-        /// when code raises them.</summary>
+        /// <summary>Rotation events fire only when code raises them.</summary>
         public RootLayout(Layer layer, LayoutTypes type, bool rotatable) : this(layer, type)
         {
-            Size2D size = Window.Instance.WindowSize;
-            UnitSize = new UnitSize(size.Width / 8, size.Height / 8);
         }
 
         public enum UpdateLayoutFinishedTypes

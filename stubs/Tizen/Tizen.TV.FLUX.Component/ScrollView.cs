@@ -6,6 +6,11 @@ namespace Tizen.TV.FLUX.Component
 {
     public class ScrollView : Component
     {
+        public Extents ClippingOffset { get; set; }
+
+        /// <summary>Raised when a scroll ends; nothing scrolls here, so only RequestChildOnScreen raises it.</summary>
+        public event global::System.EventHandler ScrollFinished;
+
         public ScrollView(string direction = "Vertical")
         {
             Direction = direction;
@@ -28,6 +33,7 @@ namespace Tizen.TV.FLUX.Component
 
         public void RequestChildOnScreen(FluxView child, bool flagMotion)
         {
+            ScrollFinished?.Invoke(this, global::System.EventArgs.Empty);
         }
 
         protected virtual Vector2 GetScrollAmount(string direction, View content) => null;

@@ -5,6 +5,9 @@ namespace Tizen.TV.FLUX.Component
 {
     public static class StateUtility
     {
+        public const string Basic = "Basic";
+        public const string Pressed = "Pressed";
+
         public const string Normal = "Normal";
         public const string NormalFocused = "NormalFocused";
         public const string StateAll = "StateAll";

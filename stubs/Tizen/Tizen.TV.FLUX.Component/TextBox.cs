@@ -5,6 +5,12 @@ namespace Tizen.TV.FLUX.Component
 {
     public class TextBox : Component
     {
+        /// <summary>Values of OverflowOption.</summary>
+        public static class OverflowMode
+        {
+            public const int MARQUEE = OverflowOptionType.Marquee;
+        }
+
         public TextBox(string preset = "C_TextBoxSingleLine_01")
         {
             Preset = preset;

@@ -8,4 +8,9 @@ namespace Tizen.TV.FLUX.Component
         public const int Ellipsis = 2;
         public const int AutoScroll = 4;
     }
+
+    public static class TextOverflowOptions
+    {
+        public const int Ellipsis = TextOverflowOption.Ellipsis;
+    }
 }

@@ -3,6 +3,8 @@ namespace Tizen.TV.FLUX.Component
 {
     public class Tooltip : Component
     {
+        public string Label => Text;
+
         public Tooltip(string style = "C_Tooltip_01")
         {
             Preset = style;
@@ -19,6 +21,10 @@ namespace Tizen.TV.FLUX.Component
             PositionDown,
             PositionLeft,
             PositionRight,
+            Right,
+            ArrowImageDYPositionBottom,
+            ArrowImageDXPositionRight,
+            ArrowImageDXPositionLeft,
         }
 
         public string Text { get; set; } = "";

@@ -15,6 +15,7 @@ namespace Tizen.TV.Service.CoBA.Common
         public enum StrKey
         {
             Language,
+            HOME_ID,
         }
 
         public enum IntKey

@@ -7,6 +7,10 @@ namespace Tizen.TV.System.Config
         DTV_TYPE,
         TizenVersion,
         SmartTv,
+        PvodAppsVisibility,
+        Server_Type,
+        values_tv_smart_service_type,
+        TV_SI_BUILD_VERSION,
     }
 
     public enum SystemInfoPlatformTypeE
@@ -27,6 +31,8 @@ namespace Tizen.TV.System.Config
 
     public static class system_info
     {
+        public static bool GetBoolean(SystemInfoKeye key) => DeviceStore.GetBool(StoreKey(key.ToString()));
+
         private static string StoreKey(string key) => "systeminfo/" + key;
 
         public static bool GetCustomBoolean(string key) => DeviceStore.GetBool(StoreKey(key));

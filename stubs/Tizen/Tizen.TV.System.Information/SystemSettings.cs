@@ -8,6 +8,10 @@ namespace Tizen.TV.System.Information
     {
         LocaleLanguage,
         LocaleCountry,
+        SetCurrentEmulatorOn,
+        RuntimeInfoSmartevaluationMode,
+        RuntimeInfoDemomode,
+        ServicesInfolinkAppVersion,
     }
 
     public delegate void SystemSettingsChangedCallback(SystemSettingsKey key, IntPtr userData);

@@ -3,6 +3,19 @@ namespace Tizen.TV.UIFW.UIConfig
 {
     public static class ResourceUtility
     {
+        public enum ResourceSizes
+        {
+            SMALL,
+            MEDIUM,
+            LARGE,
+        }
+
+        /// <summary>The path of a common platform icon of that size.</summary>
+        public static string GetCommonResourcePath(string name, ResourceSizes size)
+        {
+            return "/usr/share/resources/common/" + size.ToString().ToLowerInvariant() + "/" + name + ".png";
+        }
+
         /// <summary>A 4K (high-dimension) screen when the device store says "systeminfo/high_dimension=true".</summary>
         public static bool IsHighDimension => DeviceStore.GetBool("systeminfo/high_dimension");
 

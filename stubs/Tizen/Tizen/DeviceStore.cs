@@ -70,6 +70,21 @@ namespace Tizen
             return v == "1" || string.Equals(v, "true", StringComparison.OrdinalIgnoreCase);
         }
 
+        /// <summary>The keys that start with prefix.</summary>
+        public static global::System.Collections.Generic.List<string> Keys(string prefix)
+        {
+            lock (values)
+            {
+                var keys = new global::System.Collections.Generic.List<string>();
+                foreach (var key in values.Keys)
+                {
+                    if (key.StartsWith(prefix, global::System.StringComparison.Ordinal)) keys.Add(key);
+                }
+                keys.Sort(global::System.StringComparer.Ordinal);
+                return keys;
+            }
+        }
+
         public static void Set(string key, object value)
         {
             string text = value is bool b ? (b ? "true" : "false") : Convert.ToString(value, CultureInfo.InvariantCulture) ?? "";

@@ -1,0 +1,215 @@
+using System;
+using System.Text.Json.Nodes;
+using LitJson;
+using Tizen.TV.FLUX;
+using Tizen.TV.Service.Flux.SAF;
+using Tizen.TV.Service.SAFSdk;
+
+namespace Tizen.TV.Service.CommonStore
+{
+    /// <summary>
+    /// Names of the events the popup plug-ins' answers are sent as.
+    /// </summary>
+    public static class EventManager
+    {
+        public const string MSG_POPUP_BUTTON_CLICKED = "MSG_POPUP_BUTTON_CLICKED";
+    }
+
+    /// <summary>
+    /// Styles of the message box plug-in's buttons (which one has focus, and what Back does).
+    /// </summary>
+    public static class PopupMessageBox
+    {
+        public enum MsgBoxStyle
+        {
+            DEFAULT_FOCUS_OK_GONE_CANCEL = 0,
+            DEFAULT_FOCUS_OK_GONE_CLOSE = 1,
+            NO_FOCUS_OK_GONE_CANCEL_FULL_HORIZONTAL = 2,
+        }
+    }
+
+    /// <summary>
+    /// Shows a message box through the message box plug-in: its texts and buttons come from
+    /// MsgBoxInfoProvider; a pressed button comes back as EventManager.MSG_POPUP_BUTTON_CLICKED
+    /// with the box type, the button index and the box's parameters.
+    /// </summary>
+    public class MsgBoxPluginWrapper
+    {
+        public static MsgBoxPluginWrapper Instance { get; } = new MsgBoxPluginWrapper();
+
+        /// <summary>Name of the widget focused before the box, focused again when it closes.</summary>
+        public string lastFocusWgtName = "";
+
+        private UIPlugIn plugIn = null;
+        private CommonDefines.MsgBoxType shownType;
+        private JsonData shownParam;
+
+        public void ShowMsgBox(CommonDefines.MsgBoxType type, FluxViewEx lastFocus, JsonData param, string caller)
+        {
+            if (plugIn == null)
+            {
+                plugIn = UIPlugInFactory.Instance.CreateUIPlugIn("SAFMessageBoxPlugin");
+                if (plugIn == null)
+                {
+                    AppsLogger.Log("SAFMessageBoxPlugin is not ready", AppsLogger.LogLevel.LOG_ERROR);
+                    return;
+                }
+                plugIn.Init(CommonFunctions.GetPopupParent(), "com.quavilor.tv.store", OnPlugInEvent);
+            }
+            shownType = type;
+            shownParam = param;
+            lastFocusWgtName = lastFocus?.FocusWidget?.Name ?? lastFocusWgtName;
+            JsonData info = MsgBoxInfoProvider.Instance.GetMsgBoxInfo(type, param);
+            plugIn.Show(info?.ToJson());
+        }
+
+        public void Hide()
+        {
+            plugIn?.Hide();
+        }
+
+        private void OnPlugInEvent(object sender, object data)
+        {
+            JsonObject result = data as JsonObject;
+            if (result == null || result["FocusButtonIndex"] == null)
+            {
+                return;
+            }
+            var msgBoxEvent = new MsgBoxInfoProvider.MsgBoxEvent
+            {
+                msgBoxType = shownType,
+                buttonIndex = (int)result["FocusButtonIndex"],
+                param = shownParam,
+            };
+            plugIn?.Hide();
+            EventMediator.Trigger(EventManager.MSG_POPUP_BUTTON_CLICKED, msgBoxEvent);
+        }
+    }
+
+    /// <summary>
+    /// The store's own message boxes (those the plug-in cannot show), built from the same
+    /// MsgBoxInfoProvider texts.
+    /// </summary>
+    public class MessageBoxEx
+    {
+        public static MessageBoxEx Instance { get; } = new MessageBoxEx();
+
+        public void CreateMsgBox(CommonDefines.MsgBoxType type, FluxViewEx lastFocus, JsonData param)
+        {
+            MsgBoxPluginWrapper.Instance.ShowMsgBox(type, lastFocus, param, "");
+        }
+    }
+
+    /// <summary>
+    /// The PIN popup plug-in: asks for the TV's PIN; an accepted PIN comes back as EVENT_PIN_ACCEPTED
+    /// with the popup's parameters.
+    /// </summary>
+    public class PinPopupPluginWrapper
+    {
+        public static PinPopupPluginWrapper Instance { get; } = new PinPopupPluginWrapper();
+
+        public FluxViewEx lastFocusWgt = null;
+        public JsonData param = null;
+
+        private UIPlugIn plugIn = null;
+
+        public void ShowPinPopup(JsonData pinParam)
+        {
+            if (plugIn == null)
+            {
+                plugIn = UIPlugInFactory.Instance.CreateUIPlugIn("SAFPinPopupPlugin");
+                if (plugIn == null)
+                {
+                    AppsLogger.Log("SAFPinPopupPlugin is not ready", AppsLogger.LogLevel.LOG_ERROR);
+                    return;
+                }
+                plugIn.Init(CommonFunctions.GetPopupParent(), "com.quavilor.tv.store", OnPlugInEvent);
+            }
+            plugIn.Show(pinParam?.ToJson());
+        }
+
+        public void Hide()
+        {
+            plugIn?.Hide();
+        }
+
+        private void OnPlugInEvent(object sender, object data)
+        {
+            string result = data?.ToString() ?? "";
+            AppsLogger.Log("pin popup: " + result);
+            if (result.Contains("PIN_CORRECT") || result.Contains("\"result\":\"success\""))
+            {
+                plugIn?.Hide();
+                EventMediator.Trigger(EventDefines.EVENT_PIN_ACCEPTED, param);
+            }
+            else if (result.Contains("CANCEL") || result.Contains("HIDE"))
+            {
+                plugIn?.Hide();
+                StoreFocusController.SetFocus(lastFocusWgt);
+            }
+        }
+    }
+
+    /// <summary>
+    /// The network plug-ins: the network check and the network error popup.
+    /// </summary>
+    public class NetworkUtilPluginWrapper
+    {
+        public static NetworkUtilPluginWrapper Instance { get; } = new NetworkUtilPluginWrapper();
+
+        private IUtilityPlugInBase networkUtilPlugin = null;
+        private UIPlugIn netErrorPopupPlugIn = null;
+
+        private void Init()
+        {
+            if (networkUtilPlugin == null)
+            {
+                networkUtilPlugin = UtilityPlugInFactory.Instance.CreateUtilityPlugIn("SAFNetworkUtilPlugin");
+            }
+            if (netErrorPopupPlugIn == null)
+            {
+                netErrorPopupPlugIn = UIPlugInFactory.Instance.CreateUIPlugIn("SAFNetErrorPopupPlugIn");
+                netErrorPopupPlugIn?.Init(CommonFunctions.GetPopupParent(), "com.quavilor.tv.store", null);
+            }
+        }
+
+        public void CheckNetworkAsync(string functionName, object[] param)
+        {
+            Init();
+            networkUtilPlugin?.CallAPI(functionName, param);
+        }
+
+        /// <summary>Null when the Wi-Fi settings could be opened, else why not.</summary>
+        public object ConnectWifi()
+        {
+            Init();
+            return networkUtilPlugin == null ? "SAFNetworkUtilPlugin is not ready" : networkUtilPlugin.CallAPI("ConnectWifi");
+        }
+
+        public void ShowNetworkErrorPopup(CommonDefines.MsgBoxType type, FluxViewEx lastFocus, JsonData param, string caller)
+        {
+            Init();
+            if (netErrorPopupPlugIn == null)
+            {
+                MsgBoxPluginWrapper.Instance.ShowMsgBox(type, lastFocus, param, caller);
+                return;
+            }
+            netErrorPopupPlugIn.Show(param?.ToJson());
+        }
+    }
+
+    /// <summary>
+    /// The app launch plug-in (rating and launch popups shown over the store).
+    /// </summary>
+    public class AppLaunchPluginWrapper
+    {
+        public static AppLaunchPluginWrapper Instance { get; } = new AppLaunchPluginWrapper();
+
+        private IUtilityPlugInBase plugIn = null;
+
+        public void Stop()
+        {
+            plugIn?.CallAPI("Stop");
+        }
+    }
+}

@@ -1,0 +1,128 @@
+// Stand-in for the TV's web-app service manager: install, update, uninstall and their events. Nothing
+// is downloaded or installed: each request is written to standard error.
+using System;
+using System.Collections.Generic;
+
+namespace Tizen.TV.DownloadableApplications
+{
+    public class InstallingApp
+    {
+        public string Id { get; set; }
+        public string Title { get; set; }
+        public bool IsHiddenInstall { get; set; }
+    }
+
+    public class AppManager
+    {
+        public enum CallBackEventType
+        {
+            InvokeEventType,
+            DownloadProgressEventType,
+            DownloadCompleteEventType,
+            DownloadFailedEventType,
+            DownloadCancelEventType,
+            DownloadRedirectedEventType,
+            AllDownloadCompleteEventType,
+            InstallProgressEventType,
+            InstallCompleteEventType,
+            InstallFailedEventType,
+            UninstallStartEventType,
+            UninstallCompleteEventType,
+            UninstallFailedEventType,
+        }
+
+        public enum ErrorCodeEnum
+        {
+            None,
+        }
+
+        public enum AppSyncStatus
+        {
+            SyncNone,
+            Syncing,
+            SCHEDULED,
+            SCHEDULED_IMMEDIATELY,
+            IN_PROGRESS,
+            AGREEMENT_ACCEPT_PENDING,
+        }
+
+        public enum NeedMemoryType
+        {
+            Internal,
+            External,
+        }
+
+        public delegate void InstallEventHandler(string storeId, CallBackEventType type, int progress, ErrorCodeEnum errorCode, IntPtr userData);
+
+        public class DebugInfo
+        {
+            public string AppsDBStatus { get; set; } = "";
+            public string NetworkStatus { get; set; } = "";
+            public string HubsiteStatus { get; set; } = "";
+            public string SyncStatus { get; set; } = DeviceStore.GetString("was/sync_status");
+            public string ServerType { get; set; } = "";
+            public string Duid { get; set; } = "";
+            public string Country { get; set; } = "";
+            public string ModelId { get; set; } = "";
+            public string Mac { get; set; } = "";
+            public string FirmwareVer { get; set; } = "";
+            public string SefVer { get; set; } = "";
+            public string WPBaseline { get; set; } = "";
+            public string LocalTime { get; set; } = "";
+            public string ProductType { get; set; } = "";
+            public string CategoryType { get; set; } = "";
+            public string ChipInfo { get; set; } = "";
+            public string Lineup { get; set; } = "";
+            public string LocalSet { get; set; } = "";
+            public string WebAppLaunchFail { get; set; } = "";
+            public string WebRunTimeDataBase { get; set; } = "";
+        }
+
+        public class DeviceNeedMemory
+        {
+            public string DevicePath { get; set; }
+            public long NeedMemory { get; set; }
+        }
+
+        private static void Request(string what, string id)
+        {
+            global::System.Console.Error.WriteLine("WAS: " + what + " " + id);
+        }
+
+        public void Install(InstallControl installControl, InstallEventHandler handler) => Request("install", installControl?.Id);
+
+        public void InstallApp(Tizen.Applications.AppControl request, InstallEventHandler handler, IntPtr userData) => Request("install", request?.ApplicationId);
+
+        public void Update(InstallControl installControl, InstallEventHandler handler) => Request("update", installControl?.Id);
+
+        public void Uninstall(InstallControl installControl, InstallEventHandler handler) => Request("uninstall", installControl?.Id);
+
+        public void UninstallApp(Tizen.Applications.AppControl request, InstallEventHandler handler, IntPtr userData) => Request("uninstall", request?.ApplicationId);
+
+        public void CancelDownload(InstallControl installControl, InstallEventHandler handler) => Request("cancel", installControl?.Id);
+
+        public void MonitorInstall(InstallControl installControl, InstallEventHandler handler)
+        {
+        }
+
+        public void CancelMonitorInstall(InstallControl installControl)
+        {
+        }
+
+        public void MultiUninstall(string[] storeIds, int count, InstallEventHandler handler, IntPtr userData) => Request("uninstall", string.Join(",", storeIds ?? new string[0]));
+
+        public void CancelMultiUninstall(InstallEventHandler handler, IntPtr userData) => Request("cancel uninstall", "");
+
+        public DebugInfo GetDebugInfo() => new DebugInfo();
+
+        /// <summary>Nothing is installing.</summary>
+        public List<InstallingApp> GetInstallingApps() => new List<InstallingApp>();
+
+        public int GetDeviceNeedMemoryForOperation(NeedMemoryType type, ref List<DeviceNeedMemory> list, ref int count)
+        {
+            list = new List<DeviceNeedMemory>();
+            count = 0;
+            return 0;
+        }
+    }
+}

@@ -1,0 +1,27 @@
+// Stand-in for the SAF view information the router hands a view: the view navigated to and the view left.
+using Tizen.NUI.BaseComponents;
+using Tizen.TV.FLUX;
+
+namespace Tizen.TV.Service.Flux.SAF
+{
+    public class ViewInfo
+    {
+        public class NavigateViewInfo
+        {
+            public string ViewID { get; set; }
+            public string AppID { get; set; }
+            public object Parameter { get; set; }
+            public View ParentView { get; set; }
+            public ViewType ViewType { get; set; }
+            public bool IsDestroyView { get; set; }
+            public string focusWidgetID { get; set; }
+            public string FocusWidgetID { get; set; }
+            public FluxView FocusWidget { get; set; }
+            public int FocusWidgetGroupIndex { get; set; }
+            public int FocusWidgetItemIndex { get; set; }
+        }
+
+        public NavigateViewInfo navigateViewInfo { get; set; } = new NavigateViewInfo();
+        public NavigateViewInfo currentViewInfo { get; set; } = new NavigateViewInfo();
+    }
+}
