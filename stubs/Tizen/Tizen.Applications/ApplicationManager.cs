@@ -1,5 +1,6 @@
 // Stand-in for the platform's ApplicationManager: an app runs when the device store's
-// "app/<id>/running" is true (nothing but this program runs here).
+// "app/<id>/running" is true (nothing but this program runs here); this process is the app
+// "application/id"; terminating an app is written to standard error.
 namespace Tizen.Applications
 {
     public static class ApplicationManager
@@ -8,5 +9,13 @@ namespace Tizen.Applications
         public static ApplicationInfo GetInstalledApplication(string applicationId) => DeviceStore.Contains("package/" + applicationId + "/version") ? new ApplicationInfo(applicationId) : null;
 
         public static bool IsRunning(string applicationId) => DeviceStore.GetBool("app/" + applicationId + "/running");
+
+        public static string GetAppId(int processId) => DeviceStore.GetString("application/id");
+
+        public static void TerminateBackgroundApplication(ApplicationRunningContext context)
+        {
+            System.Console.Error.WriteLine("TERMINATE: " + context.ApplicationId);
+            DeviceStore.Set("app/" + context.ApplicationId + "/running", false);
+        }
     }
 }

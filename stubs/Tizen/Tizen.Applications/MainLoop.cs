@@ -1,5 +1,6 @@
 // Stand-in host: the one-thread main loop that owns the UI. It runs posted work, idle callbacks,
-// timers (on a clock that "wait N" moves) and await continuations, and reads remote keys from standard input.
+// timers (on a clock that "wait N" moves) and await continuations, and reads remote keys from standard input
+// (commands such as "set key=value" are lines too).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -190,7 +191,8 @@ namespace Tizen.Applications
                 FireDueTimers(Now);
             }
             if (!quit) Now = end;
-            lock (sync) { if (work.Count == 0) Monitor.Wait(sync, 20); }
+            // Work in flight on other threads (a server's answer) gets up to half a second to come back.
+            lock (sync) { if (work.Count == 0) Monitor.Wait(sync, 500); }
             RunPending();
         }
 

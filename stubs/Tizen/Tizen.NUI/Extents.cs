@@ -1,4 +1,4 @@
-// Stand-in for NUI's Extents (start, end, top, bottom).
+// Stand-in for NUI's Extents: start, end, top and bottom margins.
 namespace Tizen.NUI
 {
     public class Extents
@@ -7,6 +7,7 @@ namespace Tizen.NUI
         public static explicit operator Extents(ushort value) => new Extents(value, value, value, value);
 
         public Extents(ushort start, ushort end, ushort top, ushort bottom)
+        public Extents(int start, int end, int top, int bottom)
         {
             Start = start;
             End = end;
@@ -14,9 +15,9 @@ namespace Tizen.NUI
             Bottom = bottom;
         }
 
-        public ushort Start { get; set; }
-        public ushort End { get; set; }
-        public ushort Top { get; set; }
-        public ushort Bottom { get; set; }
+        public int Start { get; set; }
+        public int End { get; set; }
+        public int Top { get; set; }
+        public int Bottom { get; set; }
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the TV UI framework's text button: focusable; its text shows in the printed tree.
 namespace Tizen.TV.FLUX.Component
 {
-    public class ButtonBasicText : Component
+    public class ButtonBasicText : ButtonBase
     {
         public ButtonBasicText(string style = "C_ButtonBasicText_01")
         {
@@ -16,6 +16,11 @@ namespace Tizen.TV.FLUX.Component
         }
 
         public object StyleData { get; }
+
+        public ButtonBasicText(string presetName, string name, CapsuleTypes capsule = CapsuleTypes.NONE) : this(presetName)
+        {
+            if (name != null) Name = name;
+        }
 
         public string Text { get; set; } = "";
 

@@ -28,17 +28,41 @@ namespace Tizen.TV.FLUX.Component
         public UnitSize MaximumUnitSize { get; set; }
         public FluxLayoutParam LayoutParam { get; set; } = new FluxLayoutParam();
         public bool Disabled { get; set; }
-        public float UnitCornerRadius { get; set; }
         public Extents UnitPadding { get; set; }
         public string ThemeBackgroundColorPreset { get; set; }
         public string ThemeBackgroundColorChip { get; set; }
         public string ThemeOverlayColorChip { get; set; }
         public string Preset { get; protected set; }
         public ThemeColorCollection ThemeColor { get; } = new ThemeColorCollection();
+        public string BackgroundImage { get; set; }
+        public string ThemeTextColorPreset { get; set; }
+        public Vector4 UnitCornerRadius { get; set; }
+        public bool IsScalable { get; set; }
+        public bool InheritIsScalable { get; set; }
+        public bool BackgroundEnabled { get; set; }
+
+        public void ClearBackground()
+        {
+            BackgroundImage = null;
+            ThemeBackgroundColorChip = null;
+        }
+
+        /// <summary>Per-state values (scale…): kept, nothing animates.</summary>
+        public void UpdateStateProperty(string state, string property, object value)
+        {
+        }
+
+        public void SetColorMode(ColorMode mode)
+        {
+        }
 
         public virtual void UpdateLayout()
         {
             RaiseRelayout();
+        }
+
+        protected virtual void OnHighContrastChanged(object sender, global::System.EventArgs e)
+        {
         }
 
         /// <summary>A named part of the component, where its preset has one.</summary>

@@ -1,7 +1,7 @@
 // Stand-in for the TV UI framework's image box: loads nothing; its URL shows in the printed tree.
 namespace Tizen.TV.FLUX.Component
 {
-    public class ImageBox : ComponentBase
+    public class ImageBox : Component
     {
         public event global::System.EventHandler<ResourceReadyEventArgs> ResourceReady;
         public bool RoundCornerEnabled { get; set; }
@@ -43,6 +43,13 @@ namespace Tizen.TV.FLUX.Component
         }
 
         public LoadingStatusTypes LoadingStatus { get; set; }
+            Stretch,
+            Fit,
+        }
+
+        public bool AutoTransparencyEnabled { get; set; }
+        public Tizen.NUI.Color OverlayColor { get; set; }
+        public bool UseOverlayColor { get; set; }
 
         internal override string TreeUrl => ResourceUrl;
     }

@@ -57,8 +57,21 @@ namespace Tizen.TV.FLUX.Component
         }
 
         public Component GetItemView(int groupIndex, int itemIndex) => itemIndex >= 0 && itemIndex < items.Count ? items[itemIndex] : null;
+        /// <summary>The list's own name for its item click event argument.</summary>
+        public class ItemClickEventArgs : Tizen.TV.FLUX.Component.ItemClickEventArgs
+        {
+        }
+
+        public enum ListEventType
+        {
+            Focused,
+            Unfocused,
+        }
+
         public class ListEventArgs : EventArgs
         {
+            /// <summary>Focused when focus is on one of the items after the move, else Unfocused.</summary>
+            public ListEventType EventType { get; set; }
             public int[] param = new int[4];
             public ListEventType EventType { get; set; } = ListEventType.FocusChanged;
             /// <summary>{ previous item view, current item view } of a focus change.</summary>
@@ -81,6 +94,12 @@ namespace Tizen.TV.FLUX.Component
         public Extents ClippingOffset { get; set; }
         public Extents Padding { get; set; }
         public int ColumnGap { get; set; }
+        public int TitleGap { get; set; }
+        public bool ClippingEnabled { get; set; }
+        public bool PressFeedbackEnabled { get; set; }
+        public string SubtitleMotionType { get; set; }
+
+        /// <summary>The group and index of the focused item; -1 and -1 when no item has focus.</summary>
         public string PlayingMotion { get; private set; }
 
         public void SetBridge(Bridge bridge)
@@ -116,7 +135,7 @@ namespace Tizen.TV.FLUX.Component
             int count = bridge == null ? 0 : bridge.GetItemCount(0);
             for (int i = 0; i < count; i++)
             {
-                Component view = bridge.OnCreateItemView("");
+                Component view = bridge.OnCreateItemView(bridge.GetItemViewType(0, i));
                 if (view == null) continue;
                 items.Add(view);
                 Add(view);
@@ -199,6 +218,7 @@ namespace Tizen.TV.FLUX.Component
             args.param[2] = current < 0 ? -1 : 0;
             args.param[3] = current;
             args.data = new object[] { e.Previous, e.Current };
+            args.EventType = current < 0 ? ListEventType.Unfocused : ListEventType.Focused;
             ListEvent?.Invoke(this, args);
         }
 

@@ -15,6 +15,15 @@ namespace Tizen.TV.FLUX.Component
             Text = text;
         }
 
+        /// <summary>The tooltip's text under its other name.</summary>
+        public string Label
+        {
+            get => Text;
+            set => Text = value;
+        }
+
+        public int MultiLineMaxWidth { get; set; }
+
         public enum ArrowImagePosition
         {
             PositionUp,
@@ -25,6 +34,10 @@ namespace Tizen.TV.FLUX.Component
             ArrowImageDYPositionBottom,
             ArrowImageDXPositionRight,
             ArrowImageDXPositionLeft,
+            TOP,
+            BOTTOM,
+            LEFT,
+            RIGHT,
         }
 
         public string Text { get; set; } = "";

@@ -1,5 +1,10 @@
 // Stand-in for the SAF event mediator: named events with handlers; Trigger calls them in the order they were added.
 using System.Collections.Generic;
+using System;
+using System.Collections.Generic;
+using Tizen.Applications;
+using Tizen.TV.FLUX;
+using Tizen.TV.FLUX.Component.Extension;
 
 namespace Tizen.TV.Service.Flux.SAF
 {
@@ -21,6 +26,15 @@ namespace Tizen.TV.Service.Flux.SAF
             lock (handlers)
             {
                 if (handlers.TryGetValue(eventName, out var list)) list.Remove(handler);
+            }
+        }
+
+        /// <summary>Removes every handler of the event.</summary>
+        public static void Remove(string eventName)
+        {
+            lock (handlers)
+            {
+                handlers.Remove(eventName);
             }
         }
 

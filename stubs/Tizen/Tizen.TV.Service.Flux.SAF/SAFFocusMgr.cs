@@ -1,6 +1,12 @@
 // Stand-in for the SAF focus manager: the view that has focus, and the one that had it when the app
 // was deactivated.
 using Tizen.TV.FLUX;
+// Stand-in for the SAF focus manager: the view that has focus.
+using System;
+using System.Collections.Generic;
+using Tizen.Applications;
+using Tizen.TV.FLUX;
+using Tizen.TV.FLUX.Component.Extension;
 
 namespace Tizen.TV.Service.Flux.SAF
 {

@@ -1,4 +1,10 @@
 // Stand-in for the SAF UI task scheduler: tasks run on the main loop.
+using System;
+using System.Collections.Generic;
+using Tizen.Applications;
+using Tizen.TV.FLUX;
+using Tizen.TV.FLUX.Component.Extension;
+
 namespace Tizen.TV.Service.Flux.SAF
 {
     public class UITaskSchedulerService

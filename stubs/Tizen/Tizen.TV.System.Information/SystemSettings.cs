@@ -12,6 +12,9 @@ namespace Tizen.TV.System.Information
         RuntimeInfoSmartevaluationMode,
         RuntimeInfoDemomode,
         ServicesInfolinkAppVersion,
+        I18nSndrVoiceNavigationAction,
+        I18nSndrVoiceNavigationStep,
+        MenuLanguage,
     }
 
     public delegate void SystemSettingsChangedCallback(SystemSettingsKey key, IntPtr userData);

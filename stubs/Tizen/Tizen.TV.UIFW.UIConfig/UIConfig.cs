@@ -1,4 +1,5 @@
 // Stand-in for the UI configuration's pointer mode (kept; no pointer here).
+// Stand-in for the UI configuration: the pointing (mouse/touch) mode a program supports.
 namespace Tizen.TV.UIFW.UIConfig
 {
     public static class UIConfig
@@ -7,6 +8,9 @@ namespace Tizen.TV.UIFW.UIConfig
         {
             NONE,
             CLICK,
+            None,
+            Pointer,
+            Hybrid,
         }
 
         public static PointingMode SupportPointingMode { get; set; }
