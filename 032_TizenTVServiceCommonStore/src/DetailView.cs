@@ -832,7 +832,7 @@ namespace Tizen.TV.Service.CommonStore
                         // without it they pass through. Key-up events are never consumed.
                         if (CommonStatusFunction.IsAppsTabSupport())
                         {
-                            QuickKeyController.ProcessKey(e.Key.KeyPressedName, e.Key.Time);
+                            QuickKeyController.Instance.ProcessKey(e.Key.KeyPressedName, e.Key.Time);
                             ret = true;
                         }
                         break;

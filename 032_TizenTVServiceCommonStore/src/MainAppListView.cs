@@ -56,7 +56,7 @@ namespace Tizen.TV.Service.CommonStore
             AppsLogger.Log("end");
         }
 
-        private void OnListItemClick(object source, ItemClickEventArgs e)
+        private void OnListItemClick(object source, ListBase.ItemClickEventArgs e)
         {
             try
             {

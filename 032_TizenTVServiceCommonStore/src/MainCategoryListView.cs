@@ -64,7 +64,7 @@ namespace Tizen.TV.Service.CommonStore
             this.listHView.UpdateLayout();
         }
 
-        private void OnListItemClickEvent(object source, ItemClickEventArgs categoryEvent)
+        private void OnListItemClickEvent(object source, ListBase.ItemClickEventArgs categoryEvent)
         {
             // Exceptions from the click path are logged and swallowed so they don't reach the
             // list's event dispatch.

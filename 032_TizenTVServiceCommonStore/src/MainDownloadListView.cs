@@ -225,7 +225,7 @@ namespace Tizen.TV.Service.CommonStore
             }
         }
 
-        private void OnListItemClickEvent(object source, FLUX.Component.ItemClickEventArgs e)
+        private void OnListItemClickEvent(object source, FLUX.Component.ListBase.ItemClickEventArgs e)
         {
             try
             {

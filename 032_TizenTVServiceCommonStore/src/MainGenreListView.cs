@@ -65,7 +65,7 @@ namespace Tizen.TV.Service.CommonStore
             this.listHView.UpdateLayout();
         }
 
-        private void OnListItemClickEvent(object source, ItemClickEventArgs genreEvent)
+        private void OnListItemClickEvent(object source, ListBase.ItemClickEventArgs genreEvent)
         {
             // Any exception from the click action is logged and swallowed, so the row stays alive.
             try

@@ -1190,7 +1190,7 @@ namespace Tizen.TV.Service.CommonStore
                     // With the Apps tab supported, all other keys are consumed through
                     // QuickKeyController. Without it they fall through unhandled.
                     AppsLogger.Log("QuickKeyController", AppsLogger.LogLevel.LOG_ERROR);
-                    QuickKeyController.ProcessKey(e.Key.KeyPressedName, e.Key.Time);
+                    QuickKeyController.Instance.ProcessKey(e.Key.KeyPressedName, e.Key.Time);
                     return true;
                 }
             }
@@ -1271,7 +1271,7 @@ namespace Tizen.TV.Service.CommonStore
             pinAccepted = false;
         }
 
-        private void OnGridItemPressed(object sender, ItemClickEventArgs e)
+        private void OnGridItemPressed(object sender, ListBase.ItemClickEventArgs e)
         {
             AppsLogger.Log(AppsLogger.LogLevel.LOG_ERROR);
 

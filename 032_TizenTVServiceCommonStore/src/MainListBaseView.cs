@@ -516,7 +516,7 @@ namespace Tizen.TV.Service.CommonStore
             listHView.ItemClickEvent += OnListItemPressed;
         }
 
-        protected virtual void OnListItemPressed(object sender, ItemClickEventArgs e)
+        protected virtual void OnListItemPressed(object sender, ListBase.ItemClickEventArgs e)
         {
             // Only "Execute" and "Click" presses record the item name. Other press types leave the
             // stored name unchanged.

@@ -547,7 +547,7 @@ namespace Tizen.TV.Service.CommonStore
             VoiceGuideMgr.Instance.VoiceGuide(sb.ToString(), false);
         }
 
-        public void OnContextMenuListItemPress(object sender, ItemClickEventArgs e)
+        public void OnContextMenuListItemPress(object sender, ListBase.ItemClickEventArgs e)
         {
             AppsLogger.Log(" itemIndex :" + e.ItemIndex + ",sender:" + sender?.ToString());
             var textItem = e.ItemView;

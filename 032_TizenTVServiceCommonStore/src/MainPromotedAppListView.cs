@@ -101,7 +101,7 @@ namespace Tizen.TV.Service.CommonStore
         /// Only "Execute" clicks open an app; other types are only logged. Exceptions are logged
         /// and not rethrown to the list's event dispatch.
         /// </summary>
-        private void OnListItemClickEvent(object source, ItemClickEventArgs ev)
+        private void OnListItemClickEvent(object source, ListBase.ItemClickEventArgs ev)
         {
             try
             {

@@ -56,7 +56,7 @@ namespace Tizen.TV.Service.CommonStore
             return dataList;
         }
 
-        private void OnListItemClickEvent(object source, ItemClickEventArgs e)
+        private void OnListItemClickEvent(object source, ListBase.ItemClickEventArgs e)
         {
             // Exceptions are logged and swallowed so they never leave the event handler.
             try

@@ -664,7 +664,7 @@ namespace Tizen.TV.Service.CommonStore
                 else
                 {
                     // All other keys are consumed only if QuickKeyController handles them.
-                    return QuickKeyController.ProcessKey(e.Key.KeyPressedName, e.Key.Time);
+                    return QuickKeyController.Instance.ProcessKey(e.Key.KeyPressedName, e.Key.Time);
                 }
             }
             return false;

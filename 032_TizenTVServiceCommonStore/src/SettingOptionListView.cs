@@ -1146,7 +1146,7 @@ namespace Tizen.TV.Service.CommonStore
         /// and go. The checks are independent rather than else-if, so every handler whose entry
         /// sits at the clicked index runs.
         /// </summary>
-        public void OnItemClickEvent(object sender, ItemClickEventArgs e)
+        public void OnItemClickEvent(object sender, ListBase.ItemClickEventArgs e)
         {
 
             AppsLogger.Log(" itemIndex :" + e.ItemIndex.ToString() + ",sender:" + sender, AppsLogger.LogLevel.LOG_ERROR);

@@ -6,6 +6,7 @@ using Tizen.Applications;
 using Tizen.NUI;
 
 using Tizen.TV.DownloadableApplications;
+using Tizen.TV.Service.Flux.SAF;
 using Tizen.Multimedia;
 
 using Tizen.TV.System.Information;

@@ -6,7 +6,6 @@ namespace Tizen.NUI
         /// <summary>The same value on every side.</summary>
         public static explicit operator Extents(ushort value) => new Extents(value, value, value, value);
 
-        public Extents(ushort start, ushort end, ushort top, ushort bottom)
         public Extents(int start, int end, int top, int bottom)
         {
             Start = start;

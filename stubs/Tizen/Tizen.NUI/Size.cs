@@ -13,5 +13,7 @@ namespace Tizen.NUI
 
         public float Width { get; set; }
         public float Height { get; set; }
+
+        public static implicit operator Size2D(Size size) => size == null ? null : new Size2D((int)size.Width, (int)size.Height);
     }
 }

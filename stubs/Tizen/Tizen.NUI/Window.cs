@@ -27,13 +27,6 @@ namespace Tizen.NUI
 
     public class Window : BaseHandle
     {
-        public class ResizedEventArgs : EventArgs
-        {
-            public Size2D WindowSize { get; set; }
-        }
-
-        /// <summary>Raised when the window size changes; nothing resizes the stand-in window.</summary>
-        public event EventHandler<ResizedEventArgs> Resized;
 
         public enum WindowOrientation
         {
@@ -45,8 +38,6 @@ namespace Tizen.NUI
 
         /// <summary>Landscape unless the device store says "window/orientation" (degrees).</summary>
         public WindowOrientation GetCurrentOrientation() => DeviceStore.Contains("window/orientation") ? (WindowOrientation)DeviceStore.GetInt("window/orientation") : WindowOrientation.Landscape;
-
-        public Size2D Size => WindowSize;
 
         private static readonly Window instance = new Window();
         private readonly List<Layer> layers = new List<Layer>();

@@ -2,6 +2,7 @@
 // has "package/<id>/version"; its other values are "package/<id>/<name>" (title, size, is_lock, ...).
 // Ratings, locks and the e-manual id are kept in the device store too.
 using System.Collections.Generic;
+using Tizen.TV.Service.Flux.SAF;
 
 namespace Tizen.TV.DownloadableApplications
 {

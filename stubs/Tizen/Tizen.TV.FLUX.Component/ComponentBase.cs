@@ -7,10 +7,6 @@ namespace Tizen.TV.FLUX.Component
 {
     public class ComponentBase : FluxView
     {
-        private readonly ComponentState stateValues = new ComponentState();
-
-        /// <summary>Keeps the value the property takes in that state; nothing animates it.</summary>
-        public void UpdateStateProperty(string state, string property, object value) => stateValues.ChangeStatePropertyValue(state, property, value);
 
         public PointingBehaviorMode PointingBehavior { get; set; }
 

@@ -28,6 +28,8 @@ namespace Tizen.TV.FLUX.Component
             CenterInside,
             CenterCrop,
             FitCenterCrop,
+            Stretch,
+            Fit,
             CENTER_CROP,
         }
 
@@ -43,9 +45,6 @@ namespace Tizen.TV.FLUX.Component
         }
 
         public LoadingStatusTypes LoadingStatus { get; set; }
-            Stretch,
-            Fit,
-        }
 
         public bool AutoTransparencyEnabled { get; set; }
         public Tizen.NUI.Color OverlayColor { get; set; }

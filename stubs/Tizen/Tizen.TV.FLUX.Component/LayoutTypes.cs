@@ -42,9 +42,6 @@ namespace Tizen.TV.FLUX.Component
         StackLayout,
         TYPE_LAYER_TYPE_OVERLAY,
         Stack,
-        VLayout,
-        HLayout,
-        LinearVertical,
         FlexibleLayout,
         HORIZONTAL,
         LayoutLinear,
@@ -103,7 +100,6 @@ namespace Tizen.TV.FLUX.Component
         WrapContent,
         Resizing,
         SiblingsAlongWithOrigin,
-        FIXED,
     }
 
     public enum Aligns

@@ -25,18 +25,7 @@ namespace Tizen.TV.FLUX.Component
             public Extents ClippingUnitArea { get; set; }
         }
 
-        public bool ClippingEnabled { get; set; } = true;
 
-        public enum ListEventType
-        {
-            FocusChanged,
-            FocusChange = FocusChanged,
-            ItemFocused,
-            FocusMoveOut,
-            InitFinished,
-            ScrollStarted,
-            ScrollFinished,
-        }
 
         /// <summary>An item view the list holds, with its position.</summary>
         public class Item
@@ -66,6 +55,13 @@ namespace Tizen.TV.FLUX.Component
         {
             Focused,
             Unfocused,
+            FocusChanged = Focused,
+            FocusChange = Focused,
+            ItemFocused = Focused,
+            FocusMoveOut = Unfocused,
+            InitFinished,
+            ScrollStarted,
+            ScrollFinished,
         }
 
         public class ListEventArgs : EventArgs
@@ -73,7 +69,6 @@ namespace Tizen.TV.FLUX.Component
             /// <summary>Focused when focus is on one of the items after the move, else Unfocused.</summary>
             public ListEventType EventType { get; set; }
             public int[] param = new int[4];
-            public ListEventType EventType { get; set; } = ListEventType.FocusChanged;
             /// <summary>{ previous item view, current item view } of a focus change.</summary>
             public object data;
         }

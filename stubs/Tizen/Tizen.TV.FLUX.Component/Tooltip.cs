@@ -3,7 +3,6 @@ namespace Tizen.TV.FLUX.Component
 {
     public class Tooltip : Component
     {
-        public string Label => Text;
 
         public Tooltip(string style = "C_Tooltip_01")
         {

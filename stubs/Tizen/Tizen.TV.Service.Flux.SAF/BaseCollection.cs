@@ -1,35 +1,3 @@
-// Stand-in for the SAF collection base: a list of models.
-using System;
-using System.Collections.Generic;
-
-namespace Tizen.TV.Service.Flux.SAF
-{
-    public class BaseCollection
-    {
-        public List<object> DataList { get; set; } = new List<object>();
-
-        public List<object> GetDataList() => DataList;
-
-        public object GetModel(int index) => index >= 0 && index < DataList.Count ? DataList[index] : null;
-
-        public void InsertModel(int index, object model, bool notify = false) => DataList.Insert(Math.Min(Math.Max(index, 0), DataList.Count), model);
-
-        /// <summary>Removes count models from index (one when count is 0).</summary>
-        public void RemoveModel(int index, bool notify = false, int count = 1)
-        {
-            if (index < 0 || index >= DataList.Count) return;
-            DataList.RemoveRange(index, Math.Min(Math.Max(count, 1), DataList.Count - index));
-        }
-
-        public void MoveModel(int fromIndex, int toIndex)
-        {
-            if (fromIndex < 0 || fromIndex >= DataList.Count) return;
-            object model = DataList[fromIndex];
-            DataList.RemoveAt(fromIndex);
-            DataList.Insert(Math.Min(Math.Max(toIndex, 0), DataList.Count), model);
-        }
-
-        public virtual void ClearAll() => DataList.Clear();
 // Stand-in for the SAF collection base: items and the action told when a parse finishes.
 using System;
 using System.Collections.Generic;

@@ -26,6 +26,21 @@ namespace Tizen.TV.Service.Flux.SAF
             if (index >= 0 && index < DataList.Count) DataList.RemoveAt(index);
         }
 
+        /// <summary>Removes count models from index (one when count is 0).</summary>
+        public void RemoveModel(int index, bool notify, int count)
+        {
+            if (index < 0 || index >= DataList.Count) return;
+            DataList.RemoveRange(index, Math.Min(Math.Max(count, 1), DataList.Count - index));
+        }
+
+        public void MoveModel(int fromIndex, int toIndex)
+        {
+            if (fromIndex < 0 || fromIndex >= DataList.Count) return;
+            object model = DataList[fromIndex];
+            DataList.RemoveAt(fromIndex);
+            DataList.Insert(Math.Min(Math.Max(toIndex, 0), DataList.Count), model);
+        }
+
         public virtual void ClearAll() => DataList.Clear();
     }
 }

@@ -1,19 +1,5 @@
 // Stand-in for the SAF quick-key controller: keys a page does not use go to the TV's quick keys,
-// written to standard error.
-namespace Tizen.TV.Service.Flux.SAF
-{
-    public static class QuickKeyController
-    {
-        public static void Init()
-        {
-        }
-
-        /// <summary>Always consumes the key.</summary>
-        public static bool ProcessKey(string keyName, uint time)
-        {
-            global::System.Console.Error.WriteLine("QUICKKEY: " + keyName);
-            return true;
-// Stand-in for the SAF quick-key controller: keys the search does not use go to the TV's quick keys, written to standard error.
+// written to standard error; the key counts as used.
 using System;
 using System.Collections.Generic;
 using Tizen.Applications;
@@ -26,9 +12,14 @@ namespace Tizen.TV.Service.Flux.SAF
     {
         public static QuickKeyController Instance { get; } = new QuickKeyController();
 
-        public void ProcessKey(string keyName, uint time)
+        public static void Init()
+        {
+        }
+
+        public bool ProcessKey(string keyName, uint time)
         {
             global::System.Console.Error.WriteLine("QUICKKEY: " + keyName);
+            return true;
         }
     }
 }

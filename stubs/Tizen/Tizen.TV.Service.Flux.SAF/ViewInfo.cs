@@ -1,12 +1,7 @@
-// Stand-in for the SAF view information the router hands a view: the view navigated to and the view left.
+// Stand-in for the SAF view information the router hands a view (or a view plug-in): the view
+// navigated to, with its navigation parameter, and the view left.
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
-// Stand-in for the SAF view information given to a view plug-in: its navigation parameter.
-using System;
-using System.Collections.Generic;
-using Tizen.Applications;
-using Tizen.TV.FLUX;
-using Tizen.TV.FLUX.Component.Extension;
 
 namespace Tizen.TV.Service.Flux.SAF
 {
@@ -29,9 +24,5 @@ namespace Tizen.TV.Service.Flux.SAF
 
         public NavigateViewInfo navigateViewInfo { get; set; } = new NavigateViewInfo();
         public NavigateViewInfo currentViewInfo { get; set; } = new NavigateViewInfo();
-            public object Parameter { get; set; }
-        }
-
-        public NavigateViewInfo navigateViewInfo { get; } = new NavigateViewInfo();
     }
 }

@@ -12,5 +12,8 @@ namespace Tizen.TV.Service.Flux.SAF
         DB_SYNC_NONE,
         DB_SYNC_ONGOING,
         DB_SYNC_COMPLETE,
+        WASDBNotVerifiedTVSync,
+        None = DB_SYNC_NONE,
+        Complete = DB_SYNC_COMPLETE,
     }
 }

@@ -34,7 +34,6 @@ namespace Tizen.TV.System.Config
 
     public static class system_info
     {
-        public static bool GetBoolean(SystemInfoKeye key) => DeviceStore.GetBool(StoreKey(key.ToString()));
 
         private static string StoreKey(string key) => "systeminfo/" + key;
 
