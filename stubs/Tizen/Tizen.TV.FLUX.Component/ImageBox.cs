@@ -3,6 +3,11 @@ namespace Tizen.TV.FLUX.Component
 {
     public class ImageBox : Component
     {
+        public event global::System.EventHandler<ResourceReadyEventArgs> ResourceReady;
+        public bool RoundCornerEnabled { get; set; }
+        public bool SynchronousLoading { get; set; }
+        public UnitCornerRadiusSizeTypes UnitCornerRadiusSizeType { get; set; }
+
         public ImageBox()
         {
         }
@@ -25,7 +30,21 @@ namespace Tizen.TV.FLUX.Component
             FitCenterCrop,
             Stretch,
             Fit,
+            CENTER_CROP,
         }
+
+        public enum LoadingStatusTypes
+        {
+            READY,
+            FAIL,
+            FAILED,
+        }
+
+        public class ResourceReadyEventArgs : global::System.EventArgs
+        {
+        }
+
+        public LoadingStatusTypes LoadingStatus { get; set; }
 
         public bool AutoTransparencyEnabled { get; set; }
         public Tizen.NUI.Color OverlayColor { get; set; }

@@ -1,3 +1,6 @@
+// Stand-in for the SAF focus manager: the view that has focus, and the one that had it when the app
+// was deactivated.
+using Tizen.TV.FLUX;
 // Stand-in for the SAF focus manager: the view that has focus.
 using System;
 using System.Collections.Generic;
@@ -14,5 +17,7 @@ namespace Tizen.TV.Service.Flux.SAF
         public static SAFFocusMgr GetInstance() => instance;
 
         public FluxView GetFocus() => Tizen.NUI.FocusManager.Instance.GetCurrentFocusView() as FluxView;
+
+        public FluxView DeactiveFocusedView { get; set; }
     }
 }

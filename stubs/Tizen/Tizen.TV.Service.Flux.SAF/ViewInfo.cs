@@ -1,9 +1,7 @@
-// Stand-in for the SAF view information given to a view plug-in: its navigation parameter.
-using System;
-using System.Collections.Generic;
-using Tizen.Applications;
+// Stand-in for the SAF view information the router hands a view (or a view plug-in): the view
+// navigated to, with its navigation parameter, and the view left.
+using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
-using Tizen.TV.FLUX.Component.Extension;
 
 namespace Tizen.TV.Service.Flux.SAF
 {
@@ -11,9 +9,20 @@ namespace Tizen.TV.Service.Flux.SAF
     {
         public class NavigateViewInfo
         {
+            public string ViewID { get; set; }
+            public string AppID { get; set; }
             public object Parameter { get; set; }
+            public View ParentView { get; set; }
+            public ViewType ViewType { get; set; }
+            public bool IsDestroyView { get; set; }
+            public string focusWidgetID { get; set; }
+            public string FocusWidgetID { get; set; }
+            public FluxView FocusWidget { get; set; }
+            public int FocusWidgetGroupIndex { get; set; }
+            public int FocusWidgetItemIndex { get; set; }
         }
 
-        public NavigateViewInfo navigateViewInfo { get; } = new NavigateViewInfo();
+        public NavigateViewInfo navigateViewInfo { get; set; } = new NavigateViewInfo();
+        public NavigateViewInfo currentViewInfo { get; set; } = new NavigateViewInfo();
     }
 }

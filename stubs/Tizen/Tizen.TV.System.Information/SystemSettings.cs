@@ -8,6 +8,10 @@ namespace Tizen.TV.System.Information
     {
         LocaleLanguage,
         LocaleCountry,
+        SetCurrentEmulatorOn,
+        RuntimeInfoSmartevaluationMode,
+        RuntimeInfoDemomode,
+        ServicesInfolinkAppVersion,
         I18nSndrVoiceNavigationAction,
         I18nSndrVoiceNavigationStep,
         MenuLanguage,
