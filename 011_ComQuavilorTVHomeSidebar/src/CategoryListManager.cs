@@ -15,7 +15,7 @@ using Tizen.TV.Service.CoBA.Core;
 
 namespace Com.Quavilor.TV.Home.Sidebar
 {
-    internal partial class CategoryListManager : Singleton<CategoryListManager>, ITimer, IConfigStrListener
+    internal partial class CategoryListManager : Singleton<CategoryListManager>, Tizen.TV.Service.CoBA.BPI.Library.ITimer, IConfigStrListener
     {
         internal enum ItemType
         {

@@ -1,5 +1,5 @@
 // Stand-in for the TV application manager extension: a pause request to another app is written to
-// the log as a request; nothing else runs here.
+// the log as a request; process groups are logged; nothing else runs here.
 namespace Tizen.TV.Application
 {
     public static class AppManagerExtension
@@ -7,6 +7,14 @@ namespace Tizen.TV.Application
         public static void PauseApp(string appId)
         {
             Log.Write("I", "APPCONTROL", "pause app=" + appId);
+        }
+
+        /// <summary>The process that launched the given one: this machine has no launcher, so 0.</summary>
+        public static int GetLastCallerPid(int pid) => 0;
+
+        public static void SetProcessGroup(int ownerPid, int childPid)
+        {
+            Log.Write("I", "APPCONTROL", "process group owner=" + ownerPid + " child=" + childPid);
         }
     }
 }

@@ -10,16 +10,41 @@ namespace Tizen.TV.Service.CoBA.Common
         void OnChange(FSConfigAdapter.IntKey key, int value);
     }
 
+    public interface IConfigStrListener
+    {
+        void OnChange(FSConfigAdapter.StrKey key, string value);
+    }
+
     public class FSConfigAdapter
     {
         public enum StrKey
         {
             Language,
+            ModelCode,
+            Svn,
+            AMBIENT_HOME_ID,
+            ConfigStrCurrentPage,
+            ConfigStrHomeTab,
+            Feature_CSFSLaunchID,
+            Feature_HomeCategoryLoadingOrder,
+            HOME_SH_RESET,
+            MODEL_SETTINGS_CHINA_EDITION,
+            Network_SettingStatus,
+            RM_XCV_ATOKEN,
+            SITEID,
+            SYS_INDIVIDUAL_REQUEST_MODEL_CODE,
         }
 
         public enum IntKey
         {
             AccessibilityHighContrast,
+            BASE_DISPLAY_VERTICAL,
+            BASE_FACTORY_RESET,
+            BASE_RESET_SMART_HUB,
+            BOOT_COUNT_FIRST_MIDDLEWARE,
+            BOOT_COUNT_SECOND_MIDDLEWARE,
+            ConfigIntCSFSShow,
+            Feature_HomeLowMemKillPolicy,
         }
 
         public enum BoolKey
@@ -29,6 +54,8 @@ namespace Tizen.TV.Service.CoBA.Common
 
         private static readonly FSConfigAdapter instance = new FSConfigAdapter();
         private readonly Dictionary<KeyValuePair<IntKey, IConfigIntListener>, global::System.Action<string>> listeners = new Dictionary<KeyValuePair<IntKey, IConfigIntListener>, global::System.Action<string>>();
+
+        private readonly Dictionary<KeyValuePair<StrKey, IConfigStrListener>, global::System.Action<string>> strListeners = new Dictionary<KeyValuePair<StrKey, IConfigStrListener>, global::System.Action<string>>();
 
         public static FSConfigAdapter GetInstance() => instance;
 
@@ -54,6 +81,50 @@ namespace Tizen.TV.Service.CoBA.Common
         {
             value = DeviceStore.GetString(StoreKey(key));
             return true;
+        }
+
+        /// <summary>A key given as its vconf name.</summary>
+        public bool GetConfigStr(string key, out string value)
+        {
+            value = DeviceStore.GetString(key);
+            return true;
+        }
+
+        public bool SetConfigStr(StrKey key, string value) => SetConfigStr(StoreKey(key), value);
+
+        public bool SetConfigStr(string key, string value)
+        {
+            DeviceStore.Set(key, value);
+            return true;
+        }
+
+        public bool SetConfigInt(string key, int value)
+        {
+            DeviceStore.Set(key, value);
+            return true;
+        }
+
+        public void RegisterConfigStrChanged(StrKey key, IConfigStrListener listener)
+        {
+            var id = new KeyValuePair<StrKey, IConfigStrListener>(key, listener);
+            lock (listeners)
+            {
+                if (strListeners.ContainsKey(id)) return;
+                global::System.Action<string> fire = k => listener.OnChange(key, DeviceStore.GetString(k));
+                strListeners[id] = fire;
+                DeviceStore.Watch(StoreKey(key), fire);
+            }
+        }
+
+        public void UnregisterConfigStrChanged(StrKey key, IConfigStrListener listener)
+        {
+            var id = new KeyValuePair<StrKey, IConfigStrListener>(key, listener);
+            lock (listeners)
+            {
+                if (!strListeners.TryGetValue(id, out var fire)) return;
+                strListeners.Remove(id);
+                DeviceStore.Unwatch(StoreKey(key), fire);
+            }
         }
 
         public bool GetConfigInt(IntKey key, out int value)

@@ -1,11 +1,40 @@
 // Stand-in for the CoBA terms-and-conditions (disclaimer) helper: agreed when the device store says
-// "disclaimer/agreed=true"; a launch of the terms page is written to the log as a launch request.
+// "disclaimer/agreed=true" (a write of it tells the registered listeners); a launch of the terms page
+// is written to the log as a launch request.
+using System.Collections.Generic;
 using Tizen.Applications;
 
 namespace Tizen.TV.Service.CoBA.Core.Util
 {
+    public interface IDisclaimerChangedListener
+    {
+        void OnDisclaimerChanged(object arg);
+    }
+
     public class Disclaimer
     {
+        private readonly List<IDisclaimerChangedListener> listeners = new List<IDisclaimerChangedListener>();
+
+        public Disclaimer()
+        {
+            DeviceStore.Watch("disclaimer/agreed", key =>
+            {
+                IDisclaimerChangedListener[] all;
+                lock (listeners) { all = listeners.ToArray(); }
+                foreach (var listener in all) listener.OnDisclaimerChanged(null);
+            });
+        }
+
+        public void RegisterEventHandler(IDisclaimerChangedListener listener)
+        {
+            lock (listeners) { if (!listeners.Contains(listener)) listeners.Add(listener); }
+        }
+
+        public void UnregisterEventHandler(IDisclaimerChangedListener listener)
+        {
+            lock (listeners) { listeners.Remove(listener); }
+        }
+
         public enum LaunchType
         {
             Full,

@@ -9,6 +9,7 @@ using Tizen.Applications;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.Core.Util;
 using Tizen.TV.Service.Sso;
+using AppLauncher = QuickLaunch.Action.AppLaunch.AppLauncher;
 
 namespace QuickLaunch.System.AppLaunch
 {

@@ -1,0 +1,53 @@
+// Stand-in for the CoBA platform interface: the event listeners (told of each event raised), the
+// library (timers), pausing the program, and the database extension (its calls are logged).
+using System.Collections.Generic;
+using Tizen.TV.Service.CoBA.BPI.Library;
+
+namespace Tizen.TV.Service.CoBA.BPI
+{
+    public class BPIFactory
+    {
+        private static readonly BPIFactory instance = new BPIFactory();
+        private static readonly BPIExtension ext = new BPIExtension();
+        private readonly List<OnBPIListener> listeners = new List<OnBPIListener>();
+        private readonly BPILibrary library = new BPILibrary();
+
+        public static BPIFactory GetInstance() => instance;
+
+        public static BPIExtension GetExtInstance() => ext;
+
+        public BPILibrary GetLibrary() => library;
+
+        public void RegisterEvent(OnBPIListener listener)
+        {
+            lock (listeners) { if (!listeners.Contains(listener)) listeners.Add(listener); }
+        }
+
+        public void UnregisterEvent(OnBPIListener listener)
+        {
+            lock (listeners) { listeners.Remove(listener); }
+        }
+
+        /// <summary>Tells each listener of the event.</summary>
+        public void RaiseEvent(BPIEvent e)
+        {
+            OnBPIListener[] all;
+            lock (listeners) { all = listeners.ToArray(); }
+            foreach (OnBPIListener listener in all) listener.OnBPIEvent(e);
+        }
+
+        /// <summary>Hides the program's window: the program is paused.</summary>
+        public void Pause()
+        {
+            Log.Write("I", "BPI", "Pause");
+            CoBA2.Core.CoBA.Pause();
+        }
+    }
+
+    public class BPIExtension
+    {
+        public void DBReset() => Log.Write("I", "BPI", "DBReset");
+        public void TransactionBegin() => Log.Write("D", "BPI", "TransactionBegin");
+        public void TransactionEnd() => Log.Write("D", "BPI", "TransactionEnd");
+    }
+}

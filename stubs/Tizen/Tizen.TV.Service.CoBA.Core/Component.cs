@@ -1,0 +1,104 @@
+// Stand-in for the CoBA core's component: a node of the program's component tree. Run loads its
+// children from its cache (each made by the component manager from its id) and updates its
+// elements; each component is shown in the window's view tree as a TextLabel named by its id,
+// holding its current element's JSON (the presentation library that draws it is not loaded here).
+using System.Collections.Generic;
+using Tizen.NUI;
+using Tizen.NUI.BaseComponents;
+
+using Tizen.TV.Service.CoBA.Common;
+
+namespace Tizen.TV.Service.CoBA.Core
+{
+    public enum ChildEvent
+    {
+        UPDATE_VIEW_FIRST,
+        UPDATE_VIEW,
+    }
+
+    public class Component : Entity
+    {
+        protected ComponentControl m_control;
+        private readonly List<Component> children = new List<Component>();
+        private TextLabel view;
+        private bool viewUpdated;
+
+        public string ID { get; }
+        public string ClassID { get; }
+        public bool Valid { get; private set; }
+        public Element[] Elements { get; set; }
+        public Element CurrentElement { get; set; }
+
+        public Component(Component parent, string classId, string instanceId) : base(parent)
+        {
+            ClassID = classId;
+            ID = string.IsNullOrEmpty(instanceId) ? classId : instanceId;
+        }
+
+        public List<Component> ChildAll() => new List<Component>(children);
+
+        public virtual void Run(int syncCount = 0)
+        {
+            Valid = true;
+            ReloadChild();
+            UpdateElements();
+            UpdateItem();
+            Singleton<ComponentObserver>.GetInstance().Notify(CompNotifyType.RUN, this);
+        }
+
+        public virtual void OnExit()
+        {
+            Valid = false;
+            foreach (Component child in children) child.OnExit();
+            children.Clear();
+            view?.Unparent();
+            view = null;
+        }
+
+        public virtual void OnChildEvent(ChildEvent type, Component comp)
+        {
+        }
+
+        /// <summary>Makes the children again from the ids the cache gives.</summary>
+        public void ReloadChild()
+        {
+            string[] items = null;
+            if (m_control?.Cache == null || !m_control.Cache.GetItems(out items)) items = new string[0];
+            foreach (Component child in children) child.OnExit();
+            children.Clear();
+            foreach (string id in items)
+            {
+                Component child = Singleton<ComponentManager>.GetInstance().Create(this, id);
+                if (child == null) continue;
+                children.Add(child);
+                child.Run();
+            }
+            Singleton<ComponentObserver>.GetInstance().Notify(CompNotifyType.RELOAD_VIEW, this);
+        }
+
+        public void UpdateElements()
+        {
+            if (Elements == null) return;
+            foreach (Element element in Elements) element.Update();
+        }
+
+        /// <summary>Shows the component (and its children) in the view tree.</summary>
+        public void UpdateItem()
+        {
+            if (view == null)
+            {
+                view = new TextLabel { Name = ID };
+                View parentView = (Parent as Component)?.view;
+                if (parentView != null) parentView.Add(view);
+                else Window.Instance?.Add(view);
+            }
+            view.Text = CurrentElement?.UIJson ?? "";
+            foreach (Component child in children)
+            {
+                if (child.view != null && child.view.GetParent() != view) view.Add(child.view);
+            }
+            (Parent as Component)?.OnChildEvent(viewUpdated ? ChildEvent.UPDATE_VIEW : ChildEvent.UPDATE_VIEW_FIRST, this);
+            viewUpdated = true;
+        }
+    }
+}

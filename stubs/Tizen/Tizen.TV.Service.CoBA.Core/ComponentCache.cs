@@ -1,0 +1,31 @@
+// Stand-in for the CoBA core's component cache: the ids of a component's children.
+namespace Tizen.TV.Service.CoBA.Core
+{
+    public class ComponentCache
+    {
+        protected Component component;
+
+        public ComponentCache(Component component)
+        {
+            this.component = component;
+        }
+
+        public virtual bool GetItems(out string[] items)
+        {
+            items = new string[0];
+            return false;
+        }
+    }
+
+    public class ComponentControl
+    {
+        public Component Component { get; }
+        public ComponentCache Cache { get; }
+
+        public ComponentControl(Component component, ComponentCache cache)
+        {
+            Component = component;
+            Cache = cache;
+        }
+    }
+}

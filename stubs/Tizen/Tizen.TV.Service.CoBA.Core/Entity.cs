@@ -1,0 +1,13 @@
+// Stand-in for the CoBA core's entity: anything with a parent in the component tree.
+namespace Tizen.TV.Service.CoBA.Core
+{
+    public class Entity
+    {
+        public Entity Parent { get; protected set; }
+
+        public Entity(Entity parent)
+        {
+            Parent = parent;
+        }
+    }
+}

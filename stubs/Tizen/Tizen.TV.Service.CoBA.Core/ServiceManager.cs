@@ -1,0 +1,55 @@
+// Stand-in for the CoBA core's service command registry: a command arrives as a standard input line
+// "service COMMAND key=value ..."; the registered handler gets it.
+using System.Collections.Generic;
+using Tizen.Applications;
+
+namespace Tizen.TV.Service.CoBA.Core
+{
+    public interface IHandleService
+    {
+        void OnCommand(string command, Dictionary<string, string> values, ServiceManager.ReplyCallback callback);
+    }
+
+    public class ServiceManager
+    {
+        public delegate void ReplyCallback(string reply);
+
+        private readonly Dictionary<string, IHandleService> commands = new Dictionary<string, IHandleService>();
+
+        public ServiceManager()
+        {
+            MainLoop.AddCommand("service", Run);
+        }
+
+        public object RegisterCommand(string command, string doc, IHandleService handler)
+        {
+            lock (commands) { commands[command] = handler; }
+            return command;
+        }
+
+        public void UnregisterCommand(object handle)
+        {
+            if (handle is string command) lock (commands) { commands.Remove(command); }
+        }
+
+        private void Run(string line)
+        {
+            string[] words = line.Split(' ', global::System.StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0) return;
+            IHandleService handler;
+            lock (commands) { commands.TryGetValue(words[0], out handler); }
+            if (handler == null)
+            {
+                Log.Write("W", "SERVICE", "no handler for " + words[0]);
+                return;
+            }
+            var values = new Dictionary<string, string>();
+            for (int i = 1; i < words.Length; i++)
+            {
+                int eq = words[i].IndexOf('=');
+                if (eq > 0) values[words[i].Substring(0, eq)] = words[i].Substring(eq + 1);
+            }
+            handler.OnCommand(words[0], values, reply => Log.Write("I", "SERVICE", "reply " + reply));
+        }
+    }
+}
