@@ -47,6 +47,13 @@ namespace Tizen.TV.Service.CoBA.BPI
     public class BPIExtension
     {
         public void DBReset() => Log.Write("I", "BPI", "DBReset");
+
+        /// <summary>Loads the page of the component's node; when it is loaded the listeners are told READY.</summary>
+        public void RequestLoadPage(object node)
+        {
+            Log.Write("I", "BPI", "RequestLoadPage " + (node as Core.Component)?.ID);
+            Tizen.Applications.MainLoop.Post(() => BPIFactory.GetInstance().RaiseEvent(BPIEvent.READY));
+        }
         public void TransactionBegin() => Log.Write("D", "BPI", "TransactionBegin");
         public void TransactionEnd() => Log.Write("D", "BPI", "TransactionEnd");
     }

@@ -23,6 +23,11 @@ namespace Tizen.TV.Service.CoBA.Common
             Initialized = true;
         }
 
+        public static void Send(FunctionCallback<Object> callback, Object obj = null, Priority priority = Priority.NORMAL)
+        {
+            Tizen.Applications.MainLoop.Post(() => callback(obj));
+        }
+
         public static void Send<T>(FunctionCallback<T> callback, T obj, Priority priority = Priority.NORMAL)
         {
             Tizen.Applications.MainLoop.Post(() => callback(obj));

@@ -1,6 +1,6 @@
 // Stand-in for the CoBA service library's logger: written to the log under the tag the program sets.
-// The "C" forms take a format with %d1..%dN (the long/int arguments in order; 9999999 means unused)
-// and %s1..%sN (the string arguments in order).
+// A format's %d1..%d5 are its number arguments in order (9999999 means unused) and %s1..%s5 its
+// other arguments in order, given by position or by name (d1.., s1..).
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -18,32 +18,42 @@ namespace Tizen.TV.Service.CoBA.Common
 
         public static string GetEnumName(Enum value) => value?.ToString() ?? "";
 
-        private static string Format(string format, object[] args)
+        /// <summary>Numbers among d1..d5 fill %d1.. in order; the other values given by position
+        /// (in d1..d5), then s1..s5, fill %s1.. in order, a null one as "(null)".</summary>
+        private static string Format(string format, object d1, object d2, object d3, object d4, object d5, object s1, object s2, object s3, object s4, object s5)
         {
-            if (args == null || args.Length == 0 || format == null) return format ?? "";
+            if (format == null) return "";
             var numbers = new List<string>();
             var strings = new List<string>();
-            foreach (object arg in args)
+            object[] positional = { d1, d2, d3, d4, d5 };
+            int last = Array.FindLastIndex(positional, a => a != null && !IsNumber(a));
+            for (int i = 0; i < positional.Length; i++)
             {
-                if (arg is long l) { if (l != Unused) numbers.Add(l.ToString()); }
-                else if (arg is int i) numbers.Add(i.ToString());
-                else strings.Add(arg?.ToString() ?? "null");
+                object arg = positional[i];
+                if (arg is long l && l == Unused) continue;
+                if (arg != null && IsNumber(arg)) numbers.Add(arg.ToString());
+                else if (i <= last) strings.Add(arg?.ToString() ?? "(null)");
             }
+            object[] named = { s1, s2, s3, s4, s5 };
+            int lastNamed = Array.FindLastIndex(named, a => a != null);
+            for (int i = 0; i <= lastNamed; i++) strings.Add(named[i]?.ToString() ?? "(null)");
             for (int n = numbers.Count; n >= 1; n--) format = format.Replace("%d" + n, numbers[n - 1]);
             for (int n = strings.Count; n >= 1; n--) format = format.Replace("%s" + n, strings[n - 1]);
             return format;
         }
 
-        public static void DebugC(string format, params object[] args) => Log.Write("D", tag, Format(format, args));
-        public static void InfoC(string format, params object[] args) => Log.Write("I", tag, Format(format, args));
-        public static void ErrorC(string format, params object[] args) => Log.Write("E", tag, Format(format, args));
-        public static void CheckTimeC(string format, params object[] args) => Log.Write("D", tag, Format(format, args));
-        public static void CheckTime(string format, params object[] args) => Log.Write("D", tag, Format(format, args));
+        private static bool IsNumber(object arg) => arg is long || arg is int || arg is uint || arg is short || arg is ulong;
 
-        public static void Debug(string message) => Log.Write("D", tag, message);
-        public static void Info(string message) => Log.Write("I", tag, message);
-        public static void Error(string message) => Log.Write("E", tag, message);
+        public static void DebugC(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object d5 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null) => Log.Write("D", tag, Format(format, d1, d2, d3, d4, d5, s1, s2, s3, s4, s5));
+        public static void InfoC(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object d5 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null) => Log.Write("I", tag, Format(format, d1, d2, d3, d4, d5, s1, s2, s3, s4, s5));
+        public static void ErrorC(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object d5 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null) => Log.Write("E", tag, Format(format, d1, d2, d3, d4, d5, s1, s2, s3, s4, s5));
+        public static void CheckTimeC(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object d5 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null) => Log.Write("D", tag, Format(format, d1, d2, d3, d4, d5, s1, s2, s3, s4, s5));
+        public static void CheckTime(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object d5 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null) => Log.Write("D", tag, Format(format, d1, d2, d3, d4, d5, s1, s2, s3, s4, s5));
+        public static void Debug(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object d5 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null) => Log.Write("D", tag, Format(format, d1, d2, d3, d4, d5, s1, s2, s3, s4, s5));
+        public static void Info(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object d5 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null) => Log.Write("I", tag, Format(format, d1, d2, d3, d4, d5, s1, s2, s3, s4, s5));
+        public static void Error(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object d5 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null) => Log.Write("E", tag, Format(format, d1, d2, d3, d4, d5, s1, s2, s3, s4, s5));
         public static void Error(Exception e) => Log.Write("E", tag, e?.ToString());
+        public static void Error(Exception e, string where) => Log.Write("E", tag, where + ": " + e);
         public static void Exception(Exception e) => Log.Write("E", tag, e?.ToString());
     }
 }

@@ -20,6 +20,7 @@ namespace Tizen.TV.Service.CoBA.Core
 
         public static void AddSourceToMediaLauncher(string sourceId, AddToHomeManager.AddToHomeFrom from, bool background = false)
         {
+            Singleton<AddToHomeManager>.GetInstance().addedApps.Add(sourceId);
             Log.Write("I", "CATEGORY", "add source " + sourceId + " to media launcher from " + from + (background ? " (background)" : ""));
         }
     }

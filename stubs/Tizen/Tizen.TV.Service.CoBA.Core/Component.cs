@@ -23,8 +23,12 @@ namespace Tizen.TV.Service.CoBA.Core
         private TextLabel view;
         private bool viewUpdated;
 
-        public string ID { get; }
+        private static readonly List<Component> live = new List<Component>();
+
         public string ClassID { get; }
+
+        /// <summary>The component's node in the presentation's page tree: here, the component itself.</summary>
+        public object Node => this;
         public bool Valid { get; private set; }
         public Element[] Elements { get; set; }
         public Element CurrentElement { get; set; }
@@ -33,6 +37,16 @@ namespace Tizen.TV.Service.CoBA.Core
         {
             ClassID = classId;
             ID = string.IsNullOrEmpty(instanceId) ? classId : instanceId;
+            lock (live) { live.Add(this); }
+        }
+
+        /// <summary>The id of a component of the class with the instance id: "classId#instanceId".</summary>
+        public static string ComponentID(string classId, string instanceId) => classId + "#" + instanceId;
+
+        /// <summary>The components running now.</summary>
+        internal static List<Component> Live()
+        {
+            lock (live) { return new List<Component>(live); }
         }
 
         public List<Component> ChildAll() => new List<Component>(children);
@@ -49,6 +63,7 @@ namespace Tizen.TV.Service.CoBA.Core
         public virtual void OnExit()
         {
             Valid = false;
+            lock (live) { live.Remove(this); }
             foreach (Component child in children) child.OnExit();
             children.Clear();
             view?.Unparent();
@@ -56,6 +71,16 @@ namespace Tizen.TV.Service.CoBA.Core
         }
 
         public virtual void OnChildEvent(ChildEvent type, Component comp)
+        {
+        }
+
+        /// <summary>Called before the component first runs.</summary>
+        public virtual void OnPrepare()
+        {
+        }
+
+        /// <summary>Called when the program is shown.</summary>
+        public virtual void OnShow()
         {
         }
 

@@ -5,6 +5,10 @@ namespace Tizen.TV.Service.CoBA.Core
     {
         protected Component component;
 
+        public ComponentCache()
+        {
+        }
+
         public ComponentCache(Component component)
         {
             this.component = component;

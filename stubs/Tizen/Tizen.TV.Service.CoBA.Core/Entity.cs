@@ -5,6 +5,9 @@ namespace Tizen.TV.Service.CoBA.Core
     {
         public Entity Parent { get; protected set; }
 
+        /// <summary>The id of a component; an element has none.</summary>
+        public string ID { get; protected set; }
+
         public Entity(Entity parent)
         {
             Parent = parent;

@@ -16,6 +16,8 @@ namespace Tizen.TV.Service.CoBA.Core
 
         private readonly Dictionary<string, IHandleService> commands = new Dictionary<string, IHandleService>();
 
+        public static ServiceManager GetInstance() => Tizen.TV.Service.CoBA.Common.Singleton<ServiceManager>.GetInstance();
+
         public ServiceManager()
         {
             MainLoop.AddCommand("service", Run);

@@ -22,6 +22,7 @@ namespace Tizen.TV.Service.CoBA2.Core
         public static void Initialize(CoBAInitData initData, long startTime = 0)
         {
             InitData = initData;
+            if (!string.IsNullOrEmpty(initData?.logTag)) FSLogger.SetLogTag(initData.logTag);
             Log.Write("I", "COBA", "Initialize " + initData?.packageName);
         }
 
@@ -48,6 +49,7 @@ namespace Tizen.TV.Service.CoBA2.Core
             {
                 Component root = manager.Create(null, classId);
                 roots.Add(root);
+                root.OnPrepare();
                 root.Run();
             }
         }
@@ -85,6 +87,7 @@ namespace Tizen.TV.Service.CoBA2.Core
                 Main?.OnResume();
                 shown = true;
                 Main?.OnShow();
+                foreach (Component root in roots) root.OnShow();
             }
 
             protected override void OnPause()
