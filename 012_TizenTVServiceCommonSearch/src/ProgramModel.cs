@@ -1,7 +1,7 @@
 using System.Linq;
 using System.Text.Json;
 using Tizen.TV.System;
-using SearchTextResources;
+using TextResources = SearchTextResources.TextResources;
 
 namespace Tizen.TV.Service.CommonSearch
 {
@@ -555,7 +555,7 @@ namespace Tizen.TV.Service.CommonSearch
                 channelNumber = major.ToString();
                 SearchLogger.E("MAJOR = " + major.ToString() + " MINOR = " + minor.ToString());
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 SearchLogger.E(e.Message);
             }

@@ -23,6 +23,11 @@ namespace Tizen.NUI
         {
             Opaque = 0,
             Transparent = 1,
+            Maximized = 2,
+        }
+
+        public NUIApplication(WindowMode windowMode) : this()
+        {
         }
 
         public event EventHandler Resumed;
@@ -30,7 +35,7 @@ namespace Tizen.NUI
 
         public Window Window => Window.Instance;
 
-        public Window GetDefaultWindow() => Window.Instance;
+        public static Window GetDefaultWindow() => Window.Instance;
 
         public override void Run(string[] args)
         {

@@ -40,6 +40,21 @@ namespace Tizen.NUI
 
         public static Window Instance => instance;
 
+        public static Window Default => instance;
+
+        public bool IsOpaqueState() => Visible;
+
+        public bool IsVisible() => Visible;
+
+        public class ResizedEventArgs : EventArgs
+        {
+            public Size2D WindowSize { get; set; }
+        }
+
+        public event EventHandler<ResizedEventArgs> Resized;
+
+        public Size Size => new Size(WindowSize.Width, WindowSize.Height);
+
         public class KeyEventArgs : EventArgs
         {
             public Key Key { get; set; }
@@ -110,8 +125,6 @@ namespace Tizen.NUI
         }
 
         public void Show() => Visible = true;
-
-        public bool IsVisible() => Visible;
 
         public void Hide() => Visible = false;
 

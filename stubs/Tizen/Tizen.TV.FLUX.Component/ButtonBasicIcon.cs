@@ -9,6 +9,11 @@ namespace Tizen.TV.FLUX.Component
             Focusable = true;
         }
 
+        public ButtonBasicIcon(string style, string name) : this(style)
+        {
+            if (name != null) Name = name;
+        }
+
         public UnitSize IconSize { get; set; }
         public string IconResourceURL { get; set; } = "";
 

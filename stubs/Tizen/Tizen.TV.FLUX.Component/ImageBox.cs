@@ -1,7 +1,7 @@
 // Stand-in for the TV UI framework's image box: loads nothing; its URL shows in the printed tree.
 namespace Tizen.TV.FLUX.Component
 {
-    public class ImageBox : ComponentBase
+    public class ImageBox : Component
     {
         public ImageBox()
         {
@@ -23,7 +23,13 @@ namespace Tizen.TV.FLUX.Component
             CenterInside,
             CenterCrop,
             FitCenterCrop,
+            Stretch,
+            Fit,
         }
+
+        public bool AutoTransparencyEnabled { get; set; }
+        public Tizen.NUI.Color OverlayColor { get; set; }
+        public bool UseOverlayColor { get; set; }
 
         internal override string TreeUrl => ResourceUrl;
     }

@@ -16,6 +16,8 @@ namespace Tizen.TV.FLUX.Component
         public UnitSize ComponentAreaUnitSize { get; set; }
         public bool CheckBoxVisibility { get; set; }
         public bool Checked { get; set; }
+        public int ID { get; set; }
+        public bool ImageBoxVisibility { get; set; } = true;
 
         internal override string TreeText => MainText + (CheckBoxVisibility ? (Checked ? " [x]" : " [ ]") : "");
     }

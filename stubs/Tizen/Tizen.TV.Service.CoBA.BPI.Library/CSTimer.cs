@@ -2,6 +2,7 @@
 // its handler returns true.
 using Tizen.Applications;
 
+// Stand-in for the CoBA business-plug-in library's timer and its listener.
 namespace Tizen.TV.Service.CoBA.BPI.Library
 {
     public interface ITimer
@@ -44,5 +45,9 @@ namespace Tizen.TV.Service.CoBA.BPI.Library
     public class BPILibrary
     {
         public CSTimer GetTimer(uint interval) => new CSTimer(interval);
+    public abstract class CSTimer
+    {
+        public abstract void Delete();
+        public abstract void SetHandler(ITimer timer);
     }
 }

@@ -9,9 +9,15 @@ namespace Tizen.TV.Service.CoBA.Common
         private readonly string name;
         private readonly Stopwatch watch = Stopwatch.StartNew();
 
-        public CheckTime(string name)
+        public CheckTime(string name = "", bool needLogging = false)
         {
             this.name = name;
+        }
+
+        /// <summary>Logs the time taken up to this step.</summary>
+        public void Check(string step)
+        {
+            Log.Write("D", "CHECKTIME", name + " " + step + " " + watch.ElapsedMilliseconds + " ms");
         }
 
         public void Dispose()

@@ -1,5 +1,7 @@
 // Stand-in for the CoBA service library's system properties: each comes from the device store
 // ("systeminfo/tizen_year", "systeminfo/<Name>=true").
+// Stand-in for the CoBA service library's system properties: the platform year comes from the
+// device store ("systeminfo/tizen_year", "systeminfo/chipset", …).
 namespace Tizen.TV.Service.CoBA.Common
 {
     public static class FSSystemProperty
@@ -18,5 +20,10 @@ namespace Tizen.TV.Service.CoBA.Common
             get => edenProfile ?? DeviceStore.GetBool("systeminfo/IsEdenProfile");
             set => edenProfile = value;
         }
+        public static string Chipset => DeviceStore.GetString("systeminfo/chipset");
+        public static bool IsLightHome => DeviceStore.GetBool("systeminfo/light_home");
+        public static bool IsTizenLite => DeviceStore.GetBool("systeminfo/tizen_lite");
+        public static bool IsDebugMode => DeviceStore.GetBool("systeminfo/debug_mode");
+        public static bool IsAndroidTV => DeviceStore.GetBool("systeminfo/android_tv");
     }
 }

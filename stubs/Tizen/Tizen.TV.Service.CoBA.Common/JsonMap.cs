@@ -1,6 +1,7 @@
 // Stand-in for the CoBA service library's JSON helper: System.Text.Json.
 using System;
 using System.Collections.Generic;
+// Stand-in for the CoBA service library's JSON mapper (fields and properties by name).
 using System.Text.Json;
 
 namespace Tizen.TV.Service.CoBA.Common
@@ -23,5 +24,10 @@ namespace Tizen.TV.Service.CoBA.Common
         public void Dispose()
         {
         }
+        private static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
+
+        public static T Deserialize<T>(string json) => JsonSerializer.Deserialize<T>(json, options);
+
+        public static string Serialize<T>(T value) => JsonSerializer.Serialize(value, options);
     }
 }

@@ -1,4 +1,5 @@
 // Stand-in for the CoBA service library's view database of custom keys: a value set is kept and logged.
+// Stand-in for the CoBA service library's debug value board: custom keys and their last values.
 using System.Collections.Generic;
 
 namespace Tizen.TV.Service.CoBA.Common
@@ -16,6 +17,11 @@ namespace Tizen.TV.Service.CoBA.Common
         public object GetCustomKey(string key)
         {
             lock (custom) { return custom.TryGetValue(key, out object value) ? value : null; }
+        private readonly Dictionary<string, string> keys = new Dictionary<string, string>();
+
+        public void SetCustomKey(string key, string value)
+        {
+            lock (keys) keys[key] = value;
         }
     }
 }

@@ -8,6 +8,9 @@ namespace Tizen.TV.System.Information
     {
         LocaleLanguage,
         LocaleCountry,
+        I18nSndrVoiceNavigationAction,
+        I18nSndrVoiceNavigationStep,
+        MenuLanguage,
     }
 
     public delegate void SystemSettingsChangedCallback(SystemSettingsKey key, IntPtr userData);
