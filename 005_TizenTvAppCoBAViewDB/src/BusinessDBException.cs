@@ -185,7 +185,7 @@ namespace Tizen.Tv.App.CoBA.ViewDB
                 FSLogger.ErrorC("[BusinessDB Exception] TableName(%s1), DBFile Exist(%s2), Size(%d1): %s3", DBFileInfo.Length, s1: tableName,
                     s2: DBFileInfo.Exists ? "T" : "F", s3: DBFileInfo.FullName);
 
-                System.Collections.Generic.List<SQLiteConnection.ColumnInfo> infoList;
+                global::System.Collections.Generic.List<SQLiteConnection.ColumnInfo> infoList;
                 // A separate short-lived connection, closed right after the schema read, used only
                 // for logging.
                 using (var connection = new SQLiteConnection(CCDB.PATH))

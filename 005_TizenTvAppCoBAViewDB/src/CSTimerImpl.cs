@@ -126,7 +126,7 @@ namespace Tizen.Tv.App.CoBA.ViewDB
 
             FSLogger.InfoC("[CSTimer Info] [Event Object (%s1)] [Params Length (%d1)] Timer Main Thread: Interval (%d2) / Caller (%s2)", paramLength, ms, o?.userdata?.GetType()?.FullName, Caller());
 
-            var timer = o?.userdata as System.Timers.Timer;
+            var timer = o?.userdata as global::System.Timers.Timer;
             if (timer == null)
             {
                 FSLogger.Exception(new Exception("[CSTimerImpl Exception] CbTimerElapsedMain: Timer Object is null"));

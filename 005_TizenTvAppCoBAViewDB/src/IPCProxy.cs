@@ -32,7 +32,7 @@ public class IPCProxy : Singleton<IPCProxy>
     /// </summary>
     private readonly double CONNECT_TIMEOUT = 30000; //30sec
 
-    private System.Timers.Timer connectTimer = null;
+    private global::System.Timers.Timer connectTimer = null;
 
     private enum State
     {
@@ -397,7 +397,7 @@ public class IPCProxy : Singleton<IPCProxy>
 
                 if (connectTimer == null)
                 {
-                    connectTimer = new System.Timers.Timer();
+                    connectTimer = new global::System.Timers.Timer();
                     connectTimer.Interval = CONNECT_TIMEOUT;
                     connectTimer.Elapsed += new ElapsedEventHandler(CbTimerElapsed);
                 }

@@ -61,7 +61,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.ResourceEdenView
             string menuLanguage = Vconf.GetString("db/menu_widget/language");
             if (string.IsNullOrEmpty(menuLanguage))
                 menuLanguage = "en_US.utf8";
-            System.Globalization.CultureInfo cultureInfo = LanguageUtil.ConvertTizenLocaleToCultureInfo(menuLanguage);
+            global::System.Globalization.CultureInfo cultureInfo = LanguageUtil.ConvertTizenLocaleToCultureInfo(menuLanguage);
             // Runs before the ResourceManager lookup so the assembly for this language is loaded
             // first.
             LoadTextResourceByCultureInfo(menuLanguage);
@@ -111,7 +111,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.ResourceEdenView
                 src = ResourceManager.GetString(text_id, cultureInfo);
                 FSLogger.DebugC(" %s1 - %s2 : %s3", cultureInfo?.ToString(), text_id, src);
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 FSLogger.Exception(e);
             }
@@ -143,7 +143,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.ResourceEdenView
                 FSLogger.ErrorC(asm.FullName);
                 dllCultures.Add(language);
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 FSLogger.Error(e);
             }

@@ -29,7 +29,7 @@ namespace Program.Tests
         [Fact]
         public void AndroidTvShowsItsOwnTilesAndNoSearch()
         {
-            var run = Run("", new Dictionary<string, string> { ["systeminfo/IsAndroidTV"] = "true" });
+            var run = Run("", new Dictionary<string, string> { ["systeminfo/android_tv"] = "true" });
             Assert.Contains("TextLabel name=\"d/cnqart.category\"", run.Out);
             Assert.Contains("TextLabel name=\"s/cniot\"", run.Out);
             Assert.DoesNotContain("s/searchtab", run.Out);

@@ -11,11 +11,11 @@ namespace Tizen.Applications
         public string ApplicationId { get; }
 
         /// <summary>The package's metadata: device store "package/<id>/metadata/<key>" values are read when asked for.</summary>
-        public System.Collections.Generic.IDictionary<string, string> Metadata
+        public global::System.Collections.Generic.IDictionary<string, string> Metadata
         {
             get
             {
-                var data = new System.Collections.Generic.Dictionary<string, string>();
+                var data = new global::System.Collections.Generic.Dictionary<string, string>();
                 foreach (string key in new[] { "http://quavilor.com/tv/metadata/search.format" })
                 {
                     string store = "package/" + ApplicationId + "/metadata/" + key;
@@ -26,7 +26,7 @@ namespace Tizen.Applications
         }
 
         public string SharedResourcePath => DeviceStore.Contains("package/" + ApplicationId + "/version")
-            ? System.IO.Path.Combine(System.AppContext.BaseDirectory, "shared", "res") + System.IO.Path.DirectorySeparatorChar
+            ? global::System.IO.Path.Combine(global::System.AppContext.BaseDirectory, "shared", "res") + global::System.IO.Path.DirectorySeparatorChar
             : "";
 
         public void Dispose()

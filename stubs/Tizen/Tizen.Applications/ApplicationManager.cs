@@ -11,7 +11,7 @@ namespace Tizen.Applications
 
         public static void TerminateBackgroundApplication(ApplicationRunningContext context)
         {
-            System.Console.Error.WriteLine("TERMINATE: " + context.ApplicationId);
+            global::System.Console.Error.WriteLine("TERMINATE: " + context.ApplicationId);
             DeviceStore.Set("app/" + context.ApplicationId + "/running", false);
         }
     }

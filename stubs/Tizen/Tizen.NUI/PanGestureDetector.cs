@@ -5,7 +5,7 @@ namespace Tizen.NUI
 {
     public class PanGestureDetector : BaseHandle
     {
-        private readonly System.Collections.Generic.List<Tizen.NUI.BaseComponents.View> attached = new System.Collections.Generic.List<Tizen.NUI.BaseComponents.View>();
+        private readonly global::System.Collections.Generic.List<Tizen.NUI.BaseComponents.View> attached = new global::System.Collections.Generic.List<Tizen.NUI.BaseComponents.View>();
 
         public void Attach(Tizen.NUI.BaseComponents.View view) => attached.Add(view);
 

@@ -1,8 +1,7 @@
-// Stand-in for the CoBA platform library's timer: fires on the main loop's clock and repeats while
-// its handler returns true.
+// Stand-in for the CoBA business-plug-in library's timer and its listener: the timer fires on the
+// main loop's clock and repeats while its handler returns true.
 using Tizen.Applications;
 
-// Stand-in for the CoBA business-plug-in library's timer and its listener.
 namespace Tizen.TV.Service.CoBA.BPI.Library
 {
     public interface ITimer
@@ -16,14 +15,18 @@ namespace Tizen.TV.Service.CoBA.BPI.Library
         private ITimer handler;
         private object entry;
 
+        public CSTimer()
+        {
+        }
+
         public CSTimer(uint interval)
         {
             this.interval = interval;
         }
 
-        public void SetHandler(ITimer timerHandler) => handler = timerHandler;
+        public virtual void SetHandler(ITimer timer) => handler = timer;
 
-        public void Start()
+        public virtual void Start()
         {
             Stop();
             entry = MainLoop.AddTimer(interval, Fire);
@@ -35,19 +38,18 @@ namespace Tizen.TV.Service.CoBA.BPI.Library
             if (handler != null && handler.OnTimer() && entry == null) entry = MainLoop.AddTimer(interval, Fire);
         }
 
-        public void Stop(bool force = false)
+        public virtual void Stop(bool force = false)
         {
             if (entry != null) MainLoop.RemoveTimer(entry);
             entry = null;
         }
+
+        public virtual void Delete() => Stop();
     }
 
-    public class BPILibrary
+    /// <summary>The library the stand-in platform interface gives: loop timers.</summary>
+    public class BPILibrary : LibraryBase
     {
-        public CSTimer GetTimer(uint interval) => new CSTimer(interval);
-    public abstract class CSTimer
-    {
-        public abstract void Delete();
-        public abstract void SetHandler(ITimer timer);
+        public override CSTimer GetTimer(uint ms) => new CSTimer(ms);
     }
 }

@@ -5,6 +5,9 @@ namespace Tizen.TV.Service.CoBA.BPI
     {
         LOAD,
         UNLOAD,
+        READY,
+        LANGUAGE_CHANGE,
+        BPIEventFocusChanged,
     }
 
     public delegate void BPIEventDelegate(BPIEvent bpiEvent);

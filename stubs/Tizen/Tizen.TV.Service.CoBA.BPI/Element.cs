@@ -5,6 +5,23 @@ namespace Tizen.TV.Service.CoBA.BPI
 {
     public class Element
     {
+        public Element()
+        {
+        }
+
+        /// <summary>An element of a component: Update fills its UIJson.</summary>
+        public Element(Entity parent, string json = null)
+        {
+            Parent = parent;
+            UIJson = json;
+        }
+
+        public Entity Parent { get; protected set; }
+
+        public virtual void Update()
+        {
+        }
+
         public string ElementID { get; set; }
         public bool Focusable { get; set; }
         public string UIJson { get; set; }

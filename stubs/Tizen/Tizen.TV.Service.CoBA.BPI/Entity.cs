@@ -5,6 +5,7 @@ namespace Tizen.TV.Service.CoBA.BPI
     public class Entity
     {
         public string ID { get; set; }
+        public Entity Parent { get; protected set; }
         public bool Visible { get; set; } = true;
         public int ElementIndex { get; set; }
         public Element[] Elements { get; set; } = new Element[0];

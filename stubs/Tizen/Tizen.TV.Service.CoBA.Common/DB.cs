@@ -1,31 +1,31 @@
-// Stand-in for the CoBA service library's package database paths: the data and shared trusted folders
-// point into the program's output folder (as the application folders do).
-using System;
+// Stand-in for the CoBA service library's database places: the shared trusted and data folders are
+// the program's "shared/trusted" and "data" folders, as the application folders are (each path ends
+// with "/"); the package is the one the program names, else the running application's id.
 using System.IO;
 
-// Stand-in for the CoBA service library's database places: the shared trusted folder is the program's folder.
 namespace Tizen.TV.Service.CoBA.Common
 {
     public static class DB
     {
-        public static string PACKAGE_NAME { get; private set; } = "";
-        public static string PATH_DATA { get; private set; } = Folder("data");
-        public static string PATH_SHARED_TRUSTED { get; private set; } = Folder(Path.Combine("shared", "trusted"));
+        private static string packageName;
+
+        public static string PATH_SHARED_TRUSTED => Folder("shared/trusted/");
+
+        public static string PATH_DATA => Folder("data/");
 
         private static string Folder(string name)
         {
-            string path = Path.Combine(AppContext.BaseDirectory, name) + Path.DirectorySeparatorChar;
+            string path = global::System.AppContext.BaseDirectory.TrimEnd('/') + "/" + name;
             Directory.CreateDirectory(path);
             return path;
         }
 
-        public static void Initialize(string packageName)
-        {
-            PACKAGE_NAME = packageName;
-        }
-        public static string PATH_SHARED_TRUSTED => global::System.AppContext.BaseDirectory.TrimEnd('/');
+        /// <summary>The program's package, else the running application's id.</summary>
+        public static string PACKAGE_NAME => packageName ?? global::Tizen.Applications.Application.Current?.Name ?? "";
 
-        /// <summary>The running application's id.</summary>
-        public static string PACKAGE_NAME => global::Tizen.Applications.Application.Current?.Name ?? "";
+        public static void Initialize(string package)
+        {
+            packageName = package;
+        }
     }
 }

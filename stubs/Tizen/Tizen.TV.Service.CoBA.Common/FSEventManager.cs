@@ -1,4 +1,3 @@
-// Stand-in for the CoBA service library's system event manager: a sent callback runs on the main loop.
 // Stand-in for the CoBA service library's event manager: Send runs the callback on the main loop.
 using Tizen.Applications;
 
@@ -6,19 +5,7 @@ namespace Tizen.TV.Service.CoBA.Common
 {
     public static class FSEventManager
     {
-        public class Object
-        {
-        }
-
-        public enum Priority
-        {
-            LOW,
-            NORMAL,
-            HIGH,
-        }
-
-        public delegate void FunctionCallback<T>(T obj);
-        public enum Priority { Normal, High, Critical, POST }
+        public enum Priority { Normal, High, Critical, POST, NORMAL = Normal }
 
         /// <summary>What a sent callback gets: the sender's object and its parameters.</summary>
         public class Object
@@ -42,14 +29,6 @@ namespace Tizen.TV.Service.CoBA.Common
             Initialized = true;
         }
 
-        public static void Send(FunctionCallback<Object> callback, Object obj = null, Priority priority = Priority.NORMAL)
-        {
-            Tizen.Applications.MainLoop.Post(() => callback(obj));
-        }
-
-        public static void Send<T>(FunctionCallback<T> callback, T obj, Priority priority = Priority.NORMAL)
-        {
-            Tizen.Applications.MainLoop.Post(() => callback(obj));
         public static void Send(FunctionCallback<Object> callback, Object o = null, Priority priority = Priority.Normal)
         {
             MainLoop.Post(() => callback(o));

@@ -1,10 +1,5 @@
-// Stand-in for the CoBA service library's logger: written to the log under the tag the program sets.
-// A format's %d1..%d5 are its number arguments in order (9999999 means unused) and %s1..%s5 its
-// other arguments in order, given by position or by name (d1.., s1..).
-using System;
-using System.Collections.Generic;
-using System.Diagnostics;
 // Stand-in for the CoBA service library's logger: "%s1"/"%d2"… in a message take the arguments in turn; written to the log.
+// 9999999, the value of an unused number argument, is left out.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,52 +8,6 @@ namespace Tizen.TV.Service.CoBA.Common
 {
     public static class FSLogger
     {
-        private const long Unused = 9999999L;
-        private static string tag = "COBA";
-
-        public static void SetLogTag(string logTag) => tag = logTag;
-
-        public static long CurrentTime() => Stopwatch.GetTimestamp() * 1000 / Stopwatch.Frequency;
-
-        public static string GetEnumName(Enum value) => value?.ToString() ?? "";
-
-        /// <summary>Numbers among d1..d5 fill %d1.. in order; the other values given by position
-        /// (in d1..d5), then s1..s5, fill %s1.. in order, a null one as "(null)".</summary>
-        private static string Format(string format, object d1, object d2, object d3, object d4, object d5, object s1, object s2, object s3, object s4, object s5)
-        {
-            if (format == null) return "";
-            var numbers = new List<string>();
-            var strings = new List<string>();
-            object[] positional = { d1, d2, d3, d4, d5 };
-            int last = Array.FindLastIndex(positional, a => a != null && !IsNumber(a));
-            for (int i = 0; i < positional.Length; i++)
-            {
-                object arg = positional[i];
-                if (arg is long l && l == Unused) continue;
-                if (arg != null && IsNumber(arg)) numbers.Add(arg.ToString());
-                else if (i <= last) strings.Add(arg?.ToString() ?? "(null)");
-            }
-            object[] named = { s1, s2, s3, s4, s5 };
-            int lastNamed = Array.FindLastIndex(named, a => a != null);
-            for (int i = 0; i <= lastNamed; i++) strings.Add(named[i]?.ToString() ?? "(null)");
-            for (int n = numbers.Count; n >= 1; n--) format = format.Replace("%d" + n, numbers[n - 1]);
-            for (int n = strings.Count; n >= 1; n--) format = format.Replace("%s" + n, strings[n - 1]);
-            return format;
-        }
-
-        private static bool IsNumber(object arg) => arg is long || arg is int || arg is uint || arg is short || arg is ulong;
-
-        public static void DebugC(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object d5 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null) => Log.Write("D", tag, Format(format, d1, d2, d3, d4, d5, s1, s2, s3, s4, s5));
-        public static void InfoC(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object d5 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null) => Log.Write("I", tag, Format(format, d1, d2, d3, d4, d5, s1, s2, s3, s4, s5));
-        public static void ErrorC(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object d5 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null) => Log.Write("E", tag, Format(format, d1, d2, d3, d4, d5, s1, s2, s3, s4, s5));
-        public static void CheckTimeC(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object d5 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null) => Log.Write("D", tag, Format(format, d1, d2, d3, d4, d5, s1, s2, s3, s4, s5));
-        public static void CheckTime(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object d5 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null) => Log.Write("D", tag, Format(format, d1, d2, d3, d4, d5, s1, s2, s3, s4, s5));
-        public static void Debug(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object d5 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null) => Log.Write("D", tag, Format(format, d1, d2, d3, d4, d5, s1, s2, s3, s4, s5));
-        public static void Info(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object d5 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null) => Log.Write("I", tag, Format(format, d1, d2, d3, d4, d5, s1, s2, s3, s4, s5));
-        public static void Error(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object d5 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null) => Log.Write("E", tag, Format(format, d1, d2, d3, d4, d5, s1, s2, s3, s4, s5));
-        public static void Error(Exception e) => Log.Write("E", tag, e?.ToString());
-        public static void Error(Exception e, string where) => Log.Write("E", tag, where + ": " + e);
-        public static void Exception(Exception e) => Log.Write("E", tag, e?.ToString());
         /// <summary>A log that is asked for its debug information.</summary>
         public interface IExceptionLog
         {
@@ -78,10 +27,13 @@ namespace Tizen.TV.Service.CoBA.Common
         /// "%dN" takes dN and "%sN" takes sN; a marker whose argument was not given takes the
         /// arguments in the order they were given, in the order the markers appear.
         /// </summary>
-        private static string Format(string format, object d1, object d2, object d3, object d4, object s1, object s2, object s3, object s4, object s5, object s6)
+        private const long Unused = 9999999L;
+
+        private static string Format(string format, object d1, object d2, object d3, object d4, object d5, object s1, object s2, object s3, object s4, object s5, object s6)
         {
             string text = format ?? "";
-            object[] d = { d1, d2, d3, d4 };
+            object[] d = { d1, d2, d3, d4, d5 };
+            for (int i = 0; i < d.Length; i++) if (d[i] is long l && l == Unused) d[i] = null;
             object[] s = { s1, s2, s3, s4, s5, s6 };
             var given = new List<object>();
             foreach (object value in d) if (value != null) given.Add(value);
@@ -102,16 +54,17 @@ namespace Tizen.TV.Service.CoBA.Common
             return text;
         }
 
-        public static void Debug(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("D", tag, Format(format, d1, d2, d3, d4, s1, s2, s3, s4, s5, s6));
-        public static void DebugC(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("D", tag, Format(format, d1, d2, d3, d4, s1, s2, s3, s4, s5, s6));
-        public static void Info(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("I", tag, Format(format, d1, d2, d3, d4, s1, s2, s3, s4, s5, s6));
-        public static void InfoC(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("I", tag, Format(format, d1, d2, d3, d4, s1, s2, s3, s4, s5, s6));
-        public static void Error(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("E", tag, Format(format, d1, d2, d3, d4, s1, s2, s3, s4, s5, s6));
-        public static void ErrorC(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("E", tag, Format(format, d1, d2, d3, d4, s1, s2, s3, s4, s5, s6));
+        public static void Debug(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object d5 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("D", tag, Format(format, d1, d2, d3, d4, d5, s1, s2, s3, s4, s5, s6));
+        public static void DebugC(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object d5 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("D", tag, Format(format, d1, d2, d3, d4, d5, s1, s2, s3, s4, s5, s6));
+        public static void Info(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object d5 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("I", tag, Format(format, d1, d2, d3, d4, d5, s1, s2, s3, s4, s5, s6));
+        public static void InfoC(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object d5 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("I", tag, Format(format, d1, d2, d3, d4, d5, s1, s2, s3, s4, s5, s6));
+        public static void Error(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object d5 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("E", tag, Format(format, d1, d2, d3, d4, d5, s1, s2, s3, s4, s5, s6));
+        public static void ErrorC(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object d5 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("E", tag, Format(format, d1, d2, d3, d4, d5, s1, s2, s3, s4, s5, s6));
+        public static void Error(Exception e, string where) => Log.Write("E", tag, where + ": " + e);
         public static void Error(Exception e) => Log.Write("E", tag, e?.ToString());
         public static void Exception(Exception e) => Log.Write("E", tag, e?.ToString());
-        public static void CheckTime(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("I", tag, Format(format, d1, d2, d3, d4, s1, s2, s3, s4, s5, s6));
-        public static void CheckTimeC(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("I", tag, Format(format, d1, d2, d3, d4, s1, s2, s3, s4, s5, s6));
+        public static void CheckTime(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object d5 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("I", tag, Format(format, d1, d2, d3, d4, d5, s1, s2, s3, s4, s5, s6));
+        public static void CheckTimeC(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object d5 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("I", tag, Format(format, d1, d2, d3, d4, d5, s1, s2, s3, s4, s5, s6));
 
         public static void Assert(bool condition, string message)
         {

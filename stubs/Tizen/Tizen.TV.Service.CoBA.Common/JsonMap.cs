@@ -1,18 +1,25 @@
-// Stand-in for the CoBA service library's JSON helper: System.Text.Json.
+// Stand-in for the CoBA service library's JSON mapper (fields and properties by name).
 using System;
 using System.Collections.Generic;
-// Stand-in for the CoBA service library's JSON mapper (fields and properties by name).
 using System.Text.Json;
 
 namespace Tizen.TV.Service.CoBA.Common
 {
     public static class JsonMap
     {
-        public static string Serialize(object value, object options = null) => JsonSerializer.Serialize(value);
+        private static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
 
-        public static T Deserialize<T>(string json, object options = null) => JsonSerializer.Deserialize<T>(json);
+        public static T Deserialize<T>(string json) => JsonSerializer.Deserialize<T>(json, options);
+
+        public static string Serialize<T>(T value) => JsonSerializer.Serialize(value, options);
+
+        /// <summary>The forms with the library's settings argument (unused here).</summary>
+        public static T Deserialize<T>(string json, object settings) => Deserialize<T>(json);
+
+        public static string Serialize<T>(T value, object settings) => Serialize(value);
     }
 
+    /// <summary>A JSON object built key by key.</summary>
     public class JsonMapPair : IDisposable
     {
         private readonly Dictionary<string, object> map = new Dictionary<string, object>();
@@ -24,10 +31,5 @@ namespace Tizen.TV.Service.CoBA.Common
         public void Dispose()
         {
         }
-        private static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
-
-        public static T Deserialize<T>(string json) => JsonSerializer.Deserialize<T>(json, options);
-
-        public static string Serialize<T>(T value) => JsonSerializer.Serialize(value, options);
     }
 }

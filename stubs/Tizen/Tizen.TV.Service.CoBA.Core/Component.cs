@@ -5,6 +5,7 @@
 using System.Collections.Generic;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
+using Tizen.TV.Service.CoBA.BPI;
 
 using Tizen.TV.Service.CoBA.Common;
 
@@ -30,11 +31,11 @@ namespace Tizen.TV.Service.CoBA.Core
         /// <summary>The component's node in the presentation's page tree: here, the component itself.</summary>
         public object Node => this;
         public bool Valid { get; private set; }
-        public Element[] Elements { get; set; }
         public Element CurrentElement { get; set; }
 
-        public Component(Component parent, string classId, string instanceId) : base(parent)
+        public Component(Component parent, string classId, string instanceId)
         {
+            Parent = parent;
             ClassID = classId;
             ID = string.IsNullOrEmpty(instanceId) ? classId : instanceId;
             lock (live) { live.Add(this); }

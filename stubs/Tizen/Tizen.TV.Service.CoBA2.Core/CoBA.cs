@@ -76,7 +76,7 @@ namespace Tizen.TV.Service.CoBA2.Core
                 Main?.OnAppControlReceived(new AppControlEventArgs
                 {
                     CallerAppId = e.ReceivedAppControl.CallerApplicationId,
-                    Operation = e.ReceivedAppControl.Operation,
+                    receivedApp = e.ReceivedAppControl,
                     control = control,
                 });
             }
