@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Binding;
 using Tizen.TV.Service.Flux.SAF;
 using Tizen.TV.System;
 using Tizen.TV.FLUX;
@@ -477,11 +476,11 @@ namespace Tizen.TV.Service.CommonStore
                                 // "true" in nativePrivilege (exact, case-sensitive) resolves the
                                 // name as a Tpk package. Any other value, including null, resolves
                                 // it as Wgt. "7.0" is passed as the API version for both.
-                                privilegeContent = Security.Privilege.GetDisplayName("7.0", detailModel.privileges[j].name, Applications.PackageType.Tpk);
+                                privilegeContent = Tizen.Security.Privilege.GetDisplayName("7.0", detailModel.privileges[j].name, Applications.PackageType.Tpk);
                             }
                             else
                             {
-                                privilegeContent = Security.Privilege.GetDisplayName("7.0", detailModel.privileges[j].name, Applications.PackageType.Wgt);
+                                privilegeContent = Tizen.Security.Privilege.GetDisplayName("7.0", detailModel.privileges[j].name, Applications.PackageType.Wgt);
                             }
                         }
                         catch (Exception e)

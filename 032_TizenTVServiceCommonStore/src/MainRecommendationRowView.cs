@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Tizen.NUI.Components;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX.Component;
 using System.Linq;
-using Tizen.TV.Service.CommonStore.Logger;
 
 namespace Tizen.TV.Service.CommonStore
 {

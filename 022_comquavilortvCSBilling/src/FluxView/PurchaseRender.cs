@@ -145,7 +145,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
         {
 
             BillingLogger.Info($"LoadingStatus: {itemIconImage.LoadingStatus}");
-            if (itemIconImage.LoadingStatus == LoadingStatusTypes.Error)
+            if (itemIconImage.LoadingStatus == BillingImageBox.LoadingStatusTypes.Error)
             {
                 itemIconImage.ImageUrl("billing_icon_default", "billing_icon_default");
             }

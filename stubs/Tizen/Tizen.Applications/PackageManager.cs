@@ -7,10 +7,23 @@ namespace Tizen.Applications
         public static PackageInformation GetPackage(string packageId) => new PackageInformation(packageId);
     }
 
+    public enum PackageType
+    {
+        UNKNOWN,
+        Tpk,
+        Wgt,
+    }
+
     public class PackageInformation : Package
     {
         internal PackageInformation(string id) : base(id)
         {
         }
+
+        public string IconPath => DeviceStore.GetString("package/" + Id + "/icon");
+        public string RootPath => DeviceStore.GetString("package/" + Id + "/root");
+        public bool IsPreloaded => DeviceStore.GetBool("package/" + Id + "/preloaded");
+        public bool IsRemovable => DeviceStore.GetBool("package/" + Id + "/removable");
+        public int InstalledTime => DeviceStore.GetInt("package/" + Id + "/installed_time");
     }
 }

@@ -12,6 +12,8 @@ namespace Tizen.NUI.BaseComponents
         {
         }
 
+        public bool PositionUsesPivotPoint { get; set; }
+
         public TextLabel(string text)
         {
             Text = text;

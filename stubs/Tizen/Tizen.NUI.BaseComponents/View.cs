@@ -8,15 +8,6 @@ namespace Tizen.NUI.BaseComponents
 {
     public class View : Container
     {
-        public View UpFocusableView { get; set; }
-        public View DownFocusableView { get; set; }
-        public View LeftFocusableView { get; set; }
-        public View RightFocusableView { get; set; }
-        public Position ScreenPosition => new Position(PositionX, PositionY);
-
-        /// <summary>Raised after layout; no layout is done here, so it is not raised.</summary>
-        public event EventHandler Relayout;
-
         internal Container parent;
         private bool visible = true;
 
@@ -51,8 +42,15 @@ namespace Tizen.NUI.BaseComponents
             public Wheel Wheel { get; set; }
         }
 
-        public event EventHandler<VisibilityChangedEventArgs> VisibilityChanged;
         public event EventHandlerWithReturnType<object, WheelEventArgs, bool> WheelEvent;
+
+        public class ChildRemovedEventArgs : EventArgs
+        {
+            public View Removed { get; set; }
+        }
+
+        public event EventHandler<VisibilityChangedEventArgs> VisibilityChanged;
+        public event EventHandler<ChildRemovedEventArgs> ChildRemoved;
 
         public event EventHandlerWithReturnType<object, KeyEventArgs, bool> KeyEvent;
         public event EventHandlerWithReturnType<object, TouchEventArgs, bool> TouchEvent;
@@ -77,6 +75,13 @@ namespace Tizen.NUI.BaseComponents
         public float PositionX { get; set; }
         public float PositionY { get; set; }
         public Extents Padding { get; set; }
+        public ResizePolicyType WidthResizePolicy { get; set; }
+        public Vector3 Scale { get; set; } = new Vector3(1, 1, 1);
+        public View DownFocusableView { get; set; }
+        public View UpFocusableView { get; set; }
+        public View LeftFocusableView { get; set; }
+        public View RightFocusableView { get; set; }
+        public ResizePolicyType HeightResizePolicy { get; set; }
 
         public enum FocusDirection
         {
@@ -87,6 +92,8 @@ namespace Tizen.NUI.BaseComponents
             PageUp,
             PageDown,
         }
+        public Size Size { get; set; } = new Size(0, 0);
+        public Position ScreenPosition { get; } = new Position(0, 0);
 
         public bool Visibility => visible;
 
@@ -110,11 +117,19 @@ namespace Tizen.NUI.BaseComponents
             visible = true;
             if (changed) VisibilityChanged?.Invoke(this, new VisibilityChangedEventArgs { View = this, Visibility = true });
         }
+
         public void Hide()
         {
             bool changed = visible;
             visible = false;
             if (changed) VisibilityChanged?.Invoke(this, new VisibilityChangedEventArgs { View = this, Visibility = false });
+        }
+
+        public override void Remove(View child)
+        {
+            bool had = children.Contains(child);
+            base.Remove(child);
+            if (had) ChildRemoved?.Invoke(this, new ChildRemovedEventArgs { Removed = child });
         }
 
         public bool HasFocus() => FocusManager.Instance.GetCurrentFocusView() == this;
@@ -158,8 +173,12 @@ namespace Tizen.NUI.BaseComponents
             return false;
         }
 
+        /// <summary>A view that takes keys before its handlers (an on-screen keyboard) returns true.</summary>
+        internal virtual bool InterceptKey(Key key) => false;
+
         internal bool RaiseKey(Key key)
         {
+            if (!disposed && InterceptKey(key)) return true;
             var handler = KeyEvent;
             if (handler == null || disposed) return false;
             bool consumed = false;

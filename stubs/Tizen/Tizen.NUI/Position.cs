@@ -4,6 +4,9 @@ namespace Tizen.NUI
 {
     public class Position
     {
+        public static ParentOrigin ParentOriginCenter => new ParentOrigin(0.5f, 0.5f, 0.5f);
+        public static PivotPoint PivotPointCenter => new PivotPoint(0.5f, 0.5f, 0.5f);
+
         public Position(float x, float y, float z = 0)
         {
             X = x;
@@ -14,6 +17,8 @@ namespace Tizen.NUI
         public float X { get; set; }
         public float Y { get; set; }
         public float Z { get; set; }
+
+        public static explicit operator Position2D(Position p) => new Position2D((int)p.X, (int)p.Y);
     }
 
     public class ParentOrigin : Position

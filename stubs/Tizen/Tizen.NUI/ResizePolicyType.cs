@@ -1,4 +1,4 @@
-// Stand-in for NUI's resize and size-scale policies (no layout is done here).
+// Stand-in for NUI's resize and size-scale policies of a view (kept; no layout is done).
 namespace Tizen.NUI
 {
     public enum ResizePolicyType

@@ -27,6 +27,18 @@ namespace Tizen.NUI
 
     public class Window : BaseHandle
     {
+
+        public enum WindowOrientation
+        {
+            Portrait = 0,
+            Landscape = 90,
+            PortraitInverse = 180,
+            LandscapeInverse = 270,
+        }
+
+        /// <summary>Landscape unless the device store says "window/orientation" (degrees).</summary>
+        public WindowOrientation GetCurrentOrientation() => DeviceStore.Contains("window/orientation") ? (WindowOrientation)DeviceStore.GetInt("window/orientation") : WindowOrientation.Landscape;
+
         private static readonly Window instance = new Window();
         private readonly List<Layer> layers = new List<Layer>();
         private bool acceptFocus = true;
@@ -39,6 +51,21 @@ namespace Tizen.NUI
         }
 
         public static Window Instance => instance;
+
+        public static Window Default => instance;
+
+        public bool IsOpaqueState() => Visible;
+
+        public bool IsVisible() => Visible;
+
+        public class ResizedEventArgs : EventArgs
+        {
+            public Size2D WindowSize { get; set; }
+        }
+
+        public event EventHandler<ResizedEventArgs> Resized;
+
+        public Size Size => new Size(WindowSize.Width, WindowSize.Height);
 
         public class KeyEventArgs : EventArgs
         {
@@ -55,13 +82,6 @@ namespace Tizen.NUI
             public Touch Touch { get; set; }
         }
 
-        public class ResizedEventArgs : EventArgs
-        {
-            public Size2D WindowSize { get; set; }
-        }
-
-        public event EventHandler<ResizedEventArgs> Resized;
-
         public event EventHandler<KeyEventArgs> KeyEvent;
         public event EventHandler<FocusChangedEventArgs> FocusChanged;
         public event EventHandler<TouchEventArgs> TouchEvent;
@@ -69,18 +89,6 @@ namespace Tizen.NUI
         public Color BackgroundColor { get; set; }
         public bool Visible { get; private set; } = true;
         public Size2D WindowSize { get; set; } = new Size2D(1920, 1080);
-
-        public Size2D Size => WindowSize;
-
-        public enum WindowOrientation
-        {
-            Portrait = 0,
-            Landscape = 90,
-            PortraitInverse = 180,
-            LandscapeInverse = 270,
-        }
-
-        public WindowOrientation GetCurrentOrientation() => WindowOrientation.Landscape;
         public string Title { get; set; }
         public WindowType Type { get; set; }
         public NotificationLevel NotificationLevel { get; private set; }
@@ -129,8 +137,6 @@ namespace Tizen.NUI
         }
 
         public void Show() => Visible = true;
-
-        public bool IsVisible() => Visible;
 
         public void Hide() => Visible = false;
 

@@ -3,10 +3,28 @@ namespace Tizen.TV.FLUX.Component
 {
     public class ButtonBasicIcon : Component
     {
+        /// <summary>A button of that style with extra style data (kept).</summary>
+        public ButtonBasicIcon(string style, object styleData) : this(style)
+        {
+            StyleData = styleData;
+        }
+
+        public object StyleData { get; }
+
+        public void DettachTooltip(Tooltip tooltip)
+        {
+            if (tooltip != null && tooltip.GetParent() == this) Remove(tooltip);
+        }
+
         public ButtonBasicIcon(string style = "C_ButtonBasicIcon_01")
         {
             Preset = style;
             Focusable = true;
+        }
+
+        public ButtonBasicIcon(string style, string name) : this(style)
+        {
+            if (name != null) Name = name;
         }
 
         public UnitSize IconSize { get; set; }
@@ -18,11 +36,6 @@ namespace Tizen.TV.FLUX.Component
             if (tooltip == null) return;
             tooltip.ArrowPosition = position;
             Add(tooltip);
-        }
-
-        public void DettachTooltip(Tooltip tooltip)
-        {
-            if (tooltip != null) Remove(tooltip);
         }
 
         internal override string TreeUrl => IconResourceURL;

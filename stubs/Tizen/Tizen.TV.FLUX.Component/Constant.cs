@@ -3,6 +3,7 @@ namespace Tizen.TV.FLUX.Component
 {
     public static class Constant
     {
+        public const int T16 = 16;
         public const int T20 = 20;
         public const int T24 = 24;
         public const int T28 = 28;
@@ -10,6 +11,8 @@ namespace Tizen.TV.FLUX.Component
         public const int T44 = 44;
         public const int T48 = 48;
         public const int T52 = 52;
+        public const int T40 = 40;
+        public const int T36 = 36;
         public const int T60 = 60;
         public const int T72 = 72;
 

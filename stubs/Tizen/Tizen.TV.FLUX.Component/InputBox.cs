@@ -1,5 +1,9 @@
-// Stand-in for the TV UI framework's input box settings: capitalisation, input method and the
-// on-screen keyboard's meta keys.
+// Stand-in for the TV UI framework's input box inside an input field.
+using System;
+using System.Collections.Generic;
+using Tizen.NUI;
+using Tizen.NUI.BaseComponents;
+
 namespace Tizen.TV.FLUX.Component
 {
     public class InputBox : Component
@@ -9,7 +13,6 @@ namespace Tizen.TV.FLUX.Component
             None,
             Word,
             Sentence,
-            AllCharacter,
         }
 
         public enum InputMethodTypes
@@ -24,9 +27,17 @@ namespace Tizen.TV.FLUX.Component
 
         public enum InputPanelMetaKey
         {
+            ReturnKey,
             Send,
-            Done,
-            Search,
+        }
+
+        public bool Ellipsis { get; set; }
+
+        public void SetFocus()
+        {
+            View target = this;
+            while (target != null && !target.Focusable) target = target.Parent;
+            if (target != null) FocusManager.Instance.SetCurrentFocusView(target);
         }
     }
 }

@@ -29,7 +29,10 @@ namespace Tizen.TV.FLUX.Component
             Click = Clicked,
             ButtonClicked = Clicked,
             ButtonSelected = Clicked,
+            FOCUSED = Focused,
+            CLICKED = Clicked,
             ButtonFocused = Focused,
+            ButtonClick = Clicked,
             CLICK = Clicked,
             FOCUS = Focused,
         }

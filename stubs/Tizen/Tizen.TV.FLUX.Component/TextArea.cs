@@ -3,31 +3,37 @@ namespace Tizen.TV.FLUX.Component
 {
     public class TextArea : Component
     {
+        private readonly TextBox textElement = new TextBox("C_TextBoxMultiLine_01") { Name = "Text" };
+
+        public string Text
+        {
+            get => textElement.Text;
+            set => textElement.Text = value ?? "";
+        }
+
+        public TextBox GetTextElement()
+        {
+            if (textElement.GetParent() != this) Add(textElement);
+            return textElement;
+        }
+
+        public TextArea(string preset = "")
+        {
+            Preset = preset;
+        }
+
         public enum ScrollTypes
         {
             Auto,
-            Always,
+            Manual,
             Never,
         }
 
-        private readonly TextBox textElement = new TextBox();
-
         public ScrollTypes ScrollType { get; set; }
-
-        public TextBox GetTextElement() => textElement;
 
         /// <summary>Nothing is laid out, so there is nothing to scroll.</summary>
         public void ScrollText(string direction)
         {
         }
-
-        public TextArea(string preset = "C_TextArea_01")
-        {
-            Preset = preset;
-        }
-
-        public string Text { get; set; } = "";
-
-        internal override string TreeText => Text;
     }
 }

@@ -11,10 +11,18 @@ namespace Tizen.TV.FLUX.Component
             public const int END_ELLIPSIS = OverflowOptionType.Ellipsis;
         }
 
+        /// <summary>Values of OverflowOption.</summary>
+        public static class OverflowMode
+        {
+            public const int MARQUEE = OverflowOptionType.Marquee;
+        }
+
         public TextBox(string preset = "C_TextBoxSingleLine_01")
         {
             Preset = preset;
         }
+
+        public event global::System.EventHandler Relayout;
 
         public string Text { get; set; } = "";
         public float PointSize { get; set; }

@@ -3,6 +3,7 @@ namespace Tizen.TV.FLUX.Component
 {
     public class Tooltip : Component
     {
+
         public Tooltip(string style = "C_Tooltip_01")
         {
             Preset = style;
@@ -13,12 +14,29 @@ namespace Tizen.TV.FLUX.Component
             Text = text;
         }
 
+        /// <summary>The tooltip's text under its other name.</summary>
+        public string Label
+        {
+            get => Text;
+            set => Text = value;
+        }
+
+        public int MultiLineMaxWidth { get; set; }
+
         public enum ArrowImagePosition
         {
             PositionUp,
             PositionDown,
             PositionLeft,
             PositionRight,
+            Right,
+            ArrowImageDYPositionBottom,
+            ArrowImageDXPositionRight,
+            ArrowImageDXPositionLeft,
+            TOP,
+            BOTTOM,
+            LEFT,
+            RIGHT,
             ArrowBottomRight,
             ArrowRight,
             ArrowTopRight,

@@ -20,7 +20,7 @@ namespace Tizen.TV.FLUX
             Mode = mode;
         }
 
-        public FluxApplication(NUIApplication.WindowMode mode)
+        public FluxApplication(NUIApplication.WindowMode mode, bool useUIThread = false)
         {
             Mode = mode == NUIApplication.WindowMode.Transparent ? Tizen.TV.FLUX.WindowMode.Transparent : Tizen.TV.FLUX.WindowMode.Opaque;
         }

@@ -25,18 +25,28 @@ namespace Tizen.TV.FLUX
             return true;
         }
 
+        public static UnitPosition GetWindowUnitPosition(Window window)
+        {
+            return new UnitPosition(0, 0);
+        }
+
+        public static UnitSize GetWindowUnitSize(Window window)
+        {
+            return new UnitSize(DisplayMetrics.Instance.PixelToUnit(window.WindowSize.Width), DisplayMetrics.Instance.PixelToUnit(window.WindowSize.Height));
+        }
+
         public static bool UngrabKey(Window window, string keyName)
         {
             Log.Write("I", "TVWINDOW", "ungrab " + keyName);
             return true;
         }
 
-        public static bool UnGrabKey(Window window, string keyName, TVKeyGrabModes mode) => UngrabKey(window, keyName);
-
         public static void GrabKeyList(Window window, List<KeyValuePair<string, TVKeyGrabModes>> keys)
         {
             foreach (var key in keys) GrabKey(window, key.Key, key.Value);
         }
+
+        public static bool UnGrabKey(Window window, string keyName, TVKeyGrabModes mode) => UngrabKey(window, keyName);
 
         public static void UnGrabKeyList(Window window, List<KeyValuePair<string, TVKeyGrabModes>> keys)
         {

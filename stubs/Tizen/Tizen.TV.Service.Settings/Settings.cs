@@ -2,6 +2,8 @@
 // "settings/<menu id>", its name "settings/<menu id>/name"; "settings/<menu id>/enable" and
 // "/visible" say whether the item is usable and shown, "settings/<menu id>/<value>/enable" and
 // "/visible" the same for one value of its list. The service is ready.
+using System.Collections.Generic;
+
 namespace Tizen.TV.Service.Settings
 {
     public static class Settings
@@ -9,24 +11,6 @@ namespace Tizen.TV.Service.Settings
         private static string Key(string menuId) => "settings/" + menuId;
 
         public static bool FlagServiceReady() => true;
-
-        private static readonly global::System.Collections.Generic.List<(string menuId, string appName)> disabled = new global::System.Collections.Generic.List<(string menuId, string appName)>();
-
-        /// <summary>An app disables a menu item: "settings/<menu id>/enable" becomes false.</summary>
-        public static bool DisableItem(string menuId, string appName)
-        {
-            disabled.Add((menuId, appName));
-            DeviceStore.Set(Key(menuId) + "/enable", false);
-            return true;
-        }
-
-        /// <summary>Enables again each menu item the app disabled.</summary>
-        public static bool RemoveDisabledItemsByAppname(string appName)
-        {
-            foreach (var item in disabled.FindAll(d => d.appName == appName)) DeviceStore.Set(Key(item.menuId) + "/enable", true);
-            disabled.RemoveAll(d => d.appName == appName);
-            return true;
-        }
 
         public static bool SetItemValue(string menuId, string value)
         {
@@ -57,6 +41,34 @@ namespace Tizen.TV.Service.Settings
         {
             enable = DeviceStore.GetBool(Key(menuId) + "/" + value + "/enable");
             return true;
+        }
+
+        private static readonly Dictionary<string, List<string>> disabled = new Dictionary<string, List<string>>();
+
+        /// <summary>The menu items an app disabled while it shows (written to the log too).</summary>
+        public static IReadOnlyList<string> GetDisabledItems(string appName)
+        {
+            lock (disabled) { return disabled.TryGetValue(appName, out var list) ? list.ToArray() : new string[0]; }
+        }
+
+        public static int DisableItemsByList(string[] items, int count, string appName)
+        {
+            lock (disabled)
+            {
+                if (!disabled.TryGetValue(appName, out var list)) disabled[appName] = list = new List<string>();
+                for (int i = 0; i < count && i < items.Length; i++) list.Add(items[i]);
+            }
+            Log.Write("I", "SETTINGS", "disabled by " + appName + ": " + string.Join(",", items, 0, global::System.Math.Min(count, items.Length)));
+            return 0;
+        }
+
+        public static int DisableItem(string menuId, string appName) => DisableItemsByList(new[] { menuId }, 1, appName);
+
+        public static int RemoveDisabledItemsByAppname(string appName)
+        {
+            lock (disabled) { disabled.Remove(appName); }
+            Log.Write("I", "SETTINGS", "enabled items of " + appName);
+            return 0;
         }
 
         public static bool GetItemDataListVisible(string menuId, string value, ref bool visible)

@@ -5,8 +5,15 @@ namespace Tizen.TV.System.Config
     public enum SystemInfoKeye
     {
         DTV_TYPE,
+        TV_SW_VERSION,
+        LIVETV_SUPPORTED_DTV_SYSTEM,
+        TCL_SYSTEM_INFO_KEY_PLATFORM_FEATURE_LOCAL_SET,
         TizenVersion,
         SmartTv,
+        PvodAppsVisibility,
+        Server_Type,
+        values_tv_smart_service_type,
+        TV_SI_BUILD_VERSION,
         INT_TYPE_INFOLINK_SERVER_TYPE,
     }
 
@@ -28,6 +35,7 @@ namespace Tizen.TV.System.Config
 
     public static class system_info
     {
+
         private static string StoreKey(string key) => "systeminfo/" + key;
 
         public static bool GetCustomBoolean(string key) => DeviceStore.GetBool(StoreKey(key));
@@ -35,5 +43,6 @@ namespace Tizen.TV.System.Config
         public static string GetCustomString(string key) => DeviceStore.GetString(StoreKey(key));
         public static int GetInt(SystemInfoKeye key) => DeviceStore.GetInt(StoreKey(key.ToString()));
         public static string GetString(SystemInfoKeye key) => DeviceStore.GetString(StoreKey(key.ToString()));
+        public static bool GetBoolean(SystemInfoKeye key) => DeviceStore.GetBool(StoreKey(key.ToString()));
     }
 }

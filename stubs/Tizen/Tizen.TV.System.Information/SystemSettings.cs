@@ -8,6 +8,13 @@ namespace Tizen.TV.System.Information
     {
         LocaleLanguage,
         LocaleCountry,
+        SetCurrentEmulatorOn,
+        RuntimeInfoSmartevaluationMode,
+        RuntimeInfoDemomode,
+        ServicesInfolinkAppVersion,
+        I18nSndrVoiceNavigationAction,
+        I18nSndrVoiceNavigationStep,
+        MenuLanguage,
     }
 
     public delegate void SystemSettingsChangedCallback(SystemSettingsKey key, IntPtr userData);

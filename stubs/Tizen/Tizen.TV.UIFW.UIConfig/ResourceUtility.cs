@@ -3,20 +3,22 @@ namespace Tizen.TV.UIFW.UIConfig
 {
     public static class ResourceUtility
     {
-        /// <summary>A 4K (high-dimension) screen when the device store says "systeminfo/high_dimension=true".</summary>
-        public static bool IsHighDimension => DeviceStore.GetBool("systeminfo/high_dimension");
-
         public enum ResourceSizes
         {
+            SMALL,
+            MEDIUM,
+            LARGE,
             ImagePath1K,
-            ImagePath4K,
         }
 
-        /// <summary>A common (framework) image's path for a screen size.</summary>
+        /// <summary>The path of a common platform icon of that size.</summary>
         public static string GetCommonResourcePath(string name, ResourceSizes size)
         {
-            return "/usr/share/fluxui/res/" + (size == ResourceSizes.ImagePath4K ? "4k/" : "1k/") + name + ".png";
+            return "/usr/share/resources/common/" + size.ToString().ToLowerInvariant() + "/" + name + ".png";
         }
+
+        /// <summary>A 4K (high-dimension) screen when the device store says "systeminfo/high_dimension=true".</summary>
+        public static bool IsHighDimension => DeviceStore.GetBool("systeminfo/high_dimension");
 
         public static string GetResourcePath(string packageId, string fileName)
         {

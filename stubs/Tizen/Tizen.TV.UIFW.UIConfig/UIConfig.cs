@@ -1,12 +1,16 @@
-// Stand-in for the UI configuration's pointing (mouse) support setting.
+// Stand-in for the UI configuration's pointer mode (kept; no pointer here).
+// Stand-in for the UI configuration: the pointing (mouse/touch) mode a program supports.
 namespace Tizen.TV.UIFW.UIConfig
 {
     public static class UIConfig
     {
         public enum PointingMode
         {
+            NONE,
+            CLICK,
             None,
-            Partial,
+            Pointer,
+            Hybrid,
             Full,
         }
 
