@@ -1,20 +1,20 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using LitJson;
 using Tizen.Applications;
 
 namespace Tizen.TV.Service.CommonStore
 {
     /// <summary>
-    /// The store's local cache: named string items kept in one JSON file in the app's data folder.
+    /// The store's local cache: named string items kept in the app's preferences (each under
+    /// "StoreLocalStorage.&lt;name&gt;", with the list of names under "StoreLocalStorage").
     /// </summary>
     public class StoreLocalStorage
     {
+        private const string PREFIX = "StoreLocalStorage";
+
         private static StoreLocalStorage instance = null;
-        private readonly object fileLock = new object();
-        private Dictionary<string, string> items = new Dictionary<string, string>();
-        private readonly string filePath;
+        private readonly object storageLock = new object();
+        private readonly List<string> names = new List<string>();
 
         public static StoreLocalStorage Instance
         {
@@ -30,19 +30,12 @@ namespace Tizen.TV.Service.CommonStore
 
         private StoreLocalStorage()
         {
-            string dataPath = Tizen.Applications.Application.Current?.DirectoryInfo?.Data ?? AppContext.BaseDirectory;
-            filePath = Path.Combine(dataPath, "StoreLocalStorage.json");
-            try
+            if (Preference.Contains(PREFIX))
             {
-                if (File.Exists(filePath))
+                foreach (string name in Preference.Get<string>(PREFIX).Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries))
                 {
-                    items = JsonMapper.ToObject<Dictionary<string, string>>(File.ReadAllText(filePath)) ?? new Dictionary<string, string>();
+                    names.Add(name);
                 }
-            }
-            catch (Exception e)
-            {
-                AppsLogger.Log("read local storage failed: " + e.Message, AppsLogger.LogLevel.LOG_ERROR);
-                items = new Dictionary<string, string>();
             }
         }
 
@@ -54,54 +47,60 @@ namespace Tizen.TV.Service.CommonStore
             }
         }
 
+        /// <summary>The item's text, or null when there is none.</summary>
         public object GetItem(string key)
         {
-            lock (fileLock)
+            lock (storageLock)
             {
-                return items.TryGetValue(key, out string value) ? value : null;
+                if (!names.Contains(key) || !Preference.Contains(PREFIX + "." + key))
+                {
+                    return null;
+                }
+                return Preference.Get<string>(PREFIX + "." + key);
             }
         }
 
         public void SetItem(string key, string value)
         {
-            lock (fileLock)
+            lock (storageLock)
             {
-                items[key] = value;
-                Save();
+                Preference.Set(PREFIX + "." + key, value ?? "");
+                if (!names.Contains(key))
+                {
+                    names.Add(key);
+                    SaveNames();
+                }
             }
         }
 
         public void RemoveItem(string key)
         {
-            lock (fileLock)
+            lock (storageLock)
             {
-                if (items.Remove(key))
+                if (names.Remove(key))
                 {
-                    Save();
+                    Preference.Remove(PREFIX + "." + key);
+                    SaveNames();
                 }
             }
         }
 
         public void Clear()
         {
-            lock (fileLock)
+            lock (storageLock)
             {
-                items.Clear();
-                Save();
+                foreach (string name in names)
+                {
+                    Preference.Remove(PREFIX + "." + name);
+                }
+                names.Clear();
+                SaveNames();
             }
         }
 
-        private void Save()
+        private void SaveNames()
         {
-            try
-            {
-                Directory.CreateDirectory(Path.GetDirectoryName(filePath));
-                File.WriteAllText(filePath, JsonMapper.ToJson(items));
-            }
-            catch (Exception e)
-            {
-                AppsLogger.Log("write local storage failed: " + e.Message, AppsLogger.LogLevel.LOG_ERROR);
-            }
+            Preference.Set(PREFIX, string.Join("\n", names));
         }
     }
 }

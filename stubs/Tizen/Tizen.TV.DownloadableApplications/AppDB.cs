@@ -1,11 +1,18 @@
 // Stand-in for the TV's downloadable-application database: an app is installed when the device store
-// has "package/<id>/version"; its other values are "package/<id>/<name>" (title, size, is_lock, ...).
+// has "package/<id>/version" (asking for another app throws); its other values are "package/<id>/<name>" (title, size, is_lock, ...).
 // Ratings, locks and the e-manual id are kept in the device store too.
 using System.Collections.Generic;
 using Tizen.TV.Service.Flux.SAF;
 
 namespace Tizen.TV.DownloadableApplications
 {
+    public class DownLoadableAppException : global::System.Exception
+    {
+        public DownLoadableAppException(string message) : base(message)
+        {
+        }
+    }
+
     public enum AppLock
     {
         Unlock = 0,
@@ -89,10 +96,11 @@ namespace Tizen.TV.DownloadableApplications
             public static implicit operator AppState(DownloadableApp app) => new AppState { AppId = app?.AppId };
         }
 
+        /// <summary>The installed app; an app that is not installed throws DownLoadableAppException.</summary>
         public DownloadableApp GetDownloadableApp(string appId)
         {
             string key = "package/" + appId + "/version";
-            if (!DeviceStore.Contains(key)) return null;
+            if (!DeviceStore.Contains(key)) throw new DownLoadableAppException("app is not installed: " + appId);
             return new DownloadableApp { AppId = appId, Version = DeviceStore.GetString(key) };
         }
 

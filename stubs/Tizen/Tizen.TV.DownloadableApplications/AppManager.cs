@@ -91,13 +91,13 @@ namespace Tizen.TV.DownloadableApplications
 
         public void Install(InstallControl installControl, InstallEventHandler handler) => Request("install", installControl?.Id);
 
-        public void InstallApp(Tizen.Applications.AppControl request, InstallEventHandler handler, IntPtr userData) => Request("install", request?.ApplicationId);
+        public void InstallApp(Tizen.Applications.AppControl request, InstallEventHandler handler, IntPtr userData) => Request("install", request?.ToString());
 
         public void Update(InstallControl installControl, InstallEventHandler handler) => Request("update", installControl?.Id);
 
         public void Uninstall(InstallControl installControl, InstallEventHandler handler) => Request("uninstall", installControl?.Id);
 
-        public void UninstallApp(Tizen.Applications.AppControl request, InstallEventHandler handler, IntPtr userData) => Request("uninstall", request?.ApplicationId);
+        public void UninstallApp(Tizen.Applications.AppControl request, InstallEventHandler handler, IntPtr userData) => Request("uninstall", request?.ToString());
 
         public void CancelDownload(InstallControl installControl, InstallEventHandler handler) => Request("cancel", installControl?.Id);
 

@@ -1,0 +1,115 @@
+using System.Collections.Generic;
+using SearchServer;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// The app store (023 with its library 032), started as a process. The store server it asks
+    /// through the REST plug-in is a local replacement whose address is the device value
+    /// "rtc/db/comss/gpmurl/apps".
+    /// </summary>
+    public class CommonStoreTests
+    {
+        private const string Part = "023_TizenTVServiceCommonStore";
+        private const string Assembly = "com.quavilor.tv.store";
+
+        private const string Detail = "{\"rsp\":{\"err\":null,\"app\":{\"id\":\"org.example.game\",\"title\":\"Space Game\",\"icon\":\"http://127.0.0.1:1/icon.png\",\"fileSize\":\"1048576\",\"fileExtension\":\"wgt\",\"version\":\"1.2\",\"description\":\"A game in space.\",\"screenshot1\":\"http://127.0.0.1:1/s1.png\",\"relatedApps\":[{\"id\":\"org.example.other\",\"title\":\"Other Game\",\"icon\":\"http://127.0.0.1:1/o.png\"}]}}}";
+
+        private static SearchServerHost StoreServer() => SearchServerHost.Start(new Dictionary<string, string>
+        {
+            ["/store/marketplace/v2/detail/org.example.game"] = Detail,
+            ["/apps/marketplace/v3/categories/home"] = "{\"rsp\":{\"err\":null,\"categories\":[{\"id\":\"POPULAR\",\"type\":\"APPLIST\",\"title\":\"Popular\",\"apps\":[{\"id\":\"org.example.game\",\"title\":\"Space Game\"}]}]}}",
+        });
+
+        private static Dictionary<string, string> Settings(SearchServerHost server, Dictionary<string, string> more = null)
+        {
+            var settings = new Dictionary<string, string>
+            {
+                ["db/eden/category/list"] = "{\"categories\":[]}",
+                ["rtc/db/comss/gpmurl/apps"] = server.Url,
+                ["network/default_gateway"] = "true",
+            };
+            foreach (var pair in more ?? new Dictionary<string, string>())
+            {
+                settings[pair.Key] = pair.Value;
+            }
+            return settings;
+        }
+
+        [Fact]
+        public void StartShowsTheMainPageWithTheRowsOfTheHomeData()
+        {
+            using (var server = StoreServer())
+            {
+                var run = ProgramRun.Start(Part, Assembly, new string[0], "wait 2\n", Settings(server));
+                Assert.Contains("Header name=\"MainView.Header\" text=\"COM_SID_HOME_CEFEB_APPS\" shown", run.Out);
+                Assert.Contains("ListHEx name=\"MainView.AppList0\"", run.Out);
+                Assert.Contains(server.Requests, r => r.StartsWith("GET /apps/marketplace/v3/categories/home?"));
+            }
+        }
+
+        [Fact]
+        public void DetailDeepLinkShowsTheAppFromTheStore()
+        {
+            using (var server = StoreServer())
+            {
+                var run = ProgramRun.Start(Part, Assembly, new[] { "Sub_Menu=detail", "widget_id=org.example.game" }, "wait 2\n", Settings(server));
+                Assert.Contains("TextBox name=\"DetailView.Title\" text=\"Space Game\" shown", run.Out);
+                Assert.Contains("TextBox name=\"DescriptionView\" text=\"A game in space.\" shown", run.Out);
+                Assert.Contains("url=\"http://127.0.0.1:1/s1.png\"", run.Out);
+                Assert.Contains("ImageTileBasic name=\"org.example.other\"", run.Out);
+                Assert.Contains("Loading name=\"LoadingView\" hidden", run.Out);
+            }
+        }
+
+        [Fact]
+        public void ReturnOnOpenOfAnInstalledAppLaunchesIt()
+        {
+            using (var server = StoreServer())
+            {
+                var installed = new Dictionary<string, string> { ["package/org.example.game/version"] = "1.2" };
+                var run = ProgramRun.Start(Part, Assembly, new[] { "Sub_Menu=detail", "widget_id=org.example.game" }, "wait 2\nReturn\n", Settings(server, installed));
+                Assert.Contains("ButtonBasicText name=\"DetailView.Install\" text=\"COM_SID_OPEN\"", run.Out);
+                Assert.Contains("I/APPCONTROL: launch app=org.example.game", run.Err);
+            }
+        }
+
+        [Fact]
+        public void ReturnOnInstallAsksTheWebAppServiceToInstallTheApp()
+        {
+            using (var server = StoreServer())
+            {
+                var run = ProgramRun.Start(Part, Assembly, new[] { "Sub_Menu=detail", "widget_id=org.example.game" }, "wait 2\nReturn\n", Settings(server));
+                Assert.Contains("InstallMgr: InstallApp(", run.Err);
+                Assert.Contains("WAS: install ", run.Err);
+                Assert.Contains("id=org.example.game", run.Err.Substring(run.Err.IndexOf("WAS: install ")));
+                Assert.Contains("ButtonBasicText name=\"DetailView.Install\" text=\"COM_SID_CANCEL\"", run.Out);
+            }
+        }
+
+        [Fact]
+        public void InstallWithoutNetworkShowsTheNetworkErrorInstead()
+        {
+            using (var server = StoreServer())
+            {
+                var offline = new Dictionary<string, string> { ["network/default_gateway"] = "false" };
+                var run = ProgramRun.Start(Part, Assembly, new[] { "Sub_Menu=detail", "widget_id=org.example.game" }, "wait 2\nReturn\n", Settings(server, offline));
+                Assert.Contains("network is not connected", run.Err);
+                Assert.DoesNotContain("WAS: install", run.Err);
+            }
+        }
+
+        [Fact]
+        public void HotelDeepLinkOnAGuestModelExits()
+        {
+            using (var server = StoreServer())
+            {
+                var run = ProgramRun.Start(Part, Assembly, new[] { "Sub_Menu=hotel" }, "wait 2\n", Settings(server));
+                Assert.Contains("Sorry, Hotel guest model is not support.", run.Err);
+                Assert.Contains("Window hidden", run.Out);
+                Assert.DoesNotContain("MainView.Header", run.Out);
+            }
+        }
+    }
+}
