@@ -11,6 +11,10 @@ namespace Tizen.TV.Service.CoBA.BPI
         void OnLowMemory();
         void OnLocaleChanged(string locale);
         void OnAppControlReceived(AppControlEventArgs args);
+        void OnPause() { }
+        void OnResume() { }
+        void OnShow() { }
+        void OnHide() { }
     }
 
     public class AppControlEventArgs

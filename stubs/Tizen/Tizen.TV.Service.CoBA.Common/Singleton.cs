@@ -1,4 +1,5 @@
-// Stand-in for the CoBA service library's Singleton base: one instance of T per program, made on first use.
+// Stand-in for the CoBA service library's Singleton base: one instance of T per program, made on first use
+// (by its constructor, public or not).
 namespace Tizen.TV.Service.CoBA.Common
 {
     public class Singleton<T> where T : class

@@ -1,4 +1,4 @@
-// Stand-in for the CoBA service library's debug value board: custom keys and their last values.
+// Stand-in for the CoBA service library's debug value board: custom keys and their last values (each set is logged).
 using System.Collections.Generic;
 
 namespace Tizen.TV.Service.CoBA.Common
@@ -10,6 +10,7 @@ namespace Tizen.TV.Service.CoBA.Common
         public void SetCustomKey(string key, string value)
         {
             lock (keys) keys[key] = value;
+            Log.Write("I", "VDB", "set " + key + "=" + value);
         }
     }
 }
