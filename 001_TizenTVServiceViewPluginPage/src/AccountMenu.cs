@@ -4,6 +4,7 @@ using System.Web;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.NUI;
+using View = Tizen.NUI.BaseComponents.View;
 using FslLogger = Tizen.TV.Service.CoBA.Common.FSLogger;
 using ResourceEdenView = Tizen.Tv.App.CoBA.Edenview.ResourceEdenView.ResourceEdenView;
 using Tizen.TV.Service.ViewPlugin.Common;

@@ -2,15 +2,13 @@ using System;
 using System.Collections.Generic;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Binding;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.UIFW.UIConfig;
 using Tizen.TV.Service.ViewPlugin.Common;
-using Tizen.TV.Service.ViewPlugin.Common.Model;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.FLUX.Component.Extension;
-using Tizen.TV.FLUX.Component.Extension.NList;
+using static Tizen.TV.FLUX.Component.Extension.NList;
 
 namespace Tizen.TV.Service.ViewPlugin.Page
 {

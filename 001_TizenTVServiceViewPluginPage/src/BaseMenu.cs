@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Tizen.Applications;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Binding;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.CoBA.BPI;

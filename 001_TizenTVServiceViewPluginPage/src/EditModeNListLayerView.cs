@@ -4,7 +4,7 @@ using System.Globalization;
 using System.IO;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
-using Tizen.TV.FLUX.Component.Extension.NList;
+using static Tizen.TV.FLUX.Component.Extension.NList;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.ViewPlugin.Common;
 using Tizen.Tv.App.CoBA.Edenview.ResourceEdenView;

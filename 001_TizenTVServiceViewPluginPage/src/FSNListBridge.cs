@@ -603,7 +603,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
                     viewWrapper.WrapperSizeChanged = SizeChanged;
                 }
 				viewWrapper.ShowMenuByExcute = new Action(ShowMenu);
-                viewWrapper.ShowMenuByTouch = new Action<ServicePage.Tile>(ShowMenuByTouch);
+                viewWrapper.ShowMenuByTouch = new Action<Tile>(ShowMenuByTouch);
                 // Only TileViewWrapper views get their data bound here. Other views only get the
                 // attribute and focus handlers.
                 view.BindData(data);
@@ -614,7 +614,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
             }
         }
 
-        private void ShowMenuByTouch(ServicePage.Tile tile)
+        private void ShowMenuByTouch(Tile tile)
         {
             // Focus is moved to the touched tile first, so the menu opens for that tile and not
             // for the one focused before.

@@ -417,9 +417,9 @@ namespace Tizen.TV.Service.ViewPlugin.Page
             }
         }
 
-        protected override void Tile_FocusLost(object sender, System.EventArgs e) { }
+        protected override void Tile_FocusLost(object sender, global::System.EventArgs e) { }
 
-        protected override void Tile_FocusGained(object sender, System.EventArgs e) { }
+        protected override void Tile_FocusGained(object sender, global::System.EventArgs e) { }
     }
 
 }

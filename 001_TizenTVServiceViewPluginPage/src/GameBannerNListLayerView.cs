@@ -1,50 +1,13 @@
 using System;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Binding;
-using Tizen.NUI.Components;
-using Tizen.NUI.Constants;
-using Tizen.NUI.Layouts;
-using Tizen.NUI.UIComponents;
-using Tizen.TV.Account;
-using Tizen.TV.Broadcast.BroadcastControl;
-using Tizen.TV.Broadcast.EPG;
-using Tizen.TV.Broadcast.TVChannel;
 using Tizen.TV.Broadcast.TVService;
-using Tizen.TV.Device.Profile;
-using Tizen.TV.Diagnostics;
-using Tizen.TV.FLUX.CoBAExtension;
-using Tizen.TV.FLUX.UIConfig;
-using Tizen.TV.FLUX.Utility;
-using Tizen.TV.Log;
-using Tizen.TV.Media;
-using Tizen.TV.Service.CoBA.BPI.Channel;
-using Tizen.TV.Service.CoBA.BPI.Compat;
-using Tizen.TV.Service.CoBA.BPI.Exception;
-using Tizen.TV.Service.CoBA.BPI.Settings;
-using Tizen.TV.Service.CoBA.BPI.System;
 using Tizen.TV.Service.CoBA.Common;
-using Tizen.TV.Service.CoBA.Core.Messages.AmbBroadcasting;
-using Tizen.TV.Service.CoBA.Core.Messages.AmbLibraries;
-using Tizen.TV.Service.CoBA.Core.Models.Apps;
-using Tizen.TV.Service.CoBA.Core.Models.MediaContent;
-using Tizen.TV.Service.CoBA.Core.Models.Messages;
-using Tizen.TV.Service.CoBA.Core.Models.Schedule;
-using Tizen.TV.Service.CoBA.Core.Models.Show;
-using Tizen.TV.Service.CoBA.Core.Models.Tile;
-using Tizen.TV.Service.CoBA.Core.Models.Tve;
-using Tizen.TV.Service.CoBA.Core.Utility;
-using Tizen.TV.Service.CoBA.Extensions;
 using Tizen.TV.Service.ViewPlugin.Common;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.FLUX.Component.Extension;
-using Tizen.TV.FLUX.Component.Extension.NList;
-using Tizen.TV.FLUX.Component.ScrollView;
-using Tizen.TV.Service.CoBA.Common.RetinaLog;
-using Tizen.TV.Service.CoBA.Common.TrackerData;
-using Tizen.TV.Service.CoBA.Common.Event;
-using EdenView;
+using static Tizen.TV.FLUX.Component.Extension.NList;
 
 namespace Tizen.TV.Service.ViewPlugin.Page
 {
@@ -673,7 +636,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
 
         }
 
-        public override void SetLayerProperty(FLUX.Component.Tile parentTile)
+        public override void SetLayerProperty(Tile parentTile)
         {
             FSLogger.DebugC($"{tag}.SetBackground data={TileUtils.Describe(vm.GetDataList())}");
 

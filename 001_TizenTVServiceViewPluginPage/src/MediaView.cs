@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Binding;
-using Tizen.NUI.Constants;
 using Tizen.TV.FLUX;
 using Tizen.TV.Service.ViewPlugin.Common;
 using Tizen.TV.UIFW.UIConfig;
@@ -11,7 +9,6 @@ using Tizen.TV.FLUX.Component;
 using Tizen.TV.FLUX.Component.Extension;
 using System.Diagnostics.Tracing;
 using Tizen.TV.Service.CoBA.Common;
-using Container = Tizen.TV.FLUX.Component.Container;
 using Tizen.TV.System;
 using Tizen.TV.UIFW;
 
@@ -20,7 +17,6 @@ using PageIndexPosition = System.Collections.Generic.IReadOnlyList<int>;
 using Tile = Tizen.TV.Service.ViewPlugin.Common.Tile;
 using Tizen.Applications;
 using System.Threading;
-using EdenMorphing;
 
 namespace Tizen.TV.Service.ViewPlugin.Page
 {

@@ -432,7 +432,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
             return layer;
         }
 
-        protected override (List<TileViewModel> Groups, List<List<TileViewModel>> Items) GenerateGroupsAndItems()
+        protected override (List<TileViewModel> groups, List<List<TileViewModel>> items) GenerateGroupsAndItems()
         {
             IReadOnlyList<TileViewModel> newGroups = GetVisibleChildren(root, true);
             var newItems = new List<List<TileViewModel>>();

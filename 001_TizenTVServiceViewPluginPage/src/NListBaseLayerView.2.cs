@@ -1,11 +1,8 @@
 using Tizen.NUI;
-using Tizen.NUI.Accessibility;
 using Tizen.NUI.BaseComponents;
-using Tizen.TV.Application.Window;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
-using Tizen.TV.FLUX.Component.Extension.NList;
-using Tizen.TV.NUI.GUIBuilder;
+using static Tizen.TV.FLUX.Component.Extension.NList;
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.Core;
@@ -17,6 +14,7 @@ using Key = Tizen.NUI.Key;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Tizen.Applications;
+using Tizen.TV.Application.Window;
 
 namespace Tizen.TV.Service.ViewPlugin.Page
 {

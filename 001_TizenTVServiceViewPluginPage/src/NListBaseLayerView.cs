@@ -1,6 +1,6 @@
 using System;
 using Tizen.TV.Service.ViewPlugin.Common;
-using Tizen.TV.FLUX.Component.Extension.NList;
+using static Tizen.TV.FLUX.Component.Extension.NList;
 using Tizen.TV.FLUX;
 using Tizen.NUI;
 using Tizen.TV.Service.CoBA.Common;
@@ -335,7 +335,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
             }
         }
 
-        public override bool AddLastItemBindRequestedCallback(Action<FSNList> onLastVisibleItemBindRequested)
+        public override bool AddLastItemBindRequestedCallback(Action<Tizen.TV.FLUX.Component.Extension.NList> onLastVisibleItemBindRequested)
         {
             FSLogger.InfoC($"[DPI06] Register AddLastItemBindRequestedCallback");
             baseList.AddLastItemBindRequestedCallback(onLastVisibleItemBindRequested);

@@ -244,7 +244,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
         private void AddTiles(int groupIndex, int itemIndex)
         {
             TileViewModel item = (list.GetBridge() as FSNListBridge)?.GetDataItem(groupIndex, itemIndex);
-            List<Tizen.TV.Service.ViewPlugin.Page.Tile> visibleTiles = null;
+            List<Tile> visibleTiles = null;
             if (item is TileViewModel tiles)
             {
                 visibleTiles = tiles.GetTiles();

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Tizen.TV.Service.CoBA.Common;
-using Tizen.TV.Application.Window;
 using Tizen.TV.FLUX;
 using Tizen.NUI;
+using Tizen.TV.Application.Window;
 
 namespace Tizen.TV.Service.ViewPlugin.Page
 {

@@ -67,9 +67,9 @@ namespace Tizen.TV.Service.ViewPlugin.Page
         /// Consumes key-down Up and Down so they go no further; every other key, and all key-ups,
         /// pass through.
         /// </summary>
-        bool OnKeyEvent(object sender, NUI.BaseComponents.View.KeyEventArgs e)
+        bool OnKeyEvent(object sender, global::Tizen.NUI.BaseComponents.View.KeyEventArgs e)
         {
-            if (e.Key.State == NUI.Key.StateType.Down)
+            if (e.Key.State == global::Tizen.NUI.Key.StateType.Down)
             {
                 FSLogger.DebugC("Key : %s1", e.Key.KeyPressedName);
 

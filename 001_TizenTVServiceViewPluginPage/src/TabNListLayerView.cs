@@ -4,8 +4,7 @@ using Tizen.TV.Broadcast;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.FLUX.Component.Extension;
-using Tizen.TV.FLUX.Component.Extension.NList;
-using Tizen.TV.NUI.GUIBuilder;
+using static Tizen.TV.FLUX.Component.Extension.NList;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.Service.ViewPlugin.Common;
@@ -226,7 +225,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
             UpdateListUnitWidth();
         }
 
-        protected override void OnItemClickEvent(object sender, ItemClickEventArgs e)
+        protected override void OnItemClickEvent(object sender, NList.ItemClickEventArgs e)
         {
             FSLogger.InfoC("[%s1].%s2 Group = %d1, item = %d2",
                 e.GroupIndex, e.ItemIndex, tag, e.Type);

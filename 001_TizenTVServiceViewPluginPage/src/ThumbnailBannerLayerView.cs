@@ -2,13 +2,11 @@ using System;
 using System.Collections.Generic;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Components;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.ViewPlugin;
 using Tizen.TV.Service.ViewPlugin.Common;
-using Button = Tizen.TV.FLUX.Component.Button;
 using VerticalAlignment = Tizen.NUI.VerticalAlignment;
 
 namespace Tizen.TV.Service.ViewPlugin.Page

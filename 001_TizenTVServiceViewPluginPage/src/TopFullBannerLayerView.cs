@@ -7,7 +7,6 @@ using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.ViewPlugin.Common;
 using Tizen.TV.Service.CoBA.BPI;
-using ResourceEdenView;
 
 namespace Tizen.TV.Service.ViewPlugin.Page
 {

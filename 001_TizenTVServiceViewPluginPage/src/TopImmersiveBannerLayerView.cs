@@ -8,9 +8,7 @@ using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.ViewPlugin.Common;
-using Tizen.TV.Service.ViewPlugin.Framework;
-using Tizen.TV.Service.ViewPlugin.Contexts;
-using Tile = Tizen.TV.Service.ViewPlugin.Framework.Tile;
+using Tile = Tizen.TV.Service.ViewPlugin.Common.Tile;
 
 namespace Tizen.TV.Service.ViewPlugin.Page
 {

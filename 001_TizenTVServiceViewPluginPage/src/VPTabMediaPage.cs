@@ -1,7 +1,5 @@
 using Tizen.TV.FLUX;
-using Tizen.TV.NUI.GraphicsSystem;
 using Tizen.TV.Service.CoBA.Common;
-using Tizen.TV.Service.CoBA.Public.Common;
 using Tizen.TV.Service.CoBA.Public.ViewPlugin.Page;
 
 namespace Tizen.TV.Service.ViewPlugin.Page

@@ -53,7 +53,7 @@ namespace Tizen.Applications
             var parts = new List<string>();
             foreach (var pair in items)
             {
-                parts.Add(pair.Key + "=" + (pair.Value is string s ? s : string.Join("|", (IEnumerable<string>)pair.Value)));
+                parts.Add(pair.Key + "=" + (pair.Value is string s ? s : pair.Value is byte[] b ? "(" + b.Length + " bytes)" : string.Join("|", (IEnumerable<string>)pair.Value)));
             }
             return string.Join(", ", parts);
         }

@@ -25,6 +25,10 @@ namespace Tizen.NUI.BaseComponents
             public Touch Touch { get; set; }
         }
 
+        public class WheelEventArgs : EventArgs
+        {
+        }
+
         public class HoverEventArgs : EventArgs
         {
             public Hover Hover { get; set; }
@@ -47,6 +51,7 @@ namespace Tizen.NUI.BaseComponents
         public event EventHandlerWithReturnType<object, KeyEventArgs, bool> KeyEvent;
         public event EventHandlerWithReturnType<object, TouchEventArgs, bool> TouchEvent;
         public event EventHandlerWithReturnType<object, HoverEventArgs, bool> HoverEvent;
+        public event EventHandlerWithReturnType<object, WheelEventArgs, bool> WheelEvent;
         public event EventHandler FocusGained;
         public event EventHandler FocusLost;
 

@@ -1,6 +1,7 @@
 // Stand-in for the CoBA business-plug-in interface's database rows: entity, element and menu item.
 namespace Tizen.TV.Service.CoBA.BPI
 {
+    [global::System.Serializable]
     public class TableEntity
     {
         public int UID { get; set; }
@@ -16,6 +17,7 @@ namespace Tizen.TV.Service.CoBA.BPI
         public string childEntityList { get; set; }
     }
 
+    [global::System.Serializable]
     public class TableElement
     {
         public int UID { get; set; }
@@ -25,6 +27,7 @@ namespace Tizen.TV.Service.CoBA.BPI
         public string childMenuItemList { get; set; }
     }
 
+    [global::System.Serializable]
     public class TableMenuItem
     {
         public int UID { get; set; }

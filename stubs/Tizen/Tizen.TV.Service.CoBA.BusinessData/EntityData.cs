@@ -4,12 +4,14 @@ using Tizen.TV.Service.CoBA.BPI;
 
 namespace Tizen.TV.Service.CoBA.BusinessData
 {
+    [global::System.Serializable]
     public class EntityData
     {
         public TableEntity entityData;
         public List<ElementData> elementDataList;
     }
 
+    [global::System.Serializable]
     public class ElementData
     {
         public TableElement elementData;

@@ -5,7 +5,33 @@ namespace Tizen.TV.Service.CoBA.Common
 {
     public class Vdb : Singleton<Vdb>
     {
+        public enum StringKey
+        {
+        }
+
+        public enum IntegerKey
+        {
+        }
+
         private readonly Dictionary<string, string> keys = new Dictionary<string, string>();
+        private readonly Dictionary<string, List<IChangeValue>> listeners = new Dictionary<string, List<IChangeValue>>();
+
+        public void RegisterListener(string group, IChangeValue listener)
+        {
+            lock (listeners)
+            {
+                if (!listeners.ContainsKey(group)) listeners[group] = new List<IChangeValue>();
+                listeners[group].Add(listener);
+            }
+        }
+
+        public void UnregisterListener(string group, IChangeValue listener)
+        {
+            lock (listeners)
+            {
+                if (listeners.ContainsKey(group)) listeners[group].Remove(listener);
+            }
+        }
 
         public void SetCustomKey(string key, string value)
         {

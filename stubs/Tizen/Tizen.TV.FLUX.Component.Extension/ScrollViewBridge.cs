@@ -1,0 +1,52 @@
+// Stand-in for the TV UI framework's typed scroll-view adapter: groups of data items of type D shown in item
+// views of type V; the list asks it for counts, views and bindings.
+using System.Collections.Generic;
+using Tizen.TV.FLUX.Component;
+
+namespace Tizen.TV.FLUX.Component.Extension
+{
+    public abstract class ScrollViewBridge<D, V> : Tizen.TV.FLUX.Component.ScrollViewBridge where D : class where V : ComponentBase
+    {
+        private IReadOnlyList<IReadOnlyList<D>> datas;
+
+        public ScrollViewBridge(IReadOnlyList<IReadOnlyList<D>> objects)
+        {
+            datas = objects;
+        }
+
+        /// <summary>Takes new data and rebuilds the list.</summary>
+        public void Reset(IReadOnlyList<IReadOnlyList<D>> objects)
+        {
+            datas = objects;
+            NotifyDataReset();
+        }
+
+        public override int GetGroupCount() => datas?.Count ?? 0;
+
+        public override int GetItemCount(int groupIndex) =>
+            datas != null && groupIndex >= 0 && groupIndex < datas.Count ? datas[groupIndex]?.Count ?? 0 : 0;
+
+        public D GetDataItem(int groupIndex, int itemIndex) =>
+            itemIndex >= 0 && itemIndex < GetItemCount(groupIndex) ? datas[groupIndex][itemIndex] : null;
+
+        public override ComponentBase OnCreateItem(string viewType) => CreateViewForType(viewType);
+        public override void OnBindItem(ComponentBase itemView, int groupIndex, int itemIndex) => BindData(itemView as V, GetDataItem(groupIndex, itemIndex), groupIndex, itemIndex);
+        public override void OnDestroyItem(ComponentBase itemView) => DisposeItem(itemView as V);
+        public override string GetItemViewType(int groupIndex, int itemIndex) => GetItemType(GetDataItem(groupIndex, itemIndex));
+
+        protected virtual V CreateViewForType(string type) => default;
+        protected virtual string GetItemType(D data) => "";
+        protected virtual void BindData(V view, D data, int groupIndex, int itemIndex) { }
+        public virtual ItemFlags GetItemFlagsAt(int groupIndex, int itemIndex) => ItemFlags.None;
+        public virtual int GetTabGroupIndex(int groupIndex) => -1;
+        public virtual void DisposeItem(V view) { }
+        public virtual void GetItemVisibleRectUnitOffset(int groupIndex, int itemIndex, out int itemStartUnitOffset, out int itemEndUnitOffset)
+        {
+            itemStartUnitOffset = 0;
+            itemEndUnitOffset = 0;
+        }
+        public virtual void OnUnbindItem(string itemViewType, ComponentBase itemView) { }
+        protected virtual void Tile_FocusGained(object sender, global::System.EventArgs e) { }
+        protected virtual void Tile_FocusLost(object sender, global::System.EventArgs e) { }
+    }
+}

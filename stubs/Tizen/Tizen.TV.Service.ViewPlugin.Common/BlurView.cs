@@ -1,0 +1,16 @@
+// Stand-in for the view-plug-in framework's blurred backdrop view.
+using Tizen.NUI.BaseComponents;
+using Tizen.TV.FLUX.Component;
+
+namespace Tizen.TV.Service.ViewPlugin.Common
+{
+    public class BlurView : Layout
+    {
+        public enum BlurViewType { Frosted }
+        public enum BlurViewStyle { CarDark }
+
+        public BlurView(BlurViewType type, BlurViewStyle style)
+        {
+        }
+    }
+}

@@ -1,0 +1,13 @@
+// Stand-in for the view-plug-in framework's logo shown at the bottom of the page.
+using Tizen.NUI.BaseComponents;
+using Tizen.TV.FLUX.Component;
+
+namespace Tizen.TV.Service.ViewPlugin.Common
+{
+    public class BottomKnoxLogoView : Layout
+    {
+        public BottomKnoxLogoView(View parent)
+        {
+        }
+    }
+}

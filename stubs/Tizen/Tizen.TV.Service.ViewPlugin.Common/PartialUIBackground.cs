@@ -1,0 +1,13 @@
+// Stand-in for the view-plug-in framework's partial UI page background, drawn into its parent view.
+using Tizen.NUI.BaseComponents;
+using Tizen.TV.FLUX.Component;
+
+namespace Tizen.TV.Service.ViewPlugin.Common
+{
+    public class PartialUIBackground : Layout
+    {
+        public PartialUIBackground(View parent)
+        {
+        }
+    }
+}
