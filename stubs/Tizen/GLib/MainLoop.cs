@@ -1,4 +1,5 @@
-// Stand-in for GLib's main loop (GLibSharp): Run blocks the thread until Quit.
+// Stand-in for GLib's main loop (GLibSharp): Run blocks the thread until Quit; a thread waiting in it does not
+// keep the program alive.
 using System.Threading;
 
 namespace GLib
@@ -11,7 +12,11 @@ namespace GLib
         {
         }
 
-        public void Run() => quit.Wait();
+        public void Run()
+        {
+            Thread.CurrentThread.IsBackground = true;
+            quit.Wait();
+        }
 
         public void Quit() => quit.Set();
     }

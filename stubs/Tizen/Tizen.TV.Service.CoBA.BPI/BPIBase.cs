@@ -1,7 +1,20 @@
-// Stand-in for the CoBA business-plug-in interface's base of a view database implementation.
+// Stand-in for the CoBA business-plug-in interface: what plug-ins call on the view database implementation
+// that BPIFactory loads.
+using Tizen.TV.Service.CoBA.BPI.Library;
+
 namespace Tizen.TV.Service.CoBA.BPI
 {
-    public abstract class BPIBase
+    public interface BPIBase
     {
+        int MainThreadID();
+        void Pause();
+        void RegisterEvent(OnBPIListener listener);
+        void UnregisterEvent(OnBPIListener listener);
+        void RegisterWidget(ExternalWidget widget);
+        void UnregisterWidget(ExternalWidget widget);
+        RemoteType RemoteType();
+        void ShowToastPopup(ToastPopup toastPopup);
+        void VisibleChange(bool visible, bool ani = true, DimType type = DimType.Full, bool keepVisible = false);
+        LibraryBase GetLibrary();
     }
 }
