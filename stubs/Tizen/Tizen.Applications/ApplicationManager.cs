@@ -5,13 +5,16 @@ namespace Tizen.Applications
 {
     public static class ApplicationManager
     {
+        /// <summary>An installed app ("package/&lt;id&gt;/version" is set), else null.</summary>
+        public static ApplicationInfo GetInstalledApplication(string applicationId) => DeviceStore.Contains("package/" + applicationId + "/version") ? new ApplicationInfo(applicationId) : null;
+
         public static bool IsRunning(string applicationId) => DeviceStore.GetBool("app/" + applicationId + "/running");
 
         public static string GetAppId(int processId) => DeviceStore.GetString("application/id");
 
         public static void TerminateBackgroundApplication(ApplicationRunningContext context)
         {
-            System.Console.Error.WriteLine("TERMINATE: " + context.ApplicationId);
+            global::System.Console.Error.WriteLine("TERMINATE: " + context.ApplicationId);
             DeviceStore.Set("app/" + context.ApplicationId + "/running", false);
         }
     }

@@ -11,6 +11,41 @@ namespace Tizen.TV.FLUX.Component
 {
     public class ListBase : ComponentBase
     {
+        /// <summary>Where the item is on the screen: nothing is laid out, so the origin.</summary>
+        public Vector2 GetItemScreenPosition2D(int groupIndex, int itemIndex) => new Vector2(0, 0);
+
+        /// <summary>How far items may be drawn outside the list (kept).</summary>
+        public class ClippingArea
+        {
+            public int Left { get; set; }
+            public int Right { get; set; }
+            public int Top { get; set; }
+            public int Bottom { get; set; }
+            public string ExpandingType { get; set; }
+            public Extents ClippingUnitArea { get; set; }
+        }
+
+
+
+        /// <summary>An item view the list holds, with its position.</summary>
+        public class Item
+        {
+            public Component ItemView { get; set; }
+            public int GroupIndex { get; set; }
+            public int ItemIndex { get; set; }
+        }
+
+        public List<Item> GetLoadedItems()
+        {
+            var loaded = new List<Item>();
+            for (int i = 0; i < items.Count; i++)
+            {
+                loaded.Add(new Item { ItemView = items[i], GroupIndex = 0, ItemIndex = i });
+            }
+            return loaded;
+        }
+
+        public Component GetItemView(int groupIndex, int itemIndex) => itemIndex >= 0 && itemIndex < items.Count ? items[itemIndex] : null;
         /// <summary>The list's own name for its item click event argument.</summary>
         public class ItemClickEventArgs : Tizen.TV.FLUX.Component.ItemClickEventArgs
         {
@@ -20,6 +55,13 @@ namespace Tizen.TV.FLUX.Component
         {
             Focused,
             Unfocused,
+            FocusChanged = Focused,
+            FocusChange = Focused,
+            ItemFocused = Focused,
+            FocusMoveOut = Unfocused,
+            InitFinished,
+            ScrollStarted,
+            ScrollFinished,
         }
 
         public class ListEventArgs : EventArgs
@@ -27,6 +69,8 @@ namespace Tizen.TV.FLUX.Component
             /// <summary>Focused when focus is on one of the items after the move, else Unfocused.</summary>
             public ListEventType EventType { get; set; }
             public int[] param = new int[4];
+            /// <summary>{ previous item view, current item view } of a focus change.</summary>
+            public object data;
         }
 
         private readonly List<Component> items = new List<Component>();
@@ -168,6 +212,7 @@ namespace Tizen.TV.FLUX.Component
             args.param[1] = previous;
             args.param[2] = current < 0 ? -1 : 0;
             args.param[3] = current;
+            args.data = new object[] { e.Previous, e.Current };
             args.EventType = current < 0 ? ListEventType.Unfocused : ListEventType.Focused;
             ListEvent?.Invoke(this, args);
         }

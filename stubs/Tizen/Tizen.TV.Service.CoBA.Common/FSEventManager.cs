@@ -5,7 +5,7 @@ namespace Tizen.TV.Service.CoBA.Common
 {
     public static class FSEventManager
     {
-        public enum Priority { Normal, High, Critical, POST }
+        public enum Priority { Normal, High, Critical, POST, NORMAL = Normal }
 
         /// <summary>What a sent callback gets: the sender's object and its parameters.</summary>
         public class Object

@@ -1,4 +1,5 @@
 // Stand-in for the CoBA service library's logger: "%s1"/"%d2"… in a message take the arguments in turn; written to the log.
+// 9999999, the value of an unused number argument, is left out.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,10 +27,13 @@ namespace Tizen.TV.Service.CoBA.Common
         /// "%dN" takes dN and "%sN" takes sN; a marker whose argument was not given takes the
         /// arguments in the order they were given, in the order the markers appear.
         /// </summary>
-        private static string Format(string format, object d1, object d2, object d3, object d4, object s1, object s2, object s3, object s4, object s5, object s6)
+        private const long Unused = 9999999L;
+
+        private static string Format(string format, object d1, object d2, object d3, object d4, object d5, object s1, object s2, object s3, object s4, object s5, object s6)
         {
             string text = format ?? "";
-            object[] d = { d1, d2, d3, d4 };
+            object[] d = { d1, d2, d3, d4, d5 };
+            for (int i = 0; i < d.Length; i++) if (d[i] is long l && l == Unused) d[i] = null;
             object[] s = { s1, s2, s3, s4, s5, s6 };
             var given = new List<object>();
             foreach (object value in d) if (value != null) given.Add(value);
@@ -50,16 +54,17 @@ namespace Tizen.TV.Service.CoBA.Common
             return text;
         }
 
-        public static void Debug(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("D", tag, Format(format, d1, d2, d3, d4, s1, s2, s3, s4, s5, s6));
-        public static void DebugC(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("D", tag, Format(format, d1, d2, d3, d4, s1, s2, s3, s4, s5, s6));
-        public static void Info(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("I", tag, Format(format, d1, d2, d3, d4, s1, s2, s3, s4, s5, s6));
-        public static void InfoC(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("I", tag, Format(format, d1, d2, d3, d4, s1, s2, s3, s4, s5, s6));
-        public static void Error(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("E", tag, Format(format, d1, d2, d3, d4, s1, s2, s3, s4, s5, s6));
-        public static void ErrorC(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("E", tag, Format(format, d1, d2, d3, d4, s1, s2, s3, s4, s5, s6));
+        public static void Debug(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object d5 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("D", tag, Format(format, d1, d2, d3, d4, d5, s1, s2, s3, s4, s5, s6));
+        public static void DebugC(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object d5 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("D", tag, Format(format, d1, d2, d3, d4, d5, s1, s2, s3, s4, s5, s6));
+        public static void Info(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object d5 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("I", tag, Format(format, d1, d2, d3, d4, d5, s1, s2, s3, s4, s5, s6));
+        public static void InfoC(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object d5 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("I", tag, Format(format, d1, d2, d3, d4, d5, s1, s2, s3, s4, s5, s6));
+        public static void Error(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object d5 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("E", tag, Format(format, d1, d2, d3, d4, d5, s1, s2, s3, s4, s5, s6));
+        public static void ErrorC(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object d5 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("E", tag, Format(format, d1, d2, d3, d4, d5, s1, s2, s3, s4, s5, s6));
+        public static void Error(Exception e, string where) => Log.Write("E", tag, where + ": " + e);
         public static void Error(Exception e) => Log.Write("E", tag, e?.ToString());
         public static void Exception(Exception e) => Log.Write("E", tag, e?.ToString());
-        public static void CheckTime(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("I", tag, Format(format, d1, d2, d3, d4, s1, s2, s3, s4, s5, s6));
-        public static void CheckTimeC(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("I", tag, Format(format, d1, d2, d3, d4, s1, s2, s3, s4, s5, s6));
+        public static void CheckTime(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object d5 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("I", tag, Format(format, d1, d2, d3, d4, d5, s1, s2, s3, s4, s5, s6));
+        public static void CheckTimeC(string format, object d1 = null, object d2 = null, object d3 = null, object d4 = null, object d5 = null, object s1 = null, object s2 = null, object s3 = null, object s4 = null, object s5 = null, object s6 = null) => Log.Write("I", tag, Format(format, d1, d2, d3, d4, d5, s1, s2, s3, s4, s5, s6));
 
         public static void Assert(bool condition, string message)
         {

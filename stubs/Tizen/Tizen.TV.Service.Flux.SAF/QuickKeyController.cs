@@ -1,4 +1,5 @@
-// Stand-in for the SAF quick-key controller: keys the search does not use go to the TV's quick keys, written to standard error.
+// Stand-in for the SAF quick-key controller: keys a page does not use go to the TV's quick keys,
+// written to standard error; the key counts as used.
 using System;
 using System.Collections.Generic;
 using Tizen.Applications;
@@ -11,9 +12,14 @@ namespace Tizen.TV.Service.Flux.SAF
     {
         public static QuickKeyController Instance { get; } = new QuickKeyController();
 
-        public void ProcessKey(string keyName, uint time)
+        public static void Init()
+        {
+        }
+
+        public bool ProcessKey(string keyName, uint time)
         {
             global::System.Console.Error.WriteLine("QUICKKEY: " + keyName);
+            return true;
         }
     }
 }

@@ -10,6 +10,10 @@ namespace Tizen.TV.System.Config
         TCL_SYSTEM_INFO_KEY_PLATFORM_FEATURE_LOCAL_SET,
         TizenVersion,
         SmartTv,
+        PvodAppsVisibility,
+        Server_Type,
+        values_tv_smart_service_type,
+        TV_SI_BUILD_VERSION,
     }
 
     public enum SystemInfoPlatformTypeE
@@ -30,6 +34,7 @@ namespace Tizen.TV.System.Config
 
     public static class system_info
     {
+
         private static string StoreKey(string key) => "systeminfo/" + key;
 
         public static bool GetCustomBoolean(string key) => DeviceStore.GetBool(StoreKey(key));
