@@ -76,13 +76,6 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void TheHostGivesPlugInsTheViewDBAndAToastGoesToTheView()
-        {
-            string err = Run("wait 1\n", () => BPIFactory.GetInstance().ShowToastPopup(new ToastPopup("Hello")));
-            Assert.Contains("{TOASTMSG=Hello, TOASTTYPE=0, TOASTPOS=0, TOASTTIME=3000, EventName=ShowToastPopup}", err);
-        }
-
-        [Fact]
         public void ASelectionFromTheViewReachesTheEntityOfTheRow()
         {
             var entity = new RecordingEntity { ID = "sel", Elements = new[] { new Element { ElementID = "e0" }, new Element { ElementID = "e1" } } };

@@ -12,7 +12,6 @@ namespace Tizen.NUI
         /// <summary>Raised when a pan gesture is detected on an attached view; none come in here.</summary>
         public event EventHandler<DetectedEventArgs> Detected;
 
-        private readonly System.Collections.Generic.List<Tizen.NUI.BaseComponents.View> attached = new System.Collections.Generic.List<Tizen.NUI.BaseComponents.View>();
         private readonly global::System.Collections.Generic.List<Tizen.NUI.BaseComponents.View> attached = new global::System.Collections.Generic.List<Tizen.NUI.BaseComponents.View>();
 
         public void Attach(Tizen.NUI.BaseComponents.View view) => attached.Add(view);
