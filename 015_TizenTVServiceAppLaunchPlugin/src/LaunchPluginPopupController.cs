@@ -34,7 +34,7 @@ namespace Tizen.TV.Service.AppLaunchPlugin
         /// <param name="type"> popup type </param>
         /// <param name="param">popup param</param>
         /// <param name="cb">response action cb</param>
-        public void ShowPopup(LaunchPluginDefines.PopupType type, LitJson.JsonData param = null, System.Action<string> cb = null)
+        public void ShowPopup(LaunchPluginDefines.PopupType type, LitJson.JsonData param = null, global::System.Action<string> cb = null)
         {
             LaunchPluginLogger.Log("type = " + type + " ,binit = " + bInit);
             // NONE and COUNT are bounds, not real types, so both are rejected.
@@ -71,7 +71,7 @@ namespace Tizen.TV.Service.AppLaunchPlugin
         /// <summary>
         /// show common basic popup
         /// </summary>
-        private void ShowCommonPopup(LaunchPluginDefines.PopupType type, LitJson.JsonData param = null, System.Action<string> cb = null)
+        private void ShowCommonPopup(LaunchPluginDefines.PopupType type, LitJson.JsonData param = null, global::System.Action<string> cb = null)
         {
             LaunchPluginLogger.Log("");
 

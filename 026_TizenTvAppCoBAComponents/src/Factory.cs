@@ -11,7 +11,7 @@ namespace Tizen.Tv.App.CoBA.Components
     {
         bool GetStringMultiControlSupport()
         {
-            bool multi = Config.system_info.GetCustomBoolean("com.quavilor/featureconf/multi_control.support");
+            bool multi = Tizen.TV.System.Config.system_info.GetCustomBoolean("com.quavilor/featureconf/multi_control.support");
             FSLogger.Error($"com.quavilor/featureconf/multi_control.support:" + multi);
             return multi;
         }

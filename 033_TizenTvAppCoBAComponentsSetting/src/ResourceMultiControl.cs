@@ -23,7 +23,7 @@ public sealed class ResourceMultiControl
             {
                 if (!is_monitor.HasValue)
                 {
-                    is_monitor = Config.system_info.GetCustomBoolean("com.quavilor/featureconf/product.smart_monitor_feature_support");
+                    is_monitor = Tizen.TV.System.Config.system_info.GetCustomBoolean("com.quavilor/featureconf/product.smart_monitor_feature_support");
                 }
 
                 FSLogger.Error($"is_monitor: {is_monitor}");

@@ -60,9 +60,9 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         {
             // The listeners are registered before the elements are built, so a change during
             // construction still triggers a rebuild.
-            Tizen.TV.System.Vconf.NotifyKeyChanged(VCONF_KEY_MULTIVIEW_INFO, OnVconfCallBack, System.IntPtr.Zero);
-            Tizen.TV.System.Vconf.NotifyKeyChanged(VCONF_WIFI_STATUS_ON_OFF, OnVconfCallBack, System.IntPtr.Zero);
-            Tizen.TV.System.Vconf.NotifyKeyChanged(VCONF_KEY_MULTICONTROL_ENABLE, OnVconfCallBack, System.IntPtr.Zero);
+            Tizen.TV.System.Vconf.NotifyKeyChanged(VCONF_KEY_MULTIVIEW_INFO, OnVconfCallBack, global::System.IntPtr.Zero);
+            Tizen.TV.System.Vconf.NotifyKeyChanged(VCONF_WIFI_STATUS_ON_OFF, OnVconfCallBack, global::System.IntPtr.Zero);
+            Tizen.TV.System.Vconf.NotifyKeyChanged(VCONF_KEY_MULTICONTROL_ENABLE, OnVconfCallBack, global::System.IntPtr.Zero);
             // The elements must exist before SetCurrentElement indexes into them.
             GenerateElements();
             SetCurrentElement();
@@ -116,8 +116,8 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             // re-reads the stored state and may change it.
             this.Elements = new Element[]
                 {
-                    new MultiControlElement(this, ResourceMultiControl.UIType.DISABLED, MultiControlEnable),
-                    new MultiControlElement(this, ResourceMultiControl.UIType.ENABLED, MultiControlEnable),
+                    new MultiControlElement(this, ResourceMultiControl.UIType.Off, MultiControlEnable),
+                    new MultiControlElement(this, ResourceMultiControl.UIType.On, MultiControlEnable),
                 };
         }
 
@@ -159,7 +159,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             // MultiControlEnable true, so Convert.ToInt32(false) writes 0 and the flag is then
             // flipped to false. The constructor watches this key, so the write also reaches
             // OnVconfCallBack.
-            SetOnOff(System.Convert.ToInt32(!MultiControlEnable));
+            SetOnOff(global::System.Convert.ToInt32(!MultiControlEnable));
             FSLogger.Error("MC is " + MultiControlEnable);
             // Keeps the static flag equal to the value just written. It is static, so every
             // instance sees the same value.
@@ -273,7 +273,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
 
                 }
             }
-            catch (System.Exception exception)
+            catch (global::System.Exception exception)
             {
                 FSLogger.Exception(exception);
             }
@@ -295,12 +295,12 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
 
             try
             {
-                using (var doc = System.Text.Json.JsonDocument.Parse(jsonString))
+                using (var doc = global::System.Text.Json.JsonDocument.Parse(jsonString))
                 {
                     mode = doc.RootElement.GetProperty("mode").GetString();
                 }
             }
-            catch (System.Exception exception)
+            catch (global::System.Exception exception)
             {
                 FSLogger.Error(("Exception while parsing: " + exception.Message).ToString());
                 return isOn;
@@ -355,7 +355,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
                     return true;
                 }
             }
-            catch (System.Exception exception)
+            catch (global::System.Exception exception)
             {
                 FSLogger.Info("Exception in checking wired connection : " + exception);
             }
@@ -367,7 +367,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
         /// </summary>
         /// <param name="node"> Changed node information </param>
         /// <param name="userData"> User Data sent when the vconf has been registered</param>
-        private void OnVconfCallBack(System.IntPtr node, System.IntPtr userData)
+        private void OnVconfCallBack(global::System.IntPtr node, global::System.IntPtr userData)
         {
             FSLogger.Info("vconf is changed");
             FSLogger.Error($"[MultiControl] Notify Component :{this.ID} , {this.Parent?.ID}, {this.Parent?.Parent?.Parent?.ClassID}");

@@ -7,6 +7,7 @@ namespace Tizen.TV.Broadcast.TVService.Types
         HYBRIDCAST,
         HYBRID,
         LiveTV,
+        Consumer,
     }
 
     public enum Source

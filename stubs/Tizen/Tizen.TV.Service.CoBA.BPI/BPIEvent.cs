@@ -7,6 +7,8 @@ namespace Tizen.TV.Service.CoBA.BPI
         UNLOAD,
         READY,
         LANGUAGE_CHANGE,
+        LANGUAGE_CHANGED,
+        EASY_LANGUAGE_NOTEASY_CHANGED,
         BPIEventFocusChanged,
     }
 

@@ -36,6 +36,12 @@ namespace Tizen.TV.Service.CoBA.BPI
             foreach (OnBPIListener listener in all) listener.OnBPIEvent(e);
         }
 
+        /// <summary>A toast on the screen: its message is written to the log.</summary>
+        public void ShowToastPopup(ToastPopup popup)
+        {
+            Log.Write("I", "TOAST", popup?.Message());
+        }
+
         /// <summary>Hides the program's window: the program is paused.</summary>
         public void Pause()
         {

@@ -31,5 +31,10 @@ namespace Tizen.TV.Service.CoBA.BPI
     public class MenuItem
     {
         public string ID { get; set; }
+        public bool Enable { get; set; }
+
+        public virtual void Update()
+        {
+        }
     }
 }

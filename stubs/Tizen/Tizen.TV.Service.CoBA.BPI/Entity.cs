@@ -6,6 +6,7 @@ namespace Tizen.TV.Service.CoBA.BPI
     {
         public string ID { get; set; }
         public Entity Parent { get; protected set; }
+        public string ClassID { get; protected set; }
         public bool Visible { get; set; } = true;
         public int ElementIndex { get; set; }
         public Element[] Elements { get; set; } = new Element[0];

@@ -20,6 +20,7 @@ namespace Tizen.TV.Service.CoBA.Common
         public enum StrKey
         {
             Language,
+            LANGUAGE,
             ModelCode,
             Svn,
             AMBIENT_HOME_ID,
@@ -62,6 +63,7 @@ namespace Tizen.TV.Service.CoBA.Common
         internal static string StoreKey(StrKey key) => key switch
         {
             StrKey.Language => "db/menu_widget/language",
+            StrKey.LANGUAGE => "db/menu_widget/language",
             _ => key.ToString(),
         };
 

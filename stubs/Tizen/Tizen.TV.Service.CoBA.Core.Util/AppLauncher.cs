@@ -7,7 +7,7 @@ namespace Tizen.TV.Service.CoBA.Core.Util
 {
     public static class AppLauncher
     {
-        public static void LaunchApp(string appId, Dictionary<string, string> payload = null)
+        public static void LaunchApp(string appId, Dictionary<string, string> payload = null, bool confirm = true)
         {
             var request = new AppControl { ApplicationId = appId, Operation = AppControlOperations.Default };
             if (payload != null)

@@ -26,7 +26,6 @@ namespace Tizen.TV.Service.CoBA.Core
 
         private static readonly List<Component> live = new List<Component>();
 
-        public string ClassID { get; }
 
         /// <summary>The component's node in the presentation's page tree: here, the component itself.</summary>
         public object Node => this;

@@ -113,6 +113,7 @@ namespace Tizen.TV.Service.CoBA2.Core
             {
                 Main?.OnLocaleChanged(e.Locale);
                 BPIFactory.GetInstance().RaiseEvent(BPIEvent.LANGUAGE_CHANGE);
+                BPIFactory.GetInstance().RaiseEvent(BPIEvent.LANGUAGE_CHANGED);
             }
 
             protected override void OnTerminate()
