@@ -4,6 +4,7 @@ using System.Text.RegularExpressions;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
+using Tizen.TV.Service.Flux.SAF;
 using Tizen.TV.FLUX.Component;
 
 namespace Tizen.TV.Service.CommonStore

@@ -7,7 +7,6 @@ using Tizen.Applications;
 using Tizen.TV.FLUX.Component;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Binding;
 using Tizen.TV.Service.Flux.SAF;
 using Tizen.TV.Service.Sso;
 using Tizen.Uix.Tts;

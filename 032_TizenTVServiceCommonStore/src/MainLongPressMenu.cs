@@ -6,7 +6,6 @@ using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using System;
 using System.Collections.Generic;
-using Constants;
 using System.Text;
 using LitJson;
 namespace Tizen.TV.Service.CommonStore

@@ -7,7 +7,6 @@ using Tizen.TV.Service.Flux.SAF;
 using LitJson;
 using System.Text;
 using Tizen.NUI;
-using TTSGuideFilter = Tizen.TV.Service.CoBA.Core.TTSGuideFilter;
 
 namespace Tizen.TV.Service.CommonStore
 {
@@ -665,7 +664,7 @@ namespace Tizen.TV.Service.CommonStore
                 else
                 {
                     // All other keys are consumed only if QuickKeyController handles them.
-                    return QuickKeyController.ProcessKey(e.Key.KeyPressedName, e.Key.Time);
+                    return QuickKeyController.Instance.ProcessKey(e.Key.KeyPressedName, e.Key.Time);
                 }
             }
             return false;
@@ -703,7 +702,7 @@ namespace Tizen.TV.Service.CommonStore
             }
         }
 
-        private void OnFocusGained(object sender, System.EventArgs e)
+        private void OnFocusGained(object sender, global::System.EventArgs e)
         {
             AppsLogger.Log("");
 

@@ -6,6 +6,7 @@ using Tizen.Applications;
 using Tizen.NUI;
 
 using Tizen.TV.DownloadableApplications;
+using Tizen.TV.Service.Flux.SAF;
 using Tizen.Multimedia;
 
 using Tizen.TV.System.Information;
@@ -14,7 +15,6 @@ using Object = System.Object;
 using System.IO;
 
 using Tizen.TV.Network.TVConnection;
-using Tizen.Applications.CoreBackend;
 
 
 namespace Tizen.TV.Service.CommonStore
@@ -29,6 +29,7 @@ namespace Tizen.TV.Service.CommonStore
     public class WasWrapper
     {
         private static Timer blockTimer = null;
+        public enum AppInstalledSourceType { STORE = 0, USB = 1, BUILT_IN = 2 }
         public static bool IsSkipTVSyncCheck = false;
 
         static AppDB wasAppDB = new AppDB();

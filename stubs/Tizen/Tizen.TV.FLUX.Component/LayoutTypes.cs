@@ -40,6 +40,13 @@ namespace Tizen.TV.FLUX.Component
         None,
         ROW,
         StackLayout,
+        TYPE_LAYER_TYPE_OVERLAY,
+        Stack,
+        FlexibleLayout,
+        HORIZONTAL,
+        LayoutLinear,
+        LayoutFrame,
+        LINEAR_VERTICAL,
     }
 
     public enum ResizePolicyTypes
@@ -85,6 +92,14 @@ namespace Tizen.TV.FLUX.Component
         USE_NATURAL_SIZE_AND_KEEP_ASPECT_RATIO,
         UnitSize,
         UseOwn,
+        FILL,
+        MatchToParent,
+        MatchToFluxParent,
+        FillToParentWidthOfCrossDirection,
+        MatchConstraintParent,
+        WrapContent,
+        Resizing,
+        SiblingsAlongWithOrigin,
     }
 
     public enum Aligns
@@ -131,6 +146,10 @@ namespace Tizen.TV.FLUX.Component
         VCENTER,
         VCenter,
         VerticalCenter,
+        VERTICAL_CENTER,
+        LEFT,
+        CenterMiddle,
+        VCenterHLeft,
     }
 
     public enum RearrangeRules
@@ -144,5 +163,6 @@ namespace Tizen.TV.FLUX.Component
         LeftToRight,
         REASSIGN_SIZE,
         Vertical,
+        Type1,
     }
 }

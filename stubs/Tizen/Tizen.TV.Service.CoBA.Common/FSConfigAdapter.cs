@@ -21,6 +21,7 @@ namespace Tizen.TV.Service.CoBA.Common
         {
             Language,
             LANGUAGE,
+            HOME_ID,
             ModelCode,
             Svn,
             AMBIENT_HOME_ID,

@@ -1,3 +1,4 @@
+// Stand-in for the UI configuration's pointer mode (kept; no pointer here).
 // Stand-in for the UI configuration: the pointing (mouse/touch) mode a program supports.
 namespace Tizen.TV.UIFW.UIConfig
 {
@@ -5,6 +6,8 @@ namespace Tizen.TV.UIFW.UIConfig
     {
         public enum PointingMode
         {
+            NONE,
+            CLICK,
             None,
             Pointer,
             Hybrid,
