@@ -20,6 +20,7 @@ namespace Tizen.TV.Service.CoBA.Common
         public enum StrKey
         {
             Language,
+            LANGUAGE,
             HOME_ID,
             ModelCode,
             Svn,
@@ -63,6 +64,7 @@ namespace Tizen.TV.Service.CoBA.Common
         internal static string StoreKey(StrKey key) => key switch
         {
             StrKey.Language => "db/menu_widget/language",
+            StrKey.LANGUAGE => "db/menu_widget/language",
             _ => key.ToString(),
         };
 
