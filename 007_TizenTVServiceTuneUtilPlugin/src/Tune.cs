@@ -13,6 +13,7 @@ using Tizen.TV.Broadcast.Hybridcast.TVPlus;
 using Tizen.TV.System.Mbr;
 using Tizen.TV.Broadcast.TVService;
 using Tizen.TV.Broadcast.TVService.Types;
+using Source = Tizen.TV.Broadcast.TVService.Types.Source;
 using Tizen.TV.Broadcast.TVService.API.Interface;
 using Tizen.TV.Service.SAFCommonPluginLog;
 

@@ -10,7 +10,7 @@ namespace CSServiceProvider.Common {
     /// </summary>
     public class FluxRootLayout : RootLayout, IFluxObject {
         private Dictionary<string, View> name2View;
-        public FluxRootLayout(Layer layer, LayoutTypes type) : base(layer, type) {
+        public FluxRootLayout(Layer layer, LayoutTypes type = LayoutTypes.FixedLayout) : base(layer, type) {
 
         }
 

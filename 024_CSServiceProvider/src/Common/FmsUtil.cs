@@ -1,5 +1,6 @@
 using System;
 using Tizen.TV.System;
+using Config = Tizen.TV.System.Config;
 
 namespace CSServiceProvider.Common
 {
@@ -147,6 +148,14 @@ namespace CSServiceProvider.Common
                 SPLog.Err("Not BELREZO Model.");
                 return false;
             }
+        }
+
+        public static bool IsLOEWEModel()
+        {
+            // Exact, case-sensitive match, as for BELREZO.
+            bool bLoewe = Config.system_info.GetCustomString("com.quavilor/featureconf/product.manufacturer") == CommonDefines.LOEWE_Model;
+            SPLog.Err($"LOEWE Model: {bLoewe}");
+            return bLoewe;
         }
 
         /// <summary>

@@ -16,12 +16,12 @@ namespace CSServiceProvider.Common
             Tizen.InternalLog.Debug(LOG_TAG, text, file, member, line);
         }
 
-        public static void Err(string text, [CallerFilePath] string file = "", [CallerMemberName] string member = "", [CallerLineNumber] int line = 0)
+        public static void Err(string text = "", [CallerFilePath] string file = "", [CallerMemberName] string member = "", [CallerLineNumber] int line = 0)
         {
             Tizen.InternalLog.Error(LOG_TAG, text, file, member, line);
         }
 
-        public static void Info(string text, [CallerFilePath] string file = "", [CallerMemberName] string member = "", [CallerLineNumber] int line = 0)
+        public static void Info(string text = "", [CallerFilePath] string file = "", [CallerMemberName] string member = "", [CallerLineNumber] int line = 0)
         {
             Tizen.InternalLog.Error(LOG_TAG, text, file, member, line);
         }

@@ -10,7 +10,6 @@ using System.Globalization;
 
 using CSServiceProvider.Common;
 using CSServiceProvider.Model;
-using CSServiceProvider.Text;
 
 namespace CSServiceProvider.MobileOOBE
 {

@@ -1,9 +1,7 @@
 using System;
 
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.UIComponents;
 using Tizen.NUI;
-using Tizen.NUI.Binding;
 using Tizen.TV.UIFW.UIConfig;
 using Tizen.TV.FLUX.Component;
 

@@ -141,7 +141,7 @@ namespace CSServiceProvider.Model
             {
                 // This return still runs the finally block, so the flag is cleared and the
                 // callback fires synchronously, before SendRequest returns.
-                if (configResp?.httpResult?.httpStatus == HttpStatus.eHttp_SUCCESS)
+                if (configResp?.httpResult?.httpStatus == HttpStatus.eHttp_OK)
                 {
                     SPLog.Err("requested success.");
                     return;
@@ -194,7 +194,7 @@ namespace CSServiceProvider.Model
             {
                 // Both lineup kinds share lineupsResp, so a stored success from either kind skips
                 // the request for the other.
-                if (lineupsResp?.httpResult?.httpStatus == HttpStatus.eHttp_SUCCESS)
+                if (lineupsResp?.httpResult?.httpStatus == HttpStatus.eHttp_OK)
                 {
                     SPLog.Err("requested success.");
                     return;

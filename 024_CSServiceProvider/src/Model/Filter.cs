@@ -7,6 +7,7 @@ using Tizen.TV.Broadcast.TVService;
 using Tizen.TV.Broadcast.TVService.API.Interface;
 using Tizen.TV.Broadcast.TVService.Types;
 using Tizen.TV.System.Config;
+using Source = Tizen.TV.Broadcast.Hybridcast.Types.Source;
 
 namespace CSServiceProvider.Model
 {

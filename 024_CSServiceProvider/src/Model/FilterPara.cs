@@ -1,6 +1,6 @@
 using CSServiceProvider.Common;
 using Tizen.TV.Broadcast.TVService;
-using static Tizen.TV.Broadcast.TVService.Types;
+using Tizen.TV.Broadcast.Hybridcast.Types;
 
 namespace CSServiceProvider.Model
 {

@@ -1,6 +1,5 @@
 using Tizen.TV.FLUX.Component;
 using Tizen.NUI.BaseComponents;
-using CSServiceProvider.Event;
 using System.Runtime.InteropServices;
 
 namespace CSServiceProvider.Model

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using EventArgs = Tizen.NUI.EventArgs;
 using Tizen.Applications;
 
 namespace CSServiceProvider.SrcView

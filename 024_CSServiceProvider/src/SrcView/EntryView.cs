@@ -3,15 +3,12 @@ using System.Collections.Generic;
 using System.Text;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Binding;
-using Tizen.NUI.Components;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
-using Tizen.TV.FLUX.Component.InputBox;
+using static Tizen.TV.FLUX.Component.InputBox;
 using CSServiceProvider.Common;
 using CSServiceProvider.Model;
 using CSSPTextResources;
-using CSServiceProvider.Framework;
 
 using InputFieldEventArgsHandler = System.EventHandler<CSServiceProvider.SrcView.ImeEntryViewArgs>;
 using TextBox = Tizen.TV.FLUX.Component.TextBox;

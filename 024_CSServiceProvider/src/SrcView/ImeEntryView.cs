@@ -3,7 +3,11 @@ namespace CSServiceProvider.SrcView {
 
     public enum InputFieldEventType { 
         CancelEvent,
-        OkEvent
+        OkEvent,
+        DoneEvent,
+        EmptyEvent,
+        HideByOthers,
+        RequestRegionList
     }
     public class ImeEntryViewArgs : EventArgs
     {

@@ -105,6 +105,19 @@ namespace CSServiceProvider.SrcView
             return mDatas != null ? mDatas.Count : 0;
         }
 
+        /// <summary>
+        /// The number of items in all groups.
+        /// </summary>
+        public int GetTotalCount()
+        {
+            int total = 0;
+            for (int i = 0; i < GetGroupCount(); i++)
+            {
+                total += GetItemCount(i);
+            }
+            return total;
+        }
+
         public override int GetItemCount(int groupIndex)
         {
             if (IsValidGroupIndex(groupIndex) == false)

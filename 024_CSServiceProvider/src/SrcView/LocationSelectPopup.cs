@@ -8,8 +8,6 @@ using static Tizen.NUI.BaseComponents.View;
 using CSServiceProvider.Common;
 using CSServiceProvider.Model;
 using CSSPTextResources;
-using CSSPResources;
-using CSServiceProvider.Src;
 
 namespace CSServiceProvider.SrcView
 {

@@ -7,10 +7,7 @@ using Tizen.TV.FLUX.Component;
 using Tizen.TV.FLUX;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Binding;
-using Tizen.NUI.Accessibility;
 using CSServiceProvider.Common;
-using CSSPTextResources.TextResources;
 
 namespace CSServiceProvider.SrcView
 {
@@ -47,7 +44,7 @@ namespace CSServiceProvider.SrcView
         public string btnText1;
         public string btnText2;
         public int focusedBtnIdx;
-        public PopupInfor(string _titleText, string _message, string _btnText1, string _btnText2, int _focusedBtnIdx, List<TextBox> _textBoxList = null)
+        public PopupInfor(string _titleText, string _message, string _btnText1, string _btnText2 = "", int _focusedBtnIdx = 0, List<TextBox> _textBoxList = null)
         {
             this.titleText = _titleText;
             this.message = _message;

@@ -6,7 +6,6 @@ using Tizen.TV.FLUX.Component;
 using Tizen.TV.FLUX;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Binding;
 using CSServiceProvider.Common;
 
 namespace CSServiceProvider.SrcView

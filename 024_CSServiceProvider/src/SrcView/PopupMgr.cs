@@ -8,12 +8,8 @@ using Tizen.NUI.BaseComponents;
 using Tizen;
 using TA = Tizen.Applications;
 using Tizen.TV.Application;
-using CSSPApplicationType = CSServiceProvider.Common.ApplicationType;
-using CSSPView = CSServiceProvider.View;
-using CSSPMainView = CSServiceProvider.View.MainView;
 using CSServiceProvider.Common;
 using CSServiceProvider.Model;
-using CSServiceProvider.StateMgr;
 using static CSServiceProvider.Common.SPLog;
 using CSSPTextResources;
 

@@ -1,7 +1,6 @@
 using CSServiceProvider.Common;
 using CSServiceProvider.Model;
 using CSServiceProvider.MobileOOBE;
-using CSSPTextResources.TextResources;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using Tizen.NUI;
@@ -11,6 +10,7 @@ using Tizen.TV.Broadcast.Hybridcast.Types;
 using Tizen.TV.Broadcast.ServiceProvider;
 using Tizen.TV.Broadcast.TVService;
 using Tizen.TV.Broadcast.TVService.Types;
+using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.Wizard;
 using Tizen.TV.Service.Wizard.Activity;
@@ -691,7 +691,7 @@ namespace CSServiceProvider.SrcView
                     return;
                 }
                 SPLog.Err($"size= {lineupCache?.lineupList?.Count},e_status={lineupCache?.httpResult?.httpStatus},str_error_code={lineupCache?.err?.code},str_error_msg={lineupCache?.err?.msg}");
-                if (HttpStatus.Success == lineupCache?.httpResult?.httpStatus)
+                if (HttpStatus.eHttp_OK == lineupCache?.httpResult?.httpStatus)
                 {
                     SPLog.Err("get success.");
                     

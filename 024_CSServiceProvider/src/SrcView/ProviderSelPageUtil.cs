@@ -5,6 +5,7 @@ using System.Text.Json;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 
+using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.UIFW.UIConfig;
 using Tizen.TV.Broadcast.Hybridcast;
@@ -16,7 +17,6 @@ using Tizen.TV.Network.TVConnection;
 using Tizen.TV.Service.Wizard;
 
 using CSServiceProvider.Common;
-using CSServiceProvider.Text;
 using CSServiceProvider.Model;
 using Tizen.TV.Logger;
 

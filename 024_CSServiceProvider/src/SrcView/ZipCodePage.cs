@@ -7,7 +7,6 @@ using CSServiceProvider.Model;
 using CSServiceProvider.MobileOOBE;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Binding;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.Wizard;

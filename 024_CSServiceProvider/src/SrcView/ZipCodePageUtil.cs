@@ -1,7 +1,5 @@
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Components;
-using Tizen.NUI.Binding;
 
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;

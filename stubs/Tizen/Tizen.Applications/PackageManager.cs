@@ -16,5 +16,8 @@ namespace Tizen.Applications
 
         public string Id { get; }
         public string Version => DeviceStore.GetString("package/" + Id + "/version");
+
+        /// <summary>The package's folder: the program's own folder here.</summary>
+        public string RootPath => global::System.AppContext.BaseDirectory.TrimEnd('/', '\\');
     }
 }

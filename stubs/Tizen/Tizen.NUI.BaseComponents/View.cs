@@ -53,6 +53,12 @@ namespace Tizen.NUI.BaseComponents
         public float PositionX { get; set; }
         public float PositionY { get; set; }
         public Extents Padding { get; set; }
+        public View LeftFocusableView { get; set; }
+        public View RightFocusableView { get; set; }
+        public View UpFocusableView { get; set; }
+        public View DownFocusableView { get; set; }
+        public bool InheritScale { get; set; } = true;
+        public Offset TouchAreaOffset { get; set; }
 
         public enum FocusDirection
         {

@@ -6,6 +6,14 @@ namespace Tizen.NUI
         public string Name { get; set; }
         public bool Visibility { get; set; } = true;
 
+        /// <summary>Whether touches and hovers stop at this layer: kept, nothing is touched here.</summary>
+        public bool TouchConsumed { get; private set; }
+        public bool HoverConsumed { get; private set; }
+
+        public void SetTouchConsumed(bool consume) => TouchConsumed = consume;
+
+        public void SetHoverConsumed(bool consume) => HoverConsumed = consume;
+
         internal Window window;
 
         public Window GetWindow() => window;

@@ -39,6 +39,7 @@ namespace Tizen.NUI
         public static PivotPoint TopCenter => new PivotPoint(0.5f, 0);
         public static PivotPoint Center => new PivotPoint(0.5f, 0.5f);
         public static PivotPoint BottomLeft => new PivotPoint(0, 1);
+        public static PivotPoint CenterLeft => new PivotPoint(0, 0.5f);
         public static PivotPoint BottomCenter => new PivotPoint(0.5f, 1);
     }
 }

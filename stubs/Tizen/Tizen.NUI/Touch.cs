@@ -25,5 +25,8 @@ namespace Tizen.NUI
         public uint GetPointCount() => (uint)states.Length;
 
         public PointStateType GetState(uint point) => point < states.Length ? states[point] : PointStateType.Finished;
+
+        /// <summary>Nothing is laid out, so every point is at the view's origin.</summary>
+        public Vector2 GetLocalPosition(uint point) => new Vector2(0, 0);
     }
 }

@@ -55,13 +55,43 @@ namespace Tizen.NUI
             public Touch Touch { get; set; }
         }
 
+        public enum WindowOrientation
+        {
+            Portrait = 0,
+            Landscape = 90,
+            PortraitInverse = 180,
+            LandscapeInverse = 270,
+            NoOrientationPreference = -1,
+        }
+
+        public class ResizedEventArgs : EventArgs
+        {
+            public Size2D WindowSize { get; set; }
+        }
+
         public event EventHandler<KeyEventArgs> KeyEvent;
         public event EventHandler<FocusChangedEventArgs> FocusChanged;
+        public event EventHandler<ResizedEventArgs> Resized;
+
+        /// <summary>Landscape while the window is wider than high.</summary>
+        public WindowOrientation GetCurrentOrientation() => WindowSize.Width >= WindowSize.Height ? WindowOrientation.Landscape : WindowOrientation.Portrait;
         public event EventHandler<TouchEventArgs> TouchEvent;
 
         public Color BackgroundColor { get; set; }
         public bool Visible { get; private set; } = true;
-        public Size2D WindowSize { get; set; } = new Size2D(1920, 1080);
+        /// <summary>Setting another size raises Resized.</summary>
+        public Size2D WindowSize
+        {
+            get => windowSize;
+            set
+            {
+                bool changed = value != null && (windowSize == null || value.Width != windowSize.Width || value.Height != windowSize.Height);
+                windowSize = value;
+                if (changed) Resized?.Invoke(this, new ResizedEventArgs { WindowSize = value });
+            }
+        }
+
+        private Size2D windowSize = new Size2D(1920, 1080);
         public string Title { get; set; }
         public WindowType Type { get; set; }
         public NotificationLevel NotificationLevel { get; private set; }

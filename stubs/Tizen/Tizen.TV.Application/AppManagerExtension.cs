@@ -4,6 +4,9 @@ namespace Tizen.TV.Application
 {
     public static class AppManagerExtension
     {
+        /// <summary>The app that first asked the given app to start: the device store's "app/&lt;id&gt;/caller".</summary>
+        public static string GetOriginalCallerAppId(string appId) => DeviceStore.GetString("app/" + appId + "/caller");
+
         public static void PauseApp(string appId)
         {
             Log.Write("I", "APPCONTROL", "pause app=" + appId);

@@ -10,6 +10,7 @@ using Tizen.TV.Broadcast.Hybridcast.TVPlus;
 using Tizen.TV.Broadcast.Hybridcast.Types;
 using Tizen.TV.Broadcast.TVService;
 using Tizen.TV.Broadcast.TVService.Types;
+using Source = Tizen.TV.Broadcast.Hybridcast.Types.Source;
 
 namespace Tizen.TV.Broadcast.Hybridcast
 {
@@ -40,6 +41,76 @@ namespace Tizen.TV.Broadcast.Hybridcast
 
         private sealed class LiveAPI : ILive
         {
+            // The set-up each activity was given, and the activity each source was given; kept for the run.
+            private static readonly Dictionary<LiveContentActivity, LiveMSOConfigAttribute> configs = new Dictionary<LiveContentActivity, LiveMSOConfigAttribute>();
+            private static readonly Dictionary<Source, MBRActivityID> activities = new Dictionary<Source, MBRActivityID>();
+            private static string envCountry = "", envLanguage = "";
+
+            public bool SetRemoteContentConfigByActivityID(LiveContentActivity activity, LiveMSOConfigAttribute config)
+            {
+                configs[activity] = config;
+                return true;
+            }
+
+            public bool GetLiveContentConfig(LiveContentActivity activity, out LiveMSOConfigAttribute config)
+            {
+                bool found = configs.TryGetValue(activity, out config);
+                config ??= new LiveMSOConfigAttribute();
+                return found;
+            }
+
+            public bool GetRemoteContentEnv(ref string country, ref string language)
+            {
+                country = envCountry;
+                language = envLanguage;
+                return true;
+            }
+
+            public bool SetRemoteContentEnv(string country, string language)
+            {
+                envCountry = country;
+                envLanguage = language;
+                return true;
+            }
+
+            public bool DeleteActivityID(MBRActivityID activityId)
+            {
+                foreach (Source source in new List<Source>(activities.Keys))
+                {
+                    if (activities[source] == activityId)
+                    {
+                        activities.Remove(source);
+                    }
+                }
+                return true;
+            }
+
+            public bool AllocateActivityIDBySourceID(Source source, ref MBRActivityID activityId)
+            {
+                if (!activities.TryGetValue(source, out activityId))
+                {
+                    activityId = MBRActivityID.STB1 + activities.Count;
+                    activities[source] = activityId;
+                }
+                return true;
+            }
+
+            public bool GetActivityIDBySourceID(Source source, ref MBRActivityID activityId)
+            {
+                if (!activities.TryGetValue(source, out activityId))
+                {
+                    activityId = MBRActivityID.Undefined;
+                    return false;
+                }
+                return true;
+            }
+
+            public bool AppendSourceIDIntoActivityID(ref MBRActivityID activityId, ref Source source)
+            {
+                activities[source] = activityId;
+                return true;
+            }
+
             public bool GetLiveProgramByProgramSourceID(LiveContentActivity activity, string programSourceId, ulong time, out LiveProgramAttribute program)
             {
                 program = new LiveProgramAttribute();

@@ -9,6 +9,7 @@ namespace Tizen.TV.Broadcast.TVService.API.Interface
     {
         int GetCurrentServiceInfo(CriteriaHelper criteria, ServiceData data);
         int GetServiceList(CriteriaHelper criteria, List<ServiceData> list);
+        int GetTvMode(TvMode tvMode);
     }
 
     public interface IServiceDataUtility : IDisposable

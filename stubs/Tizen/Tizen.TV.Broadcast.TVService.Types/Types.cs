@@ -7,6 +7,14 @@ namespace Tizen.TV.Broadcast.TVService.Types
         HYBRIDCAST,
         HYBRID,
         LiveTV,
+        Live,
+    }
+
+    /// <summary>The TV's antenna and service modes.</summary>
+    public class TvMode
+    {
+        public Tizen.TV.Broadcast.Hybridcast.Types.AntennaMode antennaMode;
+        public Tizen.TV.Broadcast.Hybridcast.Types.ServiceMode serviceMode;
     }
 
     public enum Source

@@ -19,7 +19,7 @@ namespace Tizen.TV.Broadcast.TVService
 
         public static TVServiceAPI Instance() => instance;
 
-        public IServiceNavigation CreateServiceNavigation(Profile profile, int windowId) => new Navigation();
+        public IServiceNavigation CreateServiceNavigation(Profile profile, int windowId = 0) => new Navigation();
 
         public IServiceDataUtility CreateServiceDataUtility(Profile profile, int windowId) => new DataUtility();
 
@@ -44,6 +44,14 @@ namespace Tizen.TV.Broadcast.TVService
 
         private sealed class Navigation : IServiceNavigation
         {
+            /// <summary>The antenna and service modes are device values ("tvservice/antenna_mode", "tvservice/service_mode").</summary>
+            public int GetTvMode(TvMode tvMode)
+            {
+                tvMode.antennaMode = (Tizen.TV.Broadcast.Hybridcast.Types.AntennaMode)DeviceStore.GetInt("tvservice/antenna_mode");
+                tvMode.serviceMode = (Tizen.TV.Broadcast.Hybridcast.Types.ServiceMode)DeviceStore.GetInt("tvservice/service_mode");
+                return 0;
+            }
+
             public int GetCurrentServiceInfo(CriteriaHelper criteria, ServiceData data)
             {
                 return TryParseService(DeviceStore.GetString("tvservice/current"), data) ? 1 : 0;

@@ -22,11 +22,19 @@ namespace Tizen.TV.FLUX.Component
 
         public void NotifyDataAdded(int groupIndex, int count) => list?.Rebuild();
 
+        public void NotifyDataInserted(int groupIndex, int itemIndex, bool resetPosition) => list?.Rebuild();
+
         public void NotifyDataRemoved(int groupIndex, int fromIndex, int count) => list?.Rebuild();
 
         public virtual UnitSize GetItemSize(int groupIndex, int itemIndex, string state) => new UnitSize(0, 0);
 
         public virtual bool IsNeedItemDivider(int groupIndex, int itemIndex) => false;
+
+        public virtual bool IsNeedGroupDivider(int groupIndex) => false;
+
+        public virtual void GetTitleTextProperty(int groupIndex, global::System.Collections.Generic.Dictionary<string, object> propertyMap)
+        {
+        }
 
         public void NotifyDataChanged(int groupIndex, int itemIndex, int count) => list?.Rebind(groupIndex, itemIndex, count);
     }

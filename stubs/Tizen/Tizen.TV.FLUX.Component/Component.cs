@@ -34,8 +34,47 @@ namespace Tizen.TV.FLUX.Component
             return false;
         }
 
+        public bool Selected { get; set; }
+        public bool TTSEnabled { get; set; } = true;
+        public PointingBehaviorMode PointingBehavior { get; set; }
+        public HorizontalAlignmentType CellHorizontalAlignment { get; set; }
+        public VerticalAlignmentType CellVerticalAlignment { get; set; }
+
+        /// <summary>A property's value in a state: kept, nothing animates it.</summary>
+        public void UpdateStateProperty(string state, string property, object value) => stateValues.ChangeStatePropertyValue(state, property, value);
+
+        private readonly ComponentState stateValues = new ComponentState();
+
         public void SetFocus() => Focused = true;
 
         public void KillFocus() => Focused = false;
+    }
+
+    public enum PointingBehaviorMode
+    {
+        None,
+        Top,
+    }
+
+    public enum HorizontalAlignmentType
+    {
+        Begin,
+        Center,
+        End,
+    }
+
+    public enum VerticalAlignmentType
+    {
+        Top,
+        Center,
+        Bottom,
+    }
+
+    /// <summary>Values of a text box's OverflowOption.</summary>
+    public static class OverflowType
+    {
+        public const int None = 0;
+        public const int Ellipsis = 1;
+        public const int Marquee = 3;
     }
 }

@@ -7,6 +7,8 @@ namespace Tizen.TV.FLUX.Component
         public const int T24 = 24;
         public const int T28 = 28;
         public const int T32 = 32;
+        public const int T44 = 44;
+        public const int T52 = 52;
         public const int T60 = 60;
 
         public static class TextWeight

@@ -13,7 +13,17 @@ namespace Tizen.TV.FLUX.Component
             Type = type;
         }
 
+        public Layout(string preset) : this()
+        {
+            Preset = preset;
+        }
+
         public LayoutTypes Type { get; }
+
+        /// <summary>Adds the child, as Add does.</summary>
+        public void Attach(Tizen.NUI.BaseComponents.View child) => Add(child);
+
+        public void Update() => UpdateLayout();
 
         public Tizen.NUI.BaseComponents.View this[string name]
         {

@@ -15,7 +15,7 @@ namespace Tizen.TV.FLUX.Component
         public ResizePolicyTypes HeightResizePolicy { get; set; }
         public Aligns Align { get; set; }
         public int Weight { get; set; }
-        public Padding Padding { get; } = new Padding();
+        public Padding Padding { get; set; } = new Padding();
         public int Priority { get; set; }
         public bool ExpandWidthToUIArea { get; set; }
     }

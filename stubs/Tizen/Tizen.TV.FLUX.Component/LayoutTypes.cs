@@ -4,6 +4,8 @@ namespace Tizen.TV.FLUX.Component
     public enum LayoutTypes
     {
         LinearLayout,
+        VerticalFlow,
+        HorizontalFlow,
         FixedLayout,
         RelativeLayout,
         GridLayout,
@@ -29,6 +31,7 @@ namespace Tizen.TV.FLUX.Component
         None,
         ROW,
         StackLayout,
+        LinearVertical,
     }
 
     public enum ResizePolicyTypes
@@ -58,6 +61,25 @@ namespace Tizen.TV.FLUX.Component
         USE_NATURAL_SIZE_AND_KEEP_ASPECT_RATIO,
         UnitSize,
         UseOwn,
+        ALLWAYS_USE_NAVIGATION_WIDTH,
+        AdjustToContents,
+        Cached,
+        FILL,
+        FIXED,
+        FillParent,
+        FillToChild,
+        FixedToContent,
+        FixedToUnitSize,
+        HomeogeneouslyByRate,
+        KEEP_ASPECT_FIXED_WIDTH,
+        Minimum,
+        NONE,
+        ResizeToParentHomeogeneously,
+        Scale,
+        ShrinkToContents,
+        USE_NATURAL_SIZE,
+        WFH,
+        WrapContent,
     }
 
     public enum Aligns
@@ -94,6 +116,11 @@ namespace Tizen.TV.FLUX.Component
         VCENTER,
         VCenter,
         VerticalCenter,
+        MIDDLE,
+        Middle,
+        middle,
+        centerX,
+        TopBottomLR,
     }
 
     public enum RearrangeRules
@@ -105,5 +132,9 @@ namespace Tizen.TV.FLUX.Component
         LeftToRight,
         REASSIGN_SIZE,
         Vertical,
+        CenterWhenFiting,
+        FillToParent,
+        Increment,
+        VerticalBox,
     }
 }

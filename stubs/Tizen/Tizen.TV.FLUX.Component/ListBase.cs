@@ -9,10 +9,29 @@ using Tizen.NUI.BaseComponents;
 
 namespace Tizen.TV.FLUX.Component
 {
-    public class ListBase : ComponentBase
+    public partial class ListBase : ComponentBase
     {
+        public enum ListEventType
+        {
+            ItemFocused,
+            ItemSelected,
+            ItemClicked,
+            FocusMovedToItem,
+            FocusMovedToEmptyItem,
+            FocusGotFromListEdgePost,
+        }
+
+        /// <summary>How far items may be drawn outside the list: kept, nothing is drawn.</summary>
+        public class ClippingArea
+        {
+            public string ExpandingType { get; set; }
+            public Extents ClippingUnitArea { get; set; }
+        }
+
+        /// <summary>Focus moves are ItemFocused.</summary>
         public class ListEventArgs : EventArgs
         {
+            public ListEventType EventType { get; set; }
             public int[] param = new int[4];
         }
 
@@ -25,7 +44,7 @@ namespace Tizen.TV.FLUX.Component
         }
 
         public event EventHandler<ListEventArgs> ListEvent;
-        public event EventHandler<ItemClickEventArgs> ItemClickEvent;
+        public event EventHandler<Tizen.TV.FLUX.Component.ItemClickEventArgs> ItemClickEvent;
 
         public bool BounceBackEnabled { get; set; }
         public bool LongPressMotionEnabled { get; set; }
@@ -111,7 +130,7 @@ namespace Tizen.TV.FLUX.Component
                 case "Return":
                     if (key.State == Key.StateType.Up)
                     {
-                        ItemClickEvent?.Invoke(this, new ItemClickEventArgs { ItemView = items[index], GroupIndex = 0, ItemIndex = index });
+                        ItemClickEvent?.Invoke(this, new Tizen.TV.FLUX.Component.ItemClickEventArgs { ItemView = items[index], GroupIndex = 0, ItemIndex = index });
                     }
                     return true;
             }
@@ -119,6 +138,14 @@ namespace Tizen.TV.FLUX.Component
         }
 
         public int RowGap { get; set; }
+        public bool PressFeedbackEnabled { get; set; }
+        public bool BounceBackWithFocusMovementEnabled { get; set; }
+        public int ItemDividerGap { get; set; }
+        public int ScrollbarGap { get; set; }
+        public ClippingArea ExpandingClippingArea { get; set; }
+
+        /// <summary>The item view made for that item (null where there is none).</summary>
+        public Component GetLoadedItemView(int groupIndex, int itemIndex) => groupIndex == 0 && itemIndex >= 0 && itemIndex < items.Count ? items[itemIndex] : null;
 
         public Bridge GetBridge() => bridge;
 
@@ -144,7 +171,7 @@ namespace Tizen.TV.FLUX.Component
             int previous = items.IndexOf(e.Previous as Component);
             int current = items.IndexOf(e.Current as Component);
             if (previous < 0 && current < 0) return;
-            var args = new ListEventArgs();
+            var args = new ListEventArgs { EventType = ListEventType.ItemFocused };
             args.param[0] = previous < 0 ? -1 : 0;
             args.param[1] = previous;
             args.param[2] = current < 0 ? -1 : 0;

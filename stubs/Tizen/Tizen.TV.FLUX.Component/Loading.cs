@@ -17,5 +17,9 @@ namespace Tizen.TV.FLUX.Component
         }
 
         public IndicatorSizeType IndicatorSize { get; set; }
+        public string Text1 { get; set; } = "";
+        public string Text2 { get; set; } = "";
+
+        internal override string TreeText => string.IsNullOrEmpty(Text1) ? null : Text1;
     }
 }

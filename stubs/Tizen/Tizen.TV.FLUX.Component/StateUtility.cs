@@ -8,6 +8,7 @@ namespace Tizen.TV.FLUX.Component
         public const string Normal = "Normal";
         public const string NormalFocused = "NormalFocused";
         public const string StateAll = "StateAll";
+        public const string Selected = "Selected";
     }
 
     /// <summary>The values a component takes in each state: kept, nothing animates them.</summary>

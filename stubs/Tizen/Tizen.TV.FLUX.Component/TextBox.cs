@@ -13,6 +13,7 @@ namespace Tizen.TV.FLUX.Component
         public string Text { get; set; } = "";
         public float PointSize { get; set; }
         public string ThemeTextColorChip { get; set; }
+        public string ThemeTextColorPreset { get; set; }
         public HorizontalAlignment HorizontalAlign { get; set; }
         public VerticalAlignment VerticalAlign { get; set; }
         public int OverflowOption { get; set; }

@@ -9,5 +9,12 @@ namespace Tizen.TV.Network.TVConnection
             isPingSucceed = DeviceStore.GetBool("network/default_gateway");
             return 0;
         }
+
+        /// <summary>The default-DNS check reads "network/default_dns" (true when reachable).</summary>
+        public static int ConnProfileCheckDefaultDns(ref bool isPingSucceed)
+        {
+            isPingSucceed = DeviceStore.GetBool("network/default_dns");
+            return 0;
+        }
     }
 }

@@ -7,6 +7,10 @@ namespace Tizen.TV.System.Config
         DTV_TYPE,
         TizenVersion,
         SmartTv,
+        BuildYear,
+        SYSTEM_INFO_KEY_MODEL_NAME,
+        TunerCount,
+        SYSTEM_INFO_KEY_LANGUAGE_LANGSET,
     }
 
     public enum SystemInfoPlatformTypeE

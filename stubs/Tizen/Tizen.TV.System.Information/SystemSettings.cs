@@ -8,6 +8,10 @@ namespace Tizen.TV.System.Information
     {
         LocaleLanguage,
         LocaleCountry,
+        ClientAccessToken,
+        CommonCountryIso3166Alpha2,
+        NetworkStatus,
+        TvDisclaimer,
     }
 
     public delegate void SystemSettingsChangedCallback(SystemSettingsKey key, IntPtr userData);
@@ -43,7 +47,23 @@ namespace Tizen.TV.System.Information
         /// <summary>The callback runs on the main loop after each write of the setting.</summary>
         public static bool SetChangedCb(SystemSettingsKey key, SystemSettingsChangedCallback callback, IntPtr userData)
         {
-            DeviceStore.Watch(StoreKey(key), k => callback(key, userData));
+            Action<string> fire = k => callback(key, userData);
+            lock (watched) { watched[key] = fire; }
+            DeviceStore.Watch(StoreKey(key), fire);
+            return true;
+        }
+
+        private static readonly global::System.Collections.Generic.Dictionary<SystemSettingsKey, Action<string>> watched = new global::System.Collections.Generic.Dictionary<SystemSettingsKey, Action<string>>();
+
+        /// <summary>The key's last registered callback stops being called.</summary>
+        public static bool UnsetChangedCb(SystemSettingsKey key)
+        {
+            lock (watched)
+            {
+                if (!watched.TryGetValue(key, out Action<string> fire)) return false;
+                DeviceStore.Unwatch(StoreKey(key), fire);
+                watched.Remove(key);
+            }
             return true;
         }
     }

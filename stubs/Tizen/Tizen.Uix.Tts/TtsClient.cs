@@ -65,6 +65,8 @@ namespace Tizen.Uix.Tts
             CurrentState = State.Created;
         }
 
+        public int AddText(string text) => AddText(text, "", 0, 0);
+
         public int AddText(string text, string language, int voiceType, int speed)
         {
             queue.Add(text);

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.NUI.BaseComponents;
 using System.Collections.Generic;
@@ -8,8 +9,6 @@ using CSServiceProvider;
 using CSServiceProvider.SrcView;
 using CSServiceProvider.Model;
 using CSServiceProvider.Common;
-using CSServiceProvider.TicModel;
-using CSServiceProvider.Event;
 using Tizen.TV.UIFW.UIConfig;
 
 namespace Tizen.TV.Service.Wizard.Activity

@@ -11,7 +11,7 @@ namespace Tizen.TV.Service.Wizard.Activity
         public int bodyWeight;
         public int buttonsWeight;
 
-        public TemplateParam(string templateType, int topWeight, int neckWeight, int bodyWeight, int buttonsWeight)
+        public TemplateParam(string templateType, int topWeight, int neckWeight, int bodyWeight, int buttonsWeight = 0)
         {
             this.templateType = templateType;
             this.topWeight = topWeight;

@@ -1,0 +1,34 @@
+// Stand-in for the platform's server-request helper: the server address is a device value
+// ("curl/server", for example "http://127.0.0.1:8080"); the device's header values are device values too.
+using System.Text;
+
+namespace Tizen.TV.Network.Curl
+{
+    public static class CurlManager
+    {
+        /// <summary>The server address followed by the path and "?" and the query.</summary>
+        public static int GetUri(string path, string query, out StringBuilder uri)
+        {
+            uri = new StringBuilder(DeviceStore.GetString("curl/server") + path + "?" + query);
+            return 0;
+        }
+
+        public static int GetSmartTVClient(out StringBuilder key, out StringBuilder value) => Header("SmartTV-Client", out key, out value);
+        public static int GetATokenValue(out StringBuilder key, out StringBuilder value) => Header("Authorization", out key, out value);
+        public static int GetFirmwareVersion(out StringBuilder key, out StringBuilder value) => Header("X-Firmware-Version", out key, out value);
+        public static int GetDUIDValue(out StringBuilder key, out StringBuilder value) => Header("X-Duid", out key, out value);
+
+        public static int GetLangCodeQuery(out StringBuilder query)
+        {
+            query = new StringBuilder("lang=" + DeviceStore.GetString("curl/lang"));
+            return 0;
+        }
+
+        private static int Header(string name, out StringBuilder key, out StringBuilder value)
+        {
+            key = new StringBuilder(name);
+            value = new StringBuilder(DeviceStore.GetString("curl/header/" + name));
+            return 0;
+        }
+    }
+}
