@@ -1,15 +1,17 @@
 namespace CSServiceProvider.Model
 {
     /// <summary>
-    /// The server request an ApiRequest call makes; InvalidType until one is sent.
+    /// The server requests, one bit each, so ApiRequest can mark several as running; InvalidType
+    /// is none.
     /// </summary>
+    [System.Flags]
     public enum ServerApiType
     {
-        InvalidType = -1,
-        Configuration,
-        Lineups_AllLocations,
-        Lineups_Zipcode,
-        RegionList
+        InvalidType = 0,
+        Configuration = 1,
+        Lineups_AllLocations = 2,
+        Lineups_Zipcode = 4,
+        RegionList = 8
     }
 
     /// <summary>

@@ -10,17 +10,17 @@ namespace Tizen.TV.FLUX.Component
             layer?.Add(this);
         }
 
+        /// <summary>Its unit size is the window's size on the 8-pixel grid.</summary>
         public RootLayout(Layer layer, LayoutTypes type) : base(type)
         {
             layer?.Add(this);
-        }
-
-        /// <summary>Its unit size is the window's size on the 8-pixel grid; rotation events fire only
-        /// when code raises them.</summary>
-        public RootLayout(Layer layer, LayoutTypes type, bool rotatable) : this(layer, type)
-        {
             Size2D size = Window.Instance.WindowSize;
             UnitSize = new UnitSize(size.Width / 8, size.Height / 8);
+        }
+
+        /// <summary>Rotation events fire only when code raises them.</summary>
+        public RootLayout(Layer layer, LayoutTypes type, bool rotatable) : this(layer, type)
+        {
         }
 
         public enum UpdateLayoutFinishedTypes

@@ -1,5 +1,6 @@
 // Stand-in for the platform's server-request helper: the server address is a device value
-// ("curl/server", for example "http://127.0.0.1:8080"); the device's header values are device values too.
+// ("curl/server", for example "http://127.0.0.1:8080"); the header values are device values too
+// (the account token is "db/comss/atoken", the others "curl/header/NAME").
 using System.Text;
 
 namespace Tizen.TV.Network.Curl
@@ -14,7 +15,12 @@ namespace Tizen.TV.Network.Curl
         }
 
         public static int GetSmartTVClient(out StringBuilder key, out StringBuilder value) => Header("SmartTV-Client", out key, out value);
-        public static int GetATokenValue(out StringBuilder key, out StringBuilder value) => Header("Authorization", out key, out value);
+        public static int GetATokenValue(out StringBuilder key, out StringBuilder value)
+        {
+            key = new StringBuilder("X-Atoken");
+            value = new StringBuilder(DeviceStore.GetString("db/comss/atoken"));
+            return 0;
+        }
         public static int GetFirmwareVersion(out StringBuilder key, out StringBuilder value) => Header("X-Firmware-Version", out key, out value);
         public static int GetDUIDValue(out StringBuilder key, out StringBuilder value) => Header("X-Duid", out key, out value);
 
