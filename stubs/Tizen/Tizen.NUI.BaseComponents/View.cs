@@ -30,6 +30,20 @@ namespace Tizen.NUI.BaseComponents
             public Hover Hover { get; set; }
         }
 
+        public class VisibilityChangedEventArgs : EventArgs
+        {
+            public View View { get; set; }
+            public bool Visibility { get; set; }
+        }
+
+        public class ChildRemovedEventArgs : EventArgs
+        {
+            public View Removed { get; set; }
+        }
+
+        public event EventHandler<VisibilityChangedEventArgs> VisibilityChanged;
+        public event EventHandler<ChildRemovedEventArgs> ChildRemoved;
+
         public event EventHandlerWithReturnType<object, KeyEventArgs, bool> KeyEvent;
         public event EventHandlerWithReturnType<object, TouchEventArgs, bool> TouchEvent;
         public event EventHandlerWithReturnType<object, HoverEventArgs, bool> HoverEvent;
@@ -69,6 +83,8 @@ namespace Tizen.NUI.BaseComponents
             PageUp,
             PageDown,
         }
+        public Size Size { get; set; } = new Size(0, 0);
+        public Position ScreenPosition { get; } = new Position(0, 0);
 
         public bool Visibility => visible;
 
@@ -86,9 +102,26 @@ namespace Tizen.NUI.BaseComponents
             }
         }
 
-        public void Show() => visible = true;
+        public void Show()
+        {
+            bool changed = !visible;
+            visible = true;
+            if (changed) VisibilityChanged?.Invoke(this, new VisibilityChangedEventArgs { View = this, Visibility = true });
+        }
 
-        public void Hide() => visible = false;
+        public void Hide()
+        {
+            bool changed = visible;
+            visible = false;
+            if (changed) VisibilityChanged?.Invoke(this, new VisibilityChangedEventArgs { View = this, Visibility = false });
+        }
+
+        public override void Remove(View child)
+        {
+            bool had = children.Contains(child);
+            base.Remove(child);
+            if (had) ChildRemoved?.Invoke(this, new ChildRemovedEventArgs { Removed = child });
+        }
 
         public bool HasFocus() => FocusManager.Instance.GetCurrentFocusView() == this;
 
@@ -131,8 +164,12 @@ namespace Tizen.NUI.BaseComponents
             return false;
         }
 
+        /// <summary>A view that takes keys before its handlers (an on-screen keyboard) returns true.</summary>
+        internal virtual bool InterceptKey(Key key) => false;
+
         internal bool RaiseKey(Key key)
         {
+            if (!disposed && InterceptKey(key)) return true;
             var handler = KeyEvent;
             if (handler == null || disposed) return false;
             bool consumed = false;

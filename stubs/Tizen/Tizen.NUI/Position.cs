@@ -14,6 +14,8 @@ namespace Tizen.NUI
         public float X { get; set; }
         public float Y { get; set; }
         public float Z { get; set; }
+
+        public static explicit operator Position2D(Position p) => new Position2D((int)p.X, (int)p.Y);
     }
 
     public class ParentOrigin : Position

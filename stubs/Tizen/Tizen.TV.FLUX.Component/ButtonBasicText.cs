@@ -1,7 +1,7 @@
 // Stand-in for the TV UI framework's text button: focusable; its text shows in the printed tree.
 namespace Tizen.TV.FLUX.Component
 {
-    public class ButtonBasicText : Component
+    public class ButtonBasicText : ButtonBase
     {
         /// <summary>The second argument (the button's options) is not used here.</summary>
         public ButtonBasicText(string style, object option) : this(style)
@@ -12,6 +12,11 @@ namespace Tizen.TV.FLUX.Component
         {
             Preset = style;
             Focusable = true;
+        }
+
+        public ButtonBasicText(string presetName, string name, CapsuleTypes capsule = CapsuleTypes.NONE) : this(presetName)
+        {
+            if (name != null) Name = name;
         }
 
         public string Text { get; set; } = "";

@@ -31,8 +31,33 @@ namespace Tizen.TV.FLUX.Component
         public string ThemeOverlayColorChip { get; set; }
         public string Preset { get; protected set; }
         public ThemeColorCollection ThemeColor { get; } = new ThemeColorCollection();
+        public string BackgroundImage { get; set; }
+        public string ThemeTextColorPreset { get; set; }
+        public Vector4 UnitCornerRadius { get; set; }
+        public bool IsScalable { get; set; }
+        public bool InheritIsScalable { get; set; }
+        public bool BackgroundEnabled { get; set; }
+
+        public void ClearBackground()
+        {
+            BackgroundImage = null;
+            ThemeBackgroundColorChip = null;
+        }
+
+        /// <summary>Per-state values (scale…): kept, nothing animates.</summary>
+        public void UpdateStateProperty(string state, string property, object value)
+        {
+        }
+
+        public void SetColorMode(ColorMode mode)
+        {
+        }
 
         public virtual void UpdateLayout()
+        {
+        }
+
+        protected virtual void OnHighContrastChanged(object sender, global::System.EventArgs e)
         {
         }
 

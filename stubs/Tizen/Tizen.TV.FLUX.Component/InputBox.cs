@@ -1,4 +1,10 @@
 // Stand-in for the TV UI framework's input box types: input methods and capitalisation.
+// Stand-in for the TV UI framework's input box inside an input field.
+using System;
+using System.Collections.Generic;
+using Tizen.NUI;
+using Tizen.NUI.BaseComponents;
+
 namespace Tizen.TV.FLUX.Component
 {
     public class InputBox : Component
@@ -17,6 +23,25 @@ namespace Tizen.TV.FLUX.Component
             WordType,
             SentenceType,
             AllCharacterType,
+        public enum AutoCapitalTypes
+        {
+            None,
+            Word,
+            Sentence,
+        }
+
+        public enum InputPanelMetaKey
+        {
+            ReturnKey,
+        }
+
+        public bool Ellipsis { get; set; }
+
+        public void SetFocus()
+        {
+            View target = this;
+            while (target != null && !target.Focusable) target = target.Parent;
+            if (target != null) FocusManager.Instance.SetCurrentFocusView(target);
         }
     }
 }

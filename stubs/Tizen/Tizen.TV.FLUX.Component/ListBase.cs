@@ -31,6 +31,20 @@ namespace Tizen.TV.FLUX.Component
         /// <summary>Focus moves are ItemFocused.</summary>
         public class ListEventArgs : EventArgs
         {
+        /// <summary>The list's own name for its item click event argument.</summary>
+        public class ItemClickEventArgs : Tizen.TV.FLUX.Component.ItemClickEventArgs
+        {
+        }
+
+        public enum ListEventType
+        {
+            Focused,
+            Unfocused,
+        }
+
+        public class ListEventArgs : EventArgs
+        {
+            /// <summary>Focused when focus is on one of the items after the move, else Unfocused.</summary>
             public ListEventType EventType { get; set; }
             public int[] param = new int[4];
         }
@@ -51,6 +65,12 @@ namespace Tizen.TV.FLUX.Component
         public Extents ClippingOffset { get; set; }
         public Extents Padding { get; set; }
         public int ColumnGap { get; set; }
+        public int TitleGap { get; set; }
+        public bool ClippingEnabled { get; set; }
+        public bool PressFeedbackEnabled { get; set; }
+        public string SubtitleMotionType { get; set; }
+
+        /// <summary>The group and index of the focused item; -1 and -1 when no item has focus.</summary>
         public string PlayingMotion { get; private set; }
 
         public void SetBridge(Bridge bridge)
@@ -86,7 +106,7 @@ namespace Tizen.TV.FLUX.Component
             int count = bridge == null ? 0 : bridge.GetItemCount(0);
             for (int i = 0; i < count; i++)
             {
-                Component view = bridge.OnCreateItemView("");
+                Component view = bridge.OnCreateItemView(bridge.GetItemViewType(0, i));
                 if (view == null) continue;
                 items.Add(view);
                 Add(view);
@@ -176,6 +196,7 @@ namespace Tizen.TV.FLUX.Component
             args.param[1] = previous;
             args.param[2] = current < 0 ? -1 : 0;
             args.param[3] = current;
+            args.EventType = current < 0 ? ListEventType.Unfocused : ListEventType.Focused;
             ListEvent?.Invoke(this, args);
         }
 

@@ -9,6 +9,9 @@ namespace Tizen.TV.FLUX.Component
         public const string NormalFocused = "NormalFocused";
         public const string StateAll = "StateAll";
         public const string Selected = "Selected";
+        public const string Focused = "Focused";
+        public const string Selected = "Selected";
+        public const string Disabled = "Disabled";
     }
 
     /// <summary>The values a component takes in each state: kept, nothing animates them.</summary>

@@ -13,12 +13,25 @@ namespace Tizen.TV.FLUX.Component
             Text = text;
         }
 
+        /// <summary>The tooltip's text under its other name.</summary>
+        public string Label
+        {
+            get => Text;
+            set => Text = value;
+        }
+
+        public int MultiLineMaxWidth { get; set; }
+
         public enum ArrowImagePosition
         {
             PositionUp,
             PositionDown,
             PositionLeft,
             PositionRight,
+            TOP,
+            BOTTOM,
+            LEFT,
+            RIGHT,
         }
 
         public string Text { get; set; } = "";

@@ -11,6 +11,7 @@ namespace Tizen.TV.System.DisplayRotator
         FaceDownRight,
         FaceDownLeft,
         Normal,
+        Stable,
     }
 
     public enum DisplayRotatorOrientation
@@ -20,6 +21,8 @@ namespace Tizen.TV.System.DisplayRotator
         WindowIsRight,
         WindowIsTop,
         WindowIsBottom,
+        Normal,
+        Flipped,
     }
 
     public class DisplayRotatorDataUpdatedEventArgs : EventArgs
