@@ -5,9 +5,6 @@ namespace Tizen.Applications
 {
     public static class ApplicationManager
     {
-        /// <summary>The app id of a process: this program's own id for its own process.</summary>
-        public static string GetAppId(int processId) => processId == global::System.Environment.ProcessId ? Application.Current?.ApplicationInfo?.ApplicationId ?? "" : "";
-
         public static bool IsRunning(string applicationId) => DeviceStore.GetBool("app/" + applicationId + "/running");
 
         public static string GetAppId(int processId) => DeviceStore.GetString("application/id");

@@ -79,15 +79,8 @@ namespace Tizen.NUI
             NoOrientationPreference = -1,
         }
 
-        public class ResizedEventArgs : EventArgs
-        {
-            public Size2D WindowSize { get; set; }
-        }
-
         public event EventHandler<KeyEventArgs> KeyEvent;
         public event EventHandler<FocusChangedEventArgs> FocusChanged;
-        public event EventHandler<ResizedEventArgs> Resized;
-
         /// <summary>Landscape while the window is wider than high.</summary>
         public WindowOrientation GetCurrentOrientation() => WindowSize.Width >= WindowSize.Height ? WindowOrientation.Landscape : WindowOrientation.Portrait;
         public event EventHandler<TouchEventArgs> TouchEvent;

@@ -42,7 +42,6 @@ namespace Tizen.TV.FLUX.Component
 
         public void NotifyDataInserted(int groupIndex, int itemIndex, bool resetPosition) => list?.Rebuild();
 
-        public void NotifyDataRemoved(int groupIndex, int fromIndex, int count) => list?.Rebuild();
         public virtual void OnBindGroupTitle(Component titleView, int groupIndex)
         {
         }
@@ -109,11 +108,7 @@ namespace Tizen.TV.FLUX.Component
 
         public virtual bool IsNeedGroupDivider(int groupIndex) => false;
 
-        public virtual void GetTitleTextProperty(int groupIndex, global::System.Collections.Generic.Dictionary<string, object> propertyMap)
-        {
-        }
 
-        public void NotifyDataChanged(int groupIndex, int itemIndex, int count) => list?.Rebind(groupIndex, itemIndex, count);
         public void NotifyTitleChanged(int groupIndex) => Changed?.Invoke();
     }
 }

@@ -56,20 +56,6 @@ namespace Tizen.TV.FLUX.Component
         Top,
     }
 
-    public enum HorizontalAlignmentType
-    {
-        Begin,
-        Center,
-        End,
-    }
-
-    public enum VerticalAlignmentType
-    {
-        Top,
-        Center,
-        Bottom,
-    }
-
     /// <summary>Values of a text box's OverflowOption.</summary>
     public static class OverflowType
     {

@@ -16,15 +16,12 @@ namespace Tizen.TV.FLUX.Component
         public UnitSize MaximumUnitSize { get; set; }
         public FluxLayoutParam LayoutParam { get; set; } = new FluxLayoutParam();
         public bool Disabled { get; set; }
-        public bool BackgroundEnabled { get; set; }
-
         /// <summary>The layout weight: LayoutParam's.</summary>
         public int Weight
         {
             get => LayoutParam.Weight;
             set => LayoutParam.Weight = value;
         }
-        public float UnitCornerRadius { get; set; }
         public Extents UnitPadding { get; set; }
         public string ThemeBackgroundColorPreset { get; set; }
         public string ThemeBackgroundColorChip { get; set; }

@@ -1,5 +1,5 @@
-// Stand-in for the TV UI framework's input box types: input methods and capitalisation.
-// Stand-in for the TV UI framework's input box inside an input field.
+// Stand-in for the TV UI framework's input box inside an input field, with its input method and
+// capitalisation types.
 using System;
 using System.Collections.Generic;
 using Tizen.NUI;
@@ -20,14 +20,11 @@ namespace Tizen.TV.FLUX.Component
         public enum AutoCapitalTypes
         {
             None,
+            Word,
+            Sentence,
             WordType,
             SentenceType,
             AllCharacterType,
-        public enum AutoCapitalTypes
-        {
-            None,
-            Word,
-            Sentence,
         }
 
         public enum InputPanelMetaKey

@@ -33,6 +33,8 @@ namespace Tizen.TV.FLUX.Component
         public event EventHandler<string> TextChanged;
         public event EventHandler<int> MaxLengthReached;
         public event EventHandler<string> InputPanelSpecificCommandReceived;
+        public event EventHandler<Rectangle> InputPanelAreaInfoChanged;
+        public event EventHandler<bool> InputPanelVisibilityChanged;
 
         public string Text
         {
@@ -53,20 +55,28 @@ namespace Tizen.TV.FLUX.Component
         public int MaximumInputtedTextLength { get; set; } = int.MaxValue;
         public bool StateEnableAutoInputPanel { get; set; }
         public InputBox.AutoCapitalTypes AutoCapitalType { get; set; }
+        public InputBox.InputMethodTypes InputMethodType { get; set; }
+        public bool EnableChangeStateFromFocusedToSelectedAutomatically { get; set; }
+        public bool TextPredictionEnabled { get; set; }
         public bool InputPanelShown { get; private set; }
 
         internal override string TreeText => text == "" ? "(" + HintText + ")" : text;
 
-        public void ShowInputPanel(int x, int y, Tizen.NUI.InputMethodContext.InputPanelAlign align)
+        public void ShowInputPanel(int x, int y, Tizen.NUI.InputMethodContext.InputPanelAlign align) => ShowInputPanel();
+
+        /// <summary>Showing and hiding the panel raise InputPanelVisibilityChanged.</summary>
+        public void ShowInputPanel()
         {
             InputPanelShown = true;
             Log.Write("I", "IME", "input panel shown");
+            InputPanelVisibilityChanged?.Invoke(this, true);
         }
 
         public void HideInputPanel()
         {
             InputPanelShown = false;
             Log.Write("I", "IME", "input panel hidden");
+            InputPanelVisibilityChanged?.Invoke(this, false);
         }
 
         public void SendSpecificDataToInputPanel(string data)

@@ -42,7 +42,6 @@ namespace Tizen.TV.FLUX.Component
         None,
         ROW,
         StackLayout,
-        LinearVertical,
     }
 
     public enum ResizePolicyTypes
@@ -92,7 +91,6 @@ namespace Tizen.TV.FLUX.Component
         AdjustToContents,
         Cached,
         FILL,
-        FIXED,
         FillParent,
         FillToChild,
         FixedToContent,
@@ -154,7 +152,6 @@ namespace Tizen.TV.FLUX.Component
         VCenter,
         VerticalCenter,
         MIDDLE,
-        Middle,
         middle,
         centerX,
         TopBottomLR,

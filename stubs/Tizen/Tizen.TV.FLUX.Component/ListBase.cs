@@ -9,12 +9,19 @@ using Tizen.NUI.BaseComponents;
 
 namespace Tizen.TV.FLUX.Component
 {
-    public partial class ListBase : ComponentBase
+    public class ListBase : ComponentBase
     {
+        /// <summary>The list's own name for its item click event argument.</summary>
+        public class ItemClickEventArgs : Tizen.TV.FLUX.Component.ItemClickEventArgs
+        {
+        }
+
         public enum ListEventType
         {
-            ItemFocused,
-            ItemSelected,
+            Focused,
+            Unfocused,
+            ItemFocused = Focused,
+            ItemSelected = 2,
             ItemClicked,
             FocusMovedToItem,
             FocusMovedToEmptyItem,
@@ -26,20 +33,6 @@ namespace Tizen.TV.FLUX.Component
         {
             public string ExpandingType { get; set; }
             public Extents ClippingUnitArea { get; set; }
-        }
-
-        /// <summary>Focus moves are ItemFocused.</summary>
-        public class ListEventArgs : EventArgs
-        {
-        /// <summary>The list's own name for its item click event argument.</summary>
-        public class ItemClickEventArgs : Tizen.TV.FLUX.Component.ItemClickEventArgs
-        {
-        }
-
-        public enum ListEventType
-        {
-            Focused,
-            Unfocused,
         }
 
         public class ListEventArgs : EventArgs
@@ -58,7 +51,7 @@ namespace Tizen.TV.FLUX.Component
         }
 
         public event EventHandler<ListEventArgs> ListEvent;
-        public event EventHandler<Tizen.TV.FLUX.Component.ItemClickEventArgs> ItemClickEvent;
+        public event EventHandler<ItemClickEventArgs> ItemClickEvent;
 
         public bool BounceBackEnabled { get; set; }
         public bool LongPressMotionEnabled { get; set; }
@@ -68,6 +61,13 @@ namespace Tizen.TV.FLUX.Component
         public int TitleGap { get; set; }
         public bool ClippingEnabled { get; set; }
         public bool PressFeedbackEnabled { get; set; }
+        public bool BounceBackWithFocusMovementEnabled { get; set; }
+        public int ItemDividerGap { get; set; }
+        public int ScrollbarGap { get; set; }
+        public ClippingArea ExpandingClippingArea { get; set; }
+
+        /// <summary>The item view made for that item (null where there is none).</summary>
+        public Component GetLoadedItemView(int groupIndex, int itemIndex) => groupIndex == 0 && itemIndex >= 0 && itemIndex < items.Count ? items[itemIndex] : null;
         public string SubtitleMotionType { get; set; }
 
         /// <summary>The group and index of the focused item; -1 and -1 when no item has focus.</summary>
@@ -150,7 +150,7 @@ namespace Tizen.TV.FLUX.Component
                 case "Return":
                     if (key.State == Key.StateType.Up)
                     {
-                        ItemClickEvent?.Invoke(this, new Tizen.TV.FLUX.Component.ItemClickEventArgs { ItemView = items[index], GroupIndex = 0, ItemIndex = index });
+                        ItemClickEvent?.Invoke(this, new ItemClickEventArgs { ItemView = items[index], GroupIndex = 0, ItemIndex = index });
                     }
                     return true;
             }
@@ -158,14 +158,6 @@ namespace Tizen.TV.FLUX.Component
         }
 
         public int RowGap { get; set; }
-        public bool PressFeedbackEnabled { get; set; }
-        public bool BounceBackWithFocusMovementEnabled { get; set; }
-        public int ItemDividerGap { get; set; }
-        public int ScrollbarGap { get; set; }
-        public ClippingArea ExpandingClippingArea { get; set; }
-
-        /// <summary>The item view made for that item (null where there is none).</summary>
-        public Component GetLoadedItemView(int groupIndex, int itemIndex) => groupIndex == 0 && itemIndex >= 0 && itemIndex < items.Count ? items[itemIndex] : null;
 
         public Bridge GetBridge() => bridge;
 
@@ -191,7 +183,7 @@ namespace Tizen.TV.FLUX.Component
             int previous = items.IndexOf(e.Previous as Component);
             int current = items.IndexOf(e.Current as Component);
             if (previous < 0 && current < 0) return;
-            var args = new ListEventArgs { EventType = ListEventType.ItemFocused };
+            var args = new ListEventArgs();
             args.param[0] = previous < 0 ? -1 : 0;
             args.param[1] = previous;
             args.param[2] = current < 0 ? -1 : 0;

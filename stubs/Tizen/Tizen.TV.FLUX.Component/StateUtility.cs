@@ -8,7 +8,6 @@ namespace Tizen.TV.FLUX.Component
         public const string Normal = "Normal";
         public const string NormalFocused = "NormalFocused";
         public const string StateAll = "StateAll";
-        public const string Selected = "Selected";
         public const string Focused = "Focused";
         public const string Selected = "Selected";
         public const string Disabled = "Disabled";

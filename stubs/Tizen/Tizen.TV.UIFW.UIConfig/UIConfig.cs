@@ -1,4 +1,3 @@
-// Stand-in for the UI configuration's pointing (mouse) mode: kept as set.
 // Stand-in for the UI configuration: the pointing (mouse/touch) mode a program supports.
 namespace Tizen.TV.UIFW.UIConfig
 {
@@ -6,11 +5,10 @@ namespace Tizen.TV.UIFW.UIConfig
     {
         public enum PointingMode
         {
-            Off,
-            AlwaysOn,
             None,
             Pointer,
             Hybrid,
+            AlwaysOn,
         }
 
         public static PointingMode SupportPointingMode { get; set; }
