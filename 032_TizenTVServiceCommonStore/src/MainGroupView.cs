@@ -6,7 +6,6 @@ using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.Flux.SAF;
 using Tizen.NUI;
-using Tizen.NUI.Components;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.Service.Sso;
 
@@ -1191,7 +1190,7 @@ namespace Tizen.TV.Service.CommonStore
                     // With the Apps tab supported, all other keys are consumed through
                     // QuickKeyController. Without it they fall through unhandled.
                     AppsLogger.Log("QuickKeyController", AppsLogger.LogLevel.LOG_ERROR);
-                    QuickKeyController.ProcessKey(e.Key.KeyPressedName, e.Key.Time);
+                    QuickKeyController.Instance.ProcessKey(e.Key.KeyPressedName, e.Key.Time);
                     return true;
                 }
             }

@@ -73,6 +73,11 @@ namespace Tizen.NUI.BaseComponents
         public View DownFocusableView { get; set; }
         public bool InheritScale { get; set; } = true;
         public Offset TouchAreaOffset { get; set; }
+        public ResizePolicyType WidthResizePolicy { get; set; }
+        public Vector3 Scale { get; set; } = new Vector3(1, 1, 1);
+        public View DownFocusableView { get; set; }
+        public View UpFocusableView { get; set; }
+        public ResizePolicyType HeightResizePolicy { get; set; }
 
         public enum FocusDirection
         {

@@ -14,6 +14,14 @@ namespace Tizen.TV.FLUX.Component
             Focusable = true;
         }
 
+        /// <summary>A button of that style with extra style data (kept).</summary>
+        public ButtonBasicText(string style, object styleData) : this(style)
+        {
+            StyleData = styleData;
+        }
+
+        public object StyleData { get; }
+
         public ButtonBasicText(string presetName, string name, CapsuleTypes capsule = CapsuleTypes.NONE) : this(presetName)
         {
             if (name != null) Name = name;

@@ -7,6 +7,14 @@ namespace Tizen.TV.FLUX.Component
 {
     public class ComponentBase : FluxView
     {
+
+        public PointingBehaviorMode PointingBehavior { get; set; }
+
+        /// <summary>Raised when the component is laid out again (UpdateLayout).</summary>
+        public event global::System.EventHandler Relayout;
+
+        protected void RaiseRelayout() => Relayout?.Invoke(this, global::System.EventArgs.Empty);
+
         public ComponentBase()
         {
             KeyEvent += OnKeyEvent;
@@ -52,6 +60,7 @@ namespace Tizen.TV.FLUX.Component
 
         public virtual void UpdateLayout()
         {
+            RaiseRelayout();
         }
 
         protected virtual void OnHighContrastChanged(object sender, global::System.EventArgs e)

@@ -42,6 +42,13 @@ namespace Tizen.TV.FLUX.Component
         None,
         ROW,
         StackLayout,
+        TYPE_LAYER_TYPE_OVERLAY,
+        Stack,
+        FlexibleLayout,
+        HORIZONTAL,
+        LayoutLinear,
+        LayoutFrame,
+        LINEAR_VERTICAL,
     }
 
     public enum ResizePolicyTypes
@@ -105,6 +112,14 @@ namespace Tizen.TV.FLUX.Component
         USE_NATURAL_SIZE,
         WFH,
         WrapContent,
+        FILL,
+        MatchToParent,
+        MatchToFluxParent,
+        FillToParentWidthOfCrossDirection,
+        MatchConstraintParent,
+        WrapContent,
+        Resizing,
+        SiblingsAlongWithOrigin,
     }
 
     public enum Aligns
@@ -155,6 +170,10 @@ namespace Tizen.TV.FLUX.Component
         middle,
         centerX,
         TopBottomLR,
+        VERTICAL_CENTER,
+        LEFT,
+        CenterMiddle,
+        VCenterHLeft,
     }
 
     public enum RearrangeRules
@@ -172,5 +191,6 @@ namespace Tizen.TV.FLUX.Component
         FillToParent,
         Increment,
         VerticalBox,
+        Type1,
     }
 }

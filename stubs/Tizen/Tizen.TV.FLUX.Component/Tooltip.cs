@@ -3,6 +3,7 @@ namespace Tizen.TV.FLUX.Component
 {
     public class Tooltip : Component
     {
+
         public Tooltip(string style = "C_Tooltip_01")
         {
             Preset = style;
@@ -28,6 +29,10 @@ namespace Tizen.TV.FLUX.Component
             PositionDown,
             PositionLeft,
             PositionRight,
+            Right,
+            ArrowImageDYPositionBottom,
+            ArrowImageDXPositionRight,
+            ArrowImageDXPositionLeft,
             TOP,
             BOTTOM,
             LEFT,

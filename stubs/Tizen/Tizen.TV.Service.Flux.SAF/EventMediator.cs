@@ -1,4 +1,5 @@
 // Stand-in for the SAF event mediator: named events with handlers; Trigger calls them in the order they were added.
+using System.Collections.Generic;
 using System;
 using System.Collections.Generic;
 using Tizen.Applications;

@@ -14,6 +14,10 @@ namespace Tizen.TV.System.Config
         SYSTEM_INFO_KEY_MODEL_NAME,
         TunerCount,
         SYSTEM_INFO_KEY_LANGUAGE_LANGSET,
+        PvodAppsVisibility,
+        Server_Type,
+        values_tv_smart_service_type,
+        TV_SI_BUILD_VERSION,
     }
 
     public enum SystemInfoPlatformTypeE
@@ -34,6 +38,7 @@ namespace Tizen.TV.System.Config
 
     public static class system_info
     {
+
         private static string StoreKey(string key) => "systeminfo/" + key;
 
         public static bool GetCustomBoolean(string key) => DeviceStore.GetBool(StoreKey(key));
