@@ -24,8 +24,6 @@ namespace Tizen.Applications
         public string Id { get; }
         public string Version => DeviceStore.GetString("package/" + Id + "/version");
 
-        /// <summary>The package's folder: the program's own folder here.</summary>
-        public string RootPath => global::System.AppContext.BaseDirectory.TrimEnd('/', '\\');
         public string IconPath => DeviceStore.GetString("package/" + Id + "/icon");
         public string RootPath => DeviceStore.GetString("package/" + Id + "/root");
         public bool IsPreloaded => DeviceStore.GetBool("package/" + Id + "/preloaded");

@@ -69,8 +69,6 @@ namespace Tizen.NUI.BaseComponents
         public Extents Padding { get; set; }
         public View LeftFocusableView { get; set; }
         public View RightFocusableView { get; set; }
-        public View UpFocusableView { get; set; }
-        public View DownFocusableView { get; set; }
         public bool InheritScale { get; set; } = true;
         public Offset TouchAreaOffset { get; set; }
         public ResizePolicyType WidthResizePolicy { get; set; }

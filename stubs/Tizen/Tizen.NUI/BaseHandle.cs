@@ -20,11 +20,6 @@ namespace Tizen.NUI
 
         public bool Disposed => disposed;
 
-        /// <summary>A handle is true while it is set and not disposed.</summary>
-        public static bool operator true(BaseHandle handle) => handle is not null && !handle.disposed;
-
-        public static bool operator false(BaseHandle handle) => handle is null || handle.disposed;
-
         public static bool operator !(BaseHandle handle) => handle is null || handle.disposed;
 
         public void Dispose()

@@ -34,6 +34,7 @@ namespace Tizen.NUI
             Landscape = 90,
             PortraitInverse = 180,
             LandscapeInverse = 270,
+            NoOrientationPreference = -1,
         }
 
         /// <summary>Landscape unless the device store says "window/orientation" (degrees).</summary>
@@ -82,19 +83,8 @@ namespace Tizen.NUI
             public Touch Touch { get; set; }
         }
 
-        public enum WindowOrientation
-        {
-            Portrait = 0,
-            Landscape = 90,
-            PortraitInverse = 180,
-            LandscapeInverse = 270,
-            NoOrientationPreference = -1,
-        }
-
         public event EventHandler<KeyEventArgs> KeyEvent;
         public event EventHandler<FocusChangedEventArgs> FocusChanged;
-        /// <summary>Landscape while the window is wider than high.</summary>
-        public WindowOrientation GetCurrentOrientation() => WindowSize.Width >= WindowSize.Height ? WindowOrientation.Landscape : WindowOrientation.Portrait;
         public event EventHandler<TouchEventArgs> TouchEvent;
 
         public Color BackgroundColor { get; set; }

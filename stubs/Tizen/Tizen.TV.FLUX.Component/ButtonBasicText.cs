@@ -3,11 +3,6 @@ namespace Tizen.TV.FLUX.Component
 {
     public class ButtonBasicText : ButtonBase
     {
-        /// <summary>The second argument (the button's options) is not used here.</summary>
-        public ButtonBasicText(string style, object option) : this(style)
-        {
-        }
-
         public ButtonBasicText(string style = "C_ButtonBasicText_01")
         {
             Preset = style;

@@ -50,12 +50,6 @@ namespace Tizen.TV.FLUX.Component
         public void KillFocus() => Focused = false;
     }
 
-    public enum PointingBehaviorMode
-    {
-        None,
-        Top,
-    }
-
     /// <summary>Values of a text box's OverflowOption.</summary>
     public static class OverflowType
     {

@@ -112,12 +112,10 @@ namespace Tizen.TV.FLUX.Component
         USE_NATURAL_SIZE,
         WFH,
         WrapContent,
-        FILL,
         MatchToParent,
         MatchToFluxParent,
         FillToParentWidthOfCrossDirection,
         MatchConstraintParent,
-        WrapContent,
         Resizing,
         SiblingsAlongWithOrigin,
     }

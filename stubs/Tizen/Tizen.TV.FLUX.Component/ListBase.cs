@@ -55,19 +55,6 @@ namespace Tizen.TV.FLUX.Component
         {
             Focused,
             Unfocused,
-            ItemFocused = Focused,
-            ItemSelected = 2,
-            ItemClicked,
-            FocusMovedToItem,
-            FocusMovedToEmptyItem,
-            FocusGotFromListEdgePost,
-        }
-
-        /// <summary>How far items may be drawn outside the list: kept, nothing is drawn.</summary>
-        public class ClippingArea
-        {
-            public string ExpandingType { get; set; }
-            public Extents ClippingUnitArea { get; set; }
             FocusChanged = Focused,
             FocusChange = Focused,
             ItemFocused = Focused,
@@ -75,6 +62,11 @@ namespace Tizen.TV.FLUX.Component
             InitFinished,
             ScrollStarted,
             ScrollFinished,
+            ItemSelected,
+            ItemClicked,
+            FocusMovedToItem,
+            FocusMovedToEmptyItem,
+            FocusGotFromListEdgePost,
         }
 
         public class ListEventArgs : EventArgs
@@ -111,7 +103,7 @@ namespace Tizen.TV.FLUX.Component
         public ClippingArea ExpandingClippingArea { get; set; }
 
         /// <summary>The item view made for that item (null where there is none).</summary>
-        public Component GetLoadedItemView(int groupIndex, int itemIndex) => groupIndex == 0 && itemIndex >= 0 && itemIndex < items.Count ? items[itemIndex] : null;
+        public Component GetLoadedItemView(int groupIndex, int itemIndex) => GetItemView(groupIndex, itemIndex);
         public string SubtitleMotionType { get; set; }
 
         /// <summary>The group and index of the focused item; -1 and -1 when no item has focus.</summary>

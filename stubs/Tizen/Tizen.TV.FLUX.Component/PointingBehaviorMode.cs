@@ -6,6 +6,7 @@ namespace Tizen.TV.FLUX.Component
         PointingIsFocus,
         ExecuteIsFocus,
         FocusAndScale,
+        Top,
     }
 
     public enum UnitCornerRadiusSizeTypes

@@ -12,23 +12,12 @@ namespace Tizen.TV.FLUX.Component
         {
         }
 
-        /// <summary>Its unit size is the window's size on the 8-pixel grid.</summary>
-        public RootLayout(Layer layer, LayoutTypes type) : base(type)
-        {
-            layer?.Add(this);
-            Size2D size = Window.Instance.WindowSize;
-            UnitSize = new UnitSize(size.Width / 8, size.Height / 8);
         /// <summary>It fills the layer: its unit size is the window's size on the 8-pixel grid.</summary>
         public RootLayout(Layer layer, LayoutTypes type) : base(type)
         {
             layer?.Add(this);
             Size2D windowSize = Window.Instance.WindowSize;
             UnitSize = new UnitSize(windowSize.Width / 8, windowSize.Height / 8);
-        }
-
-        /// <summary>Rotation events fire only when code raises them.</summary>
-        public RootLayout(Layer layer, LayoutTypes type, bool rotatable) : this(layer, type)
-        {
         }
 
         /// <summary>Rotation events fire only when code raises them.</summary>

@@ -1,8 +1,7 @@
-// Stand-in for the platform's server-request helper: the server address is a device value
+// Stand-in for the TV network library's request helper: the server address is a device value
 // ("curl/server", for example "http://127.0.0.1:8080"); the header values are device values too
-// (the account token is "db/comss/atoken", the others "curl/header/NAME").
-// Stand-in for the TV network library's request helper: the SoC platform and firmware code come
-// from the device store ("systeminfo/soc_platform", "systeminfo/firmcode").
+// (the account token is "db/comss/atoken", the others "curl/header/NAME"); the SoC platform and
+// firmware code come from the device store ("systeminfo/soc_platform", "systeminfo/firmcode").
 using System.Text;
 
 namespace Tizen.TV.Network.Curl
@@ -37,6 +36,8 @@ namespace Tizen.TV.Network.Curl
             key = new StringBuilder(name);
             value = new StringBuilder(DeviceStore.GetString("curl/header/" + name));
             return 0;
+        }
+
         public static void GetInfoLinkFirmcodeout(out StringBuilder socPlatform, out StringBuilder firmCode)
         {
             socPlatform = new StringBuilder(DeviceStore.GetString("systeminfo/soc_platform"));
