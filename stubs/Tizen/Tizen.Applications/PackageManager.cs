@@ -23,6 +23,7 @@ namespace Tizen.Applications
 
         public string Id { get; }
         public string Version => DeviceStore.GetString("package/" + Id + "/version");
+
         public string IconPath => DeviceStore.GetString("package/" + Id + "/icon");
         public string RootPath => DeviceStore.GetString("package/" + Id + "/root");
         public bool IsPreloaded => DeviceStore.GetBool("package/" + Id + "/preloaded");

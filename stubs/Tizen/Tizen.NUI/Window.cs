@@ -34,6 +34,7 @@ namespace Tizen.NUI
             Landscape = 90,
             PortraitInverse = 180,
             LandscapeInverse = 270,
+            NoOrientationPreference = -1,
         }
 
         /// <summary>Landscape unless the device store says "window/orientation" (degrees).</summary>
@@ -88,7 +89,19 @@ namespace Tizen.NUI
 
         public Color BackgroundColor { get; set; }
         public bool Visible { get; private set; } = true;
-        public Size2D WindowSize { get; set; } = new Size2D(1920, 1080);
+        /// <summary>Setting another size raises Resized.</summary>
+        public Size2D WindowSize
+        {
+            get => windowSize;
+            set
+            {
+                bool changed = value != null && (windowSize == null || value.Width != windowSize.Width || value.Height != windowSize.Height);
+                windowSize = value;
+                if (changed) Resized?.Invoke(this, new ResizedEventArgs { WindowSize = value });
+            }
+        }
+
+        private Size2D windowSize = new Size2D(1920, 1080);
         public string Title { get; set; }
         public WindowType Type { get; set; }
         public NotificationLevel NotificationLevel { get; private set; }

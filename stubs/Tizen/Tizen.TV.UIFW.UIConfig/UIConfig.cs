@@ -11,6 +11,7 @@ namespace Tizen.TV.UIFW.UIConfig
             None,
             Pointer,
             Hybrid,
+            AlwaysOn,
         }
 
         public static PointingMode SupportPointingMode { get; set; }
