@@ -1,4 +1,4 @@
-// Stand-in for NUI's Rectangle: a position and size.
+// Stand-in for NUI's Rectangle: a position and size, kept as set.
 namespace Tizen.NUI
 {
     public class Rectangle
@@ -13,18 +13,6 @@ namespace Tizen.NUI
             Y = y;
             Width = width;
             Height = height;
-        }
-
-        public void Set(int x, int y, int width, int height)
-        {
-            X = x;
-            Y = y;
-            Width = width;
-            Height = height;
-        }
-
-        public void Dispose()
-        {
         }
 
         public int X { get; set; }

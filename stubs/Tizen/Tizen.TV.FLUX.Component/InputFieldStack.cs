@@ -47,7 +47,7 @@ namespace Tizen.TV.FLUX.Component
         public InputBox.InputMethodTypes InputMethodType { get; set; }
         public bool InputPanelShown { get; private set; }
 
-        internal override string TreeText => (LabelText != "" ? LabelText + ": " : "") + (text == "" ? "(" + HintText + ")" : text);
+        internal override string TreeText => text;
 
         public void ShowInputPanel()
         {

@@ -62,6 +62,11 @@ namespace Tizen.TV.FLUX.Component
             InitFinished,
             ScrollStarted,
             ScrollFinished,
+            ItemSelected,
+            ItemClicked,
+            FocusMovedToItem,
+            FocusMovedToEmptyItem,
+            FocusGotFromListEdgePost,
             FocusIn = Focused,
             ActivationChanged,
             AddChildAndAnimationFinished,
@@ -79,12 +84,6 @@ namespace Tizen.TV.FLUX.Component
             FocusIndex = 3,
             ViewIndex = 1,
         }
-
-        public ClippingArea ExpandingClippingArea { get; set; }
-        public float ScrollbarGap { get; set; }
-        public bool ScrollBarEnable { get; set; }
-
-        public Component GetLoadedItemView(int groupIndex, int itemIndex) => GetItemView(groupIndex, itemIndex);
 
         public class ListEventArgs : EventArgs
         {
@@ -114,6 +113,14 @@ namespace Tizen.TV.FLUX.Component
         public int TitleGap { get; set; }
         public bool ClippingEnabled { get; set; }
         public bool PressFeedbackEnabled { get; set; }
+        public bool BounceBackWithFocusMovementEnabled { get; set; }
+        public int ItemDividerGap { get; set; }
+        public float ScrollbarGap { get; set; }
+        public bool ScrollBarEnable { get; set; }
+        public ClippingArea ExpandingClippingArea { get; set; }
+
+        /// <summary>The item view made for that item (null where there is none).</summary>
+        public Component GetLoadedItemView(int groupIndex, int itemIndex) => GetItemView(groupIndex, itemIndex);
         public string SubtitleMotionType { get; set; }
 
         /// <summary>The group and index of the focused item; -1 and -1 when no item has focus.</summary>

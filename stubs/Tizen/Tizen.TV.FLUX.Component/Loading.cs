@@ -3,9 +3,6 @@ namespace Tizen.TV.FLUX.Component
 {
     public class Loading : Component
     {
-        public string Text1 { get; set; } = "";
-        public string Text2 { get; set; } = "";
-
         public enum IndicatorSizeType
         {
             MiniSmallMedium,
@@ -20,5 +17,9 @@ namespace Tizen.TV.FLUX.Component
         }
 
         public IndicatorSizeType IndicatorSize { get; set; }
+        public string Text1 { get; set; } = "";
+        public string Text2 { get; set; } = "";
+
+        internal override string TreeText => string.IsNullOrEmpty(Text1) ? null : Text1;
     }
 }
