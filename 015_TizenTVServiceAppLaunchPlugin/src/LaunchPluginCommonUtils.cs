@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Reflection;
 using System.Text.Json.Nodes;
 using Tizen.Applications;
-using Tizen.TV.Service.SAFAPI;
 using Tizen.TV.Service.Sso;
 using Tizen.TV.System.Config;
 using Tizen.TV.System.Information;
@@ -395,8 +394,8 @@ namespace Tizen.TV.Service.AppLaunchPlugin
             // on this first call.
             if (popupRootLayout == null)
             {
-                popupRootLayout = new RootLayout(NUI.Window.Instance.GetDefaultLayer());
-                popupRootLayout.BackgroundColor = NUI.Color.Transparent;
+                popupRootLayout = new RootLayout(global::Tizen.NUI.Window.Instance.GetDefaultLayer());
+                popupRootLayout.BackgroundColor = global::Tizen.NUI.Color.Transparent;
                 popupRootLayout.Name = "pluginPopupRoot";
                 popupRootLayout.RaiseToTop();
                 popupRootLayout.Focusable = true;

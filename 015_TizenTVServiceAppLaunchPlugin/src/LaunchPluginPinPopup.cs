@@ -63,7 +63,7 @@ namespace Tizen.TV.Service.AppLaunchPlugin
             {
                 // Each of the first four characters becomes one digit. The invariant culture keeps
                 // the device locale from changing the result.
-                pinPassword[i] = Int32.Parse(pinCode[i].ToString(), System.Globalization.CultureInfo.InvariantCulture);
+                pinPassword[i] = Int32.Parse(pinCode[i].ToString(), global::System.Globalization.CultureInfo.InvariantCulture);
             }
         }
 

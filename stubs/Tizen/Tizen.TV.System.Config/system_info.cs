@@ -4,6 +4,7 @@ namespace Tizen.TV.System.Config
 {
     public enum SystemInfoKeye
     {
+        HotelModeOn,
         DTV_TYPE,
         TV_SW_VERSION,
         LIVETV_SUPPORTED_DTV_SYSTEM,

@@ -15,6 +15,12 @@ namespace Tizen.TV.System.Information
         I18nSndrVoiceNavigationAction,
         I18nSndrVoiceNavigationStep,
         MenuLanguage,
+        RuntimeEdenFirstLaunchPanel,
+        DbPathCountryIso,
+        RuntimeEmulator,
+        DbPathAtoken,
+        DbPathDataControlDisclaimer,
+        ChannelLockPinNumber,
     }
 
     public delegate void SystemSettingsChangedCallback(SystemSettingsKey key, IntPtr userData);
@@ -38,6 +44,12 @@ namespace Tizen.TV.System.Information
         public static bool GetValueBool(SystemSettingsKey key, out bool value)
         {
             value = DeviceStore.GetBool(StoreKey(key));
+            return true;
+        }
+
+        public static bool SetValueInt(SystemSettingsKey key, int value)
+        {
+            DeviceStore.Set(StoreKey(key), value);
             return true;
         }
 
