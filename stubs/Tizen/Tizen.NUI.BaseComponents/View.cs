@@ -25,6 +25,10 @@ namespace Tizen.NUI.BaseComponents
             public Touch Touch { get; set; }
         }
 
+        public class WheelEventArgs : EventArgs
+        {
+        }
+
         public class HoverEventArgs : EventArgs
         {
             public Hover Hover { get; set; }
@@ -47,6 +51,7 @@ namespace Tizen.NUI.BaseComponents
         public event EventHandlerWithReturnType<object, KeyEventArgs, bool> KeyEvent;
         public event EventHandlerWithReturnType<object, TouchEventArgs, bool> TouchEvent;
         public event EventHandlerWithReturnType<object, HoverEventArgs, bool> HoverEvent;
+        public event EventHandlerWithReturnType<object, WheelEventArgs, bool> WheelEvent;
         public event EventHandler FocusGained;
         public event EventHandler FocusLost;
 
@@ -67,6 +72,10 @@ namespace Tizen.NUI.BaseComponents
         public float PositionX { get; set; }
         public float PositionY { get; set; }
         public Extents Padding { get; set; }
+        public View LeftFocusableView { get; set; }
+        public View RightFocusableView { get; set; }
+        public bool InheritScale { get; set; } = true;
+        public Offset TouchAreaOffset { get; set; }
         public ResizePolicyType WidthResizePolicy { get; set; }
         public Vector3 Scale { get; set; } = new Vector3(1, 1, 1);
         public View DownFocusableView { get; set; }
