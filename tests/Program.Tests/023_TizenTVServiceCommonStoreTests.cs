@@ -89,14 +89,26 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void InstallWithoutNetworkShowsTheNetworkErrorInstead()
+        public void InstallWithoutNetworkShowsTheNetworkErrorPopupInstead()
         {
             using (var server = StoreServer())
             {
                 var offline = new Dictionary<string, string> { ["network/default_gateway"] = "false" };
                 var run = ProgramRun.Start(Part, Assembly, new[] { "Sub_Menu=detail", "widget_id=org.example.game" }, "wait 2\nReturn\n", Settings(server, offline));
-                Assert.Contains("network is not connected", run.Err);
+                Assert.Contains("PopupBottom name=\"NetErrorPopup\" text=\"COM_SID_ERROR_KR_ERROR | PJT_SID_PRINCIPLE_NETWORK_NOT_CONNECTED_GUIDE_MSG", run.Out);
                 Assert.DoesNotContain("WAS: install", run.Err);
+            }
+        }
+
+        [Fact]
+        public void VoiceDeepLinkOpensTheDetailPageOverTheMainPage()
+        {
+            using (var server = StoreServer())
+            {
+                var run = ProgramRun.Start(Part, Assembly, new string[0], "wait 2\nbixby DeepLink Sub_Menu=detail widget_id=org.example.game\nwait 2\n", Settings(server));
+                Assert.Contains("I/BIXBY: complete 1 success", run.Err);
+                Assert.Contains("TextBox name=\"DetailView.Title\" text=\"Space Game\" shown", run.Out);
+                Assert.Contains(server.Requests, r => r.StartsWith("GET /store/marketplace/v2/detail/org.example.game?"));
             }
         }
 

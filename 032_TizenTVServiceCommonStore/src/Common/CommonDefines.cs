@@ -58,11 +58,11 @@ namespace Tizen.TV.Service.CommonStore
         public const string EVENT_SAVE_MEMORY = "EVENT_SAVE_MEMORY";
         public const string EVENT_SETUP_AFTER_SHOW_MAINVIEW = "EVENT_SETUP_AFTER_SHOW_MAINVIEW";
         public const string EVENT_WINDOW_RESIZED_ON_FLIP = "EVENT_WINDOW_RESIZED_ON_FLIP";
-        public const string FOCUS_WIDGET_NAME = "FOCUS_WIDGET_NAME";
+        public const string FOCUS_WIDGET_NAME = "focusWgtName";
         public const string INIT_FLUX_END = "INIT_FLUX_END";
         public const string INIT_FLUX_START = "INIT_FLUX_START";
-        public const string IS_LOCK = "IS_LOCK";
-        public const string LIMIT_AGE = "LIMIT_AGE";
+        public const string IS_LOCK = "isLocked";
+        public const string LIMIT_AGE = "limitAge";
         public const string MAIN_FUNCTION_END = "MAIN_FUNCTION_END";
         public const string MAIN_FUNCTION_START = "MAIN_FUNCTION_START";
         public const string MEMORY_DATA_SERVICE_READY = "memory/data/service/ready";
@@ -70,8 +70,8 @@ namespace Tizen.TV.Service.CommonStore
         public const string MEMORY_WAS_APP_CHANGE = "memory/was/app/change";
         public const string MEMORY_WAS_APP_INSTALL = "memory/was/app/install";
         public const string MEMORY_WAS_NOFITY_APPID = "memory/was/nofity/appid";
-        public const string MESSAGE_BOX_TYPE = "MESSAGE_BOX_TYPE";
-        public const string MESSAGE_TEXT = "MESSAGE_TEXT";
+        public const string MESSAGE_BOX_TYPE = "msgBoxType";
+        public const string MESSAGE_TEXT = "message";
         public const string NETWORK_CONNECTION_TEST = "NETWORK_CONNECTION_TEST";
         public static string NetFlix_ID = "netflix";
         public const string ON_CREATE_END = "ON_CREATE_END";
@@ -83,7 +83,7 @@ namespace Tizen.TV.Service.CommonStore
         public const string ON_TERMINATE_END = "ON_TERMINATE_END";
         public const string ON_TERMINATE_START = "ON_TERMINATE_START";
         public const string RESOLUTION = "1920x1080";
-        public const string USER_PARAM = "USER_PARAM";
+        public const string USER_PARAM = "userParam";
         public const string VCONF_APPSTORE_APP_ICON = "vconf/appstore/app/icon";
         public const string VIEW_MAIN = "VIEW_MAIN";
 

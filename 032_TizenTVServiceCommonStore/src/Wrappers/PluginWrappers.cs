@@ -71,7 +71,7 @@ namespace Tizen.TV.Service.CommonStore
         private void OnPlugInEvent(object sender, object data)
         {
             JsonObject result = data as JsonObject;
-            if (result == null || result["FocusButtonIndex"] == null)
+            if (result == null || result["eventType"]?.ToString() != "event_msgbox_button_clicked" || result["FocusButtonIndex"] == null)
             {
                 return;
             }
@@ -133,18 +133,20 @@ namespace Tizen.TV.Service.CommonStore
             plugIn?.Hide();
         }
 
+        /// <summary>
+        /// A correct PIN accepts; a hidden popup gives focus back to the widget focused before it.
+        /// </summary>
         private void OnPlugInEvent(object sender, object data)
         {
-            string result = data?.ToString() ?? "";
-            AppsLogger.Log("pin popup: " + result);
-            if (result.Contains("PIN_CORRECT") || result.Contains("\"result\":\"success\""))
+            string eventType = (data as JsonObject)?["eventType"]?.ToString() ?? "";
+            AppsLogger.Log("pin popup: " + eventType);
+            if (eventType == "event_pin_popup_pins_correct")
             {
                 plugIn?.Hide();
                 EventMediator.Trigger(EventDefines.EVENT_PIN_ACCEPTED, param);
             }
-            else if (result.Contains("CANCEL") || result.Contains("HIDE"))
+            else if (eventType == "event_pin_popup_hidden")
             {
-                plugIn?.Hide();
                 StoreFocusController.SetFocus(lastFocusWgt);
             }
         }
@@ -194,7 +196,7 @@ namespace Tizen.TV.Service.CommonStore
                 MsgBoxPluginWrapper.Instance.ShowMsgBox(type, lastFocus, param, caller);
                 return;
             }
-            netErrorPopupPlugIn.Show(param?.ToJson());
+            netErrorPopupPlugIn.Show(MsgBoxInfoProvider.Instance.GetMsgBoxInfo(type, param)?.ToJson());
         }
     }
 
