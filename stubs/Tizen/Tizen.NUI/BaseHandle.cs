@@ -20,6 +20,8 @@ namespace Tizen.NUI
 
         public bool Disposed => disposed;
 
+        public static bool operator !(BaseHandle handle) => handle is null || handle.disposed;
+
         public void Dispose()
         {
             Dispose(DisposeTypes.Explicit);
