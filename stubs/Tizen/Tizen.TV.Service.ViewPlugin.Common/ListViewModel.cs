@@ -20,6 +20,11 @@ namespace Tizen.TV.Service.ViewPlugin.Common
             }
         }
 
+        /// <summary>The root tile, its visible group tiles and each group's item tiles.</summary>
+        protected Tile root;
+        protected List<TileViewModel> groups = new List<TileViewModel>();
+        protected List<List<TileViewModel>> items = new List<List<TileViewModel>>();
+
         public virtual Position FindChildPosition(Tile tile) => null;
         public virtual void OnNotify(PageModelEventArgs args) { }
         protected virtual void OnDataChanged() { }
