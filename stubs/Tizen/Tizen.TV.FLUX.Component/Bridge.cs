@@ -40,6 +40,8 @@ namespace Tizen.TV.FLUX.Component
 
         public virtual Component OnCreateGroupTitle(string titleType) => null;
 
+        public void NotifyDataInserted(int groupIndex, int itemIndex, bool resetPosition) => list?.Rebuild();
+
         public virtual void OnBindGroupTitle(Component titleView, int groupIndex)
         {
         }
@@ -103,6 +105,9 @@ namespace Tizen.TV.FLUX.Component
         }
 
         public virtual bool IsNeedItemDivider(int groupIndex, int itemIndex) => false;
+
+        public virtual bool IsNeedGroupDivider(int groupIndex) => false;
+
 
         public void NotifyTitleChanged(int groupIndex) => Changed?.Invoke();
     }

@@ -1,4 +1,5 @@
-// Stand-in for the TV UI framework's input box inside an input field.
+// Stand-in for the TV UI framework's input box inside an input field, with its input method and
+// capitalisation types.
 using System;
 using System.Collections.Generic;
 using Tizen.NUI;
@@ -8,11 +9,22 @@ namespace Tizen.TV.FLUX.Component
 {
     public class InputBox : Component
     {
+        public enum InputMethodTypes
+        {
+            Normal,
+            NUMBER,
+            NORMAL_NO_AUTOMATIC_HIDE,
+            Password,
+        }
+
         public enum AutoCapitalTypes
         {
             None,
             Word,
             Sentence,
+            WordType,
+            SentenceType,
+            AllCharacterType,
         }
 
         public enum InputPanelMetaKey
