@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using ProviderMetaServer;
 using Xunit;
 
@@ -23,6 +22,7 @@ namespace Program.Tests
             ["db/menu/smart_hub/homedatacontrol/defaultdisclaimeragree"] = "1",
             ["network/default_dns"] = "true",
             ["db/comss/atoken"] = "token",
+            ["systeminfo/TunerCount"] = "1",
             ["curl/server"] = server,
         };
 
@@ -52,10 +52,87 @@ namespace Program.Tests
             Assert.Contains("launch app=org.tizen.function-osd", run.Err);
         }
 
-        private static void Probe(ProviderMeta meta, ProgramRun run)
+        /// <summary>The zip code page up, then 10001 typed on the number pad and the pad closed with Done.</summary>
+        private const string EnterZipCode = "pause 1\nwait 1\nset memory/function-osd/number_pad_show=1\n1\n0\n0\n0\n1\nset memory/function-osd/number_pad_show=2\npause 1\nwait 1\npause 1\nwait 1\n";
+
+        /// <summary>The US server with one cable lineup for 10001 on an aerial TV ("Y").</summary>
+        private static Dictionary<string, string> UsServerWithLineup(string deviceType)
         {
-            File.WriteAllText("/tmp/csp/out.txt", run.Out);
-            File.WriteAllText("/tmp/csp/err.txt", run.Err + "\n" + string.Join("\n", meta.Requests));
+            var answers = UsZipCodeServer();
+            answers["/meta/v1/US/lineups/10001"] = "[{\"mso_id\":\"7\",\"mso_name\":\"Cable One\",\"lineup_id\":70,\"lineup_name\":\"Cable One Digital\",\"device_type\":\"" + deviceType + "\",\"mbr_name\":\"cableone\"}]";
+            return answers;
+        }
+
+        [Fact]
+        public void EnteredZipCodeListsTheProvidersTheServerHasForIt()
+        {
+            using var meta = ProviderMeta.Start(UsServerWithLineup("Y"));
+            var run = Run(EnterZipCode, Settings(meta.Address));
+
+            Assert.Contains("GET /meta/v1/US/lineups/10001? HTTP/1.1", meta.Requests);
+            Assert.Contains("I/DEVICE: set db/provider_setup/entered_zipcode=10001", run.Err);
+            Assert.Contains("I/KPI: 21_tvpnp INPUTZIP EV082 {fnlzip=10001;input=manual}", run.Err);
+            Assert.Contains("I/WIZARD: show ProviderSelPage", run.Err);
+            Assert.Contains("TextBox text=\"TV_SID_OOBE_SET_YOUR_SERVICE_PROVIDER\" shown", run.Out);
+            Assert.Contains("TextBox name=\"BodyTextBox_1_3_1\" text=\"10001\" shown", run.Out);
+            Assert.Contains("ListV name=\"providerlistV\" shown\n"
+                + "          ProviderListTile text=\"Cable One Digital [ ]\" shown\n"
+                + "          ProviderListTile text=\"TV_SID_SERVICE_PROVIDER_NOT_LISTED [ ]\" shown\n"
+                + "          ProviderListTile text=\"TV_SID_DONOT_HAVE_SERVICE_PROVIDER [ ]\" shown", run.Out);
+        }
+
+        [Fact]
+        public void ChosenProviderIsStoredAndTheWizardMovesOn()
+        {
+            using var meta = ProviderMeta.Start(UsServerWithLineup("Y"));
+            var run = Run(EnterZipCode + "Return\nwait 1\n", Settings(meta.Address));
+
+            Assert.Contains("I/DEVICE: set db/provider_setup/antenna_lineup_info=70/Cable One", run.Err);
+            Assert.Contains("I/DEVICE: set mbr/activate=4;;Y;cableone", run.Err);
+            Assert.Contains("I/DEVICE: set db/provider_setup/status=user_select_valid_provider", run.Err);
+            Assert.Contains("I/KPI: 21_tvpnp PROVIDER EV006 {zc=Y;provider=Cable One Digital;device=Y;autoselected=N}", run.Err);
+            // In the first set-up the completion page is not shown: the wizard leaves the activity.
+            Assert.Contains("I/WIZARD: skip ProviderCompletePage", run.Err);
+            Assert.Contains("I/WIZARD: next out of CSPage-SP", run.Err);
+        }
+
+        [Fact]
+        public void LineupsForAnotherSourceLeaveNoProviderAndThePageIsSkipped()
+        {
+            // "X" lineups are for a set-top box; this TV takes the aerial.
+            using var meta = ProviderMeta.Start(UsServerWithLineup("X"));
+            var run = Run(EnterZipCode, Settings(meta.Address));
+
+            Assert.Contains("GET /meta/v1/US/lineups/10001? HTTP/1.1", meta.Requests);
+            Assert.Contains("I/DEVICE: set db/provider_setup/status=no_valid_provider", run.Err);
+            Assert.Contains("I/WIZARD: skip ProviderSelPage", run.Err);
+            Assert.DoesNotContain("ProviderListTile", run.Out);
+        }
+
+        [Fact]
+        public void TermsNotAgreedSkipsEveryPage()
+        {
+            var settings = Settings("http://127.0.0.1:1");
+            settings["db/menu/smart_hub/homedatacontrol/defaultdisclaimeragree"] = "0";
+            var run = Run("wait 1\n", settings);
+
+            Assert.Contains("I/DEVICE: set db/provider_setup/status=disclaimer_disagree", run.Err);
+            Assert.Contains("I/WIZARD: skip ZipCodePage", run.Err);
+            Assert.Contains("I/WIZARD: next out of CSPage-SP", run.Err);
+            Assert.DoesNotContain("PageTemplate", run.Out);
+        }
+
+        [Fact]
+        public void CountryTheServerDoesNotKnowIsStoredAsNotSupportedAndThePageLeaves()
+        {
+            using var meta = ProviderMeta.Start(new Dictionary<string, string>());
+            var run = Run("pause 1\nwait 1\n", Settings(meta.Address));
+
+            Assert.Contains("GET /meta/v1/US/configuration/2024? HTTP/1.1", meta.Requests);
+            Assert.Contains("I/DEVICE: set db/ontv/support_setting={\n  \"strCountry\": \"US\",\n  \"strProSetting\": \"No\"\n}", run.Err);
+            Assert.Contains("nSwitchType: NEXT_STEP_SKIP", run.Err);
+            Assert.Contains("I/WIZARD: next out of CSPage-SP", run.Err);
+            Assert.DoesNotContain("GET /meta/v1/US/lineups", string.Join("\n", meta.Requests));
         }
     }
 }

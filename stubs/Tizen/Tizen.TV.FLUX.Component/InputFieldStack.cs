@@ -1,5 +1,6 @@
 // Stand-in for the TV UI framework's stacked input field: the text, hint and input settings are
-// kept; setting another text raises TextChanged. The text shows in the printed tree.
+// kept; setting another text raises TextChanged; while it has the focus, a one-character key name
+// (a digit from the number pad, for example) types that character. The text shows in the printed tree.
 using System;
 
 namespace Tizen.TV.FLUX.Component
@@ -31,5 +32,13 @@ namespace Tizen.TV.FLUX.Component
         public bool StateLabelEnabled { get; set; }
 
         internal override string TreeText => text;
+
+        internal override bool InterceptKey(Tizen.NUI.Key key)
+        {
+            string name = key.KeyPressedName ?? "";
+            if (name.Length != 1) return false;
+            if (key.State == Tizen.NUI.Key.StateType.Down) Text = text + name;
+            return true;
+        }
     }
 }

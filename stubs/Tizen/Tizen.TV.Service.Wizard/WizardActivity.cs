@@ -1,6 +1,7 @@
 // Stand-in for the set-up wizard's activity base and page flow: the wizard shows an activity's TV
 // pages in the order the activity listed them, skipping those that ask to be skipped; a page moves
-// on, back or out through WizardPageControl. Each switch is logged ("L/WIZARD: …").
+// on, back or out through WizardPageControl; the page hears OnPageChanged once it is shown. Each
+// switch is logged ("L/WIZARD: …").
 using System.Collections.Generic;
 using System.Linq;
 using Tizen.Applications;
@@ -114,10 +115,12 @@ namespace Tizen.TV.Service.Wizard
             {
                 currentPage.OnCreate();
             }
-            currentPage.OnPagePassed(new List<string>(passedPages), direction);
-            currentPage.OnPageChanged(currentPage.PageName, previous?.PageName ?? "");
-            currentPage.OnPrepare(direction);
-            currentPage.OnShow(direction);
+            IWizardProdPage shown = currentPage;
+            shown.OnPagePassed(new List<string>(passedPages), direction);
+            shown.OnPrepare(direction);
+            shown.OnShow(direction);
+            // The page-changed notice comes once the page has been shown (its animation is over).
+            MainLoop.Post(() => shown.OnPageChanged(shown.PageName, previous?.PageName ?? ""));
         }
     }
 
