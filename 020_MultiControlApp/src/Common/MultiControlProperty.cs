@@ -1,8 +1,8 @@
 using System;
 using System.Linq;
 using Tizen.Applications;
-using Tizen.TV.NUI.GraphicsImageLoadUtils;
-using Tizen.TV.NUI.GraphicsSvgLoad;
+//REMOVED using Tizen.TV.NUI.GraphicsImageLoadUtils;
+//REMOVED using Tizen.TV.NUI.GraphicsSvgLoad;
 
 namespace MultiControlApp.Common
 {

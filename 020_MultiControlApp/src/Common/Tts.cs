@@ -1,4 +1,4 @@
-using Tizen.TV.Service.Flux.SAF;
+//REMOVED using Tizen.TV.Service.Flux.SAF;
 
 namespace MultiControlApp.Common
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 using System.Text.Json;
-using MultiControlApp.Function;
+//REMOVED using MultiControlApp.Function;
 
 namespace MultiControlApp.ExternEvent
 {

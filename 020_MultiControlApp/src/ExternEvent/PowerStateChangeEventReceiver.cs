@@ -1,3 +1,4 @@
+using System;
 using Tizen.TV.System.Manager;
 using Logger = MultiControlApp.Common.Logger;
 

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using Tizen.NUI;
 using Tizen.TV.Application.Window;
 using Tizen.TV.FLUX;

@@ -1,3 +1,4 @@
+using System;
 using Tizen.TV.System;
 using Logger = MultiControlApp.Common.Logger;
 

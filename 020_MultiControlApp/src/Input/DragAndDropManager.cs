@@ -113,7 +113,7 @@ namespace MultiControlApp.Input
             }
         }
 
-        void StartDragAndDrop(View sourceView, View shadowView, DragData dragData)
+        void StartDragAndDrop(Tizen.NUI.BaseComponents.View sourceView, Tizen.NUI.BaseComponents.View shadowView, DragData dragData)
         {
             Logger.Info("!!!! Start DragAndDrop !!!!");
             DragAndDrop.Instance.StartDragAndDrop(sourceView, shadowView, dragData, OnSourceEventHandler);
@@ -257,7 +257,7 @@ namespace MultiControlApp.Input
             }   
         }
 
-        private View SetTheThumbnailData(DragDropInfo dragInfo, DragData dragData)
+        private Tizen.NUI.BaseComponents.View SetTheThumbnailData(DragDropInfo dragInfo, DragData dragData)
         {
             View shadowView;
 

@@ -1,7 +1,7 @@
 using MultiControlApp.Common;
 using MultiControlApp.Data;
 using MultiControlApp.ExternEvent;
-using MultiControlApp.Model;
+//REMOVED using MultiControlApp.Model;
 using MultiControlApp.MultiControl;
 using MultiControlApp.Util;
 using Quavilor.Tizen.Mcf;
@@ -14,7 +14,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.Serialization.Json;
 using System.Text;
 using System.Text.Json.Serialization;
-using TVConfigItem;
+//REMOVED using TVConfigItem;
 using static MultiControlApp.MultiControl.GestureConnector;
 using MultiControl;
 using static Quavilor.Tizen.Mcf.ConfirmType;

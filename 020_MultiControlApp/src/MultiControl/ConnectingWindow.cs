@@ -86,7 +86,7 @@ namespace MultiControlApp.MultiControl
         private Rectangle messageModeRegion;
         private readonly DeviceType deviceType;
         private readonly string deviceName;
-        private Timer shrinkTimer;
+        private Tizen.NUI.Timer shrinkTimer;
 
         public event RequestCancelConnecting DoCancel;
         public Action connectAction;
@@ -149,8 +149,8 @@ namespace MultiControlApp.MultiControl
                 Logger.Error(e.ToString());
             }
 
-            shrinkTimer = new Timer(timeout);
-            shrinkTimer.Tick += new EventHandlerWithReturnType<object, Timer.TickEventArgs, bool>(ShrinkTimer_Tick);
+            shrinkTimer = new Tizen.NUI.Timer(timeout);
+            shrinkTimer.Tick += new EventHandlerWithReturnType<object, Tizen.NUI.Timer.TickEventArgs, bool>(ShrinkTimer_Tick);
 
             // The slide-in starts as soon as the window is constructed.
             Show();
@@ -858,7 +858,7 @@ namespace MultiControlApp.MultiControl
             }
         }
 
-        private bool ShrinkTimer_Tick(object source, Timer.TickEventArgs e)
+        private bool ShrinkTimer_Tick(object source, Tizen.NUI.Timer.TickEventArgs e)
         {
             // Stopping before switching makes each start of the timer a one-shot. Only the
             // message-mode Finished handler starts it again.

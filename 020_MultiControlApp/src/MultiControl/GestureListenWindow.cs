@@ -28,7 +28,7 @@ namespace MultiControlApp.MultiControl
         /// </summary>
         private readonly int thickness = 10;
         private readonly int gestureRecogintionThreshold = 3000;
-        public View windowView = null;
+        public Tizen.NUI.BaseComponents.View windowView = null;
 
         private OrientationDegree curOrientation;
         private int maxWidth;

@@ -4,7 +4,7 @@ using System.Linq;
 using Tizen.Network.Connection;
 using MultiControlApp.Common;
 using MultiControlApp.Data;
-using Tizen.Applications.Preference;
+//REMOVED using Tizen.Applications.Preference;
 using Quavilor.Tizen.Mcf;
 namespace MultiControlApp.MultiControl
 {

@@ -9,8 +9,8 @@ using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
-using Tizen.TV.Service.SAFAPI;
-using Tizen.Tvcs.SAFAPI.IotControl;
+//REMOVED using Tizen.TV.Service.SAFAPI;
+//REMOVED using Tizen.Tvcs.SAFAPI.IotControl;
 
 namespace MultiControlApp.Popups
 {
@@ -40,7 +40,7 @@ namespace MultiControlApp.Popups
         /// window for the Process popup
         /// </summary>
         private Window windowForAppDownloadProgressPopup = null;
-        public AppDownloadProgressPopup(View currentFocusedView)
+        public AppDownloadProgressPopup(Tizen.NUI.BaseComponents.View currentFocusedView)
         {
             Bind();
             CreatePopupComponent();

@@ -8,8 +8,8 @@ using System.Runtime.ExceptionServices;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX.Component;
-using Tizen.TV.Service.SAFAPI;
-using Tizen.Tvcs.SAFAPI.IotControl;
+//REMOVED using Tizen.TV.Service.SAFAPI;
+//REMOVED using Tizen.Tvcs.SAFAPI.IotControl;
 
 namespace MultiControlApp.Popups
 {
@@ -35,7 +35,7 @@ namespace MultiControlApp.Popups
         /// </summary>
         private System.Action InstallSwitch;
         private System.Action CancelSwitch;
-        public AppInstallPopup(View currentFocusedView)
+        public AppInstallPopup(Tizen.NUI.BaseComponents.View currentFocusedView)
         {
             Bind();
             CreatePopupComponent();

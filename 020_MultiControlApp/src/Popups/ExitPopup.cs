@@ -20,7 +20,7 @@ namespace MultiControlApp.Popups
 
         TizenSynchronizationContext context;
 
-        public ExitPopup(TizenSynchronizationContext context, View currentFocusedView) : base(currentFocusedView)
+        public ExitPopup(TizenSynchronizationContext context, Tizen.NUI.BaseComponents.View currentFocusedView) : base(currentFocusedView)
         {
             Bind();
         }

@@ -7,8 +7,8 @@ using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
-using Tizen.TV.Service.SAFAPI;
-using Tizen.Tvcs.SAFAPI.IotControl;
+//REMOVED using Tizen.TV.Service.SAFAPI;
+//REMOVED using Tizen.Tvcs.SAFAPI.IotControl;
 using static global::MultiControlApp.Popups.FileDownloadProgressPopup;
 
 namespace MultiControlApp.Popups
@@ -39,7 +39,7 @@ namespace MultiControlApp.Popups
         /// window for the Process popup
         /// </summary>
         private Window windowForFileDownloadProgressPopup = null;
-        public FileDownloadProgressPopup(View currentFocusedView)
+        public FileDownloadProgressPopup(Tizen.NUI.BaseComponents.View currentFocusedView)
         {
             Bind();
             CreatePopupComponent();

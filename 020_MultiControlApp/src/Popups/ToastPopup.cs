@@ -1,15 +1,15 @@
 using NUI = Tizen.NUI;
 using System;
-using MultiControlApp.UI.View;
-using MultiControlApp.UI.PopupManager;
+//REMOVED using MultiControlApp.UI.View;
+//REMOVED using MultiControlApp.UI.PopupManager;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Component = Tizen.TV.FLUX.Component;
-using Tizen.NUI.Components;
+//REMOVED using Tizen.NUI.Components;
 using Tizen.Applications;
 using MultiControlApp.Common;
 using MultiControlAppResources.TextResources;
-using Tizen.TV.Service.Flux.SAF;
+//REMOVED using Tizen.TV.Service.Flux.SAF;
 
 namespace MultiControlApp.Popups
 {

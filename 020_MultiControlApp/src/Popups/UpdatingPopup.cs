@@ -1,11 +1,11 @@
 using System;
 using Component = Tizen.TV.FLUX.Component;
 using NUI = Tizen.NUI;
-using MultiControlApp.UI.View;
+//REMOVED using MultiControlApp.UI.View;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
-using Tizen.NUI.Binding;
-using Tizen.NUI.Components;
+//REMOVED using Tizen.NUI.Binding;
+//REMOVED using Tizen.NUI.Components;
 using Tizen.TV.UIFW.UIConfig;
 using Tizen.NUI;
 using Tizen.Applications;

@@ -4,9 +4,9 @@ using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using MultiControlApp.Common;
-using MultiControlApp.Manager;
+//REMOVED using MultiControlApp.Manager;
 using MultiControlApp.Util;
-using Tizen.NUI.Binding;
+//REMOVED using Tizen.NUI.Binding;
 using Tizen.NUI.BaseComponents;
 
 namespace MultiControlApp.Popups
@@ -28,7 +28,7 @@ namespace MultiControlApp.Popups
         private Action CancelConnecting;
         private Timer timer = null;
 
-        public WifiTypeSelectPopup(View currentFocusedView)
+        public WifiTypeSelectPopup(Tizen.NUI.BaseComponents.View currentFocusedView)
         {
             Bind();
             CreatePopupComponent();

@@ -11,7 +11,7 @@ using System.Runtime.Serialization.Json;
 using System.Text.Json;
 using System.Threading;
 using Tizen.Applications;
-using Tizen.Applications.Preference;
+//REMOVED using Tizen.Applications.Preference;
 using Tizen.TV.Application.Window;
 using Tizen.TV.System;
 

@@ -1,8 +1,8 @@
 using System;
 using MultiControlApp.Common;
-using Tizen.Applications.Exceptions;
+//REMOVED using Tizen.Applications.Exceptions;
 using Tizen.TV.DownloadableApplications;
-using Tizen.TV.Service.SAFAPI;
+//REMOVED using Tizen.TV.Service.SAFAPI;
 using Tizen.TV.Service.Sso;
 
 namespace MultiControlApp.Util

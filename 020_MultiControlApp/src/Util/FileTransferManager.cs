@@ -10,10 +10,10 @@ using Tizen.System;
 using MultiControlApp.Common;
 using MultiControlApp.Data;
 using MultiControlApp.MCF;
-using MultiControlApp.MTransfer;
-using MultiControlApp.Popup;
-using MultiControlApp.Scene;
-using MultiControlApp.Setting;
+//REMOVED using MultiControlApp.MTransfer;
+//REMOVED using MultiControlApp.Popup;
+//REMOVED using MultiControlApp.Scene;
+//REMOVED using MultiControlApp.Setting;
 using File = Quavilor.Tizen.Mcf.File;
 
 namespace MultiControlApp.Util

@@ -1,9 +1,9 @@
 using MultiControlApp.Common;
 using MultiControlApp.Data;
 using MultiControlApp.MCF;
-using MultiControlApp.MGame;
-using MultiControlApp.Scene;
-using MultiControlApp.Setting;
+//REMOVED using MultiControlApp.MGame;
+//REMOVED using MultiControlApp.Scene;
+//REMOVED using MultiControlApp.Setting;
 using System.Runtime.Serialization.Json;
 using System.Timers;
 

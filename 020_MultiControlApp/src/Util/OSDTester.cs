@@ -1,13 +1,12 @@
 using MultiControlApp.Common;
-using MultiControlApp.Hybrid.Midebug;
-using MultiControlApp.MGame;
-using MultiControlApp.MTransfer;
-using MultiControlApp.Popup;
-using MultiControlApp.Scene;
+//REMOVED using MultiControlApp.Hybrid.Midebug;
+//REMOVED using MultiControlApp.MGame;
+//REMOVED using MultiControlApp.MTransfer;
+//REMOVED using MultiControlApp.Popup;
+//REMOVED using MultiControlApp.Scene;
 using MultiControlApp.test.OSD;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using TransferDirection = MultiControlApp.Common.TransferDirection;
 
 namespace MultiControlApp.Util
 {

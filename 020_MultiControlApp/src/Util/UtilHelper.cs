@@ -7,7 +7,7 @@ namespace MultiControlApp.Util
         /// <summary>
         /// Disposes children depth-first and then the view itself. A null view is ignored.
         /// </summary>
-        public static void DisposeViewChain(View view)
+        public static void DisposeViewChain(Tizen.NUI.BaseComponents.View view)
         {
             if (view != null)
             {

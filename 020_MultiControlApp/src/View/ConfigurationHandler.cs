@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using MultiControlApp.Common;
-using MultiControlApp.Controller;
+//REMOVED using MultiControlApp.Controller;
 using MultiControlApp.MCF;
 using MultiControlApp.MultiControl;
 

@@ -1,6 +1,6 @@
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Binding;
+//REMOVED using Tizen.NUI.Binding;
 using MultiControlApp.Common;
 using MultiControlApp.Data;
 

@@ -1,13 +1,13 @@
 using MultiControlApp.Common;
-using MultiControlApp.Common.Popup;
+//REMOVED using MultiControlApp.Common.Popup;
 using MultiControlApp.MultiControl;
 using MultiControlApp.Util;
 using MultiControlAppResources.TextResources;
 using System;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Constants;
-using Tizen.NUI.PropertyNotifications;
+//REMOVED using Tizen.NUI.Constants;
+//REMOVED using Tizen.NUI.PropertyNotifications;
 using Tizen.TV.Application.Window;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;

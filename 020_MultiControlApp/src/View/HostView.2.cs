@@ -1,9 +1,10 @@
+using System;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.Applications;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Components;
+//REMOVED using Tizen.NUI.Components;
 using MultiControlApp.Common;
 using MultiControlApp.Data;
 using MultiControlApp.Mediator;
@@ -12,13 +13,13 @@ using MultiControlApp.MCF;
 using MultiControlAppResources.TextResources;
 using System.Runtime.ExceptionServices;
 using MultiControlApp.MultiControl;
-using MultiControlApp.MCF.TVCommand;
+//REMOVED using MultiControlApp.MCF.TVCommand;
 using System.Collections;
 using MultiControlApp.Util;
 using Color = Tizen.NUI.Color;
-using Tizen.TV.Service.Flux.SAF;
+//REMOVED using Tizen.TV.Service.Flux.SAF;
 using System.Threading;
-using Tizen.NUI.PropertyNotifications;
+//REMOVED using Tizen.NUI.PropertyNotifications;
 
 namespace MultiControlApp.View
 {

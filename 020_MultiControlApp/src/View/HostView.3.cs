@@ -10,13 +10,11 @@ using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
-using Tizen.TV.NUI.Component;
+//REMOVED using Tizen.TV.NUI.Component;
 using Tizen.TV.System;
 using Tizen.TV.UIFW.UIConfig;
-using static MultiControlApp.Common.Utils;
 using Color = Tizen.NUI.Color;
 using Component = Tizen.NUI.BaseComponents.View;
-using LP = Tizen.NUI.LayoutParamPolicies;
 using Window = Tizen.NUI.Window;
 namespace MultiControlApp.View
 {

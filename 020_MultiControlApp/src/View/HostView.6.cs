@@ -4,29 +4,26 @@ using System.Collections.Concurrent;
 
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Binding;
+//REMOVED using Tizen.NUI.Binding;
 using Tizen.System;
 using Tizen.TV.System;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 
 using MultiControlApp.Common;
-using MultiControlApp.Resource;
+//REMOVED using MultiControlApp.Resource;
 using MultiControlApp.Util;
 using MultiControlApp.View;
-using TizenUtility = MultiControlApp.Util.TizenUtility;
 using MultiControl = MultiControlApp.MultiControl;
 using Component = Tizen.TV.FLUX.Component;
 using MultiControlApp.ExternEvent;
-using MultiControlApp.Communication;
+//REMOVED using MultiControlApp.Communication;
 using Event = Tizen.TV.FLUX.Component.Component.ExecuteEventArgs;
-using MultiControlApp.TTS;
-using MultiControlApp.Common.Log;
-using Tizen.TV.Service.SAFAPI;
-using NotificationType = MultiControlApp.Communication.CommAgent.NotificationType;
+//REMOVED using MultiControlApp.TTS;
+//REMOVED using MultiControlApp.Common.Log;
+//REMOVED using Tizen.TV.Service.SAFAPI;
 using Tizen.TV.Service.SourceList;
 using Tizen.Network.Bluetooth;
-using static MultiControlApp.Util.Def.SAFConstants;
 using Tizen.TV.Service.Sso;
 
 

@@ -6,46 +6,31 @@ using MultiControlApp.Util;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Tizen.Applications.Preference;
+//REMOVED using Tizen.Applications.Preference;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Xaml;
+//REMOVED using Tizen.NUI.Xaml;
 using Tizen.System;
 using Tizen.TV.Application.Window;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.UIFW.UIConfig;
 using Window = Tizen.NUI.Window;
-using MultiControlApp.Helper;
+//REMOVED using MultiControlApp.Helper;
 using Tizen.TV.System;
 using System.Threading;
 using ClientActivity = MultiControlApp.MCF.ClientActivity;
-using Calendar = Tizen.NUI.Calendar;
 using MultiControlAppResources.TextResources;
 using MultiControlApp.MultiControl;
 using System.Diagnostics;
 using MultiControlApp.Mediator;
-using DeviceSettings = MultiControlApp.Data.DeviceSettings;
 using DeviceInformation = MultiControlApp.Data.DeviceInformation;
 using DeviceInformationList = MultiControlApp.Data.DeviceInformationList;
-using Binding = Tizen.NUI.Binding;
 
 namespace MultiControlApp.View
 {
     internal sealed partial class HostView
     {
-        /// <summary>
-        /// The key handler acts only while the page is HOST.
-        /// </summary>
-        public enum Host_Current_Page
-        {
-            HOST,
-            ABOUT,
-            HELP,
-            LICENSE,
-            MOBILEBLUETOOTH
-        }
-
         private void updatePrevDeviceIconsAndList()
         {
             Logger.Info();

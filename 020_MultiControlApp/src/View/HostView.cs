@@ -7,27 +7,26 @@ using Tizen.Applications;
 using Tizen.System;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Constants;
+//REMOVED using Tizen.NUI.Constants;
 using Tizen.TV.Application.Window;
 using Tizen.TV.DownloadableApplications;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
-using Tizen.TV.NUI.Component;
-using Tizen.TV.Service.Flux.SAF;
+//REMOVED using Tizen.TV.NUI.Component;
+//REMOVED using Tizen.TV.Service.Flux.SAF;
 using Tizen.TV.Service.Sso;
 
 using Tizen.TV.Service.SourceList;
-using Tizen.TV.Service.SourceList.Event;
+//REMOVED using Tizen.TV.Service.SourceList.Event;
 using Tizen.TV.UIFW.UIConfig;
 using MultiControlApp.Common;
-using MultiControlApp.Contraints;
+//REMOVED using MultiControlApp.Contraints;
 using MultiControlApp.MCF;
 using MultiControlApp.Mediator;
 using MultiControlApp.MultiControl;
 using Quavilor.Tizen.Mcf;
 using Tizen.Network.Connection;
 using MultiControlApp.Util;
-using static MultiControlApp.Common.TextAnchor;
 using TextResources = MultiControlAppResources.TextResources.Resources;
 using MultiControlApp.Data;
 using Application = Tizen.Applications.Application;
@@ -160,15 +159,6 @@ namespace MultiControlApp.View
         public Hashtable connectedDeviceThumbNails = new Hashtable();
 
         //Record the layout border values
-        struct margin
-        {
-            public float TOP,
-                         LEFT,
-                         RIGHT,
-                         BOTTOM,
-                         CENTREX,
-                         CENTREY;
-        };
 
         private margin Layout_Border = new margin();
 

@@ -52,6 +52,10 @@ namespace Tizen.Applications
         {
         }
 
+        protected virtual void OnDeviceOrientationChanged(DeviceOrientationEventArgs e)
+        {
+        }
+
         internal virtual void HostResume()
         {
         }

@@ -25,6 +25,14 @@ namespace Tizen.NUI.BaseComponents
             public Touch Touch { get; set; }
         }
 
+        public class HoverEventArgs : EventArgs
+        {
+        }
+
+        public class WheelEventArgs : EventArgs
+        {
+        }
+
         public event EventHandlerWithReturnType<object, KeyEventArgs, bool> KeyEvent;
         public event EventHandlerWithReturnType<object, TouchEventArgs, bool> TouchEvent;
         public event EventHandler FocusGained;

@@ -17,8 +17,13 @@ namespace Tizen.NUI
 
         public void Dispose()
         {
-            Dispose(DisposeTypes.Explicit);
+            Dispose(true);
             GC.SuppressFinalize(this);
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+            Dispose(disposing ? DisposeTypes.Explicit : DisposeTypes.Implicit);
         }
 
         protected virtual void Dispose(DisposeTypes type)

@@ -21,7 +21,42 @@ namespace Tizen.NUI
             layers.Add(layer);
         }
 
+        /// <summary>Another window of the program (edge, popup…); only the main window's tree is printed.</summary>
+        public Window(string name, Rectangle windowPosition = null, bool isTranslucent = false) : this()
+        {
+            Title = name;
+            if (windowPosition != null) WindowSize = new Size2D(windowPosition.Width, windowPosition.Height);
+        }
+
+        public Window(Rectangle windowPosition, bool isTranslucent) : this(null, windowPosition, isTranslucent)
+        {
+        }
+
         public static Window Instance => instance;
+
+        public class HoverEventArgs : EventArgs
+        {
+        }
+
+        public class WheelEventArgs : EventArgs
+        {
+        }
+
+        public class ResizedEventArgs : EventArgs
+        {
+        }
+
+        public class MouseInOutEventArgs : EventArgs
+        {
+        }
+
+        public class PointerConstraintsEventArgs : EventArgs
+        {
+        }
+
+        public class MouseRelativeEventArgs : EventArgs
+        {
+        }
 
         public class KeyEventArgs : EventArgs
         {

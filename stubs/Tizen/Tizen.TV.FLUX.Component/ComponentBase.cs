@@ -2,17 +2,17 @@
 // state, and the key handler each component gets (OnKeyEvent).
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
+using Tizen.TV.FLUX;
 
 namespace Tizen.TV.FLUX.Component
 {
-    public class ComponentBase : View
+    public class ComponentBase : FluxView
     {
         public ComponentBase()
         {
             KeyEvent += OnKeyEvent;
         }
 
-        public UnitSize UnitSize { get; set; }
         public UnitSize MinimumUnitSize { get; set; }
         public UnitSize MaximumUnitSize { get; set; }
         public int UnitSizeWidth { get; set; }

@@ -21,6 +21,8 @@ namespace Tizen.TV.FLUX
             return true;
         }
 
+        public static global::System.IntPtr GetWindowHandle(Window window) => global::System.IntPtr.Zero;
+
         public static bool UngrabKey(Window window, string keyName)
         {
             Log.Write("I", "TVWINDOW", "ungrab " + keyName);

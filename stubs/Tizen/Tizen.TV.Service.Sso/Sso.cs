@@ -1,9 +1,63 @@
 // Stand-in for the sign-in service: not signed in, unless the device store says
-// "sso/login_status=1" (a run's STUB_SETTINGS, or a test).
+// "sso/login_status=1" (a run's STUB_SETTINGS, or a test). The login id and user icon are
+// "sso/login_id" and "sso/user_icon"; a change of "sso/login_status" reaches the login-state
+// subscribers. The account view is a request to the sign-in app, written to standard error.
+using System;
+
 namespace Tizen.TV.Service.Sso
 {
     public static class Sso
     {
+        public enum LoginState
+        {
+            LOGOUT = 0,
+            LOGIN = 1,
+        }
+
+        public enum ShowResult
+        {
+            SHOW_SUCCESS = 0,
+            SHOW_FAIL = -1,
+        }
+
+        public enum GetInfoResult
+        {
+            GET_INFO_SUCCESS = 0,
+            GET_INFO_FAIL = -1,
+        }
+
+        public struct LoginInfo
+        {
+            public string LoginId { get; set; }
+            public string UserIcon { get; set; }
+        }
+
+        public delegate void ShowCallback(IntPtr userData, int success, int state);
+
+        public delegate void SubscribeLoginStateCallback(IntPtr userData, int result, LoginState state, string account, string userIcon);
+
         public static int GetLoginStatus() => DeviceStore.GetInt("sso/login_status");
+
+        public static int GetLoginInfo(out LoginInfo info)
+        {
+            info = new LoginInfo { LoginId = DeviceStore.GetString("sso/login_id"), UserIcon = DeviceStore.GetString("sso/user_icon") };
+            return (int)GetInfoResult.GET_INFO_SUCCESS;
+        }
+
+        public static int SubscribeLoginState(SubscribeLoginStateCallback callback, IntPtr userData)
+        {
+            DeviceStore.Watch("sso/login_status", key =>
+            {
+                var state = GetLoginStatus() != 0 ? LoginState.LOGIN : LoginState.LOGOUT;
+                callback(userData, 0, state, DeviceStore.GetString("sso/login_id"), DeviceStore.GetString("sso/user_icon"));
+            });
+            return 0;
+        }
+
+        public static int ShowAccountView(string appId, ShowCallback callback)
+        {
+            Log.Write("I", "APPCONTROL", "launch sign-in account view caller=" + appId);
+            return (int)ShowResult.SHOW_SUCCESS;
+        }
     }
 }

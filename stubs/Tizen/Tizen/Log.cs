@@ -7,7 +7,7 @@ namespace Tizen
     {
         internal static void Write(string level, string tag, string message)
         {
-            System.Console.Error.WriteLine(level + "/" + tag + ": " + message);
+            global::System.Console.Error.WriteLine(level + "/" + tag + ": " + message);
         }
 
         public static void Verbose(string tag, string message, [CallerFilePath] string file = "", [CallerMemberName] string func = "", [CallerLineNumber] int line = 0) => Write("V", tag, message);

@@ -47,7 +47,7 @@ namespace MultiControlApp.Input.Cursor
         public AreaDirection Direction { get; set; }
         public AreaDirection RotatePivotDirection { get; set; }
         public string targetDeviceId = string.Empty;
-        public View windowView = null;
+        public Tizen.NUI.BaseComponents.View windowView = null;
         private int lockedPositionX = invalidPosition;
         private int lockedPositionY = invalidPosition;
         public bool IsLocked { get; private set; } = false;

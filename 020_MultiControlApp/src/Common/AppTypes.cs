@@ -1,0 +1,133 @@
+namespace MultiControlApp.Common
+{
+    /// <summary>
+    /// Second byte of a 'K' packet.
+    /// </summary>
+    public enum KeyMotionType : byte
+    {
+        KeyDown = 0,
+        KeyUp = 1,
+    }
+
+    public enum ConfigurationState
+    {
+        Unload,
+        CreateUI,
+        Showing,
+        Pause,
+        Resume,
+        Hijeck,
+        StateTransition,
+    }
+
+    public enum StateTrigger
+    {
+        Launch,
+        Show,
+        SetDone,
+        OnPause,
+        OnResume,
+        OnResumeFromGuide,
+        BackgroundConnected,
+        ForceDone,
+    }
+
+    public enum ConfigurationActivity
+    {
+        None,
+    }
+
+    public enum Simulator
+    {
+        OFF = 0,
+        ON = 1,
+    }
+
+    public enum GuestDirection
+    {
+        NONE = 0,
+    }
+
+    public enum KeyCommand
+    {
+        Invalid,
+        Up,
+        Down,
+        Left,
+        Right,
+        Click,
+        BackPress,
+    }
+
+    public enum DeviceStatus
+    {
+        None,
+        FlipFolded,
+        CoverClosed,
+        PcSleep,
+        ByProximity,
+        WakeUpPrevention,
+        ScreenOff,
+    }
+
+    public enum MCConnectionState
+    {
+        Disconnected,
+        ConnectedAsHost,
+        ConnectedAsGuest,
+    }
+
+    public enum ScanBy
+    {
+        Unknown,
+        HostSetting,
+        GestureConnection,
+    }
+
+    public enum SsoLoginStatus
+    {
+        Logout,
+        Login,
+    }
+
+    public delegate void SsoLoginEventHandler(SsoLoginStatus status, object data);
+
+    public delegate void MultiControlEventHandler();
+
+    /// <summary>
+    /// Builds one KPI message (Add… then PackMessage) and posts it (Send); a sender that logs
+    /// nothing keeps these defaults.
+    /// </summary>
+    public interface ILogSender
+    {
+        ILogSender AddCopy(DeviceType fromDeviceType, string contentType) => this;
+        ILogSender AddDrag(DeviceType fromDeviceType, DeviceType toDeviceType, string contentType) => this;
+        ILogSender AddAppId(string fgAppId) => this;
+        ILogSender AddError(string error) => this;
+        ILogSender PackMessage() => this;
+        void Send() { }
+    }
+
+    /// <summary>
+    /// How a guest device is reached: through the access point both are on.
+    /// </summary>
+    public enum ConnectionType
+    {
+        Disconnected,
+        AP,
+        Ethernet,
+    }
+
+    public enum SsoAccountViewLaunchResult
+    {
+        OK,
+        Unsupported,
+    }
+
+    /// <summary>
+    /// The sign-in account view's state as the platform reports it, passed on unchanged.
+    /// </summary>
+    public enum SsoAccountViewState
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace MultiControlApp.Input
+{
+    public enum ControlDeviceType
+    {
+        Mouse,
+        Keyboard,
+    }
+}

@@ -1,0 +1,4 @@
+namespace MultiControlApp.Mediator
+{
+    public delegate void TopologyChangeEvent(string from);
+}

@@ -1,0 +1,50 @@
+// Stand-in for a Wi-Fi access point handle: its network and security information as given.
+using System;
+using System.Collections.Generic;
+using System.Net;
+
+namespace Tizen.Network.WiFi
+{
+    public class WiFiAP : IDisposable
+    {
+        public WiFiAP(string essid, string bssid, int frequency, WiFiConnectionState state)
+        {
+            NetworkInformation = new WiFiNetwork { Essid = essid, Bssid = bssid, Frequency = frequency, ConnectionState = state };
+            SecurityInformation = new WiFiSecurity();
+        }
+
+        public WiFiNetwork NetworkInformation { get; }
+        public WiFiSecurity SecurityInformation { get; }
+
+        public void Update() { }
+        public void Dispose() { }
+    }
+
+    public class WiFiNetwork
+    {
+        public string Essid { get; set; } = "";
+        public string Bssid { get; set; } = "";
+        public int Frequency { get; set; }
+        public WiFiRssiLevel RssiLevel { get; set; }
+        public WiFiConnectionState ConnectionState { get; set; }
+        public string ProxyAddress { get; set; } = "";
+        public WiFiAddressInformation IPv4Setting { get; } = new WiFiAddressInformation();
+        public IEnumerable<IPAddress> GetAllIPv6Addresses() => new List<IPAddress>();
+    }
+
+    public class WiFiAddressInformation
+    {
+        public IPAddress IP { get; set; } = IPAddress.Any;
+        public IPAddress Dns1 { get; set; } = IPAddress.Any;
+        public IPAddress Dns2 { get; set; } = IPAddress.Any;
+        public IPAddress SubnetMask { get; set; } = IPAddress.Any;
+        public IPAddress Gateway { get; set; } = IPAddress.Any;
+        public IPConfigType IPConfigType { get; set; }
+    }
+
+    public class WiFiSecurity
+    {
+        public WiFiSecurityType SecurityType { get; set; }
+        public bool IsWpsSupported { get; set; }
+    }
+}

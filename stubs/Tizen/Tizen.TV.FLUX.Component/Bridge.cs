@@ -1,0 +1,51 @@
+// Stand-in for the TV UI framework's list data bridge: the list asks it for groups, items and the
+// item views; NotifyDataSetChanged makes the list build its item views again.
+using System;
+using System.Collections.Generic;
+
+namespace Tizen.TV.FLUX.Component
+{
+    public class Bridge
+    {
+        internal event Action DataSetChanged;
+
+        public virtual Component OnCreateItemView(string viewType) => null;
+
+        public virtual void OnBindItemView(Component itemView, int groupIndex, int itemIndex)
+        {
+        }
+
+        public virtual void OnDestroyItemView(Component itemView)
+        {
+        }
+
+        public virtual void OnItemMoved(int groupIndex, int fromIndex, int toIndex)
+        {
+        }
+
+        public virtual UnitSize GetItemSize(int groupIndex, int itemIndex, string state) => null;
+
+        public virtual int GetGroupCount() => 0;
+
+        public virtual int GetItemCount(int groupIndex) => 0;
+
+        public virtual void GetTitleTextProperty(int groupIndex, Dictionary<string, object> propertyMap)
+        {
+        }
+
+        public virtual bool IsNeedGroupDivider(int groupIndex) => false;
+
+        public virtual bool IsNeedItemDivider(int groupIndex, int itemIndex) => false;
+
+        public virtual void GetItemDividerProperty(int groupIndex, int itemIndex, Dictionary<string, object> propertyMap)
+        {
+        }
+
+        public void NotifyDataSetChanged() => DataSetChanged?.Invoke();
+
+        protected void ClearData(bool notify)
+        {
+            if (notify) NotifyDataSetChanged();
+        }
+    }
+}

@@ -1,0 +1,21 @@
+// Stand-in for the TV UI framework's icon button: focusable; its icon URL shows in the printed tree.
+using System;
+using System.Collections.Generic;
+using Tizen.NUI;
+using Tizen.NUI.BaseComponents;
+
+namespace Tizen.TV.FLUX.Component
+{
+    public class ButtonBasicIcon : Component
+    {
+        public ButtonBasicIcon(string preset = "C_ButtonBasicIcon_01", string text = null)
+        {
+            Preset = preset;
+            Focusable = true;
+        }
+
+        public string IconResourceURL { get; set; } = "";
+
+        internal override string TreeUrl => IconResourceURL;
+    }
+}

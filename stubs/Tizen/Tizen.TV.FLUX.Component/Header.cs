@@ -1,0 +1,20 @@
+// Stand-in for the TV UI framework's screen header: its text shows in the printed tree.
+using System;
+using System.Collections.Generic;
+using Tizen.NUI;
+using Tizen.NUI.BaseComponents;
+
+namespace Tizen.TV.FLUX.Component
+{
+    public class Header : Component
+    {
+        public Header(string preset = "C_Header_01")
+        {
+            Preset = preset;
+        }
+
+        public string Text { get; set; } = "";
+
+        internal override string TreeText => Text;
+    }
+}

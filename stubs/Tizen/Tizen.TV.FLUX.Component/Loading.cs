@@ -1,0 +1,21 @@
+// Stand-in for the TV UI framework's loading indicator with up to two lines of text.
+using System;
+using System.Collections.Generic;
+using Tizen.NUI;
+using Tizen.NUI.BaseComponents;
+
+namespace Tizen.TV.FLUX.Component
+{
+    public class Loading : Component
+    {
+        public Loading(string preset = "C_Loading_01")
+        {
+            Preset = preset;
+        }
+
+        public string Text1 { get; set; } = "";
+        public string Text2 { get; set; } = "";
+
+        internal override string TreeText => Text1;
+    }
+}

@@ -1,0 +1,17 @@
+// Stand-in for the TV UI framework's on/off switch: focusable; Return turns it over.
+using System;
+using System.Collections.Generic;
+using Tizen.NUI;
+using Tizen.NUI.BaseComponents;
+
+namespace Tizen.TV.FLUX.Component
+{
+    public class Switch : Component
+    {
+        public Switch(string preset = "C_Switch_01")
+        {
+            Preset = preset;
+            Focusable = true;
+        }
+    }
+}
