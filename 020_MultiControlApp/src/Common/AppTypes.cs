@@ -106,17 +106,10 @@ namespace MultiControlApp.Common
         ILogSender AddError(string error) => this;
         ILogSender PackMessage() => this;
         void Send() { }
+        void ConnectionEstablish() { }
+        void ConnectionWithDraw(DeviceType host, System.Collections.Generic.List<DeviceType> guests) { }
     }
 
-    /// <summary>
-    /// How a guest device is reached: through the access point both are on.
-    /// </summary>
-    public enum ConnectionType
-    {
-        Disconnected,
-        AP,
-        Ethernet,
-    }
 
     public enum SsoAccountViewLaunchResult
     {
@@ -128,6 +121,36 @@ namespace MultiControlApp.Common
     /// The sign-in account view's state as the platform reports it, passed on unchanged.
     /// </summary>
     public enum SsoAccountViewState
+    {
+    }
+
+    /// <summary>
+    /// STATUS codes of a STATUS_INFORMATION message; DeviceStatus has the same values.
+    /// </summary>
+    public enum DeviceStatusEx
+    {
+        SCREEN_ON,
+        FLIP_FOLD,
+        COVER_CLOSED,
+        PC_SLEEP,
+        BY_PROXIMITY,
+        WAKEUP_PREVENTION,
+        SCREEN_OFF,
+    }
+
+    /// <summary>
+    /// The Multi Control switch as vconf db/multicontrol/enable holds it.
+    /// </summary>
+    public enum CheckState
+    {
+        CHECK_OFF = 0,
+        CHECK_ON = 1,
+    }
+
+    /// <summary>
+    /// Keyboard scan codes as a peer sends them in 'K' packets; logged by value.
+    /// </summary>
+    public enum ScanCodeMap
     {
     }
 }

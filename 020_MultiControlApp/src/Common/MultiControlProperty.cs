@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using Tizen.Applications;
-//REMOVED using Tizen.TV.NUI.GraphicsImageLoadUtils;
-//REMOVED using Tizen.TV.NUI.GraphicsSvgLoad;
 
 namespace MultiControlApp.Common
 {

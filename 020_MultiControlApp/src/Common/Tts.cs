@@ -1,4 +1,4 @@
-//REMOVED using Tizen.TV.Service.Flux.SAF;
+using Tizen.TV.Service.Flux.SAF;
 
 namespace MultiControlApp.Common
 {

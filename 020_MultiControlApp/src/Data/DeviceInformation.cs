@@ -221,7 +221,7 @@ namespace MultiControlApp.Data
         /// True when a is b moved by (xDiff, yDiff); e.g. b.LEFT 0 and xDiff 1920 need a.LEFT 1920.
         /// a.DEVICE_ID must be non-null.
         /// </summary>
-        public static bool SameByDiff(this DeviceInformation a, DeviceInformation b, int xDiff, int yDiff)
+        public static bool SameByDiff(this DeviceInformation a, DeviceInformation b, int xDiff = 0, int yDiff = 0)
         {
             return ((a.DEVICE_ID.Equals(b.DEVICE_ID)) &&
                     (a.DEVICE_TYPE == b.DEVICE_TYPE) &&

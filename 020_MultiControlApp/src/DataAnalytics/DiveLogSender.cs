@@ -1,4 +1,5 @@
 using MultiControlApp.Common;
+using System;
 using MultiControlApp.MultiControl;
 using System.Collections.Generic;
 using Tizen.TV.Logger;

@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using System.Text.Json;
-//REMOVED using MultiControlApp.Function;
 
 namespace MultiControlApp.ExternEvent
 {

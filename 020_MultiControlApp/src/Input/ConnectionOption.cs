@@ -5,7 +5,6 @@ namespace MultiControlApp.Input
     using System.Runtime.Serialization;
     using MultiControlApp.Util;
     using MultiControlApp.Common;
-//REMOVED     using Tizen.TV.Service.SAFAPI.Service;
 
     /// <summary>
     /// Only the DataMember properties take part in JSON reading and writing.

@@ -137,7 +137,7 @@ namespace MultiControlApp.Input
                 Logger.Start();
                 this.forcePerformDrop = forcePerformDrop;
 
-                View sourceView = edgeWindow.windowView;
+                Tizen.NUI.BaseComponents.View sourceView = edgeWindow.windowView;
                 dragThumbnailString = string.Empty;
                 string gifFilesPath = string.Empty;
 
@@ -247,7 +247,7 @@ namespace MultiControlApp.Input
                         CollectDropLog(dragInfo.From,dragInfo.TYPE);
                     }
 
-                    View shadowView = SetTheThumbnailData(dragInfo, dragData);
+                    Tizen.NUI.BaseComponents.View shadowView = SetTheThumbnailData(dragInfo, dragData);
                     StartDragAndDrop(sourceView, shadowView, dragData);
                 }
             }
@@ -259,7 +259,7 @@ namespace MultiControlApp.Input
 
         private Tizen.NUI.BaseComponents.View SetTheThumbnailData(DragDropInfo dragInfo, DragData dragData)
         {
-            View shadowView;
+            Tizen.NUI.BaseComponents.View shadowView;
 
             if (!string.IsNullOrEmpty(dragInfo.THUMBNAIL))
             {

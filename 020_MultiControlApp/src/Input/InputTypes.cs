@@ -5,4 +5,12 @@ namespace MultiControlApp.Input
         Mouse,
         Keyboard,
     }
+
+    /// <summary>
+    /// How a device is connected to: through the access point both are on.
+    /// </summary>
+    public enum ConnectionType
+    {
+        AP,
+    }
 }

@@ -1,7 +1,6 @@
 using MultiControlApp.Common;
 using MultiControlApp.Data;
 using MultiControlApp.ExternEvent;
-//REMOVED using MultiControlApp.Model;
 using MultiControlApp.MultiControl;
 using MultiControlApp.Util;
 using Quavilor.Tizen.Mcf;
@@ -14,11 +13,12 @@ using System.Runtime.CompilerServices;
 using System.Runtime.Serialization.Json;
 using System.Text;
 using System.Text.Json.Serialization;
-//REMOVED using TVConfigItem;
+using TVConfigItem;
 using static MultiControlApp.MultiControl.GestureConnector;
 using MultiControl;
 using static Quavilor.Tizen.Mcf.ConfirmType;
 using System.Timers;
+using DeviceType = Quavilor.Tizen.Mcf.DeviceType;
 
 namespace MultiControlApp.MCF
 {
@@ -701,7 +701,7 @@ namespace MultiControlApp.MCF
                             // line, host or not.
                             HostDevice?.Dispose();
 
-                            McfFailReason reason = agentStatic.McfSession.Reason;
+                            McfFailReason reason = (McfFailReason)agentStatic.McfSession.Reason;
                             gestureDirection = GestureDirection.None;
 
                             // AP switch Case

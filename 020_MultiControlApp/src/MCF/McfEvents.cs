@@ -53,4 +53,14 @@ namespace MultiControlApp.MCF
     internal delegate void McfAgentEventHandler(McfAgentEvent mcfEvent, object data, object extra = null);
 
     internal delegate void McfProxyEventHandler(McfProxyEvent evt, DeviceInfo deviceInfo, ExtraReason reason);
+
+    /// <summary>
+    /// The link fail reasons this app tells apart; the values are the framework's FailReason
+    /// values.
+    /// </summary>
+    public enum McfFailReason
+    {
+        NotSameAp = 8,
+        PeerOtherConnection = 11,
+    }
 }

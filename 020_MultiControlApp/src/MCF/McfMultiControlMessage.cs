@@ -5,6 +5,7 @@ using MultiControlApp.MultiControl;
 using Quavilor.Tizen.Mcf;
 using System;
 using System.Text;
+using DeviceType = MultiControlApp.Common.DeviceType;
 
 namespace MultiControlApp.MCF
 {

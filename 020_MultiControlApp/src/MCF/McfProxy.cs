@@ -15,6 +15,7 @@ using System.Collections.Generic;
 using System.Threading;
 using Tizen.NUI;
 using Quavilor.Tizen.Mcf;
+using DeviceType = MultiControlApp.Common.DeviceType;
 
 namespace MultiControlApp.MCF
 {

@@ -4,8 +4,6 @@ using Tizen.NUI;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.NUI.BaseComponents;
-//REMOVED using Tizen.TV.FLUX.GeometricShapes;
-//REMOVED using Tizen.TV.FLUX.Component.Text;
 using MultiControlApp.Common;
 using MultiControlApp.ExternEvent;
 using MultiControlApp.Util;

@@ -323,7 +323,7 @@ namespace MultiControlApp.MultiControl
         private void InitializeView()
         {
             Logger.Debug("+");
-            windowView = new View()
+            windowView = new Tizen.NUI.BaseComponents.View()
             {
                 Name = "GestureListenInnerView",
                 Size2D = new Size2D(windowInfo.Width, windowInfo.Height),

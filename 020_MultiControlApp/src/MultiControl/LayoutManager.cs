@@ -10,6 +10,7 @@ using MultiControlApp.Util;
 using System.Linq;
 using MultiControlApp.MCF;
 using MultiControlApp.ExternEvent;
+using DeviceType = MultiControlApp.Common.DeviceType;
 
 namespace MultiControlApp.MultiControl
 {

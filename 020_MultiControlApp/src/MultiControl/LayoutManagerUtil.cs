@@ -4,7 +4,6 @@ using System.Linq;
 using Tizen.Network.Connection;
 using MultiControlApp.Common;
 using MultiControlApp.Data;
-//REMOVED using Tizen.Applications.Preference;
 using Quavilor.Tizen.Mcf;
 namespace MultiControlApp.MultiControl
 {

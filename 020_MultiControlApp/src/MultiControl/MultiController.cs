@@ -23,7 +23,6 @@ namespace MultiControlApp.MultiControl
 	using System.Runtime.CompilerServices;   // For CallerLineNumber attribute
 	using System.Text.Json;
 	using Tizen.NUI;
-//REMOVED 	using Tizen.NUI.Components;
 
 	/// <summary>
 	/// Process-wide singleton created on first access to Instance; the constructor subscribes to

@@ -8,11 +8,10 @@ using Tizen.NUI.BaseComponents;
 using Tizen.TV.UIFW.UIConfig;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
-//REMOVED using Tizen.TV.Service.Flux.SAF;
+using Tizen.TV.Service.Flux.SAF;
 using MultiControlApp.Util;
 using MultiControlApp.MCF;
 using MultiControlApp.View;
-//REMOVED using MultiControlApp.UI.Component;
 using MultiControlApp.MultiControl;
 using MultiControlApp.ExternEvent;
 using MultiControlApp.Common;
@@ -55,7 +54,7 @@ namespace MultiControl
 
             resourcePath = Application.Current.DirectoryInfo.Resource;
 
-            UIConfig.ResourceUtility.IsFlux = true;
+            Tizen.TV.UIFW.UIConfig.ResourceUtility.IsFlux = true;
 
             ComponentEntry.Initialize();
 

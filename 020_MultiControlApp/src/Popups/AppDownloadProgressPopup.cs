@@ -9,8 +9,7 @@ using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
-//REMOVED using Tizen.TV.Service.SAFAPI;
-//REMOVED using Tizen.Tvcs.SAFAPI.IotControl;
+using Tizen.TV.Service.SAFAPI;
 
 namespace MultiControlApp.Popups
 {

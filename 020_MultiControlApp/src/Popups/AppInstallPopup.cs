@@ -8,8 +8,7 @@ using System.Runtime.ExceptionServices;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX.Component;
-//REMOVED using Tizen.TV.Service.SAFAPI;
-//REMOVED using Tizen.Tvcs.SAFAPI.IotControl;
+using Tizen.TV.Service.SAFAPI;
 
 namespace MultiControlApp.Popups
 {
@@ -192,7 +191,7 @@ namespace MultiControlApp.Popups
             installPopup.FocusedButtonIndex = (int)ButtonAction.INSTALL;
         }
 
-        public void SetButtonAction(System.Action button1, System.Action button2)
+        public void SetButtonAction(System.Action button1, System.Action button2 = null)
         {
             InstallSwitch = button1;
             CancelSwitch = button2;

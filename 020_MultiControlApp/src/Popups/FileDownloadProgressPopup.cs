@@ -7,8 +7,7 @@ using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
-//REMOVED using Tizen.TV.Service.SAFAPI;
-//REMOVED using Tizen.Tvcs.SAFAPI.IotControl;
+using Tizen.TV.Service.SAFAPI;
 using static global::MultiControlApp.Popups.FileDownloadProgressPopup;
 
 namespace MultiControlApp.Popups

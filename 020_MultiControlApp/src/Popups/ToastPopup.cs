@@ -1,15 +1,12 @@
 using NUI = Tizen.NUI;
 using System;
-//REMOVED using MultiControlApp.UI.View;
-//REMOVED using MultiControlApp.UI.PopupManager;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Component = Tizen.TV.FLUX.Component;
-//REMOVED using Tizen.NUI.Components;
 using Tizen.Applications;
 using MultiControlApp.Common;
 using MultiControlAppResources.TextResources;
-//REMOVED using Tizen.TV.Service.Flux.SAF;
+using Tizen.TV.Service.Flux.SAF;
 
 namespace MultiControlApp.Popups
 {

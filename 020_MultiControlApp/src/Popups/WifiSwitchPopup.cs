@@ -1,11 +1,8 @@
 using System;
 using Component = Tizen.TV.FLUX.Component;
 using NUI = Tizen.NUI;
-//REMOVED using MultiControlApp.UI.View;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
-//REMOVED using Tizen.NUI.Binding;
-//REMOVED using Tizen.NUI.Components;
 using Tizen.TV.UIFW.UIConfig;
 using Tizen.NUI;
 using Tizen.Applications;

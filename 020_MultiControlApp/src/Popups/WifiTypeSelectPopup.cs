@@ -4,9 +4,7 @@ using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using MultiControlApp.Common;
-//REMOVED using MultiControlApp.Manager;
 using MultiControlApp.Util;
-//REMOVED using Tizen.NUI.Binding;
 using Tizen.NUI.BaseComponents;
 
 namespace MultiControlApp.Popups

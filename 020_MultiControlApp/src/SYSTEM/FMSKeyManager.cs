@@ -1,6 +1,6 @@
 using System;
 using Tizen.TV.System;
-//REMOVED using Tizen.TV.System.Config;
+using Tizen.TV.System.Config;
 using MultiControlApp.Common;
 
 namespace MultiControlApp.SYSTEM

@@ -11,9 +11,9 @@ using System.Runtime.Serialization.Json;
 using System.Text.Json;
 using System.Threading;
 using Tizen.Applications;
-//REMOVED using Tizen.Applications.Preference;
 using Tizen.TV.Application.Window;
 using Tizen.TV.System;
+using DirectoryInfo = System.IO.DirectoryInfo;
 
 namespace MultiControlApp.Util
 {

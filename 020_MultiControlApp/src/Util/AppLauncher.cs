@@ -1,8 +1,8 @@
 using System;
 using MultiControlApp.Common;
-//REMOVED using Tizen.Applications.Exceptions;
+using Tizen.Applications.Exceptions;
 using Tizen.TV.DownloadableApplications;
-//REMOVED using Tizen.TV.Service.SAFAPI;
+using Tizen.TV.Service.SAFAPI;
 using Tizen.TV.Service.Sso;
 
 namespace MultiControlApp.Util

@@ -12,6 +12,7 @@ using System.Text.Json;
 using System.Timers;
 using Tizen.Applications;
 using Tizen.NUI;
+using DeviceType = MultiControlApp.Common.DeviceType;
 
 namespace MultiControlApp.Util
 {

@@ -10,10 +10,6 @@ using Tizen.System;
 using MultiControlApp.Common;
 using MultiControlApp.Data;
 using MultiControlApp.MCF;
-//REMOVED using MultiControlApp.MTransfer;
-//REMOVED using MultiControlApp.Popup;
-//REMOVED using MultiControlApp.Scene;
-//REMOVED using MultiControlApp.Setting;
 using File = Quavilor.Tizen.Mcf.File;
 
 namespace MultiControlApp.Util

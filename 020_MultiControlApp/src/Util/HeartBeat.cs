@@ -1,9 +1,6 @@
 using MultiControlApp.Common;
 using MultiControlApp.Data;
 using MultiControlApp.MCF;
-//REMOVED using MultiControlApp.MGame;
-//REMOVED using MultiControlApp.Scene;
-//REMOVED using MultiControlApp.Setting;
 using System.Runtime.Serialization.Json;
 using System.Timers;
 

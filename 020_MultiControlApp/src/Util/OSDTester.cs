@@ -1,9 +1,4 @@
 using MultiControlApp.Common;
-//REMOVED using MultiControlApp.Hybrid.Midebug;
-//REMOVED using MultiControlApp.MGame;
-//REMOVED using MultiControlApp.MTransfer;
-//REMOVED using MultiControlApp.Popup;
-//REMOVED using MultiControlApp.Scene;
 using MultiControlApp.test.OSD;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;

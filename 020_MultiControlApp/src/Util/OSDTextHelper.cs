@@ -1,6 +1,6 @@
 using System;
 using MultiControlApp.Common;
-using MultiControlAppResources;
+using TextResources = MultiControlAppResources.TextResources;
 using Tizen.Applications;
 
 namespace MultiControlApp.Util

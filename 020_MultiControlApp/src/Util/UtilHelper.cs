@@ -13,7 +13,7 @@ namespace MultiControlApp.Util
             {
                 for (int i = 0; i < view.Children.Count; i++)
                 {
-                    View child = view.Children[i];
+                    Tizen.NUI.BaseComponents.View child = view.Children[i];
                     DisposeViewChain(child);
                 }
                 view.Dispose();

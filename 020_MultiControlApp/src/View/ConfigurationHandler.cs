@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using MultiControlApp.Common;
-//REMOVED using MultiControlApp.Controller;
 using MultiControlApp.MCF;
 using MultiControlApp.MultiControl;
 

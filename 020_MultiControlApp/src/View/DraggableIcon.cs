@@ -1,6 +1,5 @@
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-//REMOVED using Tizen.NUI.Binding;
 using MultiControlApp.Common;
 using MultiControlApp.Data;
 

@@ -14,7 +14,6 @@ using MultiControlAppResources.TextResources;
 using static MultiControlApp.MultiControl.MultiController;
 using static MultiControlApp.View.GuestView;
 using static MultiControlApp.View.HostView;
-//REMOVED using MultiControlApp.ConnectionManager;
 using Tizen.Applications;
 using MultiControlApp.Util;
 

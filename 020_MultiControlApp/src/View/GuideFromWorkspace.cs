@@ -1,13 +1,11 @@
 using MultiControlApp.Common;
-//REMOVED using MultiControlApp.Common.Popup;
 using MultiControlApp.MultiControl;
 using MultiControlApp.Util;
 using MultiControlAppResources.TextResources;
+using TextResources = MultiControlAppResources.TextResources;
 using System;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-//REMOVED using Tizen.NUI.Constants;
-//REMOVED using Tizen.NUI.PropertyNotifications;
 using Tizen.TV.Application.Window;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;

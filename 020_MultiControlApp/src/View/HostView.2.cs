@@ -4,22 +4,20 @@ using Tizen.TV.FLUX.Component;
 using Tizen.Applications;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-//REMOVED using Tizen.NUI.Components;
 using MultiControlApp.Common;
 using MultiControlApp.Data;
 using MultiControlApp.Mediator;
 using MultiControlApp.Popups;
 using MultiControlApp.MCF;
 using MultiControlAppResources.TextResources;
+using TextResources = MultiControlAppResources.TextResources;
 using System.Runtime.ExceptionServices;
 using MultiControlApp.MultiControl;
-//REMOVED using MultiControlApp.MCF.TVCommand;
 using System.Collections;
 using MultiControlApp.Util;
 using Color = Tizen.NUI.Color;
-//REMOVED using Tizen.TV.Service.Flux.SAF;
+using Tizen.TV.Service.Flux.SAF;
 using System.Threading;
-//REMOVED using Tizen.NUI.PropertyNotifications;
 
 namespace MultiControlApp.View
 {

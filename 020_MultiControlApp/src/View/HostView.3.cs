@@ -10,7 +10,6 @@ using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
-//REMOVED using Tizen.TV.NUI.Component;
 using Tizen.TV.System;
 using Tizen.TV.UIFW.UIConfig;
 using Color = Tizen.NUI.Color;

@@ -4,24 +4,19 @@ using System.Collections.Concurrent;
 
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-//REMOVED using Tizen.NUI.Binding;
 using Tizen.System;
 using Tizen.TV.System;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 
 using MultiControlApp.Common;
-//REMOVED using MultiControlApp.Resource;
 using MultiControlApp.Util;
 using MultiControlApp.View;
 using MultiControl = MultiControlApp.MultiControl;
 using Component = Tizen.TV.FLUX.Component;
 using MultiControlApp.ExternEvent;
-//REMOVED using MultiControlApp.Communication;
 using Event = Tizen.TV.FLUX.Component.Component.ExecuteEventArgs;
-//REMOVED using MultiControlApp.TTS;
-//REMOVED using MultiControlApp.Common.Log;
-//REMOVED using Tizen.TV.Service.SAFAPI;
+using Tizen.TV.Service.SAFAPI;
 using Tizen.TV.Service.SourceList;
 using Tizen.Network.Bluetooth;
 using Tizen.TV.Service.Sso;

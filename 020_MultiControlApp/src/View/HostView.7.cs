@@ -6,17 +6,14 @@ using MultiControlApp.Util;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-//REMOVED using Tizen.Applications.Preference;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-//REMOVED using Tizen.NUI.Xaml;
 using Tizen.System;
 using Tizen.TV.Application.Window;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.UIFW.UIConfig;
 using Window = Tizen.NUI.Window;
-//REMOVED using MultiControlApp.Helper;
 using Tizen.TV.System;
 using System.Threading;
 using ClientActivity = MultiControlApp.MCF.ClientActivity;
@@ -229,7 +226,7 @@ namespace MultiControlApp.View
             LayoutManager.Instance.SetDeviceList(tempDeviceInformationList.DEVICE_LIST);
             // The list returned by SaveLayoutJsonFile replaces the local one, so the sent and
             // published data is what the save returned.
-            tempDeviceInformationList = AppDataSerializer.SaveLayoutJsonFile(tempDeviceInformationList, sendOnChange: true, updateSet: true, fullReset: false);
+            tempDeviceInformationList = AppDataSerializer.SaveLayoutJsonFile(tempDeviceInformationList, true, true, false);
 
             Logger.Info(tempDeviceInformationList.ToJson());
             // Clears the previous layout held by LayoutManager once the new one is saved.
@@ -367,7 +364,7 @@ namespace MultiControlApp.View
                             Logger.Info(tempDeviceInformationList.ToJson());
 
                             LayoutManager.Instance.SetDeviceList(tempDeviceInformationList.DEVICE_LIST);
-                            tempDeviceInformationList = AppDataSerializer.SaveLayoutJsonFile(tempDeviceInformationList, sendOnChange: true, updateSet: true, fullReset: false);
+                            tempDeviceInformationList = AppDataSerializer.SaveLayoutJsonFile(tempDeviceInformationList, true, true, false);
 
                             Logger.Info(tempDeviceInformationList.ToJson());
                             //send to all

@@ -15,6 +15,9 @@ namespace Tizen.Applications
 
         public ApplicationInfo ApplicationInfo => new ApplicationInfo(AppId);
 
+        /// <summary>This program's package version (the device store's "package/&lt;id&gt;/version").</summary>
+        public string Version => DeviceStore.GetString("package/" + AppId + "/version");
+
         /// <summary>This program's application id: the one set by the program, else its assembly name.</summary>
         internal static string AppId => current?.GetType().Assembly.GetName().Name ?? "";
 

@@ -9,5 +9,8 @@ namespace Tizen.Applications
         }
 
         public string ApplicationId { get; }
+
+        /// <summary>The app's name as the device store's "package/&lt;id&gt;/label" has it.</summary>
+        public string Label => DeviceStore.GetString("package/" + ApplicationId + "/label");
     }
 }

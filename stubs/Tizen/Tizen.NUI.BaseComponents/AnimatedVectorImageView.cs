@@ -8,6 +8,30 @@ namespace Tizen.NUI.BaseComponents
         {
         }
 
+        public enum RepeatModes
+        {
+            Restart,
+            Reverse,
+        }
+
+        public enum EndActions
+        {
+            Cancel,
+            Discard,
+            StopFinal,
+        }
+
+        public RepeatModes RepeatMode { get; set; }
+        public int RepeatCount { get; set; }
+        public bool IsPlaying { get; private set; }
+
+        /// <summary>Raised when code raises it: the stand-in loads no resource.</summary>
+        public event global::System.EventHandler ResourcesLoaded;
+
+        public void Play() => IsPlaying = true;
+
+        public void Stop(EndActions endAction = EndActions.Cancel) => IsPlaying = false;
+
         public string ResourceURL
         {
             get => ResourceUrl;

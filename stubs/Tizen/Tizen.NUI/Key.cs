@@ -28,5 +28,7 @@ namespace Tizen.NUI
         public StateType State { get; set; }
         public int KeyCode { get; set; }
         public string DeviceName { get; set; } = "";
+        public DeviceClassType DeviceClass { get; set; }
+        public DeviceSubClassType DeviceSubClass { get; set; }
     }
 }

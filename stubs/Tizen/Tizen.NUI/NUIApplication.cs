@@ -7,6 +7,12 @@ namespace Tizen.NUI
 {
     public class NUIApplication : CoreUIApplication
     {
+        public enum WindowMode
+        {
+            Opaque,
+            Transparent,
+        }
+
         public NUIApplication()
         {
         }

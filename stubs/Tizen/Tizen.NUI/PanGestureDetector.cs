@@ -13,6 +13,7 @@ namespace Tizen.NUI
         public class DetectedEventArgs : EventArgs
         {
             public View View { get; set; }
+            public PanGesture PanGesture { get; set; } = new PanGesture();
         }
 
         public event EventHandler<DetectedEventArgs> Detected;
@@ -20,5 +21,7 @@ namespace Tizen.NUI
         public void Attach(View view) => attached.Add(view);
 
         public void Detach(View view) => attached.Remove(view);
+
+        public void DetachAll() => attached.Clear();
     }
 }

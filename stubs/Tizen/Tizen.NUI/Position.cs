@@ -14,6 +14,10 @@ namespace Tizen.NUI
             Z = z;
         }
 
+        public static Position PivotPointBottomCenter => new Position(0.5f, 1f);
+
+        public static Position operator +(Position a, Position b) => new Position(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
+
         public float X { get; set; }
         public float Y { get; set; }
         public float Z { get; set; }

@@ -3,6 +3,14 @@ namespace Tizen.NUI
 {
     public class Position2D
     {
+        public Position2D()
+        {
+        }
+
+        public void Dispose()
+        {
+        }
+
         public Position2D(int x, int y)
         {
             X = x;

@@ -15,6 +15,18 @@ namespace Tizen.NUI
             Height = height;
         }
 
+        public void Set(int x, int y, int width, int height)
+        {
+            X = x;
+            Y = y;
+            Width = width;
+            Height = height;
+        }
+
+        public void Dispose()
+        {
+        }
+
         public int X { get; set; }
         public int Y { get; set; }
         public int Width { get; set; }

@@ -24,6 +24,10 @@ namespace Tizen.NUI
 
         public uint GetPointCount() => (uint)states.Length;
 
+        public MouseButton GetMouseButton(uint point) => MouseButton.Primary;
+
+        public Vector2 GetScreenPosition(uint point) => new Vector2(0, 0);
+
         public PointStateType GetState(uint point) => point < states.Length ? states[point] : PointStateType.Finished;
     }
 }

@@ -11,6 +11,8 @@ namespace Tizen.NUI
             W = w;
         }
 
+        public static implicit operator Vector4(float value) => new Vector4(value, value, value, value);
+
         public float X { get; set; }
         public float Y { get; set; }
         public float Z { get; set; }

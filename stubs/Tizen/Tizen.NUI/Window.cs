@@ -36,27 +36,91 @@ namespace Tizen.NUI
 
         public class HoverEventArgs : EventArgs
         {
+            public Hover Hover { get; set; }
         }
 
         public class WheelEventArgs : EventArgs
         {
+            public Wheel Wheel { get; set; }
         }
 
         public class ResizedEventArgs : EventArgs
         {
+            public Size2D WindowSize { get; set; }
         }
 
         public class MouseInOutEventArgs : EventArgs
         {
+            public MouseInOut MouseInOut { get; set; }
         }
 
         public class PointerConstraintsEventArgs : EventArgs
         {
+            public PointerConstraints PointerConstraints { get; set; }
         }
 
         public class MouseRelativeEventArgs : EventArgs
         {
+            public MouseRelative MouseRelative { get; set; }
         }
+
+        public enum WindowOrientation
+        {
+            Portrait = 0,
+            Landscape = 90,
+            PortraitInverse = 180,
+            LandscapeInverse = 270,
+        }
+
+        public event EventHandler<HoverEventArgs> HoverEvent;
+        public event EventHandler<WheelEventArgs> WheelEvent;
+        public event EventHandler<ResizedEventArgs> Resized;
+        public event EventHandler<MouseInOutEventArgs> MouseInOutEvent;
+        public event EventHandler<PointerConstraintsEventArgs> PointerConstraintsEvent;
+        public event EventHandler<MouseRelativeEventArgs> MouseRelativeEvent;
+
+        /// <summary>Where the window is on the screen.</summary>
+        public Position2D WindowPosition { get; set; } = new Position2D(0, 0);
+
+        public Size2D Size => WindowSize;
+
+        public bool IsVisible() => Visible;
+
+        public void AddAvailableOrientation(WindowOrientation orientation)
+        {
+        }
+
+        public WindowOrientation GetCurrentOrientation() => WindowOrientation.Landscape;
+
+        public void SetInputRegion(Rectangle region)
+        {
+        }
+
+        public int AddAuxiliaryHint(string hint, string value) => 0;
+
+        public void CursorVisibleSet(bool visible)
+        {
+        }
+
+        public bool KeyboardGrab(DeviceSubClassType subClass) => true;
+
+        public bool KeyboardUnGrab() => true;
+
+        public bool PointerConstraintsLock() => true;
+
+        public bool PointerConstraintsUnlock() => true;
+
+        public void LockedPointerCursorPositionHintSet(int x, int y)
+        {
+        }
+
+        public bool PointerWarp(int x, int y) => true;
+
+        public bool RelativeMotionGrab(PointerBoundary boundary) => true;
+
+        public bool RelativeMotionUnGrab() => true;
+
+        public void Destroy() => Dispose();
 
         public class KeyEventArgs : EventArgs
         {

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Net;
+using System.Threading.Tasks;
 
 namespace Tizen.Network.WiFi
 {
@@ -17,6 +18,21 @@ namespace Tizen.Network.WiFi
         public WiFiSecurity SecurityInformation { get; }
 
         public void Update() { }
+
+        /// <summary>Connecting is a request to the network service: written to the log; nothing connects.</summary>
+        public Task ConnectAsync()
+        {
+            Log.Write("I", "WIFI", "connect " + NetworkInformation.Essid);
+            return Task.CompletedTask;
+        }
+
+        public Task ConnectWpsAsync(WpsInfo info)
+        {
+            Log.Write("I", "WIFI", "connect wps " + NetworkInformation.Essid);
+            return Task.CompletedTask;
+        }
+
+        public void ForgetAP() => Log.Write("I", "WIFI", "forget " + NetworkInformation.Essid);
         public void Dispose() { }
     }
 
@@ -29,6 +45,7 @@ namespace Tizen.Network.WiFi
         public WiFiConnectionState ConnectionState { get; set; }
         public string ProxyAddress { get; set; } = "";
         public WiFiAddressInformation IPv4Setting { get; } = new WiFiAddressInformation();
+        public WiFiAddressInformation IPv6Setting { get; } = new WiFiAddressInformation();
         public IEnumerable<IPAddress> GetAllIPv6Addresses() => new List<IPAddress>();
     }
 
@@ -42,9 +59,38 @@ namespace Tizen.Network.WiFi
         public IPConfigType IPConfigType { get; set; }
     }
 
+    public abstract class WpsInfo
+    {
+    }
+
+    public class WpsPbcInfo : WpsInfo
+    {
+    }
+
+    public class WpsPinInfo : WpsInfo
+    {
+        public WpsPinInfo(string pin)
+        {
+            Pin = pin;
+        }
+
+        public string Pin { get; }
+    }
+
+    public class InvalidKeyException : Exception
+    {
+        public InvalidKeyException(string message) : base(message)
+        {
+        }
+    }
+
     public class WiFiSecurity
     {
         public WiFiSecurityType SecurityType { get; set; }
         public bool IsWpsSupported { get; set; }
+
+        public void SetPassphrase(string passphrase)
+        {
+        }
     }
 }

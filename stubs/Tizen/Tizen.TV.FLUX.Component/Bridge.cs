@@ -43,6 +43,16 @@ namespace Tizen.TV.FLUX.Component
 
         public void NotifyDataSetChanged() => DataSetChanged?.Invoke();
 
+        public void NotifyDataReset() => NotifyDataSetChanged();
+
+        public void NotifyDataChanged(int groupIndex, int itemIndex, int count) => NotifyDataSetChanged();
+
+        public void NotifyDataAdded(int groupIndex, int count) => NotifyDataSetChanged();
+
+        public void NotifyDataInserted(int groupIndex, int itemIndex, bool focus) => NotifyDataSetChanged();
+
+        public void NotifyDataRemoved(int groupIndex, int itemIndex, int count) => NotifyDataSetChanged();
+
         protected void ClearData(bool notify)
         {
             if (notify) NotifyDataSetChanged();

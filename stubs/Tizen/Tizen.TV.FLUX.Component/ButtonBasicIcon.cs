@@ -15,6 +15,9 @@ namespace Tizen.TV.FLUX.Component
         }
 
         public string IconResourceURL { get; set; } = "";
+        public UnitSize IconSize { get; set; }
+
+        public void AttachTooltip(Tooltip tooltip, Tooltip.ArrowImagePosition position) => Attach(tooltip);
 
         internal override string TreeUrl => IconResourceURL;
     }

@@ -1,9 +1,9 @@
 // Stand-in for the TV UI framework's text button: focusable; its text shows in the printed tree.
 namespace Tizen.TV.FLUX.Component
 {
-    public class ButtonBasicText : ComponentBase
+    public class ButtonBasicText : Component
     {
-        public ButtonBasicText(string style = "C_ButtonBasicText_01")
+        public ButtonBasicText(string style = "C_ButtonBasicText_01", string text = null)
         {
             Preset = style;
             Focusable = true;

@@ -14,7 +14,11 @@ namespace Tizen.TV.FLUX.Component
 
         public class StateChangedEventArgs : EventArgs
         {
+            public string PreviousState { get; set; }
+            public string CurrentState { get; set; }
         }
+
+        public event EventHandler<StateChangedEventArgs> StateChanged;
 
         public event EventHandler<ExecuteEventArgs> Execute;
 

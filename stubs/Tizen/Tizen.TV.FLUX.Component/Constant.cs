@@ -4,8 +4,13 @@ namespace Tizen.TV.FLUX.Component
     public static class Constant
     {
         public const int T20 = 20;
+        public const int T24 = 24;
         public const int T28 = 28;
         public const int T32 = 32;
+        public const int T44 = 44;
+        public const int T52 = 52;
         public const int T60 = 60;
+        public const int UnitSize16 = 16;
+        public const int UnitSize240 = 240;
     }
 }

@@ -11,9 +11,15 @@ namespace Tizen.TV.FLUX.Component
         public Header(string preset = "C_Header_01")
         {
             Preset = preset;
+            ComponentArea = new Layout { Name = "ComponentArea" };
+            Add(ComponentArea);
         }
 
         public string Text { get; set; } = "";
+        public bool ExpandBgWidthToUIArea { get; set; }
+
+        /// <summary>The header's area for a caller's components.</summary>
+        public Layout ComponentArea { get; private set; }
 
         internal override string TreeText => Text;
     }

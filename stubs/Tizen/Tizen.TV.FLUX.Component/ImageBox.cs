@@ -1,13 +1,17 @@
 // Stand-in for the TV UI framework's image box: loads nothing; its URL shows in the printed tree.
 namespace Tizen.TV.FLUX.Component
 {
-    public class ImageBox : ComponentBase
+    public class ImageBox : Component
     {
         public ImageBox()
         {
         }
 
         public string ResourceUrl { get; set; } = "";
+        public string AlphaMaskUrl { get; set; }
+        public bool CropToMask { get; set; }
+        public bool UseOverlayColor { get; set; }
+        public string ThemeOverlayColorPreset { get; set; }
 
         internal override string TreeUrl => ResourceUrl;
     }

@@ -2,8 +2,12 @@
 // added and found by name through the indexer.
 namespace Tizen.TV.FLUX.Component
 {
-    public class Layout : ComponentBase
+    public class Layout : Component
     {
+        public Layout() : this(LayoutTypes.LinearLayout)
+        {
+        }
+
         public Layout(LayoutTypes type)
         {
             Type = type;

@@ -21,6 +21,8 @@ namespace Tizen.TV.FLUX.Component
     public class FluxLayoutParam : LayoutItemParam
     {
         public int ItemGap { get; set; }
+        public LayoutTypes type { get; set; }
+        public bool ExpandWidthToUIArea { get; set; }
         public RearrangeRules Rearrange { get; set; }
     }
 }

@@ -7,6 +7,22 @@ namespace Tizen.TV.FLUX.Component
         FixedLayout,
         RelativeLayout,
         GridLayout,
+        AbsoluteLayout,
+        BorderLayout,
+        FLEX_BOX,
+        FlowLayout,
+        FluxLayout,
+        Horizontal,
+        HorizontalLayout,
+        LINEAR_HORIZONTAL,
+        LayerLayout,
+        LayoutLinear,
+        LinearVertical,
+        Relative,
+        TableLayout,
+        UplusLayout,
+        Vertical,
+        VerticalLayout,
     }
 
     public enum ResizePolicyTypes
@@ -15,6 +31,17 @@ namespace Tizen.TV.FLUX.Component
         FillToParent,
         FitToChildren,
         Layout,
+        AUTO_FIT,
+        FIXED,
+        Fill,
+        KEEP_ASPECT_RATIO,
+        LIST,
+        MatchParent,
+        MinResizeToItems,
+        ResizeToChildMaximum,
+        UseNaturalSize,
+        WRAP_CONTENT,
+        WrapContent,
     }
 
     public enum Aligns
@@ -29,6 +56,21 @@ namespace Tizen.TV.FLUX.Component
         BottomCenter,
         BottomRight,
         Fill,
+        BOTTOMCENTER,
+        BOTTOM_CENTER,
+        Bottom,
+        Center,
+        CenterV,
+        HCenter,
+        Left,
+        MIDDLE_START,
+        Right,
+        TOPCENTER,
+        Top,
+        TopStart,
+        VCENTER,
+        VCenter,
+        VERTICAL_CENTER,
     }
 
     public enum RearrangeRules

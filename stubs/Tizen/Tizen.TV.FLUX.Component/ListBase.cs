@@ -23,6 +23,42 @@ namespace Tizen.TV.FLUX.Component
             public object data { get; set; }
         }
 
+        public class ClippingArea
+        {
+            public string ExpandingType { get; set; }
+            public Extents ClippingUnitArea { get; set; }
+        }
+
+        /// <summary>The item that has the focus, or -1 and -1.</summary>
+        public void GetFocusedItemIndex(out int groupIndex, out int itemIndex)
+        {
+            groupIndex = -1;
+            itemIndex = -1;
+            View focused = FocusManager.Instance.GetCurrentFocusView();
+            int index = focused == null ? -1 : Children.IndexOf(focused);
+            if (index < 0 || bridge == null) return;
+            for (int group = 0; group < bridge.GetGroupCount(); group++)
+            {
+                int count = bridge.GetItemCount(group);
+                if (index < count)
+                {
+                    groupIndex = group;
+                    itemIndex = index;
+                    return;
+                }
+                index -= count;
+            }
+        }
+
+        public void SetFocusTo(int groupIndex, int itemIndex)
+        {
+            if (bridge == null) return;
+            int index = itemIndex;
+            for (int group = 0; group < groupIndex; group++) index += bridge.GetItemCount(group);
+            View item = GetChildAt((uint)index);
+            if (item != null) FocusManager.Instance.SetCurrentFocusView(item);
+        }
+
         public class ItemClickEventArgs : EventArgs
         {
             public int GroupIndex { get; set; }

@@ -12,5 +12,23 @@ namespace Tizen.TV.FLUX.Component
         {
             Preset = preset;
         }
+
+        public bool AutoEditModeEnabled { get; set; }
+        public bool AutoFocusEnabled { get; set; }
+        public bool BounceBackWithFocusMovementEnabled { get; set; }
+        public int EditModeFocusedItemGap { get; set; }
+        public int EditModeIndicatorGap { get; set; }
+        public bool EnableScrollBarTouchable { get; set; }
+        public ClippingArea ExpandingClippingArea { get; set; }
+        public bool PressFeedbackEnabled { get; set; }
+        public int ScrollbarGap { get; set; }
+
+        public void SetBridge(Bridge bridge) => Bridge = bridge;
+
+        public Bridge GetBridge() => Bridge;
+
+        public void EditModeExit(bool apply)
+        {
+        }
     }
 }

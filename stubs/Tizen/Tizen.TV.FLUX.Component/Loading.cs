@@ -13,6 +13,14 @@ namespace Tizen.TV.FLUX.Component
             Preset = preset;
         }
 
+        public enum IndicatorSizeType
+        {
+            Small,
+            Medium,
+            Large,
+        }
+
+        public IndicatorSizeType IndicatorSize { get; set; }
         public string Text1 { get; set; } = "";
         public string Text2 { get; set; } = "";
 

@@ -25,8 +25,15 @@ namespace Tizen.TV.FLUX.Component
 
         public event ButtonEventHandler ButtonEvent;
 
+        protected void RaiseButtonEvent(int index) => ButtonEvent?.Invoke(this, new ButtonEventArgs { EventType = EventTypes.ButtonClicked, ButtonIndex = index });
+
         public PopupBase()
         {
         }
+
+        public string TitleText { get; set; } = "";
+        public string MessageText { get; set; } = "";
+
+        internal override string TreeText => string.IsNullOrEmpty(TitleText) ? MessageText : TitleText + ": " + MessageText;
     }
 }

@@ -12,5 +12,36 @@ namespace Tizen.TV.FLUX.Component
         {
             Preset = preset;
         }
+
+        private readonly List<ButtonBasicText> buttons = new List<ButtonBasicText>();
+
+        public View CustomContent { get => customContent; set { if (customContent != null) Remove(customContent); customContent = value; if (value != null) Add(value); } }
+        private View customContent;
+        public int CustomHeight { get; set; }
+        public int FocusedButtonIndex { get; set; }
+
+        /// <summary>The popup's buttons, each a focusable text button; Return on one raises ButtonEvent.</summary>
+        public int ButtonCount
+        {
+            get => buttons.Count;
+            set
+            {
+                while (buttons.Count < value)
+                {
+                    var button = new ButtonBasicText { Name = "Button" + buttons.Count };
+                    int index = buttons.Count;
+                    button.Execute += (s, e) => RaiseButtonEvent(index);
+                    buttons.Add(button);
+                    Add(button);
+                }
+            }
+        }
+
+        public void SetButtonText(int index, string text)
+        {
+            if (index >= 0 && index < buttons.Count) buttons[index].Text = text;
+        }
+
+        public View GetButton(int index) => index >= 0 && index < buttons.Count ? buttons[index] : null;
     }
 }

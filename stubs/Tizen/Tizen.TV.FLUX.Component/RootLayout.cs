@@ -9,5 +9,10 @@ namespace Tizen.TV.FLUX.Component
         {
             layer?.Add(this);
         }
+
+        public RootLayout(Layer layer, LayoutTypes type) : base(type)
+        {
+            layer?.Add(this);
+        }
     }
 }

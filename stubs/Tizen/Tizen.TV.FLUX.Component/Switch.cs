@@ -13,5 +13,9 @@ namespace Tizen.TV.FLUX.Component
             Preset = preset;
             Focusable = true;
         }
+
+        public bool Checked { get; set; }
+
+        internal override string TreeText => Checked ? "on" : "off";
     }
 }

@@ -15,5 +15,20 @@ namespace Tizen.TV.FLUX.Component
         }
 
         public string Type { get; }
+
+        /// <summary>The layout of a named area of the template (made on first use).</summary>
+        public Layout GetAreaLayout(string area)
+        {
+            if (FindChildByName(area) is Layout layout) return layout;
+            layout = new Layout { Name = area };
+            Add(layout);
+            return layout;
+        }
+
+        public void AddItem(string area, View item) => GetAreaLayout(area).Add(item);
+
+        public void Update()
+        {
+        }
     }
 }

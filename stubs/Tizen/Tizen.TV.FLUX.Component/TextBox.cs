@@ -1,9 +1,10 @@
 // Stand-in for the TV UI framework's text box: its text shows in the printed tree.
+using System;
 using Tizen.NUI;
 
 namespace Tizen.TV.FLUX.Component
 {
-    public class TextBox : ComponentBase
+    public class TextBox : Component
     {
         public TextBox(string preset = "C_TextBoxSingleLine_01")
         {
@@ -18,6 +19,21 @@ namespace Tizen.TV.FLUX.Component
         public int OverflowOption { get; set; }
         public string TextWeight { get; set; }
         public bool MultiLine { get; set; }
+        public string ThemeTextColorPreset { get; set; }
+        /// <summary>The values OverflowOption takes.</summary>
+        public static class OverflowOptions
+        {
+            public const int Clip = 0;
+            public const int Ellipsis = 1;
+            public const int ClipDynamically = 2;
+        }
+
+        public event EventHandler EnlargeChangedEvent;
+
+        /// <summary>Nothing is laid out: one line of text, however long.</summary>
+        public int LineCount => 1;
+
+        public float GetHeightForWidth(float width) => PointSize;
 
         internal override string TreeText => Text;
     }

@@ -14,6 +14,14 @@ namespace Tizen.TV.FLUX.Component
             Text = text;
         }
 
+        public enum ArrowImagePosition
+        {
+            LEFT,
+            RIGHT,
+            Left = LEFT,
+            Right = RIGHT,
+        }
+
         public string Text { get; set; } = "";
 
         internal override string TreeText => Text;

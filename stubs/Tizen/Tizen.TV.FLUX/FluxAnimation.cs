@@ -2,6 +2,8 @@
 // when Duration has passed after Play.
 using System;
 using Tizen.Applications;
+using Tizen.NUI;
+using Tizen.NUI.BaseComponents;
 
 namespace Tizen.TV.FLUX
 {
@@ -13,6 +15,26 @@ namespace Tizen.TV.FLUX
         }
 
         public int Duration { get; set; }
+        public bool Looping { get; set; }
+        public AlphaFunction DefaultAlphaFunction { get; set; }
+        public Animation.EndActions EndAction { get; set; }
+
+        /// <summary>Nothing moves here: the property keeps its value; the animation's timing is unchanged.</summary>
+        public void AnimateTo(View target, string property, object destinationValue, int startTime = 0, int endTime = 0, AlphaFunction alphaFunction = null)
+        {
+        }
+
+        public void AnimateTo(View target, string property, object destinationValue, AlphaFunction alphaFunction)
+        {
+        }
+
+        public void AnimateBy(View target, string property, object relativeValue, int startTime = 0, int endTime = 0, AlphaFunction alphaFunction = null)
+        {
+        }
+
+        public void AnimateBy(View target, string property, object relativeValue, AlphaFunction alphaFunction)
+        {
+        }
 
         public event EventHandler Finished;
 

@@ -15,11 +15,16 @@ namespace Tizen.TV.FLUX
         {
         }
 
-        public FluxApplication(WindowMode mode)
+        public FluxApplication(Tizen.TV.FLUX.WindowMode mode)
         {
             Mode = mode;
         }
 
-        public WindowMode Mode { get; }
+        public FluxApplication(NUIApplication.WindowMode mode)
+        {
+            Mode = (Tizen.TV.FLUX.WindowMode)mode;
+        }
+
+        public Tizen.TV.FLUX.WindowMode Mode { get; }
     }
 }

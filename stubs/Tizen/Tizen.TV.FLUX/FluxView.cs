@@ -8,7 +8,5 @@ namespace Tizen.TV.FLUX
     {
         public UnitPosition UnitPosition { get; set; }
         public UnitSize UnitSize { get; set; }
-        public float SizeWidth { get; set; }
-        public float SizeHeight { get; set; }
     }
 }

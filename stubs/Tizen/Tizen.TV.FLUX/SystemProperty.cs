@@ -4,6 +4,7 @@ namespace Tizen.TV.FLUX
 {
     public enum UIDirection
     {
+        RIGHT_TO_LEFT = 1,
         LTR,
         RTL,
     }

@@ -44,13 +44,24 @@ namespace Tizen.TV.Service.Sso
             return (int)GetInfoResult.GET_INFO_SUCCESS;
         }
 
+        private static readonly global::System.Collections.Generic.List<Action<string>> watchers = new global::System.Collections.Generic.List<Action<string>>();
+
         public static int SubscribeLoginState(SubscribeLoginStateCallback callback, IntPtr userData)
         {
-            DeviceStore.Watch("sso/login_status", key =>
+            Action<string> watcher = key =>
             {
                 var state = GetLoginStatus() != 0 ? LoginState.LOGIN : LoginState.LOGOUT;
                 callback(userData, 0, state, DeviceStore.GetString("sso/login_id"), DeviceStore.GetString("sso/user_icon"));
-            });
+            };
+            watchers.Add(watcher);
+            DeviceStore.Watch("sso/login_status", watcher);
+            return 0;
+        }
+
+        public static int UnsubscribeLoginState()
+        {
+            foreach (var watcher in watchers) DeviceStore.Unwatch("sso/login_status", watcher);
+            watchers.Clear();
             return 0;
         }
 

@@ -1,5 +1,6 @@
 // Stand-in for the device's vconf key store, over the stand-in host's DeviceStore: a write fires
-// the key's change callbacks on the main loop.
+// the key's change callbacks on the main loop. Get and Set with a result return 0 (success), as the
+// platform's do.
 using System;
 using System.Collections.Generic;
 
@@ -12,18 +13,18 @@ namespace Tizen.TV.System
         private static readonly List<KeyValuePair<VconfCallBack, Action<string>>> callbacks = new List<KeyValuePair<VconfCallBack, Action<string>>>();
         private static readonly Dictionary<IntPtr, string> nodes = new Dictionary<IntPtr, string>();
 
-        public static bool GetBool(string key, out bool value) { value = DeviceStore.GetBool(key); return true; }
-        public static bool GetInt(string key, out int value) { value = DeviceStore.GetInt(key); return true; }
-        public static bool GetString(string key, out string value) { value = DeviceStore.GetString(key); return true; }
-        public static bool GetDouble(string key, out double value) { value = DeviceStore.GetDouble(key); return true; }
+        public static int GetBool(string key, out bool value) { value = DeviceStore.GetBool(key); return 0; }
+        public static int GetInt(string key, out int value) { value = DeviceStore.GetInt(key); return 0; }
+        public static int GetString(string key, out string value) { value = DeviceStore.GetString(key); return 0; }
+        public static int GetDouble(string key, out double value) { value = DeviceStore.GetDouble(key); return 0; }
         public static bool GetBool(string key) => DeviceStore.GetBool(key);
         public static int GetInt(string key) => DeviceStore.GetInt(key);
         public static string GetString(string key) => DeviceStore.GetString(key);
 
-        public static bool SetBool(string key, bool value) { DeviceStore.Set(key, value); return true; }
-        public static bool SetInt(string key, int value) { DeviceStore.Set(key, value); return true; }
-        public static bool SetString(string key, string value) { DeviceStore.Set(key, value); return true; }
-        public static bool SetDouble(string key, double value) { DeviceStore.Set(key, value); return true; }
+        public static int SetBool(string key, bool value) { DeviceStore.Set(key, value); return 0; }
+        public static int SetInt(string key, int value) { DeviceStore.Set(key, value); return 0; }
+        public static int SetString(string key, string value) { DeviceStore.Set(key, value); return 0; }
+        public static int SetDouble(string key, double value) { DeviceStore.Set(key, value); return 0; }
 
         /// <summary>The key of the node that a change callback gets.</summary>
         public static string GetKeyName(IntPtr node)

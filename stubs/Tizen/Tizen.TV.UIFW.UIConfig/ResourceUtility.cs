@@ -3,6 +3,9 @@ namespace Tizen.TV.UIFW.UIConfig
 {
     public static class ResourceUtility
     {
+        /// <summary>Resources are looked up for the FLUX framework.</summary>
+        public static bool IsFlux { get; set; }
+
         public static string GetResourcePath(string packageId, string fileName)
         {
             return "/usr/apps/" + packageId + "/shared/res/" + fileName;

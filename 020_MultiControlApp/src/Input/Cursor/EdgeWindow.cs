@@ -294,7 +294,7 @@ namespace MultiControlApp.Input.Cursor
         {
             Logger.Debug("+");
 
-            windowView = new View();
+            windowView = new Tizen.NUI.BaseComponents.View();
             windowView.Name = "EdgeInnerView";
             windowView.Size2D = new Size2D(windowInfo.Width, windowInfo.Height);
             windowView.BackgroundColor = this.BackgroundColor;

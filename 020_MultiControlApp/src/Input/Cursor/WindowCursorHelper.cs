@@ -8,7 +8,7 @@ namespace MultiControlApp.Input.Cursor
     internal delegate void CursorReachEdgeEventHandler(int x, int y, string whereToGo);
     internal delegate void CursorReachEdgeEventHandler_(int x, int y, int whereToGo);
     internal delegate void CursorButtonEventHandler(int state, int button);
-    internal delegate void CursorWheelEventHandler(int xDir, int yDir);
+    internal delegate int CursorWheelEventHandler(int xDir, int yDir);
 
     /// <summary>
     /// Process-wide singleton that relays cursor, button and wheel input to whichever handlers

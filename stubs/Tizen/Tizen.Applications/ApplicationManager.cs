@@ -1,0 +1,37 @@
+// Stand-in for the platform's application manager: an app is installed when the device store has
+// its "package/<id>/version"; its label is "package/<id>/label".
+using System;
+
+namespace Tizen.Applications
+{
+    public static class ApplicationManager
+    {
+        public static ApplicationInfo GetInstalledApplication(string applicationId)
+        {
+            if (!DeviceStore.Contains("package/" + applicationId + "/version")) throw new ArgumentException("Not installed: " + applicationId);
+            return new ApplicationInfo(applicationId);
+        }
+    }
+
+    public class ApplicationRunningContext : IDisposable
+    {
+        public ApplicationRunningContext(string applicationId)
+        {
+            ApplicationId = applicationId;
+        }
+
+        public string ApplicationId { get; }
+
+        public void Terminate() => Log.Write("I", "APPCONTROL", "terminate " + ApplicationId);
+
+        public void Dispose()
+        {
+        }
+    }
+
+    public static class AppControlOperations
+    {
+        public const string Default = "http://tizen.org/appcontrol/operation/default";
+        public const string View = "http://tizen.org/appcontrol/operation/view";
+    }
+}

@@ -1,0 +1,64 @@
+// Stand-in for NUI's small enums of view placement and pointer input.
+namespace Tizen.NUI
+{
+    public enum MouseButton
+    {
+        Invalid = -1,
+        Primary = 1,
+        Secondary = 3,
+        Tertiary = 2,
+    }
+
+    public enum DrawModeType
+    {
+        Normal,
+        Overlay2D,
+    }
+
+    public enum HorizontalAlignmentType
+    {
+        Left,
+        Center,
+        Right,
+    }
+
+    public enum VerticalAlignmentType
+    {
+        Top,
+        Center,
+        Bottom,
+    }
+
+    public enum ResizePolicyType
+    {
+        Fixed,
+        UseNaturalSize,
+        FillToParent,
+        SizeRelativeToParent,
+        SizeFixedOffsetFromParent,
+        FitToChildren,
+        DimensionDependency,
+        UseAssignedSize,
+    }
+
+    public enum DeviceClassType
+    {
+        None,
+        Keyboard,
+        Mouse,
+    }
+
+    public enum DeviceSubClassType
+    {
+        None,
+    }
+
+    public enum PointerBoundary
+    {
+        None,
+        Left,
+        Right,
+        Top,
+        Bottom,
+    }
+}

@@ -1,0 +1,58 @@
+// Stand-in for NUI's pointer input records: hover, wheel, mouse in/out, relative motion and
+// pointer constraints, as a window or view event carries them.
+namespace Tizen.NUI
+{
+    public class Hover
+    {
+        private readonly PointStateType state;
+        private readonly Vector2 position;
+
+        public Hover(PointStateType state, Vector2 position)
+        {
+            this.state = state;
+            this.position = position;
+        }
+
+        public PointStateType GetState(uint point) => state;
+
+        public Vector2 GetScreenPosition(uint point) => position;
+    }
+
+    public class Wheel
+    {
+        public int Direction { get; set; }
+        public int Z { get; set; }
+    }
+
+    public class MouseInOut
+    {
+        public enum StateType
+        {
+            None,
+            In,
+            Out,
+        }
+
+        public StateType State { get; set; }
+        public Vector2 Point { get; set; } = new Vector2(0, 0);
+    }
+
+    public class MouseRelative
+    {
+        public enum StateType
+        {
+            None,
+            Motion,
+        }
+
+        public StateType State { get; set; }
+        public Vector2 DiffPosition { get; set; }
+        public Vector2 UnaccelatedPosition { get; set; }
+    }
+
+    public class PointerConstraints
+    {
+        public bool Locked { get; set; }
+        public Position2D Position { get; set; } = new Position2D(0, 0);
+    }
+}

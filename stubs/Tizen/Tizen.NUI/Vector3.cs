@@ -1,0 +1,17 @@
+// Stand-in for NUI's Vector3.
+namespace Tizen.NUI
+{
+    public class Vector3
+    {
+        public Vector3(float x, float y, float z)
+        {
+            X = x;
+            Y = y;
+            Z = z;
+        }
+
+        public float X { get; set; }
+        public float Y { get; set; }
+        public float Z { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for the TV UI framework's helpers: colour from a hex RGB value.
+using Tizen.NUI;
+
+namespace Tizen.TV.FLUX
+{
+    public static class Utility
+    {
+        public static Color Hex2Color(uint rgb, float alpha = 1f) => new Color(((int)(rgb >> 16) & 0xFF) / 255f, ((int)(rgb >> 8) & 0xFF) / 255f, (int)(rgb & 0xFF) / 255f, alpha);
+    }
+}

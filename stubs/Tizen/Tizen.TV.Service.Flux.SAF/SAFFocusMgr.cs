@@ -1,0 +1,25 @@
+// Stand-in for the SAF focus manager: sets and reads the focus through NUI's focus manager; a
+// next-item rule is kept, not used (the stand-in moves focus in tree order).
+using Tizen.NUI;
+using Tizen.NUI.BaseComponents;
+using Tizen.TV.FLUX;
+
+namespace Tizen.TV.Service.Flux.SAF
+{
+    public class SAFFocusMgr
+    {
+        private static readonly SAFFocusMgr instance = new SAFFocusMgr();
+
+        public static SAFFocusMgr GetInstance() => instance;
+
+        public bool SetFocus(View view) => view != null && FocusManager.Instance.SetCurrentFocusView(view);
+
+        public FluxView GetFocus() => FocusManager.Instance.GetCurrentFocusView() as FluxView;
+
+        public void ClearFocus() => FocusManager.Instance.ClearFocus();
+
+        public void SetNextItemRule(View from, View.FocusDirection direction, View to, bool both)
+        {
+        }
+    }
+}
