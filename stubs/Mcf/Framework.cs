@@ -14,14 +14,17 @@ namespace McfNative
         private static Action<int, IntPtr> connectionCallback;
 
         /// <summary>Connects to the framework; the status (0 when connected) comes back through the callback.
-        /// The device value mcf/down=true stands for a framework that is not running.</summary>
+        /// The device value mcf/up_after=N: the framework is not running until N seconds of the run
+        /// (the main loop's clock) have passed, and connecting fails with an I/O error before that.</summary>
         public static int Initialize(Action<int, IntPtr> callback, IntPtr userData)
         {
-            if (DeviceStore.GetBool("mcf/down"))
+            if (MainLoop.Now < DeviceStore.GetDouble("mcf/up_after") * 1000)
             {
+                Host.Log("initialize: the framework is not running");
                 return Errors.IOError;
             }
             lock (Host.Sync) { connectionCallback = callback; Host.Initialized = true; }
+            Host.Log("initialize");
             Host.Post(() => callback?.Invoke(Errors.None, userData));
             return Errors.None;
         }
@@ -37,6 +40,7 @@ namespace McfNative
                 connectionCallback = null;
                 services = new List<ServiceRec>(Host.Services);
             }
+            Host.Log("deinitialize");
             foreach (var s in services) Service.Detach(s, ServiceRec.Unavailable);
             return Errors.None;
         }
@@ -102,6 +106,9 @@ namespace McfNative
         {
             lock (Sync) { return handles.Remove(h); }
         }
+
+        /// <summary>What reaches the framework, in the log under the tag MCF.</summary>
+        internal static void Log(string message) => global::Tizen.Log.Info("MCF", message);
 
         /// <summary>Answers on the host's main loop, as the framework's callbacks come on the app's loop.</summary>
         internal static void Post(Action a) => MainLoop.Post(a);

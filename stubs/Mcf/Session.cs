@@ -38,7 +38,7 @@ namespace McfNative
 
     public static class Session
     {
-        private const int WiFiTypeP2p = 0x04, WiFiTypeInfra = 0x20, NetworkTypeWiFiDirect = 2;
+        private const int WiFiTypeAp = 0x01, WiFiTypeP2p = 0x04, WiFiTypeInfra = 0x20, NetworkTypeWiFiDirect = 2;
         private const int RoleSta = 0, RoleGroupOwner = 1, RoleGroupClient = 2;
         private const int ConfirmAccept = 0, ConfirmBusy = 2;
 
@@ -149,6 +149,7 @@ namespace McfNative
             var p = Host.Get<PolicyRec>(policy);
             if (s == null || p == null || string.IsNullOrEmpty(peer)) return Errors.InvalidParameter;
             lock (Host.Sync) { if (s.Peers.ContainsKey(peer)) return Errors.InvalidOperation; }
+            Host.Log("request connection " + s.Address + " -> " + peer);
             PeerStatus(s, peer, SessionRec.PeerConnecting);
             var peerService = Host.ServiceByAddress(peer);
             var other = peerService?.Session;
@@ -157,7 +158,12 @@ namespace McfNative
                 Fail(s, peer, peerService == null ? SessionRec.ReasonDeviceNotFound : SessionRec.ReasonPeerNoSession, 0);
                 return Errors.None;
             }
+            // The receiver hears which interface the request needs, and whether it is already on it:
+            // Wi-Fi Direct needs none in common, the access point needs the same one on both devices.
             PolicyRec copy = p.Copy();
+            bool direct = p.NetworkType == NetworkTypeWiFiDirect;
+            copy.RequiredWiFi = direct ? WiFiTypeP2p : WiFiTypeAp;
+            copy.InterfaceConnected = direct || s.Service.Device?.Ap == peerService.Device.Ap;
             lock (Host.Sync) { other.Pending[s.Address] = copy; }
             Host.Post(() => Host.WithTemp(copy.Copy(), ph => other.ConnectionRequestReceived?.Invoke(other.Handle, s.Address, ph, other.Data("request"))));
             return Errors.None;
@@ -178,6 +184,7 @@ namespace McfNative
             }
             var requester = ByAddress(peer);
             if (requester == null) return Errors.InvalidOperation;
+            Host.Log("accept connection " + s.Address + " <- " + peer);
             bool direct = requested.NetworkType == NetworkTypeWiFiDirect;
             lock (Host.Sync)
             {
@@ -204,6 +211,7 @@ namespace McfNative
             {
                 if (!s.Pending.Remove(peer)) return Errors.InvalidOperation;
             }
+            Host.Log("deny connection " + s.Address + " <- " + peer + " " + confirm);
             var requester = ByAddress(peer);
             if (requester != null)
             {
@@ -217,6 +225,7 @@ namespace McfNative
             var s = Rec(h);
             if (s == null || string.IsNullOrEmpty(peer)) return Errors.InvalidParameter;
             lock (Host.Sync) { if (!s.Peers.ContainsKey(peer)) return Errors.InvalidOperation; }
+            Host.Log("disconnect " + s.Address + " - " + peer);
             Fail(s, peer, SessionRec.ReasonNone, 0);
             var other = ByAddress(peer);
             if (other != null)
@@ -252,6 +261,7 @@ namespace McfNative
             var other = ByAddress(peer);
             if (other == null) return Errors.InvalidOperation;
             byte[] data = m.Data;
+            Host.Log("message " + s.Address + " -> " + peer + " " + data.Length + " bytes");
             Host.Post(() =>
             {
                 IntPtr p = Memory.Bytes(data, out int len);

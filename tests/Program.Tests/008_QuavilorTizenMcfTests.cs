@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using Quavilor.Tizen.Mcf;
@@ -26,32 +27,35 @@ namespace Program.Tests
         }
 
         /// <summary>Runs the flow on the main loop until nothing is left to do; rethrows what it threw.</summary>
-        private static void OnLoop(Func<Task> flow)
+        private static void OnLoop(Func<Task> flow, string input = "")
         {
-            MainLoop.Input = new StringReader("");
+            MainLoop.Input = new StringReader(input);
             var host = new LoopHost(flow);
             try { host.Run(new string[0]); } finally { MainLoop.Input = null; }
             Assert.True(host.Flow.IsCompleted, "the flow waits for a callback that never came");
             host.Flow.GetAwaiter().GetResult();
         }
 
-        /// <summary>Two registered services and their open sessions; b advertises and a finds it.</summary>
+        /// <summary>Two registered services and their open sessions; b advertises its context and a finds it.</summary>
         private sealed class Pair : IDisposable
         {
             public Service A = new Service(ServiceType.MultiControl), B = new Service(ServiceType.MultiControl);
             public Session SA = new Session(), SB = new Session();
-            public string AddressA, AddressB;
+            public string AddressB;
 
             public async Task Start()
             {
                 await A.Register();
                 await B.Register();
+                byte[] context = Guid.NewGuid().ToByteArray();
                 var found = new TaskCompletionSource<string>();
-                A.DeviceFound += (s, e) => found.TrySetResult(e.Device.Address);
+                A.DeviceFound += (s, e) =>
+                {
+                    if (context.SequenceEqual(e.Device.GetContext((int)ServiceType.MultiControl, (int)ContextType.MultiControl) ?? new byte[0])) found.TrySetResult(e.Device.Address);
+                };
                 A.StartDiscovery();
-                B.AddPersistentContext(ContextType.MultiControl);
+                B.AddPersistentContext(ContextType.MultiControl, context, context.Length);
                 AddressB = await found.Task;
-                AddressA = Service.ThisDevice.Address;
                 SA.Open(A);
                 SB.Open(B);
             }
@@ -72,7 +76,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void InitializeAnswersSuccessOnTheLoopAndFailsWhenTheFrameworkIsDown()
+        public void InitializeFailsWhileTheFrameworkIsDownAndLaterAnswersSuccessOnTheLoop()
         {
             McfErrorCode status = McfErrorCode.InternalError;
             EventHandler<ConnectionStatusEventArgs> handler = (s, e) => status = e.Status;
@@ -81,13 +85,18 @@ namespace Program.Tests
             {
                 OnLoop(async () =>
                 {
-                    McfManager.Initialize();
-                    Assert.Equal(McfErrorCode.InternalError, status);
-                    await Task.Yield();
-                    DeviceStore.Set("mcf/down", "true");
+                    DeviceStore.Set("mcf/up_after", "5");
                     var e = Assert.Throws<InvalidOperationException>(() => McfManager.Initialize());
                     Assert.Equal("IOError", e.Message);
-                });
+                    var retried = new TaskCompletionSource<bool>();
+                    MainLoop.AddTimer(5000, () =>
+                    {
+                        McfManager.Initialize();
+                        Assert.Equal(McfErrorCode.InternalError, status);
+                        retried.SetResult(true);
+                    });
+                    await retried.Task;
+                }, "wait 5\n");
                 Assert.Equal(McfErrorCode.Success, status);
                 McfManager.Deinitialize();
             }
@@ -105,7 +114,12 @@ namespace Program.Tests
                 using var pair = new Pair();
                 await pair.Start();
                 Assert.Equal(ServiceState.Ready, pair.A.State);
-                pair.SB.ConnectionRequestReceived += (s, e) => pair.SB.ResponseConnection(e.PeerMac, ConfirmType.Accept, e.Policy);
+                string requester = null;
+                pair.SB.ConnectionRequestReceived += (s, e) =>
+                {
+                    requester = e.PeerMac;
+                    pair.SB.ResponseConnection(e.PeerMac, ConfirmType.Accept, e.Policy);
+                };
                 var received = new TaskCompletionSource<MessageReceivedEventArgs>();
                 pair.SB.MessageReceived += (s, e) => received.TrySetResult(e);
 
@@ -114,7 +128,8 @@ namespace Program.Tests
                 await pair.SA.SendMessage(pair.AddressB, new SessionMessage(Encoding.UTF8.GetBytes("{\"MSG\":\"HELLO\"}")) { MessageType = MessageType.DATA, TrafficType = TrafficType.SECURED });
                 var message = await received.Task;
 
-                Assert.Equal(pair.AddressA, message.PeerMac);
+                Assert.Equal(requester, message.PeerMac);
+                Assert.NotEqual(pair.AddressB, requester);
                 Assert.Equal("{\"MSG\":\"HELLO\"}", Encoding.UTF8.GetString(message.Message));
                 Assert.Equal(WiFiType.Infra, pair.SA.ConnectedWifiType);
             });
@@ -158,7 +173,7 @@ namespace Program.Tests
                     {
                         var file = e.File.Clone();
                         file.FileStatusUpdated += (o, u) => { if (u.Status == FileStatus.Downloaded) downloaded.TrySetResult(u); };
-                        pair.SB.ResponseReceiveFile(file, FileConfirm.Yes, target);
+                        pair.SB.ResponseReceiveFile(file, FileConfirm.No, target);
                     };
                     await pair.Request();
 

@@ -17,6 +17,8 @@ namespace Tizen.Applications
 
         /// <summary>This program's package version (the device store's "package/&lt;id&gt;/version").</summary>
         public string Version => DeviceStore.GetString("package/" + AppId + "/version");
+        /// <summary>This program's version: its assembly's.</summary>
+        public string Version => GetType().Assembly.GetName().Version?.ToString() ?? "";
 
         /// <summary>This program's application id: the one set by the program, else its assembly name.</summary>
         internal static string AppId => current?.GetType().Assembly.GetName().Name ?? "";

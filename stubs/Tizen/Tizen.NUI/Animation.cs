@@ -2,6 +2,10 @@
 namespace Tizen.NUI
 {
     public class Animation
+// Stand-in for NUI's Animation base and its end actions.
+namespace Tizen.NUI
+{
+    public class Animation : BaseHandle
     {
         public enum EndActions
         {

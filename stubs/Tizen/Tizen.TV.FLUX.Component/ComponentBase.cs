@@ -32,6 +32,7 @@ namespace Tizen.TV.FLUX.Component
         public FluxLayoutParam LayoutParam { get; set; } = new FluxLayoutParam();
         public bool Disabled { get; set; }
         public string Preset { get; protected set; }
+        public ThemeColorCollection ThemeColor { get; } = new ThemeColorCollection();
 
         public void UpdateLayout()
         {

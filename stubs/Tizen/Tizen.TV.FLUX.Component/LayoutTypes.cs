@@ -23,6 +23,15 @@ namespace Tizen.TV.FLUX.Component
         UplusLayout,
         Vertical,
         VerticalLayout,
+        Free,
+        Custom,
+        Normal,
+        Flux,
+        VBox,
+        AbsoluteLayout,
+        Grid,
+        LinearHorizontal,
+        LINEAR_HORIZONTAL,
     }
 
     public enum ResizePolicyTypes
@@ -42,6 +51,11 @@ namespace Tizen.TV.FLUX.Component
         UseNaturalSize,
         WRAP_CONTENT,
         WrapContent,
+        Fill,
+        FILL_TO_PARENT,
+        UseNaturalSize,
+        Original,
+        AspectWidth,
     }
 
     public enum Aligns
@@ -71,6 +85,10 @@ namespace Tizen.TV.FLUX.Component
         VCENTER,
         VCenter,
         VERTICAL_CENTER,
+        Bottom,
+        Center,
+        CENTER,
+        BEGIN,
     }
 
     public enum RearrangeRules

@@ -15,6 +15,14 @@ namespace Tizen.TV.FLUX.Component
 
         public enum IndicatorSizeType
         {
+// Stand-in for the TV UI framework's loading indicator: a view in the tree, nothing spins.
+namespace Tizen.TV.FLUX.Component
+{
+    public class Loading : ComponentBase
+    {
+        public enum IndicatorSizeType
+        {
+            MiniSmallMedium,
             Small,
             Medium,
             Large,
@@ -25,5 +33,11 @@ namespace Tizen.TV.FLUX.Component
         public string Text2 { get; set; } = "";
 
         internal override string TreeText => Text1;
+        public Loading(string preset = "C_Loading_01")
+        {
+            Preset = preset;
+        }
+
+        public IndicatorSizeType IndicatorSize { get; set; }
     }
 }

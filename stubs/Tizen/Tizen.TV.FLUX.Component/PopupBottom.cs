@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 
+// Stand-in for the TV UI framework's bottom popup.
 namespace Tizen.TV.FLUX.Component
 {
     public class PopupBottom : PopupBase
@@ -43,5 +44,8 @@ namespace Tizen.TV.FLUX.Component
         }
 
         public View GetButton(int index) => index >= 0 && index < buttons.Count ? buttons[index] : null;
+        public PopupBottom(string preset = "P_PopupBasicBottom_01") : base(preset)
+        {
+        }
     }
 }

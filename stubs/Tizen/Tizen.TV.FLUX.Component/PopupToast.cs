@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 
+// Stand-in for the TV UI framework's toast popup: its message shows in the printed tree.
 namespace Tizen.TV.FLUX.Component
 {
     public class PopupToast : PopupBase
@@ -11,6 +12,8 @@ namespace Tizen.TV.FLUX.Component
         public PopupToast(string preset = "P_PopupToast_01")
         {
             Preset = preset;
+        public PopupToast(string preset = "P_PopupToast_01") : base(preset)
+        {
         }
     }
 }

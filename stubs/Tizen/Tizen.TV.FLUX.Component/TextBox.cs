@@ -34,6 +34,21 @@ namespace Tizen.TV.FLUX.Component
         public int LineCount => 1;
 
         public float GetHeightForWidth(float width) => PointSize;
+        public int OutStrokeWidth { get; set; }
+
+        public static class OverflowOptionTypes
+        {
+            public const int ELLIPSIS = OverflowOptionType.Ellipsis;
+        }
+
+        /// <summary>Text focus (the cursor and marquee): nothing to draw here.</summary>
+        public void SetFocus()
+        {
+        }
+
+        public void KillFocus()
+        {
+        }
 
         internal override string TreeText => Text;
     }

@@ -26,5 +26,12 @@ namespace Tizen.TV.FLUX
         }
 
         public Tizen.TV.FLUX.WindowMode Mode { get; }
+            Mode = mode == NUIApplication.WindowMode.Transparent ? Tizen.TV.FLUX.WindowMode.Transparent : Tizen.TV.FLUX.WindowMode.Opaque;
+        }
+
+        public Tizen.TV.FLUX.WindowMode Mode { get; }
+
+        /// <summary>Whether every view scales with the screen's unit grid: kept, nothing is drawn.</summary>
+        public bool IsAllScalable { get; set; }
     }
 }

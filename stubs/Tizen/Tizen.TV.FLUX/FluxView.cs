@@ -1,6 +1,8 @@
 // Stand-in for the TV UI framework's view: a NUI view placed and sized in units.
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX.Component;
+// Stand-in for the TV UI framework's view base: unit-grid position and the text overflow options.
+using Tizen.NUI.BaseComponents;
 
 namespace Tizen.TV.FLUX
 {
@@ -8,5 +10,16 @@ namespace Tizen.TV.FLUX
     {
         public UnitPosition UnitPosition { get; set; }
         public UnitSize UnitSize { get; set; }
+        public static class OverflowOptionType
+        {
+            public const int Clip = 0;
+            public const int Ellipsis = 1;
+            public const int WrapWord = 2;
+            public const int Marquee = 3;
+        }
+
+        public UnitPosition UnitPosition { get; set; } = new UnitPosition(0, 0);
+        public int UnitPositionX { get; set; }
+        public int UnitPositionY { get; set; }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the TV's source list: the device store's "tv/source_list" holds the sources as
 // "type:editName:detectedName" entries separated by ";".
+// Stand-in for the TV's source list service: no external sources are known here.
 using System.Collections.Generic;
 
 namespace Tizen.TV.Service.SourceList
@@ -9,6 +10,29 @@ namespace Tizen.TV.Service.SourceList
         public int sourceType;
         public string editName;
         public string detectedName;
+    public enum DeviceType
+    {
+        DEVICE_TYPE_NONE = 0,
+        DEVICE_TYPE_STB,
+        DEVICE_TYPE_STB_HDMI,
+        DEVICE_TYPE_STB_HDMI_MHL,
+        DEVICE_TYPE_HDMI_STB_MHL,
+        DEVICE_TYPE_GAME,
+        DEVICE_TYPE_PC,
+        DEVICE_TYPE_DONGLE_STICK_PC,
+        DEVICE_TYPE_HOME_THEATER,
+        DEVICE_TYPE_SOUND_DEVICE,
+    }
+
+    public class SourceItem
+    {
+        public int sourceType;
+        public string editName = "";
+        public string detectedName = "";
+        public string uniqueKey = "";
+        public int powerState;
+        public int connectionState;
+        public int mbrActivityIndex;
     }
 
     public static class SourceList
@@ -22,6 +46,15 @@ namespace Tizen.TV.Service.SourceList
                 if (parts.Length < 2 || !int.TryParse(parts[0], out int type)) continue;
                 list.Add(new SourceItem { sourceType = type, editName = parts[1], detectedName = parts.Length > 2 ? parts[2] : parts[1] });
             }
+        public static int GetSourceList(out List<SourceItem> sources)
+        {
+            sources = new List<SourceItem>();
+            return 0;
+        }
+
+        public static int GetSourceDeviceType(int sourceType, out int deviceType, int mbrActivityIndex)
+        {
+            deviceType = (int)DeviceType.DEVICE_TYPE_NONE;
             return 0;
         }
     }

@@ -70,5 +70,7 @@ namespace Tizen.TV.Service.Sso
             Log.Write("I", "APPCONTROL", "launch sign-in account view caller=" + appId);
             return (int)ShowResult.SHOW_SUCCESS;
         }
+        /// <summary>The package id of the account (sign-in) UI.</summary>
+        public static string GetAccountUIApplicationPackageID() => "org.tizen.sso";
     }
 }

@@ -1,6 +1,8 @@
 // Stand-in for the TV's power manager: a write of the device store's "power/state" (a PowerState
 // name) raises StateChanged from the state before; "power/off" (a PowerOffType name) raises
 // EnteredBackGroundStandby; "power/resuming" raises PowerResuming.
+// Stand-in for the TV's device daemon (power states), over the stand-in host's DeviceStore: a write
+// of "deviced/power_state" (ACTIVE, SUSPEND, ...) raises StateChanged on the main loop.
 using System;
 
 namespace Tizen.TV.System.Manager
@@ -17,6 +19,10 @@ namespace Tizen.TV.System.Manager
     {
         NORMAL,
         INSTANT,
+        ACTIVE = 0,
+        SCREEN_OFF,
+        SUSPEND,
+        POWER_OFF,
     }
 
     public class PowerStateChangedEventArgs : EventArgs
@@ -37,6 +43,8 @@ namespace Tizen.TV.System.Manager
     public class WakeUpEventArgs : EventArgs
     {
         public string Reason { get; set; } = "";
+        public PowerState PrevState { get; internal set; }
+        public PowerState CurState { get; internal set; }
     }
 
     public static class Deviced
@@ -59,5 +67,37 @@ namespace Tizen.TV.System.Manager
         public static event EventHandler<PowerStateChangedEventArgs> StateChanged;
         public static event EventHandler<PowerOffEventArgs> EnteredBackGroundStandby;
         public static event EventHandler<WakeUpEventArgs> PowerResuming;
+        private const string Key = "deviced/power_state";
+        private static EventHandler<PowerStateChangedEventArgs> stateChanged;
+        private static PowerState current;
+
+        public static event EventHandler<PowerStateChangedEventArgs> StateChanged
+        {
+            add
+            {
+                if (stateChanged == null)
+                {
+                    current = Read();
+                    DeviceStore.Watch(Key, OnStore);
+                }
+                stateChanged += value;
+            }
+            remove
+            {
+                stateChanged -= value;
+                if (stateChanged == null) DeviceStore.Unwatch(Key, OnStore);
+            }
+        }
+
+        public static string DevicePowerGetWakeupReason() => DeviceStore.GetString("deviced/wakeup_reason");
+
+        private static PowerState Read() => Enum.TryParse(DeviceStore.GetString(Key), out PowerState state) ? state : PowerState.ACTIVE;
+
+        private static void OnStore(string key)
+        {
+            PowerState previous = current;
+            current = Read();
+            stateChanged?.Invoke(null, new PowerStateChangedEventArgs { PrevState = previous, CurState = current });
+        }
     }
 }

@@ -5,6 +5,8 @@ namespace Tizen.TV.UIFW.UIConfig
     {
         /// <summary>Resources are looked up for the FLUX framework.</summary>
         public static bool IsFlux { get; set; }
+        /// <summary>A 4K (high-dimension) screen when the device store says "systeminfo/high_dimension=true".</summary>
+        public static bool IsHighDimension => DeviceStore.GetBool("systeminfo/high_dimension");
 
         public static string GetResourcePath(string packageId, string fileName)
         {
