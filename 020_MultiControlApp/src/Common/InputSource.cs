@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using Tizen.TV.Broadcast.TVService;
+using Types = Tizen.TV.Broadcast.TVService.Types;
 using Tizen.TV.Service.SourceList;
 using Tizen.TV.System;
 

@@ -3,6 +3,7 @@ using System.Linq;
 using Tizen.NUI;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
+using Tizen.TV.NUI;
 using Tizen.NUI.BaseComponents;
 using MultiControlApp.Common;
 using MultiControlApp.ExternEvent;

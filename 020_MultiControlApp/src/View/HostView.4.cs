@@ -21,6 +21,7 @@ using Tizen.Network.Bluetooth;
 using Tizen.TV.Application;
 using Tizen.TV.Service.SourceList;
 using Tizen.NUI.WindowSystem;
+using DeviceType = MultiControlApp.Common.DeviceType;
 namespace MultiControlApp.View
 {
     /// <summary>

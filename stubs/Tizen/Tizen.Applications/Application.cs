@@ -15,8 +15,6 @@ namespace Tizen.Applications
 
         public ApplicationInfo ApplicationInfo => new ApplicationInfo(AppId);
 
-        /// <summary>This program's package version (the device store's "package/&lt;id&gt;/version").</summary>
-        public string Version => DeviceStore.GetString("package/" + AppId + "/version");
         /// <summary>This program's version: its assembly's.</summary>
         public string Version => GetType().Assembly.GetName().Version?.ToString() ?? "";
 

@@ -13,22 +13,6 @@ namespace Tizen.Applications
         }
     }
 
-    public class ApplicationRunningContext : IDisposable
-    {
-        public ApplicationRunningContext(string applicationId)
-        {
-            ApplicationId = applicationId;
-        }
-
-        public string ApplicationId { get; }
-
-        public void Terminate() => Log.Write("I", "APPCONTROL", "terminate " + ApplicationId);
-
-        public void Dispose()
-        {
-        }
-    }
-
     public static class AppControlOperations
     {
         public const string Default = "http://tizen.org/appcontrol/operation/default";

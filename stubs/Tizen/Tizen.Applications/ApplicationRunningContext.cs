@@ -25,6 +25,9 @@ namespace Tizen.Applications
 
         public AppState State => Enum.TryParse(DeviceStore.GetString("appstate/" + ApplicationId), out AppState state) ? state : AppState.Undefined;
 
+        /// <summary>Ending another app is a request to it: written to standard error.</summary>
+        public void Terminate() => Log.Write("I", "APPCONTROL", "terminate " + ApplicationId);
+
         public void Dispose()
         {
         }

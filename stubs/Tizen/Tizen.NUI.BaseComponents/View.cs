@@ -43,7 +43,6 @@ namespace Tizen.NUI.BaseComponents
             Down,
         }
 
-        public event EventHandlerWithReturnType<object, HoverEventArgs, bool> HoverEvent;
         public event EventHandlerWithReturnType<object, WheelEventArgs, bool> WheelEvent;
 
         public Position Position { get; set; } = new Position(0, 0);
@@ -52,9 +51,6 @@ namespace Tizen.NUI.BaseComponents
         public Size Size { get; set; } = new Size(0, 0);
         public float SizeWidth { get => Size.Width; set => Size = new Size(value, Size.Height); }
         public float SizeHeight { get => Size.Height; set => Size = new Size(Size.Width, value); }
-        public Position ParentOrigin { get; set; }
-        public Position PivotPoint { get; set; }
-        public bool PositionUsesPivotPoint { get; set; }
         public Rotation Orientation { get; set; }
         public Vector4 CornerRadius { get; set; }
         public Vector3 Scale { get; set; }

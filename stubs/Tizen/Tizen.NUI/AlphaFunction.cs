@@ -1,7 +1,7 @@
-// Stand-in for NUI's animation easing function.
+// Stand-in for NUI's AlphaFunction (an animation curve): kept, not evaluated.
 namespace Tizen.NUI
 {
-    public class AlphaFunction
+    public class AlphaFunction : BaseHandle
     {
         public enum BuiltinFunctions
         {
@@ -22,11 +22,7 @@ namespace Tizen.NUI
         }
 
         public BuiltinFunctions Function { get; }
-// Stand-in for NUI's AlphaFunction (an animation curve): kept, not evaluated.
-namespace Tizen.NUI
-{
-    public class AlphaFunction : BaseHandle
-    {
+
         public AlphaFunction(Vector2 controlPoint0, Vector2 controlPoint1)
         {
             ControlPoint0 = controlPoint0;

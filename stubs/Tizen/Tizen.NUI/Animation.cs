@@ -1,7 +1,3 @@
-// Stand-in for NUI's Animation constants.
-namespace Tizen.NUI
-{
-    public class Animation
 // Stand-in for NUI's Animation base and its end actions.
 namespace Tizen.NUI
 {

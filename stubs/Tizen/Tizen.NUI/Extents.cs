@@ -1,4 +1,3 @@
-// Stand-in for NUI's Extents: start, end, top and bottom.
 // Stand-in for NUI's Extents (start, end, top, bottom).
 namespace Tizen.NUI
 {

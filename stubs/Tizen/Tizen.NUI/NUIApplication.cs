@@ -7,12 +7,6 @@ namespace Tizen.NUI
 {
     public class NUIApplication : CoreUIApplication
     {
-        public enum WindowMode
-        {
-            Opaque,
-            Transparent,
-        }
-
         public NUIApplication()
         {
         }

@@ -1,23 +1,7 @@
-// Stand-in for NUI's pointer input records: hover, wheel, mouse in/out, relative motion and
-// pointer constraints, as a window or view event carries them.
+// Stand-in for NUI's pointer input records: wheel, mouse in/out, relative motion and pointer
+// constraints, as a window or view event carries them.
 namespace Tizen.NUI
 {
-    public class Hover
-    {
-        private readonly PointStateType state;
-        private readonly Vector2 position;
-
-        public Hover(PointStateType state, Vector2 position)
-        {
-            this.state = state;
-            this.position = position;
-        }
-
-        public PointStateType GetState(uint point) => state;
-
-        public Vector2 GetScreenPosition(uint point) => position;
-    }
-
     public class Wheel
     {
         public int Direction { get; set; }

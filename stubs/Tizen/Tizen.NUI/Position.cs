@@ -1,4 +1,3 @@
-// Stand-in for NUI's Position.
 // Stand-in for NUI's Position and the named anchor points (ParentOrigin, PivotPoint): a view's
 // ParentOrigin and PivotPoint are kept, nothing is laid out.
 namespace Tizen.NUI
@@ -9,16 +8,16 @@ namespace Tizen.NUI
         {
         }
 
+        public static PivotPoint PivotPointBottomCenter => PivotPoint.BottomCenter;
+
+        public static Position operator +(Position a, Position b) => new Position(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
+
         public Position(float x, float y, float z = 0)
         {
             X = x;
             Y = y;
             Z = z;
         }
-
-        public static Position PivotPointBottomCenter => new Position(0.5f, 1f);
-
-        public static Position operator +(Position a, Position b) => new Position(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
 
         public float X { get; set; }
         public float Y { get; set; }

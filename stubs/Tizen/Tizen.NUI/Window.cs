@@ -113,8 +113,6 @@ namespace Tizen.NUI
         {
         }
 
-        public int AddAuxiliaryHint(string hint, string value) => 0;
-
         public void CursorVisibleSet(bool visible)
         {
         }
@@ -166,9 +164,7 @@ namespace Tizen.NUI
         public NotificationLevel NotificationLevel { get; private set; }
 
         /// <summary>Window-manager hints: kept, nothing acts on them here.</summary>
-        public void AddAuxiliaryHint(string hint, string value)
-        {
-        }
+        public uint AddAuxiliaryHint(string hint, string value) => 0;
 
         public void SetNotificationLevel(NotificationLevel level) => NotificationLevel = level;
 

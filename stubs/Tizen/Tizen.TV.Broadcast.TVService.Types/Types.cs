@@ -5,11 +5,14 @@ namespace Tizen.TV.Broadcast.TVService.Types
     {
         TV = 0,
         HYBRIDCAST,
+        Host,
     }
 
     public enum Source
     {
+        Error = -1,
         TUNER = 0,
+        TV = TUNER,
         AV1,
         COMP1,
         HDMI1,

@@ -1,41 +1,3 @@
-// Stand-in for the TV service: the current source is the device store's "tv/current_source" (a
-// Types.Source name; TV when unset).
-using System;
-
-namespace Tizen.TV.Broadcast.TVService
-{
-    public static class Types
-    {
-        public enum Source
-        {
-            Error = -1,
-            TV = 0,
-            HDMI1 = 1,
-            HDMI2 = 2,
-            HDMI3 = 3,
-            HDMI4 = 4,
-        }
-
-        public enum Profile
-        {
-            Host,
-        }
-    }
-
-    public class SourceControl : IDisposable
-    {
-        public int GetCurrentSourceInfo(ref Types.Source source)
-        {
-            string value = DeviceStore.GetString("tv/current_source");
-            source = value == "" ? Types.Source.TV : Enum.TryParse(value, out Types.Source s) ? s : Types.Source.Error;
-            return 0;
-        }
-
-        public void Dispose()
-        {
-        }
-    }
-
 // Stand-in for the TV service (tuner, channels, sources), over the stand-in host's DeviceStore:
 // "tvservice/source" is the current source (a Source name or number; unknown reads as TUNER),
 // "tvservice/current" the current channel ("major,minor,serviceId"), "tvservice/services" the
@@ -55,7 +17,6 @@ namespace Tizen.TV.Broadcast.TVService
 
         public static TVServiceAPI Instance() => instance;
 
-        public SourceControl CreateSourceControl(Types.Profile profile, int index) => new SourceControl();
         public IServiceNavigation CreateServiceNavigation(Profile profile, int windowId) => new Navigation();
 
         public IServiceDataUtility CreateServiceDataUtility(Profile profile, int windowId) => new DataUtility();

@@ -1,10 +1,9 @@
-// Stand-in for the TV UI framework's component: a focusable part that raises Execute when the
-// remote's Return key is pressed on it, and tells focus and state changes.
+// Stand-in for the TV UI framework's Component: the kind of view a list's bridge creates and binds;
+// Return pressed on it raises Execute, and its state changes raise StateChanged.
 using System;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 
-// Stand-in for the TV UI framework's Component: the kind of view a list's bridge creates and binds.
 namespace Tizen.TV.FLUX.Component
 {
     public class Component : ComponentBase
@@ -19,9 +18,8 @@ namespace Tizen.TV.FLUX.Component
             public string CurrentState { get; set; }
         }
 
-        public event EventHandler<StateChangedEventArgs> StateChanged;
-
         public event EventHandler<ExecuteEventArgs> Execute;
+        public event EventHandler<StateChangedEventArgs> StateChanged;
 
         protected override bool OnKeyEvent(object sender, View.KeyEventArgs e)
         {

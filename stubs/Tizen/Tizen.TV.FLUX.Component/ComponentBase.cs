@@ -16,23 +16,18 @@ namespace Tizen.TV.FLUX.Component
         public UnitSize MinimumUnitSize { get; set; }
         public UnitSize MaximumUnitSize { get; set; }
         public int UnitSizeWidth { get; set; }
-        public int UnitPositionX { get; set; }
-        public int UnitPositionY { get; set; }
-        public int UnitCornerRadius { get; set; }
-        public Extents UnitPadding { get; set; }
-        public Extents UnitMargin { get; set; }
-        public string ThemeBackgroundColorChip { get; set; }
-
-        /// <summary>Colour settings of the component's parts, by part name.</summary>
-        public ThemeColorMap ThemeColor { get; } = new ThemeColorMap();
-
-        /// <summary>Another view attached to this one (a tooltip): shown with it in the tree.</summary>
-        public void Attach(View view) => Add(view);
         public int UnitSizeHeight { get; set; }
         public FluxLayoutParam LayoutParam { get; set; } = new FluxLayoutParam();
         public bool Disabled { get; set; }
         public string Preset { get; protected set; }
         public ThemeColorCollection ThemeColor { get; } = new ThemeColorCollection();
+        public int UnitCornerRadius { get; set; }
+        public Extents UnitPadding { get; set; }
+        public Extents UnitMargin { get; set; }
+        public string ThemeBackgroundColorChip { get; set; }
+
+        /// <summary>Another view attached to this one (a tooltip): shown with it in the tree.</summary>
+        public void Attach(View view) => Add(view);
 
         public void UpdateLayout()
         {

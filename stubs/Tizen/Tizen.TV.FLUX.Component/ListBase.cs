@@ -1,5 +1,3 @@
-// Stand-in for the TV UI framework's list base: its item views come from a Bridge and are built
-// again when the bridge's data changes; Return on an item raises ItemClickEvent.
 // Stand-in for the TV UI framework's list: it holds one item view per item of its bridge's first
 // group, moves focus between them on Left/Right, raises ItemClickEvent on Return, and raises ListEvent
 // whenever focus moves onto, within or off its items. ListEventArgs.param is
@@ -11,10 +9,8 @@ using Tizen.NUI.BaseComponents;
 
 namespace Tizen.TV.FLUX.Component
 {
-    public class ListBase : Component
+    public class ListBase : ComponentBase
     {
-        private Bridge bridge;
-
         public enum ListEventType
         {
             CurrentIndexChanged,
@@ -22,56 +18,20 @@ namespace Tizen.TV.FLUX.Component
 
         public class ListEventArgs : EventArgs
         {
+            public int[] param = new int[4];
             public ListEventType EventType { get; set; }
-            public object[] param { get; set; }
+            /// <summary>{ previous item view, current item view }.</summary>
             public object data { get; set; }
+        }
+
+        public class ItemClickEventArgs : Tizen.TV.FLUX.Component.ItemClickEventArgs
+        {
         }
 
         public class ClippingArea
         {
             public string ExpandingType { get; set; }
             public Extents ClippingUnitArea { get; set; }
-        }
-
-        /// <summary>The item that has the focus, or -1 and -1.</summary>
-        public void GetFocusedItemIndex(out int groupIndex, out int itemIndex)
-        {
-            groupIndex = -1;
-            itemIndex = -1;
-            View focused = FocusManager.Instance.GetCurrentFocusView();
-            int index = focused == null ? -1 : Children.IndexOf(focused);
-            if (index < 0 || bridge == null) return;
-            for (int group = 0; group < bridge.GetGroupCount(); group++)
-            {
-                int count = bridge.GetItemCount(group);
-                if (index < count)
-                {
-                    groupIndex = group;
-                    itemIndex = index;
-                    return;
-                }
-                index -= count;
-            }
-        }
-
-        public void SetFocusTo(int groupIndex, int itemIndex)
-        {
-            if (bridge == null) return;
-            int index = itemIndex;
-            for (int group = 0; group < groupIndex; group++) index += bridge.GetItemCount(group);
-            View item = GetChildAt((uint)index);
-            if (item != null) FocusManager.Instance.SetCurrentFocusView(item);
-        }
-
-        public class ItemClickEventArgs : EventArgs
-        {
-            public int GroupIndex { get; set; }
-            public int ItemIndex { get; set; }
-    public class ListBase : ComponentBase
-    {
-        public class ListEventArgs : EventArgs
-        {
-            public int[] param = new int[4];
         }
 
         private readonly List<Component> items = new List<Component>();
@@ -85,48 +45,6 @@ namespace Tizen.TV.FLUX.Component
         public event EventHandler<ListEventArgs> ListEvent;
         public event EventHandler<ItemClickEventArgs> ItemClickEvent;
 
-        public ListBase()
-        {
-        }
-
-        public Bridge Bridge
-        {
-            get => bridge;
-            set
-            {
-                if (bridge != null) bridge.DataSetChanged -= Update;
-                bridge = value;
-                if (bridge != null) bridge.DataSetChanged += Update;
-                Update();
-            }
-        }
-
-        /// <summary>Builds the item views again from the bridge.</summary>
-        public void Update()
-        {
-            foreach (View child in new List<View>(Children))
-            {
-                Remove(child);
-                if (child is Component old) bridge?.OnDestroyItemView(old);
-            }
-            if (bridge == null) return;
-            for (int group = 0; group < bridge.GetGroupCount(); group++)
-            {
-                for (int item = 0; item < bridge.GetItemCount(group); item++)
-                {
-                    Component view = bridge.OnCreateItemView("");
-                    if (view == null) continue;
-                    bridge.OnBindItemView(view, group, item);
-                    int g = group, i = item;
-                    view.KeyEvent += (sender, e) =>
-                    {
-                        if (e.Key.State != Key.StateType.Down || e.Key.KeyPressedName != "Return" || ItemClickEvent == null) return false;
-                        ItemClickEvent(this, new ItemClickEventArgs { GroupIndex = g, ItemIndex = i });
-                        return true;
-                    };
-                    Add(view);
-                }
-            }
         public bool BounceBackEnabled { get; set; }
         public bool LongPressMotionEnabled { get; set; }
         public Extents ClippingOffset { get; set; }
@@ -141,6 +59,18 @@ namespace Tizen.TV.FLUX.Component
             if (bridge != null) bridge.list = this;
             Rebuild();
         }
+
+        public Bridge GetBridge() => bridge;
+
+        /// <summary>The item that has the focus (group 0), or -1 and -1.</summary>
+        public void GetFocusedItemIndex(out int groupIndex, out int itemIndex)
+        {
+            itemIndex = items.IndexOf(FocusManager.Instance.GetCurrentFocusView() as Component);
+            groupIndex = itemIndex < 0 ? -1 : 0;
+        }
+
+        /// <summary>Builds the item views again from the bridge.</summary>
+        public void Update() => Rebuild();
 
         public void SetFocusTo(int groupIndex, int itemIndex)
         {
@@ -215,7 +145,7 @@ namespace Tizen.TV.FLUX.Component
             int previous = items.IndexOf(e.Previous as Component);
             int current = items.IndexOf(e.Current as Component);
             if (previous < 0 && current < 0) return;
-            var args = new ListEventArgs();
+            var args = new ListEventArgs { EventType = ListEventType.CurrentIndexChanged, data = new object[] { e.Previous, e.Current } };
             args.param[0] = previous < 0 ? -1 : 0;
             args.param[1] = previous;
             args.param[2] = current < 0 ? -1 : 0;

@@ -23,10 +23,6 @@ namespace Tizen.TV.FLUX.Component
         public bool PressFeedbackEnabled { get; set; }
         public int ScrollbarGap { get; set; }
 
-        public void SetBridge(Bridge bridge) => Bridge = bridge;
-
-        public Bridge GetBridge() => Bridge;
-
         public void EditModeExit(bool apply)
         {
         }

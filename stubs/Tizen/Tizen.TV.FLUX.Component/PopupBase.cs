@@ -1,4 +1,3 @@
-// Stand-in for the TV UI framework's popup base: Return on one of its buttons raises ButtonEvent.
 // Stand-in for the TV UI framework's popup base: title, message and buttons; a focused popup gets
 // Left/Right between its buttons and raises ButtonEvent (Clicked) on Return.
 using System;
@@ -8,40 +7,18 @@ using Tizen.NUI.BaseComponents;
 
 namespace Tizen.TV.FLUX.Component
 {
-    public class PopupBase : Component
-    {
-        public enum EventTypes
-        {
-            ButtonClicked,
-            Click,
     public class PopupBase : ComponentBase
     {
         public enum EventTypes
         {
             Focused,
             Clicked,
+            ButtonClicked = Clicked,
+            Click = Clicked,
         }
 
         public class ButtonEventArgs : EventArgs
         {
-            public EventTypes EventType { get; set; }
-            public int ButtonIndex { get; set; }
-        }
-
-        public delegate void ButtonEventHandler(object sender, ButtonEventArgs e);
-
-        public event ButtonEventHandler ButtonEvent;
-
-        protected void RaiseButtonEvent(int index) => ButtonEvent?.Invoke(this, new ButtonEventArgs { EventType = EventTypes.ButtonClicked, ButtonIndex = index });
-
-        public PopupBase()
-        {
-        }
-
-        public string TitleText { get; set; } = "";
-        public string MessageText { get; set; } = "";
-
-        internal override string TreeText => string.IsNullOrEmpty(TitleText) ? MessageText : TitleText + ": " + MessageText;
             public int ButtonIndex { get; set; }
             public EventTypes EventType { get; set; }
         }
@@ -82,6 +59,17 @@ namespace Tizen.TV.FLUX.Component
         public string GetButtonText(int index) => index >= 0 && index < buttonTexts.Count ? buttonTexts[index] : "";
 
         public void AddToCustom(View view) => custom.Add(view);
+
+        /// <summary>The one view of the popup's custom area.</summary>
+        public View CustomContent
+        {
+            get => custom.ChildCount > 0 ? custom.GetChildAt(0) : null;
+            set
+            {
+                foreach (View child in new List<View>(custom.Children)) custom.Remove(child);
+                if (value != null) custom.Add(value);
+            }
+        }
 
         /// <summary>Nothing animates: the popup is shown at once.</summary>
         public void ShowWithAppearAnimation() => Show();

@@ -1,17 +1,8 @@
-// Stand-in for the TV UI framework's toast popup: its text shows in the printed tree.
-using System;
-using System.Collections.Generic;
-using Tizen.NUI;
-using Tizen.NUI.BaseComponents;
-
 // Stand-in for the TV UI framework's toast popup: its message shows in the printed tree.
 namespace Tizen.TV.FLUX.Component
 {
     public class PopupToast : PopupBase
     {
-        public PopupToast(string preset = "P_PopupToast_01")
-        {
-            Preset = preset;
         public PopupToast(string preset = "P_PopupToast_01") : base(preset)
         {
         }

@@ -19,21 +19,6 @@ namespace Tizen.TV.FLUX.Component
         public int OverflowOption { get; set; }
         public string TextWeight { get; set; }
         public bool MultiLine { get; set; }
-        public string ThemeTextColorPreset { get; set; }
-        /// <summary>The values OverflowOption takes.</summary>
-        public static class OverflowOptions
-        {
-            public const int Clip = 0;
-            public const int Ellipsis = 1;
-            public const int ClipDynamically = 2;
-        }
-
-        public event EventHandler EnlargeChangedEvent;
-
-        /// <summary>Nothing is laid out: one line of text, however long.</summary>
-        public int LineCount => 1;
-
-        public float GetHeightForWidth(float width) => PointSize;
         public int OutStrokeWidth { get; set; }
 
         public static class OverflowOptionTypes
@@ -49,6 +34,22 @@ namespace Tizen.TV.FLUX.Component
         public void KillFocus()
         {
         }
+
+        public string ThemeTextColorPreset { get; set; }
+        /// <summary>The values OverflowOption takes.</summary>
+        public static class OverflowOptions
+        {
+            public const int Clip = 0;
+            public const int Ellipsis = 1;
+            public const int ClipDynamically = 2;
+        }
+
+        public event EventHandler EnlargeChangedEvent;
+
+        /// <summary>Nothing is laid out: one line of text, however long.</summary>
+        public int LineCount => 1;
+
+        public float GetHeightForWidth(float width) => PointSize;
 
         internal override string TreeText => Text;
     }

@@ -1,21 +1,10 @@
-// Stand-in for the TV UI framework's animation: nothing moves; Finished is raised by the main loop
-// when Duration has passed after Play.
-using System;
-using Tizen.Applications;
-using Tizen.NUI;
-using Tizen.NUI.BaseComponents;
-
-namespace Tizen.TV.FLUX
-{
-    public class FluxAnimation : IDisposable
-    {
-        public FluxAnimation(int durationMilliSeconds = 0)
 // Stand-in for the TV UI framework's animation: nothing moves; when its duration has passed on the
 // main loop's clock, each animated property takes its end value and Finished is raised.
 using System;
 using System.Collections.Generic;
 using Tizen.Applications;
 using Tizen.NUI;
+using Tizen.NUI.BaseComponents;
 
 namespace Tizen.TV.FLUX
 {
@@ -24,39 +13,43 @@ namespace Tizen.TV.FLUX
         private readonly List<KeyValuePair<object, KeyValuePair<string, object>>> targets = new List<KeyValuePair<object, KeyValuePair<string, object>>>();
         private object timer;
 
-        public FluxAnimation(int durationMilliSeconds)
+        public FluxAnimation(int durationMilliSeconds = 0)
         {
             Duration = durationMilliSeconds;
         }
 
+        public event EventHandler Finished;
+
         public int Duration { get; set; }
         public bool Looping { get; set; }
         public AlphaFunction DefaultAlphaFunction { get; set; }
-        public Animation.EndActions EndAction { get; set; }
+        public EndActions EndAction { get; set; }
 
-        /// <summary>Nothing moves here: the property keeps its value; the animation's timing is unchanged.</summary>
-        public void AnimateTo(View target, string property, object destinationValue, int startTime = 0, int endTime = 0, AlphaFunction alphaFunction = null)
+        public void AnimateTo(View view, string property, object destinationValue, int startTime, int endTime, AlphaFunction alphaFunction = null)
         {
+            targets.Add(new KeyValuePair<object, KeyValuePair<string, object>>(view, new KeyValuePair<string, object>(property, destinationValue)));
         }
 
-        public void AnimateTo(View target, string property, object destinationValue, AlphaFunction alphaFunction)
+        /// <summary>A relative move: the property's end value is its value now plus relativeValue.</summary>
+        public void AnimateBy(View view, string property, object relativeValue, int startTime = 0, int endTime = 0, AlphaFunction alphaFunction = null)
         {
+            var info = view?.GetType().GetProperty(property);
+            if (info == null || !info.CanRead) return;
+            object current = info.GetValue(view);
+            if (current is IConvertible && relativeValue is IConvertible)
+            {
+                double end = Convert.ToDouble(current) + Convert.ToDouble(relativeValue);
+                targets.Add(new KeyValuePair<object, KeyValuePair<string, object>>(view, new KeyValuePair<string, object>(property, end)));
+            }
         }
 
-        public void AnimateBy(View target, string property, object relativeValue, int startTime = 0, int endTime = 0, AlphaFunction alphaFunction = null)
+        public void AnimateBy(View view, string property, object relativeValue, AlphaFunction alphaFunction) => AnimateBy(view, property, relativeValue, 0, Duration, alphaFunction);
+
+        public void Clear()
         {
+            Stop();
+            targets.Clear();
         }
-
-        public void AnimateBy(View target, string property, object relativeValue, AlphaFunction alphaFunction)
-        {
-        }
-
-        public event EventHandler Finished;
-
-        private object timer;
-        public event EventHandler Finished;
-
-        public int Duration { get; set; }
 
         public void AnimateTo(FluxView view, string property, object destinationValue, AlphaFunction alphaFunction = null)
         {
@@ -74,18 +67,6 @@ namespace Tizen.TV.FLUX
             });
         }
 
-        public void Stop()
-        {
-            if (timer != null) MainLoop.RemoveTimer(timer);
-            timer = null;
-        }
-
-        public void Clear()
-        {
-        }
-
-        public void Dispose()
-        {
         public void Stop(EndActions action = EndActions.Cancel)
         {
             if (timer == null) return;

@@ -22,10 +22,6 @@ namespace Tizen.TV.FLUX
 
         public FluxApplication(NUIApplication.WindowMode mode)
         {
-            Mode = (Tizen.TV.FLUX.WindowMode)mode;
-        }
-
-        public Tizen.TV.FLUX.WindowMode Mode { get; }
             Mode = mode == NUIApplication.WindowMode.Transparent ? Tizen.TV.FLUX.WindowMode.Transparent : Tizen.TV.FLUX.WindowMode.Opaque;
         }
 

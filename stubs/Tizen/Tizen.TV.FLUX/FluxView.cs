@@ -1,15 +1,11 @@
-// Stand-in for the TV UI framework's view: a NUI view placed and sized in units.
-using Tizen.NUI.BaseComponents;
-using Tizen.TV.FLUX.Component;
 // Stand-in for the TV UI framework's view base: unit-grid position and the text overflow options.
 using Tizen.NUI.BaseComponents;
+using Tizen.TV.FLUX.Component;
 
 namespace Tizen.TV.FLUX
 {
     public class FluxView : View
     {
-        public UnitPosition UnitPosition { get; set; }
-        public UnitSize UnitSize { get; set; }
         public static class OverflowOptionType
         {
             public const int Clip = 0;
@@ -19,6 +15,7 @@ namespace Tizen.TV.FLUX
         }
 
         public UnitPosition UnitPosition { get; set; } = new UnitPosition(0, 0);
+        public UnitSize UnitSize { get; set; }
         public int UnitPositionX { get; set; }
         public int UnitPositionY { get; set; }
     }

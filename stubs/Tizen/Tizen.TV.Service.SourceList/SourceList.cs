@@ -1,15 +1,9 @@
-// Stand-in for the TV's source list: the device store's "tv/source_list" holds the sources as
-// "type:editName:detectedName" entries separated by ";".
-// Stand-in for the TV's source list service: no external sources are known here.
+// Stand-in for the TV's source list service: the external sources are the device store's
+// "sourcelist/sources" ("type:editName[:detectedName]" entries separated by ';'); none unless set.
 using System.Collections.Generic;
 
 namespace Tizen.TV.Service.SourceList
 {
-    public class SourceItem
-    {
-        public int sourceType;
-        public string editName;
-        public string detectedName;
     public enum DeviceType
     {
         DEVICE_TYPE_NONE = 0,
@@ -37,18 +31,15 @@ namespace Tizen.TV.Service.SourceList
 
     public static class SourceList
     {
-        public static int GetSourceList(out List<SourceItem> list)
-        {
-            list = new List<SourceItem>();
-            foreach (string entry in DeviceStore.GetString("tv/source_list").Split(';'))
-            {
-                string[] parts = entry.Split(':');
-                if (parts.Length < 2 || !int.TryParse(parts[0], out int type)) continue;
-                list.Add(new SourceItem { sourceType = type, editName = parts[1], detectedName = parts.Length > 2 ? parts[2] : parts[1] });
-            }
         public static int GetSourceList(out List<SourceItem> sources)
         {
             sources = new List<SourceItem>();
+            foreach (string entry in DeviceStore.GetString("sourcelist/sources").Split(';'))
+            {
+                string[] parts = entry.Split(':');
+                if (parts.Length < 2 || !int.TryParse(parts[0], out int type)) continue;
+                sources.Add(new SourceItem { sourceType = type, editName = parts[1], detectedName = parts.Length > 2 ? parts[2] : parts[1] });
+            }
             return 0;
         }
 

@@ -38,6 +38,9 @@ namespace Tizen.TV.Service.Sso
 
         public static int GetLoginStatus() => DeviceStore.GetInt("sso/login_status");
 
+        /// <summary>The package id of the account (sign-in) UI.</summary>
+        public static string GetAccountUIApplicationPackageID() => "org.tizen.sso";
+
         public static int GetLoginInfo(out LoginInfo info)
         {
             info = new LoginInfo { LoginId = DeviceStore.GetString("sso/login_id"), UserIcon = DeviceStore.GetString("sso/user_icon") };
@@ -70,7 +73,6 @@ namespace Tizen.TV.Service.Sso
             Log.Write("I", "APPCONTROL", "launch sign-in account view caller=" + appId);
             return (int)ShowResult.SHOW_SUCCESS;
         }
-        /// <summary>The package id of the account (sign-in) UI.</summary>
-        public static string GetAccountUIApplicationPackageID() => "org.tizen.sso";
+
     }
 }

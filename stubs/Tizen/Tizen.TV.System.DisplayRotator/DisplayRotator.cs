@@ -1,18 +1,9 @@
-// Stand-in for the TV's display rotator: rotation is supported when the device store's
-// "rotator/supported" is true; the orientation is "rotator/orientation" (a DisplayRotatorOrientation
-// name), and a write of it raises DataUpdated.
 // Stand-in for the TV's display rotator (rotating screens): supported when the device store says
 // "systeminfo/display_rotator=true"; no rotation data arrives here.
 using System;
 
 namespace Tizen.TV.System.DisplayRotator
 {
-    public enum DisplayRotatorOrientation
-    {
-        Landscape,
-        Portrait,
-        LandscapeInverted,
-        PortraitInverted,
     public enum DisplayRotatorStatus
     {
         Unknown = 0,
@@ -29,13 +20,14 @@ namespace Tizen.TV.System.DisplayRotator
         WindowIsRight,
         WindowIsTop,
         WindowIsBottom,
+        Landscape,
+        Portrait,
+        LandscapeInverted,
+        PortraitInverted,
     }
 
     public class DisplayRotatorDataUpdatedEventArgs : EventArgs
     {
-        public int Status { get; set; }
-        public DisplayRotatorOrientation Orientation { get; set; }
-        public int Angle { get; set; }
         public float Angle { get; set; }
         public DisplayRotatorStatus Status { get; set; }
         public DisplayRotatorOrientation Orientation { get; set; }
@@ -43,37 +35,31 @@ namespace Tizen.TV.System.DisplayRotator
 
     public class DisplayRotator
     {
-        private const string OrientationKey = "rotator/orientation";
+        public static bool IsSupported => DeviceStore.GetBool("systeminfo/display_rotator");
+
         private EventHandler<DisplayRotatorDataUpdatedEventArgs> dataUpdated;
 
-        public static bool IsSupported => DeviceStore.GetBool("rotator/supported");
-
-        public DisplayRotatorOrientation Orientation =>
-            Enum.TryParse(DeviceStore.GetString(OrientationKey), out DisplayRotatorOrientation o) ? o : DisplayRotatorOrientation.Landscape;
-
+        /// <summary>Raised when the device store's "systeminfo/display_rotator_orientation" is written (a
+        /// DisplayRotatorOrientation name), which is then the Orientation.</summary>
         public event EventHandler<DisplayRotatorDataUpdatedEventArgs> DataUpdated
         {
             add
             {
-                if (dataUpdated == null) DeviceStore.Watch(OrientationKey, OnChanged);
+                if (dataUpdated == null) DeviceStore.Watch("systeminfo/display_rotator_orientation", OnStore);
                 dataUpdated += value;
             }
             remove
             {
                 dataUpdated -= value;
-                if (dataUpdated == null) DeviceStore.Unwatch(OrientationKey, OnChanged);
+                if (dataUpdated == null) DeviceStore.Unwatch("systeminfo/display_rotator_orientation", OnStore);
             }
         }
 
-        private void OnChanged(string key)
+        private void OnStore(string key)
         {
-            var o = Orientation;
-            int angle = o == DisplayRotatorOrientation.Portrait ? 90 : o == DisplayRotatorOrientation.LandscapeInverted ? 180 : o == DisplayRotatorOrientation.PortraitInverted ? 270 : 0;
-            dataUpdated?.Invoke(this, new DisplayRotatorDataUpdatedEventArgs { Orientation = o, Angle = angle });
+            if (Enum.TryParse(DeviceStore.GetString(key), out DisplayRotatorOrientation orientation)) Orientation = orientation;
+            dataUpdated?.Invoke(this, new DisplayRotatorDataUpdatedEventArgs { Status = Status, Orientation = Orientation });
         }
-        public static bool IsSupported => DeviceStore.GetBool("systeminfo/display_rotator");
-
-        public event EventHandler<DisplayRotatorDataUpdatedEventArgs> DataUpdated;
 
         public DisplayRotatorStatus Status { get; internal set; } = DisplayRotatorStatus.Normal;
         public DisplayRotatorOrientation Orientation { get; internal set; } = DisplayRotatorOrientation.WindowIsBottom;

@@ -1,72 +1,47 @@
-// Stand-in for the TV's power manager: a write of the device store's "power/state" (a PowerState
-// name) raises StateChanged from the state before; "power/off" (a PowerOffType name) raises
-// EnteredBackGroundStandby; "power/resuming" raises PowerResuming.
 // Stand-in for the TV's device daemon (power states), over the stand-in host's DeviceStore: a write
-// of "deviced/power_state" (ACTIVE, SUSPEND, ...) raises StateChanged on the main loop.
+// of "deviced/power_state" (ACTIVE, SUSPEND, ...) raises StateChanged on the main loop;
+// "deviced/power_off" raises EnteredBackGroundStandby and "deviced/power_resuming" PowerResuming.
 using System;
 
 namespace Tizen.TV.System.Manager
 {
     public enum PowerState
     {
-        NORMAL,
+        ACTIVE = 0,
+        SCREEN_OFF,
         SUSPEND,
+        POWER_OFF,
         WAKEUP,
-        POWEROFF,
     }
 
     public enum PowerOffType
     {
         NORMAL,
         INSTANT,
-        ACTIVE = 0,
-        SCREEN_OFF,
-        SUSPEND,
-        POWER_OFF,
-    }
-
-    public class PowerStateChangedEventArgs : EventArgs
-    {
-        public PowerState PrevState { get; set; }
-        public PowerState CurState { get; set; }
-        public int PrevMode { get; set; }
-        public int CurMode { get; set; }
     }
 
     public class PowerOffEventArgs : EventArgs
     {
-        public string Reason { get; set; } = "";
-        public int InActiveMode { get; set; }
-        public PowerOffType OffType { get; set; }
+        public string Reason { get; internal set; } = "";
+        public int InActiveMode { get; internal set; }
+        public PowerOffType OffType { get; internal set; }
     }
 
     public class WakeUpEventArgs : EventArgs
     {
-        public string Reason { get; set; } = "";
+        public string Reason { get; internal set; } = "";
+    }
+
+    public class PowerStateChangedEventArgs : EventArgs
+    {
         public PowerState PrevState { get; internal set; }
         public PowerState CurState { get; internal set; }
+        public int PrevMode { get; internal set; }
+        public int CurMode { get; internal set; }
     }
 
     public static class Deviced
     {
-        private static PowerState state = PowerState.NORMAL;
-
-        static Deviced()
-        {
-            DeviceStore.Watch("power/state", key =>
-            {
-                var previous = state;
-                state = Enum.TryParse(DeviceStore.GetString(key), out PowerState s) ? s : PowerState.NORMAL;
-                StateChanged?.Invoke(null, new PowerStateChangedEventArgs { PrevState = previous, CurState = state });
-            });
-            DeviceStore.Watch("power/off", key =>
-                EnteredBackGroundStandby?.Invoke(null, new PowerOffEventArgs { OffType = Enum.TryParse(DeviceStore.GetString(key), out PowerOffType t) ? t : PowerOffType.NORMAL }));
-            DeviceStore.Watch("power/resuming", key => PowerResuming?.Invoke(null, new WakeUpEventArgs { Reason = DeviceStore.GetString(key) }));
-        }
-
-        public static event EventHandler<PowerStateChangedEventArgs> StateChanged;
-        public static event EventHandler<PowerOffEventArgs> EnteredBackGroundStandby;
-        public static event EventHandler<WakeUpEventArgs> PowerResuming;
         private const string Key = "deviced/power_state";
         private static EventHandler<PowerStateChangedEventArgs> stateChanged;
         private static PowerState current;
@@ -87,6 +62,35 @@ namespace Tizen.TV.System.Manager
                 stateChanged -= value;
                 if (stateChanged == null) DeviceStore.Unwatch(Key, OnStore);
             }
+        }
+
+        /// <summary>Raised when "deviced/power_off" is written (a PowerOffType name).</summary>
+        public static event EventHandler<PowerOffEventArgs> EnteredBackGroundStandby
+        {
+            add { Subscribe("deviced/power_off", value, key => new PowerOffEventArgs { OffType = Enum.TryParse(DeviceStore.GetString(key), out PowerOffType t) ? t : PowerOffType.NORMAL }); }
+            remove { Unsubscribe("deviced/power_off", value); }
+        }
+
+        /// <summary>Raised when "deviced/power_resuming" is written (the wake-up reason).</summary>
+        public static event EventHandler<WakeUpEventArgs> PowerResuming
+        {
+            add { Subscribe("deviced/power_resuming", value, key => new WakeUpEventArgs { Reason = DeviceStore.GetString(key) }); }
+            remove { Unsubscribe("deviced/power_resuming", value); }
+        }
+
+        private static readonly global::System.Collections.Generic.Dictionary<Delegate, Action<string>> watchers = new global::System.Collections.Generic.Dictionary<Delegate, Action<string>>();
+
+        private static void Subscribe<T>(string key, EventHandler<T> handler, Func<string, T> args)
+        {
+            if (handler == null) return;
+            Action<string> watcher = k => handler(null, args(k));
+            watchers[handler] = watcher;
+            DeviceStore.Watch(key, watcher);
+        }
+
+        private static void Unsubscribe(string key, Delegate handler)
+        {
+            if (handler != null && watchers.TryGetValue(handler, out var watcher)) DeviceStore.Unwatch(key, watcher);
         }
 
         public static string DevicePowerGetWakeupReason() => DeviceStore.GetString("deviced/wakeup_reason");

@@ -1,6 +1,5 @@
 // Stand-in for the device's vconf key store, over the stand-in host's DeviceStore: a write fires
-// the key's change callbacks on the main loop. Get and Set with a result return 0 (success), as the
-// platform's do.
+// the key's change callbacks on the main loop.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;

@@ -3,10 +3,11 @@ namespace Tizen.TV.UIFW.UIConfig
 {
     public static class ResourceUtility
     {
-        /// <summary>Resources are looked up for the FLUX framework.</summary>
-        public static bool IsFlux { get; set; }
         /// <summary>A 4K (high-dimension) screen when the device store says "systeminfo/high_dimension=true".</summary>
         public static bool IsHighDimension => DeviceStore.GetBool("systeminfo/high_dimension");
+
+        /// <summary>Resources are looked up for the FLUX framework.</summary>
+        public static bool IsFlux { get; set; }
 
         public static string GetResourcePath(string packageId, string fileName)
         {

@@ -1,7 +1,7 @@
-// Stand-in for the TV UI framework's helpers: colour from a hex RGB value.
+// Stand-in for the TV NUI helpers: colour from a hex RGB value.
 using Tizen.NUI;
 
-namespace Tizen.TV.FLUX
+namespace Tizen.TV.NUI
 {
     public static class Utility
     {
