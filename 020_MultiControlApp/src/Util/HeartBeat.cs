@@ -50,7 +50,7 @@ namespace MultiControlApp.Util
 
         public void Stop()
         {
-            hbTimer.Stop();
+            hbTimer?.Stop();
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 // Stand-in for the platform's received launch request: built by the stand-in host from the
-// command line, one key=value argument an extra-data pair ("operation=..." sets the operation).
+// command line, one key=value argument an extra-data pair ("operation=..." sets the operation;
+// "caller=<app id>" makes it a request from that app that waits for a reply).
 using System;
 
 namespace Tizen.Applications
@@ -19,6 +20,11 @@ namespace Tizen.Applications
                 string key = arg.Substring(0, eq);
                 string value = arg.Substring(eq + 1);
                 if (key == "operation") request.Operation = value;
+                else if (key == "caller")
+                {
+                    request.CallerApplicationId = value;
+                    request.IsReplyRequest = true;
+                }
                 else request.ExtraData.Add(key, value);
             }
             return request;

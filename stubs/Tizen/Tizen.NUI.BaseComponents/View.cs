@@ -146,9 +146,13 @@ namespace Tizen.NUI.BaseComponents
             for (View v = this; v != null; v = v.parent as View)
             {
                 if (v.RaiseKey(key)) return true;
+                if (v.OnKeyNotConsumed(key)) return true;
             }
             return false;
         }
+
+        /// <summary>What the view itself does with a key its handlers did not consume.</summary>
+        internal virtual bool OnKeyNotConsumed(Key key) => false;
 
         internal bool RaiseKey(Key key)
         {

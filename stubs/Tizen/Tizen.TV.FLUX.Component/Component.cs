@@ -1,5 +1,5 @@
 // Stand-in for the TV UI framework's Component: the kind of view a list's bridge creates and binds;
-// Return pressed on it raises Execute, and its state changes raise StateChanged.
+// Return pressed on it (and not consumed by its key handlers) raises Execute.
 using System;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
@@ -21,9 +21,10 @@ namespace Tizen.TV.FLUX.Component
         public event EventHandler<ExecuteEventArgs> Execute;
         public event EventHandler<StateChangedEventArgs> StateChanged;
 
-        protected override bool OnKeyEvent(object sender, View.KeyEventArgs e)
+        /// <summary>Return that no key handler consumed executes the component.</summary>
+        internal override bool OnKeyNotConsumed(Key key)
         {
-            if (e.Key.State == Key.StateType.Down && e.Key.KeyPressedName == "Return" && !Disabled && Execute != null)
+            if (key.State == Key.StateType.Down && key.KeyPressedName == "Return" && !Disabled && Execute != null)
             {
                 Execute(this, new ExecuteEventArgs());
                 return true;

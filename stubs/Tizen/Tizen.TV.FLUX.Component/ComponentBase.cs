@@ -34,7 +34,7 @@ namespace Tizen.TV.FLUX.Component
         }
 
         /// <summary>A named part of the component, where its preset has one.</summary>
-        public View GetElement(string name) => FindChildByName(name);
+        public virtual View GetElement(string name) => FindChildByName(name);
 
         protected virtual bool OnKeyEvent(object sender, View.KeyEventArgs e) => false;
 

@@ -20,7 +20,7 @@ namespace Tizen.TV.FLUX.Component
         public Layout GetAreaLayout(string area)
         {
             if (FindChildByName(area) is Layout layout) return layout;
-            layout = new Layout { Name = area };
+            layout = new Layout { Name = area, UnitSize = new UnitSize(0, 0) };
             Add(layout);
             return layout;
         }

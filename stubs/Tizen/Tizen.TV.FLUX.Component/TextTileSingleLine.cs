@@ -1,5 +1,6 @@
 // Stand-in for the TV UI framework's single-line text tile, with its optional check box.
 using Tizen.NUI;
+using Tizen.NUI.BaseComponents;
 
 namespace Tizen.TV.FLUX.Component
 {
@@ -12,14 +13,51 @@ namespace Tizen.TV.FLUX.Component
             CheckBoxVisibility = checkBox;
         }
 
-        public string MainText { get; set; } = "";
-        public string SubText1 { get; set; } = "";
+        private string mainText = "";
+        private string subText1 = "";
+
+        public string MainText
+        {
+            get => mainText;
+            set
+            {
+                mainText = value;
+                if (FindChildByName("MainText") is TextBox box) box.Text = value;
+            }
+        }
+
+        public string SubText1
+        {
+            get => subText1;
+            set
+            {
+                subText1 = value;
+                if (FindChildByName("SubText1") is TextBox box) box.Text = value;
+            }
+        }
         public string MainImageResourceURL { get; set; } = "";
         public UnitSize ComponentAreaUnitSize { get; set; }
         public Padding InfoAreaPadding { get; set; }
         public HorizontalAlignment MainTextHorizontalAlignment { get; set; }
         public bool CheckBoxVisibility { get; set; }
         public bool Checked { get; set; }
+
+        /// <summary>The tile's parts (MainText, SubText1, MainImage, ComponentArea), made when first asked for.</summary>
+        public override View GetElement(string name)
+        {
+            View part = FindChildByName(name);
+            if (part != null) return part;
+            switch (name)
+            {
+                case "MainText": part = new TextBox { Name = name, Text = MainText }; break;
+                case "SubText1": part = new TextBox { Name = name, Text = SubText1 }; break;
+                case "MainImage": part = new ImageBox { Name = name, ResourceUrl = MainImageResourceURL }; break;
+                case "ComponentArea": part = new Layout { Name = name }; break;
+                default: return null;
+            }
+            Add(part);
+            return part;
+        }
 
         internal override string TreeText => MainText + (CheckBoxVisibility ? (Checked ? " [x]" : " [ ]") : "");
     }

@@ -1,0 +1,105 @@
+using System.Collections.Generic;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>MultiControlApp's jobs, each from the program's start (a launch request and keys).</summary>
+    public class MultiControlAppTests
+    {
+        private static ProgramRun Run(string input, Dictionary<string, string> settings, params string[] args)
+        {
+            return ProgramRun.Start("020_MultiControlApp", "MultiControlApp", args, input, settings);
+        }
+
+        /// <summary>Wi-Fi on and connected, signed in, a device that may be host.</summary>
+        private static Dictionary<string, string> Ready(params string[] more)
+        {
+            var settings = new Dictionary<string, string>
+            {
+                ["db/wifi/enabled"] = "1",
+                ["wifi/activated"] = "true",
+                ["wifi/connection_state"] = "Connected",
+                ["sso/login_status"] = "1",
+                ["bluetooth/enabled"] = "true",
+                ["systeminfo/com.quavilor/featureconf/multi_control.support_hostmode"] = "true",
+            };
+            foreach (string pair in more)
+            {
+                int eq = pair.IndexOf('=');
+                settings[pair.Substring(0, eq)] = pair.Substring(eq + 1);
+            }
+            return settings;
+        }
+
+        [Fact]
+        public void ConfigurationLaunchShowsTheHostScreenAndReplies()
+        {
+            var run = Run("", Ready(), "mode=CONFIGURATION", "caller=com.example.tv.mcservice");
+            Assert.Equal(0, run.ExitCode);
+            Assert.Contains("Launch Type : CONFIGURATION", run.Err);
+            Assert.Contains("TextTileSingleLine name=\"FirstSwitch\" text=\"COM_SID_MC_CDNOV_MULTI_CONTROL [ ]\" shown", run.Out);
+            Assert.Contains("Layout name=\"skincontainer\" shown", run.Out);
+            Assert.Contains("I/APPCONTROL: reply Succeeded extra={ReplyKey=MCAppLaunchSuccess}", run.Err);
+        }
+
+        [Fact]
+        public void ConfigurationLaunchWithWifiOffShowsAToastOnly()
+        {
+            var run = Run("", Ready("db/wifi/enabled=0"), "mode=CONFIGURATION");
+            Assert.Contains("PopupToast name=\"EdenToast\" text=\" | COM_SID_MC_CDNOV_TO_SET_UP_THIS_FEATURE_TURN_ON_WI_FI\" shown", run.Out);
+            Assert.Contains("MultiControl PreConditions FAIL", run.Err);
+            Assert.DoesNotContain("FirstSwitch", run.Out);
+        }
+
+        [Fact]
+        public void ConfigurationLaunchWhileAPcIsTheSourceShowsAToastOnly()
+        {
+            var run = Run("", Ready("tvservice/source=HDMI1", "sourcelist/sources=3:PC"), "mode=CONFIGURATION");
+            Assert.Contains("text=\" | TV_SID_MC_CEJUL_MULTI_CONTROL_CAN_T_BE_SET_UP_WHEN_A_PC_IS_THE_CURRENT_SCREEN\" shown", run.Out);
+            Assert.DoesNotContain("FirstSwitch", run.Out);
+        }
+
+        [Fact]
+        public void SourceChangedToPcTurnsMultiControlOff()
+        {
+            var run = Run("", Ready("db/multicontrol/enable=1"), "mode=SOURCE_CHANGED_PC");
+            Assert.Contains("Source Changed [PC] - Setting MC Disable", run.Err);
+            Assert.Contains("I/DEVICE: set db/multicontrol/enable=0", run.Err);
+            Assert.StartsWith("Window hidden", run.Out);
+        }
+
+        [Fact]
+        public void EndOfTheRunRemovesTheScreensAndShutsTheFrameworkDown()
+        {
+            var run = Run("", Ready(), "mode=CONFIGURATION");
+            string afterPause = run.Err.Substring(run.Err.IndexOf("Application is going into Background"));
+            Assert.Contains("RemoveAllLayers", afterPause);
+            // Multi Control is off, so the pause exits the app.
+            Assert.Contains("I/APPLICATION: Exit", afterPause);
+            Assert.Contains("I/DEVICE: set memory/mcf/multicontrol_state=0", afterPause);
+            Assert.Contains("I/MCF: deinitialize", afterPause);
+        }
+
+        [Fact]
+        public void SwitchingMultiControlOnBringsTheFrameworkUpAndScans()
+        {
+            var run = Run("Return\nwait 2\n", Ready(), "mode=CONFIGURATION");
+            Assert.Contains("============= 1. Initialize MCF [PASS] =============", run.Err);
+            Assert.Contains("============= 2. Register the service [PASS] =============", run.Err);
+            string afterSwitch = run.Err.Substring(run.Err.IndexOf("I/DEVICE: set db/multicontrol/enable=1"));
+            Assert.Contains("I/MCF: start discovery", afterSwitch);
+            Assert.Contains("Advertisement is switched ON", afterSwitch);
+            Assert.Contains("Switch text=\"on\" shown", run.Out);
+        }
+
+        [Fact]
+        public void GuestScreenSwitchWritesTheEnableKey()
+        {
+            var run = Run("Up\nReturn\n", Ready(), "mode=GUESTVIEW", "caller=com.example.tv.mcservice");
+            Assert.Contains("TextTileSingleLine name=\"SwitchGuest\"", run.Out);
+            Assert.Contains("Switch text=\"on\" shown", run.Out);
+            Assert.Contains("I/DEVICE: set db/multicontrol/enable=1", run.Err);
+            Assert.Contains("I/TTS: COM_SID_MC_CDNOV_MULTI_CONTROL, SID_ON_KR_VOICE", run.Err);
+        }
+    }
+}
