@@ -2,6 +2,8 @@
 // its "package/<id>/version"; its label is "package/<id>/label".
 using System;
 
+// Stand-in for the platform's ApplicationManager: an app runs when the device store's
+// "app/<id>/running" is true (nothing but this program runs here).
 namespace Tizen.Applications
 {
     public static class ApplicationManager
@@ -17,5 +19,6 @@ namespace Tizen.Applications
     {
         public const string Default = "http://tizen.org/appcontrol/operation/default";
         public const string View = "http://tizen.org/appcontrol/operation/view";
+        public static bool IsRunning(string applicationId) => DeviceStore.GetBool("app/" + applicationId + "/running");
     }
 }

@@ -6,6 +6,8 @@ namespace Tizen.TV.Broadcast.TVService.Types
         TV = 0,
         HYBRIDCAST,
         Host,
+        HYBRID,
+        LiveTV,
     }
 
     public enum Source
@@ -30,6 +32,7 @@ namespace Tizen.TV.Broadcast.TVService.Types
         SERVICE_ID,
         SERVICE_NAME,
         CHANNEL_TYPE,
+        PROGRAM_SOURCE_ID,
     }
 
     public enum ServiceDataTagValue

@@ -15,8 +15,6 @@ namespace Tizen.TV.FLUX.Component
 
         public UnitSize MinimumUnitSize { get; set; }
         public UnitSize MaximumUnitSize { get; set; }
-        public int UnitSizeWidth { get; set; }
-        public int UnitSizeHeight { get; set; }
         public FluxLayoutParam LayoutParam { get; set; } = new FluxLayoutParam();
         public bool Disabled { get; set; }
         public string Preset { get; protected set; }
@@ -29,7 +27,7 @@ namespace Tizen.TV.FLUX.Component
         /// <summary>Another view attached to this one (a tooltip): shown with it in the tree.</summary>
         public void Attach(View view) => Add(view);
 
-        public void UpdateLayout()
+        public virtual void UpdateLayout()
         {
         }
 

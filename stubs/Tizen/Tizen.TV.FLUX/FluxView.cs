@@ -1,4 +1,5 @@
-// Stand-in for the TV UI framework's view base: unit-grid position and the text overflow options.
+// Stand-in for the TV UI framework's view base: unit-grid size and position (width and height are
+// the unit size's) and the text overflow options.
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX.Component;
 
@@ -12,6 +13,20 @@ namespace Tizen.TV.FLUX
             public const int Ellipsis = 1;
             public const int WrapWord = 2;
             public const int Marquee = 3;
+        }
+
+        public UnitSize UnitSize { get; set; }
+
+        public int UnitSizeWidth
+        {
+            get => UnitSize?.Width ?? 0;
+            set => UnitSize = new UnitSize(value, UnitSize?.Height ?? 0);
+        }
+
+        public int UnitSizeHeight
+        {
+            get => UnitSize?.Height ?? 0;
+            set => UnitSize = new UnitSize(UnitSize?.Width ?? 0, value);
         }
 
         public UnitPosition UnitPosition { get; set; } = new UnitPosition(0, 0);
