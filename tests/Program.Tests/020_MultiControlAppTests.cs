@@ -54,7 +54,7 @@ namespace Program.Tests
         [Fact]
         public void ConfigurationLaunchWhileAPcIsTheSourceShowsAToastOnly()
         {
-            var run = Run("", Ready("tvservice/source=HDMI1", "sourcelist/sources=3:PC"), "mode=CONFIGURATION");
+            var run = Run("", Ready("tvservice/source=HDMI1", "sourcelist/count=1", "sourcelist/0/sourceType=3", "sourcelist/0/editName=PC"), "mode=CONFIGURATION");
             Assert.Contains("text=\" | TV_SID_MC_CEJUL_MULTI_CONTROL_CAN_T_BE_SET_UP_WHEN_A_PC_IS_THE_CURRENT_SCREEN\" shown", run.Out);
             Assert.DoesNotContain("FirstSwitch", run.Out);
         }

@@ -16,8 +16,6 @@ namespace Tizen.TV.FLUX.Component
         {
             Focused,
             Clicked,
-            ButtonClicked = Clicked,
-            Click = Clicked,
             Focus = Focused,
             ButtonFocusChanged = Focused,
             Click = Clicked,
@@ -116,6 +114,8 @@ namespace Tizen.TV.FLUX.Component
                 foreach (View child in new List<View>(custom.Children)) custom.Remove(child);
                 if (value != null) custom.Add(value);
             }
+        }
+
         public override void Remove(View child)
         {
             if (custom.Children.Contains(child)) custom.Remove(child); else base.Remove(child);

@@ -30,7 +30,6 @@ namespace Tizen.TV.FLUX
         }
 
         public UnitPosition UnitPosition { get; set; } = new UnitPosition(0, 0);
-        public UnitSize UnitSize { get; set; }
         public int UnitPositionX { get; set; }
         public int UnitPositionY { get; set; }
     }

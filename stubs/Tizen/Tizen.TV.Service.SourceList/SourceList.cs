@@ -1,5 +1,3 @@
-// Stand-in for the TV's source list service: the external sources are the device store's
-// "sourcelist/sources" ("type:editName[:detectedName]" entries separated by ';'); none unless set.
 // Stand-in for the TV's source list service: the list is the device store's "sourcelist/count" items,
 // item i being "sourcelist/<i>/sourceType", "sourcelist/<i>/editName" and "sourcelist/<i>/detectedName".
 using System.Collections.Generic;
@@ -36,11 +34,6 @@ namespace Tizen.TV.Service.SourceList
         public static int GetSourceList(out List<SourceItem> sources)
         {
             sources = new List<SourceItem>();
-            foreach (string entry in DeviceStore.GetString("sourcelist/sources").Split(';'))
-            {
-                string[] parts = entry.Split(':');
-                if (parts.Length < 2 || !int.TryParse(parts[0], out int type)) continue;
-                sources.Add(new SourceItem { sourceType = type, editName = parts[1], detectedName = parts.Length > 2 ? parts[2] : parts[1] });
             int count = DeviceStore.GetInt("sourcelist/count");
             for (int i = 0; i < count; i++)
             {
