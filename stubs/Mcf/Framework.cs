@@ -25,6 +25,7 @@ namespace McfNative
             }
             lock (Host.Sync) { connectionCallback = callback; Host.Initialized = true; }
             Host.Log("initialize");
+            Peer.Listen();
             Host.Post(() => callback?.Invoke(Errors.None, userData));
             return Errors.None;
         }

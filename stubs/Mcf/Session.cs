@@ -56,6 +56,8 @@ namespace McfNative
             var rec = new SessionRec { Service = s, Address = s.Device.Address };
             session = rec.Handle = Host.Add(rec);
             lock (Host.Sync) { s.Session = rec; }
+            // A session that opens reports that it is idle (no peer yet).
+            Host.Post(() => rec.StatusChanged?.Invoke(rec.Handle, SessionRec.Idle, rec.Data("status")));
             return Errors.None;
         }
 

@@ -101,5 +101,65 @@ namespace Program.Tests
             Assert.Contains("I/DEVICE: set db/multicontrol/enable=1", run.Err);
             Assert.Contains("I/TTS: COM_SID_MC_CDNOV_MULTI_CONTROL, SID_ON_KR_VOICE", run.Err);
         }
+
+        /// <summary>Another device (the framework stand-in's peer) connects to the TV and, once connected,
+        /// sends the given lines ("send JSON" or "input HEX").</summary>
+        private static ProgramRun RunWithPeer(Dictionary<string, string> settings, params string[] peerLines)
+        {
+            string script = "wait 1\nmcf peer connect\nwait 2\n";
+            foreach (string line in peerLines) script += "mcf peer " + line + "\n";
+            return Run(script + "wait 2\n", settings);
+        }
+
+        [Fact]
+        public void APeerConnectionRequestIsAcceptedAndTheTvBecomesGuest()
+        {
+            var run = RunWithPeer(Ready("db/multicontrol/enable=1"));
+            Assert.Contains(" Session connection request from  :02:00:00:00:00:02", run.Err);
+            Assert.Contains("I/MCF: accept connection 02:00:00:00:00:01 <- 02:00:00:00:00:02", run.Err);
+            Assert.Contains("I/MCF: peer status 02:00:00:00:00:01 connected", run.Err);
+            Assert.Contains("I/DEVICE: set memory/mcf/multicontrol_state=2", run.Err);
+            Assert.Contains("I/MCF: peer received {\"MSG\":\"DEVICE_INFORMATION\"", run.Err);
+        }
+
+        [Fact]
+        public void AConnectionRequestWhileMultiControlIsOffGetsNoAnswer()
+        {
+            var run = RunWithPeer(Ready("db/multicontrol/enable=0"));
+            Assert.Contains(" Session connection request from  :02:00:00:00:00:02", run.Err);
+            Assert.Contains("E/MULTI_CONTROL.App: MC disable", run.Err);
+            Assert.DoesNotContain("I/MCF: accept connection", run.Err);
+        }
+
+        [Fact]
+        public void SessionMessagesAreRoutedAndInputPacketsReachTheVirtualMouseAndKeyboard()
+        {
+            var run = RunWithPeer(Ready("db/multicontrol/enable=1"),
+                "send {\"MSG\":\"FOCUS_DEVICE_CHANGED\",\"PARAM\":{\"TARGET\":\"1\",\"X\":100,\"Y\":200,\"SEQ\":1},\"FROM\":\"2\"}",
+                "input 4D000AFFEC05",
+                "input 4B00001E");
+            Assert.Contains("I am GUEST, msg : FOCUS_DEVICE_CHANGED, from : 2", run.Err);
+            // A move of (10, -20) is scaled by 1.5 on the receiving side.
+            Assert.Contains("I/VIRTUALMOUSE: move 15 -30", run.Err);
+            Assert.Contains("K : key = 30, type = KeyDown", run.Err);
+            Assert.Contains("I/VIRTUALKEY: key", run.Err);
+        }
+
+        [Fact]
+        public void AClipboardFromThePeerIsSetOnTheTv()
+        {
+            var run = RunWithPeer(Ready("db/multicontrol/enable=1"),
+                "send {\"MSG\":\"CLIPBOARD_SYNC\",\"PARAM\":{\"TYPE\":\"Text\",\"CLIP\":\"hello from the peer\"},\"FROM\":\"2\"}");
+            Assert.Contains("I am GUEST, msg : CLIPBOARD_SYNC, from : 2", run.Err);
+            Assert.Contains("I/CLIPBOARD: set Text hello from the peer", run.Err);
+        }
+
+        [Fact]
+        public void AnAliveCheckFromThePeerIsAcknowledged()
+        {
+            var run = RunWithPeer(Ready("db/multicontrol/enable=1"), "send {\"MSG\":\"MSG_ALIVE_CHECK\",\"PARAM\":{},\"FROM\":\"2\"}");
+            Assert.Contains("I am GUEST, msg : MSG_ALIVE_CHECK, from : 2", run.Err);
+            Assert.Contains("I/MCF: peer received {\"MSG\":\"MSG_ACK_ALIVE_CHECK\",\"PARAM\":{},\"FROM\":\"1\"}", run.Err);
+        }
     }
 }

@@ -1,0 +1,83 @@
+// Stand-in for another device on the network (a PC, a phone) that talks to this program through the
+// framework: a second Multi Control service and session of this process, driven by lines of
+// standard input. "mcf peer connect" registers it and asks the first other Multi Control device
+// for a connection over Wi-Fi; "mcf peer send <text>" sends the text as a data message and
+// "mcf peer input <hex bytes>" sends raw input. What reaches it goes to the log under MCF.
+using System;
+using System.Globalization;
+using System.Text;
+using Tizen.Applications;
+
+namespace McfNative
+{
+    public static class Peer
+    {
+        private const int MultiControl = 7, NetworkWiFi = 1, MessageData = 0, MessageRawInput = 1;
+        private static IntPtr service, session;
+        private static string target;
+
+        /// <summary>Listens to the run's standard input (called when the framework comes up).</summary>
+        internal static void Listen()
+        {
+            MainLoop.KeyReceived -= OnLine;
+            MainLoop.KeyReceived += OnLine;
+        }
+
+        private static void OnLine(string line)
+        {
+            if (!line.StartsWith("mcf peer ", StringComparison.Ordinal)) return;
+            string command = line.Substring("mcf peer ".Length);
+            int space = command.IndexOf(' ');
+            string verb = space < 0 ? command : command.Substring(0, space);
+            string rest = space < 0 ? "" : command.Substring(space + 1);
+            switch (verb)
+            {
+                case "connect": Connect(); break;
+                case "send": Send(Encoding.UTF8.GetBytes(rest), MessageData); break;
+                case "input": Send(Convert.FromHexString(rest.Replace(" ", "")), MessageRawInput); break;
+            }
+        }
+
+        private static void Connect()
+        {
+            Service.Create(MultiControl, out service);
+            Service.Register(service, (h, result, d) =>
+            {
+                ServiceRec other;
+                lock (Host.Sync) { other = Host.Services.Find(s => s.Handle != service && s.Type == MultiControl && s.Device != null); }
+                if (other == null)
+                {
+                    Host.Log("peer: no Multi Control device found");
+                    return;
+                }
+                target = other.Device.Address;
+                Session.Open(service, out session);
+                Session.SetPeerStatusChangedCb(session, (s, peer, status, u) => Host.Log("peer status " + peer + " " + Status(status)), IntPtr.Zero);
+                Session.SetMessageReceivedCb(session, (s, peer, data, len, u) => Host.Log("peer received " + Text(data, (int)len)), IntPtr.Zero);
+                SessionPolicy.Create(out IntPtr policy);
+                SessionPolicy.SetNetworkType(policy, NetworkWiFi);
+                Session.RequestConnection(session, target, policy);
+                SessionPolicy.Destroy(policy);
+            }, IntPtr.Zero);
+        }
+
+        private static void Send(byte[] data, int type)
+        {
+            if (session == IntPtr.Zero || target == null) return;
+            SessionMessage.Create(data, data.Length, out IntPtr message);
+            SessionMessage.SetType(message, type);
+            Session.SendMessage(session, target, message, (s, m, result, u) => SessionMessage.Destroy(m), IntPtr.Zero);
+        }
+
+        private static string Status(int status) =>
+            status == SessionRec.PeerConnected ? "connected" : status == SessionRec.PeerConnecting ? "connecting" : "disconnected";
+
+        /// <summary>JSON text as it is; other bytes in hex.</summary>
+        private static string Text(IntPtr data, int len)
+        {
+            var bytes = new byte[len];
+            if (len > 0) System.Runtime.InteropServices.Marshal.Copy(data, bytes, 0, len);
+            return len > 0 && bytes[0] == (byte)'{' ? Encoding.UTF8.GetString(bytes).TrimEnd('\n', '\0') : Convert.ToHexString(bytes);
+        }
+    }
+}
