@@ -1,8 +1,9 @@
 // Stand-in for another device on the network (a PC, a phone) that talks to this program through the
 // framework: a second Multi Control service and session of this process, driven by lines of
 // standard input. "mcf peer connect" registers it and asks the first other Multi Control device
-// for a connection over Wi-Fi; "mcf peer send <text>" sends the text as a data message and
-// "mcf peer input <hex bytes>" sends raw input. What reaches it goes to the log under MCF.
+// for a connection over Wi-Fi; "mcf peer wait" registers it and accepts the connection another
+// device asks for; "mcf peer send <text>" sends the text as a data message and "mcf peer input <hex
+// bytes>" sends raw input. What reaches it goes to the log under MCF.
 using System;
 using System.Globalization;
 using System.Text;
@@ -12,7 +13,7 @@ namespace McfNative
 {
     public static class Peer
     {
-        private const int MultiControl = 7, NetworkWiFi = 1, MessageData = 0, MessageRawInput = 1;
+        private const int MultiControl = 7, ContextMultiControl = 1, NetworkWiFi = 1, MessageData = 0, MessageRawInput = 1;
         private static IntPtr service, session;
         private static string target;
 
@@ -32,17 +33,30 @@ namespace McfNative
             string rest = space < 0 ? "" : command.Substring(space + 1);
             switch (verb)
             {
-                case "connect": Connect(); break;
+                case "connect": Start(true); break;
+                case "wait": Start(false); break;
                 case "send": Send(Encoding.UTF8.GetBytes(rest), MessageData); break;
                 case "input": Send(Convert.FromHexString(rest.Replace(" ", "")), MessageRawInput); break;
             }
         }
 
-        private static void Connect()
+        private static void Start(bool connect)
         {
             Service.Create(MultiControl, out service);
             Service.Register(service, (h, result, d) =>
             {
+                // Its Multi Control context makes it a device that the others' discovery finds.
+                byte[] context = Encoding.UTF8.GetBytes("peer");
+                Service.AddPersistentContext(service, ContextMultiControl, context, context.Length);
+                Session.Open(service, out session);
+                Session.SetPeerStatusChangedCb(session, (s, peer, status, u) => Host.Log("peer status " + peer + " " + Status(status)), IntPtr.Zero);
+                Session.SetMessageReceivedCb(session, (s, peer, data, len, u) => Host.Log("peer received " + Text(data, (int)len)), IntPtr.Zero);
+                Session.SetConnectionRequestReceivedCb(session, (s, peer, policy, u) =>
+                {
+                    target = peer;
+                    Session.AcceptConnection(session, peer, policy);
+                }, IntPtr.Zero);
+                if (!connect) return;
                 ServiceRec other;
                 lock (Host.Sync) { other = Host.Services.Find(s => s.Handle != service && s.Type == MultiControl && s.Device != null); }
                 if (other == null)
@@ -51,9 +65,6 @@ namespace McfNative
                     return;
                 }
                 target = other.Device.Address;
-                Session.Open(service, out session);
-                Session.SetPeerStatusChangedCb(session, (s, peer, status, u) => Host.Log("peer status " + peer + " " + Status(status)), IntPtr.Zero);
-                Session.SetMessageReceivedCb(session, (s, peer, data, len, u) => Host.Log("peer received " + Text(data, (int)len)), IntPtr.Zero);
                 SessionPolicy.Create(out IntPtr policy);
                 SessionPolicy.SetNetworkType(policy, NetworkWiFi);
                 Session.RequestConnection(session, target, policy);

@@ -161,5 +161,32 @@ namespace Program.Tests
             Assert.Contains("I am GUEST, msg : MSG_ALIVE_CHECK, from : 2", run.Err);
             Assert.Contains("I/MCF: peer received {\"MSG\":\"MSG_ACK_ALIVE_CHECK\",\"PARAM\":{},\"FROM\":\"1\"}", run.Err);
         }
+
+        /// <summary>The host screen with a tablet (the framework stand-in's peer) waiting to be connected to.</summary>
+        private static Dictionary<string, string> HostWithTablet() =>
+            Ready("db/multicontrol/enable=1", "mcf/device1/type=2", "mcf/device1/name=Galaxy Tab");
+
+        private const string TabletInformation = "send {\"MSG\":\"DEVICE_INFORMATION\",\"PARAM\":{\"DEVICE_LIST\":[{\"DEVICE_ID\":\"2\",\"DEVICE_TYPE\":3,\"DISPLAY_NUMBER\":1,\"LEFT\":0,\"TOP\":0,\"RIGHT\":2560,\"BOTTOM\":1600,\"ROTATION\":\"0\"}],\"MC_VERSION_LIST\":[{\"DEVICE_ID\":\"2\",\"PROTOCOL_VERSION\":\"1.7\",\"FEATURES\":{\"FEATURE_INPUT\":1,\"FEATURE_FOCUS_SEQ\":1,\"FEATURE_MULTI_CONNECTION\":1,\"FEATURE_ALIVE_CHECK\":1}}],\"STATUS_LIST\":null},\"FROM\":\"2\"}";
+
+        [Fact]
+        public void AFoundDeviceIsListedAndReturnOnItConnectsAsHost()
+        {
+            var run = Run("wait 1\nmcf peer wait\nwait 3\nDown\nReturn\nwait 2\n", HostWithTablet(), "mode=CONFIGURATION");
+            Assert.Contains("I/MCF: request connection 02:00:00:00:00:01 -> 02:00:00:00:00:02", run.Err);
+            Assert.Contains("prv TryToBeHost -> cur BecameHost", run.Err);
+            Assert.Contains("I/DEVICE: set memory/mcf/multicontrol_state=1", run.Err);
+            Assert.Contains("TextTileSingleLine name=\"Item0-0\" text=\"Galaxy Tab [ ]\" shown", run.Out);
+            Assert.Contains("TextBox name=\"SubText1\" text=\"COM_SID_CONNECTED\" shown", run.Out);
+        }
+
+        [Fact]
+        public void TheHostArrangesAGuestAndSendsItTheLayout()
+        {
+            var run = Run("wait 1\nmcf peer wait\nwait 3\nDown\nReturn\nwait 2\nmcf peer " + TabletInformation + "\nwait 3\n", HostWithTablet(), "mode=CONFIGURATION");
+            Assert.Contains("I am HOST, msg : DEVICE_INFORMATION, from : 2", run.Err);
+            // The tablet goes to the right of the TV (4224 wide).
+            Assert.Contains("I/MCF: peer received {\"MSG\":\"DEVICE_LAYOUT_CHANGED\"", run.Err);
+            Assert.Contains("{\"DEVICE_ID\":\"2\",\"DEVICE_TYPE\":3,\"DISPLAY_NUMBER\":1,\"LEFT\":4224", run.Err);
+        }
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for the TV UI framework's on/off switch: focusable; Return turns it over.
+// Stand-in for the TV UI framework's on/off switch: shows its state; the component that holds it
+// (a tile) takes the focus and turns it over.
 using System;
 using System.Collections.Generic;
 using Tizen.NUI;
@@ -11,7 +12,6 @@ namespace Tizen.TV.FLUX.Component
         public Switch(string preset = "C_Switch_01")
         {
             Preset = preset;
-            Focusable = true;
         }
 
         public bool Checked { get; set; }
