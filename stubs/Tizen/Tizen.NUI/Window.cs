@@ -206,6 +206,8 @@ namespace Tizen.NUI
 
         public void Show() => Visible = true;
 
+        public bool IsVisible() => Visible;
+
         public void Hide() => Visible = false;
 
         public void Raise()
@@ -245,7 +247,8 @@ namespace Tizen.NUI
                 View focused = FocusManager.Instance.GetCurrentFocusView();
                 if (focused != null && focused.DispatchKey(key)) continue;
                 KeyEvent?.Invoke(this, new KeyEventArgs { Key = key });
-                if (state == Key.StateType.Down) MoveFocus(keyName);
+                // A view that moved the focus itself has already handled the arrow.
+                if (state == Key.StateType.Down && FocusManager.Instance.GetCurrentFocusView() == focused) MoveFocus(keyName);
             }
         }
 

@@ -1,5 +1,8 @@
 // Stand-in for the TV UI framework's Component: the kind of view a list's bridge creates and binds;
 // Return pressed on it (and not consumed by its key handlers) raises Execute.
+// Stand-in for the TV UI framework's Component: the kind of view a list's bridge creates and binds.
+// Its key handler gives the key to OnKey, then Return (while enabled) raises Execute; SetFocus and
+// KillFocus switch its focused look.
 using System;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
@@ -8,6 +11,8 @@ namespace Tizen.TV.FLUX.Component
 {
     public class Component : ComponentBase
     {
+        private static uint lastId;
+
         public class ExecuteEventArgs : EventArgs
         {
         }
@@ -25,11 +30,27 @@ namespace Tizen.TV.FLUX.Component
         internal override bool OnKeyNotConsumed(Key key)
         {
             if (key.State == Key.StateType.Down && key.KeyPressedName == "Return" && !Disabled && Execute != null)
+        public event EventHandler<ExecuteEventArgs> Execute;
+
+        public uint ID { get; } = ++lastId;
+
+        /// <summary>True while the component shows its focused look.</summary>
+        public bool Focused { get; private set; }
+
+        protected override bool OnKeyEvent(object sender, View.KeyEventArgs e)
+        {
+            if (e.Key.State != Key.StateType.Down) return false;
+            if (OnKey(e.Key)) return true;
+            if (e.Key.KeyPressedName == "Return" && Execute != null && !Disabled)
             {
                 Execute(this, new ExecuteEventArgs());
                 return true;
             }
             return false;
         }
+
+        public void SetFocus() => Focused = true;
+
+        public void KillFocus() => Focused = false;
     }
 }

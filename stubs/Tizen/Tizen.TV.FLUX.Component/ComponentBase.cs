@@ -17,6 +17,11 @@ namespace Tizen.TV.FLUX.Component
         public UnitSize MaximumUnitSize { get; set; }
         public FluxLayoutParam LayoutParam { get; set; } = new FluxLayoutParam();
         public bool Disabled { get; set; }
+        public float UnitCornerRadius { get; set; }
+        public Extents UnitPadding { get; set; }
+        public string ThemeBackgroundColorPreset { get; set; }
+        public string ThemeBackgroundColorChip { get; set; }
+        public string ThemeOverlayColorChip { get; set; }
         public string Preset { get; protected set; }
         public ThemeColorCollection ThemeColor { get; } = new ThemeColorCollection();
         public int UnitCornerRadius { get; set; }
@@ -33,8 +38,12 @@ namespace Tizen.TV.FLUX.Component
 
         /// <summary>A named part of the component, where its preset has one.</summary>
         public virtual View GetElement(string name) => FindChildByName(name);
+        public ComponentBase GetElement(string name) => FindChildByName(name) as ComponentBase;
 
         protected virtual bool OnKeyEvent(object sender, View.KeyEventArgs e) => false;
+
+        /// <summary>The component's own handling of a key; true when it used the key.</summary>
+        public virtual bool OnKey(Key key) => false;
 
         public virtual void OnFocusGained()
         {

@@ -17,6 +17,17 @@ namespace Tizen.TV.FLUX.Component
         public bool CropToMask { get; set; }
         public bool UseOverlayColor { get; set; }
         public string ThemeOverlayColorPreset { get; set; }
+        public ScaleTypes ScaleType { get; set; }
+        public string AlphaMaskUrl { get; set; }
+        public bool CropToMask { get; set; }
+
+        public enum ScaleTypes
+        {
+            FitXY,
+            CenterInside,
+            CenterCrop,
+            FitCenterCrop,
+        }
 
         internal override string TreeUrl => ResourceUrl;
     }

@@ -30,6 +30,19 @@ namespace Tizen.TV.FLUX.Component
         UplusLayout,
         Vertical,
         VerticalLayout,
+        ABSOLUTE,
+        Absolute,
+        Border,
+        Flex,
+        FlexLayout,
+        FlowLayout,
+        FrameLayout,
+        Horizontal,
+        HorizontalLayout,
+        Linear,
+        None,
+        ROW,
+        StackLayout,
     }
 
     public enum ResizePolicyTypes
@@ -52,6 +65,22 @@ namespace Tizen.TV.FLUX.Component
         ResizeToChildMaximum,
         WRAP_CONTENT,
         WrapContent,
+        ExtendToPadding,
+        FIT_TO_CHILDREN,
+        FillByFillRatio,
+        FillToParentConstraint,
+        FillToParentRatio,
+        FitToChildrenPlusPadding,
+        FitToContents,
+        FixedToParent,
+        OriginalSize,
+        ResizeToChildren,
+        ResizeToParent,
+        SameToSibling,
+        SizeRelativeToParent,
+        USE_NATURAL_SIZE_AND_KEEP_ASPECT_RATIO,
+        UnitSize,
+        UseOwn,
     }
 
     public enum Aligns
@@ -83,11 +112,34 @@ namespace Tizen.TV.FLUX.Component
         VCENTER,
         VCenter,
         VERTICAL_CENTER,
+        BOTTOM,
+        BOTTOM_LEFT,
+        CenterHorizontal,
+        HCenter,
+        HorizontalCenter,
+        LeadingTop,
+        Left,
+        MiddleCenter,
+        MiddleLeft,
+        MiddleOfBottom,
+        MiddleOfTop,
+        MiddleRight,
+        Right,
+        TOP,
+        Top,
+        VCENTER,
+        VCenter,
+        VerticalCenter,
     }
 
     public enum RearrangeRules
     {
         None,
         KeepItemSize,
+        Horizontal,
+        LeftRight,
+        LeftToRight,
+        REASSIGN_SIZE,
+        Vertical,
     }
 }

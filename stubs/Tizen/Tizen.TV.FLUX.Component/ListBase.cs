@@ -114,23 +114,32 @@ namespace Tizen.TV.FLUX.Component
             }
         }
 
-        protected override bool OnKeyEvent(object sender, View.KeyEventArgs e)
+        protected override bool OnKeyEvent(object sender, View.KeyEventArgs e) => OnKey(e.Key);
+
+        /// <summary>A vertical list moves between its items on Up/Down instead of Left/Right.</summary>
+        protected virtual bool Vertical => false;
+
+        public override bool OnKey(Key key)
         {
-            int index = items.IndexOf(FocusManager.Instance.GetCurrentFocusView() as Component);
+            int index = GetFocusedItemIndex(out _, out _);
             if (index < 0) return false;
-            switch (e.Key.KeyPressedName)
+            switch (key.KeyPressedName)
             {
                 case "Left":
                 case "Right":
-                    if (e.Key.State == Key.StateType.Down)
+                case "Up":
+                case "Down":
+                    bool forward = key.KeyPressedName == "Right" || key.KeyPressedName == "Down";
+                    bool along = Vertical == (key.KeyPressedName == "Up" || key.KeyPressedName == "Down");
+                    if (!along) return false;
+                    if (key.State == Key.StateType.Down)
                     {
-                        bool rtl = SystemProperty.Instance.UIDirection == UIDirection.RTL;
-                        int step = (e.Key.KeyPressedName == "Right") != rtl ? 1 : -1;
-                        SetFocusTo(0, index + step);
+                        bool rtl = !Vertical && SystemProperty.Instance.UIDirection == UIDirection.RTL;
+                        SetFocusTo(0, index + (forward != rtl ? 1 : -1));
                     }
                     return true;
                 case "Return":
-                    if (e.Key.State == Key.StateType.Up)
+                    if (key.State == Key.StateType.Up)
                     {
                         ItemClickEvent?.Invoke(this, new ItemClickEventArgs { ItemView = items[index], GroupIndex = 0, ItemIndex = index });
                     }
@@ -138,6 +147,26 @@ namespace Tizen.TV.FLUX.Component
             }
             return false;
         }
+
+        public int RowGap { get; set; }
+
+        public Bridge GetBridge() => bridge;
+
+        /// <summary>The index of the item that holds the focus (-1 when none does).</summary>
+        public int GetFocusedItemIndex(out int groupIndex, out int localIndex)
+        {
+            groupIndex = 0;
+            localIndex = -1;
+            for (View v = FocusManager.Instance.GetCurrentFocusView(); v != null && localIndex < 0; v = v.GetParent())
+            {
+                localIndex = items.IndexOf(v as Component);
+            }
+            return localIndex;
+        }
+
+        public void MoveNextPage() => SetFocusTo(0, GetFocusedItemIndex(out _, out _) + 1);
+
+        public void MovePreviousPage() => SetFocusTo(0, GetFocusedItemIndex(out _, out _) - 1);
 
         private void OnFocusChanged(object sender, FocusManager.FocusChangedEventArgs e)
         {

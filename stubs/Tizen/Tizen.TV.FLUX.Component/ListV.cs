@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 
+// Stand-in for the TV UI framework's vertical list: Up/Down move between its items.
 namespace Tizen.TV.FLUX.Component
 {
     public class ListV : ListBase
@@ -26,5 +27,6 @@ namespace Tizen.TV.FLUX.Component
         public void EditModeExit(bool apply)
         {
         }
+        protected override bool Vertical => true;
     }
 }

@@ -39,6 +39,10 @@ namespace Tizen.TV.FLUX.Component
         public UnitSize ComponentAreaUnitSize { get; set; }
         public Padding InfoAreaPadding { get; set; }
         public HorizontalAlignment MainTextHorizontalAlignment { get; set; }
+        public string MainText { get; set; } = "";
+        public string SubText1 { get; set; } = "";
+        public string MainImageResourceURL { get; set; } = "";
+        public UnitSize ComponentAreaUnitSize { get; set; }
         public bool CheckBoxVisibility { get; set; }
         public bool Checked { get; set; }
 

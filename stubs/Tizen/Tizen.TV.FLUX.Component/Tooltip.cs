@@ -11,6 +11,13 @@ namespace Tizen.TV.FLUX.Component
         public Tooltip(string preset = "C_TooltipSingleLine_01", string text = "")
         {
             Preset = preset;
+        public Tooltip(string style = "C_Tooltip_01")
+        {
+            Preset = style;
+        }
+
+        public Tooltip(string style, string text) : this(style)
+        {
             Text = text;
         }
 
@@ -23,6 +30,14 @@ namespace Tizen.TV.FLUX.Component
         }
 
         public string Text { get; set; } = "";
+            PositionUp,
+            PositionDown,
+            PositionLeft,
+            PositionRight,
+        }
+
+        public string Text { get; set; } = "";
+        public ArrowImagePosition ArrowPosition { get; set; }
 
         internal override string TreeText => Text;
     }

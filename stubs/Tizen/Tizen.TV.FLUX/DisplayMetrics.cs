@@ -2,6 +2,7 @@
 // screen.
 using System;
 
+// Stand-in for the TV UI framework's display metrics: one layout unit is 8 pixels.
 namespace Tizen.TV.FLUX
 {
     public class DisplayMetrics
@@ -13,5 +14,10 @@ namespace Tizen.TV.FLUX
         public int UnitToPixel(float unit) => (int)Math.Round(unit * PixelsPerUnit);
 
         public int PixelToUnit(float pixel) => (int)Math.Round(pixel / PixelsPerUnit);
+        public static DisplayMetrics Instance { get; } = new DisplayMetrics();
+
+        public int UnitToPixel(int unit) => unit * 8;
+
+        public int PixelToUnit(int pixel) => pixel / 8;
     }
 }

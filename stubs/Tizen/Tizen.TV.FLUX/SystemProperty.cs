@@ -7,6 +7,8 @@ namespace Tizen.TV.FLUX
         RIGHT_TO_LEFT = 1,
         LTR,
         RTL,
+        Ltr = LTR,
+        Rtl = RTL,
     }
 
     public class SystemProperty
