@@ -35,33 +35,19 @@ namespace Tizen.NUI.BaseComponents
             public Wheel Wheel { get; set; }
         }
 
-        public enum FocusDirection
-        {
-            Left,
-            Right,
-            Up,
-            Down,
-        }
-
         public event EventHandlerWithReturnType<object, WheelEventArgs, bool> WheelEvent;
 
-        public Position Position { get; set; } = new Position(0, 0);
-        public float PositionX { get => Position.X; set => Position = new Position(value, Position.Y, Position.Z); }
-        public float PositionY { get => Position.Y; set => Position = new Position(Position.X, value, Position.Z); }
         public Size Size { get; set; } = new Size(0, 0);
-        public float SizeWidth { get => Size.Width; set => Size = new Size(value, Size.Height); }
-        public float SizeHeight { get => Size.Height; set => Size = new Size(Size.Width, value); }
         public Rotation Orientation { get; set; }
         public Vector4 CornerRadius { get; set; }
         public Vector3 Scale { get; set; }
-        public Vector2 ScreenPosition => new Vector2(Position.X, Position.Y);
+        public Vector2 ScreenPosition => new Vector2(Position?.X ?? 0, Position?.Y ?? 0);
         public bool LeaveRequired { get; set; }
         public HorizontalAlignmentType CellHorizontalAlignment { get; set; }
         public VerticalAlignmentType CellVerticalAlignment { get; set; }
         public ResizePolicyType WidthResizePolicy { get; set; }
         public ResizePolicyType HeightResizePolicy { get; set; }
         public DrawModeType DrawMode { get; set; }
-        public Extents Padding { get; set; }
         public Extents Margin { get; set; }
 
         public event EventHandlerWithReturnType<object, KeyEventArgs, bool> KeyEvent;

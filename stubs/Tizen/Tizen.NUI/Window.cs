@@ -101,8 +101,6 @@ namespace Tizen.NUI
 
         public Size2D Size => WindowSize;
 
-        public bool IsVisible() => Visible;
-
         public void AddAvailableOrientation(WindowOrientation orientation)
         {
         }

@@ -47,15 +47,6 @@ namespace Tizen.TV.FLUX.Component
             if (notify) list?.Rebuild();
         }
 
-        public void NotifyDataReset() => list?.Rebuild();
-
-        public void NotifyDataAdded(int groupIndex, int count) => list?.Rebuild();
-
-        public void NotifyDataRemoved(int groupIndex, int fromIndex, int count) => list?.Rebuild();
-
-        public virtual UnitSize GetItemSize(int groupIndex, int itemIndex, string state) => new UnitSize(0, 0);
-
-        public virtual bool IsNeedItemDivider(int groupIndex, int itemIndex) => false;
 
         public void NotifyDataChanged(int groupIndex, int itemIndex, int count) => list?.Rebind(groupIndex, itemIndex, count);
     }

@@ -1,27 +1,14 @@
-// Stand-in for the TV UI framework's icon button: focusable; its icon URL shows in the printed tree.
+// Stand-in for the TV UI framework's icon button: focusable; its icon shows in the printed tree.
 using System;
 using System.Collections.Generic;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 
-// Stand-in for the TV UI framework's icon button: focusable; its icon shows in the printed tree.
 namespace Tizen.TV.FLUX.Component
 {
     public class ButtonBasicIcon : Component
     {
-        public ButtonBasicIcon(string preset = "C_ButtonBasicIcon_01", string text = null)
-        {
-            Preset = preset;
-            Focusable = true;
-        }
-
-        public string IconResourceURL { get; set; } = "";
-        public UnitSize IconSize { get; set; }
-
-        public void AttachTooltip(Tooltip tooltip, Tooltip.ArrowImagePosition position) => Attach(tooltip);
-
-        internal override string TreeUrl => IconResourceURL;
-        public ButtonBasicIcon(string style = "C_ButtonBasicIcon_01")
+        public ButtonBasicIcon(string style = "C_ButtonBasicIcon_01", string text = null)
         {
             Preset = style;
             Focusable = true;

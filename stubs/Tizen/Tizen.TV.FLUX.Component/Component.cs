@@ -1,8 +1,6 @@
-// Stand-in for the TV UI framework's Component: the kind of view a list's bridge creates and binds;
-// Return pressed on it (and not consumed by its key handlers) raises Execute.
 // Stand-in for the TV UI framework's Component: the kind of view a list's bridge creates and binds.
-// Its key handler gives the key to OnKey, then Return (while enabled) raises Execute; SetFocus and
-// KillFocus switch its focused look.
+// Its key handler gives the key to OnKey; Return (while enabled) that no key handler consumed raises
+// Execute; SetFocus and KillFocus switch its focused look.
 using System;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
@@ -26,12 +24,6 @@ namespace Tizen.TV.FLUX.Component
         public event EventHandler<ExecuteEventArgs> Execute;
         public event EventHandler<StateChangedEventArgs> StateChanged;
 
-        /// <summary>Return that no key handler consumed executes the component.</summary>
-        internal override bool OnKeyNotConsumed(Key key)
-        {
-            if (key.State == Key.StateType.Down && key.KeyPressedName == "Return" && !Disabled && Execute != null)
-        public event EventHandler<ExecuteEventArgs> Execute;
-
         public uint ID { get; } = ++lastId;
 
         /// <summary>True while the component shows its focused look.</summary>
@@ -40,8 +32,13 @@ namespace Tizen.TV.FLUX.Component
         protected override bool OnKeyEvent(object sender, View.KeyEventArgs e)
         {
             if (e.Key.State != Key.StateType.Down) return false;
-            if (OnKey(e.Key)) return true;
-            if (e.Key.KeyPressedName == "Return" && Execute != null && !Disabled)
+            return OnKey(e.Key);
+        }
+
+        /// <summary>Return that no key handler consumed executes the component.</summary>
+        internal override bool OnKeyNotConsumed(Key key)
+        {
+            if (key.State == Key.StateType.Down && key.KeyPressedName == "Return" && !Disabled && Execute != null)
             {
                 Execute(this, new ExecuteEventArgs());
                 return true;

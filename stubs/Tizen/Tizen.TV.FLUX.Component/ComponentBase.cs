@@ -24,10 +24,7 @@ namespace Tizen.TV.FLUX.Component
         public string ThemeOverlayColorChip { get; set; }
         public string Preset { get; protected set; }
         public ThemeColorCollection ThemeColor { get; } = new ThemeColorCollection();
-        public int UnitCornerRadius { get; set; }
-        public Extents UnitPadding { get; set; }
         public Extents UnitMargin { get; set; }
-        public string ThemeBackgroundColorChip { get; set; }
 
         /// <summary>Another view attached to this one (a tooltip): shown with it in the tree.</summary>
         public void Attach(View view) => Add(view);
@@ -37,8 +34,7 @@ namespace Tizen.TV.FLUX.Component
         }
 
         /// <summary>A named part of the component, where its preset has one.</summary>
-        public virtual View GetElement(string name) => FindChildByName(name);
-        public ComponentBase GetElement(string name) => FindChildByName(name) as ComponentBase;
+        public virtual ComponentBase GetElement(string name) => FindChildByName(name) as ComponentBase;
 
         protected virtual bool OnKeyEvent(object sender, View.KeyEventArgs e) => false;
 

@@ -13,10 +13,6 @@ namespace Tizen.TV.FLUX.Component
         }
 
         public string ResourceUrl { get; set; } = "";
-        public string AlphaMaskUrl { get; set; }
-        public bool CropToMask { get; set; }
-        public bool UseOverlayColor { get; set; }
-        public string ThemeOverlayColorPreset { get; set; }
         public ScaleTypes ScaleType { get; set; }
         public string AlphaMaskUrl { get; set; }
         public bool CropToMask { get; set; }
@@ -28,6 +24,8 @@ namespace Tizen.TV.FLUX.Component
             CenterCrop,
             FitCenterCrop,
         }
+        public bool UseOverlayColor { get; set; }
+        public string ThemeOverlayColorPreset { get; set; }
 
         internal override string TreeUrl => ResourceUrl;
     }

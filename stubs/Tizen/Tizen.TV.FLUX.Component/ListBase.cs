@@ -60,15 +60,6 @@ namespace Tizen.TV.FLUX.Component
             Rebuild();
         }
 
-        public Bridge GetBridge() => bridge;
-
-        /// <summary>The item that has the focus (group 0), or -1 and -1.</summary>
-        public void GetFocusedItemIndex(out int groupIndex, out int itemIndex)
-        {
-            itemIndex = items.IndexOf(FocusManager.Instance.GetCurrentFocusView() as Component);
-            groupIndex = itemIndex < 0 ? -1 : 0;
-        }
-
         /// <summary>Builds the item views again from the bridge.</summary>
         public void Update() => Rebuild();
 

@@ -1,10 +1,9 @@
-// Stand-in for the TV UI framework's vertical list: one item view a data item, made by its Bridge.
+// Stand-in for the TV UI framework's vertical list: Up/Down move between its items.
 using System;
 using System.Collections.Generic;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 
-// Stand-in for the TV UI framework's vertical list: Up/Down move between its items.
 namespace Tizen.TV.FLUX.Component
 {
     public class ListV : ListBase
@@ -13,6 +12,8 @@ namespace Tizen.TV.FLUX.Component
         {
             Preset = preset;
         }
+
+        protected override bool Vertical => true;
 
         public bool AutoEditModeEnabled { get; set; }
         public bool AutoFocusEnabled { get; set; }
@@ -27,6 +28,5 @@ namespace Tizen.TV.FLUX.Component
         public void EditModeExit(bool apply)
         {
         }
-        protected override bool Vertical => true;
     }
 }

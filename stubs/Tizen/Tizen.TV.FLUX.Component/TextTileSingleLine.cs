@@ -39,17 +39,13 @@ namespace Tizen.TV.FLUX.Component
         public UnitSize ComponentAreaUnitSize { get; set; }
         public Padding InfoAreaPadding { get; set; }
         public HorizontalAlignment MainTextHorizontalAlignment { get; set; }
-        public string MainText { get; set; } = "";
-        public string SubText1 { get; set; } = "";
-        public string MainImageResourceURL { get; set; } = "";
-        public UnitSize ComponentAreaUnitSize { get; set; }
         public bool CheckBoxVisibility { get; set; }
         public bool Checked { get; set; }
 
         /// <summary>The tile's parts (MainText, SubText1, MainImage, ComponentArea), made when first asked for.</summary>
-        public override View GetElement(string name)
+        public override ComponentBase GetElement(string name)
         {
-            View part = FindChildByName(name);
+            ComponentBase part = FindChildByName(name) as ComponentBase;
             if (part != null) return part;
             switch (name)
             {

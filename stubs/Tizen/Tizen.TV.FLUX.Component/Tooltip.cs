@@ -8,9 +8,6 @@ namespace Tizen.TV.FLUX.Component
 {
     public class Tooltip : Component
     {
-        public Tooltip(string preset = "C_TooltipSingleLine_01", string text = "")
-        {
-            Preset = preset;
         public Tooltip(string style = "C_Tooltip_01")
         {
             Preset = style;
@@ -23,17 +20,14 @@ namespace Tizen.TV.FLUX.Component
 
         public enum ArrowImagePosition
         {
-            LEFT,
-            RIGHT,
-            Left = LEFT,
-            Right = RIGHT,
-        }
-
-        public string Text { get; set; } = "";
             PositionUp,
             PositionDown,
             PositionLeft,
             PositionRight,
+            LEFT = PositionLeft,
+            RIGHT = PositionRight,
+            Left = PositionLeft,
+            Right = PositionRight,
         }
 
         public string Text { get; set; } = "";

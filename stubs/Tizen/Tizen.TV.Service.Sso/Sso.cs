@@ -26,19 +26,13 @@ namespace Tizen.TV.Service.Sso
             GET_INFO_FAIL = -1,
         }
 
-        public struct LoginInfo
-        {
-            public string LoginId { get; set; }
-            public string UserIcon { get; set; }
-        }
-
         public delegate void ShowCallback(IntPtr userData, int success, int state);
 
         public delegate void SubscribeLoginStateCallback(IntPtr userData, int result, LoginState state, string account, string userIcon);
 
         public static int GetLoginStatus() => DeviceStore.GetInt("sso/login_status");
 
-        /// <summary>The signed-in account ("sso/user_id", "sso/user_name", "sso/user_icon").</summary>
+        /// <summary>The signed-in account ("sso/user_id", "sso/user_name", "sso/user_icon", "sso/login_id").</summary>
         public static int GetLoginInfo(out LoginInfo info)
         {
             info = new LoginInfo
@@ -46,8 +40,9 @@ namespace Tizen.TV.Service.Sso
                 UserId = DeviceStore.GetString("sso/user_id"),
                 UserName = DeviceStore.GetString("sso/user_name"),
                 UserIcon = DeviceStore.GetString("sso/user_icon"),
+                LoginId = DeviceStore.GetString("sso/login_id"),
             };
-            return 0;
+            return (int)GetInfoResult.GET_INFO_SUCCESS;
         }
 
         public struct LoginInfo
@@ -55,16 +50,11 @@ namespace Tizen.TV.Service.Sso
             public string UserId;
             public string UserName;
             public string UserIcon;
+            public string LoginId;
         }
 
         /// <summary>The package id of the account (sign-in) UI.</summary>
         public static string GetAccountUIApplicationPackageID() => "org.tizen.sso";
-
-        public static int GetLoginInfo(out LoginInfo info)
-        {
-            info = new LoginInfo { LoginId = DeviceStore.GetString("sso/login_id"), UserIcon = DeviceStore.GetString("sso/user_icon") };
-            return (int)GetInfoResult.GET_INFO_SUCCESS;
-        }
 
         private static readonly global::System.Collections.Generic.List<Action<string>> watchers = new global::System.Collections.Generic.List<Action<string>>();
 
