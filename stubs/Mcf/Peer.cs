@@ -2,8 +2,9 @@
 // framework: a second Multi Control service and session of this process, driven by lines of
 // standard input. "mcf peer connect" registers it and asks the first other Multi Control device
 // for a connection over Wi-Fi; "mcf peer wait" registers it and accepts the connection another
-// device asks for; "mcf peer send <text>" sends the text as a data message and "mcf peer input <hex
-// bytes>" sends raw input. What reaches it goes to the log under MCF.
+// device asks for; "mcf peer send <text>" sends the text as a data message, "mcf peer input <hex
+// bytes>" sends raw input and "mcf peer file <path> <info>" offers the file with that info. What
+// reaches it goes to the log under MCF.
 using System;
 using System.Globalization;
 using System.Text;
@@ -37,6 +38,7 @@ namespace McfNative
                 case "wait": Start(false); break;
                 case "send": Send(Encoding.UTF8.GetBytes(rest), MessageData); break;
                 case "input": Send(Convert.FromHexString(rest.Replace(" ", "")), MessageRawInput); break;
+                case "file": SendFile(rest); break;
             }
         }
 
@@ -78,6 +80,20 @@ namespace McfNative
             SessionMessage.Create(data, data.Length, out IntPtr message);
             SessionMessage.SetType(message, type);
             Session.SendMessage(session, target, message, (s, m, result, u) => SessionMessage.Destroy(m), IntPtr.Zero);
+        }
+
+        private static void SendFile(string pathAndInfo)
+        {
+            if (session == IntPtr.Zero || target == null) return;
+            int space = pathAndInfo.IndexOf(' ');
+            if (space < 0) return;
+            byte[] info = Encoding.UTF8.GetBytes(pathAndInfo.Substring(space + 1));
+            if (File.Create(pathAndInfo.Substring(0, space), info, info.Length, out IntPtr file) != Errors.None)
+            {
+                Host.Log("peer: no such file " + pathAndInfo.Substring(0, space));
+                return;
+            }
+            Session.SendFile(session, target, file);
         }
 
         private static string Status(int status) =>

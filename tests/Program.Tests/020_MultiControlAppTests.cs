@@ -188,5 +188,46 @@ namespace Program.Tests
             Assert.Contains("I/MCF: peer received {\"MSG\":\"DEVICE_LAYOUT_CHANGED\"", run.Err);
             Assert.Contains("{\"DEVICE_ID\":\"2\",\"DEVICE_TYPE\":3,\"DISPLAY_NUMBER\":1,\"LEFT\":4224", run.Err);
         }
+
+        [Fact]
+        public void AFileFromThePeerIsReceivedAndPutOnTheClipboard()
+        {
+            string source = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(source, "picture");
+            const string received = "/opt/usr/home/owner/share/MultiControl/Clipboard/photo1.jpeg";
+            try
+            {
+                var run = RunWithPeer(Ready("db/multicontrol/enable=1"), "file " + source + " {\"NAME\":\"photo\",\"MIMETYPE\":\"image/jpeg\"}");
+                Assert.Contains("File info received: {\"NAME\":\"photo\",\"MIMETYPE\":\"image/jpeg\"}", run.Err);
+                Assert.Contains("File status updated: status - Downloading  progress - 0", run.Err);
+                Assert.Contains("File status updated: status - Downloaded  progress - 100", run.Err);
+                Assert.Contains("I/CLIPBOARD: set application/xhtml+xml <img src=\"file://" + received + "\">", run.Err);
+                Assert.Equal("picture", System.IO.File.ReadAllText(received));
+            }
+            finally
+            {
+                System.IO.File.Delete(source);
+                System.IO.File.Delete(received);
+            }
+        }
+
+        [Fact]
+        public void TheEnableKeyChangingReachesTheController()
+        {
+            var run = Run("Return\nwait 1\n", Ready("db/multicontrol/enable=1"), "mode=CONFIGURATION");
+            string afterChange = run.Err.Substring(run.Err.IndexOf("I/DEVICE: set db/multicontrol/enable=0"));
+            Assert.Contains("t:MULTICONTROLSTATUS i:0 s:", afterChange);
+            Assert.Contains("Multi-control turned OFF - Multicontroller", afterChange);
+            Assert.Contains("Advertisement is switched OFF", afterChange);
+        }
+
+        [Fact]
+        public void AClipboardCopyIsLoggedAsAKpiEvent()
+        {
+            var run = RunWithPeer(Ready("db/multicontrol/enable=1"),
+                "send {\"MSG\":\"CLIPBOARD_SYNC\",\"PARAM\":{\"TYPE\":\"Text\",\"CLIP\":\"hello\"},\"FROM\":\"2\"}");
+            Assert.Contains("DIVE : start connection", run.Err);
+            Assert.Contains("I/KPI: 25_multicontrol USE_MC EV001 {copy=00_TEXT;appid=}", run.Err);
+        }
     }
 }
