@@ -12,5 +12,27 @@ namespace Tizen.Applications
 
         /// <summary>The app's name as the device store's "package/&lt;id&gt;/label" has it.</summary>
         public string Label => DeviceStore.GetString("package/" + ApplicationId + "/label");
+        /// <summary>The package's metadata: device store "package/<id>/metadata/<key>" values are read when asked for.</summary>
+        public global::System.Collections.Generic.IDictionary<string, string> Metadata
+        {
+            get
+            {
+                var data = new global::System.Collections.Generic.Dictionary<string, string>();
+                foreach (string key in new[] { "http://quavilor.com/tv/metadata/search.format" })
+                {
+                    string store = "package/" + ApplicationId + "/metadata/" + key;
+                    if (DeviceStore.Contains(store)) data[key] = DeviceStore.GetString(store);
+                }
+                return data;
+            }
+        }
+
+        public string SharedResourcePath => DeviceStore.Contains("package/" + ApplicationId + "/version")
+            ? global::System.IO.Path.Combine(global::System.AppContext.BaseDirectory, "shared", "res") + global::System.IO.Path.DirectorySeparatorChar
+            : "";
+
+        public void Dispose()
+        {
+        }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the platform's ApplicationManager: an app runs when the device store's
-// "app/<id>/running" is true (nothing but this program runs here); it is installed when the store
-// has its "package/<id>/version" (its label is "package/<id>/label").
+// "app/<id>/running" is true (nothing but this program runs here); this process is the app
+// "application/id"; terminating an app is written to standard error; an app is installed when the
+// store has its "package/<id>/version" (its label is "package/<id>/label").
 using System;
 
 namespace Tizen.Applications
@@ -8,6 +9,14 @@ namespace Tizen.Applications
     public static class ApplicationManager
     {
         public static bool IsRunning(string applicationId) => DeviceStore.GetBool("app/" + applicationId + "/running");
+
+        public static string GetAppId(int processId) => DeviceStore.GetString("application/id");
+
+        public static void TerminateBackgroundApplication(ApplicationRunningContext context)
+        {
+            global::System.Console.Error.WriteLine("TERMINATE: " + context.ApplicationId);
+            DeviceStore.Set("app/" + context.ApplicationId + "/running", false);
+        }
 
         public static ApplicationInfo GetInstalledApplication(string applicationId)
         {

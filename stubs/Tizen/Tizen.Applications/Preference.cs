@@ -1,5 +1,5 @@
-// Stand-in for the platform's app preferences, over the stand-in host's DeviceStore
-// ("preference/" and the key).
+// Stand-in for the application framework's Preference: the app's kept values, in the device store
+// under "preference/<key>" (so a run seeds them with STUB_SETTINGS).
 using System;
 using System.Globalization;
 
@@ -7,18 +7,18 @@ namespace Tizen.Applications
 {
     public static class Preference
     {
-        private static string Key(string key) => "preference/" + key;
+        private static string StoreKey(string key) => "preference/" + key;
 
-        public static bool Contains(string key) => DeviceStore.Contains(Key(key));
+        public static bool Contains(string key) => DeviceStore.Contains(StoreKey(key));
 
-        public static void Set(string key, object value) => DeviceStore.Set(Key(key), value);
+        public static void Set(string key, object value) => DeviceStore.Set(StoreKey(key), value);
 
         public static T Get<T>(string key)
         {
-            if (!Contains(key)) throw new Exception("No such preference: " + key);
-            return (T)Convert.ChangeType(DeviceStore.GetString(Key(key)), typeof(T), CultureInfo.InvariantCulture);
+            string text = DeviceStore.GetString(StoreKey(key));
+            return (T)Convert.ChangeType(text, typeof(T), CultureInfo.InvariantCulture);
         }
 
-        public static void Remove(string key) => DeviceStore.Set(Key(key), "");
+        public static void Remove(string key) => DeviceStore.Set(StoreKey(key), "");
     }
 }

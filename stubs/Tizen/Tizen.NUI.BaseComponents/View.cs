@@ -37,11 +37,9 @@ namespace Tizen.NUI.BaseComponents
 
         public event EventHandlerWithReturnType<object, WheelEventArgs, bool> WheelEvent;
 
-        public Size Size { get; set; } = new Size(0, 0);
         public Rotation Orientation { get; set; }
         public Vector4 CornerRadius { get; set; }
         public Vector3 Scale { get; set; }
-        public Vector2 ScreenPosition => new Vector2(Position?.X ?? 0, Position?.Y ?? 0);
         public bool LeaveRequired { get; set; }
         public HorizontalAlignmentType CellHorizontalAlignment { get; set; }
         public VerticalAlignmentType CellVerticalAlignment { get; set; }
@@ -49,6 +47,19 @@ namespace Tizen.NUI.BaseComponents
         public ResizePolicyType HeightResizePolicy { get; set; }
         public DrawModeType DrawMode { get; set; }
         public Extents Margin { get; set; }
+        public class VisibilityChangedEventArgs : EventArgs
+        {
+            public View View { get; set; }
+            public bool Visibility { get; set; }
+        }
+
+        public class ChildRemovedEventArgs : EventArgs
+        {
+            public View Removed { get; set; }
+        }
+
+        public event EventHandler<VisibilityChangedEventArgs> VisibilityChanged;
+        public event EventHandler<ChildRemovedEventArgs> ChildRemoved;
 
         public event EventHandlerWithReturnType<object, KeyEventArgs, bool> KeyEvent;
         public event EventHandlerWithReturnType<object, TouchEventArgs, bool> TouchEvent;
@@ -83,6 +94,8 @@ namespace Tizen.NUI.BaseComponents
             PageUp,
             PageDown,
         }
+        public Size Size { get; set; } = new Size(0, 0);
+        public Position ScreenPosition { get; } = new Position(0, 0);
 
         public bool Visibility => visible;
 
@@ -100,9 +113,26 @@ namespace Tizen.NUI.BaseComponents
             }
         }
 
-        public void Show() => visible = true;
+        public void Show()
+        {
+            bool changed = !visible;
+            visible = true;
+            if (changed) VisibilityChanged?.Invoke(this, new VisibilityChangedEventArgs { View = this, Visibility = true });
+        }
 
-        public void Hide() => visible = false;
+        public void Hide()
+        {
+            bool changed = visible;
+            visible = false;
+            if (changed) VisibilityChanged?.Invoke(this, new VisibilityChangedEventArgs { View = this, Visibility = false });
+        }
+
+        public override void Remove(View child)
+        {
+            bool had = children.Contains(child);
+            base.Remove(child);
+            if (had) ChildRemoved?.Invoke(this, new ChildRemovedEventArgs { Removed = child });
+        }
 
         public bool HasFocus() => FocusManager.Instance.GetCurrentFocusView() == this;
 
@@ -156,9 +186,12 @@ namespace Tizen.NUI.BaseComponents
 
         /// <summary>What the view itself does with a key its handlers did not consume.</summary>
         internal virtual bool OnKeyNotConsumed(Key key) => false;
+        /// <summary>A view that takes keys before its handlers (an on-screen keyboard) returns true.</summary>
+        internal virtual bool InterceptKey(Key key) => false;
 
         internal bool RaiseKey(Key key)
         {
+            if (!disposed && InterceptKey(key)) return true;
             var handler = KeyEvent;
             if (handler == null || disposed) return false;
             bool consumed = false;

@@ -15,20 +15,6 @@ namespace Tizen.NUI
         Overlay2D,
     }
 
-    public enum HorizontalAlignmentType
-    {
-        Left,
-        Center,
-        Right,
-    }
-
-    public enum VerticalAlignmentType
-    {
-        Top,
-        Center,
-        Bottom,
-    }
-
     public enum ResizePolicyType
     {
         Fixed,

@@ -60,6 +60,12 @@ namespace Tizen.NUI
         {
             public Wheel Wheel { get; set; }
         }
+        public static Window Default => instance;
+
+        public bool IsOpaqueState() => Visible;
+
+        public bool IsVisible() => Visible;
+
 
         public class ResizedEventArgs : EventArgs
         {
@@ -91,7 +97,6 @@ namespace Tizen.NUI
 
         public event EventHandler<HoverEventArgs> HoverEvent;
         public event EventHandler<WheelEventArgs> WheelEvent;
-        public event EventHandler<ResizedEventArgs> Resized;
         public event EventHandler<MouseInOutEventArgs> MouseInOutEvent;
         public event EventHandler<PointerConstraintsEventArgs> PointerConstraintsEvent;
         public event EventHandler<MouseRelativeEventArgs> MouseRelativeEvent;
@@ -99,7 +104,6 @@ namespace Tizen.NUI
         /// <summary>Where the window is on the screen.</summary>
         public Position2D WindowPosition { get; set; } = new Position2D(0, 0);
 
-        public Size2D Size => WindowSize;
 
         public void AddAvailableOrientation(WindowOrientation orientation)
         {
@@ -134,6 +138,9 @@ namespace Tizen.NUI
         public bool RelativeMotionUnGrab() => true;
 
         public void Destroy() => Dispose();
+        public event EventHandler<ResizedEventArgs> Resized;
+
+        public Size Size => new Size(WindowSize.Width, WindowSize.Height);
 
         public class KeyEventArgs : EventArgs
         {
@@ -203,8 +210,6 @@ namespace Tizen.NUI
         }
 
         public void Show() => Visible = true;
-
-        public bool IsVisible() => Visible;
 
         public void Hide() => Visible = false;
 

@@ -29,10 +29,4 @@ namespace Tizen.Network.Connection
         Net_Proxy = 5,
     }
 
-    public enum ConnectionState
-    {
-        Deactivated = 0,
-        Disconnected = 1,
-        Connected = 2,
-    }
 }

@@ -10,6 +10,14 @@ namespace Tizen.TV.DownloadableApplications
 
     public class AppDB
     {
+        /// <summary>The app's entry under its other name: a DownloadableApp converts to it.</summary>
+        public struct AppState
+        {
+            public string AppId { get; set; }
+
+            public static implicit operator AppState(DownloadableApp app) => new AppState { AppId = app?.AppId };
+        }
+
         public DownloadableApp GetDownloadableApp(string appId)
         {
             string key = "package/" + appId + "/version";

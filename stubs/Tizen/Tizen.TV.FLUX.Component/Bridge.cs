@@ -1,10 +1,26 @@
-// Stand-in for the TV UI framework's list bridge: the list asks it for item counts and item views,
-// and it tells its list when the data is reset or changed.
+// Stand-in for the TV UI framework's list bridge: the list asks it for groups, items, their view
+// types and views, and it tells its list when the data is reset, changed, inserted or removed.
+using System;
+using System.Collections.Generic;
+
 namespace Tizen.TV.FLUX.Component
 {
     public abstract class Bridge
     {
         internal ListBase list;
+        internal Action Changed;
+
+        /// <summary>Told when an item view changed its size after binding.</summary>
+        public Action<ComponentBase> SizeChanged;
+
+        /// <summary>How the list keeps focus while it scrolls.</summary>
+        public class ListInformation
+        {
+            public bool FixedFocus { get; set; }
+            public bool PushBackEnabled { get; set; }
+        }
+
+        public ListInformation ListInfo { get; } = new ListInformation();
 
         public abstract int GetGroupCount();
 
@@ -16,38 +32,95 @@ namespace Tizen.TV.FLUX.Component
 
         public abstract void OnDestroyItemView(Component itemView);
 
-        public virtual void OnItemMoved(int groupIndex, int fromIndex, int toIndex)
+        public virtual string GetItemViewType(int groupIndex, int itemIndex) => "";
+
+        public virtual void OnUnBindItemView(string itemViewType, Component itemView)
         {
         }
 
-        public virtual UnitSize GetItemSize(int groupIndex, int itemIndex, string state) => null;
+        public virtual Component OnCreateGroupTitle(string titleType) => null;
 
-        public virtual void GetTitleTextProperty(int groupIndex, global::System.Collections.Generic.Dictionary<string, object> propertyMap)
+        public virtual void OnBindGroupTitle(Component titleView, int groupIndex)
+        {
+        }
+
+        public virtual void OnDestroyGroupTitle(Component titleView)
+        {
+        }
+
+        public virtual string GetTitleText(int groupIndex) => "";
+
+        public virtual void GetTitleTextProperty(int groupIndex, Dictionary<string, object> propertyMap)
+        {
+        }
+
+        public virtual UnitSize GetItemSize(int groupIndex, int itemIndex, string state) => new UnitSize(0, 0);
+
+        public virtual void OnItemMoved(int groupIndex, int fromIndex, int toIndex)
         {
         }
 
         public virtual bool IsNeedGroupDivider(int groupIndex) => false;
 
-        public virtual bool IsNeedItemDivider(int groupIndex, int itemIndex) => false;
-
-        public virtual void GetItemDividerProperty(int groupIndex, int itemIndex, global::System.Collections.Generic.Dictionary<string, object> propertyMap)
+        public virtual void GetItemDividerProperty(int groupIndex, int itemIndex, Dictionary<string, object> propertyMap)
         {
         }
 
-        public void NotifyDataReset(bool resetPosition = false) => list?.Rebuild();
-
-        public void NotifyDataAdded(int groupIndex, int count) => list?.Rebuild();
-
         public void NotifyDataInserted(int groupIndex, int itemIndex, bool focus) => list?.Rebuild();
-
-        public void NotifyDataRemoved(int groupIndex, int itemIndex, int count) => list?.Rebuild();
 
         protected void ClearData(bool notify)
         {
             if (notify) list?.Rebuild();
         }
 
+        public virtual UnitSize ExpectedItemUnitSize(int groupIndex, int itemIndex) => new UnitSize(0, 0);
 
-        public void NotifyDataChanged(int groupIndex, int itemIndex, int count) => list?.Rebind(groupIndex, itemIndex, count);
+        public virtual int GetExpectedWidth(int groupIndex, int itemIndex) => 0;
+
+        public void NotifyDataReset(bool focus = false)
+        {
+            list?.Rebuild();
+            Changed?.Invoke();
+        }
+
+        public void NotifyDataChanged(int groupIndex, int itemIndex, int count)
+        {
+            list?.Rebind(groupIndex, itemIndex, count);
+            Changed?.Invoke();
+        }
+
+        public void NotifyDataInserted(int groupIndex, int itemIndex, int count, bool a = false, bool b = false)
+        {
+            list?.Rebuild();
+            Changed?.Invoke();
+        }
+
+        public void NotifyDataRemoved(int groupIndex, int itemIndex, int count, bool a = false)
+        {
+            list?.Rebuild();
+            Changed?.Invoke();
+        }
+
+        public void NotifyDataReset()
+        {
+            list?.Rebuild();
+            Changed?.Invoke();
+        }
+
+        public void NotifyDataAdded(int groupIndex, int count)
+        {
+            list?.Rebuild();
+            Changed?.Invoke();
+        }
+
+        public void NotifyDataRemoved(int groupIndex, int fromIndex, int count)
+        {
+            list?.Rebuild();
+            Changed?.Invoke();
+        }
+
+        public virtual bool IsNeedItemDivider(int groupIndex, int itemIndex) => false;
+
+        public void NotifyTitleChanged(int groupIndex) => Changed?.Invoke();
     }
 }

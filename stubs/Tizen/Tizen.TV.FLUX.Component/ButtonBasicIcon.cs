@@ -8,10 +8,15 @@ namespace Tizen.TV.FLUX.Component
 {
     public class ButtonBasicIcon : Component
     {
-        public ButtonBasicIcon(string style = "C_ButtonBasicIcon_01", string text = null)
+        public ButtonBasicIcon(string style = "C_ButtonBasicIcon_01")
         {
             Preset = style;
             Focusable = true;
+        }
+
+        public ButtonBasicIcon(string style, string name) : this(style)
+        {
+            if (name != null) Name = name;
         }
 
         public UnitSize IconSize { get; set; }

@@ -23,9 +23,14 @@ namespace Tizen.TV.FLUX.Component
             CenterInside,
             CenterCrop,
             FitCenterCrop,
+            Stretch,
+            Fit,
         }
         public bool UseOverlayColor { get; set; }
         public string ThemeOverlayColorPreset { get; set; }
+
+        public bool AutoTransparencyEnabled { get; set; }
+        public Tizen.NUI.Color OverlayColor { get; set; }
 
         internal override string TreeUrl => ResourceUrl;
     }

@@ -11,21 +11,25 @@ namespace Tizen.TV.FLUX.Component
 {
     public class ListBase : ComponentBase
     {
+        /// <summary>The list's own name for its item click event argument.</summary>
+        public class ItemClickEventArgs : Tizen.TV.FLUX.Component.ItemClickEventArgs
+        {
+        }
+
         public enum ListEventType
         {
-            CurrentIndexChanged,
+            Focused,
+            Unfocused,
+            CurrentIndexChanged = Focused,
         }
 
         public class ListEventArgs : EventArgs
         {
-            public int[] param = new int[4];
+            /// <summary>Focused when focus is on one of the items after the move, else Unfocused.</summary>
             public ListEventType EventType { get; set; }
+            public int[] param = new int[4];
             /// <summary>{ previous item view, current item view }.</summary>
             public object data { get; set; }
-        }
-
-        public class ItemClickEventArgs : Tizen.TV.FLUX.Component.ItemClickEventArgs
-        {
         }
 
         public class ClippingArea
@@ -50,6 +54,12 @@ namespace Tizen.TV.FLUX.Component
         public Extents ClippingOffset { get; set; }
         public Extents Padding { get; set; }
         public int ColumnGap { get; set; }
+        public int TitleGap { get; set; }
+        public bool ClippingEnabled { get; set; }
+        public bool PressFeedbackEnabled { get; set; }
+        public string SubtitleMotionType { get; set; }
+
+        /// <summary>The group and index of the focused item; -1 and -1 when no item has focus.</summary>
         public string PlayingMotion { get; private set; }
 
         public void SetBridge(Bridge bridge)
@@ -88,7 +98,7 @@ namespace Tizen.TV.FLUX.Component
             int count = bridge == null ? 0 : bridge.GetItemCount(0);
             for (int i = 0; i < count; i++)
             {
-                Component view = bridge.OnCreateItemView("");
+                Component view = bridge.OnCreateItemView(bridge.GetItemViewType(0, i));
                 if (view == null) continue;
                 items.Add(view);
                 Add(view);
@@ -165,11 +175,12 @@ namespace Tizen.TV.FLUX.Component
             int previous = items.IndexOf(e.Previous as Component);
             int current = items.IndexOf(e.Current as Component);
             if (previous < 0 && current < 0) return;
-            var args = new ListEventArgs { EventType = ListEventType.CurrentIndexChanged, data = new object[] { e.Previous, e.Current } };
+            var args = new ListEventArgs { data = new object[] { e.Previous, e.Current } };
             args.param[0] = previous < 0 ? -1 : 0;
             args.param[1] = previous;
             args.param[2] = current < 0 ? -1 : 0;
             args.param[3] = current;
+            args.EventType = current < 0 ? ListEventType.Unfocused : ListEventType.Focused;
             ListEvent?.Invoke(this, args);
         }
 

@@ -1,5 +1,4 @@
-// Stand-in for the TV UI framework's on/off switch: shows its state; the component that holds it
-// (a tile) takes the focus and turns it over.
+// Stand-in for the TV UI framework's on/off switch.
 using System;
 using System.Collections.Generic;
 using Tizen.NUI;
@@ -7,15 +6,23 @@ using Tizen.NUI.BaseComponents;
 
 namespace Tizen.TV.FLUX.Component
 {
-    public class Switch : Component
+    public class Switch : Selection
     {
-        public Switch(string preset = "C_Switch_01")
+        public Switch(string presetName = null)
         {
-            Preset = preset;
+            Preset = presetName;
+            Focusable = true;
         }
 
-        public bool Checked { get; set; }
+        public bool Checked
+        {
+            get => CheckState;
+            set => CheckState = value;
+        }
 
-        internal override string TreeText => Checked ? "on" : "off";
+        /// <summary>Ends the switch's animation: nothing is animated here.</summary>
+        public void Stop(FrameImageBox.EndActions action)
+        {
+        }
     }
 }

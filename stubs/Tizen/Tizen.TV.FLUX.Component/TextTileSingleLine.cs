@@ -41,6 +41,19 @@ namespace Tizen.TV.FLUX.Component
         public HorizontalAlignment MainTextHorizontalAlignment { get; set; }
         public bool CheckBoxVisibility { get; set; }
         public bool Checked { get; set; }
+        public int ID { get; set; }
+        public bool ImageBoxVisibility { get; set; } = true;
+
+        /// <summary>The tile's area for a component (a switch): what is put there is part of the tile,
+        /// which keeps the focus.</summary>
+        private sealed class ComponentArea : Layout
+        {
+            public override void Add(View child)
+            {
+                if (child != null) child.Focusable = false;
+                base.Add(child);
+            }
+        }
 
         /// <summary>The tile's parts (MainText, SubText1, MainImage, ComponentArea), made when first asked for.</summary>
         public override ComponentBase GetElement(string name)
@@ -52,7 +65,7 @@ namespace Tizen.TV.FLUX.Component
                 case "MainText": part = new TextBox { Name = name, Text = MainText }; break;
                 case "SubText1": part = new TextBox { Name = name, Text = SubText1 }; break;
                 case "MainImage": part = new ImageBox { Name = name, ResourceUrl = MainImageResourceURL }; break;
-                case "ComponentArea": part = new Layout { Name = name }; break;
+                case "ComponentArea": part = new ComponentArea { Name = name }; break;
                 default: return null;
             }
             Add(part);

@@ -18,16 +18,27 @@ namespace Tizen.TV.FLUX.Component
             Text = text;
         }
 
+        /// <summary>The tooltip's text under its other name.</summary>
+        public string Label
+        {
+            get => Text;
+            set => Text = value;
+        }
+
+        public int MultiLineMaxWidth { get; set; }
+
         public enum ArrowImagePosition
         {
             PositionUp,
             PositionDown,
             PositionLeft,
             PositionRight,
-            LEFT = PositionLeft,
-            RIGHT = PositionRight,
-            Left = PositionLeft,
-            Right = PositionRight,
+            TOP,
+            BOTTOM,
+            LEFT,
+            RIGHT,
+            Left = LEFT,
+            Right = RIGHT,
         }
 
         public string Text { get; set; } = "";

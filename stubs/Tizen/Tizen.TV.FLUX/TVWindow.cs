@@ -25,6 +25,15 @@ namespace Tizen.TV.FLUX
         }
 
         public static global::System.IntPtr GetWindowHandle(Window window) => global::System.IntPtr.Zero;
+        public static UnitPosition GetWindowUnitPosition(Window window)
+        {
+            return new UnitPosition(0, 0);
+        }
+
+        public static UnitSize GetWindowUnitSize(Window window)
+        {
+            return new UnitSize(DisplayMetrics.Instance.PixelToUnit(window.WindowSize.Width), DisplayMetrics.Instance.PixelToUnit(window.WindowSize.Height));
+        }
 
         public static bool UngrabKey(Window window, string keyName)
         {

@@ -3,6 +3,11 @@
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
+// Stand-in for the SAF focus manager: the view that has focus.
+using System;
+using System.Collections.Generic;
+using Tizen.Applications;
+using Tizen.TV.FLUX.Component.Extension;
 
 namespace Tizen.TV.Service.Flux.SAF
 {

@@ -11,6 +11,7 @@ namespace Tizen.TV.System.DisplayRotator
         FaceDownRight,
         FaceDownLeft,
         Normal,
+        Stable,
     }
 
     public enum DisplayRotatorOrientation
@@ -24,6 +25,8 @@ namespace Tizen.TV.System.DisplayRotator
         Portrait,
         LandscapeInverted,
         PortraitInverted,
+        Normal,
+        Flipped,
     }
 
     public class DisplayRotatorDataUpdatedEventArgs : EventArgs

@@ -1,0 +1,152 @@
+using System.Collections.Generic;
+using System.Text.Json;
+using SearchServer;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>SearchAll (017) with its search plug-in CommonSearch (012): each job from the program's start.</summary>
+    public class SearchAllTests
+    {
+        private const string Part = "017_TizenTVServiceSearchAll";
+        private const string Assembly = "Tizen.TV.Service.SearchAll";
+
+        private static ProgramRun Run(string input, Dictionary<string, string> settings = null, params string[] args)
+        {
+            return ProgramRun.Start(Part, Assembly, args, input, settings);
+        }
+
+        [Fact]
+        public void StartLoadsCommonSearchAndShowsTheSearchPage()
+        {
+            var run = Run("", new Dictionary<string, string> { ["systemsettings/LocaleCountry"] = "US" });
+            Assert.Equal(0, run.ExitCode);
+            Assert.Contains("countryCode: US", run.Err);
+            Assert.Contains("I/SAF: CreateUIPlugIn CommonSearchPlugin CommonSearch.dll Tizen.TV.Service.CommonSearch.CommonSearch", run.Err);
+            Assert.DoesNotContain("CNCommonSearchPlugin", run.Err);
+            Assert.Contains("> commonsearch init", run.Err);
+            Assert.Contains("> invoke this callback to cook data", run.Err);
+            Assert.Contains("> show commonsearch", run.Err);
+            Assert.Contains("RootLayout name=\"rootLayout\" shown", run.Out);
+            Assert.Contains("LandingPageView name=\"landingPageScrollView\" shown", run.Out);
+            Assert.Contains("InputFieldWide name=\"InputFieldW\"", run.Out);
+        }
+
+        [Fact]
+        public void ChinaTriesTheRegionalPlugInFirst()
+        {
+            var run = Run("", new Dictionary<string, string> { ["systemsettings/LocaleCountry"] = "CN" });
+            Assert.Contains("I/SAF: CreateUIPlugIn CNCommonSearchPlugin CNCommonSearch.dll", run.Err);
+            Assert.Contains("built-in CN search plug-in: none", run.Err);
+            Assert.Contains("I/SAF: CreateUIPlugIn CommonSearchPlugin CommonSearch.dll", run.Err);
+            Assert.Contains("LandingPageView name=\"landingPageScrollView\" shown", run.Out);
+        }
+
+        [Fact]
+        public void KeysBackClearsOtherKeysGoToQuickKeysSearchHides()
+        {
+            var run = Run("XF86Back\n5\nXF86Search\n");
+            Assert.Contains("> Change StateMachine.SearchResultViewState.shownViewType FROM INIT_LANDING_PAGE_VIEW_TYPE TO INIT_LANDING_PAGE_VIEW_TYPE", run.Err);
+            Assert.Contains("QUICKKEY: 5", run.Err);
+            Assert.Contains("> search all hiden callback", run.Err);
+            Assert.Contains("I/APPLICATION: Exit", run.Err);
+            Assert.StartsWith("Window hidden", run.Out);
+        }
+
+        [Fact]
+        public void ResumeDisablesMenuItemsHideKillsThePlayerAndTerminateDestroys()
+        {
+            var run = Run("XF86Search\n", new Dictionary<string, string> { ["app/org.tizen.mycontent-video-player-tv/running"] = "true" });
+            Assert.Contains("> ResumeView", run.Err);
+            Assert.Contains("I/SETTINGS: disabled by com.quavilor.tv.searchall: picturesize,3d,pip,resetpicture,broadcasting,setup,osd-language,self-diagnosis-reset,sm-zoom-to-fill", run.Err);
+            Assert.Contains("TERMINATE: org.tizen.mycontent-video-player-tv", run.Err);
+            int hidden = run.Err.IndexOf("> search all hiden callback");
+            int pause = run.Err.IndexOf("> PauseView");
+            int destroy = run.Err.IndexOf("> destory commonsearch");
+            Assert.True(hidden >= 0 && hidden < pause && pause < destroy);
+            Assert.Contains("I/SETTINGS: enabled items of com.quavilor.tv.searchall", run.Err.Substring(destroy));
+        }
+
+        [Fact]
+        public void MenuLanguageReloadsTextsLocaleChangeExits()
+        {
+            var run = Run("set systemsettings/MenuLanguage=ko_KR\nwait 1\nset systemsettings/LocaleLanguage=ko_KR\nwait 1\n");
+            Assert.Contains("> menu language = ko_KR, TizenToDotnetLocale(menuLanguage) = ko-KR", run.Err);
+            Assert.Contains("SearchResultView.cs: LanguageChangeCB", run.Err);
+            int exit = run.Err.IndexOf("> Exit searchall.");
+            Assert.True(exit > run.Err.IndexOf("> menu language = ko_KR"));
+            Assert.Contains("I/APPLICATION: Exit", run.Err.Substring(exit));
+        }
+
+        private static string App(int i, string title) =>
+            "{\"type\":\"app\",\"domain\":[\"app\"],\"app_info\":{\"id\":\"org.example.app" + i + "\",\"title\":\"" + title + "\",\"category\":\"Video\",\"poster\":{\"images\":{\"url\":\"http://127.0.0.1:1/a" + i + ".png\"}}}}";
+
+        private static SearchServerHost SearchServer() => SearchServerHost.Start(new Dictionary<string, string>
+        {
+            ["/search"] = "{\"rsp\":{\"uuid\":\"u-1\",\"categories\":[\"app\"],\"tvcontent\":[" + App(1, "News Today") + "," + App(2, "News World") + "]}}",
+            ["/autocomplete"] = "{\"keywords\":[\"news\",\"newsroom\"]}",
+            ["/recommend"] = "{\"data\":{\"rsp\":{\"payload\":{\"groups\":[{\"group_title\":\"Trending\",\"group_tag\":\"trend\",\"items\":[{\"content_detail\":{\"type\":\"movie\",\"title\":\"Blue Sky\",\"content_id\":\"c1\",\"poster\":{\"images\":{\"url\":\"http://127.0.0.1:1/sky.png\"}},\"providers\":[{\"type\":\"OTT\",\"app_id\":\"org.example.ott\",\"deeplink\":\"ott://c1\"}],\"providers_summary\":{\"list_of_apps\":[\"org.example.ott\"]}}}]}]}}}}",
+        });
+
+        private static Dictionary<string, string> Online(SearchServerHost server) => new Dictionary<string, string>
+        {
+            ["rtc/db/comss/gpmurl/searchall"] = server.Url,
+            ["rtc/db/comss/gpmurl/terra"] = server.Url,
+            ["db/smarthub/reset/searchall"] = "1",
+            ["db/smarthub/terms_and_conditions"] = "1",
+            ["memory/dnet/status"] = "1",
+            ["memory/wasdb/sync_state"] = "2",
+        };
+
+        [Fact]
+        public void LandingPageShowsRecentSelectionsVoiceHintsAndRecommendations()
+        {
+            using (var server = SearchServer())
+            {
+                var settings = Online(server);
+                // Stored as the program writes it: the items are JSON text inside the JSON, each item's rawData JSON text again.
+                string raw = JsonSerializer.Serialize(new { type = "app", app_info = new { id = "org.example.movies", title = "Movie Box", category = "Video" } });
+                string items = JsonSerializer.Serialize(new[] { new { title = "Movie Box", thumbnail = "http://127.0.0.1:1/m.png", rawData = raw } });
+                settings["preference/recent_search_selection"] = JsonSerializer.Serialize(new { state = true, stateApps = true, stateContents = true, items });
+                settings["db/multi-assistant/default_assistant_appid"] = "org.tizen.voice-app";
+                settings["systemsettings/MenuLanguage"] = "en_US";
+                settings["db/searchall/umd_support"] = "true";
+                var run = Run("wait 1\nwait 1\nwait 1\n", settings);
+                Assert.Contains(server.Requests, r => r.StartsWith("GET /recommend?"));
+                Assert.Contains("RecentSearchSelectionList", run.Out);
+                Assert.Contains("RecentAppsThumbView name=\"Movie Box\" text=\"Movie Box\"", run.Out);
+                Assert.Contains("NList name=\"VoiceHintList\" shown", run.Out);
+                Assert.Contains("HintTextButtonBasicText name=\"hintTextButton\"", run.Out);
+                Assert.Contains("UgList", run.Out);
+                Assert.Contains("UGThumbView name=\"Blue Sky\" text=\"Blue Sky\"", run.Out);
+            }
+        }
+
+        [Fact]
+        public void KeywordAsksAutoKeywordsAndSearchesAndShowsResults()
+        {
+            using (var server = SearchServer())
+            {
+                var run = Run("Up\nn\ne\nw\ns\nwait 2\nwait 1\nwait 1\nReturn\nwait 1\n", Online(server));
+                Assert.Contains(server.Requests, r => r.StartsWith("GET /autocomplete?keyword=news&method=text"));
+                Assert.Contains(server.Requests, r => r.StartsWith("GET /search?keyword=news&method=text"));
+                Assert.Contains("InputFieldWide name=\"InputFieldW\" text=\"news\"", run.Out);
+                Assert.Contains("LandingPageView name=\"landingPageScrollView\" hidden", run.Out);
+                Assert.Contains("NList name=\"best_match\" shown", run.Out);
+                Assert.Contains("AppsThumbView name=\"News Today\" text=\"News Today\" url=\"http://127.0.0.1:1/a1.png\" shown", run.Out);
+                Assert.Contains("NList name=\"app\" shown", run.Out);
+            }
+        }
+
+        [Fact]
+        public void ChoosingAnAppThatIsNotInstalledOpensItsStorePage()
+        {
+            using (var server = SearchServer())
+            {
+                var run = Run("Up\nn\ne\nw\ns\nwait 2\nwait 1\nwait 1\nReturn\nwait 1\nDown\nReturn\nwait 1\n", Online(server));
+                Assert.Contains("-----App Is Not Installed", run.Err);
+                Assert.Matches("I/APPCONTROL: launch app=com.quavilor.tv.store operation=\\S+ extra=\\{Sub_Menu=detail, widget_id=org.example.app\\d", run.Err);
+            }
+        }
+    }
+}
