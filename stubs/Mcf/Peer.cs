@@ -18,17 +18,13 @@ namespace McfNative
         private static IntPtr service, session;
         private static string target;
 
-        /// <summary>Listens to the run's standard input (called when the framework comes up).</summary>
-        internal static void Listen()
-        {
-            MainLoop.KeyReceived -= OnLine;
-            MainLoop.KeyReceived += OnLine;
-        }
+        /// <summary>Takes the run's "mcf" input lines (called when the framework comes up).</summary>
+        internal static void Listen() => MainLoop.AddCommand("mcf", OnLine);
 
         private static void OnLine(string line)
         {
-            if (!line.StartsWith("mcf peer ", StringComparison.Ordinal)) return;
-            string command = line.Substring("mcf peer ".Length);
+            if (!line.StartsWith("peer ", StringComparison.Ordinal)) return;
+            string command = line.Substring("peer ".Length);
             int space = command.IndexOf(' ');
             string verb = space < 0 ? command : command.Substring(0, space);
             string rest = space < 0 ? "" : command.Substring(space + 1);

@@ -212,13 +212,17 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void TheEnableKeyChangingReachesTheController()
+        public void ExternalEventsReachTheController()
         {
-            var run = Run("Return\nwait 1\n", Ready("db/multicontrol/enable=1"), "mode=CONFIGURATION");
-            string afterChange = run.Err.Substring(run.Err.IndexOf("I/DEVICE: set db/multicontrol/enable=0"));
-            Assert.Contains("t:MULTICONTROLSTATUS i:0 s:", afterChange);
-            Assert.Contains("Multi-control turned OFF - Multicontroller", afterChange);
-            Assert.Contains("Advertisement is switched OFF", afterChange);
+            var run = Run("wait 1\nset memory/menu/network/screenmirroring/play_status=1\nset systeminfo/display_rotator_orientation=Portrait\n"
+                + "set deviced/power_state=SUSPEND\nset deviced/power_state=WAKEUP\nset sso/login_status=0\nwait 1\n",
+                Ready("db/multicontrol/enable=1", "systeminfo/display_rotator=true"));
+            Assert.Contains("t:SCREENMIRRORINGSTATUS i:1 s:", run.Err);
+            // Portrait is reported as 0.
+            Assert.Contains("t:ORIENTATION i:0 s:", run.Err);
+            // Only a wake-up from suspend is passed on, as 0.
+            Assert.Contains("t:POWERSTATUS i:0 s:", run.Err);
+            Assert.Contains("t:SSOLOGINSTATECHANGE i:0 s:", run.Err);
         }
 
         [Fact]
