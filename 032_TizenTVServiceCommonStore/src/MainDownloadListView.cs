@@ -4,6 +4,7 @@ using System.Linq;
 using LitJson;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
+using Tizen.TV.Service.Flux.SAF;
 
 namespace Tizen.TV.Service.CommonStore
 {

@@ -9,7 +9,6 @@ using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
-using Tizen.TV.Service.SAFAPI;
 
 namespace MultiControlApp.Popups
 {

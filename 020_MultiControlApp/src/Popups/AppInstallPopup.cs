@@ -8,7 +8,6 @@ using System.Runtime.ExceptionServices;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX.Component;
-using Tizen.TV.Service.SAFAPI;
 
 namespace MultiControlApp.Popups
 {

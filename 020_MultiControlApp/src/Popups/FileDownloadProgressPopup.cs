@@ -7,7 +7,6 @@ using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
-using Tizen.TV.Service.SAFAPI;
 using static global::MultiControlApp.Popups.FileDownloadProgressPopup;
 
 namespace MultiControlApp.Popups

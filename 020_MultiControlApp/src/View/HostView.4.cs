@@ -11,7 +11,6 @@ using Tizen.Network.Connection;
 using MultiControlApp.Common;
 using MultiControlApp;
 using MultiControlApp.ExternEvent;
-using Tizen.TV.Service.SAFAPI;
 using Tizen.TV.System;
 using static MultiControlApp.ExternEvent.EventNotifier;
 using System.Diagnostics.CodeAnalysis;

@@ -16,7 +16,6 @@ using MultiControl = MultiControlApp.MultiControl;
 using Component = Tizen.TV.FLUX.Component;
 using MultiControlApp.ExternEvent;
 using Event = Tizen.TV.FLUX.Component.Component.ExecuteEventArgs;
-using Tizen.TV.Service.SAFAPI;
 using Tizen.TV.Service.SourceList;
 using Tizen.Network.Bluetooth;
 using Tizen.TV.Service.Sso;

@@ -39,12 +39,9 @@ namespace Tizen.NUI.BaseComponents
 
         public Rotation Orientation { get; set; }
         public Vector4 CornerRadius { get; set; }
-        public Vector3 Scale { get; set; }
         public bool LeaveRequired { get; set; }
         public HorizontalAlignmentType CellHorizontalAlignment { get; set; }
         public VerticalAlignmentType CellVerticalAlignment { get; set; }
-        public ResizePolicyType WidthResizePolicy { get; set; }
-        public ResizePolicyType HeightResizePolicy { get; set; }
         public DrawModeType DrawMode { get; set; }
         public Extents Margin { get; set; }
         public class VisibilityChangedEventArgs : EventArgs
@@ -84,6 +81,11 @@ namespace Tizen.NUI.BaseComponents
         public float PositionX { get; set; }
         public float PositionY { get; set; }
         public Extents Padding { get; set; }
+        public ResizePolicyType WidthResizePolicy { get; set; }
+        public Vector3 Scale { get; set; } = new Vector3(1, 1, 1);
+        public View DownFocusableView { get; set; }
+        public View UpFocusableView { get; set; }
+        public ResizePolicyType HeightResizePolicy { get; set; }
 
         public enum FocusDirection
         {

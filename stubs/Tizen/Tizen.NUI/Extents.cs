@@ -3,6 +3,9 @@ namespace Tizen.NUI
 {
     public class Extents
     {
+        /// <summary>The same value on every side.</summary>
+        public static implicit operator Extents(ushort value) => new Extents(value, value, value, value);
+
         public Extents(int start, int end, int top, int bottom)
         {
             Start = start;
@@ -15,7 +18,6 @@ namespace Tizen.NUI
         {
         }
 
-        public static implicit operator Extents(ushort all) => new Extents(all);
 
         public int Start { get; set; }
         public int End { get; set; }

@@ -15,18 +15,6 @@ namespace Tizen.NUI
         Overlay2D,
     }
 
-    public enum ResizePolicyType
-    {
-        Fixed,
-        UseNaturalSize,
-        FillToParent,
-        SizeRelativeToParent,
-        SizeFixedOffsetFromParent,
-        FitToChildren,
-        DimensionDependency,
-        UseAssignedSize,
-    }
-
     public enum DeviceClassType
     {
         None,

@@ -17,5 +17,7 @@ namespace Tizen.NUI
         public float Width { get; set; }
         public float Height { get; set; }
         public float Depth { get; set; }
+
+        public static implicit operator Size2D(Size size) => size == null ? null : new Size2D((int)size.Width, (int)size.Height);
     }
 }

@@ -1,26 +1,26 @@
-// Stand-in for the TV UI framework's screen header: its text shows in the printed tree.
-using System;
-using System.Collections.Generic;
-using Tizen.NUI;
-using Tizen.NUI.BaseComponents;
-
+// Stand-in for the TV UI framework's page header.
 namespace Tizen.TV.FLUX.Component
 {
     public class Header : Component
     {
-        public Header(string preset = "C_Header_01")
-        {
-            Preset = preset;
-            ComponentArea = new Layout { Name = "ComponentArea" };
-            Add(ComponentArea);
-        }
+        private readonly Layout componentArea = new Layout(LayoutTypes.LinearLayout) { Name = "ComponentArea" };
 
         public string Text { get; set; } = "";
+        public string MainIcon { get; set; } = "";
         public bool ExpandBgWidthToUIArea { get; set; }
+        public Layout ComponentArea => componentArea.GetParent() == this ? componentArea : AddArea();
 
-        /// <summary>The header's area for a caller's components.</summary>
-        public Layout ComponentArea { get; private set; }
+        private Layout AddArea()
+        {
+            Add(componentArea);
+            return componentArea;
+        }
 
         internal override string TreeText => Text;
+
+        public Header(string preset = "")
+        {
+            Preset = preset;
+        }
     }
 }

@@ -48,6 +48,12 @@ namespace Tizen.TV.FLUX.Component
         None,
         ROW,
         StackLayout,
+        TYPE_LAYER_TYPE_OVERLAY,
+        Stack,
+        FlexibleLayout,
+        HORIZONTAL,
+        LayoutFrame,
+        LINEAR_VERTICAL,
     }
 
     public enum ResizePolicyTypes
@@ -100,6 +106,13 @@ namespace Tizen.TV.FLUX.Component
         USE_NATURAL_SIZE_AND_KEEP_ASPECT_RATIO,
         UnitSize,
         UseOwn,
+        FILL,
+        MatchToParent,
+        MatchToFluxParent,
+        FillToParentWidthOfCrossDirection,
+        MatchConstraintParent,
+        Resizing,
+        SiblingsAlongWithOrigin,
     }
 
     public enum Aligns
@@ -153,6 +166,9 @@ namespace Tizen.TV.FLUX.Component
         MiddleRight,
         TOP,
         VerticalCenter,
+        LEFT,
+        CenterMiddle,
+        VCenterHLeft,
     }
 
     public enum RearrangeRules
@@ -166,5 +182,6 @@ namespace Tizen.TV.FLUX.Component
         LeftToRight,
         REASSIGN_SIZE,
         Vertical,
+        Type1,
     }
 }

@@ -8,6 +8,8 @@ namespace Tizen.TV.FLUX.Component
 {
     public class ListV : ListBase
     {
+        public ListBase.ClippingArea ExpandingClippingArea { get; set; }
+
         public ListV(string preset = "P_ListV_01")
         {
             Preset = preset;
@@ -21,7 +23,6 @@ namespace Tizen.TV.FLUX.Component
         public int EditModeFocusedItemGap { get; set; }
         public int EditModeIndicatorGap { get; set; }
         public bool EnableScrollBarTouchable { get; set; }
-        public ClippingArea ExpandingClippingArea { get; set; }
         public bool PressFeedbackEnabled { get; set; }
         public int ScrollbarGap { get; set; }
 

@@ -8,6 +8,7 @@ namespace Tizen.TV.FLUX.Component
 {
     public class Tooltip : Component
     {
+
         public Tooltip(string style = "C_Tooltip_01")
         {
             Preset = style;
@@ -33,12 +34,15 @@ namespace Tizen.TV.FLUX.Component
             PositionDown,
             PositionLeft,
             PositionRight,
+            Right,
+            ArrowImageDYPositionBottom,
+            ArrowImageDXPositionRight,
+            ArrowImageDXPositionLeft,
             TOP,
             BOTTOM,
             LEFT,
             RIGHT,
             Left = LEFT,
-            Right = RIGHT,
         }
 
         public string Text { get; set; } = "";

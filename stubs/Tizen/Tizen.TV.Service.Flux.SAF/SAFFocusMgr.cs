@@ -2,6 +2,8 @@
 // next-item rule is kept, not used (the stand-in moves focus in tree order).
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
+// Stand-in for the SAF focus manager: the view that has focus, and the one that had it when the app
+// was deactivated.
 using Tizen.TV.FLUX;
 // Stand-in for the SAF focus manager: the view that has focus.
 using System;
@@ -26,5 +28,7 @@ namespace Tizen.TV.Service.Flux.SAF
         public void SetNextItemRule(View from, View.FocusDirection direction, View to, bool both)
         {
         }
+
+        public FluxView DeactiveFocusedView { get; set; }
     }
 }
