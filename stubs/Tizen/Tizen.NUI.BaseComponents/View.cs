@@ -81,6 +81,10 @@ namespace Tizen.NUI.BaseComponents
         public float PositionX { get; set; }
         public float PositionY { get; set; }
         public Extents Padding { get; set; }
+        public View LeftFocusableView { get; set; }
+        public View RightFocusableView { get; set; }
+        public bool InheritScale { get; set; } = true;
+        public Offset TouchAreaOffset { get; set; }
         public ResizePolicyType WidthResizePolicy { get; set; }
         public Vector3 Scale { get; set; } = new Vector3(1, 1, 1);
         public View DownFocusableView { get; set; }

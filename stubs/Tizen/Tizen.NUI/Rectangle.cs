@@ -1,4 +1,5 @@
 // Stand-in for NUI's Rectangle: a position and size.
+// Stand-in for NUI's Rectangle: a position and size, kept as set.
 namespace Tizen.NUI
 {
     public class Rectangle

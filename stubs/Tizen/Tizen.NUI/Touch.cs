@@ -29,5 +29,8 @@ namespace Tizen.NUI
         public Vector2 GetScreenPosition(uint point) => new Vector2(0, 0);
 
         public PointStateType GetState(uint point) => point < states.Length ? states[point] : PointStateType.Finished;
+
+        /// <summary>Nothing is laid out, so every point is at the view's origin.</summary>
+        public Vector2 GetLocalPosition(uint point) => new Vector2(0, 0);
     }
 }

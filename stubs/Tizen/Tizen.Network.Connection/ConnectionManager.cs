@@ -1,32 +1,32 @@
-// Stand-in for the connection manager: the current connection's type and state come from the device
-// store ("network/connection_type" a ConnectionType name, "network/connection_state" a
-// ConnectionState name).
+// Stand-in for the network connection manager: the current connection's type and state are the device
+// store's "network/connection_type" (a ConnectionType name) and "network/connection_state" (a
+// ConnectionState name); Disconnected when unset.
 using System;
 
 namespace Tizen.Network.Connection
 {
-    public static class ConnectionManager
+    public enum ConnectionType
     {
-        public static ConnectionItem CurrentConnection => new ConnectionItem(
-            Enum.TryParse(DeviceStore.GetString("network/connection_type"), out ConnectionType type) ? type : ConnectionType.Disconnected,
-            Enum.TryParse(DeviceStore.GetString("network/connection_state"), out ConnectionState state) ? state : ConnectionState.Disconnected);
+        Disconnected,
+        WiFi,
+        Cellular,
+        Ethernet,
+        Bluetooth,
+        Net_Proxy,
     }
 
     public class ConnectionItem
     {
-        public ConnectionItem(ConnectionType type, ConnectionState state) { Type = type; State = state; }
-        public ConnectionType Type { get; }
-        public ConnectionState State { get; }
+        public ConnectionType Type { get; internal set; }
+        public ConnectionState State { get; internal set; }
     }
 
-    public enum ConnectionType
+    public static class ConnectionManager
     {
-        Disconnected = 0,
-        WiFi = 1,
-        Cellular = 2,
-        Ethernet = 3,
-        Bluetooth = 4,
-        Net_Proxy = 5,
+        public static ConnectionItem CurrentConnection => new ConnectionItem
+        {
+            Type = Enum.TryParse(DeviceStore.GetString("network/connection_type"), out ConnectionType type) ? type : ConnectionType.Disconnected,
+            State = Enum.TryParse(DeviceStore.GetString("network/connection_state"), out ConnectionState state) ? state : ConnectionState.Disconnected,
+        };
     }
-
 }

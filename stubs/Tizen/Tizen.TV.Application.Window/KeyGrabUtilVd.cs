@@ -6,14 +6,6 @@ using System.Threading.Tasks;
 
 namespace Tizen.TV.Application.Window
 {
-    public enum GrabModes
-    {
-        TOPMOST,
-        SHARED,
-        EXCLUSIVE,
-        OVERRIDE_EXCLUSIVE,
-    }
-
     public class KeyGrabUtilVd
     {
         public static KeyGrabUtilVd Instance { get; } = new KeyGrabUtilVd();

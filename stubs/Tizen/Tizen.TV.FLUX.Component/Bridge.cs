@@ -40,6 +40,8 @@ namespace Tizen.TV.FLUX.Component
 
         public virtual Component OnCreateGroupTitle(string titleType) => null;
 
+        public void NotifyDataInserted(int groupIndex, int itemIndex, bool resetPosition) => list?.Rebuild();
+
         public virtual void OnBindGroupTitle(Component titleView, int groupIndex)
         {
         }
@@ -66,7 +68,6 @@ namespace Tizen.TV.FLUX.Component
         {
         }
 
-        public void NotifyDataInserted(int groupIndex, int itemIndex, bool focus) => list?.Rebuild();
 
         protected void ClearData(bool notify)
         {
@@ -120,6 +121,8 @@ namespace Tizen.TV.FLUX.Component
         }
 
         public virtual bool IsNeedItemDivider(int groupIndex, int itemIndex) => false;
+
+
 
         public void NotifyTitleChanged(int groupIndex) => Changed?.Invoke();
     }

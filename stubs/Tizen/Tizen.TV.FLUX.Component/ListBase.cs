@@ -63,6 +63,11 @@ namespace Tizen.TV.FLUX.Component
             ScrollStarted,
             ScrollFinished,
             CurrentIndexChanged = Focused,
+            ItemSelected,
+            ItemClicked,
+            FocusMovedToItem,
+            FocusMovedToEmptyItem,
+            FocusGotFromListEdgePost,
         }
 
         public class ListEventArgs : EventArgs
@@ -93,6 +98,13 @@ namespace Tizen.TV.FLUX.Component
         public int TitleGap { get; set; }
         public bool ClippingEnabled { get; set; }
         public bool PressFeedbackEnabled { get; set; }
+        public bool BounceBackWithFocusMovementEnabled { get; set; }
+        public int ItemDividerGap { get; set; }
+        public int ScrollbarGap { get; set; }
+        public ClippingArea ExpandingClippingArea { get; set; }
+
+        /// <summary>The item view made for that item (null where there is none).</summary>
+        public Component GetLoadedItemView(int groupIndex, int itemIndex) => GetItemView(groupIndex, itemIndex);
         public string SubtitleMotionType { get; set; }
 
         /// <summary>The group and index of the focused item; -1 and -1 when no item has focus.</summary>

@@ -1,4 +1,6 @@
-// Stand-in for the TV UI framework's screen template placed on a layer.
+// Stand-in for the TV UI framework's page template: a root layout on the given layer holding one
+// layout per area ("TOP", "NECK", "BODY", "BUTTONS", and others when first asked for); items are
+// added to the named area.
 using System;
 using System.Collections.Generic;
 using Tizen.NUI;
@@ -6,29 +8,60 @@ using Tizen.NUI.BaseComponents;
 
 namespace Tizen.TV.FLUX.Component
 {
-    public class Template : Component
+    public class Template : IDisposable
     {
-        public Template(Layer layer, string type)
+        private static readonly string[] AreaNames = { "TOP", "NECK", "BODY", "BUTTONS" };
+        private readonly RootLayout root;
+        private readonly Dictionary<string, Layout> areas = new Dictionary<string, Layout>();
+
+        public Template(Layer layer, string templateType)
         {
-            Type = type;
-            layer?.Add(this);
+            TemplateType = templateType;
+            root = new RootLayout(layer, LayoutTypes.VerticalFlow) { Name = templateType };
+            foreach (string name in AreaNames)
+            {
+                var area = new Layout(LayoutTypes.VerticalFlow) { Name = name, UnitSize = new UnitSize(0, 0) };
+                areas[name] = area;
+                root.Add(area);
+            }
         }
 
-        public string Type { get; }
+        public string TemplateType { get; }
 
-        /// <summary>The layout of a named area of the template (made on first use).</summary>
+        public bool BackgroundEnabled { get; set; }
+
+        /// <summary>"RootLayout" gives the root; another area is made when first asked for.</summary>
         public Layout GetAreaLayout(string area)
         {
-            if (FindChildByName(area) is Layout layout) return layout;
-            layout = new Layout { Name = area, UnitSize = new UnitSize(0, 0) };
-            Add(layout);
+            if (area == "RootLayout") return root;
+            if (area == null) return null;
+            if (!areas.TryGetValue(area, out Layout layout))
+            {
+                layout = new Layout(LayoutTypes.VerticalFlow) { Name = area, UnitSize = new UnitSize(0, 0) };
+                areas[area] = layout;
+                root.Add(layout);
+            }
             return layout;
         }
 
-        public void AddItem(string area, View item) => GetAreaLayout(area).Add(item);
-
-        public void Update()
+        public void AddItem(string area, View item)
         {
+            GetAreaLayout(area)?.Add(item);
         }
+
+        public void RemoveItem(string area, View item)
+        {
+            GetAreaLayout(area)?.Remove(item);
+        }
+
+        public void Update() => root.UpdateLayout();
+
+        public void UpdateLayout() => root.UpdateLayout();
+
+        public void Show() => root.Show();
+
+        public void Hide() => root.Hide();
+
+        public void Dispose() => root.Dispose();
     }
 }
