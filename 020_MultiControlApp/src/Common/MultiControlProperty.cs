@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using Tizen.Applications;
-using Tizen.TV.NUI.GraphicsImageLoadUtils;
-using Tizen.TV.NUI.GraphicsSvgLoad;
 
 namespace MultiControlApp.Common
 {

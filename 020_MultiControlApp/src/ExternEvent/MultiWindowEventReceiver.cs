@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using System.Text.Json;
-using MultiControlApp.Function;
 
 namespace MultiControlApp.ExternEvent
 {

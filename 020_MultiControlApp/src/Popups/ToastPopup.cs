@@ -1,11 +1,8 @@
 using NUI = Tizen.NUI;
 using System;
-using MultiControlApp.UI.View;
-using MultiControlApp.UI.PopupManager;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Component = Tizen.TV.FLUX.Component;
-using Tizen.NUI.Components;
 using Tizen.Applications;
 using MultiControlApp.Common;
 using MultiControlAppResources.TextResources;

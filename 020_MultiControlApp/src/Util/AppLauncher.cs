@@ -2,7 +2,6 @@ using System;
 using MultiControlApp.Common;
 using Tizen.Applications.Exceptions;
 using Tizen.TV.DownloadableApplications;
-using Tizen.TV.Service.SAFAPI;
 using Tizen.TV.Service.Sso;
 
 namespace MultiControlApp.Util

@@ -1,9 +1,6 @@
 using MultiControlApp.Common;
 using MultiControlApp.Data;
 using MultiControlApp.MCF;
-using MultiControlApp.MGame;
-using MultiControlApp.Scene;
-using MultiControlApp.Setting;
 using System.Runtime.Serialization.Json;
 using System.Timers;
 
@@ -53,7 +50,7 @@ namespace MultiControlApp.Util
 
         public void Stop()
         {
-            hbTimer.Stop();
+            hbTimer?.Stop();
         }
 
         /// <summary>

@@ -1,24 +1,23 @@
+using System;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.Applications;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Components;
 using MultiControlApp.Common;
 using MultiControlApp.Data;
 using MultiControlApp.Mediator;
 using MultiControlApp.Popups;
 using MultiControlApp.MCF;
 using MultiControlAppResources.TextResources;
+using TextResources = MultiControlAppResources.TextResources;
 using System.Runtime.ExceptionServices;
 using MultiControlApp.MultiControl;
-using MultiControlApp.MCF.TVCommand;
 using System.Collections;
 using MultiControlApp.Util;
 using Color = Tizen.NUI.Color;
 using Tizen.TV.Service.Flux.SAF;
 using System.Threading;
-using Tizen.NUI.PropertyNotifications;
 
 namespace MultiControlApp.View
 {

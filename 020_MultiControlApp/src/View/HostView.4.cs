@@ -3,32 +3,24 @@ using System.Collections;
 using Tizen.Applications;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Components;
-using Tizen.NUI.Devel;
-using Tizen.NUI.Binding;
 using System.Threading;
 using System.ComponentModel;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
-using Tizen.TV.NUI.Component;
 using Tizen.Network.Connection;
 using MultiControlApp.Common;
 using MultiControlApp;
 using MultiControlApp.ExternEvent;
-using MultiControlApp.Media;
-using Tizen.TV.Service.SAFAPI;
 using Tizen.TV.System;
-using Tizen.TV.UIConfig;
 using static MultiControlApp.ExternEvent.EventNotifier;
 using System.Diagnostics.CodeAnalysis;
-using Tizen.NUI.TV;
 using MultiControlApp.Util;
 using Tizen.System;
 using Tizen.Network.Bluetooth;
 using Tizen.TV.Application;
 using Tizen.TV.Service.SourceList;
-using Tizen.NUI.WindowSystem.Common.DeviceElement;
 using Tizen.NUI.WindowSystem;
+using DeviceType = MultiControlApp.Common.DeviceType;
 namespace MultiControlApp.View
 {
     /// <summary>

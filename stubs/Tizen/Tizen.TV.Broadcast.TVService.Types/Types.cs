@@ -5,6 +5,7 @@ namespace Tizen.TV.Broadcast.TVService.Types
     {
         TV = 0,
         HYBRIDCAST,
+        Host,
         HYBRID,
         LiveTV,
         Consumer,
@@ -20,7 +21,9 @@ namespace Tizen.TV.Broadcast.TVService.Types
 
     public enum Source
     {
+        Error = -1,
         TUNER = 0,
+        TV = TUNER,
         AV1,
         COMP1,
         HDMI1,

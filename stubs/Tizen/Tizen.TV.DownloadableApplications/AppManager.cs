@@ -29,6 +29,14 @@ namespace Tizen.TV.DownloadableApplications
             UninstallStartEventType,
             UninstallCompleteEventType,
             UninstallFailedEventType,
+            WAS_EVENT_DOWNLOAD_PROGRESS,
+            WAS_EVENT_DOWNLOAD_FAILED,
+            WAS_EVENT_DOWNLOAD_SUCCESS,
+            WAS_EVENT_DOWNLOAD_CANCELED,
+            WAS_EVENT_INSTALL_START,
+            WAS_EVENT_INSTALL_PROGRESS,
+            WAS_EVENT_INSTALL_SUCCESS,
+            WAS_EVENT_INSTALL_FALIED,
         }
 
         public enum ErrorCodeEnum

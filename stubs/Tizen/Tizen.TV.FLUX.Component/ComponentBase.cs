@@ -2,6 +2,7 @@
 // state, and the key handler each component gets (OnKeyEvent).
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
+using Tizen.TV.FLUX;
 
 namespace Tizen.TV.FLUX.Component
 {
@@ -36,6 +37,10 @@ namespace Tizen.TV.FLUX.Component
         public string ThemeOverlayColorChip { get; set; }
         public string Preset { get; protected set; }
         public ThemeColorCollection ThemeColor { get; } = new ThemeColorCollection();
+        public Extents UnitMargin { get; set; }
+
+        /// <summary>Another view attached to this one (a tooltip): shown with it in the tree.</summary>
+        public void Attach(View view) => Add(view);
         public string BackgroundImage { get; set; }
         public string ThemeTextColorPreset { get; set; }
         public Vector4 UnitCornerRadius { get; set; }
@@ -68,7 +73,7 @@ namespace Tizen.TV.FLUX.Component
         }
 
         /// <summary>A named part of the component, where its preset has one.</summary>
-        public ComponentBase GetElement(string name) => FindChildByName(name) as ComponentBase;
+        public virtual ComponentBase GetElement(string name) => FindChildByName(name) as ComponentBase;
 
         protected virtual bool OnKeyEvent(object sender, View.KeyEventArgs e) => false;
 

@@ -13,6 +13,8 @@ namespace Tizen.TV.FLUX.Component
         public const int T40 = 40;
         public const int T36 = 36;
         public const int T60 = 60;
+        public const int UnitSize16 = 16;
+        public const int UnitSize240 = 240;
 
         public static class TextWeight
         {

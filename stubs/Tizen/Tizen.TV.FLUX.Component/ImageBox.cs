@@ -32,6 +32,8 @@ namespace Tizen.TV.FLUX.Component
             Fit,
             CENTER_CROP,
         }
+        public bool UseOverlayColor { get; set; }
+        public string ThemeOverlayColorPreset { get; set; }
 
         public enum LoadingStatusTypes
         {
@@ -48,7 +50,6 @@ namespace Tizen.TV.FLUX.Component
 
         public bool AutoTransparencyEnabled { get; set; }
         public Tizen.NUI.Color OverlayColor { get; set; }
-        public bool UseOverlayColor { get; set; }
 
         internal override string TreeUrl => ResourceUrl;
     }

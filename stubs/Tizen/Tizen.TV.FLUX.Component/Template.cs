@@ -1,5 +1,6 @@
 // Stand-in for the TV UI framework's page template: a root layout on the given layer holding one
-// layout per area ("TOP", "NECK", "BODY", "BUTTONS"); items are added to the named area.
+// layout per area ("TOP", "NECK", "BODY", "BUTTONS", and others when first asked for); items are
+// added to the named area.
 using System;
 using System.Collections.Generic;
 using Tizen.NUI;
@@ -19,7 +20,7 @@ namespace Tizen.TV.FLUX.Component
             root = new RootLayout(layer, LayoutTypes.VerticalFlow) { Name = templateType };
             foreach (string name in AreaNames)
             {
-                var area = new Layout(LayoutTypes.VerticalFlow) { Name = name };
+                var area = new Layout(LayoutTypes.VerticalFlow) { Name = name, UnitSize = new UnitSize(0, 0) };
                 areas[name] = area;
                 root.Add(area);
             }
@@ -29,11 +30,18 @@ namespace Tizen.TV.FLUX.Component
 
         public bool BackgroundEnabled { get; set; }
 
-        /// <summary>"RootLayout" gives the root; an unknown area gives null.</summary>
+        /// <summary>"RootLayout" gives the root; another area is made when first asked for.</summary>
         public Layout GetAreaLayout(string area)
         {
             if (area == "RootLayout") return root;
-            return area != null && areas.TryGetValue(area, out Layout layout) ? layout : null;
+            if (area == null) return null;
+            if (!areas.TryGetValue(area, out Layout layout))
+            {
+                layout = new Layout(LayoutTypes.VerticalFlow) { Name = area, UnitSize = new UnitSize(0, 0) };
+                areas[area] = layout;
+                root.Add(layout);
+            }
+            return layout;
         }
 
         public void AddItem(string area, View item)
@@ -47,6 +55,8 @@ namespace Tizen.TV.FLUX.Component
         }
 
         public void Update() => root.UpdateLayout();
+
+        public void UpdateLayout() => root.UpdateLayout();
 
         public void Show() => root.Show();
 

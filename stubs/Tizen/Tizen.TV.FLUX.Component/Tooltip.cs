@@ -1,4 +1,9 @@
 // Stand-in for the TV UI framework's tooltip: its text shows in the printed tree.
+using System;
+using System.Collections.Generic;
+using Tizen.NUI;
+using Tizen.NUI.BaseComponents;
+
 namespace Tizen.TV.FLUX.Component
 {
     public class Tooltip : Component
@@ -37,6 +42,7 @@ namespace Tizen.TV.FLUX.Component
             BOTTOM,
             LEFT,
             RIGHT,
+            Left = LEFT,
         }
 
         public string Text { get; set; } = "";

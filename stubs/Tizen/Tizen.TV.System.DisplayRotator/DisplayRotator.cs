@@ -21,6 +21,10 @@ namespace Tizen.TV.System.DisplayRotator
         WindowIsRight,
         WindowIsTop,
         WindowIsBottom,
+        Landscape,
+        Portrait,
+        LandscapeInverted,
+        PortraitInverted,
         Normal,
         Flipped,
     }
@@ -36,7 +40,29 @@ namespace Tizen.TV.System.DisplayRotator
     {
         public static bool IsSupported => DeviceStore.GetBool("systeminfo/display_rotator");
 
-        public event EventHandler<DisplayRotatorDataUpdatedEventArgs> DataUpdated;
+        private EventHandler<DisplayRotatorDataUpdatedEventArgs> dataUpdated;
+
+        /// <summary>Raised when the device store's "systeminfo/display_rotator_orientation" is written (a
+        /// DisplayRotatorOrientation name), which is then the Orientation.</summary>
+        public event EventHandler<DisplayRotatorDataUpdatedEventArgs> DataUpdated
+        {
+            add
+            {
+                if (dataUpdated == null) DeviceStore.Watch("systeminfo/display_rotator_orientation", OnStore);
+                dataUpdated += value;
+            }
+            remove
+            {
+                dataUpdated -= value;
+                if (dataUpdated == null) DeviceStore.Unwatch("systeminfo/display_rotator_orientation", OnStore);
+            }
+        }
+
+        private void OnStore(string key)
+        {
+            if (Enum.TryParse(DeviceStore.GetString(key), out DisplayRotatorOrientation orientation)) Orientation = orientation;
+            dataUpdated?.Invoke(this, new DisplayRotatorDataUpdatedEventArgs { Status = Status, Orientation = Orientation });
+        }
 
         public DisplayRotatorStatus Status { get; internal set; } = DisplayRotatorStatus.Normal;
         public DisplayRotatorOrientation Orientation { get; internal set; } = DisplayRotatorOrientation.WindowIsBottom;

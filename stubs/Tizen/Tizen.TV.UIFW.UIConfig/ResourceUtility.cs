@@ -19,6 +19,9 @@ namespace Tizen.TV.UIFW.UIConfig
         /// <summary>A 4K (high-dimension) screen when the device store says "systeminfo/high_dimension=true".</summary>
         public static bool IsHighDimension => DeviceStore.GetBool("systeminfo/high_dimension");
 
+        /// <summary>Resources are looked up for the FLUX framework.</summary>
+        public static bool IsFlux { get; set; }
+
         public static string GetResourcePath(string packageId, string fileName)
         {
             return "/usr/apps/" + packageId + "/shared/res/" + fileName;
