@@ -97,6 +97,20 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void ProviderSetUpFromTheRecommendScreenEndsWithTheSummary()
+        {
+            using var meta = ProviderMeta.Start(UsServerWithLineup("Y"));
+            var settings = Settings(meta.Address);
+            settings["wizard/type"] = "6";
+            var run = Run(EnterZipCode + "Return\nwait 1\n", settings);
+
+            Assert.Contains("I/WIZARD: show ProviderCompletePage", run.Err);
+            Assert.Contains("TextBox name=\"title\" text=\"TV_SID_CAJUL_SETUP_COMPLETE\" shown", run.Out);
+            Assert.Contains("text=\"SID_LOCATION: 10001\nTV_SID_CAJUL_SERVICE_PROVIDER: Cable One Digital\nTV_SID_SOURCE: TV\" shown", run.Out);
+            Assert.Contains("ButtonBasicText text=\"SID_OK\" shown", run.Out);
+        }
+
+        [Fact]
         public void LineupsForAnotherSourceLeaveNoProviderAndThePageIsSkipped()
         {
             // "X" lineups are for a set-top box; this TV takes the aerial.

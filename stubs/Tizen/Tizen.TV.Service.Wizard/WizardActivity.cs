@@ -81,10 +81,12 @@ namespace Tizen.TV.Service.Wizard
             currentPage?.OnWizardObjectClick(obj);
         }
 
+        /// <summary>Once the wizard has left the activity, a page's further requests are ignored.</summary>
         internal void Move(PageMovingDirections direction)
         {
+            if (currentPage == null) return;
             List<IWizardProdPage> pages = ProdPageList.Values.ToList();
-            int index = currentPage == null ? -1 : pages.IndexOf(currentPage);
+            int index = pages.IndexOf(currentPage);
             Show(direction == PageMovingDirections.Forward ? index + 1 : index - 1, direction);
         }
 
