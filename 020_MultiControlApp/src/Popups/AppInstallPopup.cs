@@ -8,8 +8,6 @@ using System.Runtime.ExceptionServices;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX.Component;
-using Tizen.TV.Service.SAFAPI;
-using Tizen.Tvcs.SAFAPI.IotControl;
 
 namespace MultiControlApp.Popups
 {
@@ -35,7 +33,7 @@ namespace MultiControlApp.Popups
         /// </summary>
         private System.Action InstallSwitch;
         private System.Action CancelSwitch;
-        public AppInstallPopup(View currentFocusedView)
+        public AppInstallPopup(Tizen.NUI.BaseComponents.View currentFocusedView)
         {
             Bind();
             CreatePopupComponent();
@@ -192,7 +190,7 @@ namespace MultiControlApp.Popups
             installPopup.FocusedButtonIndex = (int)ButtonAction.INSTALL;
         }
 
-        public void SetButtonAction(System.Action button1, System.Action button2)
+        public void SetButtonAction(System.Action button1, System.Action button2 = null)
         {
             InstallSwitch = button1;
             CancelSwitch = button2;

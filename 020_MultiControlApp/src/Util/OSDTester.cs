@@ -1,13 +1,7 @@
 using MultiControlApp.Common;
-using MultiControlApp.Hybrid.Midebug;
-using MultiControlApp.MGame;
-using MultiControlApp.MTransfer;
-using MultiControlApp.Popup;
-using MultiControlApp.Scene;
 using MultiControlApp.test.OSD;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using TransferDirection = MultiControlApp.Common.TransferDirection;
 
 namespace MultiControlApp.Util
 {

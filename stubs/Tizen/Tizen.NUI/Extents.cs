@@ -4,7 +4,7 @@ namespace Tizen.NUI
     public class Extents
     {
         /// <summary>The same value on every side.</summary>
-        public static explicit operator Extents(ushort value) => new Extents(value, value, value, value);
+        public static implicit operator Extents(ushort value) => new Extents(value, value, value, value);
 
         public Extents(int start, int end, int top, int bottom)
         {
@@ -13,6 +13,11 @@ namespace Tizen.NUI
             Top = top;
             Bottom = bottom;
         }
+
+        public Extents(ushort all) : this(all, all, all, all)
+        {
+        }
+
 
         public int Start { get; set; }
         public int End { get; set; }

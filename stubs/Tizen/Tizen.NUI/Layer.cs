@@ -16,6 +16,17 @@ namespace Tizen.NUI
 
         internal Window window;
 
+        public enum LayerBehavior
+        {
+            Layer2D,
+            LayerUI = Layer2D,
+            Layer3D,
+        }
+
+        public LayerBehavior Behavior { get; set; }
+
+        public void Raise() => window?.Move(this, true);
+
         public Window GetWindow() => window;
         public void RaiseToTop() => window?.Move(this, true);
         public void LowerToBottom() => window?.Move(this, false);

@@ -1,20 +1,26 @@
-// Stand-in for NUI's PanGestureDetector: remembers the views it is attached to; no touch gestures come in here.
+// Stand-in for NUI's pan gesture detector: views are attached to it; Detected fires when code
+// raises it (there is no touch screen here).
 using System;
+using System.Collections.Generic;
+using Tizen.NUI.BaseComponents;
 
 namespace Tizen.NUI
 {
     public class PanGestureDetector : BaseHandle
     {
+        private readonly List<View> attached = new List<View>();
+
         public class DetectedEventArgs : EventArgs
         {
+            public View View { get; set; }
+            public PanGesture PanGesture { get; set; } = new PanGesture();
         }
 
-        /// <summary>Raised when a pan gesture is detected on an attached view; none come in here.</summary>
         public event EventHandler<DetectedEventArgs> Detected;
 
-        private readonly global::System.Collections.Generic.List<Tizen.NUI.BaseComponents.View> attached = new global::System.Collections.Generic.List<Tizen.NUI.BaseComponents.View>();
+        public void Attach(View view) => attached.Add(view);
 
-        public void Attach(Tizen.NUI.BaseComponents.View view) => attached.Add(view);
+        public void Detach(View view) => attached.Remove(view);
 
         public void DetachAll() => attached.Clear();
     }

@@ -4,6 +4,13 @@ namespace Tizen.NUI
 {
     public class Position
     {
+        public Position()
+        {
+        }
+
+        public static PivotPoint PivotPointBottomCenter => PivotPoint.BottomCenter;
+
+        public static Position operator +(Position a, Position b) => new Position(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
         public static ParentOrigin ParentOriginCenter => new ParentOrigin(0.5f, 0.5f, 0.5f);
         public static PivotPoint PivotPointCenter => new PivotPoint(0.5f, 0.5f, 0.5f);
 

@@ -51,19 +51,96 @@ namespace Tizen.NUI
             layers.Add(layer);
         }
 
+        /// <summary>Another window of the program (edge, popup…); only the main window's tree is printed.</summary>
+        public Window(string name, Rectangle windowPosition = null, bool isTranslucent = false) : this()
+        {
+            Title = name;
+            if (windowPosition != null) WindowSize = new Size2D(windowPosition.Width, windowPosition.Height);
+        }
+
+        public Window(Rectangle windowPosition, bool isTranslucent) : this(null, windowPosition, isTranslucent)
+        {
+        }
+
         public static Window Instance => instance;
 
+        public class HoverEventArgs : EventArgs
+        {
+            public Hover Hover { get; set; }
+        }
+
+        public class WheelEventArgs : EventArgs
+        {
+            public Wheel Wheel { get; set; }
+        }
         public static Window Default => instance;
 
         public bool IsOpaqueState() => Visible;
 
         public bool IsVisible() => Visible;
 
+
         public class ResizedEventArgs : EventArgs
         {
             public Size2D WindowSize { get; set; }
         }
 
+        public class MouseInOutEventArgs : EventArgs
+        {
+            public MouseInOut MouseInOut { get; set; }
+        }
+
+        public class PointerConstraintsEventArgs : EventArgs
+        {
+            public PointerConstraints PointerConstraints { get; set; }
+        }
+
+        public class MouseRelativeEventArgs : EventArgs
+        {
+            public MouseRelative MouseRelative { get; set; }
+        }
+
+        public event EventHandler<HoverEventArgs> HoverEvent;
+        public event EventHandler<WheelEventArgs> WheelEvent;
+        public event EventHandler<MouseInOutEventArgs> MouseInOutEvent;
+        public event EventHandler<PointerConstraintsEventArgs> PointerConstraintsEvent;
+        public event EventHandler<MouseRelativeEventArgs> MouseRelativeEvent;
+
+        /// <summary>Where the window is on the screen.</summary>
+        public Position2D WindowPosition { get; set; } = new Position2D(0, 0);
+
+
+        public void AddAvailableOrientation(WindowOrientation orientation)
+        {
+        }
+
+        public void SetInputRegion(Rectangle region)
+        {
+        }
+
+        public void CursorVisibleSet(bool visible)
+        {
+        }
+
+        public bool KeyboardGrab(DeviceSubClassType subClass) => true;
+
+        public bool KeyboardUnGrab() => true;
+
+        public bool PointerConstraintsLock() => true;
+
+        public bool PointerConstraintsUnlock() => true;
+
+        public void LockedPointerCursorPositionHintSet(int x, int y)
+        {
+        }
+
+        public bool PointerWarp(int x, int y) => true;
+
+        public bool RelativeMotionGrab(PointerBoundary boundary) => true;
+
+        public bool RelativeMotionUnGrab() => true;
+
+        public void Destroy() => Dispose();
         public event EventHandler<ResizedEventArgs> Resized;
 
         public Size Size => new Size(WindowSize.Width, WindowSize.Height);
@@ -107,9 +184,7 @@ namespace Tizen.NUI
         public NotificationLevel NotificationLevel { get; private set; }
 
         /// <summary>Window-manager hints: kept, nothing acts on them here.</summary>
-        public void AddAuxiliaryHint(string hint, string value)
-        {
-        }
+        public uint AddAuxiliaryHint(string hint, string value) => 0;
 
         public void SetNotificationLevel(NotificationLevel level) => NotificationLevel = level;
 

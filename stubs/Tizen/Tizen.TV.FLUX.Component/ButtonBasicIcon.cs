@@ -1,4 +1,9 @@
 // Stand-in for the TV UI framework's icon button: focusable; its icon shows in the printed tree.
+using System;
+using System.Collections.Generic;
+using Tizen.NUI;
+using Tizen.NUI.BaseComponents;
+
 namespace Tizen.TV.FLUX.Component
 {
     public class ButtonBasicIcon : Component

@@ -3,7 +3,7 @@ namespace Tizen.TV.FLUX.Component
 {
     public class ButtonBasicText : ButtonBase
     {
-        public ButtonBasicText(string style = "C_ButtonBasicText_01")
+        public ButtonBasicText(string style = "C_ButtonBasicText_01", string text = null)
         {
             Preset = style;
             Focusable = true;

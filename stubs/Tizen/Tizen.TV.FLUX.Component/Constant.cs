@@ -15,6 +15,8 @@ namespace Tizen.TV.FLUX.Component
         public const int T36 = 36;
         public const int T60 = 60;
         public const int T72 = 72;
+        public const int UnitSize16 = 16;
+        public const int UnitSize240 = 240;
 
         public static class TextWeight
         {

@@ -40,6 +40,8 @@ namespace Tizen.TV.FLUX.Component
             ScaleInside,
             ScaleToFitByAspectRatio,
         }
+        public bool UseOverlayColor { get; set; }
+        public string ThemeOverlayColorPreset { get; set; }
 
         public enum LoadingStatusTypes
         {
@@ -57,7 +59,6 @@ namespace Tizen.TV.FLUX.Component
 
         public bool AutoTransparencyEnabled { get; set; }
         public Tizen.NUI.Color OverlayColor { get; set; }
-        public bool UseOverlayColor { get; set; }
 
         internal override string TreeUrl => ResourceUrl;
     }

@@ -1,7 +1,8 @@
 // Stand-in for the TV UI framework's stacked input field (label above the entry) with its on-screen
 // keyboard: while the keyboard is shown, a one-character key name types that character, "space" a
 // space, "BackSpace" deletes one, and other keys go to InputPanelKey ("Return" as "Select",
-// "XF86Back" as "Cancel", which also hides the keyboard).
+// "XF86Back" as "Cancel", which also hides the keyboard). While it has the focus, a one-character
+// key name (a digit from the number pad, for example) types that character.
 using System;
 using Tizen.NUI;
 
@@ -72,6 +73,18 @@ namespace Tizen.TV.FLUX.Component
 
         public void EnableMetaKeyAtInputPanel(bool enable, InputBox.InputPanelMetaKey key)
         {
+        }
+
+        internal override bool InterceptKey(Tizen.NUI.Key key)
+        {
+            string name = key.KeyPressedName ?? "";
+            if (name.Length != 1) return false;
+            if (key.State == Tizen.NUI.Key.StateType.Down)
+            {
+                if (text.Length >= MaximumInputtedTextLength) MaxLengthReached?.Invoke(this, MaximumInputtedTextLength);
+                else Text = text + name;
+            }
+            return true;
         }
 
         public override bool OnKey(Key key)

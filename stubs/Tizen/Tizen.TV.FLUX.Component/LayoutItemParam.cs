@@ -23,6 +23,8 @@ namespace Tizen.TV.FLUX.Component
     public class FluxLayoutParam : LayoutItemParam
     {
         public int ItemGap { get; set; }
+        public LayoutTypes type { get; set; }
+        public bool ExpandWidthToUIArea { get; set; }
         public RearrangeRules Rearrange { get; set; }
         public OmissionRules Omission { get; set; }
         public Margin Margin { get; set; } = new Margin();

@@ -62,6 +62,7 @@ namespace Tizen.TV.FLUX.Component
             InitFinished,
             ScrollStarted,
             ScrollFinished,
+            CurrentIndexChanged = Focused,
             ItemSelected,
             ItemClicked,
             FocusMovedToItem,
@@ -133,6 +134,9 @@ namespace Tizen.TV.FLUX.Component
             if (bridge != null) bridge.list = this;
             Rebuild();
         }
+
+        /// <summary>Builds the item views again from the bridge.</summary>
+        public void Update() => Rebuild();
 
         public void SetFocusTo(int groupIndex, int itemIndex)
         {
@@ -236,7 +240,7 @@ namespace Tizen.TV.FLUX.Component
             int previous = items.IndexOf(e.Previous as Component);
             int current = items.IndexOf(e.Current as Component);
             if (previous < 0 && current < 0) return;
-            var args = new ListEventArgs();
+            var args = new ListEventArgs { data = new object[] { e.Previous, e.Current } };
             args.param[0] = previous < 0 ? -1 : 0;
             args.param[1] = previous;
             args.param[2] = current < 0 ? -1 : 0;

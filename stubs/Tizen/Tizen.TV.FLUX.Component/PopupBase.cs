@@ -120,6 +120,17 @@ namespace Tizen.TV.FLUX.Component
 
         public void AddToCustom(View view) => custom.Add(view);
 
+        /// <summary>The one view of the popup's custom area.</summary>
+        public View CustomContent
+        {
+            get => custom.ChildCount > 0 ? custom.GetChildAt(0) : null;
+            set
+            {
+                foreach (View child in new List<View>(custom.Children)) custom.Remove(child);
+                if (value != null) custom.Add(value);
+            }
+        }
+
         public override void Remove(View child)
         {
             if (custom.Children.Contains(child)) custom.Remove(child); else base.Remove(child);

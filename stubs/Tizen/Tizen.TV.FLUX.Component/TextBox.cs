@@ -1,4 +1,5 @@
 // Stand-in for the TV UI framework's text box: its text shows in the printed tree.
+using System;
 using Tizen.NUI;
 
 namespace Tizen.TV.FLUX.Component
@@ -59,6 +60,21 @@ namespace Tizen.TV.FLUX.Component
         public void KillFocus()
         {
         }
+
+        /// <summary>The values OverflowOption takes.</summary>
+        public static class OverflowOptions
+        {
+            public const int Clip = 0;
+            public const int Ellipsis = 1;
+            public const int ClipDynamically = 2;
+        }
+
+        public event EventHandler EnlargeChangedEvent;
+
+        /// <summary>Nothing is laid out: one line of text, however long.</summary>
+        public int LineCount => 1;
+
+        public float GetHeightForWidth(float width) => PointSize;
 
         internal override string TreeText => Text;
     }

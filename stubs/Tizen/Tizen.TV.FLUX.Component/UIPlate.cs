@@ -6,6 +6,7 @@ namespace Tizen.TV.FLUX.Component
         public string PlateType { get; set; }
 
         public ComponentState States { get; } = new ComponentState();
+        public bool BackgroundStrokeColorVisible { get; set; }
 
         public void UpdateStateProperty(string state, string property, object value) => States.ChangeStatePropertyValue(state, property, value);
     }

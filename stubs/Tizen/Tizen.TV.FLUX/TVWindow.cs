@@ -25,6 +25,7 @@ namespace Tizen.TV.FLUX
             return true;
         }
 
+        public static global::System.IntPtr GetWindowHandle(Window window) => global::System.IntPtr.Zero;
         public static UnitPosition GetWindowUnitPosition(Window window)
         {
             return new UnitPosition(0, 0);

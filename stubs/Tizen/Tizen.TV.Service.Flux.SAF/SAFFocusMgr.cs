@@ -1,3 +1,7 @@
+// Stand-in for the SAF focus manager: sets and reads the focus through NUI's focus manager; a
+// next-item rule is kept, not used (the stand-in moves focus in tree order).
+using Tizen.NUI;
+using Tizen.NUI.BaseComponents;
 // Stand-in for the SAF focus manager: the view that has focus, and the one that had it when the app
 // was deactivated.
 using Tizen.TV.FLUX;
@@ -5,7 +9,6 @@ using Tizen.TV.FLUX;
 using System;
 using System.Collections.Generic;
 using Tizen.Applications;
-using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component.Extension;
 
 namespace Tizen.TV.Service.Flux.SAF
@@ -16,7 +19,15 @@ namespace Tizen.TV.Service.Flux.SAF
 
         public static SAFFocusMgr GetInstance() => instance;
 
-        public FluxView GetFocus() => Tizen.NUI.FocusManager.Instance.GetCurrentFocusView() as FluxView;
+        public bool SetFocus(View view) => view != null && FocusManager.Instance.SetCurrentFocusView(view);
+
+        public FluxView GetFocus() => FocusManager.Instance.GetCurrentFocusView() as FluxView;
+
+        public void ClearFocus() => FocusManager.Instance.ClearFocus();
+
+        public void SetNextItemRule(View from, View.FocusDirection direction, View to, bool both)
+        {
+        }
 
         public FluxView DeactiveFocusedView { get; set; }
     }

@@ -1,6 +1,7 @@
 // Stand-in for the set-up wizard's activity base and page flow: the wizard shows an activity's TV
 // pages in the order the activity listed them, skipping those that ask to be skipped; a page moves
-// on, back or out through WizardPageControl. Each switch is logged ("L/WIZARD: …").
+// on, back or out through WizardPageControl; the page hears OnPageChanged once it is shown. Each
+// switch is logged ("L/WIZARD: …").
 using System.Collections.Generic;
 using System.Linq;
 using Tizen.Applications;
@@ -80,10 +81,12 @@ namespace Tizen.TV.Service.Wizard
             currentPage?.OnWizardObjectClick(obj);
         }
 
+        /// <summary>Once the wizard has left the activity, a page's further requests are ignored.</summary>
         internal void Move(PageMovingDirections direction)
         {
+            if (currentPage == null) return;
             List<IWizardProdPage> pages = ProdPageList.Values.ToList();
-            int index = currentPage == null ? -1 : pages.IndexOf(currentPage);
+            int index = pages.IndexOf(currentPage);
             Show(direction == PageMovingDirections.Forward ? index + 1 : index - 1, direction);
         }
 
@@ -114,10 +117,12 @@ namespace Tizen.TV.Service.Wizard
             {
                 currentPage.OnCreate();
             }
-            currentPage.OnPagePassed(new List<string>(passedPages), direction);
-            currentPage.OnPageChanged(currentPage.PageName, previous?.PageName ?? "");
-            currentPage.OnPrepare(direction);
-            currentPage.OnShow(direction);
+            IWizardProdPage shown = currentPage;
+            shown.OnPagePassed(new List<string>(passedPages), direction);
+            shown.OnPrepare(direction);
+            shown.OnShow(direction);
+            // The page-changed notice comes once the page has been shown (its animation is over).
+            MainLoop.Post(() => shown.OnPageChanged(shown.PageName, previous?.PageName ?? ""));
         }
     }
 

@@ -1,0 +1,237 @@
+using System.Collections.Generic;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>MultiControlApp's jobs, each from the program's start (a launch request and keys).</summary>
+    public class MultiControlAppTests
+    {
+        private static ProgramRun Run(string input, Dictionary<string, string> settings, params string[] args)
+        {
+            return ProgramRun.Start("020_MultiControlApp", "MultiControlApp", args, input, settings);
+        }
+
+        /// <summary>Wi-Fi on and connected, signed in, a device that may be host.</summary>
+        private static Dictionary<string, string> Ready(params string[] more)
+        {
+            var settings = new Dictionary<string, string>
+            {
+                ["db/wifi/enabled"] = "1",
+                ["wifi/activated"] = "true",
+                ["wifi/connection_state"] = "Connected",
+                ["sso/login_status"] = "1",
+                ["bluetooth/enabled"] = "true",
+                ["systeminfo/com.quavilor/featureconf/multi_control.support_hostmode"] = "true",
+            };
+            foreach (string pair in more)
+            {
+                int eq = pair.IndexOf('=');
+                settings[pair.Substring(0, eq)] = pair.Substring(eq + 1);
+            }
+            return settings;
+        }
+
+        [Fact]
+        public void ConfigurationLaunchShowsTheHostScreenAndReplies()
+        {
+            var run = Run("", Ready(), "mode=CONFIGURATION", "caller=com.example.tv.mcservice");
+            Assert.Equal(0, run.ExitCode);
+            Assert.Contains("Launch Type : CONFIGURATION", run.Err);
+            Assert.Contains("TextTileSingleLine name=\"FirstSwitch\" text=\"COM_SID_MC_CDNOV_MULTI_CONTROL [ ]\" shown", run.Out);
+            Assert.Contains("Layout name=\"skincontainer\" shown", run.Out);
+            Assert.Contains("I/APPCONTROL: reply Succeeded extra={ReplyKey=MCAppLaunchSuccess}", run.Err);
+        }
+
+        [Fact]
+        public void ConfigurationLaunchWithWifiOffShowsAToastOnly()
+        {
+            var run = Run("", Ready("db/wifi/enabled=0"), "mode=CONFIGURATION");
+            Assert.Contains("PopupToast name=\"EdenToast\" text=\" | COM_SID_MC_CDNOV_TO_SET_UP_THIS_FEATURE_TURN_ON_WI_FI\" shown", run.Out);
+            Assert.Contains("MultiControl PreConditions FAIL", run.Err);
+            Assert.DoesNotContain("FirstSwitch", run.Out);
+        }
+
+        [Fact]
+        public void ConfigurationLaunchWhileAPcIsTheSourceShowsAToastOnly()
+        {
+            var run = Run("", Ready("tvservice/source=HDMI1", "sourcelist/count=1", "sourcelist/0/sourceType=3", "sourcelist/0/editName=PC"), "mode=CONFIGURATION");
+            Assert.Contains("text=\" | TV_SID_MC_CEJUL_MULTI_CONTROL_CAN_T_BE_SET_UP_WHEN_A_PC_IS_THE_CURRENT_SCREEN\" shown", run.Out);
+            Assert.DoesNotContain("FirstSwitch", run.Out);
+        }
+
+        [Fact]
+        public void SourceChangedToPcTurnsMultiControlOff()
+        {
+            var run = Run("", Ready("db/multicontrol/enable=1"), "mode=SOURCE_CHANGED_PC");
+            Assert.Contains("Source Changed [PC] - Setting MC Disable", run.Err);
+            Assert.Contains("I/DEVICE: set db/multicontrol/enable=0", run.Err);
+            Assert.StartsWith("Window hidden", run.Out);
+        }
+
+        [Fact]
+        public void EndOfTheRunRemovesTheScreensAndShutsTheFrameworkDown()
+        {
+            var run = Run("", Ready(), "mode=CONFIGURATION");
+            string afterPause = run.Err.Substring(run.Err.IndexOf("Application is going into Background"));
+            Assert.Contains("RemoveAllLayers", afterPause);
+            // Multi Control is off, so the pause exits the app.
+            Assert.Contains("I/APPLICATION: Exit", afterPause);
+            Assert.Contains("I/DEVICE: set memory/mcf/multicontrol_state=0", afterPause);
+            Assert.Contains("I/MCF: deinitialize", afterPause);
+        }
+
+        [Fact]
+        public void SwitchingMultiControlOnBringsTheFrameworkUpAndScans()
+        {
+            var run = Run("Return\nwait 2\n", Ready(), "mode=CONFIGURATION");
+            Assert.Contains("============= 1. Initialize MCF [PASS] =============", run.Err);
+            Assert.Contains("============= 2. Register the service [PASS] =============", run.Err);
+            string afterSwitch = run.Err.Substring(run.Err.IndexOf("I/DEVICE: set db/multicontrol/enable=1"));
+            Assert.Contains("I/MCF: start discovery", afterSwitch);
+            Assert.Contains("Advertisement is switched ON", afterSwitch);
+            Assert.Contains("Switch text=\"on\" shown", run.Out);
+        }
+
+        [Fact]
+        public void GuestScreenSwitchWritesTheEnableKey()
+        {
+            var run = Run("Up\nReturn\n", Ready(), "mode=GUESTVIEW", "caller=com.example.tv.mcservice");
+            Assert.Contains("TextTileSingleLine name=\"SwitchGuest\"", run.Out);
+            Assert.Contains("Switch text=\"on\" shown", run.Out);
+            Assert.Contains("I/DEVICE: set db/multicontrol/enable=1", run.Err);
+            Assert.Contains("I/TTS: COM_SID_MC_CDNOV_MULTI_CONTROL, SID_ON_KR_VOICE", run.Err);
+        }
+
+        /// <summary>Another device (the framework stand-in's peer) connects to the TV and, once connected,
+        /// sends the given lines ("send JSON" or "input HEX").</summary>
+        private static ProgramRun RunWithPeer(Dictionary<string, string> settings, params string[] peerLines)
+        {
+            string script = "wait 1\nmcf peer connect\nwait 2\n";
+            foreach (string line in peerLines) script += "mcf peer " + line + "\n";
+            return Run(script + "wait 2\n", settings);
+        }
+
+        [Fact]
+        public void APeerConnectionRequestIsAcceptedAndTheTvBecomesGuest()
+        {
+            var run = RunWithPeer(Ready("db/multicontrol/enable=1"));
+            Assert.Contains(" Session connection request from  :02:00:00:00:00:02", run.Err);
+            Assert.Contains("I/MCF: accept connection 02:00:00:00:00:01 <- 02:00:00:00:00:02", run.Err);
+            Assert.Contains("I/MCF: peer status 02:00:00:00:00:01 connected", run.Err);
+            Assert.Contains("I/DEVICE: set memory/mcf/multicontrol_state=2", run.Err);
+            Assert.Contains("I/MCF: peer received {\"MSG\":\"DEVICE_INFORMATION\"", run.Err);
+        }
+
+        [Fact]
+        public void AConnectionRequestWhileMultiControlIsOffGetsNoAnswer()
+        {
+            var run = RunWithPeer(Ready("db/multicontrol/enable=0"));
+            Assert.Contains(" Session connection request from  :02:00:00:00:00:02", run.Err);
+            Assert.Contains("E/MULTI_CONTROL.App: MC disable", run.Err);
+            Assert.DoesNotContain("I/MCF: accept connection", run.Err);
+        }
+
+        [Fact]
+        public void SessionMessagesAreRoutedAndInputPacketsReachTheVirtualMouseAndKeyboard()
+        {
+            var run = RunWithPeer(Ready("db/multicontrol/enable=1"),
+                "send {\"MSG\":\"FOCUS_DEVICE_CHANGED\",\"PARAM\":{\"TARGET\":\"1\",\"X\":100,\"Y\":200,\"SEQ\":1},\"FROM\":\"2\"}",
+                "input 4D000AFFEC05",
+                "input 4B00001E");
+            Assert.Contains("I am GUEST, msg : FOCUS_DEVICE_CHANGED, from : 2", run.Err);
+            // A move of (10, -20) is scaled by 1.5 on the receiving side.
+            Assert.Contains("I/VIRTUALMOUSE: move 15 -30", run.Err);
+            Assert.Contains("K : key = 30, type = KeyDown", run.Err);
+            Assert.Contains("I/VIRTUALKEY: key", run.Err);
+        }
+
+        [Fact]
+        public void AClipboardFromThePeerIsSetOnTheTv()
+        {
+            var run = RunWithPeer(Ready("db/multicontrol/enable=1"),
+                "send {\"MSG\":\"CLIPBOARD_SYNC\",\"PARAM\":{\"TYPE\":\"Text\",\"CLIP\":\"hello from the peer\"},\"FROM\":\"2\"}");
+            Assert.Contains("I am GUEST, msg : CLIPBOARD_SYNC, from : 2", run.Err);
+            Assert.Contains("I/CLIPBOARD: set Text hello from the peer", run.Err);
+        }
+
+        [Fact]
+        public void AnAliveCheckFromThePeerIsAcknowledged()
+        {
+            var run = RunWithPeer(Ready("db/multicontrol/enable=1"), "send {\"MSG\":\"MSG_ALIVE_CHECK\",\"PARAM\":{},\"FROM\":\"2\"}");
+            Assert.Contains("I am GUEST, msg : MSG_ALIVE_CHECK, from : 2", run.Err);
+            Assert.Contains("I/MCF: peer received {\"MSG\":\"MSG_ACK_ALIVE_CHECK\",\"PARAM\":{},\"FROM\":\"1\"}", run.Err);
+        }
+
+        /// <summary>The host screen with a tablet (the framework stand-in's peer) waiting to be connected to.</summary>
+        private static Dictionary<string, string> HostWithTablet() =>
+            Ready("db/multicontrol/enable=1", "mcf/device1/type=2", "mcf/device1/name=Galaxy Tab");
+
+        private const string TabletInformation = "send {\"MSG\":\"DEVICE_INFORMATION\",\"PARAM\":{\"DEVICE_LIST\":[{\"DEVICE_ID\":\"2\",\"DEVICE_TYPE\":3,\"DISPLAY_NUMBER\":1,\"LEFT\":0,\"TOP\":0,\"RIGHT\":2560,\"BOTTOM\":1600,\"ROTATION\":\"0\"}],\"MC_VERSION_LIST\":[{\"DEVICE_ID\":\"2\",\"PROTOCOL_VERSION\":\"1.7\",\"FEATURES\":{\"FEATURE_INPUT\":1,\"FEATURE_FOCUS_SEQ\":1,\"FEATURE_MULTI_CONNECTION\":1,\"FEATURE_ALIVE_CHECK\":1}}],\"STATUS_LIST\":null},\"FROM\":\"2\"}";
+
+        [Fact]
+        public void AFoundDeviceIsListedAndReturnOnItConnectsAsHost()
+        {
+            var run = Run("wait 1\nmcf peer wait\nwait 3\nDown\nReturn\nwait 2\n", HostWithTablet(), "mode=CONFIGURATION");
+            Assert.Contains("I/MCF: request connection 02:00:00:00:00:01 -> 02:00:00:00:00:02", run.Err);
+            Assert.Contains("prv TryToBeHost -> cur BecameHost", run.Err);
+            Assert.Contains("I/DEVICE: set memory/mcf/multicontrol_state=1", run.Err);
+            Assert.Contains("TextTileSingleLine name=\"Item0-0\" text=\"Galaxy Tab [ ]\" shown", run.Out);
+            Assert.Contains("TextBox name=\"SubText1\" text=\"COM_SID_CONNECTED\" shown", run.Out);
+        }
+
+        [Fact]
+        public void TheHostArrangesAGuestAndSendsItTheLayout()
+        {
+            var run = Run("wait 1\nmcf peer wait\nwait 3\nDown\nReturn\nwait 2\nmcf peer " + TabletInformation + "\nwait 3\n", HostWithTablet(), "mode=CONFIGURATION");
+            Assert.Contains("I am HOST, msg : DEVICE_INFORMATION, from : 2", run.Err);
+            // The tablet goes to the right of the TV (4224 wide).
+            Assert.Contains("I/MCF: peer received {\"MSG\":\"DEVICE_LAYOUT_CHANGED\"", run.Err);
+            Assert.Contains("{\"DEVICE_ID\":\"2\",\"DEVICE_TYPE\":3,\"DISPLAY_NUMBER\":1,\"LEFT\":4224", run.Err);
+        }
+
+        [Fact]
+        public void AFileFromThePeerIsReceivedAndPutOnTheClipboard()
+        {
+            string source = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(source, "picture");
+            const string received = "/opt/usr/home/owner/share/MultiControl/Clipboard/photo1.jpeg";
+            try
+            {
+                var run = RunWithPeer(Ready("db/multicontrol/enable=1"), "file " + source + " {\"NAME\":\"photo\",\"MIMETYPE\":\"image/jpeg\"}");
+                Assert.Contains("File info received: {\"NAME\":\"photo\",\"MIMETYPE\":\"image/jpeg\"}", run.Err);
+                Assert.Contains("File status updated: status - Downloading  progress - 0", run.Err);
+                Assert.Contains("File status updated: status - Downloaded  progress - 100", run.Err);
+                Assert.Contains("I/CLIPBOARD: set application/xhtml+xml <img src=\"file://" + received + "\">", run.Err);
+                Assert.Equal("picture", System.IO.File.ReadAllText(received));
+            }
+            finally
+            {
+                System.IO.File.Delete(source);
+                System.IO.File.Delete(received);
+            }
+        }
+
+        [Fact]
+        public void ExternalEventsReachTheController()
+        {
+            var run = Run("wait 1\nset memory/menu/network/screenmirroring/play_status=1\nset systeminfo/display_rotator_orientation=Portrait\n"
+                + "set deviced/power_state=SUSPEND\nset deviced/power_state=WAKEUP\nset sso/login_status=0\nwait 1\n",
+                Ready("db/multicontrol/enable=1", "systeminfo/display_rotator=true"));
+            Assert.Contains("t:SCREENMIRRORINGSTATUS i:1 s:", run.Err);
+            // Portrait is reported as 0.
+            Assert.Contains("t:ORIENTATION i:0 s:", run.Err);
+            // Only a wake-up from suspend is passed on, as 0.
+            Assert.Contains("t:POWERSTATUS i:0 s:", run.Err);
+            Assert.Contains("t:SSOLOGINSTATECHANGE i:0 s:", run.Err);
+        }
+
+        [Fact]
+        public void AClipboardCopyIsLoggedAsAKpiEvent()
+        {
+            var run = RunWithPeer(Ready("db/multicontrol/enable=1"),
+                "send {\"MSG\":\"CLIPBOARD_SYNC\",\"PARAM\":{\"TYPE\":\"Text\",\"CLIP\":\"hello\"},\"FROM\":\"2\"}");
+            Assert.Contains("DIVE : start connection", run.Err);
+            Assert.Contains("I/KPI: 25_multicontrol USE_MC EV001 {copy=00_TEXT;appid=}", run.Err);
+        }
+    }
+}
