@@ -28,7 +28,7 @@ namespace MultiControlApp.MultiControl
         /// </summary>
         private readonly int thickness = 10;
         private readonly int gestureRecogintionThreshold = 3000;
-        public View windowView = null;
+        public Tizen.NUI.BaseComponents.View windowView = null;
 
         private OrientationDegree curOrientation;
         private int maxWidth;
@@ -323,7 +323,7 @@ namespace MultiControlApp.MultiControl
         private void InitializeView()
         {
             Logger.Debug("+");
-            windowView = new View()
+            windowView = new Tizen.NUI.BaseComponents.View()
             {
                 Name = "GestureListenInnerView",
                 Size2D = new Size2D(windowInfo.Width, windowInfo.Height),

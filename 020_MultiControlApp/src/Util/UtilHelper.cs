@@ -7,13 +7,13 @@ namespace MultiControlApp.Util
         /// <summary>
         /// Disposes children depth-first and then the view itself. A null view is ignored.
         /// </summary>
-        public static void DisposeViewChain(View view)
+        public static void DisposeViewChain(Tizen.NUI.BaseComponents.View view)
         {
             if (view != null)
             {
                 for (int i = 0; i < view.Children.Count; i++)
                 {
-                    View child = view.Children[i];
+                    Tizen.NUI.BaseComponents.View child = view.Children[i];
                     DisposeViewChain(child);
                 }
                 view.Dispose();

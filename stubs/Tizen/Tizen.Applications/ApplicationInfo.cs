@@ -14,6 +14,8 @@ namespace Tizen.Applications
 
         public string ApplicationId { get; }
 
+        /// <summary>The app's name as the device store's "package/&lt;id&gt;/label" has it.</summary>
+        public string Label => DeviceStore.GetString("package/" + ApplicationId + "/label");
         /// <summary>The package's metadata: device store "package/<id>/metadata/<key>" values are read when asked for.</summary>
         public global::System.Collections.Generic.IDictionary<string, string> Metadata
         {

@@ -1,6 +1,9 @@
 // Stand-in for the platform's ApplicationManager: an app runs when the device store's
 // "app/<id>/running" is true (nothing but this program runs here); this process is the app
-// "application/id"; terminating an app is written to standard error.
+// "application/id"; terminating an app is written to standard error; an app is installed when the
+// store has its "package/<id>/version" (its label is "package/<id>/label").
+using System;
+
 namespace Tizen.Applications
 {
     public static class ApplicationManager

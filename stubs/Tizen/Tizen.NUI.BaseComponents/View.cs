@@ -25,15 +25,25 @@ namespace Tizen.NUI.BaseComponents
             public Touch Touch { get; set; }
         }
 
-        public class WheelEventArgs : EventArgs
-        {
-        }
-
         public class HoverEventArgs : EventArgs
         {
             public Hover Hover { get; set; }
         }
 
+        public class WheelEventArgs : EventArgs
+        {
+            public Wheel Wheel { get; set; }
+        }
+
+        public event EventHandlerWithReturnType<object, WheelEventArgs, bool> WheelEvent;
+
+        public Rotation Orientation { get; set; }
+        public Vector4 CornerRadius { get; set; }
+        public bool LeaveRequired { get; set; }
+        public HorizontalAlignmentType CellHorizontalAlignment { get; set; }
+        public VerticalAlignmentType CellVerticalAlignment { get; set; }
+        public DrawModeType DrawMode { get; set; }
+        public Extents Margin { get; set; }
         public class VisibilityChangedEventArgs : EventArgs
         {
             public View View { get; set; }
@@ -51,7 +61,6 @@ namespace Tizen.NUI.BaseComponents
         public event EventHandlerWithReturnType<object, KeyEventArgs, bool> KeyEvent;
         public event EventHandlerWithReturnType<object, TouchEventArgs, bool> TouchEvent;
         public event EventHandlerWithReturnType<object, HoverEventArgs, bool> HoverEvent;
-        public event EventHandlerWithReturnType<object, WheelEventArgs, bool> WheelEvent;
         public event EventHandler FocusGained;
         public event EventHandler FocusLost;
 
@@ -142,6 +151,14 @@ namespace Tizen.NUI.BaseComponents
         {
         }
 
+        public void Raise()
+        {
+        }
+
+        public void RaiseAbove(View target)
+        {
+        }
+
         public void Unparent()
         {
             parent?.Remove(this);
@@ -168,10 +185,13 @@ namespace Tizen.NUI.BaseComponents
             for (View v = this; v != null; v = v.parent as View)
             {
                 if (v.RaiseKey(key)) return true;
+                if (v.OnKeyNotConsumed(key)) return true;
             }
             return false;
         }
 
+        /// <summary>What the view itself does with a key its handlers did not consume.</summary>
+        internal virtual bool OnKeyNotConsumed(Key key) => false;
         /// <summary>A view that takes keys before its handlers (an on-screen keyboard) returns true.</summary>
         internal virtual bool InterceptKey(Key key) => false;
 

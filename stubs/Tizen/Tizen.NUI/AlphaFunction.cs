@@ -3,6 +3,26 @@ namespace Tizen.NUI
 {
     public class AlphaFunction : BaseHandle
     {
+        public enum BuiltinFunctions
+        {
+            Default,
+            Linear,
+            EaseIn,
+            EaseOut,
+            EaseInOut,
+            EaseInSine,
+            EaseOutSine,
+            EaseInOutSine,
+            EaseOutBack,
+        }
+
+        public AlphaFunction(BuiltinFunctions function)
+        {
+            Function = function;
+        }
+
+        public BuiltinFunctions Function { get; }
+
         public AlphaFunction(Vector2 controlPoint0, Vector2 controlPoint1)
         {
             ControlPoint0 = controlPoint0;

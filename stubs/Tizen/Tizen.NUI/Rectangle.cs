@@ -1,3 +1,4 @@
+// Stand-in for NUI's Rectangle: a position and size.
 // Stand-in for NUI's Rectangle: a position and size, kept as set.
 namespace Tizen.NUI
 {
@@ -13,6 +14,18 @@ namespace Tizen.NUI
             Y = y;
             Width = width;
             Height = height;
+        }
+
+        public void Set(int x, int y, int width, int height)
+        {
+            X = x;
+            Y = y;
+            Width = width;
+            Height = height;
+        }
+
+        public void Dispose()
+        {
         }
 
         public int X { get; set; }

@@ -8,5 +8,11 @@ namespace Tizen.TV.DownloadableApplications
         {
             Tizen.Applications.AppControl.SendLaunchRequest(appControl);
         }
+
+        /// <summary>A request to end another app: written to standard error.</summary>
+        public void TerminateApp(string appId)
+        {
+            Log.Write("I", "APPCONTROL", "terminate " + appId);
+        }
     }
 }

@@ -58,6 +58,22 @@ namespace Tizen.TV.FLUX.Component
 
         public virtual UnitSize GetItemSize(int groupIndex, int itemIndex, string state) => new UnitSize(0, 0);
 
+        public virtual void OnItemMoved(int groupIndex, int fromIndex, int toIndex)
+        {
+        }
+
+        public virtual bool IsNeedGroupDivider(int groupIndex) => false;
+
+        public virtual void GetItemDividerProperty(int groupIndex, int itemIndex, Dictionary<string, object> propertyMap)
+        {
+        }
+
+
+        protected void ClearData(bool notify)
+        {
+            if (notify) list?.Rebuild();
+        }
+
         public virtual UnitSize ExpectedItemUnitSize(int groupIndex, int itemIndex) => new UnitSize(0, 0);
 
         public virtual int GetExpectedWidth(int groupIndex, int itemIndex) => 0;
@@ -106,7 +122,6 @@ namespace Tizen.TV.FLUX.Component
 
         public virtual bool IsNeedItemDivider(int groupIndex, int itemIndex) => false;
 
-        public virtual bool IsNeedGroupDivider(int groupIndex) => false;
 
 
         public void NotifyTitleChanged(int groupIndex) => Changed?.Invoke();

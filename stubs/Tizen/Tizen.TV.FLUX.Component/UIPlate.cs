@@ -4,6 +4,7 @@ namespace Tizen.TV.FLUX.Component
     public class UIPlate : ComponentBase
     {
         public ComponentState States { get; } = new ComponentState();
+        public bool BackgroundStrokeColorVisible { get; set; }
 
         public void UpdateStateProperty(string state, string property, object value) => States.ChangeStatePropertyValue(state, property, value);
     }

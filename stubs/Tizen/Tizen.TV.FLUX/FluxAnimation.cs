@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using Tizen.Applications;
 using Tizen.NUI;
+using Tizen.NUI.BaseComponents;
 
 namespace Tizen.TV.FLUX
 {
@@ -12,7 +13,7 @@ namespace Tizen.TV.FLUX
         private readonly List<KeyValuePair<object, KeyValuePair<string, object>>> targets = new List<KeyValuePair<object, KeyValuePair<string, object>>>();
         private object timer;
 
-        public FluxAnimation(int durationMilliSeconds)
+        public FluxAnimation(int durationMilliSeconds = 0)
         {
             Duration = durationMilliSeconds;
         }
@@ -20,6 +21,35 @@ namespace Tizen.TV.FLUX
         public event EventHandler Finished;
 
         public int Duration { get; set; }
+        public bool Looping { get; set; }
+        public AlphaFunction DefaultAlphaFunction { get; set; }
+        public EndActions EndAction { get; set; }
+
+        public void AnimateTo(View view, string property, object destinationValue, int startTime, int endTime, AlphaFunction alphaFunction = null)
+        {
+            targets.Add(new KeyValuePair<object, KeyValuePair<string, object>>(view, new KeyValuePair<string, object>(property, destinationValue)));
+        }
+
+        /// <summary>A relative move: the property's end value is its value now plus relativeValue.</summary>
+        public void AnimateBy(View view, string property, object relativeValue, int startTime = 0, int endTime = 0, AlphaFunction alphaFunction = null)
+        {
+            var info = view?.GetType().GetProperty(property);
+            if (info == null || !info.CanRead) return;
+            object current = info.GetValue(view);
+            if (current is IConvertible && relativeValue is IConvertible)
+            {
+                double end = Convert.ToDouble(current) + Convert.ToDouble(relativeValue);
+                targets.Add(new KeyValuePair<object, KeyValuePair<string, object>>(view, new KeyValuePair<string, object>(property, end)));
+            }
+        }
+
+        public void AnimateBy(View view, string property, object relativeValue, AlphaFunction alphaFunction) => AnimateBy(view, property, relativeValue, 0, Duration, alphaFunction);
+
+        public void Clear()
+        {
+            Stop();
+            targets.Clear();
+        }
 
         public override States State => timer == null ? States.Stopped : States.Playing;
 

@@ -19,6 +19,12 @@ namespace Tizen.TV.System.Information
         I18nSndrVoiceNavigationAction,
         I18nSndrVoiceNavigationStep,
         MenuLanguage,
+        RuntimeEdenFirstLaunchPanel,
+        DbPathCountryIso,
+        RuntimeEmulator,
+        DbPathAtoken,
+        DbPathDataControlDisclaimer,
+        ChannelLockPinNumber,
     }
 
     public delegate void SystemSettingsChangedCallback(SystemSettingsKey key, IntPtr userData);
@@ -42,6 +48,12 @@ namespace Tizen.TV.System.Information
         public static bool GetValueBool(SystemSettingsKey key, out bool value)
         {
             value = DeviceStore.GetBool(StoreKey(key));
+            return true;
+        }
+
+        public static bool SetValueInt(SystemSettingsKey key, int value)
+        {
+            DeviceStore.Set(StoreKey(key), value);
             return true;
         }
 
