@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Tizen.TV.System.Vconf;
+using static Tizen.TV.System.Vconf;
 
 namespace Tizen.TV.Service.AppsCommon
 {
@@ -80,7 +80,7 @@ namespace Tizen.TV.Service.AppsCommon
                     }
                 }
             }
-            catch (System.Exception ex)
+            catch (global::System.Exception ex)
             {
                 AppsCommonLogger.Error("Exception Happen! e = " + ex.Message);
             }
@@ -285,7 +285,7 @@ namespace Tizen.TV.Service.AppsCommon
                 }
 
             }
-            catch (System.Exception ex)
+            catch (global::System.Exception ex)
             {
                 AppsCommonLogger.Error("Exception Happen! e = " + ex.Message);
             }

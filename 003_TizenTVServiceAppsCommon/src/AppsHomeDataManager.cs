@@ -22,7 +22,7 @@ namespace Tizen.TV.Service.AppsCommon
             get { return instance; }
         }
 
-        private System.Timers.Timer timer;
+        private global::System.Timers.Timer timer;
 
         private AppsHomeDataManager()
         {
@@ -271,7 +271,7 @@ namespace Tizen.TV.Service.AppsCommon
             AppsCommonLogger.Error("CreateTimer! ");
 
             // The interval is in milliseconds, taken from AppsCommonDefine.TimeOfRetryGetMainData.
-            timer = new System.Timers.Timer(AppsCommonDefine.TimeOfRetryGetMainData);
+            timer = new global::System.Timers.Timer(AppsCommonDefine.TimeOfRetryGetMainData);
             timer.Elapsed += TimerTick;
             timer.Start();
         }

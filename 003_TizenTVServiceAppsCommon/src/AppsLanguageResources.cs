@@ -12,7 +12,7 @@ namespace Tizen.TV.Service.AppsCommon
 		/// Stays null until LoadResourceAssemblies finds the resource type. While it is null,
 		/// UpdateCulture does nothing and GetText returns the sid unchanged.
 		/// </summary>
-		private static System.Type storeResourceType = null;
+		private static global::System.Type storeResourceType = null;
 		/// <summary>
 		/// Looked up on the first GetText call after the type is loaded, then reused. It is never
 		/// reset.
@@ -60,7 +60,7 @@ namespace Tizen.TV.Service.AppsCommon
 					storeResourceType.GetMethod("SetCulture")?.Invoke(null, parameters);
 				}
 			}
-			catch (System.Exception e)
+			catch (global::System.Exception e)
 			{
 				AppsCommonLogger.Error("exception:" + e.ToString());
 			}
@@ -91,7 +91,7 @@ namespace Tizen.TV.Service.AppsCommon
 					AppsCommonLogger.Error("UpdateCulture end.");
 				}
 			}
-			catch (System.Exception exc)
+			catch (global::System.Exception exc)
 			{
 				AppsCommonLogger.Error("Exception = " + exc.Message);
 			}

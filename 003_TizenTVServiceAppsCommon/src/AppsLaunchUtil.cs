@@ -59,7 +59,7 @@ namespace Tizen.TV.Service.AppsCommon
                 {
                     AppsCommonLogger.Error(e.Message, AppsCommonDefine.LogParam);
                 }
-                catch (System.TimeoutException e)
+                catch (global::System.TimeoutException e)
                 {
                     AppsCommonLogger.Error(e.Message, AppsCommonDefine.LogParam);
                 }

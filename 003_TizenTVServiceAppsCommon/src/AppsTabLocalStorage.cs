@@ -49,18 +49,18 @@ namespace Tizen.TV.Service.AppsCommon
                 // comes back unchanged.
                 string directoryPath = FILE_PATH.Substring(0, FILE_PATH.LastIndexOf('/')+1);
                 AppsCommonLogger.Error("directoryPath: " + directoryPath, AppsCommonDefine.LogParam);
-                if (!System.IO.Directory.Exists(directoryPath))
+                if (!global::System.IO.Directory.Exists(directoryPath))
                 {
                     AppsCommonLogger.Error(directoryPath + " do not exist, create~", AppsCommonDefine.LogParam);
-                    System.IO.Directory.CreateDirectory(directoryPath);
+                    global::System.IO.Directory.CreateDirectory(directoryPath);
                 }
                 
                 string imagePath = IMAGE_PATH.Substring(0, IMAGE_PATH.LastIndexOf('/')+1);
                 AppsCommonLogger.Error("imagePath: " + imagePath, AppsCommonDefine.LogParam);
-                if (!System.IO.Directory.Exists(imagePath))
+                if (!global::System.IO.Directory.Exists(imagePath))
                 {
                     AppsCommonLogger.Error(imagePath + " do not exist, create~", AppsCommonDefine.LogParam);
-                    System.IO.Directory.CreateDirectory(imagePath);
+                    global::System.IO.Directory.CreateDirectory(imagePath);
                 }
             }
             catch (Exception e)

@@ -32,7 +32,7 @@ namespace Tizen.TV.Service.AppsCommon
         /// Drops beta apps that WAS no longer lists but whose beta build is marked installed;
         /// entries that are not installed are kept even when absent from vconf.
         /// </summary>
-        private void OnWasAppChanged(System.IntPtr node, System.IntPtr userData)
+        private void OnWasAppChanged(global::System.IntPtr node, global::System.IntPtr userData)
         {
             AppsCommonLogger.Error("");
 
@@ -138,7 +138,7 @@ namespace Tizen.TV.Service.AppsCommon
                     packageName = betaAppDictionary[appID].packageName;
                 }
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 AppsCommonLogger.Error("Exception = " + e.Message);
             }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using Tizen.TV.Service.Flux.SAF;
 
 namespace Tizen.TV.Service.AppsCommon
 {

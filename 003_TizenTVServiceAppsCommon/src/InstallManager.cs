@@ -7,7 +7,7 @@ using Tizen.TV.DownloadableApplications;
 using Tizen.TV.Multimedia.ContentService;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.BPI;
-using Tizen.TV.System.Vconf;
+using static Tizen.TV.System.Vconf;
 
 namespace Tizen.TV.Service.AppsCommon
 {

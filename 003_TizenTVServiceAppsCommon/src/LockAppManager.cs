@@ -3,13 +3,12 @@ namespace Tizen.TV.Service.AppsCommon
     using LitJson;
     using Tizen.TV.Service.CoBA.BPI;
     using Tizen.TV.Service.CoBA.Common;
-    using Tizen.TV.Service.SAF.AppService;
-    using Tizen.TV.System.Vconf;
-  using System.Text;
-using System.Text.Json.Nodes;
-using System;
-using System.Diagnostics;
-using System.Text.Json;
+    using static Tizen.TV.System.Vconf;
+  using global::System.Text;
+using global::System.Text.Json.Nodes;
+using global::System;
+using global::System.Diagnostics;
+using global::System.Text.Json;
 
     /// <summary>
     /// AppStatus

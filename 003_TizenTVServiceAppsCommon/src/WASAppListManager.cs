@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Text;
 using LitJson;
 using Tizen.TV.DownloadableApplications;
-using Tizen.TV.Service.AppsCommon.WAS;
 using Tizen.TV.Service.AppsCommon;
 
 
@@ -107,12 +106,12 @@ namespace Tizen.TV.Service.AppsCommon
                         var checkList = new List<string>();
                         // Only ids that the system service still reports are kept, each once. Ids
                         // it no longer lists drop out of the seeded order.
-                        foreach (var app in appList)
+                        foreach (JsonData app in appList)
                         {
                             if (app != null && app["app_id"] != null)
                             {
                                 var cacheAppId = app["app_id"].ToString();
-                                foreach (var wasApp in wasAppList)
+                                foreach (JsonData wasApp in wasAppList)
                                 {
                                     if (wasApp["app_id"] != null && cacheAppId != null && wasApp["app_id"].ToString() == cacheAppId)
                                     {
@@ -257,7 +256,7 @@ namespace Tizen.TV.Service.AppsCommon
 
                 if (wasAppList != null && wasAppList.Count > 0)
                 {
-                    foreach (var data in wasAppList)
+                    foreach (JsonData data in wasAppList)
                     {
                         if (data != null && data["app_id"] != null && data["app_index"] != null)
                         {

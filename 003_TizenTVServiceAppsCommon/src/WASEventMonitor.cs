@@ -1,15 +1,14 @@
 namespace Tizen.TV.Service.AppsCommon
 {
-    using System;
-    using System.Collections.Generic;
-    using System.Diagnostics;
-    using System.Text.Json;
-    using System.Text.Json.Nodes;
+    using global::System;
+    using global::System.Collections.Generic;
+    using global::System.Diagnostics;
+    using global::System.Text.Json;
+    using global::System.Text.Json.Nodes;
   using LitJson;
   using Tizen.TV.DownloadableApplications;
     using Tizen.TV.Service.CoBA.BPI;
     using Tizen.TV.Service.CoBA.Common;
-    using Tizen.TV.Service.SAF.AppService;
 
     /// <summary>
     /// Monitor the app's install event.

@@ -23,6 +23,14 @@ namespace Tizen.Network.Connection
 
     public static class ConnectionManager
     {
+        public static event global::System.EventHandler ConnectionTypeChanged;
+
+        public static event global::System.EventHandler EthernetCableStateChanged;
+
+        public static event global::System.EventHandler IPAddressChanged;
+
+        public static event global::System.EventHandler ProxyAddressChanged;
+
         public static ConnectionItem CurrentConnection => new ConnectionItem
         {
             Type = Enum.TryParse(DeviceStore.GetString("network/connection_type"), out ConnectionType type) ? type : ConnectionType.Disconnected,

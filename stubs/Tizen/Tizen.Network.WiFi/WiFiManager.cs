@@ -17,5 +17,9 @@ namespace Tizen.Network.WiFi
     {
         public static WiFiConnectionState ConnectionState =>
             Enum.TryParse(DeviceStore.GetString("wifi/connection_state"), out WiFiConnectionState state) ? state : WiFiConnectionState.Disconnected;
+
+        public static event EventHandler ConnectionStateChanged;
+
+        public static event EventHandler DeviceStateChanged;
     }
 }

@@ -4,12 +4,15 @@ namespace Tizen.TV.DownloadableApplications
     public enum APPFeature
     {
         APP_FEATURE_INSTALLED,
+        ALL,
         CATEGORY,
     }
 
     public enum APPViewMode
     {
         VIEW_MODE_RECENTLY,
+        Series,
+        MODE_DEVICE,
         LIST,
     }
 }

@@ -29,6 +29,24 @@ namespace Tizen.TV.DownloadableApplications
             UninstallStartEventType,
             UninstallCompleteEventType,
             UninstallFailedEventType,
+            EventDownloadStart,
+            EventDownloadProgress,
+            EventDownloadFailed,
+            EventInstallStart,
+            EventInstallProgress,
+            EventInstallComplete,
+            EventInstallFailed,
+            EventUninstallStart,
+            EventUninstallComplete,
+            EventUninstallFaild,
+            EventUpdateStart,
+            EventUpdateProgress,
+            EventUpdateComplete,
+            EventWgtUpdateStart,
+            EventWgtUpdateProgress,
+            EventWgtUpdateComplete,
+            EventUnknownError,
+            EventNetworkError,
         }
 
         public enum ErrorCodeEnum
@@ -44,6 +62,62 @@ namespace Tizen.TV.DownloadableApplications
             SCHEDULED_IMMEDIATELY,
             IN_PROGRESS,
             AGREEMENT_ACCEPT_PENDING,
+            Stop,
+            NotReady,
+            NotYetInSync,
+            InSync,
+            Retry,
+            Finish,
+            Fail,
+            ClearInProgress,
+            UpdateInProgress,
+        }
+
+        public enum SyncResult
+        {
+            Success,
+            NoAppsToSync,
+            Fail,
+        }
+
+        public class SyncResultEventArgs : EventArgs
+        {
+            public SyncResult Result { get; set; }
+        }
+
+        public class SyncApp
+        {
+            public string StoreId { get; set; }
+            public string Title { get; set; }
+            public string AppIcon { get; set; }
+            public string AppPanelIcon { get; set; }
+            public bool IsHiddenInstall { get; set; }
+            public int IsDisplay { get; set; }
+            public int State { get; set; }
+        }
+
+        public class MgrListEventArgs : EventArgs
+        {
+            public int Count { get; set; }
+            public List<SyncApp> AppsList { get; set; } = new List<SyncApp>();
+        }
+
+        public delegate void SyncEventHandler(object sender, SyncResultEventArgs e);
+
+        public delegate void SyncListEventHandler(object sender, MgrListEventArgs e);
+
+        /// <summary>Raised when the service reports the result of an app sync.</summary>
+        public event SyncEventHandler SyncResultNotify;
+
+        /// <summary>Raised when the service reports the synced app list.</summary>
+        public event SyncListEventHandler SyncListNotify;
+
+        public void AppSync(IntPtr userData) => Request("sync", "");
+
+        public int GetAppSyncStatus(out AppSyncStatus status)
+        {
+            status = (AppSyncStatus)DeviceStore.GetInt("was/app_sync_status");
+            return 0;
         }
 
         public enum NeedMemoryType

@@ -7,5 +7,6 @@ namespace Tizen.TV.Multimedia.ContentService
     public enum StorageDeviceType
     {
         Removable,
+        Usb,
     }
 }

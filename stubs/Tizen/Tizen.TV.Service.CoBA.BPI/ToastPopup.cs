@@ -20,6 +20,20 @@ namespace Tizen.TV.Service.CoBA.BPI
             this.message = message;
         }
 
+        public enum Type
+        {
+            Normal,
+            SystemModal,
+        }
+
+        private readonly Type type = Type.Normal;
+
+        public ToastPopup(string message, Type type)
+        {
+            this.message = message;
+            this.type = type;
+        }
+
         public string Message() => message;
         public string ImageUrl() => null;
         public string BGImageUrl() => null;

@@ -19,6 +19,7 @@ namespace Tizen.TV.Service.CoBA.Common
     {
         public enum StrKey
         {
+            HOME_PACKAGE,
             Language,
             LANGUAGE,
             HOME_ID,
@@ -39,6 +40,7 @@ namespace Tizen.TV.Service.CoBA.Common
 
         public enum IntKey
         {
+            DbLoginStatus,
             AccessibilityHighContrast,
             BASE_DISPLAY_VERTICAL,
             BASE_FACTORY_RESET,

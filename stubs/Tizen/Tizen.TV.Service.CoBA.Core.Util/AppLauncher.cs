@@ -16,5 +16,16 @@ namespace Tizen.TV.Service.CoBA.Core.Util
             }
             AppControl.SendLaunchRequest(request);
         }
+
+        public static bool LaunchAppWithResult(string appId, Dictionary<string, string> payload = null, bool bConfirm = true, AppControlReplyCallback replyCallback = null)
+        {
+            var request = new AppControl { ApplicationId = appId, Operation = AppControlOperations.Default };
+            if (payload != null)
+            {
+                foreach (var pair in payload) request.ExtraData.Add(pair.Key, pair.Value);
+            }
+            AppControl.SendLaunchRequest(request, replyCallback);
+            return true;
+        }
     }
 }

@@ -6,6 +6,12 @@ namespace Tizen.TV.Service.Sso
     {
         public static int GetLoginStatus() => DeviceStore.GetInt("sso/login_status");
 
+        public static int GetAccountNumber() => DeviceStore.GetInt("sso/account_number");
+
+        public static bool CheckTemporaryLogoutCondition() => DeviceStore.GetBool("sso/temporary_logout");
+
+        public static bool CheckEnforceLoginCondition() => DeviceStore.GetBool("sso/enforce_login");
+
         /// <summary>The signed-in account ("sso/user_id", "sso/user_name", "sso/user_icon").</summary>
         public static int GetLoginInfo(out LoginInfo info)
         {

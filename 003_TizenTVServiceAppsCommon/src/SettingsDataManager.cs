@@ -1,0 +1,48 @@
+using System;
+using LitJson;
+
+namespace Tizen.TV.Service.AppsCommon
+{
+    /// <summary>
+    /// Singleton for the settings row: requests the copyright data (US only) and triggers
+    /// EVENT_PARSE_COPYRIGHT_DATA_COMPLETE; keeps whether "Update all" is disabled.
+    /// </summary>
+    public class SettingsDataManager
+    {
+        private static SettingsDataManager instance = new SettingsDataManager();
+        public static SettingsDataManager Instance
+        {
+            get
+            {
+                return instance;
+            }
+        }
+
+        public JsonData CopyrightData { get; private set; }
+
+        private SettingsDataManager()
+        {
+            EventMediator.On("EVENT_COPYRIGHT_DATA_READY", OnCopyrightDataReady);
+        }
+
+        public void PrepareCopyrightData()
+        {
+            AppsCommonLogger.Error("");
+            AppsCommonServerAPI.GetInstance().GetCopyRightData();
+        }
+
+        private void OnCopyrightDataReady(object para)
+        {
+            CopyrightData = para as JsonData;
+            EventMediator.Trigger("EVENT_PARSE_COPYRIGHT_DATA_COMPLETE", null);
+        }
+
+        /// <summary>
+        /// True when no installed app needs an update, so "Update all" is disabled.
+        /// </summary>
+        public bool GetUpdateAllStatus()
+        {
+            return !WASAppListManager.Instance.downloadedCategory.sectionData0.Exists(tile => tile.is_need_update);
+        }
+    }
+}

@@ -1,0 +1,15 @@
+// Stand-in for the application framework's launch failures.
+using System;
+
+namespace Tizen.Applications.Exceptions
+{
+    public class LaunchRejectedException : InvalidOperationException
+    {
+        public LaunchRejectedException(string message) : base(message) { }
+    }
+
+    public class LaunchFailedException : InvalidOperationException
+    {
+        public LaunchFailedException(string message) : base(message) { }
+    }
+}
