@@ -3,6 +3,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using HomeCategoryInfo = Tizen.TV.Service.AppsCommon.HomeCategoryInfo;
+
+using Tizen.TV.Service.AppsCommon;
 
 namespace Tizen.TV.Service.AppsTab.Widget
 {
@@ -199,7 +202,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
     /// </summary>
     public string GetTargetCategory(string appWidgetCategory, string appId)
     {
-      System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder("");
+      global::System.Text.StringBuilder stringBuilder = new global::System.Text.StringBuilder("");
       if (appId == null || appWidgetCategory == null)
         return stringBuilder.ToString();
       try

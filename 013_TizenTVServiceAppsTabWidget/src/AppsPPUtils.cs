@@ -7,13 +7,15 @@ using System.Collections;
 using System.Globalization;
 using System.Text.RegularExpressions;
 using Tizen.TV.System.Config;
-using Tizen.TV.System.Vconf;
+using static Tizen.TV.System.Vconf;
 using Tizen.TV.UIFW.UIConfig;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.Service.ViewPlugin.Page;
 using Tizen.TV.Service.Sso;
 using Tizen.TV.DownloadableApplications.ComSS;
+
+using Tizen.TV.Service.AppsCommon;
 
 namespace Tizen.TV.Service.AppsTab.Widget
 {
@@ -824,7 +826,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
                     return true;
                 }
 
-                if (Sso.GetAccountNumber() == 0 || Sso.CheckTemporaryLogoutCondition() == false)
+                if (Sso.Sso.GetAccountNumber() == 0 || Sso.Sso.CheckTemporaryLogoutCondition() == false)
                 {//No account or started temporary_logout was false then switch not_login status
                  //Return not login.temporary logout status is temporary_logout to show sign in popup.
                     return false;

@@ -14,6 +14,9 @@ using View = Tizen.NUI.BaseComponents.View;
 
 using Tizen.TV.DownloadableApplications;
 
+using Tizen.TV.Service.AppsCommon;
+using Component = Tizen.TV.FLUX.Component.Component;
+
 namespace Tizen.TV.Service.AppsTab.Widget
 {
     /*
@@ -387,7 +390,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
                         OnHide();
 
                         var jsonObject = new Dictionary<string, string>();
-                        var parentObject = new System.Text.Json.Nodes.JsonObject();
+                        var parentObject = new global::System.Text.Json.Nodes.JsonObject();
 
                         // Button 0 is the lock button and 1 is cancel, as labelled in
                         // CreateCustomArea.
@@ -556,7 +559,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
 
                         string ssoLoginStatus = AppsPPUtils.Instance.IsLogin() ? "y" : "n";
 
-                        var eventData = new System.Text.Json.Nodes.JsonObject();
+                        var eventData = new global::System.Text.Json.Nodes.JsonObject();
                         eventData["agedata"] = ratingStr;
                         eventData["ssostatus"] = ssoLoginStatus;
 
@@ -578,7 +581,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
          * @param[in] sender  button's sender
          * @param[in] e  Component.ExecuteEventArgs
          */
-        private void OnExecuteEvent(object source, Component.ExecuteEventArgs e)
+        private void OnExecuteEvent(object source, Tizen.TV.FLUX.Component.Component.ExecuteEventArgs e)
         {
             ATWidgetLogger.Error("OnExecuteEvent");
             OnDropDownButtonClick(source);
@@ -669,8 +672,8 @@ namespace Tizen.TV.Service.AppsTab.Widget
                     // Listeners are removed while ageLockDropdownBt is still set, because
                     // RemoveEventListener does nothing once it is null.
                     RemoveEventListener();
-                    AppsPPUtils.ComponentDispose(ref ageLockDropdownBt);
-                    AppsPPUtils.ComponentDispose(ref settingLayout);
+                    AppsTabWidgetDefine.ComponentDispose(ref ageLockDropdownBt);
+                    AppsTabWidgetDefine.ComponentDispose(ref settingLayout);
                     base.Destroy();
                 }
             }

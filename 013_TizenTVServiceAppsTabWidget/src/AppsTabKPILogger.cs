@@ -9,6 +9,8 @@ using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.AppsTab.Widgets;
 using System.Text.Json.Nodes;
 
+using Tizen.TV.Service.AppsCommon;
+
 namespace Tizen.TV.Service.AppsTab.Widget
 {
     /// <summary>

@@ -11,6 +11,8 @@ using Tizen.TV.Service.SAFSdk;
 using Tizen.TV.Service.Sso;
 using Tizen.NUI;
 
+using Tizen.TV.Service.AppsCommon;
+
 namespace Tizen.TV.Service.AppsTab.Widget
 {
     internal class AppsTabMessageBoxPopup : AppsTabPopupEx
@@ -393,11 +395,11 @@ namespace Tizen.TV.Service.AppsTab.Widget
         /// <summary>
         /// The stored command runs only after a successful login, and it is delayed by the timer.
         /// </summary>
-        private void LaunchSSOCallback(System.IntPtr userData, int result, int state)
+        private void LaunchSSOCallback(global::System.IntPtr userData, int result, int state)
         {
             ATWidgetLogger.Error("result & state & command:", result + " " + state + " " + command);
 
-            if (Sso.GetLoginStatus() == (int)SsoLoginStatus.Login)
+            if (Sso.Sso.GetLoginStatus() == (int)SsoLoginStatus.Login)
             {
                 StartCommondTimer();
             }

@@ -4,9 +4,9 @@ using Tizen.TV.UIFW;
 using Tizen.NUI;
 using System.Runtime.InteropServices;
 using Tizen.TV.Service.ViewPlugin.Page;
-using Tizen.TV.Service.Downloadable.ComSS;
-using Tizen.TV.Service.Downloadable.TVApp;
 using System.Text.Json.Nodes;
+using Tizen.TV.Service.AppsCommon;
+
 namespace Tizen.TV.Service.AppsTab.Widget
 {
     /// <summary>

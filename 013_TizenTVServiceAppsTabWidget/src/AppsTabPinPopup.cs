@@ -15,6 +15,8 @@ using Tizen.TV.System;
 
 using Tizen.TV.Logger;
 
+using Tizen.TV.Service.AppsCommon;
+
 namespace Tizen.TV.Service.AppsTab.Widget
 {
     using Tizen.NUI.BaseComponents;

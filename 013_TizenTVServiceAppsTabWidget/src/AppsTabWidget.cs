@@ -7,6 +7,8 @@ using Tizen.TV.Service.AppsTab.Widget;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.Core;
 
+using Tizen.TV.Service.AppsCommon;
+
 namespace Tizen.TV.Service.AppsTab.Widget
 {
     /// <summary>

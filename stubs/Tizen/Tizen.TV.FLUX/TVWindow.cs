@@ -14,6 +14,7 @@ namespace Tizen.TV.FLUX
         OverrideExclusive,
         TV_KEY_EXCLUSIVE_GRAB,
         TV_KEY_SHARED_GRAB,
+        TOPMOST = Topmost,
     }
 
     public static class TVWindow
@@ -33,6 +34,8 @@ namespace Tizen.TV.FLUX
         {
             return new UnitSize(DisplayMetrics.Instance.PixelToUnit(window.WindowSize.Width), DisplayMetrics.Instance.PixelToUnit(window.WindowSize.Height));
         }
+
+        public static bool UnGrabKey(Window window, string keyName) => UngrabKey(window, keyName);
 
         public static bool UngrabKey(Window window, string keyName)
         {

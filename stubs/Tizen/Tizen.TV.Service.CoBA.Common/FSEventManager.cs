@@ -43,5 +43,10 @@ namespace Tizen.TV.Service.CoBA.Common
         {
             MainLoop.Post(() => callback(o));
         }
+
+        public static void Send<T>(FunctionCallback<T> callback, T o, bool checkDeadlock, Priority priority, string function, string file, int line)
+        {
+            MainLoop.Post(() => callback(o));
+        }
     }
 }

@@ -1,0 +1,86 @@
+using System.Text.Encodings.Web;
+using System.Text.Json;
+
+namespace Tizen.TV.Service.AppsTab.Widget
+{
+    /// <summary>
+    /// Constants shared by the Apps tab widget: vconf keys, key names, colour chips, fonts,
+    /// message-box and toast kinds.
+    /// </summary>
+    public static class ATWidgetCommonDefine
+    {
+        public const string AppsVersion = "1.0.0";
+
+        public static readonly JsonSerializerOptions SerializerOption_Indented = new JsonSerializerOptions
+        {
+            Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping,
+            WriteIndented = true,
+        };
+
+        public const string DB_AGE_LOCK = "db/appstore/age_lock";
+        public const string DB_COMSS_COUNTRYCODE = "db/comss/countrycode";
+        public const string DB_EDEN_CATEGORY_LIST = "db/eden/category/list";
+        public const string DB_HOME_CATEGORYINFO = "db/home/categoryinfo";
+        public const string DB_MENU_SMARTHUB_APP_AUTO_UPDATE = "db/menu/smarthub/app/auto/update";
+        public const string DB_MENU_WIDGET_LANGUAGE = "db/menu_widget/language";
+        public const string DB_SETTING_ACCESSIBILITY_TTS = "db/setting/accessibility/tts";
+        public const string DB_SMARTHUB_TEARMS_AGREE = "db/smarthub/tearms/agree";
+        public const string MEMORY_DATA_SERVICE_READY = "memory/data_service/ready";
+
+        /// <summary>Characters kept back from a long text read by TTS.</summary>
+        public const int LONG_TEXT_TTS_OFFSET = 10;
+
+        public const string BACKGROUND_COLOR_CHIP_BG_14100 = "BG_14100";
+        public const string BACKGROUND_COLOR_PRESET_270 = "PRESET_270";
+        public const string TEXT_COLOR_CHIP_BACKGROUND_200 = "BACKGROUND_200";
+        public const string TEXT_COLOR_CHIP_BASIC_1100 = "BASIC_1100";
+
+        public const float FONT_SIZE_28 = 28;
+        public const string FONT_TYPE_500 = "500";
+
+        public static class Key
+        {
+            public const string Return = "Return";
+            public const string KP_Enter = "KP_Enter";
+            public const string XF86Back = "XF86Back";
+        }
+
+        public enum ATToastType
+        {
+            eDefault,
+            eDimUpdateAll,
+        }
+
+        public enum MsgBoxType
+        {
+            eMsgBoxTypeNone,
+            eMsgBoxTypeAppCanNotDelete,
+            eMsgBoxTypeAppNotSupport,
+            eMsgBoxTypeBetaTestError,
+            eMsgBoxTypeDeleteMyApps,
+            eMsgBoxTypeDevelop,
+            eMsgBoxTypeDim,
+            eMsgBoxTypeEUUserCount,
+            eMsgBoxTypeExpiredApp,
+            eMsgBoxTypeFailAddToHome,
+            eMsgBoxTypeFailDownload,
+            eMsgBoxTypeFailToUninstall,
+            eMsgBoxTypeFunctionNotSupport,
+            eMsgBoxTypeGroupEmpty,
+            eMsgBoxTypeInsufficientToDownload,
+            eMsgBoxTypeInsufficientToDownloadInternal,
+            eMsgBoxTypeIsNeedUpdate,
+            eMsgBoxTypeNeedSignInSso,
+            eMsgBoxTypeNetwork,
+            eMsgBoxTypeNetworkErrorPopupHTV,
+            eMsgBoxTypePin,
+            eMsgBoxTypePressReturnButton,
+            eMsgBoxTypeRechedMaxximumItemAllowed,
+            eMsgBoxTypeServerErrorGuide,
+            eMsgBoxTypeServerErrorNetwork,
+            eMsgBoxTypeSmarthubInfoView,
+            eMsgBoxTypeStoreVersion,
+            eMsgBoxTypeTermsAgreement,
+        }
+    }
+}
