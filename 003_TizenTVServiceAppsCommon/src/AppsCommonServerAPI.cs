@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Text.Json;
 using System.Text.Json.Nodes;
-using BPIServiceClient;
 using LitJson;
 using Tizen.TV.System.Config;
 using Tizen.TV.Service.SAFSdk;

@@ -42,7 +42,7 @@ namespace Tizen.TV.Service.AppsCommon
         private string processType = "";
         private bool bAgeLockTextInit = false;
 
-        private System.Timers.Timer timer;
+        private global::System.Timers.Timer timer;
         private bool bInited = false;
         /// <summary>
         /// Created eagerly, but its fields stay unset until Init runs.
@@ -369,7 +369,7 @@ namespace Tizen.TV.Service.AppsCommon
             // refresh 5 seconds after the last.
             StopTimer();
             AppsCommonLogger.Error("CreateTimer! ");
-            timer = new System.Timers.Timer(5000);
+            timer = new global::System.Timers.Timer(5000);
             timer.Elapsed += TimerTick;
             timer.Start();
         }

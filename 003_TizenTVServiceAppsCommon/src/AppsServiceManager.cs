@@ -59,7 +59,7 @@ namespace Tizen.TV.Service.AppsCommon
                             }
                             break;
                         }
-                        System.Threading.Thread.Sleep(RETRY_SLEEP_TIME_MSEC);
+                        global::System.Threading.Thread.Sleep(RETRY_SLEEP_TIME_MSEC);
                         AppsCommonLogger.Error("service is not ready, command & retryNubm : ", command + " & " + num++, AppsCommonDefine.LogParam);
                     } while (num <= RETRY_MAX_NUM);
 

@@ -62,7 +62,7 @@ namespace Tizen.TV.Service.AppsCommon
                 AddPromotionToBenefitList();
 
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 AppsCommonLogger.Error("Exception e = " + e.Message);
             }
@@ -122,7 +122,7 @@ namespace Tizen.TV.Service.AppsCommon
                     promotionServerDataList.Add(model);
                 }
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 AppsCommonLogger.Error("Exception e = " + e.Message);
             }
@@ -198,7 +198,7 @@ namespace Tizen.TV.Service.AppsCommon
                     AppsCommonLogger.Error("current conpon is Valid");
                 }
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 AppsCommonLogger.Error("Exception = " + e.Message);
             }
@@ -236,7 +236,7 @@ namespace Tizen.TV.Service.AppsCommon
                     }
                 }
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 AppsCommonLogger.Error("Exception = " + e.Message);
             }
@@ -292,7 +292,7 @@ namespace Tizen.TV.Service.AppsCommon
                 }
                 return null;
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 AppsCommonLogger.Error("Exception = " + e.Message);
                 return null;
@@ -334,7 +334,7 @@ namespace Tizen.TV.Service.AppsCommon
                 }
                 AppsCommonLogger.Error("nextPromotionCollection.Count: " + nextPromotionCollection?.Count);
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 AppsCommonLogger.Error("Exception = " + e.Message);
             }
@@ -385,7 +385,7 @@ namespace Tizen.TV.Service.AppsCommon
                     }
                     AppsCommonLogger.Error("nextPromotionModel?.PromId : " + nextPromotionModel?.promId);
                 }
-                catch (System.Exception e)
+                catch (global::System.Exception e)
                 {
                     AppsCommonLogger.Error("Exception = " + e.Message);
                 }
@@ -405,7 +405,7 @@ namespace Tizen.TV.Service.AppsCommon
                 OnPromotionDataChangedEvent?.Invoke();
                 AppsCommonLogger.Error("end");
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 AppsCommonLogger.Error("Exception e = " + e.Message);
             }

@@ -5,6 +5,7 @@ using Tizen.Applications;
 using System.Reflection;
 
 using Tizen.TV.DownloadableApplications;
+using Tizen.TV.Service.Flux.SAF;
 
 namespace Tizen.TV.Service.AppsCommon
 {

@@ -1,4 +1,5 @@
 // Stand-in for the platform's launch request exceptions.
+// Stand-in for the application framework's launch failures.
 using System;
 
 namespace Tizen.Applications.Exceptions
@@ -8,6 +9,7 @@ namespace Tizen.Applications.Exceptions
         public LaunchRejectedException(string message) : base(message)
         {
         }
+        public LaunchRejectedException(string message) : base(message) { }
     }
 
     public class LaunchFailedException : InvalidOperationException
@@ -22,5 +24,6 @@ namespace Tizen.Applications.Exceptions
         public PermissionDeniedException(string message) : base(message)
         {
         }
+        public LaunchFailedException(string message) : base(message) { }
     }
 }

@@ -50,6 +50,9 @@ namespace Tizen.Applications
 
         public static bool IsLoopThread => Thread.CurrentThread == loopThread;
 
+        /// <summary>Managed id of the loop's thread; -1 before the loop runs.</summary>
+        public static int LoopThreadId => loopThread?.ManagedThreadId ?? -1;
+
         /// <summary>An input line "WORD rest" goes to the stand-in that added WORD (messages from other apps), not to the keys.</summary>
         public static void AddCommand(string word, Action<string> run)
         {

@@ -101,5 +101,8 @@ namespace Tizen.Network.WiFi
     {
         public DeviceStateChangedEventArgs(WiFiDeviceState state) { State = state; }
         public WiFiDeviceState State { get; }
+        public static event EventHandler ConnectionStateChanged;
+
+        public static event EventHandler DeviceStateChanged;
     }
 }

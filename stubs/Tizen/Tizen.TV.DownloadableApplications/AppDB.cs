@@ -55,7 +55,7 @@ namespace Tizen.TV.DownloadableApplications
         public string Type => Get("type");
         public string AgeLimit => Get("age_limit");
         public long Size => DeviceStore.GetInt(Key("size"));
-        public long UseCount => DeviceStore.GetInt(Key("use_count"));
+        public uint UseCount => (uint)DeviceStore.GetInt(Key("use_count"));
         public int AppIndex => DeviceStore.GetInt(Key("app_index"));
         public int InstallState => DeviceStore.GetInt(Key("install_state"));
         public int InstalledSourceType => DeviceStore.GetInt(Key("installed_source_type"));
@@ -115,6 +115,21 @@ namespace Tizen.TV.DownloadableApplications
                 apps.Add(GetDownloadableApp(id));
             }
             return apps;
+        }
+
+        public List<DownloadableApp> GetAllAppList() => GetAppList(APPFeature.ALL, APPViewMode.LIST);
+
+        /// <summary>{"app_info":[{name: value, ...}]} from the device store's "package/ID/name" values.</summary>
+        public string GetDownloadableAppJson(string appId)
+        {
+            string prefix = "package/" + appId + "/";
+            var info = new global::System.Text.Json.Nodes.JsonObject { ["app_id"] = appId };
+            foreach (string key in DeviceStore.Keys(prefix))
+            {
+                info[key.Substring(prefix.Length)] = DeviceStore.GetString(key);
+            }
+            var root = new global::System.Text.Json.Nodes.JsonObject { ["app_info"] = new global::System.Text.Json.Nodes.JsonArray(info) };
+            return root.ToJsonString();
         }
 
         public List<DownloadableApp> GetRecentlyUsedAppList(int count)

@@ -9,5 +9,7 @@ namespace Tizen.TV.DownloadableApplications
         }
 
         public string Id { get; set; }
+
+        public bool IsForced { get; set; }
     }
 }

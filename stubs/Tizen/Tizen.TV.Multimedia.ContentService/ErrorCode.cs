@@ -8,5 +8,6 @@ namespace Tizen.TV.Multimedia.ContentService
     {
         ERROR_NONE,
         ERROR_NOT_CONNECTED,
+        None = ERROR_NONE,
     }
 }

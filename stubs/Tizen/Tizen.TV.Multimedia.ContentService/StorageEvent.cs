@@ -8,5 +8,8 @@ namespace Tizen.TV.Multimedia.ContentService
     {
         Inserted,
         Removed,
+        None,
+        Add,
+        Remove,
     }
 }

@@ -8,9 +8,10 @@ namespace Tizen.TV.Multimedia.ContentService
     {
         internal static StoragesNotificationCB Callback;
 
-        public static void SetUsbCallBack(StoragesNotificationCB callback, IntPtr userData)
+        public static ErrorCode SetUsbCallBack(StoragesNotificationCB callback, IntPtr userData)
         {
             Callback = callback;
+            return ErrorCode.ERROR_NONE;
         }
     }
 }

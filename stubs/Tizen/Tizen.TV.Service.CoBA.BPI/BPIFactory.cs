@@ -37,6 +37,8 @@ namespace Tizen.TV.Service.CoBA.BPI
         }
 
         /// <summary>A toast on the screen: its message is written to the log.</summary>
+        public int MainThreadID() => Tizen.Applications.MainLoop.LoopThreadId;
+
         public void ShowToastPopup(ToastPopup popup)
         {
             Log.Write("I", "TOAST", popup?.Message());

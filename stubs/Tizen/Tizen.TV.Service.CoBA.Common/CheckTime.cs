@@ -9,6 +9,10 @@ namespace Tizen.TV.Service.CoBA.Common
         private readonly string name;
         private readonly Stopwatch watch = Stopwatch.StartNew();
 
+        public CheckTime(string name, string tag) : this(name + " " + tag)
+        {
+        }
+
         public CheckTime(string name = "", bool needLogging = false)
         {
             this.name = name;

@@ -38,5 +38,15 @@ namespace Tizen.TV.Service.CoBA.Common
         {
             MainLoop.Post(() => callback(o));
         }
+
+        public static void Send<T>(FunctionCallback<T> callback, T o, bool checkDeadlock, Priority priority = Priority.Normal)
+        {
+            MainLoop.Post(() => callback(o));
+        }
+
+        public static void Send<T>(FunctionCallback<T> callback, T o, bool checkDeadlock, Priority priority, string function, string file, int line)
+        {
+            MainLoop.Post(() => callback(o));
+        }
     }
 }

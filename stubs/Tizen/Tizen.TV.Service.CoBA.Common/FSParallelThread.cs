@@ -12,5 +12,10 @@ namespace Tizen.TV.Service.CoBA.Common
             if (wait) task.Wait(timeout);
             return task;
         }
+
+        public static Task<object> Task(WorkerTask work, object param)
+        {
+            return Task(o => work(o), param);
+        }
     }
 }

@@ -34,6 +34,25 @@ namespace Tizen.TV.Service.CoBA.Core
             if (handle is string command) lock (commands) { commands.Remove(command); }
         }
 
+        /// <summary>True when a handler is registered for the command.</summary>
+        public bool IsServiceReady(string command)
+        {
+            lock (commands) { return commands.ContainsKey(command); }
+        }
+
+        /// <summary>Hands the command to its registered handler; without one it is only logged.</summary>
+        public void InvokeService(string command, Dictionary<string, string> values, ReplyCallback callback = null)
+        {
+            IHandleService handler;
+            lock (commands) { commands.TryGetValue(command, out handler); }
+            if (handler == null)
+            {
+                Log.Write("W", "SERVICE", "no handler for " + command);
+                return;
+            }
+            handler.OnCommand(command, values ?? new Dictionary<string, string>(), callback ?? (reply => Log.Write("I", "SERVICE", "reply " + reply)));
+        }
+
         private void Run(string line)
         {
             string[] words = line.Split(' ', global::System.StringSplitOptions.RemoveEmptyEntries);

@@ -15,5 +15,7 @@ namespace Tizen.TV.Service.Flux.SAF
         WASDBNotVerifiedTVSync,
         None = DB_SYNC_NONE,
         Complete = DB_SYNC_COMPLETE,
+        COMPLETE = DB_SYNC_COMPLETE,
+        MAX,
     }
 }

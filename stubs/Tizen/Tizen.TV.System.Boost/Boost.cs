@@ -5,6 +5,20 @@ namespace Tizen.TV.System.Boost
     {
         BoostTypeNone,
         BoostTypeOsp,
+        CSFS,
+    }
+
+    public enum BoostCsfsEvent
+    {
+        BoostCsfsEventNone,
+        Rendering,
+    }
+
+    public struct BoostCsfsInfo
+    {
+        public BoostParent parent;
+        public BoostCsfsEvent csfsEvent;
+        public int boostingTimeMs;
     }
 
     public enum BoostKeyEvent
@@ -29,6 +43,13 @@ namespace Tizen.TV.System.Boost
         public int BoostRequestByAppId(string appId, int pid, ref BoostKeyInfo info)
         {
             Log.Write("I", "BOOST", "boost " + appId + " " + info.keyEvent);
+            return 0;
+        }
+
+        public int BoostRequestByAppId(string appId, int pid, out BoostCsfsInfo info)
+        {
+            info = default;
+            Log.Write("I", "BOOST", "boost " + appId + " " + info.csfsEvent);
             return 0;
         }
     }

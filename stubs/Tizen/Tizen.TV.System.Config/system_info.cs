@@ -5,6 +5,9 @@ namespace Tizen.TV.System.Config
     public enum SystemInfoKeye
     {
         HotelModeOn,
+        SYSTEM_INFO_KEY_HOTEL_PVOD_APPS_VISIBILITY,
+        ModelSiteBaseCode,
+        SYS_INFO_KEY_TIZENTV_PLATFORM_SMART_TYPE_INT_VALUE,
         DTV_TYPE,
         TV_SW_VERSION,
         LIVETV_SUPPORTED_DTV_SYSTEM,

@@ -6,6 +6,10 @@ namespace Tizen.TV.System.Information
 {
     public enum SystemSettingsKey
     {
+        I18nLanguage,
+        SalesShowRoomMode,
+        SDKEmulator,
+        MiscInfolinkVersion,
         LocaleLanguage,
         LocaleCountry,
         ClientAccessToken,

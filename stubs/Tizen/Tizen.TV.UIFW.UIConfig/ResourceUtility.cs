@@ -6,6 +6,7 @@ namespace Tizen.TV.UIFW.UIConfig
         public enum ResourceSizes
         {
             SMALL,
+            eSIZE_1920x1080,
             MEDIUM,
             LARGE,
             ImagePath1K,

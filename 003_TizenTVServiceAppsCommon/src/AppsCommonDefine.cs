@@ -1,0 +1,120 @@
+using System.Text.Encodings.Web;
+using System.Text.Json;
+
+namespace Tizen.TV.Service.AppsCommon
+{
+    /// <summary>
+    /// Constants shared by the Apps tab: vconf keys, panel sizes, tile and thumbnail kinds.
+    /// </summary>
+    public static class AppsCommonDefine
+    {
+        public const string AppsVersion = "1.0.0";
+
+        /// <summary>Marker passed to AppsCommonLogger; it is not written.</summary>
+        public static readonly object LogParam = new object();
+
+        public static readonly JsonSerializerOptions SerializerOption = new JsonSerializerOptions
+        {
+            IncludeFields = true,
+            Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping,
+        };
+
+        public static readonly JsonSerializerOptions SerializerOption_Indented = new JsonSerializerOptions
+        {
+            IncludeFields = true,
+            Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping,
+            WriteIndented = true,
+        };
+
+        public const string DB_ADDTOHOME_TYPE = "db/addtohome/type";
+        public const string DB_AGE_LOCK = "db/appstore/age_lock";
+        public const string DB_AMBIENT_LAUNCHER_LIST = "db/ambient/launcher/list";
+        public const string DB_APPSTORE_APP_CACHE = "db/appstore/app/cache";
+        public const string DB_APPSTORE_BR_LOCK = "db/appstore/br_lock";
+        public const string DB_COMSS_ATOKEN = "db/comss/atoken";
+        public const string DB_COMSS_COUNTRYCODE = "db/comss/countrycode";
+        public const string DB_COMSS_DUID = "db/comss/duid";
+        public const string DB_COMSS_MODELID = "db/comss/modelid";
+        public const string DB_EDEN_CATEGORY_LIST = "db/eden/category/list";
+        public const string DB_EDEN_LAUNCHER_LIST = "db/eden/launcher/list";
+        public const string DB_GAME_HOME_LAUNCHER_LIST = "db/game/home/launcher/list";
+        public const string DB_HOME_CATEGORYINFO = "db/home/categoryinfo";
+        public const string DB_LifePlus_LAUNCHER_LIST = "db/lifeplus/launcher/list";
+        public const string DB_MENU_SMARTHUB_APP_AUTO_UPDATE = "db/menu/smarthub/app/auto/update";
+        public const string DB_MENU_SYSTEM_ACCESSIBILITY_FOCUSZOOM = "db/menu/system/accessibility/focuszoom";
+        public const string DB_MENU_SYSTEM_ACCESSIBILITY_HIGHCONTRAST = "db/menu/system/accessibility/highcontrast";
+        public const string DB_MENU_WIDGET_LANGUAGE = "db/menu_widget/language";
+        public const string DB_SETTING_ACCESSIBILITY_TTS = "db/setting/accessibility/tts";
+        public const string DB_SETTING_PARENTAL_LOCK = "db/setting/parental/lock";
+        public const string DB_SMARTHUB_RESET = "db/smarthub/reset";
+        public const string DB_SMARTHUB_TEARMS_AGREE = "db/smarthub/tearms/agree";
+        public const string DB_WAS_BTGID = "db/was/btgid";
+        public const string DB_WORKSPACE_LAUNCHER_LIST = "db/workspace/launcher/list";
+
+        public const string MEMORY_DATA_SERVICE_READY = "memory/data_service/ready";
+        public const string MEMORY_WAS_APP_CHANGE = "memory/was/app/change";
+        public const string MEMORY_WAS_APP_INSTALL = "memory/was/app/install";
+        public const string MEMORY_WAS_APP_SYNC = "memory/was/appsync";
+        public const string MEMORY_WAS_APP_UNINSTALL = "memory/was/app/uninstall";
+
+        public const string VCONF_APPSTORE_APP_ICON = "memory/appstore/app_icon";
+        public const string VCONF_EDEN_CURRENT_PAGE = "memory/eden/current_page";
+        public const string VCONF_EDEN_CURRENT_TAB = "memory/eden/current_tab";
+        public const string VCONF_EDEN_SHOW_STATUS = "memory/eden/show_status";
+        public const string VCONF_FIRSTSCREEN_STATE = "memory/first_screen/state";
+
+        public const string NetFlix_ID = "3201907018807";
+
+        public const string RESOLUTION = "1920x1080";
+        public const int Panel2KWidth = 1920;
+        public const int Panel2KHeight = 1080;
+        public const int Panel4KWidth = 3840;
+        public const int Panel4KHeight = 2160;
+        public const int Panel8KWidth = 7680;
+        public const int Panel8KHeight = 4320;
+
+        public const string PROMOTED_ICON_W = "520";
+        public const string PROMOTED_ICON_H = "292";
+
+        /// <summary>Characters kept back from a long text read by TTS.</summary>
+        public const int LONG_TEXT_TTS_OFFSET = 10;
+
+        /// <summary>Retry interval (ms) when the main Apps data could not be fetched.</summary>
+        public const int TimeOfRetryGetMainData = 5000;
+
+        public enum AppsMsgBoxType
+        {
+            MSG_SERVICE_APP_EXIST_HOME,
+            MSG_SERVICE_HOME_MAX,
+        }
+
+        public enum ThumbnailType
+        {
+            eRecommendedIcon,
+            ePopularThisWeekIcon,
+            eDownloadedIcon,
+            eSettingIcon,
+            ePromotedIcon,
+            eAppContentIcon,
+            eDetailBigIcon,
+            eDetailRelatedAppIcon,
+            eAppContentThumbnail,
+            eDetailScreenShotThumbnail,
+        }
+
+        public enum TileType
+        {
+            VPATAppContentTile,
+            VPATGroupContentTile,
+            VPATGenreContentTile,
+            VPATPromotionTile,
+        }
+
+        public enum ViewType
+        {
+            eMainView,
+            eGroupView,
+            eDetailView,
+        }
+    }
+}
