@@ -1,5 +1,4 @@
 // Stand-in for the platform's launch request exceptions.
-// Stand-in for the application framework's launch failures.
 using System;
 
 namespace Tizen.Applications.Exceptions
@@ -9,7 +8,6 @@ namespace Tizen.Applications.Exceptions
         public LaunchRejectedException(string message) : base(message)
         {
         }
-        public LaunchRejectedException(string message) : base(message) { }
     }
 
     public class LaunchFailedException : InvalidOperationException
@@ -24,6 +22,5 @@ namespace Tizen.Applications.Exceptions
         public PermissionDeniedException(string message) : base(message)
         {
         }
-        public LaunchFailedException(string message) : base(message) { }
     }
 }
