@@ -11,6 +11,15 @@ namespace Tizen.TV.Service.CoBA.BPI
         public int ElementIndex { get; set; }
         public Element[] Elements { get; set; } = new Element[0];
 
+        private Element currentElement;
+
+        /// <summary>The element shown now: the one set, else the one at ElementIndex.</summary>
+        public Element CurrentElement
+        {
+            get => currentElement ?? (ElementIndex >= 0 && ElementIndex < Elements.Length ? Elements[ElementIndex] : null);
+            set => currentElement = value;
+        }
+
         public virtual void OnSelected(Element element) { }
         public virtual void OnMenuSelected(int menuIndex) { }
         /// <summary>False when the entity does not take the move.</summary>
