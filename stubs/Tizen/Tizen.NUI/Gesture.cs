@@ -14,6 +14,44 @@ namespace Tizen.NUI
         }
 
         public StateType State { get; set; }
+
+        /// <summary>The kind of input a gesture came from, and which button.</summary>
+        public enum SourceType
+        {
+            None,
+            Primary,
+            Secondary,
+            Tertiary,
+        }
+
+        public SourceType Source { get; set; }
+    }
+
+    public enum GestureSourceType
+    {
+        Invalid,
+        Mouse,
+        Touch,
+    }
+
+    public class TapGesture : Gesture
+    {
+        /// <summary>The input the tap came from.</summary>
+        public new GestureSourceType SourceType { get; set; }
+    }
+
+    public class LongPressGesture : Gesture
+    {
+    }
+
+    /// <summary>Gesture settings; kept.</summary>
+    public class GestureOptions
+    {
+        public static GestureOptions Instance { get; } = new GestureOptions();
+
+        public int LongPressMinimumHoldingTime { get; private set; }
+
+        public void SetLongPressMinimumHoldingTime(int time) => LongPressMinimumHoldingTime = time;
     }
 
     public class PanGesture : Gesture
@@ -22,5 +60,6 @@ namespace Tizen.NUI
         public Vector2 Displacement { get; set; } = new Vector2(0, 0);
         public Vector2 ScreenPosition { get; set; } = new Vector2(0, 0);
         public Vector2 Position { get; set; } = new Vector2(0, 0);
+        public Vector2 ScreenVelocity { get; set; } = new Vector2(0, 0);
     }
 }

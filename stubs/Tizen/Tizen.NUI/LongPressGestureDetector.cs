@@ -7,6 +7,8 @@ namespace Tizen.NUI
     {
         public class DetectedEventArgs : EventArgs
         {
+            public Tizen.NUI.BaseComponents.View View { get; set; }
+            public LongPressGesture LongPressGesture { get; set; }
         }
 
         /// <summary>Raised when a longpress gesture is detected on an attached view; none come in here.</summary>

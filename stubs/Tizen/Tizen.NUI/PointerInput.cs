@@ -5,6 +5,8 @@ namespace Tizen.NUI
     public class Wheel
     {
         public int Direction { get; set; }
+        /// <summary>0 for a mouse wheel, else a hardware wheel.</summary>
+        public int Type { get; set; }
         public int Z { get; set; }
     }
 

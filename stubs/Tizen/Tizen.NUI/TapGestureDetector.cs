@@ -7,6 +7,8 @@ namespace Tizen.NUI
     {
         public class DetectedEventArgs : EventArgs
         {
+            public Tizen.NUI.BaseComponents.View View { get; set; }
+            public TapGesture TapGesture { get; set; }
         }
 
         /// <summary>Raised when a tap gesture is detected on an attached view; none come in here.</summary>

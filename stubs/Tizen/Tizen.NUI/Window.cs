@@ -256,6 +256,17 @@ namespace Tizen.NUI
             }
         }
 
+        /// <summary>Asked first about every touch; a handler that returns true keeps it from the views. No touches come in here.</summary>
+        public event Func<object, TouchEventArgs, bool> InterceptTouchEvent;
+
+        /// <summary>Takes a key as if it came from the remote.</summary>
+        public void FeedKey(Key key)
+        {
+            View focused = FocusManager.Instance.GetCurrentFocusView();
+            if (focused != null && focused.DispatchKey(key)) return;
+            KeyEvent?.Invoke(this, new KeyEventArgs { Key = key });
+        }
+
         /// <summary>Delivers a key press and release from the main loop.</summary>
         internal void DeliverKey(string keyName)
         {

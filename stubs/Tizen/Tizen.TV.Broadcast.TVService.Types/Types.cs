@@ -32,6 +32,7 @@ namespace Tizen.TV.Broadcast.TVService.Types
         HDMI4,
         USB,
         SCREEN_MIRRORING,
+        SOURCE_MAX,
     }
 
     public enum ServiceDataTag

@@ -15,6 +15,9 @@ namespace Tizen.TV.FLUX.Component.Extension
             ColumnLineChanged, DataReceived, EnterKey, FocusMove, MovedIn, MovedOut,
             FOCUS_SELECTED,
             HIDE_INFO,
+            EDIT_MODE_EXITED, ExposedAreaChanged, FOCUS_CHANGED, FocusMovedIn, FocusMovedOut, ItemAdded,
+            ItemContainerMoved, ItemRemoved, ItemsReordered, ItemsReordering, KEY_FOCUS_EXIST, LOSE_KEY_FOCUS,
+            ListUpdated, ScrollStarted, TOUCHED, UIFocusCompleted, UIFocusGained,
         }
 
         public class ListEventArgs : EventArgs
@@ -48,6 +51,106 @@ namespace Tizen.TV.FLUX.Component.Extension
         {
             if (!disposed) FocusManager.Instance.FocusChanged -= OnFocusChanged;
             base.Dispose(type);
+        }
+
+        public NList(LoopMode loopMode, string preset = "P_NListH_01") : this(preset)
+        {
+            LoopMode = loopMode;
+        }
+
+        public LoopMode LoopMode { get; set; }
+
+        /// <summary>Edit mode: items of a group's range can be moved; Enter and Exit switch it.</summary>
+        public bool EditModeEnabled { get; private set; }
+        public bool AutoEditModeExitEnabled { get; set; } = true;
+        public float EditModeOpacity { get; set; }
+        public int EditModeFocusedItemUnitGap { get; set; }
+        public float ItemEditModeSelectedScale { get; set; }
+        public ImageBox EditModeArrowNext { get; } = new ImageBox { Name = "EditModeArrowNext" };
+        public ImageBox EditModeArrowPrev { get; } = new ImageBox { Name = "EditModeArrowPrev" };
+        /// <summary>The group and item range that edit mode (or the focusable range) covers; -1 when none.</summary>
+        public (int group, int start, int end) EditRange { get; private set; } = (-1, -1, -1);
+        public (int group, int start, int end) FocusableRange { get; private set; } = (-1, -1, -1);
+
+        public void PrepareEditMode(int groupIndex, int startIndex, int endIndex = -1) => EditRange = (groupIndex, startIndex, endIndex);
+
+        public void EnterEditMode(int groupIndex, int startIndex, int endIndex)
+        {
+            EditRange = (groupIndex, startIndex, endIndex);
+            EditModeEnabled = true;
+        }
+
+        public void ExitEditMode(bool notify = true)
+        {
+            if (!EditModeEnabled) return;
+            EditModeEnabled = false;
+            EditRange = (-1, -1, -1);
+            if (notify) RaiseListEvent(ListEventType.EDIT_MODE_EXITED);
+        }
+
+        public void SetFocusableRange(int groupIndex, int startIndex, int endIndex) => FocusableRange = (groupIndex, startIndex, endIndex);
+
+        public void ClearFocusableRange() => FocusableRange = (-1, -1, -1);
+
+        public bool EnableMouseArrow { get; set; } = true;
+        public bool IsItemForFastScroll { get; set; }
+        public bool NeedUpdateLayout { get; set; }
+
+        /// <summary>Puts the list back at its first item.</summary>
+        public void InitListPosition() => ScrollTo(0, 0);
+
+        private readonly List<Action<NList>> lastItemBindRequestedCallbacks = new List<Action<NList>>();
+
+        /// <summary>Called back when the last visible item is bound; kept.</summary>
+        public bool AddLastItemBindRequestedCallback(Action<NList> callback)
+        {
+            if (callback == null) return false;
+            lastItemBindRequestedCallbacks.Add(callback);
+            return true;
+        }
+
+        /// <summary>A view that moves with the focused item (an attached menu).</summary>
+        public View AttachedView { get; private set; }
+        public Extents AttachedViewPadding { get; } = new Extents(0, 0, 0, 0);
+        public int AttachedViewUnitSizeWidth { get; set; }
+        public bool EnableMovementMotionForAttachedView { get; set; }
+
+        public void AttachToFocusView(View view)
+        {
+            AttachedView = view;
+            if (view != null && focusedItem != null) focusedItem.Add(view);
+        }
+
+        public void DetachFromFocusView(View view)
+        {
+            if (AttachedView != view) return;
+            view?.Unparent();
+            AttachedView = null;
+        }
+
+        /// <summary>The first and last loaded items; every loaded item counts as visible (no layout here).</summary>
+        public void GetFirstVisibleItemIndex(out int groupIndex, out int itemIndex)
+        {
+            groupIndex = items.Count > 0 ? items[0].group : -1;
+            itemIndex = items.Count > 0 ? items[0].item : -1;
+        }
+
+        public void GetLastVisibleItemIndex(out int groupIndex, out int itemIndex)
+        {
+            groupIndex = items.Count > 0 ? items[items.Count - 1].group : -1;
+            itemIndex = items.Count > 0 ? items[items.Count - 1].item : -1;
+        }
+
+        public void GetFirstCompleteVisibleItemIndex(out int groupIndex, out int itemIndex) => GetFirstVisibleItemIndex(out groupIndex, out itemIndex);
+
+        public void GetLastCompleteVisibleItemIndex(out int groupIndex, out int itemIndex) => GetLastVisibleItemIndex(out groupIndex, out itemIndex);
+
+        public T GetLoadedItemView<T>(int groupIndex, int itemIndex) where T : View => GetLoadedItemView(groupIndex, itemIndex) as T;
+
+        /// <summary>The focused item's size change; no motion here.</summary>
+        public void PlayMorphing(int width, int height)
+        {
+            if (focusedItem is FluxView view) view.UnitSize = new UnitSize(width, height);
         }
 
         public event EventHandler<ListEventArgs> ListEvent;

@@ -7,18 +7,58 @@ namespace Tizen.TV.FLUX.Component.Extension
 {
     public abstract class ScrollViewBridge<D, V> : Tizen.TV.FLUX.Component.ScrollViewBridge where D : class where V : ComponentBase
     {
-        private IReadOnlyList<IReadOnlyList<D>> datas;
+        private List<List<D>> datas;
 
         public ScrollViewBridge(IReadOnlyList<IReadOnlyList<D>> objects)
         {
-            datas = objects;
+            datas = Copy(objects);
+        }
+
+        private static List<List<D>> Copy(IReadOnlyList<IReadOnlyList<D>> objects)
+        {
+            if (objects == null) return null;
+            var copy = new List<List<D>>();
+            foreach (var group in objects) copy.Add(group == null ? new List<D>() : new List<D>(group));
+            return copy;
         }
 
         /// <summary>Takes new data and rebuilds the list.</summary>
         public void Reset(IReadOnlyList<IReadOnlyList<D>> objects)
         {
-            datas = objects;
+            datas = Copy(objects);
             NotifyDataReset();
+        }
+
+        /// <summary>Drops all data and rebuilds the (empty) list.</summary>
+        public void Clear()
+        {
+            datas = new List<List<D>>();
+            NotifyDataReset();
+        }
+
+        public int GetTotalCount()
+        {
+            int count = 0;
+            if (datas != null) foreach (var group in datas) count += group.Count;
+            return count;
+        }
+
+        /// <summary>Puts a data item in at the place (a missing group is added); notify rebuilds the list.</summary>
+        public void InsertItem(int groupIndex, int itemIndex, D data, bool notify)
+        {
+            datas ??= new List<List<D>>();
+            while (datas.Count <= groupIndex) datas.Add(new List<D>());
+            var group = datas[groupIndex];
+            group.Insert(global::System.Math.Clamp(itemIndex, 0, group.Count), data);
+            if (notify) NotifyDataInserted(groupIndex, itemIndex, 1);
+        }
+
+        /// <summary>Replaces the data item at the place; notify rebinds it.</summary>
+        public void Update(int groupIndex, int itemIndex, D data, bool notify)
+        {
+            if (itemIndex < 0 || itemIndex >= GetItemCount(groupIndex)) return;
+            datas[groupIndex][itemIndex] = data;
+            if (notify) NotifyDataChanged(groupIndex, itemIndex, 1);
         }
 
         public override int GetGroupCount() => datas?.Count ?? 0;

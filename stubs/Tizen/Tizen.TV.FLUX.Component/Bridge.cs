@@ -18,6 +18,15 @@ namespace Tizen.TV.FLUX.Component
         {
             public bool FixedFocus { get; set; }
             public bool PushBackEnabled { get; set; }
+            /// <summary>The list lays out again when its data changes.</summary>
+            public bool NeedUpdate { get; set; } = true;
+            public bool EnableAsynchronousBinding { get; set; }
+            /// <summary>The item the list starts at.</summary>
+            public int InitGroupIndex { get; set; }
+            public int InitItemIndex { get; set; }
+            /// <summary>Item views are kept for reuse by the list itself, so many.</summary>
+            public bool UseLocalRecycler { get; set; }
+            public int LocalRecyclerCacheSize { get; set; }
         }
 
         public ListInformation ListInfo { get; } = new ListInformation();

@@ -63,9 +63,20 @@ namespace Tizen.TV.FLUX.Component
 
         private readonly ComponentState stateValues = new ComponentState();
 
-        public void SetFocus() => Focused = true;
+        /// <summary>The component's state and the property values set for each state.</summary>
+        public ComponentState State => stateValues;
 
-        public void KillFocus() => Focused = false;
+        public void SetFocus()
+        {
+            Focused = true;
+            stateValues.CurrentState = StateUtility.NormalFocused;
+        }
+
+        public void KillFocus()
+        {
+            Focused = false;
+            stateValues.CurrentState = StateUtility.Normal;
+        }
     }
 
     /// <summary>Values of a text box's OverflowOption.</summary>

@@ -21,6 +21,32 @@ namespace Tizen.TV.FLUX.Component
             KeyEvent += OnKeyEvent;
         }
 
+        /// <summary>Whether touch and gesture events go to the component and its parent; kept.</summary>
+        public bool DispatchTouchEvents { get; set; } = true;
+        public bool DispatchGestureEvents { get; set; } = true;
+        public bool DispatchParentGestureEvents { get; set; } = true;
+
+        /// <summary>Takes the child out of the component.</summary>
+        public void Detach(View child)
+        {
+            if (child != null && child.GetParent() == this) Remove(child);
+        }
+
+        /// <summary>The unit position inside the given ancestor: the sum of the positions up to it.</summary>
+        public UnitPosition GetRelativePosition(View ancestor)
+        {
+            int x = 0, y = 0;
+            for (View v = this; v != null && v != ancestor; v = v.GetParent() as View)
+            {
+                if (v is FluxView f && f.UnitPosition != null)
+                {
+                    x += f.UnitPosition.X;
+                    y += f.UnitPosition.Y;
+                }
+            }
+            return new UnitPosition(x, y);
+        }
+
         public UnitSize MinimumUnitSize { get; set; }
         public UnitSize MaximumUnitSize { get; set; }
         public FluxLayoutParam LayoutParam { get; set; } = new FluxLayoutParam();

@@ -32,5 +32,42 @@ namespace Tizen.TV.FLUX.Component
         {
             public const string P270 = "P270";
         }
+
+        /// <summary>The control points of the basic motion curve.</summary>
+        public static readonly Tizen.NUI.Vector2 CURVE_BASIC_V1 = new Tizen.NUI.Vector2(0.25f, 0.1f);
+        public static readonly Tizen.NUI.Vector2 CURVE_BASIC_V2 = new Tizen.NUI.Vector2(0.25f, 1.0f);
+
+        /// <summary>Remote key names.</summary>
+        public static class Key
+        {
+            public const string UP = "Up";
+            public const string DOWN = "Down";
+            public const string LEFT = "Left";
+            public const string RIGHT = "Right";
+            public const string RETURN = "Return";
+            public const string KP_ENTER = "KP_Enter";
+            public const string XF86BACK = "XF86Back";
+            public const string XF86HOME = "XF86Home";
+            public const string XF86KEYQUICKSETTING = "XF86KeyQuickSetting";
+            /// <summary>A touch outside the focused view.</summary>
+            public const string TOUCH_OUT = "TouchOut";
+        }
+
+        /// <summary>Names of the events a view sends to its page.</summary>
+        public static class Event
+        {
+            public const string DIM = "DIM";
+            public const string ON = "ON";
+            public const string OFF = "OFF";
+            public const string SHOW_TOAST_POPUP = "SHOW_TOAST_POPUP";
+            public const string HIDE_TOAST_POPUP = "HIDE_TOAST_POPUP";
+        }
+
+        /// <summary>Names of tile view types.</summary>
+        public static class TileType
+        {
+            public const string SourceLauncherIcon = "SourceLauncherIcon";
+            public const string IconTitleLauncher = "IconTitleLauncher";
+        }
     }
 }

@@ -23,6 +23,13 @@ namespace Tizen.TV.FLUX.Component
         }
 
         public string ResourceUrl { get; set; } = "";
+
+        /// <summary>True while an animated image plays.</summary>
+        public bool Playing { get; private set; }
+
+        public void Play() => Playing = true;
+
+        public void Stop() => Playing = false;
         public ScaleTypes ScaleType { get; set; }
         public string AlphaMaskUrl { get; set; }
         public bool CropToMask { get; set; }

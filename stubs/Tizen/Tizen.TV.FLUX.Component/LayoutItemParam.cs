@@ -28,5 +28,22 @@ namespace Tizen.TV.FLUX.Component
         public RearrangeRules Rearrange { get; set; }
         public OmissionRules Omission { get; set; }
         public Margin Margin { get; set; } = new Margin();
+        /// <summary>A table layout's rows and columns, and a table item's cell.</summary>
+        public TableLayoutInfoType TableLayoutInfo { get; } = new TableLayoutInfoType();
+        public TableLayoutItemInfoType TableLayoutItemInfo { get; } = new TableLayoutItemInfoType();
+
+        public class TableLayoutInfoType
+        {
+            public int RowCount { get; set; }
+            public int ColumnCount { get; set; }
+        }
+
+        public class TableLayoutItemInfoType
+        {
+            public int RowIndex { get; set; }
+            public int ColumnIndex { get; set; }
+            public int RowSpan { get; set; } = 1;
+            public int ColumnSpan { get; set; } = 1;
+        }
     }
 }

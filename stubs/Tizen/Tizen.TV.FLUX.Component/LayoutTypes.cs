@@ -70,6 +70,12 @@ namespace Tizen.TV.FLUX.Component
         LinearLayoutColumn,
         TYPE_NONE,
         VERTICAL,
+        FromXY,
+        DrawableLayout,
+        HorizLayout,
+        LINEARLAYOUT,
+        LinearLayoutHorizontal,
+        Table,
     }
 
     public enum ResizePolicyTypes
@@ -160,6 +166,13 @@ namespace Tizen.TV.FLUX.Component
         UNIT_SIZE,
         Unspecified,
         Weighted,
+        AutoFit,
+        Fit,
+        FixedInUnitSize,
+        FixedToContentSize,
+        MatchContent,
+        UseUnitHeightSize,
+        UseUnitSize,
     }
 
     public enum Aligns
@@ -228,6 +241,8 @@ namespace Tizen.TV.FLUX.Component
         HorizontalBottom,
         None,
         TOP_CENTER,
+        BottomBegin,
+        START,
     }
 
     public enum RearrangeRules

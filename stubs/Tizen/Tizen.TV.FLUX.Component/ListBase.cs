@@ -74,6 +74,8 @@ namespace Tizen.TV.FLUX.Component
             FirstListItemEnter,
             ItemListChange,
             ListRenderCompleted,
+            FOCUS_CHANGED = Focused,
+            BEFORE_SNAP_FOCUS,
         }
 
         /// <summary>Indexes into ListEventArgs.param (FocusIndex: the focused item) and data (ViewIndex: its view).</summary>

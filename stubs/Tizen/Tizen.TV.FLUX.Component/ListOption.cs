@@ -54,6 +54,20 @@ namespace Tizen.TV.FLUX.Component
             optionBridge.NotifyDataReset();
         }
 
+        public void AddData(ItemData data)
+        {
+            if (data != null) optionBridge.Items.Add(data);
+            optionBridge.NotifyDataReset();
+        }
+
+        /// <summary>Takes count items out from the index.</summary>
+        public void RemoveData(int index, int count)
+        {
+            if (index < 0 || index >= optionBridge.Items.Count) return;
+            optionBridge.Items.RemoveRange(index, global::System.Math.Min(count, optionBridge.Items.Count - index));
+            optionBridge.NotifyDataReset();
+        }
+
         public void ResetData(List<ItemData> data)
         {
             optionBridge.Items.Clear();

@@ -14,5 +14,11 @@ namespace Tizen.TV.FLUX.Component
         Partial,
         NoScroll,
         UnitOffset,
+        Bottom,
+        Fit,
+        Magnify,
+        Nearest,
+        Normal,
+        Top,
     }
 }

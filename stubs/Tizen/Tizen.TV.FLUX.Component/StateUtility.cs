@@ -10,6 +10,8 @@ namespace Tizen.TV.FLUX.Component
 
         public const string Normal = "Normal";
         public const string NormalFocused = "NormalFocused";
+        public const string NormalHovered = "NormalHovered";
+        public const string NormalPressed = "NormalPressed";
         public const string StateAll = "StateAll";
         public const string Focused = "Focused";
         public const string Selected = "Selected";
@@ -20,6 +22,8 @@ namespace Tizen.TV.FLUX.Component
     public class ComponentState
     {
         private readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+        public string CurrentState { get; set; } = StateUtility.Normal;
 
         public void ChangeStatePropertyValue(string state, string property, object value) => values[state + "/" + property] = value;
 

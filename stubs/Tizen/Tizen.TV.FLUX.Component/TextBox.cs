@@ -62,6 +62,13 @@ namespace Tizen.TV.FLUX.Component
         }
 
         /// <summary>The values OverflowOption takes.</summary>
+        public static class TextBoxOverflowOption
+        {
+            public const int Clipping = 0;
+            public const int Ellipsis = 1;
+        }
+
+        /// <summary>The values OverflowOption takes.</summary>
         public static class OverflowOptions
         {
             public const int Clip = 0;

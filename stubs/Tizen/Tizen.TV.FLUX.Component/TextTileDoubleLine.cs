@@ -1,7 +1,7 @@
 // Stand-in for the TV UI framework's two-line text tile (main and sub text).
 namespace Tizen.TV.FLUX.Component
 {
-    public class TextTileDoubleLine : Component
+    public class TextTileDoubleLine : TextTileBase
     {
         public bool MainImageStrokeEnabled { get; set; }
 

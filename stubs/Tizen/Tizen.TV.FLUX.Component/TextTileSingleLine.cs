@@ -4,7 +4,7 @@ using Tizen.NUI.BaseComponents;
 
 namespace Tizen.TV.FLUX.Component
 {
-    public class TextTileSingleLine : Component
+    public class TextTileSingleLine : TextTileBase
     {
         public TextTileSingleLine(string preset = "C_TextTileSingleLine_01", bool checkBox = false)
         {

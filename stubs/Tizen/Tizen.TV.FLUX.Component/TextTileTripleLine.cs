@@ -1,7 +1,7 @@
 // Stand-in for the TV UI framework's three-line text tile.
 namespace Tizen.TV.FLUX.Component
 {
-    public class TextTileTripleLine : Component
+    public class TextTileTripleLine : TextTileBase
     {
         public string SubText1_1 { get; set; } = "";
         public string SubText1_2 { get; set; } = "";

@@ -29,5 +29,19 @@ namespace Tizen.TV.FLUX
 
         /// <summary>Whether every view scales with the screen's unit grid: kept, nothing is drawn.</summary>
         public bool IsAllScalable { get; set; }
+
+        /// <summary>Kinds of resource loading a callback waits for.</summary>
+        public enum ResourceTaskType
+        {
+            All,
+            DPI06,
+        }
+
+        /// <summary>Calls back (on the main loop) once the resources of the kind are loaded; nothing loads here, so at once.</summary>
+        public static void AddResourceTaskCompletedCallback(global::System.Action<uint> callback, int timeout, ResourceTaskType type)
+        {
+            if (callback == null) return;
+            Tizen.Applications.MainLoop.Post(() => callback(0));
+        }
     }
 }

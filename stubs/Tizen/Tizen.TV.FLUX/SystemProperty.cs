@@ -9,6 +9,9 @@ namespace Tizen.TV.FLUX
         RTL,
         Ltr = LTR,
         Rtl = RTL,
+        LeftToRight = LTR,
+        RightToLeft = RTL,
+        UIDirectionRtl = RTL,
     }
 
     public class SystemProperty

@@ -7,5 +7,7 @@ namespace Tizen.TV.Service.CoBA.BPI
         Remote,
         Touch,
         Voice,
+        ARC,
+        Normal,
     }
 }

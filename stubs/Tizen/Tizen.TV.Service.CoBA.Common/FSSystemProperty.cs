@@ -7,6 +7,8 @@ namespace Tizen.TV.Service.CoBA.Common
         public static string TizenYear => DeviceStore.GetString("systeminfo/tizen_year");
         public static string Chipset => DeviceStore.GetString("systeminfo/chipset");
         public static bool IsLightHome => DeviceStore.GetBool("systeminfo/light_home");
+        public static bool IsAppDownloadable => DeviceStore.GetBool("systeminfo/app_downloadable");
+        public static bool IsProjector => DeviceStore.GetBool("systeminfo/projector");
         public static bool IsTizenLite => DeviceStore.GetBool("systeminfo/tizen_lite");
         public static bool IsDebugMode => DeviceStore.GetBool("systeminfo/debug_mode");
         public static bool IsAndroidTV => DeviceStore.GetBool("systeminfo/android_tv");

@@ -11,6 +11,15 @@ namespace Tizen.TV.Service.ViewPlugin.Common
 
         public BlurView(BlurViewType type, BlurViewStyle style)
         {
+            Type = type;
+            Style = style;
         }
+
+        public new BlurViewType Type { get; }
+        public BlurViewStyle Style { get; }
+        public float DimmingLevel { get; set; }
+        public float BorderlineWidth { get; set; }
+        public Tizen.NUI.Color BorderlineColor { get; set; }
+        public float BorderlineOffset { get; set; }
     }
 }

@@ -8,6 +8,17 @@ namespace Tizen.TV.Service.ViewPlugin.Common
     {
         public BottomKnoxLogoView(View parent)
         {
+            parent?.Add(this);
+        }
+
+        /// <summary>Sizes the logo's background to its parent again; no layout here.</summary>
+        public void ResetbgLayoutSize()
+        {
+        }
+
+        public void Destroy()
+        {
+            Unparent();
         }
     }
 }

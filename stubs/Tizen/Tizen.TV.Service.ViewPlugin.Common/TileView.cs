@@ -6,6 +6,22 @@ namespace Tizen.TV.Service.ViewPlugin.Common
 {
     public class TileView : Component
     {
+        public TileView()
+        {
+        }
+
+        public TileView(TileViewAttribute attribute)
+        {
+            Attribute = attribute;
+        }
+
+        /// <summary>The scales and height the view is drawn with.</summary>
+        public TileViewAttribute Attribute { get; set; }
+        /// <summary>The view type of the tile it shows.</summary>
+        public string TileType { get; set; }
+        public bool DefaultSelectMotionEnabled { get; set; } = true;
+        public bool DummyResource { get; private set; }
+
         public virtual void BindData(TileViewModel tile) { }
         public virtual void OnFocused(TileViewModel tile, string tts = null) { }
         public virtual void OnUnfocused(TileViewModel tile, bool selected = false) { }
@@ -14,7 +30,31 @@ namespace Tizen.TV.Service.ViewPlugin.Common
         public virtual bool OnHovered(object source, HoverEventArgs e) => false;
         public virtual void EntirelyVisibilityChanged(bool visiblity) { }
         public virtual void DisposeItem() { }
+        public virtual bool GetFocusable() => Focusable;
+
+        /// <summary>True while the view shows placeholders instead of its images.</summary>
+        public virtual void UpdateDummyResource(bool dummyResource)
+        {
+            DummyResource = dummyResource;
+        }
+
         protected virtual void ShowIndicator(bool withAni) { }
         protected virtual void HideIndicator(bool withAni) { }
+    }
+
+    /// <summary>The view of a tile that has no view type of its own.</summary>
+    public class EmptyTileView : TileView
+    {
+        public EmptyTileView(TileViewAttribute attribute) : base(attribute)
+        {
+        }
+    }
+
+    /// <summary>The view of several tiles shown as one entry (tiles moved together).</summary>
+    public class MultiTileView : TileView
+    {
+        public MultiTileView(TileViewAttribute attribute) : base(attribute)
+        {
+        }
     }
 }

@@ -1,7 +1,70 @@
-// Stand-in for the view-plug-in framework's ViewPluginManager.
+// Stand-in for the view-plug-in framework's plug-in manager: makes the view plug-in of an entity from the
+// plug-ins the factories added, and passes focus, hover, selection and updates to it.
+using Tizen.NUI.BaseComponents;
+using Tizen.TV.FLUX;
+using Tizen.TV.Service.CoBA.BPI;
+using Tizen.TV.Service.CoBA.Common;
+
 namespace Tizen.TV.Service.ViewPlugin.Common
 {
     public class ViewPluginManager
     {
+        /// <summary>The one manager, the same that Singleton gives.</summary>
+        public static ViewPluginManager GetInstance() => Singleton<ViewPluginManager>.GetInstance();
+
+        /// <summary>The plug-ins the factories added.</summary>
+        public ViewPluginVersionManager VersionManager { get; } = new ViewPluginVersionManager();
+
+        /// <summary>True when a plug-in is added for the view type.</summary>
+        public bool Verification(string type) => VersionManager.Contains(type);
+
+        /// <summary>The plug-in of the entity's class drawn into the view, or null when none is added.</summary>
+        public ViewPluginBase Create(ViewPluginBase parent, Entity entity, FluxView view, int height, bool portrait)
+        {
+            var plugin = VersionManager.Create(entity?.ClassID, parent, entity?.ID);
+            if (plugin != null)
+            {
+                plugin.ParentHeight = height;
+                plugin.Create(view, entity);
+            }
+            return plugin;
+        }
+
+        public void Update(ViewPluginBase parent, ViewPluginBase plugin, Entity entity, bool portrait)
+        {
+            plugin?.Update(entity);
+        }
+
+        public void Destroy(ViewPluginBase plugin)
+        {
+            plugin?.Destroy();
+        }
+
+        /// <summary>"default" focuses the plug-in, "selected" and "none" take the focus away.</summary>
+        public void SetFocus(ViewPluginBase plugin, string state, bool notifyEvent)
+        {
+            if (plugin == null)
+            {
+                return;
+            }
+            if (state == "default")
+            {
+                plugin.OnFocused(notifyEvent);
+            }
+            else
+            {
+                plugin.OnUnfocused(state == "selected", notifyEvent);
+            }
+        }
+
+        public void SetHover(ViewPluginBase plugin, object source, View.HoverEventArgs e)
+        {
+            plugin?.OnHovered(source, e);
+        }
+
+        public void OnSelected(ViewPluginBase plugin)
+        {
+            plugin?.OnSelected();
+        }
     }
 }

@@ -16,5 +16,7 @@ namespace Tizen.TV.UIFW.UIConfig
         }
 
         public static PointingMode SupportPointingMode { get; set; }
+        /// <summary>The screen's scale against the design size; 1 here.</summary>
+        public static float ScaleFactor { get; set; } = 1.0f;
     }
 }
