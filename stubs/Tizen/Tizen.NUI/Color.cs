@@ -3,6 +3,17 @@ namespace Tizen.NUI
 {
     public class Color
     {
+        /// <summary>A colour from hex text: #RRGGBB or #RRGGBBAA.</summary>
+        public Color(string hex)
+        {
+            string text = (hex ?? "").TrimStart('#');
+            float Part(int i) => text.Length >= i + 2 && int.TryParse(text.Substring(i, 2), global::System.Globalization.NumberStyles.HexNumber, null, out int v) ? v / 255f : 0f;
+            R = Part(0);
+            G = Part(2);
+            B = Part(4);
+            A = text.Length >= 8 ? Part(6) : 1f;
+        }
+
         public Color(float r, float g, float b, float a)
         {
             R = r; G = g; B = b; A = a;

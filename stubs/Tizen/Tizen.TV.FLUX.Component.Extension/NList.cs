@@ -199,11 +199,11 @@ namespace Tizen.TV.FLUX.Component.Extension
 
         public Bridge GetBridge() => bridge;
 
-        public View GetLoadedItemView(int groupIndex, int itemIndex)
+        public Component GetLoadedItemView(int groupIndex, int itemIndex)
         {
             foreach (var entry in items)
             {
-                if (entry.group == groupIndex && entry.item == itemIndex) return entry.view;
+                if (entry.group == groupIndex && entry.item == itemIndex) return entry.view as Component;
             }
             return null;
         }

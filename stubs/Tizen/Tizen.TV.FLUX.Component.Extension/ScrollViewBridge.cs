@@ -53,6 +53,15 @@ namespace Tizen.TV.FLUX.Component.Extension
             if (notify) NotifyDataInserted(groupIndex, itemIndex, 1);
         }
 
+        /// <summary>Takes the data item out; an emptied group goes too when asked; notify rebuilds the list.</summary>
+        public void Remove(int groupIndex, int itemIndex, bool notify, bool removeEmptyGroup)
+        {
+            if (itemIndex < 0 || itemIndex >= GetItemCount(groupIndex)) return;
+            datas[groupIndex].RemoveAt(itemIndex);
+            if (removeEmptyGroup && datas[groupIndex].Count == 0) datas.RemoveAt(groupIndex);
+            if (notify) NotifyDataRemoved(groupIndex, itemIndex, 1);
+        }
+
         /// <summary>Replaces the data item at the place; notify rebinds it.</summary>
         public void Update(int groupIndex, int itemIndex, D data, bool notify)
         {

@@ -134,5 +134,8 @@ namespace Tizen.TV.FLUX.Component
 
 
         public void NotifyTitleChanged(int groupIndex) => Changed?.Invoke();
+
+        /// <summary>An item moved inside its group: the list is made again.</summary>
+        public void NotifyDataMoved(int groupIndex, int fromIndex, int toIndex) => NotifyDataReset();
     }
 }

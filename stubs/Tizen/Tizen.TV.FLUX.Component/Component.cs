@@ -53,6 +53,7 @@ namespace Tizen.TV.FLUX.Component
         }
 
         public bool Selected { get; set; }
+        public bool RoundCornerEnabled { get; set; }
         public bool TTSEnabled { get; set; } = true;
         public PointingBehaviorMode PointingBehavior { get; set; }
         public HorizontalAlignmentType CellHorizontalAlignment { get; set; }

@@ -26,6 +26,17 @@ namespace Tizen.TV.FLUX.Component
         public bool DispatchGestureEvents { get; set; } = true;
         public bool DispatchParentGestureEvents { get; set; } = true;
 
+        /// <summary>True when the component is shown and so are its parents up to the given root.</summary>
+        public bool IsOnScreen(View root)
+        {
+            for (View v = this; v != null; v = v.GetParent())
+            {
+                if (!v.Visibility) return false;
+                if (v == root) return true;
+            }
+            return root == null;
+        }
+
         /// <summary>Takes the child out of the component.</summary>
         public void Detach(View child)
         {

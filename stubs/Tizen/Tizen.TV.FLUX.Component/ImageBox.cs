@@ -9,7 +9,6 @@ namespace Tizen.TV.FLUX.Component
         public Tizen.NUI.Size2D NaturalSize => new Tizen.NUI.Size2D(0, 0);
 
         public event global::System.EventHandler<ResourceReadyEventArgs> ResourceReady;
-        public bool RoundCornerEnabled { get; set; }
         public bool SynchronousLoading { get; set; }
         public UnitCornerRadiusSizeTypes UnitCornerRadiusSizeType { get; set; }
 

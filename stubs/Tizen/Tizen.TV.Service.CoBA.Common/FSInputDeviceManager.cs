@@ -20,9 +20,20 @@ namespace Tizen.TV.Service.CoBA.Common
             set
             {
                 if (current == value) return;
+                firstKey = value == CursorMgrUtilExtension.DevClass.DEV_CLASS_KEY;
                 current = value;
                 InputDeviceChanged?.Invoke();
             }
+        }
+
+        private bool firstKey;
+
+        /// <summary>True once after the input turned to the remote's keys from another kind of input.</summary>
+        public bool IsFocusGainedByFirstKey()
+        {
+            bool result = firstKey;
+            firstKey = false;
+            return result;
         }
 
         /// <summary>True while the input is the remote's keys.</summary>

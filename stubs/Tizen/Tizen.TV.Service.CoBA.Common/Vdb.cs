@@ -33,6 +33,8 @@ namespace Tizen.TV.Service.CoBA.Common
             }
         }
 
+        public void SetCustomKey(string key, bool value) => SetCustomKey(key, value ? "true" : "false");
+
         public void SetCustomKey(string key, string value)
         {
             lock (keys) keys[key] = value;

@@ -24,7 +24,7 @@ namespace Tizen.TV.Service.ViewPlugin.Common
 
         public virtual void BindData(TileViewModel tile) { }
         public virtual void OnFocused(TileViewModel tile, string tts = null) { }
-        public virtual void OnUnfocused(TileViewModel tile, bool selected = false) { }
+        public virtual void OnUnfocused(TileViewModel tile = null, bool selected = false) { }
         public virtual bool OnSelected(TileViewModel tile) => false;
         public virtual void OnRelayout(TileViewModel tile) { }
         public virtual bool OnHovered(object source, HoverEventArgs e) => false;

@@ -4,8 +4,9 @@ using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Common;
+using Tizen.TV.Service.ViewPlugin.Common;
 
-namespace Tizen.TV.Service.ViewPlugin.Common
+namespace Tizen.TV.Service.ViewPlugin
 {
     public class ViewPluginManager
     {
