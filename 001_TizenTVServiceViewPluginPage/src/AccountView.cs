@@ -197,7 +197,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
                 {
                     // With no tile given, the list picks DEFAULT or RECENT focus. The result is
                     // false when no list view exists.
-                    SetFocusType type = defaultFocus ? SetFocusType.DEFAULT : SetFocusType.RECENT;
+                    SetFocusType type = defaultFocus ? SetFocusType.InitFocus : SetFocusType.AutoFocus;
                     var result = currentPreviewListView?.TrySetFocus(type) ?? false;
                     return result;
                 }

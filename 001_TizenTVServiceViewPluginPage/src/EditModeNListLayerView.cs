@@ -50,6 +50,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
     /// </remarks>
     internal class EditModeNListLayerView : CommonNListLayerView
     {
+        public static readonly string TYPE = "list";
         protected BaseMenu menu;
 
         protected override bool ListMotionEnable => true;

@@ -61,6 +61,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
         public bool UrgentLayer { get; set; }
         public int ExpectedWidth { get; set; }
         public string LayerStyle { get; set; }
+        public string LayerType { get; set; } = VPGUIConfig.DEFAULT_LAYER_TYPE;
         public int BottomPadding { get; set; }
         public int TopPadding { get; set; }
         public class TitleStyleData{
@@ -314,6 +315,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
             GroupGap = (layerDetail?.group_divider == true) ? ((layerDetail?.group_gap > 0) ? layerDetail.group_gap : VPGUIConfig.DEFAULT_GROUP_GAP) : 0;
             // A gap of exactly 1 still counts as no divider.
             UseGroupDivider = GroupGap > 1 ? true : false;
+            LayerType = layerDetail?.layer_type ?? VPGUIConfig.DEFAULT_LAYER_TYPE;
             FocusType = layerDetail?.layer_focus_type ?? VPGUIConfig.DEFAULT_FOCUS_TYPE;
             FixedFocus = FocusType == "fixed";
             DescriptionType = layerDetail?.description_type ?? VPGUIConfig.DEFAULT_DESCRIPTION_TYPE;

@@ -511,7 +511,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
         public override bool SetFocus(bool defaultFocus, Tile curr, bool withAni)
         {
             FSLogger.InfoC($"defaultFocus : {(defaultFocus ? "T" : "F")}, cur tile ID : {curr?.ID}");
-            SetFocusType focusType = defaultFocus ? SetFocusType.DefaultFocus : SetFocusType.CurrentFocus;
+            SetFocusType focusType = defaultFocus ? SetFocusType.InitFocus : SetFocusType.AutoFocus;
 
             this.currentDefaultFocus = defaultFocus;
             this.currentFocusedTile = curr;

@@ -541,7 +541,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
         private bool TrySetFocus(SystemLayerType layerType, bool defaultFocus, Tile tile = null)
         {
             bool ret = false;
-            var focusType = defaultFocus ? SetFocusType.DEFAULT : SetFocusType.LAST_FOCUS;
+            var focusType = defaultFocus ? SetFocusType.InitFocus : SetFocusType.AutoFocus;
 
             switch (layerType)
             {

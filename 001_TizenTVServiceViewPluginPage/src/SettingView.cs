@@ -389,7 +389,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
         bool TrySetFocus(SystemLayerType layerType, bool defaultFocus, Tile tile = null)
         {
             bool ret = false;
-            SetFocusType focus = defaultFocus ? SetFocusType.Default : SetFocusType.ToPrevious;
+            SetFocusType focus = defaultFocus ? SetFocusType.InitFocus : SetFocusType.AutoFocus;
             switch (layerType)
             {
                 case SystemLayerType.preview:

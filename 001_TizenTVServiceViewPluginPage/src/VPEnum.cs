@@ -68,7 +68,9 @@ namespace Tizen.TV.Service.ViewPlugin.Page
         TopBannerMorphing,
         TopBannerUnMorphing,
         RequestMenu,
-        TrySetFocusDirect
+        TrySetFocusDirect,
+        Unspread,
+        UnspreadToTab
     }
 
     public interface IScrollViewEventListener

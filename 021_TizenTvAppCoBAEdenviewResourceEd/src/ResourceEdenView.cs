@@ -46,7 +46,36 @@ namespace Tizen.Tv.App.CoBA.Edenview.ResourceEdenView
             AndMore,
             UpOrDownButton,
             RightButton,
-            LeftButton
+            LeftButton,
+            ACCSIBILITY_IMDB_SCORE,
+            ACCSIBILITY_PICTURE_QUALITY,
+            CHANGE_SETTING_VIEW,
+            CHANGE_SOURCE_VIEW,
+            GRIDVIEW_ITEM,
+            GRIDVIEW_ORDER,
+            MOVEMODE_CANCELED,
+            MOVEMODE_ENABLED,
+            MOVEMODE_MOVABLELAUNCHER_ENABLE,
+            MOVEMODE_NOMOVEBACKWARD,
+            MOVEMODE_NOMOVEFORWARD,
+            MOVEMODE_SWITCHING,
+            MOVEMODE_UPDATED,
+            MOVE_TILE_FOR_MORE_INFO1,
+            MOVE_TILE_FOR_MORE_INFO2,
+            MOVE_TILE_FOR_MORE_INFO3,
+            NUM_ITEM,
+            PIGAutoPlayNotAvailable,
+            PLUS_APP,
+            TOOL_BAR_BUTTON_INDEX,
+            TTS_BUTTON,
+            TTS_CONTENT_MENU_KEY,
+            TTS_INCLUDE,
+            TTS_NOW,
+            TWO_ROW_ITEM_POSITION_INDICATOR_OF,
+            TWO_ROW_POSITION_INDICATOR_SELECTED,
+            digit,
+            digitPosition,
+            otherDigitPositionof
         }
 
         /// <summary>
@@ -97,6 +126,35 @@ namespace Tizen.Tv.App.CoBA.Edenview.ResourceEdenView
                 case TextType.UpOrDownButton: text_id = "COM_SID_HOME_CEOCT_PRESS_THE_UP_OR_DOWN_BUTTON_TO_BROWSE_CONTENT"; break;
                 case TextType.RightButton: text_id = "COM_SID_HOME_CEOCT_PRESS_THE_RIGHT_BUTTON_TO_ACCESS_OTHER_TABS"; break;
                 case TextType.LeftButton: text_id = "COM_SID_HOME_CEOCT_PRESS_THE_LEFT_BUTTON_TO_MOVE_TO_THE_SIDE_BAR"; break;
+                case TextType.ACCSIBILITY_IMDB_SCORE: text_id = "TV_SID_HOME_ACCESSIBILITY_IMDB_SCORE"; break;
+                case TextType.ACCSIBILITY_PICTURE_QUALITY: text_id = "TV_SID_HOME_ACCESSIBILITY_PICTURE_QUALITY"; break;
+                case TextType.CHANGE_SETTING_VIEW: text_id = "TV_SID_HOME_CHANGE_SETTING_VIEW"; break;
+                case TextType.CHANGE_SOURCE_VIEW: text_id = "TV_SID_HOME_CHANGE_SOURCE_VIEW"; break;
+                case TextType.GRIDVIEW_ITEM: text_id = "TV_SID_HOME_GRIDVIEW_MIX_ITEMS"; break;
+                case TextType.GRIDVIEW_ORDER: text_id = "TV_SID_HOME_GRIDVIEW_MIX_OF_MIX"; break;
+                case TextType.MOVEMODE_CANCELED: text_id = "TV_SID_HOME_MOVE_MODE_CANCELED"; break;
+                case TextType.MOVEMODE_ENABLED: text_id = "TV_SID_HOME_MOVE_MODE_ENABLED"; break;
+                case TextType.MOVEMODE_MOVABLELAUNCHER_ENABLE: text_id = "TV_SID_HOME_MOVE_MODE_MOVABLE_LAUNCHER_ENABLED"; break;
+                case TextType.MOVEMODE_NOMOVEBACKWARD: text_id = "TV_SID_HOME_MOVE_MODE_CANNOT_MOVE_BACKWARD"; break;
+                case TextType.MOVEMODE_NOMOVEFORWARD: text_id = "TV_SID_HOME_MOVE_MODE_CANNOT_MOVE_FORWARD"; break;
+                case TextType.MOVEMODE_SWITCHING: text_id = "TV_SID_HOME_MOVE_MODE_MIX_SWITCHING_MIX_MIX"; break;
+                case TextType.MOVEMODE_UPDATED: text_id = "TV_SID_HOME_MOVE_MODE_UPDATED"; break;
+                case TextType.MOVE_TILE_FOR_MORE_INFO1: text_id = "TV_SID_HOME_MOVE_TILE_FOR_MORE_INFO_1"; break;
+                case TextType.MOVE_TILE_FOR_MORE_INFO2: text_id = "TV_SID_HOME_MOVE_TILE_FOR_MORE_INFO_2"; break;
+                case TextType.MOVE_TILE_FOR_MORE_INFO3: text_id = "TV_SID_HOME_MOVE_TILE_FOR_MORE_INFO_3"; break;
+                case TextType.NUM_ITEM: text_id = "COM_SID_NUM_ITEM"; break;
+                case TextType.PIGAutoPlayNotAvailable: text_id = "TV_SID_HOME_PIG_AUTO_PLAY_NOT_AVAILABLE"; break;
+                case TextType.PLUS_APP: text_id = "TV_SID_HOME_PLUS_MIX_APPS"; break;
+                case TextType.TOOL_BAR_BUTTON_INDEX: text_id = "TV_SID_HOME_TOOL_BAR_BUTTON_INDEX"; break;
+                case TextType.TTS_BUTTON: text_id = "COM_TV_SID_TTS_BUTTON"; break;
+                case TextType.TTS_CONTENT_MENU_KEY: text_id = "TV_SID_HOME_TTS_CONTENT_MENU_KEY"; break;
+                case TextType.TTS_INCLUDE: text_id = "TV_SID_HOME_TTS_INCLUDE"; break;
+                case TextType.TTS_NOW: text_id = "TV_SID_HOME_TTS_NOW"; break;
+                case TextType.TWO_ROW_ITEM_POSITION_INDICATOR_OF: text_id = "TV_SID_HOME_TWO_ROW_ITEM_MIX_OF_MIX"; break;
+                case TextType.TWO_ROW_POSITION_INDICATOR_SELECTED: text_id = "TV_SID_HOME_TWO_ROW_POSITION_SELECTED"; break;
+                case TextType.digit: text_id = "COM_SID_DIGIT"; break;
+                case TextType.digitPosition: text_id = "COM_SID_DIGIT_POSITION"; break;
+                case TextType.otherDigitPositionof: text_id = "COM_SID_OTHER_DIGIT_POSITION_OF_MIX"; break;
                 default:
                     FSLogger.ErrorC("Wrong type !!! : %s1", FSLogger.GetEnumName(type));
                     // Reached only for values outside the enum, such as a cast integer.
