@@ -7,12 +7,12 @@ namespace Tizen.TV.Service.ViewPlugin.Page
     /// </summary>
     public class FocusData
     {
-        public bool LastFocus { get; }
-        public SetFocusType FocusType { get; }
-        public int GroupIndex { get; }
-        public int ItemIndex { get; }
-        public Tile FocusedTile { get; }
-        public string KeyEvent { get; }
+        public bool LastFocus { get; set; }
+        public SetFocusType FocusType { get; set; }
+        public int GroupIndex { get; set; }
+        public int ItemIndex { get; set; }
+        public Tile FocusedTile { get; set; }
+        public string KeyEvent { get; set; }
 
         public FocusData(bool lastFocus, SetFocusType focusType, int groupIndex, int itemIndex, Tile focusedTile = null, string keyEvent = "none")
         {

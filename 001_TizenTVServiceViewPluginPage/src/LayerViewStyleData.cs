@@ -112,7 +112,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
                     {
                         // On a parse failure the error is logged and layerDetail stays null, so
                         // LayerStyle becomes null below.
-                        layerDetail = System.Text.Json.JsonSerializer.Deserialize<LayerDetail>(parentTile.CurrentElement?.UiExtensionObject);
+                        layerDetail = global::System.Text.Json.JsonSerializer.Deserialize<LayerDetail>(parentTile.CurrentElement?.UiExtensionObject);
                     }
                     catch (Exception e)
                     {

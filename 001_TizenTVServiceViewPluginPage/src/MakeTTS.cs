@@ -351,7 +351,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
         {
             try
             {
-                int result = int.Parse($"{str}", System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture);
+                int result = int.Parse($"{str}", global::System.Globalization.NumberStyles.Any, global::System.Globalization.CultureInfo.InvariantCulture);
                 return result;
             }
             catch (Exception)

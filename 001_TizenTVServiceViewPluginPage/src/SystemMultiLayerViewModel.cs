@@ -51,7 +51,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
                     edenModel.AddObserver(result);
                     layerDic.Add(parentTile, result);
                 }
-                catch (System.InvalidOperationException e)
+                catch (global::System.InvalidOperationException e)
                 {
                     FSLogger.Exception(e);
                 }

@@ -46,6 +46,14 @@ namespace Tizen.TV.Service.ViewPlugin
     }
 
     /// <summary>
+    /// Where SetFocusToHome puts the focus in the page: on the runner (the tab row).
+    /// </summary>
+    public enum SetFocusToPageType
+    {
+        Runner,
+    }
+
+    /// <summary>
     /// Up to four values that go with a view event.
     /// </summary>
     public class ViewEventArgs : EventArgs

@@ -618,7 +618,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
                 {
                     vpManager.SetFocus(rootViewPlugin, "default", true);
                 }
-                catch (System.Exception e)
+                catch (global::System.Exception e)
                 {
                     FSLogger.Error(e);
                 }
