@@ -31,6 +31,7 @@ namespace Tizen.TV.Service.CNCapsule
         /// </summary>
         private bool flag = false;
         public AppTabData appTabData = new AppTabData();
+        public AppTabData temporaryTabData;
         public bool isNeed = false;
         public bool isNeedTemporaryTab = false;
 
@@ -137,6 +138,7 @@ namespace Tizen.TV.Service.CNCapsule
                     // are absent leave their fields unchanged.
                     isNeed = true;
                     isNeedTemporaryTab = true;
+                    temporaryTabData = appTabData;
                 }
             }
             catch (Exception e)

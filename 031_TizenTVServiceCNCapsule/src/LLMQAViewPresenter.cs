@@ -183,6 +183,7 @@ namespace Tizen.TV.Service.CNCapsule
                 } else {
                     if(AppTabPresenter.Instance.isNeedTemporaryTab)
                     {
+                        AppTabPresenter.Instance.appTabData = AppTabPresenter.Instance.temporaryTabData;
                         AppTabPresenter.Instance.isNeed = true;
                         return;
                     }

@@ -177,6 +177,52 @@ namespace Program.Tests
             }
         }
 
+        /// <summary>The device path the program reads its app hints from; the test installs the file there.</summary>
+        private const string HintFile = "/opt/usr/apps/com.quavilor.tv.cnvoice-assistant/res/json/cnvoice_hint.json";
+
+        /// <summary>Installs the hint file that ships in the program's folder, or the given text.</summary>
+        private static void InstallHints(string text = null)
+        {
+            string shipped = Path.Combine(Path.GetDirectoryName(ProgramRun.Output("031_TizenTVServiceCNCapsule", "Tizen.TV.Service.CNCapsule")), "res/json/cnvoice_hint.json");
+            Directory.CreateDirectory(Path.GetDirectoryName(HintFile));
+            File.WriteAllText(HintFile, text ?? File.ReadAllText(shipped));
+        }
+
+        [Fact]
+        public void QaAppTabLaunchesTheAppOrElseItsStorePage()
+        {
+            InstallHints();
+            try
+            {
+                string answer = "port BIXBY_VIEWER_API LLM_RESPONSE={\"asr\":\"看电影\",\"response\":\"好的\",\"status\":0,\"category\":\"video\",\"slotValue\":\"星际\"}\nReturn\n";
+                var store = Run(answer);
+                Assert.Contains("selected_item={\"item\":\"appTabButton\",\"time\":1}", store.Err);
+                Assert.Contains("launch app=com.quavilor.dangbeimarket operation=com.quavilor.dangbeimarket.ACTION_ACTIVITY uri=dangbeistore://appdetail?appID=com.example.video", store.Err);
+                var app = Run(answer, new Dictionary<string, string> { ["package/com.example.tv.video/version"] = "1" });
+                Assert.Contains("launch app=com.example.tv.video operation= uri=example://video/search?keyword=星际", app.Err);
+                Assert.Contains("Trigger event: EVENT_EXIT_PROGRAM", app.Err);
+            }
+            finally
+            {
+                File.Delete(HintFile);
+            }
+        }
+
+        [Fact]
+        public void QaTemporaryTabServesACategoryNotInTheList()
+        {
+            InstallHints("{\"AppDetailList\":[],\"TemporaryTab\":{\"isNeed\":true,\"description\":\"临时\",\"appid\":\"com.example.tv.temp\",\"androidID\":\"com.example.temp\"}}");
+            try
+            {
+                var run = Run("port BIXBY_VIEWER_API LLM_RESPONSE={\"asr\":\"听音乐\",\"response\":\"好的\",\"status\":0,\"category\":\"music\"}\nReturn\n");
+                Assert.Contains("uri=dangbeistore://appdetail?appID=com.example.temp", run.Err);
+            }
+            finally
+            {
+                File.Delete(HintFile);
+            }
+        }
+
         [Fact]
         public void VoiceTouchMatchesTheHomeItemsByPinyin()
         {
