@@ -49,7 +49,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
             var data = vm.GetTileViewModel(groupIndex, itemIndex);
             // The menu request is sent before any checks, so it goes out even for fixed-position
             // items and outside select mode. data can be null, which gives a null tile.
-            ScrollViewEventHandler.GetInstance().SendDataEvent<ScrollViewEventArgs>(ScrollViewEvent.RequestMenu, new ScrollViewEventArgs(GetRootTile(), data?.Tile)); // #Public API argument is functioning with only Tile type
+            ScrollViewEventHandler.GetInstance().SendDataEvent(ScrollViewEvent.RequestMenu, new ScrollViewEventArgs(GetRootTile(), data?.Tile)); // #Public API argument is functioning with only Tile type
 
             // Set even when this method returns false.
             bIsLongPressed = true;
@@ -165,7 +165,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
                             {
                                 // Any other returned type ends menu, move and select mode
                                 // together.
-                                CancelMenuMode();
+                                CancelMenuMode(true);
                                 CancelMoveMode();
                                 FinishSelectMode(true);
                                 break;

@@ -637,7 +637,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
         }
 
 
-        internal void UpdateParent(object parent, int count)
+        internal void UpdateParent(object parent, int count = 0)
         {
             using (var timeCheck = new CheckTime("UpdateParent"))
             {
@@ -813,7 +813,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
             vmStart = false;
         }
 
-        public override bool SetFocus(bool defaultFocus, Tile curr, bool withAni)
+        public override bool SetFocus(bool defaultFocus, Tile curr, bool withAni = false)
         {
             // A null position means the tile is not in this row, and false is returned. The stored
             // offset is kept, and the actual focus attempt only happens while the window has

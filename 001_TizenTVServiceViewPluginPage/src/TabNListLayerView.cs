@@ -241,7 +241,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
             {
                 // RemoteType is incorrect when pressing a tab with a mouse or touch.
                 // Therefore, it is necessary to set it temporarily.
-                KeyChecker.GetInstance().LastInputRemoteType = RemoteType.Normal;
+                KeyChecker.GetInstance().LastInputRemoteType = CoBA.BPI.RemoteType.Normal;
 
                 // Focus index, last-focus record, then the focus change. ListFocusChange ends in
                 // RequestTabChange with animation.
@@ -325,7 +325,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
         public void RequestTabChange(int groupIndex, int itemIndex, bool withAni = false, bool IsInitTabIndex = false)
         {
             // Last focus is recorded even when no tile exists at that position.
-            SetLastFocusIndex(groupIndex, itemIndex);
+            SetLastFocusIndex(groupIndex, itemIndex, LastFocusOffset);
             Tile targetTile = vm.GetTileViewModel(groupIndex, itemIndex)?.Tile;
 
             if (targetTile != null)

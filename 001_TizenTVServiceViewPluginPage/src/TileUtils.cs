@@ -12,7 +12,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
         /// <summary>
         /// Describes tiles, tile view models and (nested) lists of them by tile id: "[a, [b, c]]".
         /// </summary>
-        public static string Describe(object data)
+        public static string Describe(this object data)
         {
             switch (data)
             {
