@@ -1,6 +1,6 @@
 // Stand-in for the native framework's device records and its device id table. Device n is the
 // device of the n-th live service of this process; its values are device values (Tizen.DeviceStore):
-// mcf/device<n>/address (else 02:00:00:00:00:<n+1>), /name, /model, /type, /screen, /wifi,
+// mcf/device<n>/address (else 02:00:00:00:00:<n+1>), /id (else the next free id), /name, /model, /type, /screen, /wifi,
 // /frame_version, /app_version, /core_version, /platform_version, and /ap: the access point it is
 // connected to (devices with the same value, empty included, share one access point).
 using System;
@@ -19,7 +19,7 @@ namespace McfNative
         internal DeviceRec(int index)
         {
             Index = index;
-            DeviceIdHolder.IdOf(Address, true);
+            DeviceIdHolder.IdOf(Address, true, DeviceStore.GetInt(Key("id")));
         }
 
         private string Key(string name) => "mcf/device" + Index.ToString(CultureInfo.InvariantCulture) + "/" + name;
@@ -145,12 +145,12 @@ namespace McfNative
     {
         private static readonly Dictionary<string, int> ids = new Dictionary<string, int>();
 
-        internal static int IdOf(string address, bool create)
+        internal static int IdOf(string address, bool create, int wanted = 0)
         {
             lock (Host.Sync)
             {
                 if (address == null) return 0;
-                if (!ids.TryGetValue(address, out int id) && create) ids[address] = id = ids.Count + 1;
+                if (!ids.TryGetValue(address, out int id) && create) ids[address] = id = wanted > 0 ? wanted : ids.Count + 1;
                 return id;
             }
         }

@@ -102,6 +102,18 @@ namespace Program.Tests
             Assert.Contains("I/TTS: COM_SID_MC_CDNOV_MULTI_CONTROL, SID_ON_KR_VOICE", run.Err);
         }
 
+        [Fact]
+        public void GuestScreenProfileButtonOpensTheAccountViewAndComesBack()
+        {
+            var run = Run("Up\nUp\nReturn\nwait 1\n", Ready("sso/login_id=me@example.com"), "mode=GUESTVIEW");
+            string afterPress = run.Err.Substring(run.Err.IndexOf("I/TTS: me@example.com"));
+            Assert.Contains("I/APPCONTROL: launch sign-in account view caller=com.example.tv.MultiControlApp", afterPress);
+            Assert.Contains("Return back to guest", afterPress);
+            Assert.Contains("Create Guest View", afterPress);
+            Assert.Contains("Tooltip text=\"me@example.com\" shown", run.Out);
+            Assert.Contains("TextTileSingleLine name=\"SwitchGuest\"", run.Out);
+        }
+
         /// <summary>Another device (the framework stand-in's peer) connects to the TV and, once connected,
         /// sends the given lines ("send JSON" or "input HEX").</summary>
         private static ProgramRun RunWithPeer(Dictionary<string, string> settings, params string[] peerLines)
@@ -187,6 +199,48 @@ namespace Program.Tests
             // The tablet goes to the right of the TV (4224 wide).
             Assert.Contains("I/MCF: peer received {\"MSG\":\"DEVICE_LAYOUT_CHANGED\"", run.Err);
             Assert.Contains("{\"DEVICE_ID\":\"2\",\"DEVICE_TYPE\":3,\"DISPLAY_NUMBER\":1,\"LEFT\":4224", run.Err);
+        }
+
+        [Fact]
+        public void ADeviceDraggedOnTheHostScreenIsSentOnApplyAndItsLayoutIsReadBackOnTheNextConnection()
+        {
+            // A tablet id of its own, so the layout file (the device id's) is this test's alone.
+            var settings = HostWithTablet();
+            settings["mcf/device1/id"] = "61";
+            string connect = "wait 1\nmcf peer wait\nwait 3\nDown\nReturn\nwait 2\nmcf peer " + TabletInformation.Replace("\"2\"", "\"61\"") + "\nwait 3\n";
+            const string tabletOnTheLeft = "\"DEVICE_ID\":\"61\",\"DEVICE_TYPE\":3,\"DISPLAY_NUMBER\":1,\"LEFT\":-2560";
+            string layoutFile = "/opt/usr/home/owner/apps_rw/com.example.tv.MultiControlApp/shared/data/DeviceLayout/61.json";
+            try
+            {
+                var run = Run(connect + "pan Tab_Wallpaper.png -700 0\npointer click I_icon_apply.svg\nwait 1\n", settings, "mode=CONFIGURATION");
+                string afterApply = run.Err.Substring(run.Err.IndexOf("Send to : 61"));
+                Assert.Contains("I/MCF: peer received {\"MSG\":\"DEVICE_LAYOUT_CHANGED\"", afterApply);
+                Assert.Contains(tabletOnTheLeft, afterApply);
+                Assert.Contains(tabletOnTheLeft, System.IO.File.ReadAllText(layoutFile));
+
+                var next = Run(connect, settings, "mode=CONFIGURATION");
+                Assert.Contains(tabletOnTheLeft, next.Err);
+                Assert.DoesNotContain("\"DEVICE_ID\":\"61\",\"DEVICE_TYPE\":3,\"DISPLAY_NUMBER\":1,\"LEFT\":4224", next.Err);
+            }
+            finally
+            {
+                System.IO.File.Delete(layoutFile);
+            }
+        }
+
+        [Fact]
+        public void TheCursorCrossingIntoTheRightEdgeWindowDrivesTheTabletWithMouseAndKeyboard()
+        {
+            var run = Run("wait 1\nmcf peer wait\nwait 3\nDown\nReturn\nwait 2\nmcf peer " + TabletInformation + "\nwait 3\n"
+                + "pointer lock EdgeWin_Right 5 500\npointer move EdgeWin_Right 10 -20\nkeyboard 38\npointer button EdgeWin_Right down\nwait 1\n", HostWithTablet(), "mode=CONFIGURATION");
+            Assert.Contains("EdgeWin_Right:LOCK!!!! Pos(5, 500) of View", run.Err);
+            // The TV's 1080 lines map onto the tablet's edge from y 776 to 2376.
+            Assert.Contains("I/MCF: peer received {\"MSG\":\"FOCUS_DEVICE_CHANGED\",\"PARAM\":{\"TARGET\":\"2\",\"X\":4224,\"Y\":1100,", run.Err);
+            Assert.Contains("I/MCF: peer received 4D000DFFE600", run.Err);
+            // Key code 38 goes as scan code 30, pressed then released.
+            Assert.Contains("I/MCF: peer received 4B00001E", run.Err);
+            Assert.Contains("I/MCF: peer received 4B01001E", run.Err);
+            Assert.Contains("I/MCF: peer received 430001", run.Err);
         }
 
         [Fact]

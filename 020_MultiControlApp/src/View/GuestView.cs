@@ -514,6 +514,7 @@ namespace MultiControlApp.View
         /// <param name="e"></param>
         private void IconButton_Execute(object sender, Component.ExecuteEventArgs e)
         {
+                if (template == null) return;
                 // Pressing the profile button tears the whole view down before the account view
                 // opens. After this point every view field of this instance is null.
                 Window.Instance.KeyEvent -= InstanceKeyEvent;

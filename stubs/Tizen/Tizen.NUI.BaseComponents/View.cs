@@ -75,7 +75,12 @@ namespace Tizen.NUI.BaseComponents
         public ParentOrigin ParentOrigin { get; set; }
         public PivotPoint PivotPoint { get; set; }
         public bool PositionUsesPivotPoint { get; set; }
-        public Position Position { get; set; }
+        /// <summary>The same place as PositionX and PositionY.</summary>
+        public Position Position
+        {
+            get => new Position(PositionX, PositionY, 0);
+            set { PositionX = value?.X ?? 0; PositionY = value?.Y ?? 0; }
+        }
         public string BackgroundImage { get; set; }
         public float SizeWidth { get; set; }
         public float SizeHeight { get; set; }
@@ -215,6 +220,13 @@ namespace Tizen.NUI.BaseComponents
         {
             var handler = TouchEvent;
             return handler != null && handler(this, new TouchEventArgs { Touch = touch });
+        }
+
+        /// <summary>A pointer click on the view: touch down and up.</summary>
+        internal virtual void Click()
+        {
+            RaiseTouch(new Touch(PointStateType.Down));
+            RaiseTouch(new Touch(PointStateType.Up));
         }
 
         /// <summary>The text the tree shows for this view, where it has one.</summary>

@@ -1,8 +1,15 @@
 // Stand-in for NUI's Window: holds the layers of the view tree, gets the remote keys from the
 // main loop (focused view first, then the window's key handlers, then arrow-key focus moves) and
-// prints its view tree to standard output when the run ends.
+// prints its view tree to standard output when the run ends. The window manager's pointer and
+// keyboard reach the program's other windows (found by title) through input lines:
+// "pointer lock TITLE X Y" / "pointer unlock TITLE X Y" (the pointer held at or freed from the
+// window's edge), "pointer move TITLE DX DY" (relative motion), "pointer button TITLE down|up",
+// "pointer click VIEW" (a click on the shown view whose name, or the end of whose resource URL, is VIEW);
+// "keyboard CODE" presses and releases the key of that hardware code in the window that has
+// grabbed the keyboard.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using Tizen.NUI.BaseComponents;
 
@@ -40,12 +47,59 @@ namespace Tizen.NUI
         /// <summary>Landscape unless the device store says "window/orientation" (degrees).</summary>
         public WindowOrientation GetCurrentOrientation() => DeviceStore.Contains("window/orientation") ? (WindowOrientation)DeviceStore.GetInt("window/orientation") : WindowOrientation.Landscape;
 
+        private static readonly List<Window> windows = new List<Window>();
+        private static Window keyboardGrab;
+
         private static readonly Window instance = new Window();
         private readonly List<Layer> layers = new List<Layer>();
         private bool acceptFocus = true;
 
+        static Window()
+        {
+            Tizen.Applications.MainLoop.AddCommand("pointer", Pointer);
+            Tizen.Applications.MainLoop.AddCommand("keyboard", line =>
+            {
+                if (keyboardGrab == null || !int.TryParse(line.Trim(), out int code)) return;
+                foreach (var state in new[] { Key.StateType.Down, Key.StateType.Up })
+                {
+                    keyboardGrab.KeyEvent?.Invoke(keyboardGrab, new KeyEventArgs { Key = new Key("", state) { KeyCode = code } });
+                }
+            });
+        }
+
+        private static void Pointer(string line)
+        {
+            string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 2 && words[0] == "click")
+            {
+                View target;
+                lock (windows) { target = windows.Select(w => w.Find(words[1])).LastOrDefault(v => v != null); }
+                target?.Click();
+                return;
+            }
+            if (words.Length < 3) return;
+            Window window;
+            lock (windows) { window = windows.FindLast(w => w.Title == words[1] && !w.Disposed); }
+            if (window == null) return;
+            int x = words.Length > 3 ? int.Parse(words[2]) : 0, y = words.Length > 3 ? int.Parse(words[3]) : 0;
+            switch (words[0])
+            {
+                case "lock":
+                case "unlock":
+                    window.PointerConstraintsEvent?.Invoke(window, new PointerConstraintsEventArgs { PointerConstraints = new PointerConstraints { Locked = words[0] == "lock", Position = new Position2D(x, y) } });
+                    break;
+                case "move":
+                    window.MouseRelativeEvent?.Invoke(window, new MouseRelativeEventArgs { MouseRelative = new MouseRelative { State = MouseRelative.StateType.Motion, DiffPosition = new Vector2(x, y), UnaccelatedPosition = new Vector2(x, y) } });
+                    break;
+                case "button":
+                    window.TouchEvent?.Invoke(window, new TouchEventArgs { Touch = new Touch(words[2] == "down" ? PointStateType.Down : PointStateType.Up) });
+                    break;
+            }
+        }
+
         public Window()
         {
+            lock (windows) { windows.Add(this); }
             var layer = new Layer { Name = "DefaultLayer" };
             layer.window = this;
             layers.Add(layer);
@@ -122,9 +176,17 @@ namespace Tizen.NUI
         {
         }
 
-        public bool KeyboardGrab(DeviceSubClassType subClass) => true;
+        public bool KeyboardGrab(DeviceSubClassType subClass)
+        {
+            keyboardGrab = this;
+            return true;
+        }
 
-        public bool KeyboardUnGrab() => true;
+        public bool KeyboardUnGrab()
+        {
+            if (keyboardGrab == this) keyboardGrab = null;
+            return true;
+        }
 
         public bool PointerConstraintsLock() => true;
 
@@ -279,6 +341,23 @@ namespace Tizen.NUI
                 case "Left": FocusManager.Instance.MoveFocus(FocusManager.Direction.Left); break;
                 case "Right": FocusManager.Instance.MoveFocus(FocusManager.Direction.Right); break;
             }
+        }
+
+        private View Find(string nameOrUrl)
+        {
+            if (Disposed || !Visible) return null;
+            var shown = new List<View>();
+            foreach (var layer in layers)
+            {
+                if (layer.Visibility) shown.AddRange(layer.children.Where(c => c.Visibility));
+            }
+            for (int i = 0; i < shown.Count; i++)
+            {
+                View view = shown[i];
+                if (!view.Disposed && (view.Name == nameOrUrl || (view.TreeUrl ?? "").EndsWith(nameOrUrl, StringComparison.Ordinal))) return view;
+                shown.AddRange(view.children.Where(c => c.Visibility));
+            }
+            return null;
         }
 
         /// <summary>The screen of a run: one line a view, indented by depth.</summary>

@@ -1,6 +1,6 @@
 // Stand-in for the TV UI framework's Component: the kind of view a list's bridge creates and binds.
 // Its key handler gives the key to OnKey; Return (while enabled) that no key handler consumed raises
-// Execute; SetFocus and KillFocus switch its focused look.
+// Execute, as a pointer click does; SetFocus and KillFocus switch its focused look.
 using System;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
@@ -50,6 +50,13 @@ namespace Tizen.TV.FLUX.Component
                 return true;
             }
             return false;
+        }
+
+        /// <summary>A click executes the component as Return does.</summary>
+        internal override void Click()
+        {
+            base.Click();
+            if (!Disabled) Execute?.Invoke(this, new ExecuteEventArgs());
         }
 
         public bool Selected { get; set; }

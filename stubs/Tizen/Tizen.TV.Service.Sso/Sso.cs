@@ -1,7 +1,8 @@
 // Stand-in for the sign-in service: not signed in, unless the device store says
 // "sso/login_status=1" (a run's STUB_SETTINGS, or a test). The login id and user icon are
 // "sso/login_id" and "sso/user_icon"; a change of "sso/login_status" reaches the login-state
-// subscribers. The account view is a request to the sign-in app, written to standard error.
+// subscribers. The account view is a request to the sign-in app, written to standard error; as
+// nothing is launched, it closes at once and its callback comes on the main loop.
 using System;
 
 namespace Tizen.TV.Service.Sso
@@ -92,6 +93,7 @@ namespace Tizen.TV.Service.Sso
         public static int ShowAccountView(string appId, ShowCallback callback)
         {
             Log.Write("I", "APPCONTROL", "launch sign-in account view caller=" + appId);
+            if (callback != null) Tizen.Applications.MainLoop.Post(() => callback(IntPtr.Zero, (int)ShowResult.SHOW_SUCCESS, GetLoginStatus()));
             return (int)ShowResult.SHOW_SUCCESS;
         }
 
