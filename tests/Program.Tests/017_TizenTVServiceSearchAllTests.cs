@@ -70,7 +70,8 @@ namespace Program.Tests
         [Fact]
         public void MenuLanguageReloadsTextsLocaleChangeExits()
         {
-            var run = Run("set systemsettings/MenuLanguage=ko_KR\nwait 1\nset systemsettings/LocaleLanguage=ko_KR\nwait 1\n");
+            // CommonSearch watches the menu language from a task its constructor starts: change it once that task is done.
+            var run = ProgramRun.Start(Part, Assembly, new string[0], "set systemsettings/MenuLanguage=ko_KR\nwait 1\nset systemsettings/LocaleLanguage=ko_KR\nwait 1\n", null, "commonsearch task out 111");
             Assert.Contains("> menu language = ko_KR, TizenToDotnetLocale(menuLanguage) = ko-KR", run.Err);
             Assert.Contains("SearchResultView.cs: LanguageChangeCB", run.Err);
             int exit = run.Err.IndexOf("> Exit searchall.");

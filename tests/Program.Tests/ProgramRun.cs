@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Text;
+using System.Threading.Tasks;
 
 namespace Program.Tests
 {
@@ -34,7 +36,9 @@ namespace Program.Tests
             return Path.Combine(Root, part, "bin", config, "net10.0", assembly + ".dll");
         }
 
-        public static ProgramRun Start(string part, string assembly, string[] args, string input = "", IDictionary<string, string> settings = null)
+        /// <param name="inputAfter">When given, standard input is written only once the log has shown this text
+        /// (work the program starts on other threads, such as registering a callback, is then done).</param>
+        public static ProgramRun Start(string part, string assembly, string[] args, string input = "", IDictionary<string, string> settings = null, string inputAfter = null)
         {
             var info = new ProcessStartInfo("dotnet")
             {
@@ -62,8 +66,21 @@ namespace Program.Tests
             }
             using (var process = Process.Start(info))
             {
-                var err = process.StandardError.ReadToEndAsync();
+                var ready = new TaskCompletionSource();
+                var err = inputAfter == null ? process.StandardError.ReadToEndAsync() : Task.Run(() =>
+                {
+                    var text = new StringBuilder();
+                    string line;
+                    while ((line = process.StandardError.ReadLine()) != null)
+                    {
+                        text.Append(line).Append('\n');
+                        if (line.Contains(inputAfter)) ready.TrySetResult();
+                    }
+                    ready.TrySetResult();
+                    return text.ToString();
+                });
                 var output = process.StandardOutput.ReadToEndAsync();
+                if (inputAfter != null) ready.Task.Wait(60000);
                 process.StandardInput.Write(input);
                 process.StandardInput.Close();
                 if (!process.WaitForExit(60000))
