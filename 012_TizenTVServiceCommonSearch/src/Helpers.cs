@@ -96,7 +96,6 @@ namespace Tizen.TV.Service.CommonSearch
         public void PartialToFullViewAnimationStart(View root)
         {
             IsPartialToFullAnimating = true;
-            EventMediator.Trigger(CommonDefine.Event.COMMONSEARCH_PARTIAL_TO_FULL);
             if (root != null)
             {
                 root.Position2D = new Position2D(root.Position2D.X, 0);

@@ -179,6 +179,21 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void VoiceNavigationMoreTurnsThePartialViewFull()
+        {
+            using (var server = SearchServer())
+            {
+                // Preloaded, the window is hidden: a voice search shows the partial view, "more" the full one.
+                var run = Run("wait 1\nvoice search {\"search_terms\":[{\"field\":\"utterance\",\"keyword\":\"find news\"}]}\nwait 2\nwait 1\nwait 1\nvoice navigation MORE\nwait 1\n", Online(server), "preloading=true");
+                int partial = run.Err.IndexOf("I/APPCONTEXT: ui type NORMAL_PARTIAL");
+                Assert.True(partial > 0 && partial < run.Err.IndexOf("I/APPCONTEXT: ui type NORMAL_FULL"));
+                Assert.Contains("I/VOICE: navigation handled", run.Err);
+                Assert.DoesNotContain("PartialResultList", run.Out);
+                Assert.Contains("InputFieldWide name=\"InputFieldW\" text=\"find news\" shown", run.Out);
+            }
+        }
+
+        [Fact]
         public void LockedChannelAsksThePinThenTunes()
         {
             string channel = "{\"type\":\"vc\",\"domain\":[\"vc\"],\"vc_channel\":{\"number\":\"9-2\"},\"umd_program\":{\"title\":\"Late Movie\",\"rating\":\"TV-MA\"}}";
