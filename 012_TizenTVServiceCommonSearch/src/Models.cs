@@ -94,6 +94,7 @@ namespace Tizen.TV.Service.CommonSearch
         public MyContentModel(CSFModel model, SafeJsonElement data) : base(data)
         {
             csfModel = model;
+            title = model?.title ?? "";
             fileName = model?.title;
             contentpath = model?.filePath;
             itemViewType = 12;

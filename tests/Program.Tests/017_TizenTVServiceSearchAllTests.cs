@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Text.Json;
 using SearchServer;
 using Xunit;
@@ -190,6 +192,35 @@ namespace Program.Tests
                 Assert.Contains("I/VOICE: navigation handled", run.Err);
                 Assert.DoesNotContain("PartialResultList", run.Out);
                 Assert.Contains("InputFieldWide name=\"InputFieldW\" text=\"find news\" shown", run.Out);
+            }
+        }
+
+        [Fact]
+        public void SearchFindsTheMediaFilesOfAUsbDrive()
+        {
+            string drive = Path.Combine(Path.GetTempPath(), "usb-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(drive, "Movies"));
+            foreach (string file in new[] { "Movies/News Clip.mp4", "news photo.jpg", "other.mp3", "news.txt" })
+            {
+                File.WriteAllText(Path.Combine(drive, file), "");
+            }
+            try
+            {
+                using (var server = SearchServer())
+                {
+                    var settings = Online(server);
+                    settings["storage/usb"] = "MyDrive=" + drive;
+                    var run = Run("Up\nn\ne\nw\ns\nwait 2\nwait 1\nwait 1\nReturn\nwait 1\nwait 1\n", settings);
+                    Assert.Contains("USBThumbView name=\"news photo\" text=\"news photo\"", run.Out);
+                    Assert.Contains("USBThumbView name=\"News Clip\" text=\"News Clip\"", run.Out);
+                    Assert.Contains("NList name=\"USB_VIDEO\" shown", run.Out);
+                    Assert.DoesNotContain("other", run.Out);
+                    Assert.DoesNotContain("NList name=\"USB_MUSIC\"", run.Out);
+                }
+            }
+            finally
+            {
+                Directory.Delete(drive, true);
             }
         }
 

@@ -12,13 +12,14 @@ namespace Tizen.TV.Multimedia.ContentService
         ITEM_TEXT,
         ITEM_360IMAGE,
         ITEMVR_VIDEO,
-        Music,
-        Video,
-        Image,
         Flickr,
         BROKEN_IMAGE,
-        IMAGE,
-        MUSIC,
-        VIDEO,
+        // Other names of the same types.
+        Music = ITEM_MUSIC,
+        Video = ITEM_VIDEO,
+        Image = ITEM_IMAGE,
+        IMAGE = ITEM_IMAGE,
+        MUSIC = ITEM_MUSIC,
+        VIDEO = ITEM_VIDEO,
     }
 }
