@@ -46,6 +46,7 @@ namespace Tizen.TV.Service.CommonSearch
 
         public VideoModel(SafeJsonElement model) : base(model)
         {
+            title = (string)model?["title"] ?? "";
             contentID = (string)model?["content_id"] ?? (string)model?["id"] ?? "";
             targetLink = (string)model?["target_link"] ?? (string)model?["deeplink"] ?? "";
             itemViewType = (int)ItemViewTypes.VOD;

@@ -225,6 +225,39 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void ChoosingARecommendationOpensItsProviderAppAtTheDeepLink()
+        {
+            using (var server = SearchServer())
+            {
+                var settings = Online(server);
+                settings["db/searchall/umd_support"] = "true";
+                settings["package/org.example.ott/version"] = "1.0";
+                settings["package/org.example.ott/metadata/http://quavilor.com/tv/metadata/search.format"] = "play?id=%%CONTENT_ID%%";
+                var run = Run("wait 1\nwait 1\nwait 1\nReturn\nwait 1\n", settings);
+                Assert.Contains("I/APPCONTROL: launch app=org.example.ott operation=http://tizen.org/appcontrol/operation/default extra={caller=com.quavilor.tv.searchall, PAYLOAD={\n  \"values\": \"play?id=ott://c1\"\n}, launch_type=deeplink}", run.Err);
+            }
+        }
+
+        [Fact]
+        public void ChoosingAYoutubeResultOpensTheWebAppAtItsLink()
+        {
+            string video = "{\"type\":\"youtube\",\"domain\":[\"youtube\"],\"title\":\"News Live\",\"content_id\":\"abc123\",\"target_link\":\"111299001912\"}";
+            using (var server = SearchServerHost.Start(new Dictionary<string, string>
+            {
+                ["/search"] = "{\"rsp\":{\"uuid\":\"u-1\",\"categories\":[\"youtube\"],\"tvcontent\":[" + video + "]}}",
+                ["/autocomplete"] = "{\"keywords\":[]}",
+            }))
+            {
+                var settings = Online(server);
+                settings["package/111299001912/version"] = "1.0";
+                settings["package/111299001912/metadata/http://quavilor.com/tv/metadata/launch_search_v.link"] = "https://www.youtube.com/tv?v=";
+                var run = Run("Up\nn\ne\nw\ns\nwait 2\nwait 1\nwait 1\nReturn\nwait 1\nDown\nReturn\nwait 1\n", settings);
+                Assert.Contains("ProgramThumbView name=\"News Live\" text=\"News Live\"", run.Out);
+                Assert.Contains("I/APPCONTROL: launch app=111299001912 operation=http://tizen.org/appcontrol/operation/default extra={caller=com.quavilor.tv.searchall, PAYLOAD=https://www.youtube.com/tv?v=abc123, launch_type=deeplink}", run.Err);
+            }
+        }
+
+        [Fact]
         public void LockedChannelAsksThePinThenTunes()
         {
             string channel = "{\"type\":\"vc\",\"domain\":[\"vc\"],\"vc_channel\":{\"number\":\"9-2\"},\"umd_program\":{\"title\":\"Late Movie\",\"rating\":\"TV-MA\"}}";
