@@ -31,6 +31,7 @@ namespace Tizen.TV.Service.AppsCommon
             limitedAge,
             is_agelock,
             parental_lock,
+            Status,
         };
 
         /// <summary>

@@ -82,6 +82,67 @@ namespace Tizen.TV.Service.AppsCommon
         /// <summary>Retry interval (ms) when the main Apps data could not be fetched.</summary>
         public const int TimeOfRetryGetMainData = 5000;
 
+        public const string APPSTORE_APP_ID = "com.quavilor.tv.store";
+        /// <summary>Launch-request key that names the caller.</summary>
+        public const string APPSTORE_INSTALL_APP_CALLER_ID = "caller_id";
+        /// <summary>App id of the coupon (promotion) app that promotion tiles open.</summary>
+        public const string PORMOTION_APP_ID = "com.quavilor.tv.promotion";
+        /// <summary>Tile JSON key of the app id.</summary>
+        public const string JSON_MENU_ITEM_EXTRA_APP_ID = "extra_app_id";
+        /// <summary>Format of the promotion tiles' start and end dates.</summary>
+        public const string DATE_FORMAT = "yyyy-MM-dd HH:mm:ss";
+
+        /// <summary>Interval (ms) after which the Apps tab data is refreshed: two hours.</summary>
+        public const int TimeOfRefreshAppsTab = 2 * 60 * 60 * 1000;
+
+        // Row layout of the Apps tab, in the launcher's layout units.
+        public const int APPS_RECOMMENDED_LIST_GROUP_GAP = 6;
+        public const int APPS_PREVIEW_GUIDE_WIDTH = 96;
+        public const int APPS_PREVIEW_GUIDE_HEIGHT = 55;
+        public const int DOWNLOAD_CATEGORY_TILE_W = 22;
+        public const int APPS_CONTENT_CATEGORY_TILE_W = 48;
+        public const int GROUP_CATEGORY_TILE_W = 30;
+        public const int GENRE_CATEGORY_TILE_W = 30;
+        public const int BenefitForYou_CATEGORY_TILE_W = 48;
+        public const int SETTING_CATEGORY_TILE_W = 22;
+        public const int APP_RECOMMEND_CATEGORY_LIST_H = 38;
+        public const int APP_APPS_CONTENT_CATEGORY_LIST_H = 45;
+        public const int APP_DOWNLOADED_CATEGORY_LIST_H = 38;
+        public const int APP_GROUP_CONTENT_CATEGORY_LIST_H = 45;
+        public const int APP_GENRE_CATEGORY_LIST_H = 30;
+        public const int APP_BENRFITFORYOU_CATEGORY_LIST_H = 45;
+        public const int APP_SETTING_CATEGORY_LIST_H = 38;
+        public const int APPS_DOWNLOAD_LIST_ITEM_GAP = 3;
+        public const int APPS_APP_LIST_ITEM_GAP = 3;
+        public const int APPS_GROUP_CONTENT_LIST_ITEM_GAP = 3;
+        public const int APPS_GENRE_LIST_ITEM_GAP = 3;
+        public const int APPS_BENRFITFORYOU_LIST_ITEM_GAP = 3;
+        public const int APPS_SETTING_OPTION_ITEM_GAP = 3;
+        public const float APPS_FOCUSED_SCALE_100 = 1.0f;
+        public const float APPS_FOCUSED_SCALE_105 = 1.05f;
+        public const float APPS_FOCUSED_SCALE_110 = 1.1f;
+        public const float APPS_FOCUSED_SCALE_120 = 1.2f;
+        public const float APPS_FOCUSED_SCALE_138 = 1.38f;
+        public const float APPS_SELECTED_SCALE_122 = 1.22f;
+
+        // Row titles on projectors.
+        public const string TEXT_COLOR_CHIP_BASIC_1100 = "CC_Basic1100";
+        public const int FONT_SIZE_28 = 28;
+        public const string FONT_TYPE_700 = "QuavilorOneUI_700";
+
+        /// <summary>Message box types the Apps tab asks the widget for (its "type" value).</summary>
+        public enum PopupType
+        {
+            POPUP_TYPE_SEARCH_RESULT_NOT_SUPPORT = 12,
+        }
+
+        /// <summary>Message box types the Apps tab asks the widget for (its "type" value).</summary>
+        public enum PopupTypes
+        {
+            AppsExpiredPopup = 8,
+            AppsNeedUpadtePopup = 16,
+        }
+
         public enum AppsMsgBoxType
         {
             MSG_SERVICE_APP_EXIST_HOME,

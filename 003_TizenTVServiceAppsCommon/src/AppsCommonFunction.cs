@@ -33,6 +33,13 @@ namespace Tizen.TV.Service.AppsCommon
 {
     public class AppsCommonFunction
     {
+        /// <summary>Option indexes of CheckOptionAvailable.</summary>
+        public static class OptionType
+        {
+            public const int DELETE = 0;
+            public const int LOCK = 3;
+        }
+
         public static AppsCommonFunction Instance { get => instance; }
 
         private static AppsCommonFunction instance = new AppsCommonFunction();

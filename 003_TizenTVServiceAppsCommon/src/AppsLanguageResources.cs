@@ -8,6 +8,8 @@ namespace Tizen.TV.Service.AppsCommon
 {
 	public class AppsLanguageResources
 	{
+		public const string TV_SID_APPS_CAAUG_UPDATING_THIS_TAKE_SOME_TIME = "TV_SID_APPS_CAAUG_UPDATING_THIS_TAKE_SOME_TIME";
+
 		/// <summary>
 		/// Stays null until LoadResourceAssemblies finds the resource type. While it is null,
 		/// UpdateCulture does nothing and GetText returns the sid unchanged.

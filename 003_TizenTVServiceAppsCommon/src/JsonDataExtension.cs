@@ -5,7 +5,7 @@ namespace Tizen.TV.Service.AppsCommon
     /// <summary>
     /// Lets a JsonData object be filled with Add(key, value) and collection initializers.
     /// </summary>
-    internal static class JsonDataExtension
+    public static class JsonDataExtension
     {
         public static void Add(this JsonData data, string key, JsonData value)
         {

@@ -9,6 +9,14 @@ namespace Tizen.TV.Service.AppsCommon
     /// </summary>
     public class SSOWrapper
     {
+        /// <summary>Login states GetSSOLoginState returns.</summary>
+        public enum IDPLoginState
+        {
+            IDP_LOGOUT = 0,
+            IDP_LOGIN = 1,
+            IDP_LOGIN_ERROR = 2,
+        }
+
         /// <summary>
         /// load sso lib
         /// </summary>

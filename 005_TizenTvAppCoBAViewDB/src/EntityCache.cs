@@ -139,7 +139,9 @@ namespace Tizen.Tv.App.CoBA.ViewDB
         public bool OnMove(string strUID, int from, int to)
         {
             Entity entity = Find(strUID);
-            return entity != null && entity.OnMove(from, to);
+            if (entity == null) return false;
+            entity.OnMove(from, to);
+            return true;
         }
     }
 }

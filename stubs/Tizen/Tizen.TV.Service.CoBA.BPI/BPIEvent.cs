@@ -10,6 +10,10 @@ namespace Tizen.TV.Service.CoBA.BPI
         LANGUAGE_CHANGED,
         EASY_LANGUAGE_NOTEASY_CHANGED,
         BPIEventFocusChanged,
+        Show,
+        Hide,
+        Resume,
+        Draw,
     }
 
     public delegate void BPIEventDelegate(BPIEvent bpiEvent);

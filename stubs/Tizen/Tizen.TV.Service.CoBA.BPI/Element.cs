@@ -32,8 +32,14 @@ namespace Tizen.TV.Service.CoBA.BPI
     {
         public string ID { get; set; }
         public bool Enable { get; set; }
+        public string Title { get; set; }
+        public bool Visible { get; set; } = true;
 
         public virtual void Update()
+        {
+        }
+
+        public virtual void OnSelected()
         {
         }
     }

@@ -5,6 +5,7 @@ namespace Tizen.TV.Service.CoBA.BPI
     public class Entity
     {
         public string ID { get; set; }
+        public string InstanceID { get; set; }
         public Entity Parent { get; protected set; }
         public string ClassID { get; protected set; }
         public bool Visible { get; set; } = true;
@@ -13,8 +14,7 @@ namespace Tizen.TV.Service.CoBA.BPI
 
         public virtual void OnSelected(Element element) { }
         public virtual void OnMenuSelected(int menuIndex) { }
-        /// <summary>False when the entity does not take the move.</summary>
-        public virtual bool OnMove(int from, int to) => false;
+        public virtual void OnMove(int from, int to) { }
         public virtual void OnShow() { }
         public virtual void OnHide() { }
         public virtual void OnFocused() { }

@@ -26,6 +26,14 @@ namespace Tizen.TV.Service.CoBA.BPI
 
     public class MessageBox
     {
+        /// <summary>The kinds of message box a component asks for.</summary>
+        public enum TYPE
+        {
+            DELETE_DISABLED,
+            DELETE_CONFIRM_POPUP,
+            LOCK_DISABLED,
+        }
+
         private readonly string title;
         private readonly string contents;
         private readonly List<MessageBoxButton> buttons = new List<MessageBoxButton>();

@@ -24,6 +24,7 @@ namespace Tizen.TV.Service.CoBA.BPI
         {
             Normal,
             SystemModal,
+            TIMEOUT_3SEC,
         }
 
         private readonly Type type = Type.Normal;

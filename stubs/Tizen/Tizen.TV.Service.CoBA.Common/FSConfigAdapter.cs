@@ -36,6 +36,7 @@ namespace Tizen.TV.Service.CoBA.Common
             RM_XCV_ATOKEN,
             SITEID,
             SYS_INDIVIDUAL_REQUEST_MODEL_CODE,
+            CURRENT_PAGE_NAME,
         }
 
         public enum IntKey

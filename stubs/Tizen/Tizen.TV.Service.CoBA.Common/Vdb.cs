@@ -7,6 +7,7 @@ namespace Tizen.TV.Service.CoBA.Common
     {
         public enum StringKey
         {
+            SERVICE_CONNECTION_STATE,
         }
 
         public enum IntegerKey
@@ -24,6 +25,8 @@ namespace Tizen.TV.Service.CoBA.Common
                 listeners[group].Add(listener);
             }
         }
+
+        public void RegisterListener(StringKey key, IChangeValue listener) => RegisterListener(key.ToString(), listener);
 
         public void UnregisterListener(string group, IChangeValue listener)
         {

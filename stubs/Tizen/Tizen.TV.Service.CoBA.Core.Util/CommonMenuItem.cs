@@ -7,9 +7,8 @@ namespace Tizen.TV.Service.CoBA.Core.Util
     public class CommonMenuItem : MenuItem
     {
         public int SelectLoadingTime { get; set; }
-        public string Title { get; set; }
 
-        public virtual void OnSelected()
+        public override void OnSelected()
         {
             Log.Write("I", "MENU", "selected " + Title);
         }

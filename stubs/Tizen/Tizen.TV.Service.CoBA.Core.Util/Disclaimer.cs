@@ -39,6 +39,8 @@ namespace Tizen.TV.Service.CoBA.Core.Util
         {
             Full,
             Simple,
+            MANDATORY,
+            RETAIL,
         }
 
         public bool IsDisclaimerAgreeDefault() => DeviceStore.GetBool("disclaimer/agreed");
@@ -49,5 +51,7 @@ namespace Tizen.TV.Service.CoBA.Core.Util
             request.ExtraData.Add("launch_type", type.ToString());
             AppControl.SendLaunchRequest(request);
         }
+
+        public void Launch(LaunchType type, object param1, object param2, object param3) => Launch(type);
     }
 }

@@ -15,6 +15,17 @@ namespace Tizen.TV.Service.CoBA.Core
     {
         UPDATE_VIEW_FIRST,
         UPDATE_VIEW,
+        AddCh,
+        SelCh,
+        FocusedCh,
+        FocusedChChanged,
+    }
+
+    /// <summary>A component's focus state.</summary>
+    public enum Status
+    {
+        FOCUSED,
+        LOSTFOCUS,
     }
 
     public class Component : Entity
@@ -30,6 +41,8 @@ namespace Tizen.TV.Service.CoBA.Core
         /// <summary>The component's node in the presentation's page tree: here, the component itself.</summary>
         public object Node => this;
         public bool Valid { get; private set; }
+        /// <summary>True for a component that stands in the tree without a view of its own.</summary>
+        public bool IsVirtual { get; set; }
         public Element CurrentElement { get; set; }
 
         public Component(Component parent, string classId, string instanceId)
@@ -37,6 +50,7 @@ namespace Tizen.TV.Service.CoBA.Core
             Parent = parent;
             ClassID = classId;
             ID = string.IsNullOrEmpty(instanceId) ? classId : instanceId;
+            InstanceID = instanceId;
             lock (live) { live.Add(this); }
         }
 
@@ -50,6 +64,28 @@ namespace Tizen.TV.Service.CoBA.Core
         }
 
         public List<Component> ChildAll() => new List<Component>(children);
+
+        public Status CurrentStatus { get; private set; } = Status.LOSTFOCUS;
+
+        public void SetStatus(Status status) => CurrentStatus = status;
+
+        /// <summary>The component's place among its parent's children, the parent's id and the children's count.</summary>
+        public void PositionIndex(ref int index, ref string naviID, ref int count)
+        {
+            Component parent = Parent as Component;
+            List<Component> siblings = parent?.children ?? new List<Component> { this };
+            index = siblings.IndexOf(this);
+            naviID = parent?.ID;
+            count = siblings.Count;
+        }
+
+        /// <summary>Updates the component's elements and its children, and shows them in the view tree.</summary>
+        public void UpdateAll()
+        {
+            UpdateElements();
+            foreach (Component child in ChildAll()) child.UpdateAll();
+            UpdateItem();
+        }
 
         public virtual void Run(int syncCount = 0)
         {
@@ -84,11 +120,32 @@ namespace Tizen.TV.Service.CoBA.Core
         {
         }
 
+        /// <summary>Whether the component takes the focus, and at what priority.</summary>
+        public virtual bool WantToFocus(ref int priority) => false;
+
+        /// <summary>Whether the component takes a source added to home, and at what priority.</summary>
+        public virtual bool WantToAddSource(ref int priority, string componentId) => false;
+
+        public virtual void AddSource(string componentId, AddToHomeManager.AddToHomeFrom from)
+        {
+        }
+
+        public virtual void AddSourceBG(string componentId, AddToHomeManager.AddToHomeFrom from)
+        {
+        }
+
+        /// <summary>Whether the component takes an app added to home, and at what priority.</summary>
+        public virtual bool WantToAddApp(ref int priority, string storeId) => false;
+
+        public virtual void AddApp(string storeId)
+        {
+        }
+
         /// <summary>Makes the children again from the ids the cache gives.</summary>
         public void ReloadChild()
         {
             string[] items = null;
-            if (m_control?.Cache == null || !m_control.Cache.GetItems(out items)) items = new string[0];
+            if (m_control?.Cache == null || !m_control.Cache.GetItems(out items) || items == null) items = new string[0];
             foreach (Component child in children) child.OnExit();
             children.Clear();
             foreach (string id in items)

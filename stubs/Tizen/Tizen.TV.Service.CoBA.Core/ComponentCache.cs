@@ -1,4 +1,6 @@
 // Stand-in for the CoBA core's component cache: the ids of a component's children.
+using System.Collections.Generic;
+
 namespace Tizen.TV.Service.CoBA.Core
 {
     public class ComponentCache
@@ -25,6 +27,8 @@ namespace Tizen.TV.Service.CoBA.Core
     {
         public Component Component { get; }
         public ComponentCache Cache { get; }
+        /// <summary>The component's children, in order.</summary>
+        public List<Component> listComponent => Component.ChildAll();
 
         public ComponentControl(Component component, ComponentCache cache)
         {

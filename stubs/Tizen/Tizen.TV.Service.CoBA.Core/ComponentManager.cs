@@ -1,6 +1,7 @@
 // Stand-in for the CoBA core's component manager: the component classes a program adds (by class id
 // and allocation function), the package black list and loading order (kept). Create makes a child by
-// its id: the added class of that id, else a plain component of that id.
+// its id: the added class of that id (or, for "classId#instanceId", of that class with that instance
+// id), else a plain component of that id.
 using System.Collections.Generic;
 
 using Tizen.TV.Service.CoBA.Common;
@@ -33,6 +34,8 @@ namespace Tizen.TV.Service.CoBA.Core
         public Component Create(Component parent, string id)
         {
             if (classes.TryGetValue(id, out AllocFunc alloc)) return alloc(parent, id);
+            int at = id.IndexOf('#');
+            if (at > 0 && classes.TryGetValue(id.Substring(0, at), out alloc)) return alloc(parent, id.Substring(at + 1));
             return new Component(parent, id, id);
         }
     }

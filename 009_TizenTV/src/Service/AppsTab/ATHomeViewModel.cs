@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using Tizen.TV.Service.AppsCommon;
 using Tizen.TV.Service.CoBA.Common;
+using AppsTabKPILogger = Tizen.TV.Service.AppsTab.Widget.AppsTabKPILogger;
 
 namespace Tizen.TV.Service.AppsTab
 {

@@ -6,6 +6,7 @@ using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.Service.CoBA.Core.Util;
 using Tizen.TV.Service.AppsCommon;
 using System.Text.Json.Nodes;
+using AppsTabKPILogger = Tizen.TV.Service.AppsTab.Widget.AppsTabKPILogger;
 
 namespace Tizen.TV.Service.AppsTab
 {

@@ -13,6 +13,7 @@ using LitJson;
 using Tizen.TV.DownloadableApplications;
 using Tizen.TV.System;
 using static Tizen.TV.Service.CoBA.Core.ServiceManager;
+using AppsTabKPILogger = Tizen.TV.Service.AppsTab.Widget.AppsTabKPILogger;
 
 namespace Tizen.TV.Service.AppsTab
 {

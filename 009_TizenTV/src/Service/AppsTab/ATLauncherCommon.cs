@@ -8,6 +8,7 @@ using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Core.Util;
 using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.Service.AppsCommon;
+using AppsTabKPILogger = Tizen.TV.Service.AppsTab.Widget.AppsTabKPILogger;
 
 namespace Tizen.TV.Service.AppsTab
 {
@@ -223,9 +224,9 @@ namespace Tizen.TV.Service.AppsTab
                     //clear
                     menu?.Clear();
                     ATLauncherCommon.AttachMenu(comp);
-                });
+                }, null);
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 AppsCommonLogger.Error("exception :" + e.ToString());
             }
@@ -321,7 +322,7 @@ namespace Tizen.TV.Service.AppsTab
                     Title = ATHomeCategoryManager.Instance.GetTargetCategory(appWidgetCategory, appId);
                 }
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 AppsCommonLogger.Error("[LauncherMenuAddToHome], Exception = " + e.Message);
             }

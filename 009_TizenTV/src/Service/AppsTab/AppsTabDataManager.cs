@@ -5,13 +5,14 @@ using Tizen.TV.Service.AppsCommon;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.Service.CoBA.Core.Util;
+using AppsTabKPILogger = Tizen.TV.Service.AppsTab.Widget.AppsTabKPILogger;
 
 namespace Tizen.TV.Service.AppsTab
 {
     public class AppsTabDataManager: Singleton<AppsTabDataManager>
     {
         bool bInit = false;
-        private System.Timers.Timer timer;
+        private global::System.Timers.Timer timer;
         /// <summary>
         /// Set on the timer thread and cleared when a refresh is taken.
         /// </summary>
@@ -154,7 +155,7 @@ namespace Tizen.TV.Service.AppsTab
             AppsCommonLogger.Error("CreateTimer! ");
             // System.Timers.Timer repeats by default, so the flag is raised again after every
             // interval, not just once.
-            timer = new System.Timers.Timer(
+            timer = new global::System.Timers.Timer(
                 (double)AppsCommonDefine.TimeOfRefreshAppsTab);
             timer.Elapsed += TimerTick;
 

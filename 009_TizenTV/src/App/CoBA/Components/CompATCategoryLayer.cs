@@ -10,6 +10,7 @@ using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.Service.AppsCommon;
 using static Tizen.TV.Service.CoBA.Common.FSEventManager;
 using Tizen.TV.Service.AppsTab;
+using AppsTabKPILogger = Tizen.TV.Service.AppsTab.Widget.AppsTabKPILogger;
 
 namespace Tizen.Tv.App.CoBA.Components
 {

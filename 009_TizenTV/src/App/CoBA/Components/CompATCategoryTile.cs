@@ -11,6 +11,7 @@ using global::Tizen.TV.Service.CoBA.Core;
 using global::Tizen.TV.Service.CoBA.Core.Util;
 using global::Tizen.TV.Service.CoBA.Common;
 using global::System.Runtime.InteropServices;
+using AppsTabKPILogger = Tizen.TV.Service.AppsTab.Widget.AppsTabKPILogger;
 
 namespace Tizen.Tv.App.CoBA.Components
 {
@@ -420,11 +421,11 @@ namespace Tizen.Tv.App.CoBA.Components
                             // ParseExact throws if startDate or endDate is missing or not in
                             // DATE_FORMAT. The outer catch then ends the selection before anything
                             // is logged or launched.
-                            DateTime start_date = DateTime.ParseExact(startDate, AppsCommonDefine.DATE_FORMAT, System.Globalization.CultureInfo.InvariantCulture);
+                            DateTime start_date = DateTime.ParseExact(startDate, AppsCommonDefine.DATE_FORMAT, global::System.Globalization.CultureInfo.InvariantCulture);
                             string start_date_text = start_date.Date.ToString("yyyy-MM-dd");
 
                             string endDate = jsonObj["endDate"]?.ToFullString();
-                            DateTime end_date = DateTime.ParseExact(endDate, AppsCommonDefine.DATE_FORMAT, System.Globalization.CultureInfo.InvariantCulture);
+                            DateTime end_date = DateTime.ParseExact(endDate, AppsCommonDefine.DATE_FORMAT, global::System.Globalization.CultureInfo.InvariantCulture);
                             string end_date_text = end_date.Date.ToString("yyyy-MM-dd");
                             // availabledate has the form "yyyy-MM-dd ~ yyyy-MM-dd". Any time of
                             // day in the source values is dropped by .Date.

@@ -7,7 +7,7 @@ using Tizen.TV.Service.AppsTab;
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.Core;
-using Tizen.TV.System.Vconf;
+using static Tizen.TV.System.Vconf;
 
 namespace Tizen.Tv.App.CoBA.Components
 {
@@ -139,7 +139,7 @@ namespace Tizen.Tv.App.CoBA.Components
                         }
                         else
                         {
-                            System.Threading.Thread.Sleep(10);
+                            global::System.Threading.Thread.Sleep(10);
                         }
                     }
                     else
@@ -347,7 +347,7 @@ namespace Tizen.Tv.App.CoBA.Components
                             // inside the vconf callback. The local function captures tileAppId,
                             // tileAppWgtCategory and the parsed JSON as they were when the key
                             // changed.
-                            Singleton<ATThreadManager>.GetInstance().SendTaskToMainThread<FSEventManager.Object>(DelayUpdateAddToHome);
+                            Singleton<ATThreadManager>.GetInstance().SendTaskToMainThread<FSEventManager.Object>(DelayUpdateAddToHome, null);
                             void DelayUpdateAddToHome(FSEventManager.Object o)
                             {
                                 List<MenuItem> menu = layerComponent?.CurrentElement?.Menu;

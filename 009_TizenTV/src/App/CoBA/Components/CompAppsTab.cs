@@ -11,8 +11,6 @@ using Tizen.TV.Service.CoBA;
 using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.Service.CoBA.Core.Util;
 using Tizen.TV.Service.CoBA.BPI;
-using Tizen.TV.Service.CoBA.Resource;
-using Tizen.TV.Service.CoBA.Helper;
 
 using Tizen.TV.Service.AppsCommon;
 using Tizen.TV.Service.AppsTab;
@@ -21,6 +19,7 @@ using Tizen.TV.Service.CoBA.Common;
 
 using Tizen.TV.Service.ViewPlugin.Page;
 using Tizen.NUI;
+using AppsTabKPILogger = Tizen.TV.Service.AppsTab.Widget.AppsTabKPILogger;
 
 namespace Tizen.Tv.App.CoBA.Components
 {

@@ -3,7 +3,7 @@
 using System.Collections.Generic;
 using Tizen.TV.Service.CoBA.Common;
 
-namespace Tizen.TV.Service.CoBA.Core.Manager
+namespace Tizen.TV.Service.CoBA.Core
 {
     public class AppListManager
     {

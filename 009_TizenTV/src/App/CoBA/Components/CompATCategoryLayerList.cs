@@ -1,0 +1,45 @@
+using System;
+using System.Collections.Generic;
+using Tizen.TV.Service.AppsCommon;
+using Tizen.TV.Service.CoBA.Core;
+
+namespace Tizen.Tv.App.CoBA.Components
+{
+    /// <summary>
+    /// The children of an apps tab row (layer): the tiles the preview data lists under the row's
+    /// instance id, each made as a category tile.
+    /// </summary>
+    internal class CompATCategoryLayerList : ComponentCache, IDisposable
+    {
+        public string InstanceID { get; set; }
+
+        public CompATCategoryLayerList(Component component, string instanceId) : base(component)
+        {
+            InstanceID = instanceId;
+        }
+
+        public override bool GetItems(out string[] items)
+        {
+            string[] childs = PreviewManager.GetInstance().Childs(InstanceID);
+            if (childs == null)
+            {
+                AppsCommonLogger.Error("no tiles for " + InstanceID);
+                items = new string[0];
+                return false;
+            }
+
+            List<string> ids = new List<string>();
+            foreach (string child in childs)
+            {
+                ids.Add(Component.ComponentID(CompATCategoryTile.CLASS_ID, child));
+            }
+            items = ids.ToArray();
+            return true;
+        }
+
+        public void Dispose()
+        {
+            component = null;
+        }
+    }
+}
