@@ -1,6 +1,6 @@
 // Stand-in for the TV UI framework's Component: the kind of view a list's bridge creates and binds.
 // Its key handler gives the key to OnKey; Return (while enabled) that no key handler consumed raises
-// Execute; SetFocus and KillFocus switch its focused look.
+// Execute, as a pointer click does; SetFocus and KillFocus switch its focused look.
 using System;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
@@ -52,6 +52,13 @@ namespace Tizen.TV.FLUX.Component
             return false;
         }
 
+        /// <summary>A click executes the component as Return does.</summary>
+        internal override void Click()
+        {
+            base.Click();
+            if (!Disabled) Execute?.Invoke(this, new ExecuteEventArgs());
+        }
+
         public bool Selected { get; set; }
         public bool TTSEnabled { get; set; } = true;
         public PointingBehaviorMode PointingBehavior { get; set; }
@@ -63,9 +70,20 @@ namespace Tizen.TV.FLUX.Component
 
         private readonly ComponentState stateValues = new ComponentState();
 
-        public void SetFocus() => Focused = true;
+        /// <summary>The component's state and the property values set for each state.</summary>
+        public ComponentState State => stateValues;
 
-        public void KillFocus() => Focused = false;
+        public void SetFocus()
+        {
+            Focused = true;
+            stateValues.CurrentState = StateUtility.NormalFocused;
+        }
+
+        public void KillFocus()
+        {
+            Focused = false;
+            stateValues.CurrentState = StateUtility.Normal;
+        }
     }
 
     /// <summary>Values of a text box's OverflowOption.</summary>
