@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Text.Json;
 using SearchServer;
 using Xunit;
@@ -70,7 +72,8 @@ namespace Program.Tests
         [Fact]
         public void MenuLanguageReloadsTextsLocaleChangeExits()
         {
-            var run = Run("set systemsettings/MenuLanguage=ko_KR\nwait 1\nset systemsettings/LocaleLanguage=ko_KR\nwait 1\n");
+            // CommonSearch watches the menu language from a task its constructor starts: change it once that task is done.
+            var run = ProgramRun.Start(Part, Assembly, new string[0], "set systemsettings/MenuLanguage=ko_KR\nwait 1\nset systemsettings/LocaleLanguage=ko_KR\nwait 1\n", null, "commonsearch task out 111");
             Assert.Contains("> menu language = ko_KR, TizenToDotnetLocale(menuLanguage) = ko-KR", run.Err);
             Assert.Contains("SearchResultView.cs: LanguageChangeCB", run.Err);
             int exit = run.Err.IndexOf("> Exit searchall.");
@@ -174,6 +177,83 @@ namespace Program.Tests
                 Assert.Contains("I/VOICE: search handled", run.Err);
                 Assert.Contains("AppsThumbView name=\"News Today\" text=\"News Today\"", run.Out);
                 Assert.Contains("I/VOICE: selection handled", run.Err);
+            }
+        }
+
+        [Fact]
+        public void VoiceNavigationMoreTurnsThePartialViewFull()
+        {
+            using (var server = SearchServer())
+            {
+                // Preloaded, the window is hidden: a voice search shows the partial view, "more" the full one.
+                var run = Run("wait 1\nvoice search {\"search_terms\":[{\"field\":\"utterance\",\"keyword\":\"find news\"}]}\nwait 2\nwait 1\nwait 1\nvoice navigation MORE\nwait 1\n", Online(server), "preloading=true");
+                int partial = run.Err.IndexOf("I/APPCONTEXT: ui type NORMAL_PARTIAL");
+                Assert.True(partial > 0 && partial < run.Err.IndexOf("I/APPCONTEXT: ui type NORMAL_FULL"));
+                Assert.Contains("I/VOICE: navigation handled", run.Err);
+                Assert.DoesNotContain("PartialResultList", run.Out);
+                Assert.Contains("InputFieldWide name=\"InputFieldW\" text=\"find news\" shown", run.Out);
+            }
+        }
+
+        [Fact]
+        public void SearchFindsTheMediaFilesOfAUsbDrive()
+        {
+            string drive = Path.Combine(Path.GetTempPath(), "usb-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(drive, "Movies"));
+            foreach (string file in new[] { "Movies/News Clip.mp4", "news photo.jpg", "other.mp3", "news.txt" })
+            {
+                File.WriteAllText(Path.Combine(drive, file), "");
+            }
+            try
+            {
+                using (var server = SearchServer())
+                {
+                    var settings = Online(server);
+                    settings["storage/usb"] = "MyDrive=" + drive;
+                    var run = Run("Up\nn\ne\nw\ns\nwait 2\nwait 1\nwait 1\nReturn\nwait 1\nwait 1\n", settings);
+                    Assert.Contains("USBThumbView name=\"news photo\" text=\"news photo\"", run.Out);
+                    Assert.Contains("USBThumbView name=\"News Clip\" text=\"News Clip\"", run.Out);
+                    Assert.Contains("NList name=\"USB_VIDEO\" shown", run.Out);
+                    Assert.DoesNotContain("other", run.Out);
+                    Assert.DoesNotContain("NList name=\"USB_MUSIC\"", run.Out);
+                }
+            }
+            finally
+            {
+                Directory.Delete(drive, true);
+            }
+        }
+
+        [Fact]
+        public void ChoosingARecommendationOpensItsProviderAppAtTheDeepLink()
+        {
+            using (var server = SearchServer())
+            {
+                var settings = Online(server);
+                settings["db/searchall/umd_support"] = "true";
+                settings["package/org.example.ott/version"] = "1.0";
+                settings["package/org.example.ott/metadata/http://quavilor.com/tv/metadata/search.format"] = "play?id=%%CONTENT_ID%%";
+                var run = Run("wait 1\nwait 1\nwait 1\nReturn\nwait 1\n", settings);
+                Assert.Contains("I/APPCONTROL: launch app=org.example.ott operation=http://tizen.org/appcontrol/operation/default extra={caller=com.quavilor.tv.searchall, PAYLOAD={\n  \"values\": \"play?id=ott://c1\"\n}, launch_type=deeplink}", run.Err);
+            }
+        }
+
+        [Fact]
+        public void ChoosingAYoutubeResultOpensTheWebAppAtItsLink()
+        {
+            string video = "{\"type\":\"youtube\",\"domain\":[\"youtube\"],\"title\":\"News Live\",\"content_id\":\"abc123\",\"target_link\":\"111299001912\"}";
+            using (var server = SearchServerHost.Start(new Dictionary<string, string>
+            {
+                ["/search"] = "{\"rsp\":{\"uuid\":\"u-1\",\"categories\":[\"youtube\"],\"tvcontent\":[" + video + "]}}",
+                ["/autocomplete"] = "{\"keywords\":[]}",
+            }))
+            {
+                var settings = Online(server);
+                settings["package/111299001912/version"] = "1.0";
+                settings["package/111299001912/metadata/http://quavilor.com/tv/metadata/launch_search_v.link"] = "https://www.youtube.com/tv?v=";
+                var run = Run("Up\nn\ne\nw\ns\nwait 2\nwait 1\nwait 1\nReturn\nwait 1\nDown\nReturn\nwait 1\n", settings);
+                Assert.Contains("ProgramThumbView name=\"News Live\" text=\"News Live\"", run.Out);
+                Assert.Contains("I/APPCONTROL: launch app=111299001912 operation=http://tizen.org/appcontrol/operation/default extra={caller=com.quavilor.tv.searchall, PAYLOAD=https://www.youtube.com/tv?v=abc123, launch_type=deeplink}", run.Err);
             }
         }
 
