@@ -1,9 +1,11 @@
 // Stand-in for the view-plug-in framework's view plug-in: the view drawn for an entity inside a tile view.
 using System;
+using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
+using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.CoBA.BPI;
 
 namespace Tizen.TV.Service.ViewPlugin.Common
@@ -33,6 +35,38 @@ namespace Tizen.TV.Service.ViewPlugin.Common
         public int ParentHeight { get; set; }
         public bool IsDummy { get; private set; }
         public string Attribute { get; private set; }
+
+        /// <summary>How the focus line is drawn around the plug-in.</summary>
+        public FocusLineEffect FocusLine { get; set; }
+
+        private readonly Dictionary<string, View> elementTree = new Dictionary<string, View>();
+
+        /// <summary>
+        /// Puts a view into the plug-in's element tree at a path of indexes ("1-2-1"): it goes into the
+        /// view at the parent path ("1-2"), or into the plug-in's view when there is none; a name names it.
+        /// </summary>
+        public void AddToElementTree(string path, View view, string name = null)
+        {
+            if (path == null || view == null) return;
+            if (name != null) view.Name = name;
+            int cut = path.LastIndexOf('-');
+            View parent = cut > 0 && elementTree.TryGetValue(path.Substring(0, cut), out var p) ? p : MyFluxView;
+            elementTree[path] = view;
+            parent?.Add(view);
+        }
+
+        /// <summary>The view of the element tree with the name, or null.</summary>
+        public View GetElementByName(string name)
+        {
+            foreach (var view in elementTree.Values)
+            {
+                if (view.Name == name) return view;
+            }
+            return null;
+        }
+
+        /// <summary>The element tree's image named MainImage.</summary>
+        public ImageBox MainImage => GetElementByName("MainImage") as ImageBox;
 
         public event Action SizeChangedEvent;
         public event Action<JObject> DoActionEvent;
