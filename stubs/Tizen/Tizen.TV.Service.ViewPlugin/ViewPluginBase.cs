@@ -7,8 +7,9 @@ using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.CoBA.BPI;
+using Tizen.TV.Service.ViewPlugin.Common;
 
-namespace Tizen.TV.Service.ViewPlugin.Common
+namespace Tizen.TV.Service.ViewPlugin
 {
     public class ViewPluginBase
     {
