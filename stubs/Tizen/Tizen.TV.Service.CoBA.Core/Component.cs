@@ -43,7 +43,6 @@ namespace Tizen.TV.Service.CoBA.Core
         public bool Valid { get; private set; }
         /// <summary>True for a component that stands in the tree without a view of its own.</summary>
         public bool IsVirtual { get; set; }
-        public Element CurrentElement { get; set; }
 
         public Component(Component parent, string classId, string instanceId)
         {

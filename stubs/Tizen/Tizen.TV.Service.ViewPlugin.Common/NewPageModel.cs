@@ -188,7 +188,8 @@ namespace Tizen.TV.Service.ViewPlugin.Common
         private static void Fill(Tile tile, Entity entity)
         {
             tile.Visible = entity.Visible;
-            tile.CurrentElement = new TileElement(tile, entity.CurrentElement);
+            var element = entity.CurrentElement ?? (entity.ElementIndex >= 0 && entity.ElementIndex < entity.Elements.Length ? entity.Elements[entity.ElementIndex] : null);
+            tile.CurrentElement = new TileElement(tile, element);
         }
     }
 }
