@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
+using Tizen.TV.FLUX.Component;
 using static Tizen.TV.FLUX.Component.Extension.NList;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.ViewPlugin.Common;
@@ -1226,7 +1227,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
             Singleton<TVServiceController>.GetInstance().DeactivateSource();
         }
 
-        protected override void OnItemClickEvent(object sender, ItemClickEventArgs e)
+        protected override void OnItemClickEvent(object sender, Tizen.TV.FLUX.Component.Extension.NList.ItemClickEventArgs e)
         {
             FSLogger.InfoC("baseList.EditModeEnabled: %s", baseList.EditModeEnabled ? "T" : "F");
             FSLogger.DebugC("[%s].%s Group = %d, item = %d", tag, e.Type, e.GroupIndex, e.ItemIndex);
