@@ -46,6 +46,7 @@ namespace Tizen.TV.Service.CommonSearch
 
         public VideoModel(SafeJsonElement model) : base(model)
         {
+            title = (string)model?["title"] ?? "";
             contentID = (string)model?["content_id"] ?? (string)model?["id"] ?? "";
             targetLink = (string)model?["target_link"] ?? (string)model?["deeplink"] ?? "";
             itemViewType = (int)ItemViewTypes.VOD;
@@ -94,6 +95,7 @@ namespace Tizen.TV.Service.CommonSearch
         public MyContentModel(CSFModel model, SafeJsonElement data) : base(data)
         {
             csfModel = model;
+            title = model?.title ?? "";
             fileName = model?.title;
             contentpath = model?.filePath;
             itemViewType = 12;

@@ -1,6 +1,6 @@
 // Stand-in for the TV UI framework's Component: the kind of view a list's bridge creates and binds.
 // Its key handler gives the key to OnKey; Return (while enabled) that no key handler consumed raises
-// Execute; SetFocus and KillFocus switch its focused look.
+// Execute, as a pointer click does; SetFocus and KillFocus switch its focused look.
 using System;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
@@ -52,7 +52,15 @@ namespace Tizen.TV.FLUX.Component
             return false;
         }
 
+        /// <summary>A click executes the component as Return does.</summary>
+        internal override void Click()
+        {
+            base.Click();
+            if (!Disabled) Execute?.Invoke(this, new ExecuteEventArgs());
+        }
+
         public bool Selected { get; set; }
+        public bool RoundCornerEnabled { get; set; }
         public bool TTSEnabled { get; set; } = true;
         public PointingBehaviorMode PointingBehavior { get; set; }
         public HorizontalAlignmentType CellHorizontalAlignment { get; set; }

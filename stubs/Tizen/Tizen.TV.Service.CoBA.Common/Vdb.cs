@@ -7,6 +7,7 @@ namespace Tizen.TV.Service.CoBA.Common
     {
         public enum StringKey
         {
+            SERVICE_CONNECTION_STATE,
         }
 
         public enum IntegerKey
@@ -25,6 +26,8 @@ namespace Tizen.TV.Service.CoBA.Common
             }
         }
 
+        public void RegisterListener(StringKey key, IChangeValue listener) => RegisterListener(key.ToString(), listener);
+
         public void UnregisterListener(string group, IChangeValue listener)
         {
             lock (listeners)
@@ -32,6 +35,8 @@ namespace Tizen.TV.Service.CoBA.Common
                 if (listeners.ContainsKey(group)) listeners[group].Remove(listener);
             }
         }
+
+        public void SetCustomKey(string key, bool value) => SetCustomKey(key, value ? "true" : "false");
 
         public void SetCustomKey(string key, string value)
         {
