@@ -32,7 +32,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
         if (this.CheckMainThread())
         {
           ATWidgetLogger.Error("main thread, send task to worker thread", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATThreadManager.cs",nameof (SendTaskToWorkerThread),25);
-          FSParallelThread.Task(workerTask, obj, false, 5000);
+          FSParallelThread.Task(workerTask.Invoke, obj, false, 5000);
         }
         else
         {

@@ -35,6 +35,11 @@ namespace Tizen.TV.Service.AppsTab.Widget
         public const string TEXT_COLOR_CHIP_BACKGROUND_200 = "BACKGROUND_200";
         public const string TEXT_COLOR_CHIP_BASIC_1100 = "BASIC_1100";
 
+        /// <summary>Toast sizes: a multi-line toast is taller than a single-line one.</summary>
+        public const int POPUP_TOAST_W = 1040;
+        public const int POPUP_TOAST_SINGLELINE_H = 96;
+        public const int POPUP_TOAST_MULTILINE_H = 152;
+
         public const float FONT_SIZE_28 = 28;
         public const string FONT_TYPE_500 = "500";
 

@@ -6,7 +6,6 @@ using System.Text.Json;
 using System.Globalization;
 using Tizen.TV.Logger;
 using Tizen.TV.Service.CoBA.Common;
-using Tizen.TV.Service.AppsTab.Widgets;
 using System.Text.Json.Nodes;
 
 using Tizen.TV.Service.AppsCommon;
@@ -175,7 +174,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
                     ATWidgetLogger.Error("End");
 
                     return null;
-                }, null);
+                });
                 Singleton<ATThreadManager>.GetInstance().SendTaskToWorkerThread(task);
             }
             else
@@ -218,7 +217,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
                 }
                 return null;
 
-            }, null);
+            });
             Singleton<ATThreadManager>.GetInstance().SendTaskToWorkerThread(task);
         }
 

@@ -4,7 +4,6 @@ using System.Text.Json.Nodes;
 using System.Text;
 
 using Tizen.TV.Service.CoBA.Core;
-using static Tizen.TV.Service.CoBA.Core.ViewPlugin;
 
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.NUI;

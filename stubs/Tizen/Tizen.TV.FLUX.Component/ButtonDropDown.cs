@@ -17,6 +17,7 @@ namespace Tizen.TV.FLUX.Component
         {
             Normal,
             Wrap,
+            Default,
         }
 
         private readonly ListOption listOption = new ListOption { Name = "ListOption" };

@@ -98,6 +98,7 @@ namespace Tizen.TV.FLUX.Component
         FIT_TO_PARENT,
         FIT_TO_RESOURCE,
         FillToParentWithMargin,
+        FillFrame,
         FitToChild,
         FixedInUnits,
         Free,

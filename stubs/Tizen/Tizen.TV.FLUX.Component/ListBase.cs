@@ -1,7 +1,8 @@
 // Stand-in for the TV UI framework's list: it holds one item view per item of its bridge's first
-// group, moves focus between them on Left/Right, raises ItemClickEvent on Return, and raises ListEvent
-// whenever focus moves onto, within or off its items. ListEventArgs.param is
-// { previous group, previous index, current group, current index }, -1 where focus is not on an item.
+// group, moves focus between them on Left/Right, raises ItemClickEvent on Return (pressed and
+// released on it), and raises ListEvent whenever focus moves onto, within or off its items.
+// ListEventArgs.param is { previous group, previous index, current group, current index }, -1 where
+// focus is not on an item.
 using System;
 using System.Collections.Generic;
 using Tizen.NUI;
@@ -69,6 +70,7 @@ namespace Tizen.TV.FLUX.Component
             FocusMovedToEmptyItem,
             FocusGotFromListEdgePost,
             FocusIn = Focused,
+            Focus = Focused,
             ActivationChanged,
             AddChildAndAnimationFinished,
             FirstListItemEnter,
@@ -185,6 +187,8 @@ namespace Tizen.TV.FLUX.Component
         /// <summary>A vertical list moves between its items on Up/Down instead of Left/Right.</summary>
         protected virtual bool Vertical => false;
 
+        private bool returnPressed;
+
         public override bool OnKey(Key key)
         {
             int index = GetFocusedItemIndex(out _, out _);
@@ -205,8 +209,15 @@ namespace Tizen.TV.FLUX.Component
                     }
                     return true;
                 case "Return":
-                    if (key.State == Key.StateType.Up)
+                    // A click is a press and a release on the list: the release of a press that
+                    // opened or focused the list clicks nothing.
+                    if (key.State == Key.StateType.Down)
                     {
+                        returnPressed = true;
+                    }
+                    else if (returnPressed)
+                    {
+                        returnPressed = false;
                         ItemClickEvent?.Invoke(this, new ItemClickEventArgs { ItemView = items[index], GroupIndex = 0, ItemIndex = index });
                     }
                     return true;

@@ -47,6 +47,7 @@ namespace Tizen.TV.FLUX.Component
         public int SelectItemIndex { get; set; }
         public bool TextMarkupEnabled { get; set; }
         public bool ItemDividerEnabled { get; set; }
+        public string ThemeBackgroundPlaneColorChip { get; set; }
 
         public void AddData(List<ItemData> data)
         {

@@ -1,7 +1,8 @@
 // Stand-in for the TV UI framework's popup base: title, message (the "Message" element), a custom
 // area and a row of buttons. Setting FocusedButtonIndex focuses that button; a button that gains
 // focus raises a Focused event. Left/Right move between the buttons, Down goes from the custom area
-// to them and Up back; Return on a button raises a Clicked event. The tree shows the title, the
+// to them and Up back; Return on a button raises a Clicked event, then (the popup closing after the
+// click) a Hide event with the same button unless a handler disposed the popup. The tree shows the title, the
 // message and the button texts on the popup's line.
 using System;
 using System.Collections.Generic;
@@ -24,6 +25,7 @@ namespace Tizen.TV.FLUX.Component
         {
             Focused,
             Clicked,
+            Hide,
             Focus = Focused,
             ButtonFocusChanged = Focused,
             Click = Clicked,
@@ -169,6 +171,7 @@ namespace Tizen.TV.FLUX.Component
                 case "Return":
                     if (index < 0) return false;
                     ButtonEvent?.Invoke(this, new ButtonEventArgs { ButtonIndex = index, EventType = EventTypes.Clicked, ButtonText = buttons[index].Text });
+                    if (!disposed && index < buttons.Count) ButtonEvent?.Invoke(this, new ButtonEventArgs { ButtonIndex = index, EventType = EventTypes.Hide, ButtonText = buttons[index].Text });
                     return true;
             }
             return false;

@@ -15,6 +15,9 @@ namespace Tizen.TV.FLUX
     {
         public static SystemProperty Instance { get; } = new SystemProperty();
 
+        /// <summary>The enlarge accessibility setting ("db/menu/system/accessibility/enlarge").</summary>
+        public bool Enlarge => DeviceStore.GetBool("db/menu/system/accessibility/enlarge");
+
         public UIDirection UIDirection => DeviceStore.GetString("flux/ui_direction") == "RTL" ? UIDirection.RTL : UIDirection.LTR;
     }
 }

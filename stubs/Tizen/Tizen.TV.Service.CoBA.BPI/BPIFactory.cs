@@ -1,5 +1,6 @@
 // Stand-in for the CoBA platform interface: the event listeners (told of each event raised), the
-// library (timers), pausing the program, and the database extension (its calls are logged).
+// library (timers), pausing the program, and the database extension (its calls are logged). Widgets
+// (pop-ups beside the view) are registered and the view's dim is switched: both are logged.
 using System.Collections.Generic;
 using Tizen.TV.Service.CoBA.BPI.Library;
 
@@ -42,6 +43,21 @@ namespace Tizen.TV.Service.CoBA.BPI
         public void ShowToastPopup(ToastPopup popup)
         {
             Log.Write("I", "TOAST", popup?.Message());
+        }
+
+        public void RegisterWidget(ExternalWidget widget)
+        {
+            Log.Write("I", "BPI", "RegisterWidget " + widget?.GetType().Name);
+        }
+
+        public void UnregisterWidget(ExternalWidget widget)
+        {
+            Log.Write("I", "BPI", "UnregisterWidget " + widget?.GetType().Name);
+        }
+
+        public void VisibleChange(bool visible, bool ani = true, DimType type = DimType.Full, bool keepVisible = false)
+        {
+            Log.Write("I", "BPI", "VisibleChange visible=" + visible + " dim=" + type + " keepVisible=" + keepVisible);
         }
 
         /// <summary>Hides the program's window: the program is paused.</summary>

@@ -41,6 +41,7 @@ namespace Tizen.TV.Service.CoBA.Common
         public enum IntKey
         {
             DbLoginStatus,
+            LoginStatus,
             AccessibilityHighContrast,
             BASE_DISPLAY_VERTICAL,
             BASE_FACTORY_RESET,
@@ -73,6 +74,7 @@ namespace Tizen.TV.Service.CoBA.Common
         internal static string StoreKey(IntKey key) => key switch
         {
             IntKey.AccessibilityHighContrast => "db/menu/system/accessibility/highcontrast",
+            IntKey.LoginStatus => "sso/login_status",
             _ => key.ToString(),
         };
 

@@ -1,5 +1,6 @@
 // Stand-in for the CoBA core's service command registry: a command arrives as a standard input line
-// "service COMMAND key=value ..."; the registered handler gets it.
+// "service COMMAND key=value ..."; the registered handler gets it. A reply (text or key/value pairs)
+// to a command from the input line is logged.
 using System.Collections.Generic;
 using Tizen.Applications;
 
@@ -12,7 +13,7 @@ namespace Tizen.TV.Service.CoBA.Core
 
     public class ServiceManager
     {
-        public delegate void ReplyCallback(string reply);
+        public delegate void ReplyCallback(object reply);
 
         private readonly Dictionary<string, IHandleService> commands = new Dictionary<string, IHandleService>();
 
@@ -50,7 +51,13 @@ namespace Tizen.TV.Service.CoBA.Core
                 Log.Write("W", "SERVICE", "no handler for " + command);
                 return;
             }
-            handler.OnCommand(command, values ?? new Dictionary<string, string>(), callback ?? (reply => Log.Write("I", "SERVICE", "reply " + reply)));
+            handler.OnCommand(command, values ?? new Dictionary<string, string>(), callback ?? LogReply);
+        }
+
+        private static void LogReply(object reply)
+        {
+            string text = reply is IDictionary<string, string> pairs ? "{" + string.Join(", ", global::System.Linq.Enumerable.Select(pairs, p => p.Key + "=" + p.Value)) + "}" : reply?.ToString();
+            Log.Write("I", "SERVICE", "reply " + text);
         }
 
         private void Run(string line)
@@ -70,7 +77,7 @@ namespace Tizen.TV.Service.CoBA.Core
                 int eq = words[i].IndexOf('=');
                 if (eq > 0) values[words[i].Substring(0, eq)] = words[i].Substring(eq + 1);
             }
-            handler.OnCommand(words[0], values, reply => Log.Write("I", "SERVICE", "reply " + reply));
+            handler.OnCommand(words[0], values, LogReply);
         }
     }
 }
