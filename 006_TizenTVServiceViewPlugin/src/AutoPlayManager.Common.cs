@@ -1,6 +1,6 @@
 using Tizen.TV.Service.CoBA.Common;
 
-using static Tizen.TV.Service.CoBA.Common.FSMCFG;
+//TMPX using static Tizen.TV.Service.CoBA.Common.FSMCFG;
 
 using Tizen.TV.Service.ViewPlugin.Page;
 using Tizen.TV.System.Manager;

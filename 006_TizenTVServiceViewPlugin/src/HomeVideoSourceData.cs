@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using Tizen.TV.Broadcast.TVService;
+using Types = Tizen.TV.Broadcast.TVService.Types;
+using HybridTypes = Tizen.TV.Broadcast.Hybridcast.Types;
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.Core;
@@ -43,8 +45,8 @@ namespace Tizen.TV.Service.ViewPlugin
         public bool isTVPlus = false;
 
         public SourceMbrActivityIndex mbrIndex = SourceMbrActivityIndex.Undefined;
-        public Types.AntennaMode TVPlusAntennaMode = Types.AntennaMode.None;
-        public Types.ServiceMode TVPlusServiceMode = Types.ServiceMode.None;
+        public HybridTypes.AntennaMode TVPlusAntennaMode = HybridTypes.AntennaMode.None;
+        public HybridTypes.ServiceMode TVPlusServiceMode = HybridTypes.ServiceMode.None;
 
         public string action_play_url = "";
         public ActionType action_type = ActionType.Unknown;

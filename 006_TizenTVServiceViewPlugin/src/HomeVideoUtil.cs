@@ -14,7 +14,7 @@ using Tizen.TV.Broadcast.TVService;
 using Tizen.TV.Broadcast.TVService.Types;
 using Tizen.Applications;
 using Tizen.TV.Broadcast.Hybridcast;
-using Tizen.TV.Broadcast.Hybridcast.CommonTypes;
+//TMPX using Tizen.TV.Broadcast.Hybridcast.CommonTypes;
 using Tizen.NUI;
 using Tizen.TV.DownloadableApplications;
 using Tizen.TV.System;

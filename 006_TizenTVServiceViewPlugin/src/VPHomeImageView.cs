@@ -1,6 +1,6 @@
 using System;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Binding;
+//TMPX using Tizen.NUI.Binding;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.CoBA.BPI;
@@ -8,7 +8,7 @@ using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.UIFW.UIConfig;
 using static Tizen.TV.Service.CoBA.Common.FSEventManager;
 using CoBAView = Tizen.TV.Service;
-using ViewPluginResManager = Tizen.TV.Service.ViewPlugin.Common.ResourceManager;
+//TMPX using ViewPluginResManager = Tizen.TV.Service.ViewPlugin.Common.ResourceManager;
 
 namespace Tizen.TV.Service.ViewPlugin
 {

@@ -3,8 +3,8 @@ using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.ViewPlugin;
 using Tizen.TV.Service.ViewPlugin.Common;
-using EINCommon = Tizen.TV.Service.CoBA.BPI.EventIndex_Common;
-using static Tizen.TV.Service.ViewPlugin.Common.ViewPluginUtil;
+//TMPX using EINCommon = Tizen.TV.Service.CoBA.BPI.EventIndex_Common;
+//TMPX using static Tizen.TV.Service.ViewPlugin.Common.ViewPluginUtil;
 using Tizen.NUI.BaseComponents;
 
 namespace Tizen.TV.Service.ViewPlugin

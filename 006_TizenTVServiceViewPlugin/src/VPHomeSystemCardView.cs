@@ -3,7 +3,6 @@ using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.ViewPlugin;
 using Tizen.TV.Service.ViewPlugin.Common;
-using VPImageBox = Tizen.TV.Service.ViewPlugin.VPHomeImageView.VPImageBox;
 
 namespace Tizen.TV.Service.ViewPlugin
 {

@@ -9,6 +9,8 @@ using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.Service.CoBA.Core.Manager;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Broadcast.TVService;
+using Types = Tizen.TV.Broadcast.TVService.Types;
+using HybridTypes = Tizen.TV.Broadcast.Hybridcast.Types;
 using Tizen.TV.Broadcast.TVService.API.Interface;
 using Tizen.TV.Service.ViewPlugin;
 using Tizen.TV.Service.ViewPlugin.Common;
@@ -420,7 +422,7 @@ namespace Tizen.TV.Service.ViewPlugin {
                     // int.Parse throws on a non-numeric string. Values of 60 or more are split by
                     // 60; for example, 135 gives (2, 15) for left_hour_min_info and 45 gives 45
                     // for left_time_info.
-                    int leftTime = int.Parse(progressData.GetLeftTime(), System.Globalization.NumberStyles.Any, CultureInfo.InvariantCulture);
+                    int leftTime = int.Parse(progressData.GetLeftTime(), global::System.Globalization.NumberStyles.Any, CultureInfo.InvariantCulture);
                     if (leftTime >= 60) {
                         leftTimeTextBox.Text = String.Format(extension.left_hour_min_info, leftTime / 60, leftTime % 60);
                     }
@@ -869,8 +871,8 @@ namespace Tizen.TV.Service.ViewPlugin {
                 sourceData.action_play_url = extension.action_play_url;
                 // The antenna and service modes are parsed case-insensitively and only for TV Plus
                 // content. Any other or unparsable value becomes Undefined.
-                sourceData.TVPlusAntennaMode = sourceData.isTVPlus ? (Enum.TryParse(extension.tvplus_antenna_mode, true, out Types.AntennaMode antennaMode) ? antennaMode : Types.AntennaMode.Undefined) : Types.AntennaMode.Undefined;
-                sourceData.TVPlusServiceMode = sourceData.isTVPlus ? (Enum.TryParse(extension.tvplus_service_mode, true, out Types.ServiceMode serviceMode) ? serviceMode : Types.ServiceMode.Undefined) : Types.ServiceMode.Undefined;
+                sourceData.TVPlusAntennaMode = sourceData.isTVPlus ? (Enum.TryParse(extension.tvplus_antenna_mode, true, out HybridTypes.AntennaMode antennaMode) ? antennaMode : HybridTypes.AntennaMode.Undefined) : HybridTypes.AntennaMode.Undefined;
+                sourceData.TVPlusServiceMode = sourceData.isTVPlus ? (Enum.TryParse(extension.tvplus_service_mode, true, out HybridTypes.ServiceMode serviceMode) ? serviceMode : HybridTypes.ServiceMode.Undefined) : HybridTypes.ServiceMode.Undefined;
                 // If parsing fails, action_type keeps the value from the new HomeVideoSourceData.
                 if (Enum.TryParse(extension.action_type, true, out ActionType action_type)) {
                     sourceData.action_type = action_type;

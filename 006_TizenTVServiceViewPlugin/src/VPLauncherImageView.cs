@@ -4,19 +4,20 @@ using System.Text.Json;
 
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Components;
-using Tizen.NUI.Binding;
+//TMPX using Tizen.NUI.Components;
+//TMPX using Tizen.NUI.Binding;
 using System.Runtime.CompilerServices;
 
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
+using Tizen.TV.System.Boost;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.BPI;
-using Tizen.TV.Service.CoBA.BPI.Data;
+//TMPX using Tizen.TV.Service.CoBA.BPI.Data;
 using Tizen.TV.Service.CoBA.Core.Util;
 using Tizen.TV.Service.ViewPlugin.Common;
-using Tizen.TV.Service.ScreenOnScreen;
-using static Tizen.TV.Service.CoBA.Common.FSConstants;
+//TMPX using Tizen.TV.Service.ScreenOnScreen;
+//TMPX using static Tizen.TV.Service.CoBA.Common.FSConstants;
 
 namespace Tizen.TV.Service.ViewPlugin
 {
@@ -293,7 +294,7 @@ namespace Tizen.TV.Service.ViewPlugin
 					string stored_id = uiJson.stored_id;
 					if ((setupComplete == 0) && (!string.IsNullOrEmpty(stored_id)))
 					{
-						using (System.Diagnostics.Process process = System.Diagnostics.Process.GetCurrentProcess())
+						using (global::System.Diagnostics.Process process = global::System.Diagnostics.Process.GetCurrentProcess())
 						{
 							if (boost == null)
 							{

@@ -5,7 +5,7 @@ using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.CoBA.BPI;
 using System.Text.Json;
 using Tizen.TV.Service.CoBA.Common;
-using Tizen.TV.Service.CoBA.Common.Cache;
+//TMPX using Tizen.TV.Service.CoBA.Common.Cache;
 using Tizen.TV.Service.ViewPlugin.Common;
 
 namespace Tizen.TV.Service.ViewPlugin
@@ -160,7 +160,7 @@ namespace Tizen.TV.Service.ViewPlugin
                 {
                     // When the focused icon file is missing, both paths are replaced with the
                     // default icons.
-                    if (false == System.IO.File.Exists(focusIconPath))
+                    if (false == global::System.IO.File.Exists(focusIconPath))
                     {
                         rmInstance.GetLocalPath(entity, jsonExtension.default_focused_icon, jsonExtension.default_unfocused_icon, out focusIconPath, out unfocusIconPath);
                     }

@@ -3,7 +3,7 @@ using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
-using Tizen.TV.Multimedia.MediaPlayer;
+//TMPX using Tizen.TV.Multimedia.MediaPlayer;
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.ViewPlugin;
@@ -751,7 +751,7 @@ namespace Tizen.TV.Service.ViewPlugin
                     // "colorPreset". colorPreset is a string property, so its value must be JSON
                     // text inside a string. A nested object makes Deserialize throw, which the
                     // catch turns into null.
-                    tileExtension = System.Text.Json.JsonSerializer.Deserialize<VideoExtension>(extensionStr);
+                    tileExtension = global::System.Text.Json.JsonSerializer.Deserialize<VideoExtension>(extensionStr);
                 }
                 else
                 {

@@ -1,9 +1,9 @@
 // WARNING!!!!! don`t change namespace
 using System.Collections.Generic;
 using Tizen.NUI;
-using Tizen.NUI.Components;
+//TMPX using Tizen.NUI.Components;
 using Tizen.NUI.BaseComponents;
-using Tizen.TV.Applications;
+//TMPX using Tizen.TV.Applications;
 using Tizen.TV.DownloadableApplications;
 using Tizen.TV.Multimedia;
 using Tizen.TV.FLUX;
@@ -14,10 +14,10 @@ using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.ViewPlugin.Common;
-using Tizen.TV.Service.CoBA.BPI.Common;
+//TMPX using Tizen.TV.Service.CoBA.BPI.Common;
 using Tizen.TV.System;
 using Tizen.TV.NUI.VideoWindowControl;
-using Tizen.TV.Service.CoBA.Interface;
+//TMPX using Tizen.TV.Service.CoBA.Interface;
 
 namespace Tizen.TV.Service.ViewPlugin
 {
@@ -1139,7 +1139,7 @@ namespace Tizen.TV.Service.ViewPlugin
                 if (!string.IsNullOrEmpty(entity?.CurrentElement?.UIJson)
                     && !string.IsNullOrEmpty(JsonMap.ParseGetObjectStr(entity?.CurrentElement?.UIJson, "extension")))
                 {
-                    videoViewExtension = System.Text.Json.JsonSerializer.Deserialize<VideoViewExtension>(JsonMap.ParseGetObjectStr(entity?.CurrentElement?.UIJson, "extension"));
+                    videoViewExtension = global::System.Text.Json.JsonSerializer.Deserialize<VideoViewExtension>(JsonMap.ParseGetObjectStr(entity?.CurrentElement?.UIJson, "extension"));
                 }
             }
             catch

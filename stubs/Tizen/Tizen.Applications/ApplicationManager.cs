@@ -8,6 +8,9 @@ namespace Tizen.Applications
 {
     public static class ApplicationManager
     {
+        /// <summary>Raised when the platform reports that a running application ended.</summary>
+        public static event global::System.EventHandler<ApplicationTerminatedEventArgs> ApplicationTerminated;
+
         /// <summary>An installed app ("package/&lt;id&gt;/version" is set), else null.</summary>
         public static ApplicationInfo GetInstalledApplication(string applicationId) => DeviceStore.Contains("package/" + applicationId + "/version") ? new ApplicationInfo(applicationId) : null;
 

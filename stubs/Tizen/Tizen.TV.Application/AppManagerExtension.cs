@@ -4,6 +4,9 @@ namespace Tizen.TV.Application
 {
     public static class AppManagerExtension
     {
+        /// <summary>Raised when the platform reports that an application process changed state.</summary>
+        public static event global::System.EventHandler<AppStateChangeEventArgs> appStateChanged;
+
         /// <summary>The app that first asked the given app to start: the device store's "app/&lt;id&gt;/caller".</summary>
         public static string GetOriginalCallerAppId(string appId) => DeviceStore.GetString("app/" + appId + "/caller");
 
@@ -22,5 +25,11 @@ namespace Tizen.TV.Application
         {
             Log.Write("I", "APPCONTROL", "process group owner=" + ownerPid + " child=" + childPid);
         }
+    }
+
+    public class AppStateChangeEventArgs : global::System.EventArgs
+    {
+        public int Pid { get; set; }
+        public int State { get; set; }
     }
 }

@@ -37,6 +37,8 @@ namespace Tizen.TV.Broadcast.Hybridcast.Types
         Cable,
         Satellite,
         DvbtCable,
+        None = NoConnection,
+        Undefined = NoConnection,
     }
 
     public enum ServiceMode
@@ -44,6 +46,8 @@ namespace Tizen.TV.Broadcast.Hybridcast.Types
         NoSvc = -1,
         Atv = 0,
         Dtv,
+        None = NoSvc,
+        Undefined = NoSvc,
     }
 
     public enum MBRActivityID

@@ -32,6 +32,13 @@ namespace Tizen.TV.Broadcast.TVService.Types
         HDMI4,
         USB,
         SCREEN_MIRRORING,
+        Tuner = TUNER,
+        Tv = TUNER,
+        Disable = Error,
+        NONE = Error,
+        NoConnection = Error,
+        Undefined = Error,
+        TVUndefined = Error,
     }
 
     public enum ServiceDataTag

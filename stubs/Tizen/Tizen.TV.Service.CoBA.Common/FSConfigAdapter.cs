@@ -10,6 +10,11 @@ namespace Tizen.TV.Service.CoBA.Common
         void OnChange(FSConfigAdapter.IntKey key, int value);
     }
 
+    public interface IAdditionalConfigIntListener
+    {
+        void OnChange(string key, int value);
+    }
+
     public interface IConfigStrListener
     {
         void OnChange(FSConfigAdapter.StrKey key, string value);

@@ -1,0 +1,35 @@
+using Tizen.TV.Service.CoBA.Common;
+using Tizen.TV.Service.ViewPlugin.Common;
+
+namespace Tizen.TV.Service.ViewPlugin
+{
+    /// <summary>
+    /// Adds only its own class id and doc text. All behaviour comes from VPHomeImageTextView.
+    /// </summary>
+    internal class VPHomeImageTitleView : VPHomeImageTextView
+    {
+        public static new readonly string CLASS_ID = "ImageTitlePreview";
+        public static new readonly string DOXYGEN = "This ViewPlugin is used to display the image preview with a title in EdenView.\n" +
+            "@Required Item : focused_icon, title";
+
+        public VPHomeImageTitleView(ViewPluginBase parent, string classId, string instanceId)
+            : base(parent, classId, instanceId)
+        {
+            FSLogger.DebugC("");
+        }
+
+        /// <summary>
+        /// Factory that pairs instances with the "ImageTitlePreview" class id.
+        /// </summary>
+        public static new ViewPluginBase Alloc(ViewPluginBase parent, string instanceId)
+        {
+            FSLogger.DebugC("Alloc : %s1 %s2", instanceId, CLASS_ID);
+            return new VPHomeImageTitleView(parent, CLASS_ID, instanceId);
+        }
+
+        public override string Doxygen()
+        {
+            return DOXYGEN;
+        }
+    }
+}
