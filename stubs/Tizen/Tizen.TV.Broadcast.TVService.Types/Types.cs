@@ -39,6 +39,7 @@ namespace Tizen.TV.Broadcast.TVService.Types
         NoConnection = Error,
         Undefined = Error,
         TVUndefined = Error,
+        SOURCE_MAX,
     }
 
     public enum ServiceDataTag
