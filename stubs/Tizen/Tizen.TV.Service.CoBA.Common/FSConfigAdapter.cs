@@ -10,6 +10,11 @@ namespace Tizen.TV.Service.CoBA.Common
         void OnChange(FSConfigAdapter.IntKey key, int value);
     }
 
+    public interface IAdditionalConfigIntListener
+    {
+        void OnChange(string key, int value);
+    }
+
     public interface IConfigStrListener
     {
         void OnChange(FSConfigAdapter.StrKey key, string value);
@@ -42,6 +47,7 @@ namespace Tizen.TV.Service.CoBA.Common
         public enum IntKey
         {
             DbLoginStatus,
+            LoginStatus,
             AccessibilityHighContrast,
             BASE_DISPLAY_VERTICAL,
             BASE_FACTORY_RESET,
@@ -74,6 +80,7 @@ namespace Tizen.TV.Service.CoBA.Common
         internal static string StoreKey(IntKey key) => key switch
         {
             IntKey.AccessibilityHighContrast => "db/menu/system/accessibility/highcontrast",
+            IntKey.LoginStatus => "sso/login_status",
             _ => key.ToString(),
         };
 
