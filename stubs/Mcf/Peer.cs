@@ -3,8 +3,9 @@
 // standard input. "mcf peer connect" registers it and asks the first other Multi Control device
 // for a connection over Wi-Fi; "mcf peer wait" registers it and accepts the connection another
 // device asks for; "mcf peer send <text>" sends the text as a data message, "mcf peer input <hex
-// bytes>" sends raw input and "mcf peer file <path> <info>" offers the file with that info. What
-// reaches it goes to the log under MCF.
+// bytes>" sends raw input, "mcf peer file <path> <info>" offers the file with that info and "mcf
+// peer simple <text>" sends the text as a simple message (no session needed) to the device it
+// talks to, else the first other Multi Control device. What reaches it goes to the log under MCF.
 using System;
 using System.Globalization;
 using System.Text;
@@ -35,6 +36,7 @@ namespace McfNative
                 case "send": Send(Encoding.UTF8.GetBytes(rest), MessageData); break;
                 case "input": Send(Convert.FromHexString(rest.Replace(" ", "")), MessageRawInput); break;
                 case "file": SendFile(rest); break;
+                case "simple": SendSimple(Encoding.UTF8.GetBytes(rest)); break;
             }
         }
 
@@ -46,6 +48,7 @@ namespace McfNative
                 // Its Multi Control context makes it a device that the others' discovery finds.
                 byte[] context = Encoding.UTF8.GetBytes("peer");
                 Service.AddPersistentContext(service, ContextMultiControl, context, context.Length);
+                Service.SetSimpleMessageReceivedCb(service, (from, data, len, u) => Host.Log("peer received simple " + Text(data, len)), IntPtr.Zero);
                 Session.Open(service, out session);
                 Session.SetPeerStatusChangedCb(session, (s, peer, status, u) => Host.Log("peer status " + peer + " " + Status(status)), IntPtr.Zero);
                 Session.SetMessageReceivedCb(session, (s, peer, data, len, u) => Host.Log("peer received " + Text(data, (int)len)), IntPtr.Zero);
@@ -55,19 +58,29 @@ namespace McfNative
                     Session.AcceptConnection(session, peer, policy);
                 }, IntPtr.Zero);
                 if (!connect) return;
-                ServiceRec other;
-                lock (Host.Sync) { other = Host.Services.Find(s => s.Handle != service && s.Type == MultiControl && s.Device != null); }
-                if (other == null)
-                {
-                    Host.Log("peer: no Multi Control device found");
-                    return;
-                }
-                target = other.Device.Address;
+                target = Other();
+                if (target == null) return;
                 SessionPolicy.Create(out IntPtr policy);
                 SessionPolicy.SetNetworkType(policy, NetworkWiFi);
                 Session.RequestConnection(session, target, policy);
                 SessionPolicy.Destroy(policy);
             }, IntPtr.Zero);
+        }
+
+        private static string Other()
+        {
+            ServiceRec other;
+            lock (Host.Sync) { other = Host.Services.Find(s => s.Handle != service && s.Type == MultiControl && s.Device != null); }
+            if (other == null) Host.Log("peer: no Multi Control device found");
+            return other?.Device.Address;
+        }
+
+        private static void SendSimple(byte[] data)
+        {
+            string to = service == IntPtr.Zero ? null : target ?? Other();
+            if (to == null) return;
+            SimpleMessage.Create(to, data, data.Length, out IntPtr message);
+            Service.SendSimpleMessage(service, message, (h, result, u) => SimpleMessage.Destroy(message), IntPtr.Zero);
         }
 
         private static void Send(byte[] data, int type)

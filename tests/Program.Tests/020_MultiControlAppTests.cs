@@ -1,4 +1,8 @@
+using System;
 using System.Collections.Generic;
+using System.Threading;
+using MultiControlApp.MCF;
+using Tizen.Applications;
 using Xunit;
 
 namespace Program.Tests
@@ -174,6 +178,33 @@ namespace Program.Tests
             Assert.Contains("I/MCF: peer received {\"MSG\":\"MSG_ACK_ALIVE_CHECK\",\"PARAM\":{},\"FROM\":\"1\"}", run.Err);
         }
 
+        [Fact]
+        public void APcOnAnotherAccessPointAsksTheTvToSwitchAndTheSwitchButtonAgrees()
+        {
+            var run = Run("wait 1\nmcf peer wait\nwait 2\nmcf peer simple {\"MSG\":\"AP_SWITCHING_ASK\",\"PARAM\":{\"AP_SWITCHING\":{\"DEVICETYPE\":4,\"SWITCH\":1}},\"FROM\":\"2\"}\nwait 1\nReturn\nwait 1\n",
+                Ready("db/multicontrol/enable=1"));
+            Assert.Contains("AP_SWITCHING_ASK received: 4 1", run.Err);
+            Assert.Contains("WifiTypeSelectPopup IsShowing : False", run.Err);
+            Assert.Contains("Clicked index : 0", run.Err);
+            Assert.Contains("I/MCF: peer received simple {\"MSG\":\"AP_SWITCHING_REPLY\",\"PARAM\":{\"AP_SWITCHING\":{\"DEVICETYPE\":1,\"SWITCH\":1}},\"FROM\":\"1\"}", run.Err);
+        }
+
+        [Fact]
+        public void AGuestWhoseHostDoesNotAcknowledgeTheAliveCheckDisconnectsWhileTheHeartbeatTicks()
+        {
+            var hook = new Dictionary<string, string> { ["DOTNET_STARTUP_HOOKS"] = typeof(StartupHook).Assembly.Location };
+            // The host's last message starts the idle count (shortened to 1 s); then it falls silent.
+            var run = ProgramRun.Start("020_MultiControlApp", "MultiControlApp", new string[0],
+                "wait 1\nmcf peer connect\nwait 2\nidle 1000\nmcf peer send {\"MSG\":\"FOCUS_DEVICE_CHANGED\",\"PARAM\":{\"TARGET\":\"1\",\"X\":100,\"Y\":200,\"SEQ\":1},\"FROM\":\"2\"}\nsleep 9\nwait 1\n",
+                Ready("db/multicontrol/enable=1"), hook);
+            string afterIdle = run.Err.Substring(run.Err.IndexOf("interval : 1000"));
+            Assert.Contains("I/MCF: peer received {\"MSG\":\"MSG_ALIVE_CHECK\",\"PARAM\":{},\"FROM\":\"1\"}", afterIdle);
+            // No ACK within 5 s: the TV ends the connection.
+            Assert.Contains("McfAgent try to disconnect 2", afterIdle);
+            Assert.Contains("I/MCF: disconnect 02:00:00:00:00:01 - 02:00:00:00:00:02", afterIdle);
+            Assert.Contains("[running] 1.0.0.0", run.Err);
+        }
+
         /// <summary>The host screen with a tablet (the framework stand-in's peer) waiting to be connected to.</summary>
         private static Dictionary<string, string> HostWithTablet() =>
             Ready("db/multicontrol/enable=1", "mcf/device1/type=2", "mcf/device1/name=Galaxy Tab");
@@ -266,6 +297,35 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void AFileDraggedFromThePeerAndDroppedOnTheTvIsReceivedAndOpenedByThePhotoPlayer()
+        {
+            string source = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(source, "picture");
+            const string received = "/opt/usr/home/owner/share/MultiControl/DragAndDrop/photo1.jpeg";
+            try
+            {
+                // The PC on the TV's left holds the focus on the TV, drags a photo in and releases the button.
+                var run = RunWithPeer(Ready("db/multicontrol/enable=1"),
+                    "send {\"MSG\":\"DEVICE_LAYOUT_CHANGED\",\"PARAM\":{\"DEVICE_LIST\":[{\"DEVICE_ID\":\"2\",\"DEVICE_TYPE\":4,\"DISPLAY_NUMBER\":1,\"LEFT\":0,\"TOP\":0,\"RIGHT\":1920,\"BOTTOM\":1080,\"ROTATION\":\"0\"},{\"DEVICE_ID\":\"1\",\"DEVICE_TYPE\":1,\"DISPLAY_NUMBER\":1,\"LEFT\":1920,\"TOP\":0,\"RIGHT\":5760,\"BOTTOM\":2160,\"ROTATION\":\"0\"}],\"MC_VERSION_LIST\":null,\"STATUS_LIST\":null},\"FROM\":\"2\"}",
+                    "send {\"MSG\":\"FOCUS_DEVICE_CHANGED\",\"PARAM\":{\"TARGET\":\"1\",\"X\":100,\"Y\":200,\"SEQ\":1},\"FROM\":\"2\"}",
+                    "send {\"MSG\":\"DRAG_DROP\",\"PARAM\":{\"TYPE\":\"FILE\",\"DATA\":\"\",\"THUMBNAIL\":\"\",\"FILES\":[{\"NAME\":\"photo\",\"PATH\":\"C:/Users/me/photo.jpg\",\"SIZE\":7,\"MIMETYPE\":\"image/jpeg\"}]},\"FROM\":\"2\"}",
+                    "input 430101",
+                    "file " + source + " {\"NAME\":\"photo\",\"MIMETYPE\":\"image/jpeg\"}");
+                Assert.Contains("I/DND: start drag text/filepath C:/Users/me/photo.jpg", run.Err);
+                Assert.Contains("I/MCF: peer received {\"MSG\":\"REQUEST_FILE\",\"PARAM\":{\"FILES\":[{\"IsCompleted\":false,\"IsFailed\":false,\"NAME\":\"photo\"", run.Err);
+                Assert.Contains("File info received: {\"NAME\":\"photo\",\"MIMETYPE\":\"image/jpeg\"}", run.Err);
+                Assert.Contains("File status updated: status - Downloaded  progress - 100", run.Err);
+                Assert.Contains("I/APPCONTROL: launch app=org.tizen.photo-player-tv operation= uri=" + received, run.Err);
+                Assert.Equal("picture", System.IO.File.ReadAllText(received));
+            }
+            finally
+            {
+                System.IO.File.Delete(source);
+                System.IO.File.Delete(received);
+            }
+        }
+
+        [Fact]
         public void ExternalEventsReachTheController()
         {
             var run = Run("wait 1\nset memory/menu/network/screenmirroring/play_status=1\nset systeminfo/display_rotator_orientation=Portrait\n"
@@ -287,5 +347,19 @@ namespace Program.Tests
             Assert.Contains("DIVE : start connection", run.Err);
             Assert.Contains("I/KPI: 25_multicontrol USE_MC EV001 {copy=00_TEXT;appid=}", run.Err);
         }
+    }
+}
+
+/// <summary>
+/// Loaded into MultiControlApp's process by its liveness test (DOTNET_STARTUP_HOOKS): the input line
+/// "idle MS" sets the idle time after which the app checks that its peers are alive (60 or 70 real
+/// seconds on the device) to MS milliseconds; "sleep S" lets S real seconds pass.
+/// </summary>
+internal static class StartupHook
+{
+    public static void Initialize()
+    {
+        MainLoop.AddCommand("idle", ms => McfAgent.Instance.messageHandler.lastMCFMessageTimer.Interval = double.Parse(ms));
+        MainLoop.AddCommand("sleep", seconds => Thread.Sleep(TimeSpan.FromSeconds(double.Parse(seconds))));
     }
 }

@@ -34,7 +34,7 @@ namespace Program.Tests
             return Path.Combine(Root, part, "bin", config, "net10.0", assembly + ".dll");
         }
 
-        public static ProgramRun Start(string part, string assembly, string[] args, string input = "", IDictionary<string, string> settings = null)
+        public static ProgramRun Start(string part, string assembly, string[] args, string input = "", IDictionary<string, string> settings = null, IDictionary<string, string> environment = null)
         {
             var info = new ProcessStartInfo("dotnet")
             {
@@ -47,6 +47,10 @@ namespace Program.Tests
             foreach (string a in args)
             {
                 info.ArgumentList.Add(a);
+            }
+            foreach (var pair in environment ?? new Dictionary<string, string>())
+            {
+                info.Environment[pair.Key] = pair.Value;
             }
             string settingsFile = null;
             if (settings != null)

@@ -1,5 +1,6 @@
 // Stand-in for the window system's KVM service (drag and drop across a window's edge): there is no
-// other screen here, so no drag starts or ends unless code raises it; calls are written to the log.
+// other screen here, so no drag starts unless code raises it; a drag ends when the drag and drop
+// service's drag in progress ends; calls are written to the log.
 using System;
 using System.Collections.Generic;
 
@@ -13,8 +14,16 @@ namespace Tizen.NUI.WindowSystem.Shell
             Reject,
         }
 
+        private static readonly List<KVMService> services = new List<KVMService>();
+
         public KVMService(TizenShell shell, Window window)
         {
+            services.Add(this);
+        }
+
+        internal static void RaiseDragEnded()
+        {
+            foreach (var service in services.ToArray()) service.DragEnded?.Invoke(service, EventArgs.Empty);
         }
 
         public event EventHandler DragStarted;
@@ -38,6 +47,7 @@ namespace Tizen.NUI.WindowSystem.Shell
 
         public void Dispose()
         {
+            services.Remove(this);
         }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for NUI's drag and drop service: a drag started is written to the log; drop targets get
-// DragEvents when code raises them.
+// DragEvents when code raises them. The drag in progress ends when the (virtual) mouse's left
+// button is released: its source hears Finish and the KVM services DragEnded.
 using System;
 using System.Collections.Generic;
 using Tizen.NUI.BaseComponents;
@@ -19,7 +20,20 @@ namespace Tizen.NUI
         public void StartDragAndDrop(View sourceView, View shadowView, DragData dragData, SourceEventHandler callback)
         {
             Log.Write("I", "DND", "start drag " + dragData.MimeType + " " + dragData.Data);
+            dragging = callback ?? (e => { });
             callback?.Invoke(DragSourceEventType.Start);
+        }
+
+        private SourceEventHandler dragging;
+
+        internal void EndDrag()
+        {
+            SourceEventHandler source = dragging;
+            if (source == null) return;
+            dragging = null;
+            Log.Write("I", "DND", "end drag");
+            source(DragSourceEventType.Finish);
+            Tizen.NUI.WindowSystem.Shell.KVMService.RaiseDragEnded();
         }
 
         public void AddListener(Window target, DragAndDropWindowEventHandler callback) => listeners.Add(new KeyValuePair<Window, DragAndDropWindowEventHandler>(target, callback));

@@ -1,5 +1,5 @@
 // Stand-in for the platform's virtual mouse device: each injected move, button and wheel step is
-// written to the log ("VIRTUALMOUSE").
+// written to the log ("VIRTUALMOUSE"); releasing the left button ends a drag in progress.
 namespace Tizen.TV.Application.Window
 {
     public enum ActionType
@@ -34,6 +34,7 @@ namespace Tizen.TV.Application.Window
         public void Send(ButtonType button, ActionType action)
         {
             Log.Write("I", "VIRTUALMOUSE", "button " + button + " " + action);
+            if (button == ButtonType.Left && action == ActionType.Up) Tizen.NUI.DragAndDrop.Instance.EndDrag();
         }
 
         public void Wheel(int delta)
