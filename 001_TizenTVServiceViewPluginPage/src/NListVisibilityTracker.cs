@@ -151,7 +151,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
 
             for (int i = 0; i < RESOURCE_BUFFER_INDEX; i++)
             {
-                GetNextIndex(bridge, lastGroup, lastItem, out int nextGroupIndex, out int nextItemIndex);
+                GetNextIndex(bridge as NListBridge, lastGroup, lastItem, out int nextGroupIndex, out int nextItemIndex);
                 FslLogger.InfoC("nextGroupIndex:%d1, nextItemIndex:%d2", nextGroupIndex, nextItemIndex);
 
                 if (nextGroupIndex == -1 || nextItemIndex == -1)

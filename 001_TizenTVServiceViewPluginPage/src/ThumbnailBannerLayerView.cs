@@ -751,7 +751,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
             view.Attribute = tileViewAttribute;
             view.TileType = tile.Type;
             view.BindData(tile);
-            (view as ViewPluginWrapper)?.UpdateDummyResource();
+            (view as ViewPluginWrapper)?.UpdateDummyResource(false);
 
             view.LayoutParam.TableLayoutItemInfo.RowIndex = rowIndex;
             view.LayoutParam.TableLayoutItemInfo.ColumnIndex = columnIndex;
