@@ -1,3 +1,5 @@
+using Tizen.TV.FLUX.Component;
+using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.ViewPlugin;
 using Tizen.TV.Service.ViewPlugin.Common;
 using Tizen.TV.Service.ViewPlugin.Page;
@@ -26,6 +28,27 @@ namespace Program.Tests
                 Assert.Equal("page-1", page.InstanceID);
             }
             Assert.Null(pages.Create("NoSuchPage", "page-2"));
+        }
+
+        [Fact]
+        public void AMediaPageMadeForAPageTileIsBuiltInTheViewTheHostGivesAndShown()
+        {
+            var pages = new ViewPluginPageVersionManager();
+            new Factory().GetViewPlugin(ref pages);
+            Tile root = NewPageModel.GetInstance().AddItem(null, new Entity { ID = "d/media.test" }, false);
+            var frame = new Layout();
+
+            var page = pages.Create("MultiMediaLayer", "media-1");
+            page.Create(frame, root);
+            page.Start();
+            page.Show(false);
+
+            var background = frame.FindChildByName("backgroundView");
+            Assert.NotNull(background);
+            Assert.NotNull(background.FindChildByName("bgFrame"));
+            page.Hide();
+            page.Stop(false);
+            page.Destroy();
         }
 
         [Fact]
