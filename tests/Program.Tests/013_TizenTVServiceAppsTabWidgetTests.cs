@@ -123,6 +123,22 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void ANewCommandHidesThePopupShownBefore()
+        {
+            var replies = new List<object>();
+            var run = Run(new Dictionary<string, string>(), "AppsTabMessageBoxPopupInfo",
+                new Dictionary<string, string> { ["type"] = ((int)ATWidgetCommonDefine.MsgBoxType.eMsgBoxTypeIsNeedUpdate).ToString() },
+                replies, "service AppsTabPinPopupInfo appId=maps.app\nwait 1\nXF86Back\n");
+
+            // The message box goes without an answer before the PIN popup comes.
+            int boxHidden = run.Err.IndexOf("I/BPI: UnregisterWidget AppsTabMessageBoxPopup");
+            Assert.True(boxHidden >= 0);
+            Assert.True(boxHidden < run.Err.IndexOf("I/BPI: RegisterWidget AppsTabPinPopup"));
+            Assert.Empty(replies);
+            Assert.DoesNotContain("I/SERVICE: reply", run.Err);
+        }
+
+        [Fact]
         public void SetLockAge_ThePickedAgeIsAnsweredWithTheLockButton()
         {
             var replies = new List<object>();
