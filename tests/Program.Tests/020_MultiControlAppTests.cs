@@ -196,7 +196,7 @@ namespace Program.Tests
             // The host's last message starts the idle count (shortened to 1 s); then it falls silent.
             var run = ProgramRun.Start("020_MultiControlApp", "MultiControlApp", new string[0],
                 "wait 1\nmcf peer connect\nwait 2\nidle 1000\nmcf peer send {\"MSG\":\"FOCUS_DEVICE_CHANGED\",\"PARAM\":{\"TARGET\":\"1\",\"X\":100,\"Y\":200,\"SEQ\":1},\"FROM\":\"2\"}\nsleep 9\nwait 1\n",
-                Ready("db/multicontrol/enable=1"), hook);
+                Ready("db/multicontrol/enable=1"), environment: hook);
             string afterIdle = run.Err.Substring(run.Err.IndexOf("interval : 1000"));
             Assert.Contains("I/MCF: peer received {\"MSG\":\"MSG_ALIVE_CHECK\",\"PARAM\":{},\"FROM\":\"1\"}", afterIdle);
             // No ACK within 5 s: the TV ends the connection.

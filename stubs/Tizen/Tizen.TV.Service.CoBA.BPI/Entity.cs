@@ -5,16 +5,25 @@ namespace Tizen.TV.Service.CoBA.BPI
     public class Entity
     {
         public string ID { get; set; }
+        public string InstanceID { get; set; }
         public Entity Parent { get; protected set; }
         public string ClassID { get; protected set; }
         public bool Visible { get; set; } = true;
         public int ElementIndex { get; set; }
         public Element[] Elements { get; set; } = new Element[0];
 
+        private Element currentElement;
+
+        /// <summary>The element shown now: the one set, else the one at ElementIndex.</summary>
+        public Element CurrentElement
+        {
+            get => currentElement ?? (ElementIndex >= 0 && ElementIndex < Elements.Length ? Elements[ElementIndex] : null);
+            set => currentElement = value;
+        }
+
         public virtual void OnSelected(Element element) { }
         public virtual void OnMenuSelected(int menuIndex) { }
-        /// <summary>False when the entity does not take the move.</summary>
-        public virtual bool OnMove(int from, int to) => false;
+        public virtual void OnMove(int from, int to) { }
         public virtual void OnShow() { }
         public virtual void OnHide() { }
         public virtual void OnFocused() { }
