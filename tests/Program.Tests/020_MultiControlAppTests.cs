@@ -205,6 +205,19 @@ namespace Program.Tests
             Assert.Contains("[running] 1.0.0.0", run.Err);
         }
 
+        [Fact]
+        public void AnAcknowledgedAliveCheckKeepsTheConnection()
+        {
+            var hook = new Dictionary<string, string> { ["DOTNET_STARTUP_HOOKS"] = typeof(StartupHook).Assembly.Location };
+            var run = ProgramRun.Start("020_MultiControlApp", "MultiControlApp", new string[0],
+                "wait 1\nmcf peer connect\nwait 2\nidle 1000\nmcf peer send {\"MSG\":\"FOCUS_DEVICE_CHANGED\",\"PARAM\":{\"TARGET\":\"1\",\"X\":100,\"Y\":200,\"SEQ\":1},\"FROM\":\"2\"}\nsleep 1.5\n"
+                + "mcf peer send {\"MSG\":\"MSG_ACK_ALIVE_CHECK\",\"PARAM\":{},\"FROM\":\"2\"}\nwait 1\n",
+                Ready("db/multicontrol/enable=1"), environment: hook);
+            Assert.Contains("I/MCF: peer received {\"MSG\":\"MSG_ALIVE_CHECK\"", run.Err);
+            Assert.Contains("ACK is mine. 2", run.Err);
+            Assert.DoesNotContain("McfAgent try to disconnect", run.Err);
+        }
+
         /// <summary>The host screen with a tablet (the framework stand-in's peer) waiting to be connected to.</summary>
         private static Dictionary<string, string> HostWithTablet() =>
             Ready("db/multicontrol/enable=1", "mcf/device1/type=2", "mcf/device1/name=Galaxy Tab");
