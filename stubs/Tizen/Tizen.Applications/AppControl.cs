@@ -34,6 +34,12 @@ namespace Tizen.Applications
             return "app=" + ApplicationId + " operation=" + Operation + (Uri != null ? " uri=" + Uri : "") + " extra={" + ExtraData + "}";
         }
 
+        /// <summary>Asks the platform to restart the app when it ends: written to the log.</summary>
+        public static void SetAutoRestart(AppControl appControl)
+        {
+            Log.Write("I", "APPCONTROL", "auto restart " + appControl?.ApplicationId);
+        }
+
         public static void SendLaunchRequest(AppControl launchRequest)
         {
             SendLaunchRequest(launchRequest, null);

@@ -44,6 +44,13 @@ namespace Tizen.Applications
             return found;
         }
 
+        public bool TryGetItem(string key, out byte[] value)
+        {
+            bool found = items.TryGetValue(key, out object v) && v is byte[];
+            value = found ? (byte[])v : null;
+            return found;
+        }
+
         public bool Contains(string key) => items.ContainsKey(key);
 
         public bool RemoveItem(string key) => items.Remove(key);

@@ -17,6 +17,9 @@ namespace Tizen.TV.Application
     {
         public static UIType CurrentUIType { get; private set; }
 
+        /// <summary>The app in front: the device store's "memory/appfw/current_fullscreen_appid".</summary>
+        public static string GetFullscreenApplicationId() => DeviceStore.GetString("memory/appfw/current_fullscreen_appid");
+
         public static void SetUIType(UIType type)
         {
             CurrentUIType = type;

@@ -10,6 +10,12 @@ namespace Tizen.TV.Application
         /// <summary>Installed when the device store holds a version for it ("package/<id>/version").</summary>
         public static bool IsApplicationInstalled(string appId) => DeviceStore.GetString("package/" + appId + "/version") != "";
 
+        /// <summary>Moves the app's window below the other's: logged as a request.</summary>
+        public static void RelocateBelow(string appId, string belowAppId)
+        {
+            Log.Write("I", "APPCONTROL", "relocate " + appId + " below " + belowAppId);
+        }
+
         public static void PauseApp(string appId)
         {
             Log.Write("I", "APPCONTROL", "pause app=" + appId);

@@ -43,5 +43,10 @@ namespace Tizen.TV.FLUX
             if (callback == null) return;
             Tizen.Applications.MainLoop.Post(() => callback(0));
         }
+        /// <summary>Loads the fonts before the window is made: nothing to load here.</summary>
+        protected static void FontPreInitialize() => Log.Write("D", "FLUX", "FontPreInitialize");
+
+        /// <summary>Raises the render thread's priority: nothing renders here.</summary>
+        protected void RenderThreadBoostUp() => Log.Write("D", "FLUX", "RenderThreadBoostUp");
     }
 }

@@ -27,6 +27,14 @@ namespace Tizen.TV.FLUX
         }
 
         public static global::System.IntPtr GetWindowHandle(Window window) => global::System.IntPtr.Zero;
+
+        /// <summary>The window's resource id: the device store's "window/resource_id".</summary>
+        public static int GetResourceID(Window window) => DeviceStore.GetInt("window/resource_id");
+
+        /// <summary>Keys still reach the window here; the request is logged.</summary>
+        public static void IgnoreKeyEvent(Window window) => Log.Write("I", "TVWINDOW", "ignore key events");
+
+        public static void ReceiveKeyEvent(Window window) => Log.Write("I", "TVWINDOW", "receive key events");
         public static UnitPosition GetWindowUnitPosition(Window window)
         {
             return new UnitPosition(0, 0);

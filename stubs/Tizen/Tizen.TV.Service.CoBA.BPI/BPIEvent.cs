@@ -14,6 +14,10 @@ namespace Tizen.TV.Service.CoBA.BPI
         Hide,
         Resume,
         Draw,
+        ShowStart,
+        ShowEnd,
+        AppLifecycle,
+        CompleteAppLifecycle,
     }
 
     public delegate void BPIEventDelegate(BPIEvent bpiEvent);

@@ -15,6 +15,9 @@ namespace Tizen.TV.Service.CoBA.BPI
         public int menuItemCount { get; set; }
         public string childMenuItemList { get; set; }
         public string childEntityList { get; set; }
+        public string elementID { get; set; }
+        public string UIJson { get; set; }
+        public bool elementFocusable { get; set; }
     }
 
     [global::System.Serializable]
@@ -23,6 +26,8 @@ namespace Tizen.TV.Service.CoBA.BPI
         public int UID { get; set; }
         public int entityUID { get; set; }
         public string elementID { get; set; }
+        public string UIJson { get; set; }
+        public bool elementFocusable { get; set; }
         public int menuItemCount { get; set; }
         public string childMenuItemList { get; set; }
     }

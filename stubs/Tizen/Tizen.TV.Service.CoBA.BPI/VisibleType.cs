@@ -9,5 +9,6 @@ namespace Tizen.TV.Service.CoBA.BPI
     public enum DimType
     {
         Full,
+        All,
     }
 }

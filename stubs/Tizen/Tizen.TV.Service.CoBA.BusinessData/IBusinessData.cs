@@ -11,12 +11,17 @@ namespace Tizen.TV.Service.CoBA.BusinessData
         void CreateTables(string tableName);
         TableEntity GetEntity(ControlDBHandler handler, int UID);
         List<TableEntity> GetEntityList(ControlDBHandler handler, string entityID);
+        List<TableEntity> GetEntityList(ControlDBHandler handler);
+        List<TableElement> GetElementList(ControlDBHandler handler);
+        List<TableMenuItem> GetMenuItemList(ControlDBHandler handler);
         List<TableEntity> GetSiblingEntityListOfParent(ControlDBHandler handler, int parentUID);
         List<TableEntity> GetSortedSiblingEntityList(ControlDBHandler handler, int parentUID);
         List<TableElement> GetElementListOfEntity(ControlDBHandler handler, TableEntity entity);
         List<TableElement> GetSortedChildElementList(ControlDBHandler handler, TableEntity entity);
+        List<TableElement> GetSortedChildElementList(ControlDBHandler handler, int entityUID);
         List<TableMenuItem> GetMenuItemListOfElement(ControlDBHandler handler, int entityUID, int elementUID);
         List<TableMenuItem> GetSortedChildMenuItemList(ControlDBHandler handler, TableEntity entity, int elementUID);
+        List<TableMenuItem> GetSortedChildMenuItemList(ControlDBHandler handler, int entityUID, int elementUID);
         TableEntity CreateEntityData(ControlDBHandler handler, int parentUID, Entity entity);
         TableElement CreateElementData(ControlDBHandler handler, TableEntity entity, Element element);
         int CreateMenuItem(ControlDBHandler handler, int entityUID, int elementUID, MenuItem menuItem);

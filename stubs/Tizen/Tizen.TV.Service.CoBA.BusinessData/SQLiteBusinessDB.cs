@@ -13,6 +13,9 @@ namespace Tizen.TV.Service.CoBA.BusinessData
         private readonly Dictionary<int, TableMenuItem> menuItems = new Dictionary<int, TableMenuItem>();
         private int lastUID;
 
+        /// <summary>The version of the view database's schema.</summary>
+        public static int DBVersion => 1;
+
         public SQLiteBusinessDB(bool useCache)
         {
         }
@@ -28,6 +31,12 @@ namespace Tizen.TV.Service.CoBA.BusinessData
 
         public List<TableEntity> GetEntityList(ControlDBHandler handler, string entityID) =>
             entities.Values.Where(e => e.entityID == entityID).ToList();
+
+        public List<TableEntity> GetEntityList(ControlDBHandler handler) => entities.Values.ToList();
+
+        public List<TableElement> GetElementList(ControlDBHandler handler) => elements.Values.ToList();
+
+        public List<TableMenuItem> GetMenuItemList(ControlDBHandler handler) => menuItems.Values.ToList();
 
         public List<TableEntity> GetSiblingEntityListOfParent(ControlDBHandler handler, int parentUID) =>
             entities.Values.Where(e => e.parentUID == parentUID).ToList();
@@ -46,6 +55,15 @@ namespace Tizen.TV.Service.CoBA.BusinessData
             var order = Order(entity.childElementList);
             return order.Where(elements.ContainsKey).Select(uid => elements[uid]).ToList();
         }
+
+        public List<TableElement> GetSortedChildElementList(ControlDBHandler handler, int entityUID)
+        {
+            var entity = GetEntity(handler, entityUID);
+            return entity == null ? null : GetSortedChildElementList(handler, entity);
+        }
+
+        public List<TableMenuItem> GetSortedChildMenuItemList(ControlDBHandler handler, int entityUID, int elementUID) =>
+            GetSortedChildMenuItemList(handler, GetEntity(handler, entityUID), elementUID);
 
         public List<TableMenuItem> GetMenuItemListOfElement(ControlDBHandler handler, int entityUID, int elementUID) =>
             menuItems.Values.Where(m => m.entityUID == entityUID && m.elementUID == elementUID).ToList();

@@ -13,6 +13,10 @@ namespace Tizen.TV.Service.CoBA.Common
         {
         }
 
+        public CheckTime(string name, string function, string file, int line) : this(name)
+        {
+        }
+
         public CheckTime(string name = "", bool needLogging = false)
         {
             this.name = name;

@@ -9,5 +9,10 @@ namespace Tizen.TV.Service.CoBA.Common
         {
             return key != null && dictionary.TryGetValue(key, out var value) ? value : default;
         }
+
+        public static V GetOrDefault<K, V>(this Dictionary<K, V> dictionary, K key, V defaultValue)
+        {
+            return key != null && dictionary.TryGetValue(key, out var value) ? value : defaultValue;
+        }
     }
 }

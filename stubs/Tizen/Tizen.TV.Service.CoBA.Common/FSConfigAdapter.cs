@@ -37,6 +37,9 @@ namespace Tizen.TV.Service.CoBA.Common
             SITEID,
             SYS_INDIVIDUAL_REQUEST_MODEL_CODE,
             CURRENT_PAGE_NAME,
+            FullscreenAppId,
+            CURRENT_AppID,
+            AImanI_AppID,
         }
 
         public enum IntKey
@@ -50,6 +53,11 @@ namespace Tizen.TV.Service.CoBA.Common
             BOOT_COUNT_SECOND_MIDDLEWARE,
             ConfigIntCSFSShow,
             Feature_HomeLowMemKillPolicy,
+            LauncherShowingState,
+            LauncherReadyValue,
+            DisplayWillBeOn,
+            WIDGET_FR_VERSION_INT,
+            WIDGET_SR_VERSION_INT,
         }
 
         public enum BoolKey
@@ -103,6 +111,8 @@ namespace Tizen.TV.Service.CoBA.Common
             DeviceStore.Set(key, value);
             return true;
         }
+
+        public bool SetConfigInt(IntKey key, int value) => SetConfigInt(StoreKey(key), value);
 
         public bool SetConfigInt(string key, int value)
         {

@@ -6,7 +6,7 @@ namespace Tizen.TV.Service.CoBA.Common
 {
     public static class FSParallelThread
     {
-        public static Task<object> Task(Func<object, object> work, object param, bool wait = false, int timeout = -1)
+        public static Task<object> Task(Func<object, object> work, object param = null, bool wait = false, int timeout = -1)
         {
             var task = global::System.Threading.Tasks.Task.Run(() => work(param));
             if (wait) task.Wait(timeout);

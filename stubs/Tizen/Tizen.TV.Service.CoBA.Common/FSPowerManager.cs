@@ -11,6 +11,8 @@ namespace Tizen.TV.Service.CoBA.Common
             ON,
             OFF,
             STANDBY,
+            NORMAL,
+            PowerStateActive,
         }
 
         public interface IListener

@@ -16,6 +16,7 @@ namespace Tizen.TV.Service.CoBA.Common
         public static bool IsBizTV => DeviceStore.GetBool("systeminfo/biz_tv");
         public static bool IsB2BSupport => DeviceStore.GetBool("systeminfo/b2b_support");
         public static bool IsTheWall => DeviceStore.GetBool("systeminfo/the_wall");
+        public static bool IsSdkEmulator => DeviceStore.GetBool("systeminfo/sdk_emulator");
         public static bool IsEdenForB2BTV => DeviceStore.GetBool("systeminfo/eden_for_b2b_tv");
 
         private static bool? edenProfile;

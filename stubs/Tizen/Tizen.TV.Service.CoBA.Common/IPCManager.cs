@@ -13,6 +13,14 @@ namespace Tizen.TV.Service.CoBA.Common
         public int LastFocusedLayerIndex { get; private set; } = -1;
         public int LastFocusedItemIndex { get; private set; } = -1;
 
+        private string proxyAppId;
+
+        /// <summary>Connects to the app's view DB process: the app is kept.</summary>
+        public void ProxyInit(string appId) => proxyAppId = appId;
+
+        /// <summary>The view DB of the connected app: its shared/trusted/sqlite.db, or null.</summary>
+        public string DBPath() => proxyAppId == null ? null : "/home/owner/apps_rw/" + proxyAppId + "/shared/trusted/sqlite.db";
+
         public void FocusedLayerIndex(int layerIndex) => LastFocusedLayerIndex = layerIndex;
 
         public void FocusedItemIndex(int itemIndex) => LastFocusedItemIndex = itemIndex;

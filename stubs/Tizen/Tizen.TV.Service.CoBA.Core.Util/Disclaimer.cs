@@ -15,6 +15,10 @@ namespace Tizen.TV.Service.CoBA.Core.Util
     {
         private readonly List<IDisclaimerChangedListener> listeners = new List<IDisclaimerChangedListener>();
 
+        private static readonly Disclaimer instance = new Disclaimer();
+
+        public static Disclaimer GetInstance() => instance;
+
         public Disclaimer()
         {
             DeviceStore.Watch("disclaimer/agreed", key =>

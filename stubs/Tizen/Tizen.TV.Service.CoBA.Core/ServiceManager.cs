@@ -23,6 +23,11 @@ namespace Tizen.TV.Service.CoBA.Core
             MainLoop.AddCommand("service", Run);
         }
 
+        public void PreInitialize() => Log.Write("D", "SERVICE", "PreInitialize");
+        public void Initialize() => Log.Write("D", "SERVICE", "Initialize");
+        public void Start() => Log.Write("D", "SERVICE", "Start");
+        public void Stop() => Log.Write("D", "SERVICE", "Stop");
+
         public object RegisterCommand(string command, string doc, IHandleService handler)
         {
             lock (commands) { commands[command] = handler; }

@@ -6,19 +6,51 @@ namespace Tizen.TV.System.Boost
         BoostTypeNone,
         BoostTypeOsp,
         CSFS,
+        Csfs,
+        Generic,
     }
 
     public enum BoostCsfsEvent
     {
         BoostCsfsEventNone,
         Rendering,
+        LaunchRequest,
+        KeyInput,
     }
 
     public struct BoostCsfsInfo
     {
         public BoostParent parent;
         public BoostCsfsEvent csfsEvent;
-        public int boostingTimeMs;
+        public uint boostingTimeMs;
+    }
+
+    public enum BoostGenericEvent
+    {
+        ANY,
+        KEEP,
+        CLEAR,
+    }
+
+    public enum BoostCgorup
+    {
+        Top,
+        Fg,
+    }
+
+    public enum BoostSchedLevel
+    {
+        Normal,
+        Ultra,
+    }
+
+    public struct BoostGenericInfo
+    {
+        public BoostParent parent;
+        public BoostGenericEvent genericEvent;
+        public BoostCgorup group;
+        public BoostSchedLevel sched;
+        public uint boostingTimeMs;
     }
 
     public enum BoostKeyEvent
@@ -40,6 +72,20 @@ namespace Tizen.TV.System.Boost
 
     public class Boost
     {
+        public int BoostRequestByPid(int pid, out BoostGenericInfo info)
+        {
+            info = default;
+            Log.Write("I", "BOOST", "boost pid " + pid);
+            return 0;
+        }
+
+        public int BoostRequestByPid(int pid, out BoostCsfsInfo info)
+        {
+            info = default;
+            Log.Write("I", "BOOST", "boost pid " + pid);
+            return 0;
+        }
+
         public int BoostRequestByAppId(string appId, int pid, ref BoostKeyInfo info)
         {
             Log.Write("I", "BOOST", "boost " + appId + " " + info.keyEvent);

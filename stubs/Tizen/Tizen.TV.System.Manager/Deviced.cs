@@ -14,6 +14,23 @@ namespace Tizen.TV.System.Manager
         WAKEUP,
     }
 
+    public enum PowerWakeupReason
+    {
+        RTC,
+        KEY,
+        IR_JACK,
+        CEC,
+        HDMI_CEC,
+        KEEP,
+        EWS,
+        ALARM_1,
+        ALARM_2,
+        EXTERNAL,
+        POWERBUTTON,
+        By_Indicator_Btn,
+        MAX,
+    }
+
     public enum PowerOffType
     {
         NORMAL,
@@ -98,7 +115,8 @@ namespace Tizen.TV.System.Manager
         /// <summary>The ambient mode type from the device store ("deviced/ambient_mode_type").</summary>
         public static AmbientModeType GetAmbientModeType() => Enum.TryParse(DeviceStore.GetString("deviced/ambient_mode_type"), out AmbientModeType type) ? type : AmbientModeType.None;
 
-        public static string DevicePowerGetWakeupReason() => DeviceStore.GetString("deviced/wakeup_reason");
+        /// <summary>The wake-up reason from the device store ("deviced/wakeup_reason": a PowerWakeupReason name); else RTC.</summary>
+        public static PowerWakeupReason DevicePowerGetWakeupReason() => Enum.TryParse(DeviceStore.GetString("deviced/wakeup_reason"), out PowerWakeupReason reason) ? reason : PowerWakeupReason.RTC;
 
         private static PowerState Read() => Enum.TryParse(DeviceStore.GetString(Key), out PowerState state) ? state : PowerState.ACTIVE;
 

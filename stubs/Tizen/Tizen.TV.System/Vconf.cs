@@ -13,6 +13,8 @@ namespace Tizen.TV.System
         public int Type;
         /// <summary>The key's int (or bool: 1/0) value when the callback was called.</summary>
         public int intValue;
+        /// <summary>The key's string value when the callback was called.</summary>
+        public IntPtr strValue;
     }
 
     public static class Vconf
@@ -53,10 +55,11 @@ namespace Tizen.TV.System
                 {
                     if (pair.Value != key) continue;
                     Marshal.WriteInt32(pair.Key, (int)Marshal.OffsetOf<VconfKeyNode>(nameof(VconfKeyNode.intValue)), value);
+                    Marshal.WriteIntPtr(pair.Key, (int)Marshal.OffsetOf<VconfKeyNode>(nameof(VconfKeyNode.strValue)), Marshal.StringToHGlobalAnsi(DeviceStore.GetString(key)));
                     return pair.Key;
                 }
                 IntPtr node = Marshal.AllocHGlobal(Marshal.SizeOf<VconfKeyNode>());
-                Marshal.StructureToPtr(new VconfKeyNode { KeyName = Marshal.StringToHGlobalAnsi(key), intValue = value }, node, false);
+                Marshal.StructureToPtr(new VconfKeyNode { KeyName = Marshal.StringToHGlobalAnsi(key), intValue = value, strValue = Marshal.StringToHGlobalAnsi(DeviceStore.GetString(key)) }, node, false);
                 nodes[node] = key;
                 return node;
             }

@@ -1,11 +1,8 @@
-using Tizen.TV.Service.ViewPlugin.Base;
 using Tizen.TV.Service.CoBA.Common;
-using Tizen.TV.Service.CoBA.BPI.View;
-using Tizen.TV.Service.CoBA.BusinessData.DataManager;
 using Tizen.TV.Service.CoBA.BusinessData;
-using Tizen.TV.Service.CoBA.BPI.Type;
 using Tizen.NUI;
 using Tizen.TV.System;
+using Config = Tizen.TV.System.Config;
 
 namespace Tizen.TV.Service.ViewPlugin.Data
 {
@@ -88,6 +85,37 @@ namespace Tizen.TV.Service.ViewPlugin.Data
         public static string ROOT_ID => "s/firstscreen";
 
         public static string SIDEBAR_PROCESS => "com.quavilor.tv.home.sidebar";
+        public static string MEDIA_PROCESS => "com.quavilor.tv.home.media";
+        public static string GAME_PROCESS => "com.quavilor.tv.home.game";
+
+        /// <summary>
+        /// The business process of a tile: "bp_id" of its extension object, or "extension.bp_id"
+        /// of its UI JSON.
+        /// </summary>
+        public static string EXT_BP_ID => "bp_id";
+        public static string BP_ID => "extension.bp_id";
+
+        /// <summary>
+        /// A DB load or change is retried while the retry count is at most this.
+        /// </summary>
+        public static int RETRYCOUNT => 3;
+
+        /// <summary>
+        /// A DB file starts with the 16-byte SQLite header "SQLite format 3\0"; the checked bytes.
+        /// </summary>
+        public static int HEADER_SIZE => 16;
+        public static byte SQLITE_HEADER_0 => (byte)'S';
+        public static byte SQLITE_HEADER_1 => (byte)'Q';
+        public static byte SQLITE_HEADER_2 => (byte)'L';
+        public static byte SQLITE_HEADER_3 => (byte)'i';
+        public static byte SQLITE_HEADER_4 => (byte)'t';
+        public static byte SQLITE_HEADER_5 => (byte)'e';
+        public static byte SQLITE_HEADER_7 => (byte)'f';
+        public static byte SQLITE_HEADER_8 => (byte)'o';
+        public static byte SQLITE_HEADER_9 => (byte)'r';
+        public static byte SQLITE_HEADER_10 => (byte)'m';
+        public static byte SQLITE_HEADER_11 => (byte)'a';
+        public static byte SQLITE_HEADER_12 => (byte)'t';
 
         /// <summary>
         /// Expression-bodied, so this is always false.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Tizen.TV.Service.CoBA.Common;
-using Tizen.TV.Service.CoBA.BPI.View;
 
 namespace Tizen.TV.Service.ViewPlugin.Data
 {

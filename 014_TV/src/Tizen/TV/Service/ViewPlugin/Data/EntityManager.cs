@@ -6,6 +6,7 @@ using Tizen.TV.Service.CNMedia;
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.Core;
+using Tizen.TV.Service.CoBA.BusinessData;
 using Tizen.TV.Service.ViewPlugin.Common;
 using Tizen.TV.Service.ViewPlugin.Page;
 using Tizen.TV.UIFW.UIConfig;
@@ -336,7 +337,7 @@ namespace Tizen.TV.Service.ViewPlugin.Data
 					int itemUID;
 					// Parsing is culture-independent. NumberStyles.Any also accepts surrounding
 					// whitespace and group separators.
-					if (!int.TryParse(eachChildUID, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out itemUID))
+					if (!int.TryParse(eachChildUID, global::System.Globalization.NumberStyles.Any, global::System.Globalization.CultureInfo.InvariantCulture, out itemUID))
 					{
 						FSLogger.ErrorC("[CreateAllEntity Exception] int.TryParse Error:ParentUID(%d1)-childUID(%s1)-childList(%s2)", parentUID, 0, 0, 0, 0, eachChildUID, childList);
 						continue;

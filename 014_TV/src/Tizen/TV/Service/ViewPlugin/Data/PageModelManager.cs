@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.ViewPlugin.Common;
-using Tizen.NUI.Components;
 using Tizen.TV.Service.ViewPlugin.Page;
 using Tizen.NUI;
 

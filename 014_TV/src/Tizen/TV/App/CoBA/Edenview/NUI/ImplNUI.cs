@@ -1,8 +1,10 @@
 using System;
 using Tizen.TV.Broadcast.TVService;
 using Tizen.TV.Service.CoBA.BPI;
+using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.BPI.Library;
 using Tizen.TV.Service.VoiceInteraction;
+using Tizen.TV.Service.ViewPlugin;
 using Tizen.TV.Service.ViewPlugin.Page;
 
 namespace Tizen.Tv.App.CoBA.Edenview.NUI
@@ -78,7 +80,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
         public void NotifyDownloadDone(string url) { ; }
         public void RegisterApp(BPIMain app) { ; }
         public void RunApplication(string[] args) { ; }
-        public RemoteType RemoteType() { return RemoteType.Normal; }
+        public RemoteType RemoteType() { return Tizen.TV.Service.CoBA.BPI.RemoteType.Normal; }
         public LibraryBase GetLibrary() {
             // Created on the first call, then the same instance is returned.
             if (library == null)

@@ -5,7 +5,6 @@ using Tizen.TV.Service.ViewPlugin.Data;
 using Tizen.TV.Service.ViewPlugin.Page;
 using Tizen.TV.Service.ViewPlugin;
 using System.Linq;
-using Tizen.TV.Service.ViewPlugin.Page.Event;
 using System.Threading;
 using System;
 using Tizen.TV.Service.CoBA.BusinessData;

@@ -1,0 +1,15 @@
+// Stand-in for the CN media service's API: a request to it is written to standard error.
+namespace Tizen.TV.Service.CNMedia
+{
+    public class CNMediaAPI
+    {
+        private static readonly CNMediaAPI instance = new CNMediaAPI();
+
+        public static CNMediaAPI Instance() => instance;
+
+        public void InvokeTVAuthWidget()
+        {
+            global::System.Console.Error.WriteLine("CNMEDIA InvokeTVAuthWidget");
+        }
+    }
+}
