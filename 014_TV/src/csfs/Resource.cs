@@ -8,15 +8,15 @@ namespace csfs.ResourceCSFS
     /// </summary>
     public class Resource
     {
-        private static ResourceManager resourceManager;
+        private static System.Resources.ResourceManager resourceManager;
 
-        public static ResourceManager ResourceManager
+        public static System.Resources.ResourceManager ResourceManager
         {
             get
             {
                 if (resourceManager == null)
                 {
-                    resourceManager = new ResourceManager("csfs.ResourceCSFS.Resource", typeof(Resource).Assembly);
+                    resourceManager = new System.Resources.ResourceManager("csfs.ResourceCSFS.Resource", typeof(Resource).Assembly);
                 }
                 return resourceManager;
             }

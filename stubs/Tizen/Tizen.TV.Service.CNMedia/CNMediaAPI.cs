@@ -1,4 +1,4 @@
-// Stand-in for the CN media service's API: a request to it is written to standard error.
+// Stand-in for the CN media service's API: a request to it is written to the log.
 namespace Tizen.TV.Service.CNMedia
 {
     public class CNMediaAPI
@@ -9,7 +9,7 @@ namespace Tizen.TV.Service.CNMedia
 
         public void InvokeTVAuthWidget()
         {
-            global::System.Console.Error.WriteLine("CNMEDIA InvokeTVAuthWidget");
+            Log.Write("I", "CNMEDIA", "InvokeTVAuthWidget");
         }
     }
 }

@@ -10,5 +10,6 @@ namespace Tizen.TV.Service.CoBA.BPI
     {
         Full,
         All,
+        DIM_SHORT,
     }
 }

@@ -40,14 +40,11 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
         }
 
         /// <summary>
-        /// The display going off hides a shown home.
+        /// A power change leaves the window as it is; the home keeps its show state through standby.
         /// </summary>
         public void OnPowerChange(FSPowerManager.State current, FSPowerManager.State previous)
         {
-            if (current == FSPowerManager.State.STANDBY && previous == FSPowerManager.State.NORMAL && CurrentState.Shown)
-            {
-                WindowVisible?.Invoke(false, false);
-            }
+            FSLogger.InfoC($"Power {current} <- {previous}, shown={(CurrentState.Shown ? 'T' : 'F')}");
         }
 
         public void CreateFirstscreenFile(string path)
