@@ -9,6 +9,7 @@ namespace Tizen.TV.Service.CoBA.BPI
     public enum DimType
     {
         Full,
+        All,
         DIM_SHORT,
     }
 }
