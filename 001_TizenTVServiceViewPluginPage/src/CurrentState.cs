@@ -44,7 +44,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
     /// </summary>
     public static class CurrentState
     {
-        public const string APP_TITLE = "Home";
+        public static string APP_TITLE { get; set; } = "Home";
         public const string PARTIAL_UI_TYPE = "partial";
 
         public enum AutoPlayType
