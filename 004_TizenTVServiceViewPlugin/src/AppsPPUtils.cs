@@ -7,7 +7,7 @@ using System.Reflection;
 
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using Tizen.NUI.Binding;
+//TMPX using Tizen.NUI.Binding;
 
 using Tizen.TV.DownloadableApplications;
 using Tizen.TV.FLUX;

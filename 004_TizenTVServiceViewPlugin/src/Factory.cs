@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Runtime.Loader;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.Core;
-using Tizen.TV.Service.SAFAPI;
+//TMPX using Tizen.TV.Service.SAFAPI;
 using static Tizen.TV.Service.CoBA.Core.ServiceManager;
 
 namespace Tizen.TV.Service.ViewPlugin

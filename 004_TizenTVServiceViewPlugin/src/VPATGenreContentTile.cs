@@ -4,6 +4,7 @@ using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
+using Tizen.TV.Service.Flux.UIKit.ComponentEx;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.ViewPlugin.Common;
@@ -259,7 +260,7 @@ namespace Tizen.TV.Service.ViewPlugin
                 }
                 VPATLogger.Error("mainImageResource : " + mainImageResource);
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 VPATLogger.Error("exception: " + e.ToString());
             }
@@ -289,7 +290,7 @@ namespace Tizen.TV.Service.ViewPlugin
                     imageCard.RoundCornerEnabled = false;
                 }
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 VPATLogger.Error("Exception = " + e.Message);
             }

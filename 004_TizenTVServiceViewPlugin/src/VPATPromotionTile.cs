@@ -8,6 +8,7 @@ using Tizen.TV.UIFW.UIConfig;
 using Tizen.NUI;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
+using Tizen.TV.Service.Flux.UIKit.ComponentEx;
 using System.Globalization;
 
 namespace Tizen.TV.Service.ViewPlugin
@@ -223,7 +224,7 @@ namespace Tizen.TV.Service.ViewPlugin
                 UpdateImageBasedOnDummy();
                 VPATLogger.Error("UpdateView over");
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 VPATLogger.Error("Exception = " + e.Message);
             }
@@ -274,7 +275,7 @@ namespace Tizen.TV.Service.ViewPlugin
                     VPATLogger.Error("timePeriod = " + promotionTimePeriod.Text);
                 }
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 VPATLogger.Error("Exception = " + e.Message);
             }
@@ -310,7 +311,7 @@ namespace Tizen.TV.Service.ViewPlugin
                 DateTime endDate = DateTime.ParseExact(uiJson?["endDate"]?.ToFullString(), "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
                 startStr2 = AppsPPUtils.Instance.GetDateWithSIDType(endDate.Date.ToString("yyyy-MM-dd"));
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 VPATLogger.Error("Exception = " + e.Message);
             }

@@ -1,6 +1,6 @@
 using System.Text.Json.Nodes;
 using Tizen.NUI;
-using Tizen.NUI.Rendering;
+//TMPX using Tizen.NUI.Rendering;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.CoBA.BPI;
@@ -180,7 +180,7 @@ namespace Tizen.TV.Service.ViewPlugin
                     VPATLogger.Info("AdditionalInfo2 :" + imageTile.GetElement("AdditionalInfo2"));
                     imageTile.GetElement("AdditionalInfo2")?.Add(progressCircle);
                 }
-                catch (System.Exception e)
+                catch (global::System.Exception e)
                 {
                     // Failures are logged and swallowed, so a circle created before the error
                     // stays assigned and is not rebuilt.
@@ -230,7 +230,7 @@ namespace Tizen.TV.Service.ViewPlugin
                     progressCircle.CurrentValueText = value.ToString();
                 }
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 VPATLogger.Error("Exception = " + e.Message);
             }

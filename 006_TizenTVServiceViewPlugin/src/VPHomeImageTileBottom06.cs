@@ -50,7 +50,7 @@ namespace Tizen.TV.Service.ViewPlugin
             public bool support_marker { get; set; }
         }
 
-        private InfoTray infotray;
+        protected InfoTray infotray;
         protected ImageTileBottom imageTile = null;
         private ImageBox hcStrokeLine = null;
         private int numBadge = 0;
@@ -65,7 +65,7 @@ namespace Tizen.TV.Service.ViewPlugin
         private ImageBox bottomBadge = null;
         private ImageBox mainIcon = null;
         private bool isDownScale = false;
-        private bool isIconFit = false;
+        protected bool isIconFit = false;
         private bool isMasking = false;
         private bool isHomePreview = false;
         private string bgColor = null;

@@ -31,6 +31,8 @@ namespace Tizen.TV.Service.ViewPlugin.Common
         /// <summary>The plug-in is updated again when the screen turns.</summary>
         public bool UpdateByRotation { get; set; }
         public int ParentHeight { get; set; }
+        /// <summary>The screen is turned upright; the manager sets it when it makes or updates the plug-in.</summary>
+        public bool PortraitMode { get; set; }
         public bool IsDummy { get; private set; }
         public string Attribute { get; private set; }
 

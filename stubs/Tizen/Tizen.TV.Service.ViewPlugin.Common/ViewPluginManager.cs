@@ -25,6 +25,7 @@ namespace Tizen.TV.Service.ViewPlugin.Common
             if (plugin != null)
             {
                 plugin.ParentHeight = height;
+                plugin.PortraitMode = portrait;
                 plugin.Create(view, entity);
             }
             return plugin;
@@ -32,6 +33,10 @@ namespace Tizen.TV.Service.ViewPlugin.Common
 
         public void Update(ViewPluginBase parent, ViewPluginBase plugin, Entity entity, bool portrait)
         {
+            if (plugin != null)
+            {
+                plugin.PortraitMode = portrait;
+            }
             plugin?.Update(entity);
         }
 

@@ -1,0 +1,30 @@
+// Stand-in for the view-plug-in framework's ResourceManager: gives the local path of an entity's image.
+// Nothing is downloaded or resized here, so the path is the URL the entity gives.
+using Tizen.TV.Service.CoBA.BPI;
+
+namespace Tizen.TV.Service.ViewPlugin.Common
+{
+    public class ResourceManager
+    {
+        private static readonly ResourceManager instance = new ResourceManager();
+
+        public static ResourceManager GetInstance() => instance;
+
+        public void GetLocalPath(Entity entity, string url, out string localPath)
+        {
+            localPath = url;
+        }
+
+        public void GetLocalPath(Entity entity, string focusedUrl, string unfocusedUrl, out string focusedPath, out string unfocusedPath)
+        {
+            focusedPath = focusedUrl;
+            unfocusedPath = unfocusedUrl;
+        }
+
+        public void GetResizedLocalPath(Entity entity, string focusedUrl, string unfocusedUrl, out string focusedPath, out string unfocusedPath, int height, int ppu)
+        {
+            focusedPath = focusedUrl;
+            unfocusedPath = unfocusedUrl;
+        }
+    }
+}
