@@ -1,5 +1,7 @@
 // Stand-in for the view-plug-in framework's ResourceManager: gives the local path of an entity's image.
 // Nothing is downloaded or resized here, so the path is the URL the entity gives.
+// Stand-in for the view-plug-in framework's resource manager: the local file of an entity's image; the images of a
+// run are local already, so the path is the one given.
 using Tizen.TV.Service.CoBA.BPI;
 
 namespace Tizen.TV.Service.ViewPlugin.Common
@@ -25,6 +27,19 @@ namespace Tizen.TV.Service.ViewPlugin.Common
         {
             focusedPath = focusedUrl;
             unfocusedPath = unfocusedUrl;
+        private static ResourceManager instance;
+
+        public static ResourceManager GetInstance() => instance ??= new ResourceManager();
+
+        public void GetLocalPath(Entity entity, string focused, string unfocused, out string focusedPath, out string unfocusedPath)
+        {
+            focusedPath = focused;
+            unfocusedPath = unfocused;
+        }
+
+        public void GetLocalPath(Entity entity, string url, out string path)
+        {
+            path = url;
         }
     }
 }
