@@ -888,7 +888,7 @@ namespace Tizen.TV.Service.ViewPlugin
             AutoPlayableItemState state = item.GetPlayState();
             // An item that is already fully stopped is left alone. One stopped with focus is only
             // stopped further for FocusLost or AutoTune.
-            if (state == AutoPlayableItemState.Stop || (state == AutoPlayableItemState.StopWithFocus && !(reason == StopReason.FocusLost || reason == StopReason.AutoTune)))
+            if (state == AutoPlayableItemState.StopWithoutFocus || (state == AutoPlayableItemState.StopWithFocus && !(reason == StopReason.FocusLost || reason == StopReason.AutoTune)))
             {
                 FSLogger.ErrorC("don't need to stop item[%s1] because playState[%s2] reason[%s3]", item.TileName(), state.GetEnumName(), reason.GetEnumName());
                 return;

@@ -636,7 +636,7 @@ namespace Tizen.TV.Service.ViewPlugin {
             // Only a stop caused by focus moving, while the window has focus, releases the source.
             // Only ATSC 3.0 asks for it to be set again on selection, so a PC144 source stays
             // deactivated.
-            if (reason == StopReason.Focused && (isAtsc30 || isPC144) && CurrentState.WindowFocused) {
+            if (reason == StopReason.FocusLost && (isAtsc30 || isPC144) && CurrentState.WindowFocused) {
                 TVServiceController.GetInstance().DeactivateSource();
                 if (isAtsc30) {
                     this.needToActivateSource = true;
@@ -644,7 +644,7 @@ namespace Tizen.TV.Service.ViewPlugin {
             }
             // A temporary unlock of a recent tile lasts only until focus leaves. The view is
             // refreshed so that the lock icon returns.
-            if (reason == StopReason.Focused && isRecent && sourceData.GetTempUnlockState()) {
+            if (reason == StopReason.FocusLost && isRecent && sourceData.GetTempUnlockState()) {
                 sourceData.ResetTempUnlockState();
                 FSLogger.ErrorC($"recent pig temp lock state change to false , update view .");
                 this.UpdateView(MyEntity);

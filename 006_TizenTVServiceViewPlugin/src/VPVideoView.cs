@@ -826,7 +826,7 @@ namespace Tizen.TV.Service.ViewPlugin
             FSLogger.InfoC("Stop [%s1]", label);
             // PlayState is set before TextTileVisibility because that method reads it to decide
             // what to show.
-            PlayState = (reason == StopReason.FocusOut) ? AutoPlayableItemState.StopWithoutFocus : AutoPlayableItemState.StopWithFocus;
+            PlayState = (reason == StopReason.FocusLost) ? AutoPlayableItemState.StopWithoutFocus : AutoPlayableItemState.StopWithFocus;
             TextTileVisibility(false);
             TextOverflow(false);
             HideMedia(reason);

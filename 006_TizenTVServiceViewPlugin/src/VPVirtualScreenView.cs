@@ -775,8 +775,8 @@ namespace Tizen.TV.Service.ViewPlugin
             }
 
             isLockedAppSelected = false;
-            // Only a Background stop gives up focus. Every other reason keeps StopWithFocus.
-            PlayState = reason == StopReason.Background ? AutoPlayableItemState.StopWithoutFocus : AutoPlayableItemState.StopWithFocus;
+            // Only a focus-lost stop gives up focus. Every other reason keeps StopWithFocus.
+            PlayState = reason == StopReason.FocusLost ? AutoPlayableItemState.StopWithoutFocus : AutoPlayableItemState.StopWithFocus;
             ShowThumbnail(reason == StopReason.ShowThumbnail || reason == StopReason.AutoTune);
             return true;
         }

@@ -27,11 +27,20 @@ namespace Tizen.TV.Application.Window
         {
         }
 
+        private bool isLocked;
+
         public bool IsLockState(bool isLocked) => isLocked;
+
+        /// <summary>The lock state given with the app data.</summary>
+        public bool IsLockState() => isLocked;
+
+        /// <summary>Nothing plays behind a virtual screen here, so there is nothing to tune to.</summary>
+        public bool AutoTune() => false;
 
         public void SetAppData(string id, string bpId, string appId, bool isLocked, Dictionary<string, string> launchParams)
         {
             this.appId = appId;
+            this.isLocked = isLocked;
             this.launchParams = launchParams;
         }
 

@@ -17,10 +17,18 @@ namespace Tizen.TV.Broadcast.Pvr
             PsCMD_REC,
         }
 
+        public enum PsResult
+        {
+            PsResultOk,
+            PsResultFail,
+        }
+
         public struct PvrResultThirdPart
         {
             public PsMethodThird method;
             public PsCMD cmd;
+            public PsResult result;
+            public int serviceId;
         }
     }
 

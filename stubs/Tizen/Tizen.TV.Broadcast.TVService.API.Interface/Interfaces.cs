@@ -22,5 +22,16 @@ namespace Tizen.TV.Broadcast.TVService.API.Interface
         int GetCurrentSourceInfo(ref Source source);
         int SetSource(Source source, string option);
         int SetSource(Source source, ulong serviceId, string option);
+        int GetSourceState(ref SourceState state);
+        int SetPreviewSource(Source source, string option);
+        int SetPreviewSource(Source source, ulong serviceId, string option);
+    }
+
+    public interface IAVControl : IDisposable
+    {
+        int GetResolution(ref Resolution resolution, ResolutionInformation information);
+        int GetAVStatus(ref AVStatus status);
+        int GetRatingLockState(ref bool locked);
+        int GetATSC3ServiceCertWatchStatus(ref bool watchInvalidCert);
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the TV service's signal, source-state and picture enums.
+// Stand-in for the TV service's signal, source-state, picture, lock and result enums.
 namespace Tizen.TV.Broadcast.TVService.Types
 {
     public enum SignalType
@@ -32,5 +32,21 @@ namespace Tizen.TV.Broadcast.TVService.Types
     {
         BLANK,
         SCRAMBLED,
+    }
+
+    public enum TVServiceControlErrorType
+    {
+        RESULT_TV_SERVICE_CONTROL_OK = 0,
+        RESULT_TV_SERVICE_CONTROL_FAIL = -1,
+    }
+
+    public enum LockedMode
+    {
+        UNLOCKED,
+        LOCKED,
+    }
+
+    public class ResolutionInformation
+    {
     }
 }

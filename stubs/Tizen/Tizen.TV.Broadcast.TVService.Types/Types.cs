@@ -10,6 +10,8 @@ namespace Tizen.TV.Broadcast.TVService.Types
         LiveTV,
         Consumer,
         Live,
+        Main = TV,
+        One = TV,
     }
 
     /// <summary>The TV's antenna and service modes.</summary>
@@ -50,6 +52,9 @@ namespace Tizen.TV.Broadcast.TVService.Types
         SERVICE_NAME,
         CHANNEL_TYPE,
         PROGRAM_SOURCE_ID,
+        SERVICE_DATA_TAG_ATSC3_0,
+        SERVICE_DATA_TAG_ANTENNA_SZCZ,
+        SERVICE_DATA_TAG_LOCKED,
     }
 
     public enum ServiceDataTagValue

@@ -25,6 +25,8 @@ namespace Tizen.TV.Broadcast.TVService
 
         public ISourceControl CreateSourceControl(Profile profile, ushort windowId = 0) => new SourceControl();
 
+        public IAVControl CreateAVControl(Profile profile, int windowId = 0) => new AVControl();
+
         private static bool TryParseService(string text, ServiceData data)
         {
             string[] parts = text.Split(',');
@@ -102,6 +104,60 @@ namespace Tizen.TV.Broadcast.TVService
             {
                 DeviceStore.Set("tvservice/source", (int)source);
                 if (serviceId != 0) DeviceStore.Set("tvservice/service_id", serviceId);
+                return 0;
+            }
+
+            /// <summary>"tvservice/source_state": a SourceState name or number; unknown reads as Initializing.</summary>
+            public int GetSourceState(ref SourceState state)
+            {
+                string text = DeviceStore.GetString("tvservice/source_state");
+                state = Enum.TryParse(text, out SourceState parsed) ? parsed : SourceState.Initializing;
+                return 0;
+            }
+
+            public int SetPreviewSource(Source source, string option) => SetPreviewSource(source, 0, option);
+
+            /// <summary>Writes "tvservice/preview_source" (its number) and, with a service, "tvservice/preview_service_id".</summary>
+            public int SetPreviewSource(Source source, ulong serviceId, string option)
+            {
+                DeviceStore.Set("tvservice/preview_source", (int)source);
+                if (serviceId != 0) DeviceStore.Set("tvservice/preview_service_id", serviceId);
+                return 0;
+            }
+
+            public void Dispose()
+            {
+            }
+        }
+    
+        /// <summary>Picture and audio state, over the device store: "tvservice/resolution" and
+        /// "tvservice/av_status" (names or numbers), "tvservice/rating_locked" and
+        /// "tvservice/atsc3_cert_watch" (true/false).</summary>
+        private sealed class AVControl : IAVControl
+        {
+            public int GetResolution(ref Resolution resolution, ResolutionInformation information)
+            {
+                string text = DeviceStore.GetString("tvservice/resolution");
+                if (Enum.TryParse(text, out Resolution parsed)) resolution = parsed;
+                return 0;
+            }
+
+            public int GetAVStatus(ref AVStatus status)
+            {
+                string text = DeviceStore.GetString("tvservice/av_status");
+                if (Enum.TryParse(text, out AVStatus parsed)) status = parsed;
+                return 0;
+            }
+
+            public int GetRatingLockState(ref bool locked)
+            {
+                locked = DeviceStore.GetBool("tvservice/rating_locked");
+                return 0;
+            }
+
+            public int GetATSC3ServiceCertWatchStatus(ref bool watchInvalidCert)
+            {
+                watchInvalidCert = DeviceStore.GetBool("tvservice/atsc3_cert_watch");
                 return 0;
             }
 

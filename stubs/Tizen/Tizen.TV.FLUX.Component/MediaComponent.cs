@@ -15,6 +15,9 @@ namespace Tizen.TV.FLUX.Component
 
         public string VoiceInteractionName { get; set; }
         public string AlternativeResourceURL { get; set; }
+        public bool RoundCornerEnabled { get; set; }
+        public bool RoundCornerStrokeEnabled { get; set; }
+        public UnitCornerRadiusSizeTypes UnitCornerRadiusSizeType { get; set; }
 
         public View MainContentView
         {
@@ -36,6 +39,13 @@ namespace Tizen.TV.FLUX.Component
         public void ShowMainContent() => mainContentView?.Show();
 
         public void ShowMainContentWithTime(int delay, int duration) => mainContentView?.Show();
+
+        /// <summary>Shows the content while the tile grows to the given width; the width is kept.</summary>
+        public void ShowMainContentWithMorphing(int width)
+        {
+            UnitSizeWidth = width;
+            mainContentView?.Show();
+        }
 
         public void HideMainContent() => mainContentView?.Hide();
     }

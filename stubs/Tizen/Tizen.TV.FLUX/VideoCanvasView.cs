@@ -7,6 +7,13 @@ namespace Tizen.TV.FLUX
     public class VideoCanvasView : View
     {
         public IVideoWindowControl Player { get; private set; }
+        public bool AsynchronousPlayerUpdate { get; set; }
+        public bool DisableAutoUpdateVideoGeometry { get; set; }
+
+        /// <summary>Asks for the video geometry to be set now; no video is drawn here.</summary>
+        public void ForceUpdateVideoGeometry(int x, int y, int width, int height)
+        {
+        }
 
         public void SetPlayer(IVideoWindowControl player, VideoSyncMode mode = VideoSyncMode.Default)
         {

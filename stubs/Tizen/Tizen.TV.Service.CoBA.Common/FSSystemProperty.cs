@@ -17,7 +17,6 @@ namespace Tizen.TV.Service.CoBA.Common
         public static bool IsB2BSupport => DeviceStore.GetBool("systeminfo/b2b_support");
         public static bool IsTheWall => DeviceStore.GetBool("systeminfo/the_wall");
         public static bool IsEdenForB2BTV => DeviceStore.GetBool("systeminfo/eden_for_b2b_tv");
-        public static bool IsTheWall => DeviceStore.GetBool("systeminfo/the_wall");
 
         private static bool? edenProfile;
 

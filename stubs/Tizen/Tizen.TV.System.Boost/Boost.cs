@@ -6,12 +6,14 @@ namespace Tizen.TV.System.Boost
         BoostTypeNone,
         BoostTypeOsp,
         CSFS,
+        COBA,
     }
 
     public enum BoostCsfsEvent
     {
         BoostCsfsEventNone,
         Rendering,
+        CSFS_VIEWPLUGIN_ENTRANCE_LAUNCH_METHOD,
     }
 
     public struct BoostCsfsInfo
