@@ -512,7 +512,7 @@ namespace Tizen.TV.Service.ViewPlugin
                 {
                     try
                     {
-                        int ci = Config.system_info.GetCustomInt("com.quavilor/featureconf/product.num_of_ci");
+                        int ci = Tizen.TV.System.Config.system_info.GetCustomInt("com.quavilor/featureconf/product.num_of_ci");
                         FSLogger.DebugC("[num_of_ci|%d]", ci);
                         numOfCI = ci;
                     }
@@ -538,7 +538,7 @@ namespace Tizen.TV.Service.ViewPlugin
                 {
                     try
                     {
-                        bool insecureChannelSupport = Config.system_info.GetCustomBoolean("com.quavilor/featureconf/tvviewer.insecure_channel_support");
+                        bool insecureChannelSupport = Tizen.TV.System.Config.system_info.GetCustomBoolean("com.quavilor/featureconf/tvviewer.insecure_channel_support");
                         FSLogger.DebugC("[insecure_channel_support|%s]", insecureChannelSupport ? "T" : "F");
                         isInsecureChannelSupport = insecureChannelSupport;
                     }

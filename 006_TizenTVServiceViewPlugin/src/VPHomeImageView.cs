@@ -416,7 +416,7 @@ namespace Tizen.TV.Service.ViewPlugin
             }
             else
             {
-                CoBAView.ViewPlugin.Common.EraseUtil.DisposeAndEraseComponent(ref innerLine);
+                CoBAView.ViewPlugin.EraseUtil.DisposeAndEraseComponent(ref innerLine);
             }
         }
 
@@ -467,13 +467,13 @@ namespace Tizen.TV.Service.ViewPlugin
         /// </summary>
         private void DisposeRank()
         {
-            CoBAView.ViewPlugin.Common.EraseUtil.DisposeAndErase(ref rankContentTextBox);
-            CoBAView.ViewPlugin.Common.EraseUtil.DisposeAndErase(ref rankDataTextBox);
-            CoBAView.ViewPlugin.Common.EraseUtil.DisposeAndEraseLayout(ref rankContentLayout);
-            CoBAView.ViewPlugin.Common.EraseUtil.DisposeAndErase(ref rankImageBox);
-            CoBAView.ViewPlugin.Common.EraseUtil.DisposeAndEraseLayout(ref rankImageLayout);
-            CoBAView.ViewPlugin.Common.EraseUtil.DisposeAndEraseLayout(ref rankLayout);
-            CoBAView.ViewPlugin.Common.EraseUtil.DisposeAndEraseLayout(ref attachLayout);
+            CoBAView.ViewPlugin.EraseUtil.DisposeAndErase(ref rankContentTextBox);
+            CoBAView.ViewPlugin.EraseUtil.DisposeAndErase(ref rankDataTextBox);
+            CoBAView.ViewPlugin.EraseUtil.DisposeAndEraseLayout(ref rankContentLayout);
+            CoBAView.ViewPlugin.EraseUtil.DisposeAndErase(ref rankImageBox);
+            CoBAView.ViewPlugin.EraseUtil.DisposeAndEraseLayout(ref rankImageLayout);
+            CoBAView.ViewPlugin.EraseUtil.DisposeAndEraseLayout(ref rankLayout);
+            CoBAView.ViewPlugin.EraseUtil.DisposeAndEraseLayout(ref attachLayout);
         }
 
         /// <summary>
@@ -487,8 +487,8 @@ namespace Tizen.TV.Service.ViewPlugin
                 using (new CheckTime("DestroyImagePreview"))
                 {
                     DisposeRank();
-                    CoBAView.ViewPlugin.Common.EraseUtil.DisposeAndEraseComponent(ref mainImageBox);
-                    CoBAView.ViewPlugin.Common.EraseUtil.DisposeAndEraseComponent(ref innerLine);
+                    CoBAView.ViewPlugin.EraseUtil.DisposeAndEraseComponent(ref mainImageBox);
+                    CoBAView.ViewPlugin.EraseUtil.DisposeAndEraseComponent(ref innerLine);
                     base.Destroy();
                 }
             });
