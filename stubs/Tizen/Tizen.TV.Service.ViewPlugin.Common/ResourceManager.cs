@@ -20,5 +20,12 @@ namespace Tizen.TV.Service.ViewPlugin.Common
         {
             path = url;
         }
+
+        /// <summary>Nothing is resized here, so the paths are the ones given.</summary>
+        public void GetResizedLocalPath(Entity entity, string focused, string unfocused, out string focusedPath, out string unfocusedPath, int height, int ppu)
+        {
+            focusedPath = focused;
+            unfocusedPath = unfocused;
+        }
     }
 }

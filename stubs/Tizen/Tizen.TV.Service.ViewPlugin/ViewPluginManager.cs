@@ -26,6 +26,7 @@ namespace Tizen.TV.Service.ViewPlugin
             if (plugin != null)
             {
                 plugin.ParentHeight = height;
+                plugin.PortraitMode = portrait;
                 plugin.Create(view, entity);
             }
             return plugin;
@@ -33,6 +34,10 @@ namespace Tizen.TV.Service.ViewPlugin
 
         public void Update(ViewPluginBase parent, ViewPluginBase plugin, Entity entity, bool portrait)
         {
+            if (plugin != null)
+            {
+                plugin.PortraitMode = portrait;
+            }
             plugin?.Update(entity);
         }
 

@@ -8,6 +8,7 @@ namespace Tizen.TV.System.Boost
         CSFS,
         Csfs,
         Generic,
+        COBA,
     }
 
     public enum BoostCsfsEvent
@@ -16,6 +17,7 @@ namespace Tizen.TV.System.Boost
         Rendering,
         LaunchRequest,
         KeyInput,
+        CSFS_VIEWPLUGIN_ENTRANCE_LAUNCH_METHOD,
     }
 
     public struct BoostCsfsInfo
