@@ -38,7 +38,7 @@ namespace Program.Tests
 
         /// <param name="inputAfter">When given, standard input is written only once the log has shown this text
         /// (work the program starts on other threads, such as registering a callback, is then done).</param>
-        public static ProgramRun Start(string part, string assembly, string[] args, string input = "", IDictionary<string, string> settings = null, string inputAfter = null)
+        public static ProgramRun Start(string part, string assembly, string[] args, string input = "", IDictionary<string, string> settings = null, string inputAfter = null, IDictionary<string, string> environment = null)
         {
             var info = new ProcessStartInfo("dotnet")
             {
@@ -51,6 +51,10 @@ namespace Program.Tests
             foreach (string a in args)
             {
                 info.ArgumentList.Add(a);
+            }
+            foreach (var pair in environment ?? new Dictionary<string, string>())
+            {
+                info.Environment[pair.Key] = pair.Value;
             }
             string settingsFile = null;
             if (settings != null)
