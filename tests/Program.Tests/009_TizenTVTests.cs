@@ -1,0 +1,189 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Tizen;
+using Tizen.Applications;
+using Tizen.Tv.App.CoBA.Components;
+using Tizen.TV.Service.AppsTab;
+using Tizen.TV.Service.CoBA.BPI;
+using Tizen.TV.Service.CoBA.Common;
+using Tizen.TV.Service.CoBA.Core;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// 009: the apps tab's components, made as the component host makes them (by their Alloc), in
+    /// this process on the stand-in host. Rows and tiles read the preview data that the tab's data
+    /// side writes.
+    /// </summary>
+    [Collection("Host")]
+    public class AppsTabTests
+    {
+        private static string Capture(Dictionary<string, string> settings, Action act)
+        {
+            var log = new StringWriter();
+            TextWriter stderr = Console.Error;
+            Console.SetError(TextWriter.Synchronized(log));
+            try
+            {
+                DeviceStore.Load();
+                foreach (var pair in settings) DeviceStore.Set(pair.Key, pair.Value);
+                act();
+            }
+            finally
+            {
+                Console.SetError(stderr);
+            }
+            return log.ToString();
+        }
+
+        private static readonly Dictionary<string, string> Agreed = new Dictionary<string, string> { ["disclaimer/agreed"] = "true" };
+
+        private static Component Tile(string instanceId, string json)
+        {
+            PreviewManager.GetInstance().Set(instanceId, json, false);
+            Component tile = CompATCategoryTile.Alloc(null, instanceId);
+            tile.Run();
+            return tile;
+        }
+
+        [Fact]
+        public void TabCardShowsTheAppsTitle()
+        {
+            Component tab = null;
+            Capture(Agreed, () =>
+            {
+                tab = CompAppsTab.Alloc(null, CompAppsTab.CLASS_ID);
+                tab.CurrentElement.Update();
+            });
+            JsonNode card = JsonNode.Parse(tab.CurrentElement.UIJson);
+            Assert.Equal("COM_SID_HOME_CEFEB_APPS", (string)card["title"]);
+            Assert.Equal("MultiTab", (string)card["type"]);
+        }
+
+        [Fact]
+        public void RowMakesATileForEachEntryThePreviewListsUnderIt()
+        {
+            Component row = null;
+            Capture(Agreed, () =>
+            {
+                Singleton<ComponentManager>.GetInstance().AddComponent(CompATCategoryTile.CLASS_ID, CompATCategoryTile.Alloc);
+                PreviewManager pm = PreviewManager.GetInstance();
+                pm.Set("GENRE-0", "{\"title\":\"Genres\"}", false);
+                pm.SetChilds("GENRE-0", new List<string> { "GENRE-0-games", "GENRE-0-music" }, false);
+                pm.Set("GENRE-0-games", "{\"type\":\"VPATGenreContentTile\",\"title\":\"Games\"}", false);
+                pm.Set("GENRE-0-music", "{\"type\":\"VPATGenreContentTile\",\"title\":\"Music\"}", false);
+                row = CompATCategoryLayer.Alloc(null, "GENRE-0");
+                row.Run();
+            });
+            List<Component> tiles = row.ChildAll();
+            Assert.Equal(new[] { "GENRE-0-games", "GENRE-0-music" }, tiles.Select(t => t.InstanceID));
+            Assert.Contains("\"title\":\"Music\"", tiles[1].CurrentElement.UIJson);
+            Assert.Contains("\"title\":\"Genres\"", row.CurrentElement.UIJson);
+        }
+
+        [Fact]
+        public void SelectingAnAppTileOpensItsStoreDetailPage()
+        {
+            string log = Capture(Agreed, () =>
+            {
+                Component tile = Tile("EDITORSCHOICE-0-app1", "{\"type\":\"VPATAppContentTile\",\"extra_app_id\":\"app1\",\"title\":\"App One\"}");
+                tile.OnSelected(tile.CurrentElement);
+            });
+            Assert.Contains("I/APPCONTROL: launch app=com.quavilor.tv.store", log);
+            Assert.Contains("Sub_Menu=detail, widget_id=app1", log);
+        }
+
+        [Fact]
+        public void SelectingAGenreTileOpensTheStoresGenrePage()
+        {
+            string log = Capture(Agreed, () =>
+            {
+                Component tile = Tile("GENRE-0-games", "{\"type\":\"VPATGenreContentTile\",\"extra_app_id\":\"games\",\"title\":\"Games\"}");
+                tile.OnSelected(tile.CurrentElement);
+            });
+            Assert.Contains("Sub_Menu=group, category_Type=GENRE, category_id=games", log);
+        }
+
+        [Fact]
+        public void WithoutAgreedTermsATileOpensNothing()
+        {
+            string log = Capture(new Dictionary<string, string>(), () =>
+            {
+                Component tile = Tile("EDITORSCHOICE-0-app1", "{\"type\":\"VPATAppContentTile\",\"extra_app_id\":\"app1\"}");
+                tile.OnSelected(tile.CurrentElement);
+            });
+            Assert.DoesNotContain("I/APPCONTROL: launch", log);
+        }
+
+        [Fact]
+        public void AShownNudgePopupStopsTheSelection()
+        {
+            var settings = new Dictionary<string, string>(Agreed) { ["message/AppsStoreNudgePopup"] = "true" };
+            string log = Capture(settings, () =>
+            {
+                Component tile = Tile("EDITORSCHOICE-0-app1", "{\"type\":\"VPATAppContentTile\",\"extra_app_id\":\"app1\"}");
+                tile.OnSelected(tile.CurrentElement);
+            });
+            Assert.Contains("I/MESSAGE: show AppsStoreNudgePopup", log);
+            Assert.DoesNotContain("I/APPCONTROL: launch", log);
+        }
+    
+        [Fact]
+        public void AppSettingsTileOpensTheStoresSettings()
+        {
+            string log = Capture(Agreed, () =>
+            {
+                Singleton<AppsTabDataManager>.GetInstance().UpdateAppsTabData();
+                Singleton<ComponentManager>.GetInstance().AddComponent(CompATCategoryTile.CLASS_ID, CompATCategoryTile.Alloc);
+                Component row = CompATCategoryLayer.Alloc(null, "SETTING-0");
+                row.Run();
+                Component tile = row.ChildAll()[0];
+                tile.OnSelected(tile.CurrentElement);
+            });
+            Assert.Contains("I/APPCONTROL: launch app=com.quavilor.tv.store", log);
+            Assert.Contains("Sub_Menu=setting", log);
+        }
+
+        [Fact]
+        public void DownloadedAppGetsItsMenuAndViewDetailsOpensTheStore()
+        {
+            List<MenuItem> menu = null;
+            string log = Capture(Agreed, () =>
+            {
+                Singleton<ComponentManager>.GetInstance().AddComponent(CompATCategoryTile.CLASS_ID, CompATCategoryTile.Alloc);
+                PreviewManager pm = PreviewManager.GetInstance();
+                pm.SetChilds("DOWNLOADED-0", new List<string> { "DOWNLOADED-0-app1" }, false);
+                pm.Set("DOWNLOADED-0-app1", "{\"type\":\"VPATDownloadaedAppTile\",\"extra_app_id\":\"app1\",\"title\":\"App One\"}", false);
+                Component row = CompATCategoryLayer.Alloc(null, "DOWNLOADED-0");
+                row.Run();
+                Component tile = row.ChildAll()[0];
+                row.OnChildEvent(ChildEvent.AddCh, tile);
+                MainLoop.Wait(0);
+                menu = tile.CurrentElement.Menu;
+                menu.Single(item => item.ID == "ATLauncherMenuViewDetail").OnSelected();
+            });
+            Assert.Equal(new[] { "ATLauncherMenuDelete", "ATLauncherMenuLock", "ATLauncherMenuReinstall", "ATLauncherMenuViewDetail" }, menu.Select(item => item.ID).Where(id => id != "ATLauncherMenuAddToHome"));
+            Assert.Contains("I/APPCONTROL: launch app=com.quavilor.tv.store", log);
+            Assert.Contains("Sub_Menu=detail, widget_id=app1", log);
+        }
+
+        [Fact]
+        public void StartedTabBuildsItsRowsAndLoadsThem()
+        {
+            Component tab = null;
+            Capture(Agreed, () =>
+            {
+                tab = CompAppsTab.Alloc(null, CompAppsTab.CLASS_ID);
+                tab.Run();
+            });
+            PreviewManager pm = PreviewManager.GetInstance();
+            Assert.Equal(new[] { Component.ComponentID("d/apps.tab.content", "CategoryID_Content_SETTING"), "s/terra.bottom@d/apps.tab" }, tab.ChildAll().Select(row => row.ID));
+            Assert.Equal(new[] { "SETTING-0" }, pm.Childs("CategoryID_Content_SETTING"));
+            Assert.Equal("SETTING_AppsSetting", (string)JsonNode.Parse(pm.Data(pm.Childs("SETTING-0")[0]))["extra_app_id"]);
+        }
+    }
+}
