@@ -86,6 +86,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
         public static bool IsInstantOn { get; set; }
         public static bool IsQuickLauncherMode { get; set; }
         public static bool IsResumeByReturnOrExit { get; set; }
+        public static bool IsResume { get; set; }
         public static bool IsWideWindow { get; set; }
         public static bool LowMemory { get; set; }
         public static bool PIGAutoplaySupport { get; set; }

@@ -28,6 +28,12 @@ namespace Tizen.TV.Service.AppsTab.Widget
         public static string curPageName = "";
         public static readonly string Page_NAME_APPS = "Apps";
 
+        public static class LogID
+        {
+            public const string DELETE_APP = "LPDELETEAPP";
+            public const string SETTINGS_LOCK = "SETTINGSLOCK";
+        }
+
         public static Dictionary<string, int> kpiListIndexInfo = new Dictionary<string, int>();
         public static Dictionary<string, string> kpiListTitleInfo = new Dictionary<string, string>();
         public static Dictionary<string, bool> isNeedRowImpressionKPI = new Dictionary<string, bool>();

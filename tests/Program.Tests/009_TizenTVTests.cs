@@ -179,6 +179,8 @@ namespace Program.Tests
             {
                 tab = CompAppsTab.Alloc(null, CompAppsTab.CLASS_ID);
                 tab.Run();
+                // Started on the loop's thread, the data manager builds the rows on a worker.
+                System.Threading.SpinWait.SpinUntil(() => { MainLoop.Wait(0); return tab.ChildAll().Count >= 2; }, 5000);
             });
             PreviewManager pm = PreviewManager.GetInstance();
             Assert.Equal(new[] { Component.ComponentID("d/apps.tab.content", "CategoryID_Content_SETTING"), "s/terra.bottom@d/apps.tab" }, tab.ChildAll().Select(row => row.ID));

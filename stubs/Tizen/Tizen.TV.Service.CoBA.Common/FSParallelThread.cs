@@ -15,7 +15,7 @@ namespace Tizen.TV.Service.CoBA.Common
 
         public static Task<object> Task(WorkerTask work, object param)
         {
-            return Task(o => work(o), param);
+            return Task(new Func<object, object>(work), param);
         }
     }
 }
