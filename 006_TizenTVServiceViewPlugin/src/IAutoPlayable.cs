@@ -1,4 +1,5 @@
 using Tizen.TV.Service.ViewPlugin.Page;
+using Tizen.TV.Service.ViewPlugin.Common;
 
 namespace Tizen.TV.Service.ViewPlugin
 {
