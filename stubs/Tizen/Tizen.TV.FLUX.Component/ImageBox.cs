@@ -45,7 +45,16 @@ namespace Tizen.TV.FLUX.Component
             FitCenter,
             ScaleInside,
             ScaleToFitByAspectRatio,
+            Fill,
+            ScaleCrop,
         }
+        /// <summary>Upload the image straight to the GPU; kept.</summary>
+        public bool DirectImageUpload { get; set; }
+        /// <summary>The name a voice command picks the image by.</summary>
+        public string VoiceInteractionName { get; set; }
+        public bool PressedStateEnabled { get; set; }
+        public bool RoundCornerStrokeEnabled { get; set; }
+        public bool CornerSquarenessEnabled { get; set; }
         public bool UseOverlayColor { get; set; }
         public string ThemeOverlayColorPreset { get; set; }
 

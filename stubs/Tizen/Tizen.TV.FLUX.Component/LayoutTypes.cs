@@ -174,6 +174,9 @@ namespace Tizen.TV.FLUX.Component
         MatchContent,
         UseUnitHeightSize,
         UseUnitSize,
+        FitToParent,
+        ParentSize,
+        AllowDownOnly,
     }
 
     public enum Aligns

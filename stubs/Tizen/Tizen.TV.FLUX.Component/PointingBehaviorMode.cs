@@ -15,5 +15,12 @@ namespace Tizen.TV.FLUX.Component
         Size_16,
         Size_20,
         Size_24,
+        BadgeDP12,
+        TileWithGap12,
+        EDGE_8,
+        Vga,
+        Hd,
+        Medium,
+        All,
     }
 }

@@ -74,7 +74,27 @@ namespace Tizen.TV.FLUX.Component
             public const int Clip = 0;
             public const int Ellipsis = 1;
             public const int ClipDynamically = 2;
+            public const int Marquee = OverflowOptionType.Marquee;
         }
+
+        /// <summary>The values OverflowOption takes.</summary>
+        public static class TextBoxOverflowTypes
+        {
+            public const int Non = 0;
+            public const int WrapOut = OverflowOptionType.WrapWord;
+        }
+
+        /// <summary>The values OverflowOption takes: text shrinks to fit (kept; nothing is measured).</summary>
+        public static class LabelOverflow
+        {
+            public const int Shrink = 4;
+            public const int ShrinkTail = 5;
+            public const int ShrinkSketchOT = 6;
+        }
+
+        /// <summary>Marquee scrolling of a long text and its pause between loops in seconds; kept.</summary>
+        public bool EnableAutoScroll { get; set; }
+        public float AutoScrollLoopDelay { get; set; }
 
         public event EventHandler EnlargeChangedEvent;
 

@@ -7,6 +7,8 @@ namespace Tizen.TV.FLUX.Component
 
         public ComponentState States { get; } = new ComponentState();
         public bool BackgroundStrokeColorVisible { get; set; }
+        public string ThemeBackgroundPlaneColorPreset { get; set; }
+        public bool RoundCornerEnabled { get; set; }
 
         public void UpdateStateProperty(string state, string property, object value) => States.ChangeStatePropertyValue(state, property, value);
     }

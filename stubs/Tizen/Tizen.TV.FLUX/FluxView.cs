@@ -15,7 +15,7 @@ namespace Tizen.TV.FLUX
             public const int Marquee = 3;
         }
 
-        public UnitSize UnitSize { get; set; }
+        public UnitSize UnitSize { get; set; } = new UnitSize(0, 0);
 
         public int UnitSizeWidth
         {

@@ -6,6 +6,7 @@ namespace Tizen.TV.Service.CoBA.Common
 {
     public static class FSParallelThread
     {
+        [global::System.Runtime.CompilerServices.OverloadResolutionPriority(1)]
         public static Task<object> Task(Func<object, object> work, object param = null, bool wait = false, int timeout = -1)
         {
             var task = global::System.Threading.Tasks.Task.Run(() => work(param));
@@ -13,9 +14,9 @@ namespace Tizen.TV.Service.CoBA.Common
             return task;
         }
 
-        public static Task<object> Task(WorkerTask work, object param)
+        public static Task<object> Task(WorkerTask work, object param = null, bool wait = false, int timeout = -1)
         {
-            return Task(new Func<object, object>(work), param);
+            return Task(new Func<object, object>(work), param, wait, timeout);
         }
     }
 }

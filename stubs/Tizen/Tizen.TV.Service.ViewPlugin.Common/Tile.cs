@@ -18,6 +18,7 @@ namespace Tizen.TV.Service.ViewPlugin.Common
             {
                 ID = entity.ID;
                 ClassID = entity.ClassID;
+                Type = entity.ClassID;
                 InstanceID = entity.ID;
                 Visible = entity.Visible;
             }

@@ -10,6 +10,8 @@ namespace Tizen.TV.UIFW.UIConfig
             MEDIUM,
             LARGE,
             ImagePath1K,
+            L,
+            S_1080,
         }
 
         /// <summary>The path of a common platform icon of that size.</summary>
