@@ -132,6 +132,37 @@ namespace Tizen.TV.DownloadableApplications
             return root.ToJsonString();
         }
 
+        private static readonly string[] listNames = { "title", "version", "icon_path", "app_category", "installed_path", "install_date", "tizen_id",
+            "package_name", "runtitle", "type", "app_type", "launch_type", "launch_user_data", "size", "use_count", "index", "featured", "app_age_limit",
+            "category", "content_id", "target_group_tag", "target_group_type" };
+
+        private static readonly string[] listFlags = { "gamepad", "is_hidden", "is_support_voice", "is_support_gesture", "is_network", "is_removable",
+            "is_display", "is_lock", "is_need_login", "is_need_update", "is_updated", "is_ticker", "is_multi_screen2", "is_multi_tasking", "is_usb_app",
+            "is_age_auth", "is_need_uninstall", "is_force_launch_support", "is_websdi_support" };
+
+        /// <summary>{"app_list":[{"app_id", name: value…}]} of the installed apps (values "package/ID/name"); with
+        /// "built_in_app"=true in the request, only the built-in test apps ("package/ID/built_in_app"=true).</summary>
+        public string GetAppListJson(Tizen.Applications.AppControl request)
+        {
+            string builtIn = null;
+            request?.ExtraData?.TryGet("built_in_app", out builtIn);
+            var list = new global::System.Text.Json.Nodes.JsonArray();
+            foreach (var app in GetAllAppList())
+            {
+                string prefix = "package/" + app.AppId + "/";
+                if (DeviceStore.GetBool(prefix + "built_in_app") != (builtIn == "true")) continue;
+                var info = new global::System.Text.Json.Nodes.JsonObject { ["app_id"] = app.AppId, ["installState"] = app.InstallState };
+                foreach (string name in listNames) info[name] = DeviceStore.GetString(prefix + name);
+                info["version"] = app.Version;
+                info["icon_path"] = app.IconPath;
+                foreach (string name in listFlags) info[name] = DeviceStore.GetBool(prefix + name);
+                info["is_removable"] = app.IsRemovable;
+                info["is_display"] = app.IsDisplay;
+                list.Add(info);
+            }
+            return new global::System.Text.Json.Nodes.JsonObject { ["app_list"] = list }.ToJsonString();
+        }
+
         public List<DownloadableApp> GetRecentlyUsedAppList(int count)
         {
             var apps = GetAppList(APPFeature.APP_FEATURE_INSTALLED, APPViewMode.VIEW_MODE_RECENTLY);

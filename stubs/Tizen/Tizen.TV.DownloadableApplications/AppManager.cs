@@ -1,5 +1,8 @@
-// Stand-in for the TV's web-app service manager: install, update, uninstall and their events. Nothing
-// is downloaded or installed: each request is written to standard error.
+// Stand-in for the TV's web-app service manager: install, update, uninstall and their events. Each
+// request is written to standard error. An install or update it accepts runs on the loop's clock:
+// start, download progress, download and install done (a second a step), then the package is put in the device store
+// ("package/<id>/version", from "was/catalog/<id>/version" or "1.0"), then complete; a cancel ends it
+// with the cancel event; an uninstall takes the package out a second later, then complete. Nothing is downloaded.
 using System;
 using System.Collections.Generic;
 
@@ -171,34 +174,143 @@ namespace Tizen.TV.DownloadableApplications
             global::System.Console.Error.WriteLine("WAS: " + what + " " + id);
         }
 
-        public void Install(InstallControl installControl, InstallEventHandler handler) => Request("install", installControl?.Id);
+        private sealed class Running
+        {
+            public string Id;
+            public string Title;
+            public object Timer;
+            public readonly List<InstallEventHandler> Handlers = new List<InstallEventHandler>();
+        }
 
-        public void InstallApp(Tizen.Applications.AppControl request, InstallEventHandler handler, IntPtr userData) => Request("install", request?.ToString());
+        private static readonly Dictionary<string, Running> running = new Dictionary<string, Running>();
 
-        public void Update(InstallControl installControl, InstallEventHandler handler) => Request("update", installControl?.Id);
+        private static void Raise(Running run, CallBackEventType type, int progress)
+        {
+            foreach (var handler in run.Handlers.ToArray()) handler?.Invoke(run.Id, type, progress, ErrorCodeEnum.None, IntPtr.Zero);
+        }
 
-        public void Uninstall(InstallControl installControl, InstallEventHandler handler) => Request("uninstall", installControl?.Id);
+        private static void Start(string id, string title, InstallEventHandler handler)
+        {
+            if (string.IsNullOrEmpty(id)) return;
+            if (running.TryGetValue(id, out Running busy))
+            {
+                if (!busy.Handlers.Contains(handler)) busy.Handlers.Add(handler);
+                return;
+            }
+            var run = new Running { Id = id, Title = title ?? DeviceStore.GetString("was/catalog/" + id + "/title") };
+            run.Handlers.Add(handler);
+            running[id] = run;
+            Raise(run, CallBackEventType.InvokeEventType, 0);
+            Step(run, 0);
+        }
 
-        public void UninstallApp(Tizen.Applications.AppControl request, InstallEventHandler handler, IntPtr userData) => Request("uninstall", request?.ToString());
+        private static void Step(Running run, int step)
+        {
+            run.Timer = Tizen.Applications.MainLoop.AddTimer(1000, () =>
+            {
+                if (!running.ContainsKey(run.Id)) return;
+                step++;
+                if (step < 4) Raise(run, CallBackEventType.DownloadProgressEventType, step * 25);
+                else if (step == 4) Raise(run, CallBackEventType.DownloadCompleteEventType, 100);
+                else if (step == 5) Raise(run, CallBackEventType.InstallProgressEventType, 100);
+                else
+                {
+                    string version = DeviceStore.GetString("was/catalog/" + run.Id + "/version");
+                    if (!string.IsNullOrEmpty(run.Title)) DeviceStore.Set("package/" + run.Id + "/title", run.Title);
+                    DeviceStore.Set("package/" + run.Id + "/is_need_update", false);
+                    DeviceStore.Set("package/" + run.Id + "/version", string.IsNullOrEmpty(version) ? "1.0" : version);
+                    running.Remove(run.Id);
+                    Raise(run, CallBackEventType.InstallCompleteEventType, 100);
+                    return;
+                }
+                Step(run, step);
+            });
+        }
 
-        public void CancelDownload(InstallControl installControl, InstallEventHandler handler) => Request("cancel", installControl?.Id);
+        public void Install(InstallControl installControl, InstallEventHandler handler)
+        {
+            Request("install", installControl?.Id);
+            Start(installControl?.Id, null, handler);
+        }
 
+        public void InstallApp(Tizen.Applications.AppControl request, InstallEventHandler handler, IntPtr userData)
+        {
+            Request("install", request?.ToString());
+            string id = null, title = null;
+            request?.ExtraData?.TryGet("id", out id);
+            request?.ExtraData?.TryGet("title", out title);
+            Start(id, title, handler);
+        }
+
+        public void Update(InstallControl installControl, InstallEventHandler handler)
+        {
+            Request("update", installControl?.Id);
+            Start(installControl?.Id, null, handler);
+        }
+
+        /// <summary>An installed app leaves the device store a second later, then the handler gets complete (failed for an app not installed).</summary>
+        private static void Remove(string id, InstallEventHandler handler)
+        {
+            Tizen.Applications.MainLoop.AddTimer(1000, () =>
+            {
+                bool installed = DeviceStore.Contains("package/" + id + "/version");
+                if (installed) DeviceStore.Remove("package/" + id + "/version");
+                handler?.Invoke(id, installed ? CallBackEventType.UninstallCompleteEventType : CallBackEventType.UninstallFailedEventType, 100, ErrorCodeEnum.None, IntPtr.Zero);
+            });
+        }
+
+        public void Uninstall(InstallControl installControl, InstallEventHandler handler)
+        {
+            Request("uninstall", installControl?.Id);
+            Remove(installControl?.Id, handler);
+        }
+
+        public void UninstallApp(Tizen.Applications.AppControl request, InstallEventHandler handler, IntPtr userData)
+        {
+            Request("uninstall", request?.ToString());
+            string id = null;
+            request?.ExtraData?.TryGet("id", out id);
+            Remove(id, handler);
+        }
+
+        public void CancelDownload(InstallControl installControl, InstallEventHandler handler)
+        {
+            Request("cancel", installControl?.Id);
+            if (installControl?.Id == null || !running.TryGetValue(installControl.Id, out Running run)) return;
+            Tizen.Applications.MainLoop.RemoveTimer(run.Timer);
+            running.Remove(run.Id);
+            if (handler != null && !run.Handlers.Contains(handler)) run.Handlers.Add(handler);
+            Raise(run, CallBackEventType.DownloadCancelEventType, 0);
+        }
+
+        /// <summary>The handler also gets the events of the app's install that is running.</summary>
         public void MonitorInstall(InstallControl installControl, InstallEventHandler handler)
         {
+            if (installControl?.Id != null && running.TryGetValue(installControl.Id, out Running run) && !run.Handlers.Contains(handler)) run.Handlers.Add(handler);
         }
 
         public void CancelMonitorInstall(InstallControl installControl)
         {
+            if (installControl?.Id != null && running.TryGetValue(installControl.Id, out Running run)) run.Handlers.Clear();
         }
 
-        public void MultiUninstall(string[] storeIds, int count, InstallEventHandler handler, IntPtr userData) => Request("uninstall", string.Join(",", storeIds ?? new string[0]));
+        public void MultiUninstall(string[] storeIds, int count, InstallEventHandler handler, IntPtr userData)
+        {
+            Request("uninstall", string.Join(",", storeIds ?? new string[0]));
+            foreach (string id in storeIds ?? new string[0]) Remove(id, handler);
+        }
 
         public void CancelMultiUninstall(InstallEventHandler handler, IntPtr userData) => Request("cancel uninstall", "");
 
         public DebugInfo GetDebugInfo() => new DebugInfo();
 
-        /// <summary>Nothing is installing.</summary>
-        public List<InstallingApp> GetInstallingApps() => new List<InstallingApp>();
+        /// <summary>The installs that are running.</summary>
+        public List<InstallingApp> GetInstallingApps()
+        {
+            var apps = new List<InstallingApp>();
+            foreach (var run in running.Values) apps.Add(new InstallingApp { Id = run.Id, Title = run.Title });
+            return apps;
+        }
 
         public int GetDeviceNeedMemoryForOperation(NeedMemoryType type, ref List<DeviceNeedMemory> list, ref int count)
         {

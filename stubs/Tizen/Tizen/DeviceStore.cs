@@ -128,6 +128,13 @@ namespace Tizen
             }
         }
 
+        /// <summary>Takes the value out (it reads as unknown again).</summary>
+        public static void Remove(string key)
+        {
+            lock (sync) { values.Remove(key); }
+            Log.Write("I", "DEVICE", "remove " + key);
+        }
+
         public static void Watch(string key, Action<string> callback)
         {
             lock (sync)
