@@ -3,7 +3,7 @@
 // and returns a request id; the answer comes to the handler, posted to the main loop, as
 // {"id": <request id>, "status": "<HTTP status>", "stat": "ok" or "fail", "requrl": <url>,
 // "data": <the server's JSON>}.
-// With no address set, no request is sent and the answer has status "0".
+// With no address set, or while "network/default_gateway" is set false, no request is sent and the answer has status "0".
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -70,6 +70,7 @@ namespace Tizen.TV.Service.SAFRestPlugin
                 try
                 {
                     if (string.IsNullOrEmpty(server)) throw new InvalidOperationException("no server address");
+                    if (DeviceStore.Contains("network/default_gateway") && !DeviceStore.GetBool("network/default_gateway")) throw new InvalidOperationException("network not connected");
                     using (var cts = new CancellationTokenSource(timeoutMs))
                     using (HttpResponseMessage response = client.Send(request, cts.Token))
                     {

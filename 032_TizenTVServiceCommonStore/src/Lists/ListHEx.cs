@@ -54,8 +54,10 @@ namespace Tizen.TV.Service.CommonStore
             }
         }
 
+        private BaseCollection boundCollection;
+
         /// <summary>
-        /// Shows the collection's models as one group.
+        /// Shows the collection's models as one group, again each time the collection changes.
         /// </summary>
         public void BindCollection(BaseCollection collection)
         {
@@ -63,7 +65,18 @@ namespace Tizen.TV.Service.CommonStore
             {
                 return;
             }
-            DataList = ToGroups(collection.GetDataList());
+            if (boundCollection != null)
+            {
+                boundCollection.DataChanged -= OnCollectionChanged;
+            }
+            boundCollection = collection;
+            collection.DataChanged += OnCollectionChanged;
+            OnCollectionChanged(collection, null);
+        }
+
+        private void OnCollectionChanged(object sender, global::System.EventArgs e)
+        {
+            DataList = ToGroups(boundCollection.GetDataList());
             if (GetBridge() is ListHBridge bridge)
             {
                 bridge.SetAllData(DataList);

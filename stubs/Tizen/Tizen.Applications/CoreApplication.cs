@@ -18,6 +18,12 @@ namespace Tizen.Applications
             MainLoop.Reset();
             // A change of the locale language (systemsettings/LocaleLanguage) is the platform's locale change.
             DeviceStore.Watch("systemsettings/LocaleLanguage", key => OnLocaleChanged(new LocaleChangedEventArgs(DeviceStore.GetString(key))));
+            // "app pause" / "app resume": the program goes to the background and comes back.
+            MainLoop.AddCommand("app", line =>
+            {
+                if (line.Trim() == "pause") HostPause();
+                else if (line.Trim() == "resume") HostResume();
+            });
             OnPreCreate();
             OnCreate();
             OnAppControlReceived(new AppControlReceivedEventArgs(ReceivedAppControl.FromArguments(args)));

@@ -15,6 +15,7 @@ namespace Tizen.Applications
 
         internal override void HostResume()
         {
+            if (resumed) return;
             resumed = true;
             OnResume();
         }

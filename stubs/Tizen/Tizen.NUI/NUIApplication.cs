@@ -1,5 +1,6 @@
 // Stand-in for NUI's NUIApplication: a UI program with one window; at the end of the run the
-// window's view tree is printed to standard output.
+// window's view tree is printed to standard output. "hold KEY SECONDS" holds a remote key; the
+// window gains the focus on resume and loses it on pause.
 using System;
 using Tizen.Applications;
 
@@ -41,10 +42,35 @@ namespace Tizen.NUI
         {
             MainLoop.KeyReceived -= OnKey;
             MainLoop.KeyReceived += OnKey;
+            MainLoop.AddCommand("hold", Hold);
             base.Run(args);
         }
 
         private static void OnKey(string keyName) => Window.Instance.DeliverKey(keyName);
+
+        /// <summary>"hold KEY SECONDS": the key is pressed, held while that many seconds of timers run, then released.</summary>
+        private static void Hold(string line)
+        {
+            string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            double seconds = 1;
+            if (words.Length > 1) double.TryParse(words[1], global::System.Globalization.NumberStyles.Float, global::System.Globalization.CultureInfo.InvariantCulture, out seconds);
+            Window.Instance.DeliverKey(words[0], Key.StateType.Down);
+            MainLoop.Wait((long)(seconds * 1000));
+            Window.Instance.DeliverKey(words[0], Key.StateType.Up);
+        }
+
+        /// <summary>The window has the focus while the program is resumed (start, "app resume"), not while paused.</summary>
+        internal override void HostResume()
+        {
+            base.HostResume();
+            Window.Instance.RaiseFocusChanged(true);
+        }
+
+        internal override void HostPause()
+        {
+            Window.Instance.RaiseFocusChanged(false);
+            base.HostPause();
+        }
 
         protected override void OnResume()
         {

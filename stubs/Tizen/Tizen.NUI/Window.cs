@@ -332,15 +332,19 @@ namespace Tizen.NUI
         /// <summary>Delivers a key press and release from the main loop.</summary>
         internal void DeliverKey(string keyName)
         {
-            foreach (var state in new[] { Key.StateType.Down, Key.StateType.Up })
-            {
-                var key = new Key(keyName, state);
-                View focused = FocusManager.Instance.GetCurrentFocusView();
-                if (focused != null && focused.DispatchKey(key)) continue;
-                KeyEvent?.Invoke(this, new KeyEventArgs { Key = key });
-                // A view that moved the focus itself has already handled the arrow.
-                if (state == Key.StateType.Down && FocusManager.Instance.GetCurrentFocusView() == focused) MoveFocus(keyName);
-            }
+            DeliverKey(keyName, Key.StateType.Down);
+            DeliverKey(keyName, Key.StateType.Up);
+        }
+
+        /// <summary>The press or the release alone (a held key: "hold KEY SECONDS").</summary>
+        internal void DeliverKey(string keyName, Key.StateType state)
+        {
+            var key = new Key(keyName, state);
+            View focused = FocusManager.Instance.GetCurrentFocusView();
+            if (focused != null && focused.DispatchKey(key)) return;
+            KeyEvent?.Invoke(this, new KeyEventArgs { Key = key });
+            // A view that moved the focus itself has already handled the arrow.
+            if (state == Key.StateType.Down && FocusManager.Instance.GetCurrentFocusView() == focused) MoveFocus(keyName);
         }
 
         private static void MoveFocus(string keyName)

@@ -1,6 +1,6 @@
 // Stand-in for the TV UI framework's list: it holds one item view per item of its bridge's first
 // group, moves focus between them on Left/Right, raises ItemClickEvent on Return (pressed and
-// released on it), and raises ListEvent whenever focus moves onto, within or off its items.
+// released on it, where no key handler of the list took them), and raises ListEvent whenever focus moves onto, within or off its items.
 // ListEventArgs.param is { previous group, previous index, current group, current index }, -1 where
 // focus is not on an item.
 using System;
@@ -184,12 +184,16 @@ namespace Tizen.TV.FLUX.Component
             }
         }
 
-        protected override bool OnKeyEvent(object sender, View.KeyEventArgs e) => OnKey(e.Key);
+        /// <summary>Return goes to the list after its key handlers, and only when none of them took it.</summary>
+        protected override bool OnKeyEvent(object sender, View.KeyEventArgs e) => e.Key.KeyPressedName != "Return" && OnKey(e.Key);
+
+        internal override bool OnKeyNotConsumed(Key key) => key.KeyPressedName == "Return" && OnKey(key);
 
         /// <summary>A vertical list moves between its items on Up/Down instead of Left/Right.</summary>
         protected virtual bool Vertical => false;
 
         private bool returnPressed;
+        private long returnPressedAt;
 
         public override bool OnKey(Key key)
         {
@@ -213,14 +217,17 @@ namespace Tizen.TV.FLUX.Component
                 case "Return":
                     // A click is a press and a release on the list: the release of a press that
                     // opened or focused the list clicks nothing.
+                    // Held a second or more ("hold Return N"), the click is a long press.
                     if (key.State == Key.StateType.Down)
                     {
                         returnPressed = true;
+                        returnPressedAt = Tizen.Applications.MainLoop.Now;
                     }
                     else if (returnPressed)
                     {
                         returnPressed = false;
-                        ItemClickEvent?.Invoke(this, new ItemClickEventArgs { ItemView = items[index], GroupIndex = 0, ItemIndex = index });
+                        string type = Tizen.Applications.MainLoop.Now - returnPressedAt >= 1000 ? "LongPressExecute" : "Execute";
+                        ItemClickEvent?.Invoke(this, new ItemClickEventArgs { ItemView = items[index], GroupIndex = 0, ItemIndex = index, Type = type });
                     }
                     return true;
             }

@@ -1,4 +1,4 @@
-// Stand-in for the SAF data collection base: a list of models.
+// Stand-in for the SAF data collection base: a list of models; an insert or removal asked to notify raises DataChanged.
 using System;
 using System.Collections.Generic;
 using Tizen.Applications;
@@ -19,11 +19,19 @@ namespace Tizen.TV.Service.Flux.SAF
 
         public void AddModel(object model) => DataList.Add(model);
 
-        public void InsertModel(int index, object model, bool notify = false) => DataList.Insert(Math.Min(Math.Max(index, 0), DataList.Count), model);
+        /// <summary>Raised after an insert or removal whose caller asked to notify (the lists bound to the collection redraw).</summary>
+        public event EventHandler DataChanged;
+
+        public void InsertModel(int index, object model, bool notify = false)
+        {
+            DataList.Insert(Math.Min(Math.Max(index, 0), DataList.Count), model);
+            if (notify) DataChanged?.Invoke(this, EventArgs.Empty);
+        }
 
         public void RemoveModel(int index, bool notify = false)
         {
             if (index >= 0 && index < DataList.Count) DataList.RemoveAt(index);
+            if (notify) DataChanged?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>Removes count models from index (one when count is 0).</summary>
@@ -31,6 +39,7 @@ namespace Tizen.TV.Service.Flux.SAF
         {
             if (index < 0 || index >= DataList.Count) return;
             DataList.RemoveRange(index, Math.Min(Math.Max(count, 1), DataList.Count - index));
+            if (notify) DataChanged?.Invoke(this, EventArgs.Empty);
         }
 
         public void MoveModel(int fromIndex, int toIndex)
