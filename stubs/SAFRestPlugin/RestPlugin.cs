@@ -2,7 +2,7 @@
 // address the device value "rtc/db/comss/gpmurl/apps" holds (the request's path is appended to it)
 // and returns a request id; the answer comes to the handler, posted to the main loop, as
 // {"id": <request id>, "status": "<HTTP status>", "stat": "ok" or "fail", "requrl": <url>,
-// "data": <the server's JSON>}.
+// "headers": {<response header name>: <value>, …}, "data": <the server's JSON>}.
 // With no address set, no request is sent and the answer has status "0".
 using System;
 using System.Collections.Generic;
@@ -66,7 +66,7 @@ namespace Tizen.TV.Service.SAFRestPlugin
             // The request is answered before this returns, and the answer is posted to the main loop,
             // so the caller keeps the request id before its handler runs.
             {
-                var answer = new JsonObject { ["id"] = id, ["requrl"] = url };
+                var answer = new JsonObject { ["id"] = id, ["requrl"] = url, ["headers"] = new JsonObject() };
                 try
                 {
                     if (string.IsNullOrEmpty(server)) throw new InvalidOperationException("no server address");
@@ -75,6 +75,7 @@ namespace Tizen.TV.Service.SAFRestPlugin
                     {
                         string text = response.Content.ReadAsStringAsync().Result;
                         answer["status"] = ((int)response.StatusCode).ToString();
+                        answer["headers"] = Headers(response);
                         answer["stat"] = response.IsSuccessStatusCode ? "ok" : "fail";
                         answer["data"] = string.IsNullOrEmpty(text) ? null : JsonNode.Parse(text);
                     }
@@ -96,6 +97,15 @@ namespace Tizen.TV.Service.SAFRestPlugin
                 }
             }
             return id;
+        }
+
+        /// <summary>The response's headers (and its content's), each name with its values joined by ", ".</summary>
+        private static JsonObject Headers(HttpResponseMessage response)
+        {
+            var headers = new JsonObject();
+            foreach (var header in response.Headers) headers[header.Key] = string.Join(", ", header.Value);
+            foreach (var header in response.Content.Headers) headers[header.Key] = string.Join(", ", header.Value);
+            return headers;
         }
     }
 }

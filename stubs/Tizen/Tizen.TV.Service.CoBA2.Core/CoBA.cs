@@ -2,8 +2,12 @@
 // the stand-in host (a NUI program): its callbacks (bpiMain) are called through its life, the launch
 // request is handed over as AppControlEventArgs, and each component class the program added is made
 // as a root component and run (see Component). The presentation library named in the start data is
-// not loaded here.
+// not loaded here. Initialize loads each package of the component manager's loading order (see
+// LoadPackages): the package's first class is its category, made as a root after the program's own.
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
 using Tizen.Applications;
 using Tizen.NUI;
 using Tizen.TV.Service.CoBA.BPI;
@@ -16,6 +20,7 @@ namespace Tizen.TV.Service.CoBA2.Core
     {
         private static CoBAApplication app;
         private static readonly List<Component> roots = new List<Component>();
+        private static readonly HashSet<string> packageChildren = new HashSet<string>();
 
         public static CoBAInitData InitData { get; private set; }
 
@@ -24,6 +29,51 @@ namespace Tizen.TV.Service.CoBA2.Core
             InitData = initData;
             if (!string.IsNullOrEmpty(initData?.logTag)) FSLogger.SetLogTag(initData.logTag);
             Log.Write("I", "COBA", "Initialize " + initData?.packageName);
+            LoadPackages();
+        }
+
+        /// <summary>
+        /// Loads each package of the loading order from the program's folder: the DLL whose assembly
+        /// metadata "CoBAPackage" names the package (its csproj: <c>&lt;AssemblyMetadata
+        /// Include="CoBAPackage" Value="package id" /&gt;</c>); its <see cref="IComponentFactory"/>
+        /// adds the package's component classes. A package not in the folder is logged and skipped.
+        /// </summary>
+        private static void LoadPackages()
+        {
+            var byPackage = new Dictionary<string, Assembly>();
+            foreach (string path in Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
+            {
+                try
+                {
+                    Assembly assembly = Assembly.LoadFrom(path);
+                    foreach (var meta in assembly.GetCustomAttributes<AssemblyMetadataAttribute>())
+                    {
+                        if (meta.Key == "CoBAPackage") byPackage[meta.Value] = assembly;
+                    }
+                }
+                catch (Exception)
+                {
+                    // not a managed assembly
+                }
+            }
+            ComponentManager manager = Singleton<ComponentManager>.GetInstance();
+            foreach (string package in manager.LoadingOrder)
+            {
+                if (!byPackage.TryGetValue(package, out Assembly assembly))
+                {
+                    Log.Write("I", "COBA", "package " + package + " not installed");
+                    continue;
+                }
+                int before = manager.ClassIds.Count;
+                var cvm = new ComponentVersionManager();
+                foreach (Type type in assembly.GetTypes())
+                {
+                    if (!typeof(IComponentFactory).IsAssignableFrom(type) || type.IsAbstract) continue;
+                    ((IComponentFactory)Activator.CreateInstance(type)).GetComponents(ref cvm);
+                }
+                for (int i = before + 1; i < manager.ClassIds.Count; i++) packageChildren.Add(manager.ClassIds[i]);
+                Log.Write("I", "COBA", "package " + package + " loaded: " + string.Join(", ", cvm.Agents.Keys));
+            }
         }
 
         public static void Start(string[] args)
@@ -47,6 +97,7 @@ namespace Tizen.TV.Service.CoBA2.Core
             ComponentManager manager = Singleton<ComponentManager>.GetInstance();
             foreach (string classId in manager.ClassIds)
             {
+                if (packageChildren.Contains(classId)) continue;
                 Component root = manager.Create(null, classId);
                 roots.Add(root);
                 root.OnPrepare();
