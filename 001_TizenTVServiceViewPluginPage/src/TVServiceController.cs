@@ -22,6 +22,9 @@ namespace Tizen.TV.Service.ViewPlugin
         /// <summary> The app that was in full screen before the home </summary>
         public string PreviousFullScreenApp { get; set; }
 
+        /// <summary> The video canvas the home's tiles show the TV picture in </summary>
+        public Tizen.TV.FLUX.VideoCanvasView CurrentVideoCanvasView { get; set; }
+
         public void DeactivateSource()
         {
             FSLogger.InfoC("DeactivateSource %s1", s1: CurrentSource.ToString());

@@ -1,6 +1,5 @@
 using Tizen.TV.Service.CoBA.Common;
 
-//TMPX using static Tizen.TV.Service.CoBA.Common.FSMCFG;
 
 using Tizen.TV.Service.ViewPlugin.Page;
 using Tizen.TV.System.Manager;

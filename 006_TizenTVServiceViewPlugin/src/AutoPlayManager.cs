@@ -11,7 +11,6 @@ using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.ViewPlugin.Page;
 using Tizen.TV.Service.ViewPlugin.Common;
 using Tizen.TV.Service.CoBA.Common;
-//TMPX using Tizen.TV.Service.ScreenOnScreen;
 using static Tizen.TV.FLUX.VideoCanvasView;
 using Tizen.TV.Broadcast.TVService;
 using Tizen.TV.Broadcast.TVService.Types;

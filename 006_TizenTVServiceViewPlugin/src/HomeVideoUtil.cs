@@ -14,7 +14,6 @@ using Tizen.TV.Broadcast.TVService;
 using Tizen.TV.Broadcast.TVService.Types;
 using Tizen.Applications;
 using Tizen.TV.Broadcast.Hybridcast;
-//TMPX using Tizen.TV.Broadcast.Hybridcast.CommonTypes;
 using Tizen.NUI;
 using Tizen.TV.DownloadableApplications;
 using Tizen.TV.System;
@@ -373,7 +372,7 @@ namespace Tizen.TV.Service.ViewPlugin
             {
                 using (new CheckTime("CheckTVPlusRatingLock", nameof(GetCurrentTVPlusRatingLockedState)))
                 {
-                    TVPlus.ITVPlus m_TVPlus = HybridcastAPIFactory.GetTVPlusAPI();
+                    Tizen.TV.Broadcast.Hybridcast.TVPlus.ITVPlus m_TVPlus = HybridcastAPIFactory.GetTVPlusAPI();
                     // With no TVPlus API the content counts as not rating-locked.
                     if (m_TVPlus == null)
                     {

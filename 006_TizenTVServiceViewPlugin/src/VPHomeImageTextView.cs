@@ -6,7 +6,6 @@ using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Common;
-//TMPX using Tizen.TV.Service.ViewplugInternalCommon;
 using Tizen.TV.Service.ViewPlugin.Common;
 
 using FSLogger = Tizen.TV.Service.CoBA.Common.FSLogger;

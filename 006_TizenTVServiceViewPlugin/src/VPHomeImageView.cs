@@ -1,14 +1,14 @@
 using System;
 using Tizen.NUI.BaseComponents;
-//TMPX using Tizen.NUI.Binding;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Common;
+using Tizen.TV.Service.ViewPlugin.Common;
 using Tizen.TV.UIFW.UIConfig;
 using static Tizen.TV.Service.CoBA.Common.FSEventManager;
 using CoBAView = Tizen.TV.Service;
-//TMPX using ViewPluginResManager = Tizen.TV.Service.ViewPlugin.Common.ResourceManager;
+using ViewPluginResManager = Tizen.TV.Service.ViewPlugin.Common.ResourceManager;
 
 namespace Tizen.TV.Service.ViewPlugin
 {

@@ -3,7 +3,6 @@ using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Core;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.Service.ViewPlugin.Common;
-//TMPX using Tizen.TV.Service.ViewPlugin.Page.Base;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.FLUX.Component;
 

@@ -2,7 +2,6 @@ using Tizen.TV.FLUX;
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.Core;
-//TMPX using Tizen.TV.Service.ViewPlugin.Page.Base;
 
 namespace Tizen.TV.Service.ViewPlugin
 {

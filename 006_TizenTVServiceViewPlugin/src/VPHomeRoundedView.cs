@@ -2,7 +2,6 @@ using Tizen.TV.FLUX;
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.NUI.BaseComponents;
-//TMPX using Tizen.NUI.Constants;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.ViewPlugin.Common;

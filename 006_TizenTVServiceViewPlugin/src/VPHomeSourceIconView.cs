@@ -3,8 +3,7 @@ using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.ViewPlugin;
 using Tizen.TV.Service.ViewPlugin.Common;
-//TMPX using EINCommon = Tizen.TV.Service.CoBA.BPI.EventIndex_Common;
-//TMPX using static Tizen.TV.Service.ViewPlugin.Common.ViewPluginUtil;
+using static Tizen.TV.Service.ViewPlugin.Common.ViewPluginUtil;
 using Tizen.NUI.BaseComponents;
 
 namespace Tizen.TV.Service.ViewPlugin

@@ -3,13 +3,7 @@ using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.ViewPlugin;
 using Tizen.TV.Service.ViewPlugin.Common;
-//TMPX using static Tizen.TV.Service.CoBA.Core.CoBAInstance;
-//TMPX using static Tizen.TV.Service.CoBA.BPI.EventIndex_CoBA;
-//TMPX using static Tizen.TV.Service.CoBA.Common.EventUtil;
-//TMPX using static Tizen.TV.Service.ViewPlugin.Common.ViewPluginUtil;
-//TMPX using EINCoBAWrapper = Tizen.TV.Service.CoBA.BPI.EventIndex_CoBAWrapper;
-//TMPX using EINCommon = Tizen.TV.Service.CoBA.BPI.EventIndex_Common;
-//TMPX using Tizen.TV.Service.ScreenOnScreen;
+using static Tizen.TV.Service.ViewPlugin.Common.ViewPluginUtil;
 
 namespace Tizen.TV.Service.ViewPlugin
 {

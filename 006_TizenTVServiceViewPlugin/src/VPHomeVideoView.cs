@@ -193,7 +193,7 @@ namespace Tizen.TV.Service.ViewPlugin {
                         }
                     }
                 } else {
-                    res = TuneManager.GetInstance().SelectContent(sourceData, isPlayed);
+                    res = TuneManager.GetInstance().SelectContent(sourceData, isPlayed, false);
                     if (res) {
                         SetTVPlusClickKPI();
                     }

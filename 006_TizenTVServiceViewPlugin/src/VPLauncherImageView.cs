@@ -4,8 +4,6 @@ using System.Text.Json;
 
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-//TMPX using Tizen.NUI.Components;
-//TMPX using Tizen.NUI.Binding;
 using System.Runtime.CompilerServices;
 
 using Tizen.TV.FLUX;
@@ -13,11 +11,8 @@ using Tizen.TV.FLUX.Component;
 using Tizen.TV.System.Boost;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.BPI;
-//TMPX using Tizen.TV.Service.CoBA.BPI.Data;
 using Tizen.TV.Service.CoBA.Core.Util;
 using Tizen.TV.Service.ViewPlugin.Common;
-//TMPX using Tizen.TV.Service.ScreenOnScreen;
-//TMPX using static Tizen.TV.Service.CoBA.Common.FSConstants;
 
 namespace Tizen.TV.Service.ViewPlugin
 {

@@ -5,7 +5,6 @@ using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.CoBA.BPI;
 using System.Text.Json;
 using Tizen.TV.Service.CoBA.Common;
-//TMPX using Tizen.TV.Service.CoBA.Common.Cache;
 using Tizen.TV.Service.ViewPlugin.Common;
 
 namespace Tizen.TV.Service.ViewPlugin

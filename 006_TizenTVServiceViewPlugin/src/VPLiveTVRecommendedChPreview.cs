@@ -1,22 +1,15 @@
 using Tizen.NUI.BaseComponents;
 using System.IO;
 using Tizen.NUI;
-//TMPX using Tizen.NUI.Binding;
-//TMPX using Tizen.NUI.Constants;
 using Tizen.TV.FLUX;
 using Tizen.TV.System.Boost;
 using Tizen.TV.Service.ViewPlugin.Common;
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.UIFW.UIConfig;
-//TMPX using Tizen.NUI.Components;
 using BPI = Tizen.TV.Service.CoBA.BPI;
-//TMPX using Screen = Tizen.NUI.Screen;
-//TMPX using Tizen.TV.Service.ViewPlugin.Page.IconList;
 using Tizen.TV.Service.CoBA.Common;
-//TMPX using Tizen.TV.Service.ViewPlugin.Common.ResourceManagement;
 using Tizen.TV.FLUX.Component;
-//TMPX using Tizen.TV.Service.ViewPlugin.Page.Base;
 
 namespace Tizen.TV.Service.ViewPlugin
 {

@@ -1,9 +1,7 @@
 // WARNING!!!!! don`t change namespace
 using System.Collections.Generic;
 using Tizen.NUI;
-//TMPX using Tizen.NUI.Components;
 using Tizen.NUI.BaseComponents;
-//TMPX using Tizen.TV.Applications;
 using Tizen.TV.DownloadableApplications;
 using Tizen.TV.Multimedia;
 using Tizen.TV.FLUX;
@@ -14,10 +12,8 @@ using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.ViewPlugin.Common;
-//TMPX using Tizen.TV.Service.CoBA.BPI.Common;
 using Tizen.TV.System;
 using Tizen.TV.NUI.VideoWindowControl;
-//TMPX using Tizen.TV.Service.CoBA.Interface;
 
 namespace Tizen.TV.Service.ViewPlugin
 {

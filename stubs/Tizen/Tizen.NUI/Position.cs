@@ -40,6 +40,7 @@ namespace Tizen.NUI
         public static ParentOrigin Center => new ParentOrigin(0.5f, 0.5f);
         public static ParentOrigin BottomLeft => new ParentOrigin(0, 1);
         public static ParentOrigin BottomCenter => new ParentOrigin(0.5f, 1);
+        public static ParentOrigin BottomRight => new ParentOrigin(1, 1);
     }
 
     public class PivotPoint : Position

@@ -10,6 +10,8 @@ namespace Tizen.NUI
             Z = z;
         }
 
+        public static Vector3 ZAxis => new Vector3(0, 0, 1);
+
         public float X { get; set; }
         public float Y { get; set; }
         public float Z { get; set; }

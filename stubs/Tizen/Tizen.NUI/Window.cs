@@ -248,6 +248,16 @@ namespace Tizen.NUI
         /// <summary>Window-manager hints: kept, nothing acts on them here.</summary>
         public uint AddAuxiliaryHint(string hint, string value) => 0;
 
+        private readonly global::System.Collections.Generic.Dictionary<uint, string> auxiliaryHints = new global::System.Collections.Generic.Dictionary<uint, string>();
+
+        public bool SetAuxiliaryHintValue(uint id, string value)
+        {
+            auxiliaryHints[id] = value;
+            return true;
+        }
+
+        public string GetAuxiliaryHintValue(uint id) => auxiliaryHints.TryGetValue(id, out var value) ? value : "";
+
         public void SetNotificationLevel(NotificationLevel level) => NotificationLevel = level;
 
         public void Activate()

@@ -5,5 +5,6 @@ namespace Tizen.TV.Broadcast.Hybridcast.TVPlus
     {
         bool GetFreesiaVersion(ref string version);
         bool SetDeepLink(string deepLink);
+        bool CheckTVPlusRatingLock();
     }
 }

@@ -162,6 +162,9 @@ namespace Tizen.TV.Broadcast.Hybridcast
                 Log.Write("I", "TVPLUS", "deep link " + deepLink);
                 return true;
             }
+
+            /// <summary>The TV Plus content is rating-locked when the device store says "tvplus/rating_locked=true".</summary>
+            public bool CheckTVPlusRatingLock() => DeviceStore.GetBool("tvplus/rating_locked");
         }
     }
 }

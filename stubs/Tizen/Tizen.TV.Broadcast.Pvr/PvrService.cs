@@ -32,6 +32,22 @@ namespace Tizen.TV.Broadcast.Pvr
         }
     }
 
+    /// <summary>The recorder's control: a channel change is refused while another service records
+    /// (the device store's "pvr/recording_service", a service id; empty when nothing records).</summary>
+    public class ControlAPI
+    {
+        private static readonly ControlAPI instance = new ControlAPI();
+
+        public static ControlAPI GetInstance() => instance;
+
+        public int IsChChangeAvailableOnRecording(ulong serviceId, ref bool isAvailable)
+        {
+            string recording = DeviceStore.GetString("pvr/recording_service");
+            isAvailable = recording == "" || recording == serviceId.ToString(global::System.Globalization.CultureInfo.InvariantCulture);
+            return 0;
+        }
+    }
+
     public static class PvrService
     {
         public static void GetRegisterAPIInstance()

@@ -10,6 +10,13 @@ namespace Tizen.TV.Broadcast.TVService.API.Interface
         int GetCurrentServiceInfo(CriteriaHelper criteria, ServiceData data);
         int GetServiceList(CriteriaHelper criteria, List<ServiceData> list);
         int GetTvMode(TvMode tvMode);
+        int SetTvMode(TvMode tvMode, string appId);
+        int SetTvMode(TvMode tvMode, ulong serviceId, string appId);
+    }
+
+    public interface IRatingUtil : IDisposable
+    {
+        int FlagTempUnblockedZiggoChildLock(ref bool unblocked);
     }
 
     public interface IServiceDataUtility : IDisposable

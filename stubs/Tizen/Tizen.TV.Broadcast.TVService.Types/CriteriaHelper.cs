@@ -12,6 +12,8 @@ namespace Tizen.TV.Broadcast.TVService.Types
 
         public void Fetch(int tag) => Fetched.Add(tag);
 
+        public void Fetch(ServiceDataTag tag) => Fetch((int)tag);
+
         public void Where(int filter, int value) => Filters[filter] = value;
     }
 

@@ -19,6 +19,32 @@ namespace Tizen.TV.Broadcast.TVService.Types
     {
         public Tizen.TV.Broadcast.Hybridcast.Types.AntennaMode antennaMode;
         public Tizen.TV.Broadcast.Hybridcast.Types.ServiceMode serviceMode;
+
+        public TvMode()
+        {
+        }
+
+        public TvMode(Tizen.TV.Broadcast.Hybridcast.Types.AntennaMode antennaMode, Tizen.TV.Broadcast.Hybridcast.Types.ServiceMode serviceMode)
+        {
+            this.antennaMode = antennaMode;
+            this.serviceMode = serviceMode;
+        }
+
+        /// <summary>Two modes are the same when both their antenna and service modes are.</summary>
+        public static bool operator ==(TvMode a, TvMode b) => ReferenceEquals(a, b) || (a is not null && b is not null && a.antennaMode == b.antennaMode && a.serviceMode == b.serviceMode);
+
+        public static bool operator !=(TvMode a, TvMode b) => !(a == b);
+
+        public override bool Equals(object obj) => obj is TvMode other && this == other;
+
+        public override int GetHashCode() => ((int)antennaMode * 31) + (int)serviceMode;
+    }
+
+    /// <summary>The kinds of source whose channels a TV mode holds.</summary>
+    public enum TVSourceType
+    {
+        TV,
+        TVPlusReal,
     }
 
     public enum Source
@@ -55,6 +81,7 @@ namespace Tizen.TV.Broadcast.TVService.Types
         SERVICE_DATA_TAG_ATSC3_0,
         SERVICE_DATA_TAG_ANTENNA_SZCZ,
         SERVICE_DATA_TAG_LOCKED,
+        SERVICE_DATA_TAG_IS_LOCKED_CH = SERVICE_DATA_TAG_LOCKED,
     }
 
     public enum ServiceDataTagValue

@@ -27,6 +27,22 @@ namespace Tizen.TV.Broadcast.TVService
 
         public IAVControl CreateAVControl(Profile profile, int windowId = 0) => new AVControl();
 
+        public IRatingUtil CreateRatingUtil(Profile profile, int windowId = 0) => new RatingUtil();
+
+        /// <summary>A locked channel unblocked with the PIN for now: "tvservice/temp_unblocked=true".</summary>
+        private sealed class RatingUtil : IRatingUtil
+        {
+            public int FlagTempUnblockedZiggoChildLock(ref bool unblocked)
+            {
+                unblocked = DeviceStore.GetBool("tvservice/temp_unblocked");
+                return 0;
+            }
+
+            public void Dispose()
+            {
+            }
+        }
+
         private static bool TryParseService(string text, ServiceData data)
         {
             string[] parts = text.Split(',');
@@ -52,6 +68,17 @@ namespace Tizen.TV.Broadcast.TVService
                 tvMode.antennaMode = (Tizen.TV.Broadcast.Hybridcast.Types.AntennaMode)DeviceStore.GetInt("tvservice/antenna_mode");
                 tvMode.serviceMode = (Tizen.TV.Broadcast.Hybridcast.Types.ServiceMode)DeviceStore.GetInt("tvservice/service_mode");
                 return 0;
+            }
+
+            /// <summary>Writes the modes and, with a channel, "tvservice/service_id"; 1 is success.</summary>
+            public int SetTvMode(TvMode tvMode, string appId) => SetTvMode(tvMode, 0, appId);
+
+            public int SetTvMode(TvMode tvMode, ulong serviceId, string appId)
+            {
+                DeviceStore.Set("tvservice/antenna_mode", (int)tvMode.antennaMode);
+                DeviceStore.Set("tvservice/service_mode", (int)tvMode.serviceMode);
+                if (serviceId != 0) DeviceStore.Set("tvservice/service_id", serviceId);
+                return 1;
             }
 
             public int GetCurrentServiceInfo(CriteriaHelper criteria, ServiceData data)

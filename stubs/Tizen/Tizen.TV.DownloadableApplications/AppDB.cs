@@ -117,6 +117,9 @@ namespace Tizen.TV.DownloadableApplications
             return apps;
         }
 
+        /// <summary>True while the app installs ("package/ID/installing=true").</summary>
+        public bool CheckAppIsInstalling(string appId) => DeviceStore.GetBool("package/" + appId + "/installing");
+
         public List<DownloadableApp> GetAllAppList() => GetAppList(APPFeature.ALL, APPViewMode.LIST);
 
         /// <summary>{"app_info":[{name: value, ...}]} from the device store's "package/ID/name" values.</summary>

@@ -67,23 +67,27 @@ namespace Tizen.TV.FLUX.Component
         public VerticalAlignmentType CellVerticalAlignment { get; set; }
 
         /// <summary>A property's value in a state: kept, nothing animates it.</summary>
-        public void UpdateStateProperty(string state, string property, object value) => stateValues.ChangeStatePropertyValue(state, property, value);
+        public void UpdateStateProperty(string state, string property, object value) => stateValues?.ChangeStatePropertyValue(state, property, value);
 
-        private readonly ComponentState stateValues = new ComponentState();
+        private ComponentState stateValues = new ComponentState();
 
-        /// <summary>The component's state and the property values set for each state.</summary>
-        public ComponentState State => stateValues;
+        /// <summary>The component's state and the property values set for each state (null: the component keeps no states).</summary>
+        public ComponentState State
+        {
+            get => stateValues;
+            set => stateValues = value;
+        }
 
         public void SetFocus()
         {
             Focused = true;
-            stateValues.CurrentState = StateUtility.NormalFocused;
+            if (stateValues != null) stateValues.CurrentState = StateUtility.NormalFocused;
         }
 
         public void KillFocus()
         {
             Focused = false;
-            stateValues.CurrentState = StateUtility.Normal;
+            if (stateValues != null) stateValues.CurrentState = StateUtility.Normal;
         }
     }
 

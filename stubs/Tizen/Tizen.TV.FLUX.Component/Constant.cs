@@ -5,6 +5,7 @@ namespace Tizen.TV.FLUX.Component
     {
         public const int T16 = 16;
         public const int T20 = 20;
+        public const int T22 = 22;
         public const int T24 = 24;
         public const int T28 = 28;
         public const int T32 = 32;

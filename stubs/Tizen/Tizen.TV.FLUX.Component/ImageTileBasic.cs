@@ -10,6 +10,7 @@ namespace Tizen.TV.FLUX.Component
         public global::System.Collections.Generic.List<string> InfoTrayResourceURLList { get; set; }
         public string MainText { get; set; } = "";
         public bool RoundCornerEnabled { get; set; }
+        public bool RoundCornerStrokeEnabled { get; set; }
         public UnitCornerRadiusSizeTypes UnitCornerRadiusSizeType { get; set; }
 
         public ImageTileBasic(string preset = "C_ImageTileBasic_01")

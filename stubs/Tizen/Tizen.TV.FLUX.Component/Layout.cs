@@ -44,3 +44,41 @@ namespace Tizen.TV.FLUX.Component
         }
     }
 }
+
+namespace Tizen.TV.FLUX.Component
+{
+    /// <summary>The layout kinds and aligns as the older API names them, through the Layout class
+    /// (Layout.LayoutTypes.LinearVertical, Layout.Aligns.TopLeft), and the resize policies through
+    /// LayoutItemParam; the values are the namespace's enums.</summary>
+    public static class LayoutNestedNames
+    {
+        public sealed class LayoutTypeNames
+        {
+            public LayoutTypes LinearVertical => global::Tizen.TV.FLUX.Component.LayoutTypes.LinearVertical;
+            public LayoutTypes LinearHorizontal => global::Tizen.TV.FLUX.Component.LayoutTypes.LinearHorizontal;
+        }
+
+        public sealed class AlignNames
+        {
+            public Aligns TopLeft => global::Tizen.TV.FLUX.Component.Aligns.TopLeft;
+            public Aligns Left => global::Tizen.TV.FLUX.Component.Aligns.Left;
+        }
+
+        public sealed class ResizePolicyNames
+        {
+            public ResizePolicyTypes FillToParent => global::Tizen.TV.FLUX.Component.ResizePolicyTypes.FillToParent;
+            public ResizePolicyTypes Fixed => global::Tizen.TV.FLUX.Component.ResizePolicyTypes.Fixed;
+        }
+
+        extension(Layout)
+        {
+            public static LayoutTypeNames LayoutTypes => new LayoutTypeNames();
+            public static AlignNames Aligns => new AlignNames();
+        }
+
+        extension(LayoutItemParam)
+        {
+            public static ResizePolicyNames ResizePolicyTypes => new ResizePolicyNames();
+        }
+    }
+}

@@ -23,6 +23,8 @@ namespace Tizen.TV.FLUX.Component
     public class FluxLayoutParam : LayoutItemParam
     {
         public int ItemGap { get; set; }
+        /// <summary>How the items line up across the layout's direction.</summary>
+        public Aligns ItemAlign { get; set; }
         public LayoutTypes type { get; set; }
         public bool ExpandWidthToUIArea { get; set; }
         public RearrangeRules Rearrange { get; set; }

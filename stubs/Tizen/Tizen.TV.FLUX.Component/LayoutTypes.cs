@@ -76,6 +76,11 @@ namespace Tizen.TV.FLUX.Component
         LINEARLAYOUT,
         LinearLayoutHorizontal,
         Table,
+        LayoutFlex,
+        LayoutRelative,
+        LAYOUT_FILL,
+        LAYOUT_BASE,
+        Napkin,
     }
 
     public enum ResizePolicyTypes
@@ -247,6 +252,10 @@ namespace Tizen.TV.FLUX.Component
         TOP_CENTER,
         BottomBegin,
         START,
+        HCENTER,
+        VBOTTOM,
+        HRIGHT,
+        Begin,
     }
 
     public enum RearrangeRules

@@ -7,6 +7,7 @@ namespace Tizen.TV.FLUX.Component
         public const int Line = 1;
         public const int Ellipsis = 2;
         public const int AutoScroll = 4;
+        public const int Fade = 5;
     }
 
     public static class TextOverflowOptions

@@ -29,6 +29,9 @@ namespace Tizen.TV.FLUX
             set => UnitSize = new UnitSize(UnitSize?.Width ?? 0, value);
         }
 
+        /// <summary>True while the view's native body exists (until it is disposed).</summary>
+        public bool HasBody() => !disposed;
+
         public UnitPosition UnitPosition { get; set; } = new UnitPosition(0, 0);
         public int UnitPositionX { get; set; }
         public int UnitPositionY { get; set; }

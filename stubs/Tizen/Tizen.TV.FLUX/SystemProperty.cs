@@ -8,6 +8,7 @@ namespace Tizen.TV.FLUX
         LTR,
         RTL,
         Ltr = LTR,
+        LEFT = LTR,
         Rtl = RTL,
         LeftToRight = LTR,
         RightToLeft = RTL,
@@ -20,6 +21,9 @@ namespace Tizen.TV.FLUX
 
         /// <summary>The enlarge accessibility setting ("db/menu/system/accessibility/enlarge").</summary>
         public bool Enlarge => DeviceStore.GetBool("db/menu/system/accessibility/enlarge");
+
+        /// <summary>The high contrast accessibility setting ("db/menu/system/accessibility/highcontrast").</summary>
+        public bool HighContrast => DeviceStore.GetBool("db/menu/system/accessibility/highcontrast");
 
         public UIDirection UIDirection => DeviceStore.GetString("flux/ui_direction") == "RTL" ? UIDirection.RTL : UIDirection.LTR;
     }

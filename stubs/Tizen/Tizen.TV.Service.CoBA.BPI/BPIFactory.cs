@@ -19,6 +19,9 @@ namespace Tizen.TV.Service.CoBA.BPI
 
         public BPILibrary GetLibrary() => library;
 
+        /// <summary>The TV's remote control: the device store's "bpi/remote_type" (a RemoteType name), else Normal.</summary>
+        public RemoteType RemoteType() => global::System.Enum.TryParse(DeviceStore.GetString("bpi/remote_type"), out RemoteType type) ? type : BPI.RemoteType.Normal;
+
         public void RegisterEvent(OnBPIListener listener)
         {
             lock (listeners) { if (!listeners.Contains(listener)) listeners.Add(listener); }

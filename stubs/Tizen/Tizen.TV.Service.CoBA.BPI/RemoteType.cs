@@ -1,4 +1,4 @@
-// Stand-in for the CoBA business-plug-in interface's kind of remote that made a selection.
+// Stand-in for the CoBA business-plug-in interface's kind of remote that made a selection (and the kind of remote control the TV has: MBR, SBR, UPC).
 namespace Tizen.TV.Service.CoBA.BPI
 {
     public enum RemoteType
@@ -9,5 +9,8 @@ namespace Tizen.TV.Service.CoBA.BPI
         Voice,
         ARC,
         Normal,
+        MBR,
+        SBR,
+        UPC,
     }
 }

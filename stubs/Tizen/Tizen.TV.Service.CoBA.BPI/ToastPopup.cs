@@ -35,6 +35,9 @@ namespace Tizen.TV.Service.CoBA.BPI
             this.type = type;
         }
 
+        /// <summary>Shows the toast (its message goes to the log).</summary>
+        public void Show() => BPIFactory.GetInstance().ShowToastPopup(this);
+
         public string Message() => message;
         public string ImageUrl() => null;
         public string BGImageUrl() => null;

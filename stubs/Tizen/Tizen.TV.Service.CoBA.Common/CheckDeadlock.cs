@@ -9,6 +9,10 @@ namespace Tizen.TV.Service.CoBA.Common
         {
         }
 
+        public CheckDeadlock(string name, string function)
+        {
+        }
+
         public CheckDeadlock(string name, string function, string file, int line)
         {
         }

@@ -28,6 +28,8 @@ namespace Tizen.TV.Service.CoBA.Common
             Log.Write("D", "CHECKTIME", name + " " + step + " " + watch.ElapsedMilliseconds + " ms");
         }
 
+        public void Check() => Check("");
+
         public void Dispose()
         {
             Log.Write("D", "CHECKTIME", name + " " + watch.ElapsedMilliseconds + " ms");

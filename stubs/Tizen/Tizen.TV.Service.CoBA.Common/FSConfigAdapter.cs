@@ -45,6 +45,13 @@ namespace Tizen.TV.Service.CoBA.Common
             FullscreenAppId,
             CURRENT_AppID,
             AImanI_AppID,
+            FULL_SCREEN_APP_ID,
+            STRING_CBHM_I_HOME_CURRENT_FULLSCREEN_APPID,
+            STRING_CBHM_I_HOME_APPLICATION_ID,
+            CONFIG_CURRENT_ITEM_ID,
+            CONFIG_CURRENT_FOCUSED_ITEM_ID,
+            DB_ATSC_TVPLUS_APP_CONTEXT,
+            LastService,
         }
 
         public enum IntKey
@@ -64,11 +71,24 @@ namespace Tizen.TV.Service.CoBA.Common
             DisplayWillBeOn,
             WIDGET_FR_VERSION_INT,
             WIDGET_SR_VERSION_INT,
+            FIRST_SCREEN_STATE,
+            ID_CBHM_I_HOME_SUPERVISE_TYPE,
+            NUM_OF_V_SERVICE,
+            SetupDone,
+            AutoStart,
+            TVPlusRestriction,
+            CHM_PVR_ENABLE,
+            HdrItemContentsNoPreview,
         }
 
         public enum BoolKey
         {
             CommonScreenReaderInQuickLaunchEnable,
+            IS_TV_RATING_SUPPORT,
+            IS_V_CHIP_RATING_SUPPORT,
+            CONFIG_IS_CHANNEL_LOCK_ENABLED,
+            CONFIG_IS_PARENTAL_LOCK_ENABLED,
+            BOOL_CBHM_I_STANDALONE_TYPE_SUPPORT,
         }
 
         private static readonly FSConfigAdapter instance = new FSConfigAdapter();
@@ -82,6 +102,9 @@ namespace Tizen.TV.Service.CoBA.Common
         {
             StrKey.Language => "db/menu_widget/language",
             StrKey.LANGUAGE => "db/menu_widget/language",
+            StrKey.FULL_SCREEN_APP_ID => StoreKey(StrKey.FullscreenAppId),
+            StrKey.STRING_CBHM_I_HOME_CURRENT_FULLSCREEN_APPID => StoreKey(StrKey.FullscreenAppId),
+            StrKey.STRING_CBHM_I_HOME_APPLICATION_ID => StoreKey(StrKey.HOME_ID),
             _ => key.ToString(),
         };
 
@@ -160,6 +183,45 @@ namespace Tizen.TV.Service.CoBA.Common
         {
             value = DeviceStore.GetBool(StoreKey(key));
             return true;
+        }
+
+        /// <summary>A key given as its vconf name.</summary>
+        public bool GetConfigBool(string key, out bool value)
+        {
+            value = DeviceStore.GetBool(key);
+            return true;
+        }
+
+        public bool GetConfigInt(string key, out int value)
+        {
+            value = DeviceStore.GetInt(key);
+            return true;
+        }
+
+        private readonly Dictionary<KeyValuePair<string, IAdditionalConfigIntListener>, global::System.Action<string>> namedListeners = new Dictionary<KeyValuePair<string, IAdditionalConfigIntListener>, global::System.Action<string>>();
+
+        /// <summary>A listener of a key given as its vconf name: told the key and its new value.</summary>
+        public void RegisterConfigIntChanged(string key, IAdditionalConfigIntListener listener)
+        {
+            var id = new KeyValuePair<string, IAdditionalConfigIntListener>(key, listener);
+            lock (listeners)
+            {
+                if (namedListeners.ContainsKey(id)) return;
+                global::System.Action<string> fire = k => listener.OnChange(key, DeviceStore.GetInt(k));
+                namedListeners[id] = fire;
+                DeviceStore.Watch(key, fire);
+            }
+        }
+
+        public void UnregisterConfigIntChanged(string key, IAdditionalConfigIntListener listener)
+        {
+            var id = new KeyValuePair<string, IAdditionalConfigIntListener>(key, listener);
+            lock (listeners)
+            {
+                if (!namedListeners.TryGetValue(id, out var fire)) return;
+                namedListeners.Remove(id);
+                DeviceStore.Unwatch(key, fire);
+            }
         }
 
         public void RegisterConfigIntChanged(IntKey key, IConfigIntListener listener)

@@ -1,5 +1,5 @@
 // Stand-in for the CoBA service library's power state watcher: the state is the device store's
-// "power/state" (ON when unset; OFF, STANDBY); a write of it tells the listener.
+// "power/state" (ON when unset; OFF, STANDBY, SUSPEND; NORMAL and Active are other names of ON); a write of it tells the listener.
 using System;
 
 namespace Tizen.TV.Service.CoBA.Common
@@ -11,8 +11,16 @@ namespace Tizen.TV.Service.CoBA.Common
             ON,
             OFF,
             STANDBY,
-            NORMAL,
-            PowerStateActive,
+            SUSPEND,
+            UNKNOWN,
+            NORMAL = ON,
+            PowerStateActive = ON,
+            Active = ON,
+            Normal = ON,
+            Off = OFF,
+            Stand_By = STANDBY,
+            Suspend = SUSPEND,
+            Unknown = UNKNOWN,
         }
 
         public interface IListener

@@ -19,6 +19,19 @@ namespace Tizen.TV.Service.CoBA.Common
         public static bool IsSdkEmulator => DeviceStore.GetBool("systeminfo/sdk_emulator");
         public static bool IsEdenForB2BTV => DeviceStore.GetBool("systeminfo/eden_for_b2b_tv");
 
+        public static bool IsSignage => DeviceStore.GetBool("systeminfo/signage");
+        /// <summary>UI animations run unless the device store says "systeminfo/animation_support=false".</summary>
+        public static bool IsAnimationSupport => !DeviceStore.Contains("systeminfo/animation_support") || DeviceStore.GetBool("systeminfo/animation_support");
+
+        public enum ImageResolution
+        {
+            low,
+            high,
+        }
+
+        /// <summary>Images for a 4K screen ("systeminfo/high_dimension=true"), else for 2K.</summary>
+        public static ImageResolution Resolution => DeviceStore.GetBool("systeminfo/high_dimension") ? ImageResolution.high : ImageResolution.low;
+
         private static bool? edenProfile;
 
         public static bool IsEdenProfile

@@ -36,6 +36,30 @@ namespace Tizen.TV.Service.CoBA.Common
             }
         }
 
+        private readonly List<string> dataKeys = new List<string>();
+
+        /// <summary>The number of a named data key (the same name, the same number).</summary>
+        public int DataCustomKey(string name)
+        {
+            lock (dataKeys)
+            {
+                int index = dataKeys.IndexOf(name);
+                if (index < 0)
+                {
+                    dataKeys.Add(name);
+                    index = dataKeys.Count - 1;
+                }
+                return index + 1;
+            }
+        }
+
+        public void SetCustomKey(string key, Dictionary<string, string> value)
+        {
+            var parts = new List<string>();
+            foreach (var pair in value ?? new Dictionary<string, string>()) parts.Add(pair.Key + ":" + pair.Value);
+            SetCustomKey(key, string.Join(",", parts));
+        }
+
         public void SetCustomKey(string key, bool value) => SetCustomKey(key, value ? "true" : "false");
 
         public void SetCustomKey(string key, string value)

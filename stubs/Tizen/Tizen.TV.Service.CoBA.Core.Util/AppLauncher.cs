@@ -17,6 +17,9 @@ namespace Tizen.TV.Service.CoBA.Core.Util
             AppControl.SendLaunchRequest(request);
         }
 
+        /// <summary>Launches an installed downloadable app, as LaunchApp does.</summary>
+        public static void LaunchDownloadApps(string appId, Dictionary<string, string> payload = null) => LaunchApp(appId, payload, false);
+
         public static bool LaunchAppWithResult(string appId, Dictionary<string, string> payload = null, bool bConfirm = true, AppControlReplyCallback replyCallback = null)
         {
             var request = new AppControl { ApplicationId = appId, Operation = AppControlOperations.Default };

@@ -42,6 +42,9 @@ namespace Tizen.TV.Service.ViewPlugin
         /// <summary>How the focus line is drawn around the plug-in.</summary>
         public FocusLineEffect FocusLine { get; set; }
 
+        /// <summary>The list draws no focus or select effect of its own for the plug-in.</summary>
+        public bool NoListEffect { get; set; }
+
         private readonly Dictionary<string, View> elementTree = new Dictionary<string, View>();
 
         /// <summary>
@@ -151,5 +154,7 @@ namespace Tizen.TV.Service.ViewPlugin
 
         /// <summary>Sends an event of the plug-in to the page.</summary>
         protected void SendViewPluginEvent(string sendData) => OnViewPluginEvent?.Invoke(sendData);
+
+        protected void NotifyViewPluginEvent(string sendData) => SendViewPluginEvent(sendData);
     }
 }

@@ -12,6 +12,11 @@ namespace Tizen.TV.System.Manager
         SUSPEND,
         POWER_OFF,
         WAKEUP,
+        AlwaysOnState,
+        Unknown,
+        Normal = ACTIVE,
+        Low = SCREEN_OFF,
+        Suspend = SUSPEND,
     }
 
     public enum PowerWakeupReason
@@ -117,6 +122,9 @@ namespace Tizen.TV.System.Manager
 
         /// <summary>The wake-up reason from the device store ("deviced/wakeup_reason": a PowerWakeupReason name); else RTC.</summary>
         public static PowerWakeupReason DevicePowerGetWakeupReason() => Enum.TryParse(DeviceStore.GetString("deviced/wakeup_reason"), out PowerWakeupReason reason) ? reason : PowerWakeupReason.RTC;
+
+        /// <summary>The power state now ("deviced/power_state"; ACTIVE when unset).</summary>
+        public static PowerState DevicePowerGetState() => Read();
 
         private static PowerState Read() => Enum.TryParse(DeviceStore.GetString(Key), out PowerState state) ? state : PowerState.ACTIVE;
 

@@ -48,6 +48,9 @@ namespace Tizen.TV.System.Mbr
             DeviceStore.Set("mbr/channel", major + "-" + minor);
         }
 
+        /// <summary>The channel goes to the box of that source; the TV's own source stays.</summary>
+        public static int SendChannelNumberWithSourceTypeNoChangeSource(int major, int minor, int sourceType) => SendChannelNumberWithSourceType(major, minor, sourceType);
+
         public static int SendChannelNumberWithSourceType(int major, int minor, int sourceType)
         {
             DeviceStore.Set("mbr/source", sourceType);
