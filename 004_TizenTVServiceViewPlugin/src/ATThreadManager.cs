@@ -93,7 +93,7 @@ namespace Tizen.TV.Service.ViewPlugin
         }
         private bool CheckMainThread()
         { 
-            int currentThreadID = System.Threading.Thread.CurrentThread.ManagedThreadId;
+            int currentThreadID = global::System.Threading.Thread.CurrentThread.ManagedThreadId;
             VPATLogger.Error("current thread = " + currentThreadID + ", main thread = " + mainThreadID);
 
             if (currentThreadID == this.mainThreadID)

@@ -35,10 +35,10 @@ namespace Tizen.TV.Service.ViewPlugin
                 // The paths are concatenated directly, so SharedResourcePath must end with a
                 // separator. The satellite is expected at
                 // "<path><culture>/StoreTextResources.resources.dll".
-                Assembly storeTextAssembly = System.Runtime.Loader.AssemblyLoadContext.Default.LoadFromAssemblyPath(storeShareResPath + "StoreTextResources.dll");
+                Assembly storeTextAssembly = global::System.Runtime.Loader.AssemblyLoadContext.Default.LoadFromAssemblyPath(storeShareResPath + "StoreTextResources.dll");
 
                 VPATLogger.Error("resource path = " + storeShareResPath + langPath + "/StoreTextResources.resources.dll");
-                var storeTextResourcAssembly = System.Runtime.Loader.AssemblyLoadContext.Default.LoadFromAssemblyPath(storeShareResPath + langPath + "/StoreTextResources.resources.dll");
+                var storeTextResourcAssembly = global::System.Runtime.Loader.AssemblyLoadContext.Default.LoadFromAssemblyPath(storeShareResPath + langPath + "/StoreTextResources.resources.dll");
                 storeResourceType = storeTextAssembly?.GetType("StoreTextResources.TVResources.Resources");
 
                 if (storeResourceType != null)

@@ -12,7 +12,9 @@ using Tizen.NUI.BaseComponents;
 using Tizen.TV.DownloadableApplications;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
+using Tizen.TV.Service.Flux.UIKit.ComponentEx;
 using Tizen.TV.System;
+using Config = Tizen.TV.System.Config;
 
 using ggca =  Tizen.Applications.CoreApplication;
 
@@ -142,8 +144,8 @@ namespace Tizen.TV.Service.ViewPlugin
             {
                 VPATLogger.Error("GetCommonConfigurationInfo In");
 
-                ComSS.ComSSAPI comssAPI = null;
-                comssAPI = new ComSS.ComSSAPI();
+                Tizen.TV.DownloadableApplications.ComSS.ComSSAPI comssAPI = null;
+                comssAPI = new Tizen.TV.DownloadableApplications.ComSS.ComSSAPI();
                 // The method is looked up by reflection, so the call happens only when ComSS
                 // exposes it. Otherwise the result stays an empty string. A non-string result
                 // becomes null through "as".

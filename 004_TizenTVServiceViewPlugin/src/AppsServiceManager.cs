@@ -4,6 +4,7 @@ using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.Service.CoBA.Common;
 using System.Threading;
 using Tizen.Applications;
+using Tizen.TV.Service.AppsCommon;
 
 namespace Tizen.TV.Service.ViewPlugin
 {

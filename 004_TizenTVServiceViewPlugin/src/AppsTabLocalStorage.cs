@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Tizen.TV.Service.Flux.SAF;
+using Tizen.TV.Service.AppsCommon;
 
 namespace Tizen.TV.Service.ViewPlugin
 {

@@ -418,7 +418,7 @@ namespace Tizen.TV.Service.ViewPlugin
                 {
                     Text = "",
                     UnitSize = new UnitSize(VPATCommonDefine.GENRE_CATEGORY_TEXT_W, VPATCommonDefine.GENRE_CATEGORY_TEXT_H),
-                    OverflowOption = OverflowOptions.Ellipsize,
+                    OverflowOption = TextBox.OverflowOptions.Ellipsize,
                     PointSize = Constant.T24,
                 };
                 textBox1.ThemeColor["TextColor"].ColorPreset = VPATCommonDefine.TEXT_COLOR_PRESET_INFO_1100;

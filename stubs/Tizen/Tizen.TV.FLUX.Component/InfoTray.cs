@@ -10,6 +10,14 @@ namespace Tizen.TV.FLUX.Component
             Preset = preset;
         }
 
+        /// <summary>A tray of badges of the given width.</summary>
+        public InfoTray(int width, string preset) : this(preset)
+        {
+            UnitSizeWidth = width;
+        }
+
         public List<string> ResourceUrlList { get; set; }
+
+        internal override string TreeUrl => ResourceUrlList == null ? null : string.Join(",", ResourceUrlList);
     }
 }

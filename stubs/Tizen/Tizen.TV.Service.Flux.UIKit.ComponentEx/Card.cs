@@ -1,4 +1,4 @@
-// Stand-in for the UI kit's card: a component built from a registered card preset; its look only keeps what is set.
+// Stand-in for the UI kit's card: a component built from a registered card preset (its element tree); its look only keeps what is set.
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 
@@ -9,6 +9,7 @@ namespace Tizen.TV.Service.Flux.UIKit.ComponentEx
         public Card(string preset)
         {
             Preset = preset;
+            PresetManager.Build(this, preset);
         }
 
         public bool StrokeEnabled { get; set; }

@@ -1,5 +1,6 @@
 // Stand-in for the view-plug-in framework's plug-in manager: makes the view plug-in of an entity from the
 // plug-ins the factories added, and passes focus, hover, selection and updates to it.
+using Newtonsoft.Json.Linq;
 using Tizen.NUI.BaseComponents;
 using Tizen.TV.FLUX;
 using Tizen.TV.Service.CoBA.BPI;
@@ -19,10 +20,21 @@ namespace Tizen.TV.Service.ViewPlugin
         /// <summary>True when a plug-in is added for the view type.</summary>
         public bool Verification(string type) => VersionManager.Contains(type);
 
-        /// <summary>The plug-in of the entity's class drawn into the view, or null when none is added.</summary>
+        /// <summary>
+        /// The plug-in drawn into the view for the entity, or null when none is added: the one named by the view type
+        /// of its current element ("type" of its UI JSON) where one of that name is added, else the one of its class.
+        /// </summary>
         public ViewPluginBase Create(ViewPluginBase parent, Entity entity, FluxView view, int height, bool portrait)
         {
-            var plugin = VersionManager.Create(entity?.ClassID, parent, entity?.ID);
+            string type = null;
+            try
+            {
+                type = (string)JObject.Parse(entity?.CurrentElement?.UIJson ?? "{}")["type"];
+            }
+            catch (Newtonsoft.Json.JsonException)
+            {
+            }
+            var plugin = VersionManager.Create(VersionManager.Contains(type) ? type : entity?.ClassID, parent, entity?.ID);
             if (plugin != null)
             {
                 plugin.ParentHeight = height;
