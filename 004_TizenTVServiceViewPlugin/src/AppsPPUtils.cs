@@ -7,7 +7,6 @@ using System.Reflection;
 
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-//TMPX using Tizen.NUI.Binding;
 
 using Tizen.TV.DownloadableApplications;
 using Tizen.TV.FLUX;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.Loader;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.Core;
-//TMPX using Tizen.TV.Service.SAFAPI;
 using static Tizen.TV.Service.CoBA.Core.ServiceManager;
 
 namespace Tizen.TV.Service.ViewPlugin

@@ -48,7 +48,7 @@ namespace Tizen.TV.Service.ViewPlugin
                 TextWeight = VPATCommonDefine.FONT_TYPE_600,
             };
             guideTitle.ThemeColor["TextColor"].ColorPreset = VPATCommonDefine.TEXT_COLOR_PRESET_INFO_1100;
-            guideButton = new ButtonBasicText("C_ButtonBasicText_01", "AppsTab_PreviewGuide_Button");
+            guideButton = new ButtonBasicText("C_ButtonBasicText_01") { Name = "AppsTab_PreviewGuide_Button" };
             guideLayout.Add(guideTitle);
             guideLayout.Add(guideButton);
 

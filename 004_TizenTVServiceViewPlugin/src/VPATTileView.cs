@@ -1,6 +1,5 @@
 using System.Text.Json.Nodes;
 using Tizen.NUI;
-//TMPX using Tizen.NUI.Rendering;
 using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.CoBA.BPI;

@@ -65,6 +65,28 @@ namespace Tizen.TV.FLUX.Component
 
         public void HideHCInnerLine() => HCInnerLineVisible = false;
 
+        private TextTileDoubleLine mainInfo;
+
+        /// <summary>
+        /// The preset's parts, in the tree once one is asked for: the text tile "MainInfo" (its "MainImage" and its
+        /// "InfoArea" with "MainText" and "SubText1") and the image area "AdditionalInfo2".
+        /// </summary>
+        public override ComponentBase GetElement(string name)
+        {
+            if (mainInfo == null)
+            {
+                mainInfo = new TextTileDoubleLine { Name = "MainInfo" };
+                var infoArea = new Layout(LayoutTypes.LinearVertical) { Name = "InfoArea" };
+                infoArea.Add(new TextBox { Name = "MainText" });
+                infoArea.Add(new TextBox { Name = "SubText1" });
+                mainInfo.Add(new ImageBox { Name = "MainImage" });
+                mainInfo.Add(infoArea);
+                Add(mainInfo);
+                Add(new ImageTileBasic { Name = "AdditionalInfo2" });
+            }
+            return base.GetElement(name);
+        }
+
         internal override string TreeText => MainText;
         internal override string TreeUrl => MainImageResourceURL;
     }

@@ -75,6 +75,7 @@ namespace Tizen.TV.FLUX.Component
             public const int Ellipsis = 1;
             public const int ClipDynamically = 2;
             public const int Marquee = OverflowOptionType.Marquee;
+            public const int Ellipsize = Ellipsis;
         }
 
         /// <summary>The values OverflowOption takes.</summary>

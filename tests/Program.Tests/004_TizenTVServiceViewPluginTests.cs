@@ -1,0 +1,235 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using SearchServer;
+using Tizen;
+using Tizen.Applications;
+using Tizen.NUI;
+using Tizen.TV.FLUX;
+using Tizen.TV.FLUX.Component;
+using Tizen.TV.Service.AppsCommon;
+using Tizen.TV.Service.CoBA.Core;
+using Tizen.TV.Service.ViewPlugin;
+using Tizen.TV.Service.ViewPlugin.Common;
+using Tizen.Tv.App.CoBA.Components;
+using Xunit;
+using Component = Tizen.TV.Service.CoBA.Core.Component;
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// 004: the apps tab's tile view plug-ins. The view-plug-in host's loader loads the plug-in DLL from the
+    /// program's folder and calls its factory; each tile is the plug-in the host makes for an apps tab (009) tile
+    /// entity, whose data is the tile data the apps tab's data side (003) builds.
+    /// </summary>
+    [Collection("Host")]
+    public class AppsTabViewPluginTests
+    {
+        private static string loadLog;
+
+        private static string Capture(Dictionary<string, string> settings, Action act)
+        {
+            var log = new StringWriter();
+            TextWriter stderr = Console.Error;
+            Console.SetError(TextWriter.Synchronized(log));
+            try
+            {
+                DeviceStore.Load();
+                DeviceStore.Set("disclaimer/agreed", "true");
+                foreach (var pair in settings) DeviceStore.Set(pair.Key, pair.Value);
+                if (loadLog == null)
+                {
+                    // The store is installed (its texts are in its shared/res) and the menu language is English.
+                    DeviceStore.Set("package/com.quavilor.tv.store/version", "1.0");
+                    DeviceStore.Set("systemsettings/LocaleLanguage", "en_US.UTF-8");
+                    var loading = new StringWriter();
+                    Console.SetError(TextWriter.Synchronized(loading));
+                    Tizen.TV.Service.ViewPlugin.Common.ViewPlugin.Initialize("com.quavilor.tv.csfs", null, true);
+                    loadLog = loading.ToString();
+                    Console.SetError(TextWriter.Synchronized(log));
+                }
+                act();
+            }
+            finally
+            {
+                Console.SetError(stderr);
+            }
+            return log.ToString();
+        }
+
+        /// <summary>The apps tab's tile for the data, and the plug-in the host draws it with.</summary>
+        private static (Component tile, ViewPluginBase plugin, FluxView view) Show(TileData data)
+        {
+            PreviewManager.GetInstance().Set(data.InstanceID, data.getUIJson(), false);
+            Component tile = CompATCategoryTile.Alloc(null, data.InstanceID);
+            tile.Run();
+            var view = new FluxView();
+            Window.Instance.GetDefaultLayer().Add(view);
+            ViewPluginBase plugin = ViewPluginManager.GetInstance().Create(null, tile, view, 38, false);
+            return (tile, plugin, view);
+        }
+
+        private static void Refresh((Component tile, ViewPluginBase plugin, FluxView view) shown, TileData data)
+        {
+            PreviewManager.GetInstance().Set(data.InstanceID, data.getUIJson(), false);
+            shown.tile.Run();
+            ViewPluginManager.GetInstance().Update(null, shown.plugin, shown.tile, false);
+        }
+
+        private static T Find<T>(FluxView view, string name) where T : class => view.FindChildByName(name) as T;
+
+        [Fact]
+        public void TheHostsLoaderRegistersTheEightTilesWithTheirCommandsAndAppsCommonIsLoaded()
+        {
+            string[] ids = { "VPATTileView", "VPATAppContentTile", "VPATDownloadaedAppTile", "VPATGroupContentTile", "VPATGenreContentTile", "VPATSettingOptionTile", "VPATPreviewGuide", "VPATPromotionTile" };
+            string log = Capture(new Dictionary<string, string>(), () =>
+                ServiceManager.GetInstance().InvokeService("VPATPromotionTile", new Dictionary<string, string> { ["key"] = "value" }));
+
+            foreach (string id in ids)
+            {
+                Assert.True(ViewPluginManager.GetInstance().Verification(id), id);
+                Assert.Contains("[AppsTab] Add :" + id + ", version :3 Pass", loadLog);
+                Assert.True(ServiceManager.GetInstance().IsServiceReady(id), id);
+            }
+            Assert.Contains("Command :VPATPromotionTile", log);
+            Assert.Contains(AppDomain.CurrentDomain.GetAssemblies(), a => a.GetName().Name == "AppsCommon");
+            Assert.Contains("storeResourceType is not null.", loadLog);
+            Assert.DoesNotContain("exception", loadLog, StringComparison.OrdinalIgnoreCase);
+        }
+
+        [Fact]
+        public void AnInstalledAppTileShowsItsIconAndBadgesAndChoosingItLaunchesTheApp()
+        {
+            (Component tile, ViewPluginBase plugin, FluxView view) shown = default;
+            string log = Capture(new Dictionary<string, string> { ["package/org.example.game/version"] = "1.0" }, () =>
+            {
+                var data = new TileData { type = "VPATDownloadaedAppTile", title = "Game", extra_app_id = "org.example.game", focused_icon = "/opt/usr/apps/org.example.game/icon.png" };
+                data.is_installed = true;
+                data.is_lock = true;
+                data.parental_lock = true;
+                data.is_need_update = true;
+                data.InstanceID = "DOWNLOADED-0-org.example.game";
+                shown = Show(data);
+                ViewPluginManager.GetInstance().SetFocus(shown.plugin, "default", true);
+                ViewPluginManager.GetInstance().OnSelected(shown.plugin);
+                shown.tile.OnSelected(shown.tile.CurrentElement);
+            });
+            Assert.Equal("/opt/usr/apps/org.example.game/icon.png", Find<ImageBox>(shown.view, "MainImage").ResourceUrl);
+            List<string> badges = Find<InfoTray>(shown.view, "IconInfoTray").ResourceUrlList;
+            Assert.Equal(2, badges.Count);
+            Assert.Contains("i_icon_thumbnailinfo_update", badges[0]);
+            Assert.Contains("i_icon_thumbnailinfo_lock", badges[1]);
+            Assert.Contains("launch app=org.example.game", log);
+        }
+
+        [Fact]
+        public void ADownloadingAppTileShowsTheProgressOfTheInstallEventsThenItsBadges()
+        {
+            (Component tile, ViewPluginBase plugin, FluxView view) shown = default;
+            ProgressCircle circle = null;
+            int shownValue = -2;
+            Capture(new Dictionary<string, string>(), () =>
+            {
+                var data = new TileData { type = "VPATDownloadaedAppTile", title = "Music", extra_app_id = "org.example.music", focused_icon = "/tmp/music.png" };
+                data.InstanceID = "RECOMMENDED-0-org.example.music";
+                shown = Show(data);
+                InstallingAppManager.Instance.AddInstallingApp("org.example.music");
+                AppTileDataManager.Instance.UpdateTileProperty("org.example.music", AppTileDataManager.PropertyType.install_progress, "", false, 45);
+                Refresh(shown, data);
+                circle = Find<ProgressCircle>(shown.view, "AdditionalInfo2")?.Children.OfType<ProgressCircle>().FirstOrDefault()
+                         ?? shown.view.FindChildByName("AdditionalInfo2")?.Children.OfType<ProgressCircle>().FirstOrDefault();
+                shownValue = (int)circle.CurrentValue;
+                InstallingAppManager.Instance.RemoveInstallingApp("org.example.music");
+                AppTileDataManager.Instance.UpdateTileProperty("org.example.music", AppTileDataManager.PropertyType.is_installed, "", true);
+                AppTileDataManager.Instance.UpdateTileProperty("org.example.music", AppTileDataManager.PropertyType.is_need_update, "", true);
+                Refresh(shown, data);
+            });
+            Assert.Equal(45, shownValue);
+            Assert.Equal("0", circle.CurrentValueText);
+            Assert.Contains("i_icon_thumbnailinfo_update", Assert.Single(Find<InfoTray>(shown.view, "IconInfoTray").ResourceUrlList));
+        }
+
+        [Fact]
+        public void AGenreTileDownloadsItsImageIntoTheCacheAndTheNextTileUsesTheCachedFile()
+        {
+            using var server = SearchServerHost.Start(new Dictionary<string, string> { ["/genre/puzzle.png"] = "PNGDATA" });
+            string url = server.Url + "/genre/puzzle.png";
+            string cached = AppsTabLocalStorage.IMAGE_PATH + "4-2-puzzle.png";
+            File.Delete(cached);
+            (Component tile, ViewPluginBase plugin, FluxView view) first = default, second = default;
+            string firstUrl = null;
+            Capture(new Dictionary<string, string>(), () =>
+            {
+                var data = new TileData { type = "VPATGenreContentTile", title = "Puzzle", extra_app_id = "G_PUZZLE" };
+                data.extension.appicon = url;
+                data.content_detail.row_position = "4";
+                data.content_detail.content_position = "2";
+                data.InstanceID = "GENRE-0-G_PUZZLE";
+                first = Show(data);
+                firstUrl = Find<ImageBox>(first.view, "1-2-1").ResourceUrl;
+                System.Threading.SpinWait.SpinUntil(() => { MainLoop.Wait(0); return Find<ImageBox>(first.view, "1-2-1").ResourceUrl == cached; }, 5000);
+                second = Show(data);
+            });
+            Assert.Equal(url, firstUrl);
+            Assert.Equal("PNGDATA", File.ReadAllText(cached));
+            Assert.Equal(cached, Find<ImageBox>(first.view, "1-2-1").ResourceUrl);
+            Assert.Equal(cached, Find<ImageBox>(second.view, "1-2-1").ResourceUrl);
+            Assert.Equal("Puzzle", Find<TextBox>(second.view, "1-2-2-1").Text);
+            Assert.Single(server.Requests);
+        }
+
+        [Fact]
+        public void PromotionAndGroupContentTilesShowTheirDataAndThePreviewGuideItsInvitation()
+        {
+            FluxView promotion = null, bigPromotion = null, group = null, guide = null;
+            Capture(new Dictionary<string, string>(), () =>
+            {
+                var promo = new TileData { type = "VPATPromotionTile", title = "Spring deal", description = "Two months free", thumbnail = "/tmp/deal.png", startDate = "2026-03-01 00:00:00", endDate = "2026-04-30 23:59:59" };
+                promo.InstanceID = "BENEFIT_FOR_YOU-0-P1";
+                promotion = Show(promo).view;
+                var big = new TileData { type = "VPATPromotionTile", title = "Big", bigImage = "/tmp/big.png" };
+                big.InstanceID = "BENEFIT_FOR_YOU-0-P2";
+                bigPromotion = Show(big).view;
+                var groupData = new TileData { type = "VPATGroupContentTile", title = "Kids", subtitle = "Apps for kids", extra_app_id = "GROUP_KIDS" };
+                groupData.extension.appicon = "/tmp/kids.png";
+                groupData.InstanceID = "GROUPCONTENT-0-GROUP_KIDS";
+                group = Show(groupData).view;
+                guide = Show(Tizen.TV.Service.AppsTab.ATHomeViewModel.GetInstance().GetTVBannerTileData()).view;
+            });
+            Assert.Equal("Spring deal", Find<TextBox>(promotion, "1-2-2-1").Text);
+            Assert.Equal("Two months free", Find<TextBox>(promotion, "1-2-2-2").Text);
+            Assert.Equal("TV_SID_PROMOTION_AVAIALBE_FOR : 03-01-2026 ~ 04-30-2026", Find<TextBox>(promotion, "1-2-2-3").Text);
+            Assert.Equal("/tmp/deal.png", Find<ImageBox>(promotion, "1-2-1").ResourceUrl);
+            Assert.Equal("/tmp/big.png", Find<ImageBox>(bigPromotion, "1-2-1").ResourceUrl);
+            Assert.False(Find<TextBox>(bigPromotion, "1-2-2-1").Visibility);
+            var groupTile = Find<ImageTileBottom>(group, "AppsTab_GroupContent_ImageTile");
+            Assert.Equal(("Kids", "Apps for kids", "/tmp/kids.png"), (groupTile.MainText, groupTile.SubText1, groupTile.MainImageResourceURL));
+            Assert.Equal("COM_SID_SIGN_IN_QUAVILOR_ACCOUNT_SIGN_IN_KR_EDEN", Find<TextBox>(guide, "AppsTab_PreviewGuide_Title").Text);
+            Assert.Equal("COM_TV_SID_LOGIN_SIGN_IN", Find<ButtonBasicText>(guide, "AppsTab_PreviewGuide_Button").Text);
+        }
+
+        [Fact]
+        public void ASettingOptionTilePlaysItsIconWhileFocused()
+        {
+            FrameImageBox icon = null;
+            ImageTileBottom tileView = null;
+            (int, int) focusedRange = default;
+            Capture(new Dictionary<string, string>(), () =>
+            {
+                var data = new TileData { type = "VPATSettingOptionTile", title = "Auto update", subtitle = "On", extra_app_id = "SETTING_AppsAutoUpdate", focused_icon = "/opt/usr/apps/icons/apps_icon_update.json" };
+                data.InstanceID = "SETTING-0-SETTING_AppsAutoUpdate";
+                var shown = Show(data);
+                tileView = Find<ImageTileBottom>(shown.view, "AppsTab_SettingOption_imageTile");
+                icon = Find<FrameImageBox>(shown.view, "AppsSetting-Icon");
+                ViewPluginManager.GetInstance().SetFocus(shown.plugin, "default", true);
+                focusedRange = (icon.MinFrame, icon.MaxFrame);
+                ViewPluginManager.GetInstance().SetFocus(shown.plugin, "none", true);
+            });
+            Assert.Equal(("Auto update", "On"), (tileView.MainText, tileView.SubText1));
+            Assert.Equal("/opt/usr/apps/icons/apps_icon_update.json", icon.JsonFilePath);
+            Assert.Equal((1, 60), focusedRange);
+            Assert.Equal((0, 0), (icon.MinFrame, icon.MaxFrame));
+        }
+    }
+}
