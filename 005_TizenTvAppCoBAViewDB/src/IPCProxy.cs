@@ -601,7 +601,7 @@ public class IPCProxy : Singleton<IPCProxy>
             if (state == State.Connected) return; 
         }
         VconfKeyNode keyNode = Marshal.PtrToStructure<VconfKeyNode>(node);
-        string name = Marshal.PtrToStringAnsi(keyNode.KeyName);
+        string name = Marshal.PtrToStringAnsi(keyNode.keyname);
         int value = keyNode.intValue;
 
         FSLogger.ErrorC("keyNode name: " + name + ", value: " + value);

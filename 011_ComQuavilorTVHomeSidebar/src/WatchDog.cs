@@ -11,9 +11,11 @@ namespace Com.Quavilor.TV.Home.Sidebar
     /// </summary>
     internal class WatchDog : Singleton<WatchDog>, ITimer
     {
-        static int smart_deadlock_register_watchdog_service(int time) => Tizen.Native.SmartDeadlock.smart_deadlock_register_watchdog_service(time);
+        [DllImport("libsmart-deadlock.so")]
+        static extern int smart_deadlock_register_watchdog_service(int time);
 
-        static int smart_deadlock_watchdog_notify() => Tizen.Native.SmartDeadlock.smart_deadlock_watchdog_notify();
+        [DllImport("libsmart-deadlock.so")]
+        static extern int smart_deadlock_watchdog_notify();
 
         private CSTimer watchDogTimer = null;
         private static readonly uint TIMER_WATCHDOG = 10000;

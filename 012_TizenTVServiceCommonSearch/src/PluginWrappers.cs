@@ -167,7 +167,8 @@ namespace Tizen.TV.Service.CommonSearch
 
     /// <summary>
     /// The parental rating lock plug-in (ParentLockPlugin): whether a rating is locked for the
-    /// TV's country rules. Without the plug-in nothing is locked.
+    /// TV's country rules, as the plug-in answers (an empty rating too). Without the plug-in, or
+    /// when it fails, the item counts as locked.
     /// </summary>
     internal class ParentLockPluginWrapper
     {
@@ -191,18 +192,18 @@ namespace Tizen.TV.Service.CommonSearch
 
         private bool Call(string api, string arg)
         {
-            if (plugin == null || string.IsNullOrEmpty(arg))
+            if (plugin == null)
             {
-                return false;
+                return true;
             }
             try
             {
-                return plugin.CallAPI(api, new object[] { arg }) is bool locked && locked;
+                return !(plugin.CallAPI(api, new object[] { arg }) is bool locked) || locked;
             }
             catch (Exception e)
             {
                 SearchLogger.E(api + " failed: " + e.Message);
-                return false;
+                return true;
             }
         }
 

@@ -258,9 +258,11 @@ namespace Com.Quavilor.TV.Home.Media
     /// Class to send watchdog notification
     internal class WatchDog: Singleton<WatchDog>, ITimer
     {
-        private static int smart_deadlock_register_watchdog_service(int time) => Tizen.Native.SmartDeadlock.smart_deadlock_register_watchdog_service(time);
+        [System.Runtime.InteropServices.DllImport("libsmart-deadlock.so")]
+        private static extern int smart_deadlock_register_watchdog_service(int time);
 
-        private static int smart_deadlock_watchdog_notify() => Tizen.Native.SmartDeadlock.smart_deadlock_watchdog_notify();
+        [System.Runtime.InteropServices.DllImport("libsmart-deadlock.so")]
+        private static extern int smart_deadlock_watchdog_notify();
 
         private static readonly uint TIMER_WATCHDOG = 10000;
         private CSTimer watchDogTimer = null;

@@ -18,7 +18,8 @@ namespace Tizen.TV.Service.CNCapsule
         /// <summary>
         /// Native hint library. Its resources are released first in OnTerminate.
         /// </summary>
-        internal static void releaseVoiceHint() => Tizen.Native.HintsRecommenderApi.releaseVoiceHint();
+        [DllImport("/opt/usr/apps/com.quavilor.tv.cnvoice-assistant/lib/libhints-recommender-api.so", EntryPoint = "releaseVoiceHint")]
+        internal static extern void releaseVoiceHint();
 
         public Program() : base(Tizen.NUI.NUIApplication.WindowMode.Transparent)
         {

@@ -21,7 +21,8 @@ namespace Tizen.TV.Service.CNCapsule
         /// The native library is loaded from this absolute path, so it must be installed there on
         /// the device.
         /// </summary>
-        internal static IntPtr prediction(string asr, string vocab_file, string model_file, string hints_file, string conf_file) => Tizen.Native.HintsRecommenderApi.prediction(asr, vocab_file, model_file, hints_file, conf_file);
+        [DllImport("/opt/usr/apps/com.quavilor.tv.cnvoice-assistant/lib/libhints-recommender-api.so")]
+        internal static extern IntPtr prediction(string asr, string vocab_file, string model_file, string hints_file, string conf_file);
 
         public static string strActionByTF { get; set; }
         public static string strDomainByTF { get; set; }

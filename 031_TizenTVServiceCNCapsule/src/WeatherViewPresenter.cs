@@ -85,13 +85,14 @@ namespace Tizen.TV.Service.CNCapsule
         }
 
         /// <summary>
-        /// Asks the service for the spoken place (or the TV's place when none was said) and reads
-        /// the common fields. A request the service could not place gives DEFAULT_LOCATION.
+        /// Asks the service for the spoken place (or the TV's place when none was said, or when
+        /// ownPlace is set) and reads the common fields. A request the service could not place
+        /// gives DEFAULT_LOCATION.
         /// </summary>
-        private ResultType Request()
+        private ResultType Request(bool ownPlace = false)
         {
             strQueryDate = Param("date");
-            string location = Param("location");
+            string location = ownPlace ? "" : Param("location");
             WeatherAdapter.ResponseType rsp = WeatherAdapter.Instance.RequestWeatherData(location);
             Logger.Log("weather response: " + rsp);
             if (rsp == WeatherAdapter.ResponseType.BAD_REQUEST || rsp == WeatherAdapter.ResponseType.LOCALTION_NEEDED)
@@ -116,9 +117,10 @@ namespace Tizen.TV.Service.CNCapsule
             return ResultType.SUCCESS;
         }
 
+        /// <summary>With exception set (the spoken place was not found), today's weather of the TV's own place.</summary>
         public ResultType GetWeatherTodayData(bool exception = false)
         {
-            ResultType rs = Request();
+            ResultType rs = Request(exception);
             if (rs != ResultType.SUCCESS)
             {
                 return rs;

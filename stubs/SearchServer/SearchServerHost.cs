@@ -1,7 +1,11 @@
-// Stand-in for the search servers: listens on 127.0.0.1 (a free port), answers a GET whose path
-// starts with one of the given paths ("/search", "/autocomplete", "/recommend", "/domains") with
-// the JSON given for it (the longest matching path wins), other requests with 404, and keeps each
-// request line it got.
+// Stand-in for the search, recommendation and store servers: listens on 127.0.0.1 (a free port) and
+// answers each GET from its catalogue (catalogue.json beside this assembly, plus the items a test adds),
+// filtered by the request's values: "/search?keyword=" the results whose titles hold a word of the
+// keyword, "/autocomplete?keyword=" the title words that start with it, "/recommend?group=" the
+// recommendation items (those with a "group") by group, "/domains" the result types, and the store's
+// "…/detail/<app id>" and "…/categories/<category>/apps" (or "…/dynamic/<category>/apps") the app of
+// that id or the apps of that category, "…/categories/home" the apps by category. Other paths: 404.
+// It keeps each request line it got.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,6 +13,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.Json.Nodes;
 using System.Threading;
 
 namespace SearchServer
@@ -16,18 +21,22 @@ namespace SearchServer
     public sealed class SearchServerHost : IDisposable
     {
         private readonly TcpListener listener;
-        private readonly Dictionary<string, string> answers;
+        private readonly List<JsonObject> items;
         private readonly List<string> requests = new List<string>();
 
-        private SearchServerHost(Dictionary<string, string> answers)
+        private SearchServerHost(IEnumerable<string> added)
         {
-            this.answers = answers;
+            string file = Path.Combine(AppContext.BaseDirectory, "catalogue.json");
+            if (!File.Exists(file)) file = Path.Combine(Path.GetDirectoryName(typeof(SearchServerHost).Assembly.Location), "catalogue.json");
+            items = JsonNode.Parse(File.ReadAllText(file))["items"].AsArray().Select(i => i.AsObject()).ToList();
+            items.AddRange(added.Select(text => JsonNode.Parse(text).AsObject()));
             listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             new Thread(Serve) { IsBackground = true }.Start();
         }
 
-        public static SearchServerHost Start(Dictionary<string, string> answers) => new SearchServerHost(answers);
+        /// <summary>Starts a server on the catalogue and the given items (each the JSON of one item, as in catalogue.json).</summary>
+        public static SearchServerHost Start(params string[] items) => new SearchServerHost(items);
 
         /// <summary>The address to give the program, for example "http://127.0.0.1:40123".</summary>
         public string Url => "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
@@ -67,14 +76,124 @@ namespace SearchServer
                 requests.Add(requestLine);
             }
             string[] parts = requestLine.Split(' ');
-            string path = parts.Length > 1 ? parts[1] : "";
-            string key = answers.Keys.Where(k => path.StartsWith(k, StringComparison.Ordinal)).OrderByDescending(k => k.Length).FirstOrDefault();
-            byte[] body = Encoding.UTF8.GetBytes(key == null ? "{}" : answers[key]);
-            string status = key == null ? "404 Not Found" : "200 OK";
+            string target = parts.Length > 1 ? parts[1] : "";
+            int q = target.IndexOf('?');
+            string path = q < 0 ? target : target.Substring(0, q);
+            var query = new Dictionary<string, string>();
+            foreach (string pair in (q < 0 ? "" : target.Substring(q + 1)).Split('&', StringSplitOptions.RemoveEmptyEntries))
+            {
+                int eq = pair.IndexOf('=');
+                query[Uri.UnescapeDataString(eq < 0 ? pair : pair.Substring(0, eq))] = eq < 0 ? "" : Uri.UnescapeDataString(pair.Substring(eq + 1).Replace('+', ' '));
+            }
+            JsonNode answer = Compute(path, query);
+            byte[] body = Encoding.UTF8.GetBytes(answer == null ? "{}" : answer.ToJsonString());
+            string status = answer == null ? "404 Not Found" : "200 OK";
             byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + "\r\nContent-Type: application/json; charset=utf-8\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
             stream.Write(head, 0, head.Length);
             stream.Write(body, 0, body.Length);
             stream.Flush();
+        }
+
+        /// <summary>The values of the "title" members anywhere in the node.</summary>
+        private static IEnumerable<string> Titles(JsonNode node)
+        {
+            if (node is JsonObject o)
+            {
+                foreach (var member in o)
+                {
+                    if (member.Key == "title" && member.Value is JsonValue v && v.TryGetValue(out string title)) yield return title;
+                    foreach (string inner in Titles(member.Value)) yield return inner;
+                }
+            }
+            else if (node is JsonArray a)
+            {
+                foreach (JsonNode element in a)
+                {
+                    foreach (string inner in Titles(element)) yield return inner;
+                }
+            }
+        }
+
+        private static string[] Words(string text) => text.ToLowerInvariant().Split(new[] { ' ', '\t', ',', '.', '-', ':' }, StringSplitOptions.RemoveEmptyEntries);
+
+        private static string Text(JsonNode node, string key) => node?[key] is JsonValue v && v.TryGetValue(out string s) ? s : "";
+
+        private List<JsonObject> Apps() => items.Where(i => i["app_info"] is JsonObject).Select(i => i["app_info"].AsObject()).ToList();
+
+        private static JsonObject Store(string member, JsonNode value) => new JsonObject { ["rsp"] = new JsonObject { ["err"] = null, [member] = value } };
+
+        private static JsonArray Copies(IEnumerable<JsonNode> nodes) => new JsonArray(nodes.Select(n => n.DeepClone()).ToArray());
+
+        private JsonNode Compute(string path, Dictionary<string, string> query)
+        {
+            query.TryGetValue("keyword", out string keyword);
+            string[] wanted = Words(keyword ?? "");
+            List<JsonObject> results = items.Where(i => i["group"] == null).ToList();
+            string[] segments = path.Trim('/').Split('/');
+            if (path == "/search")
+            {
+                var found = results.Where(i => Titles(i).Any(t => wanted.Any(w => t.ToLowerInvariant().Contains(w)))).ToList();
+                return new JsonObject
+                {
+                    ["rsp"] = new JsonObject
+                    {
+                        ["uuid"] = "u-" + (keyword ?? "").GetHashCode().ToString("x"),
+                        ["categories"] = new JsonArray(found.Select(i => (JsonNode)Text(i, "type")).Distinct().ToArray()),
+                        ["tvcontent"] = Copies(found),
+                    },
+                };
+            }
+            if (path == "/autocomplete")
+            {
+                string typed = (keyword ?? "").ToLowerInvariant();
+                var words = items.SelectMany(Titles).SelectMany(Words).Where(w => typed.Length > 0 && w.StartsWith(typed, StringComparison.Ordinal)).Distinct().OrderBy(w => w.Length);
+                return new JsonObject { ["keywords"] = new JsonArray(words.Select(w => (JsonNode)w).ToArray()) };
+            }
+            if (path == "/recommend")
+            {
+                query.TryGetValue("group", out string tag);
+                var groups = items.Where(i => i["group"] != null && (string.IsNullOrEmpty(tag) || Text(i, "group_tag") == tag)).GroupBy(i => Text(i, "group"));
+                var list = new JsonArray();
+                foreach (var group in groups)
+                {
+                    var entries = new JsonArray();
+                    foreach (JsonObject item in group)
+                    {
+                        var detail = item.DeepClone().AsObject();
+                        detail.Remove("group");
+                        detail.Remove("group_tag");
+                        entries.Add(new JsonObject { ["content_detail"] = detail });
+                    }
+                    list.Add(new JsonObject { ["group_title"] = group.Key, ["group_tag"] = Text(group.First(), "group_tag"), ["items"] = entries });
+                }
+                return new JsonObject { ["data"] = new JsonObject { ["rsp"] = new JsonObject { ["payload"] = new JsonObject { ["groups"] = list } } } };
+            }
+            if (path == "/domains")
+            {
+                return new JsonObject { ["categories"] = new JsonArray(results.Select(i => Text(i, "type")).Distinct().Select(t => (JsonNode)new JsonObject { ["name"] = t }).ToArray()) };
+            }
+            if (segments.Length >= 2 && segments[segments.Length - 2] == "detail")
+            {
+                JsonObject app = Apps().FirstOrDefault(a => Text(a, "id") == segments[segments.Length - 1]);
+                return app == null ? null : Store("app", app.DeepClone());
+            }
+            if (path.EndsWith("/categories/home", StringComparison.Ordinal))
+            {
+                var categories = Apps().GroupBy(a => Text(a, "category")).Select(g => (JsonNode)new JsonObject
+                {
+                    ["id"] = g.Key,
+                    ["type"] = "APPLIST",
+                    ["title"] = g.Key,
+                    ["apps"] = Copies(g),
+                });
+                return Store("categories", new JsonArray(categories.ToArray()));
+            }
+            if (segments.Length >= 3 && segments[segments.Length - 1] == "apps" && (segments[segments.Length - 3] == "categories" || segments[segments.Length - 3] == "dynamic"))
+            {
+                string category = segments[segments.Length - 2];
+                return Store("apps", Copies(Apps().Where(a => Text(a, "category") == category)));
+            }
+            return null;
         }
 
         public void Dispose()

@@ -81,20 +81,11 @@ namespace Program.Tests
             Assert.Contains("I/APPLICATION: Exit", run.Err.Substring(exit));
         }
 
-        private static string App(int i, string title) =>
-            "{\"type\":\"app\",\"domain\":[\"app\"],\"app_info\":{\"id\":\"org.example.app" + i + "\",\"title\":\"" + title + "\",\"category\":\"Video\",\"poster\":{\"images\":{\"url\":\"http://127.0.0.1:1/a" + i + ".png\"}}}}";
-
-        private static SearchServerHost SearchServer() => SearchServerHost.Start(new Dictionary<string, string>
-        {
-            ["/search"] = "{\"rsp\":{\"uuid\":\"u-1\",\"categories\":[\"app\"],\"tvcontent\":[" + App(1, "News Today") + "," + App(2, "News World") + "]}}",
-            ["/autocomplete"] = "{\"keywords\":[\"news\",\"newsroom\"]}",
-            ["/recommend"] = "{\"data\":{\"rsp\":{\"payload\":{\"groups\":[{\"group_title\":\"Trending\",\"group_tag\":\"trend\",\"items\":[{\"content_detail\":{\"type\":\"movie\",\"title\":\"Blue Sky\",\"content_id\":\"c1\",\"poster\":{\"images\":{\"url\":\"http://127.0.0.1:1/sky.png\"}},\"providers\":[{\"type\":\"OTT\",\"app_id\":\"org.example.ott\",\"deeplink\":\"ott://c1\"}],\"providers_summary\":{\"list_of_apps\":[\"org.example.ott\"]}}}]}]}}}}",
-        });
+        private static SearchServerHost SearchServer() => SearchServerHost.Start();
 
         private static Dictionary<string, string> Online(SearchServerHost server) => new Dictionary<string, string>
         {
-            ["rtc/db/comss/gpmurl/searchall"] = server.Url,
-            ["rtc/db/comss/gpmurl/terra"] = server.Url,
+            ["rtc/db/comss/gpmurl/apps"] = server.Url,
             ["db/smarthub/reset/searchall"] = "1",
             ["db/smarthub/terms_and_conditions"] = "1",
             ["memory/dnet/status"] = "1",
@@ -241,18 +232,13 @@ namespace Program.Tests
         [Fact]
         public void ChoosingAYoutubeResultOpensTheWebAppAtItsLink()
         {
-            string video = "{\"type\":\"youtube\",\"domain\":[\"youtube\"],\"title\":\"News Live\",\"content_id\":\"abc123\",\"target_link\":\"111299001912\"}";
-            using (var server = SearchServerHost.Start(new Dictionary<string, string>
-            {
-                ["/search"] = "{\"rsp\":{\"uuid\":\"u-1\",\"categories\":[\"youtube\"],\"tvcontent\":[" + video + "]}}",
-                ["/autocomplete"] = "{\"keywords\":[]}",
-            }))
+            using (var server = SearchServer())
             {
                 var settings = Online(server);
                 settings["package/111299001912/version"] = "1.0";
                 settings["package/111299001912/metadata/http://quavilor.com/tv/metadata/launch_search_v.link"] = "https://www.youtube.com/tv?v=";
-                var run = Run("Up\nn\ne\nw\ns\nwait 2\nwait 1\nwait 1\nReturn\nwait 1\nDown\nReturn\nwait 1\n", settings);
-                Assert.Contains("ProgramThumbView name=\"News Live\" text=\"News Live\"", run.Out);
+                var run = Run("Up\nq\nu\ni\nz\nwait 2\nwait 1\nwait 1\nReturn\nwait 1\nDown\nReturn\nwait 1\n", settings);
+                Assert.Contains("ProgramThumbView name=\"Quiz Live\" text=\"Quiz Live\"", run.Out);
                 Assert.Contains("I/APPCONTROL: launch app=111299001912 operation=http://tizen.org/appcontrol/operation/default extra={caller=com.quavilor.tv.searchall, PAYLOAD=https://www.youtube.com/tv?v=abc123, launch_type=deeplink}", run.Err);
             }
         }
@@ -260,12 +246,7 @@ namespace Program.Tests
         [Fact]
         public void LockedChannelAsksThePinThenTunes()
         {
-            string channel = "{\"type\":\"vc\",\"domain\":[\"vc\"],\"vc_channel\":{\"number\":\"9-2\"},\"umd_program\":{\"title\":\"Late Movie\",\"rating\":\"TV-MA\"}}";
-            using (var server = SearchServerHost.Start(new Dictionary<string, string>
-            {
-                ["/search"] = "{\"rsp\":{\"uuid\":\"u-1\",\"categories\":[\"vc\"],\"tvcontent\":[" + channel + "]}}",
-                ["/autocomplete"] = "{\"keywords\":[]}",
-            }))
+            using (var server = SearchServer())
             {
                 var settings = Online(server);
                 settings["db/comss/countrycode"] = "US";

@@ -14,13 +14,7 @@ namespace Program.Tests
         private const string Part = "023_TizenTVServiceCommonStore";
         private const string Assembly = "com.quavilor.tv.store";
 
-        private const string Detail = "{\"rsp\":{\"err\":null,\"app\":{\"id\":\"org.example.game\",\"title\":\"Space Game\",\"icon\":\"http://127.0.0.1:1/icon.png\",\"fileSize\":\"1048576\",\"fileExtension\":\"wgt\",\"version\":\"1.2\",\"description\":\"A game in space.\",\"screenshot1\":\"http://127.0.0.1:1/s1.png\",\"relatedApps\":[{\"id\":\"org.example.other\",\"title\":\"Other Game\",\"icon\":\"http://127.0.0.1:1/o.png\"}]}}}";
-
-        private static SearchServerHost StoreServer() => SearchServerHost.Start(new Dictionary<string, string>
-        {
-            ["/store/marketplace/v2/detail/org.example.game"] = Detail,
-            ["/apps/marketplace/v3/categories/home"] = "{\"rsp\":{\"err\":null,\"categories\":[{\"id\":\"POPULAR\",\"type\":\"APPLIST\",\"title\":\"Popular\",\"apps\":[{\"id\":\"org.example.game\",\"title\":\"Space Game\"}]}]}}",
-        });
+        private static SearchServerHost StoreServer() => SearchServerHost.Start();
 
         private static Dictionary<string, string> Settings(SearchServerHost server, Dictionary<string, string> more = null)
         {

@@ -1,8 +1,7 @@
 // Stand-in for the platform's AppControl: a launch request. Requests to other apps are written to
-// standard error and nothing is launched; a reply callback is answered on the main loop with an
-// empty reply, as the platform does once the request has been handed on. Where the device store
-// holds "appcontrol/<app id>/reply", that is the launched app's reply instead: its extra data as
-// key=value pairs joined by '&', sent once the value is not empty (an empty value: no reply yet).
+// standard error and nothing is launched, so no reply comes by itself. The launched app's reply is
+// the device value "appcontrol/<app id>/reply": its extra data as key=value pairs joined by '&',
+// sent (on the main loop) once the value is set and not empty.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -57,11 +56,6 @@ namespace Tizen.Applications
             Log.Write("I", "APPCONTROL", "launch " + launchRequest);
             if (replyAfterLaunching == null) return;
             string replyKey = "appcontrol/" + launchRequest.ApplicationId + "/reply";
-            if (!DeviceStore.Contains(replyKey))
-            {
-                MainLoop.Post(() => replyAfterLaunching(launchRequest, new AppControl(), AppControlReplyResult.Succeeded));
-                return;
-            }
             bool replied = false;
             Action<string> answer = null;
             answer = key =>

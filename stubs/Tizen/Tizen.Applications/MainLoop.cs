@@ -53,7 +53,7 @@ namespace Tizen.Applications
         /// <summary>Managed id of the loop's thread; -1 before the loop runs.</summary>
         public static int LoopThreadId => loopThread?.ManagedThreadId ?? -1;
 
-        /// <summary>An input line "WORD rest" goes to the stand-in that added WORD (messages from other apps), not to the keys.</summary>
+        /// <summary>An input line "WORD rest" (or "WORD" alone) goes to the stand-in that added WORD (messages from other apps), not to the keys.</summary>
         public static void AddCommand(string word, Action<string> run)
         {
             lock (sync) { commands[word] = run; }
@@ -171,8 +171,8 @@ namespace Tizen.Applications
             }
             int space = line.IndexOf(' ');
             Action<string> command = null;
-            lock (sync) { if (space > 0) commands.TryGetValue(line.Substring(0, space), out command); }
-            if (command != null) { command(line.Substring(space + 1)); return; }
+            lock (sync) { commands.TryGetValue(space > 0 ? line.Substring(0, space) : line, out command); }
+            if (command != null) { command(space > 0 ? line.Substring(space + 1) : ""); return; }
             KeyReceived?.Invoke(line);
         }
 

@@ -49,7 +49,7 @@ namespace Tizen.TV.FLUX.Component
 
         public virtual Component OnCreateGroupTitle(string titleType) => null;
 
-        public void NotifyDataInserted(int groupIndex, int itemIndex, bool resetPosition) => list?.Rebuild();
+        public void NotifyDataInserted(int groupIndex, int itemIndex, bool resetPosition) => list?.Insert(itemIndex, 1);
 
         public virtual void OnBindGroupTitle(Component titleView, int groupIndex)
         {
@@ -101,7 +101,7 @@ namespace Tizen.TV.FLUX.Component
 
         public void NotifyDataInserted(int groupIndex, int itemIndex, int count, bool a = false, bool b = false)
         {
-            list?.Rebuild();
+            list?.Insert(itemIndex, count);
             Changed?.Invoke();
         }
 

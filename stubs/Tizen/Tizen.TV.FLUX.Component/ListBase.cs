@@ -176,6 +176,25 @@ namespace Tizen.TV.FLUX.Component
             if (focused >= 0 && items.Count > 0) SetFocusTo(0, Math.Min(focused, items.Count - 1));
         }
 
+        /// <summary>Makes the views of count items inserted at itemIndex; the views there already stay and are bound to their new indexes.</summary>
+        internal void Insert(int itemIndex, int count)
+        {
+            if (bridge == null) return;
+            itemIndex = Math.Max(0, Math.Min(itemIndex, items.Count));
+            int at = itemIndex;
+            for (int i = itemIndex; i < itemIndex + count && i < bridge.GetItemCount(0); i++)
+            {
+                Component view = bridge.OnCreateItemView(bridge.GetItemViewType(0, i));
+                if (view == null) continue;
+                View next = at < items.Count ? items[at] : null;
+                items.Insert(at++, view);
+                Add(view);
+                if (next != null && Children.Remove(view)) Children.Insert(Children.IndexOf(next), view);
+                bridge.OnBindItemView(view, 0, i);
+            }
+            Rebind(0, at, items.Count - at);
+        }
+
         internal void Rebind(int groupIndex, int itemIndex, int count)
         {
             for (int i = itemIndex; i < itemIndex + count && i < items.Count; i++)

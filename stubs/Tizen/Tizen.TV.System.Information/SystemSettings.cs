@@ -27,8 +27,9 @@ namespace Tizen.TV.System.Information
         DbPathCountryIso,
         RuntimeEmulator,
         DbPathAtoken,
-        DbPathDataControlDisclaimer,
+        DeviceName,
         ChannelLockPinNumber,
+        DbPathDataControlDisclaimer,
     }
 
     public delegate void SystemSettingsChangedCallback(SystemSettingsKey key, IntPtr userData);

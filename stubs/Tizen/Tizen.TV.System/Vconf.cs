@@ -9,7 +9,7 @@ namespace Tizen.TV.System
     [StructLayout(LayoutKind.Sequential)]
     public struct VconfKeyNode
     {
-        public IntPtr KeyName;
+        public IntPtr keyname;
         public int Type;
         /// <summary>The key's int (or bool: 1/0) value when the callback was called.</summary>
         public int intValue;
@@ -59,7 +59,7 @@ namespace Tizen.TV.System
                     return pair.Key;
                 }
                 IntPtr node = Marshal.AllocHGlobal(Marshal.SizeOf<VconfKeyNode>());
-                Marshal.StructureToPtr(new VconfKeyNode { KeyName = Marshal.StringToHGlobalAnsi(key), intValue = value, strValue = Marshal.StringToHGlobalAnsi(DeviceStore.GetString(key)) }, node, false);
+                Marshal.StructureToPtr(new VconfKeyNode { keyname = Marshal.StringToHGlobalAnsi(key), intValue = value, strValue = Marshal.StringToHGlobalAnsi(DeviceStore.GetString(key)) }, node, false);
                 nodes[node] = key;
                 return node;
             }
@@ -90,7 +90,7 @@ namespace Tizen.TV.System
             return 0;
         }
 
-        public static string KeynodeGetName(ref VconfKeyNode node) => Marshal.PtrToStringAnsi(node.KeyName) ?? "";
+        public static string KeynodeGetName(ref VconfKeyNode node) => Marshal.PtrToStringAnsi(node.keyname) ?? "";
 
         public static int KeynodeGetInt(ref VconfKeyNode node) => node.intValue;
 
@@ -99,7 +99,7 @@ namespace Tizen.TV.System
         /// <summary>The current string value of the key a change callback's node names.</summary>
         public static string KeynodeGetStr(ref VconfKeyNode node)
         {
-            return DeviceStore.GetString(Marshal.PtrToStringAnsi(node.KeyName) ?? "");
+            return DeviceStore.GetString(Marshal.PtrToStringAnsi(node.keyname) ?? "");
         }
     }
 }
