@@ -46,6 +46,36 @@ namespace Program.Tests
             Assert.Contains("SSO Event : SIGN_IN", run.Err);
             Assert.Contains("I/APPCONTROL: launch app=com.quavilor.tv.MultiControlApp operation= extra={}", run.Err);
             Assert.Contains("Recevied success Msg from MC App", run.Err);
+
+            // The app does not answer (no reply set): no reply comes, and the service does not end.
+            var silent = ProgramRun.Start(Part, "MultiControlService",
+                new[] { "operation=http://developer.quavilor.com/tizen/metadata/support-account-wakeup", "event_type=SIGN_IN" }, "wait 1\n",
+                new Dictionary<string, string> { [Supported] = "true", ["db/multicontrol/enable"] = "1" });
+            Assert.Contains("I/APPCONTROL: launch app=com.quavilor.tv.MultiControlApp operation= extra={}", silent.Err);
+            Assert.DoesNotContain("reply from com.quavilor.tv.MultiControlApp", silent.Err);
+            Assert.DoesNotContain("Fail to Run", silent.Err);
+        }
+
+        [Fact]
+        public void UpdateCompleteOrFailLaunchesSesUpdated()
+        {
+            const string Update = "event event.com.quavilor.tizen.quavilor-service-manager.update_status ";
+            var run = ProgramRun.Start(Part, "MultiControlService", new string[0], Update + "Install=1\n" + Update + "Complete=1\n" + Update + "Fail=1\nwait 1\n",
+                new Dictionary<string, string> { [Supported] = "true", ["db/multicontrol/enable"] = "1" });
+            Assert.Contains("==== [Install] ====", run.Err);
+            Assert.Contains("==== [Complete] ====", run.Err);
+            Assert.Contains("==== [Fail] ====", run.Err);
+            Assert.Equal(2, Regex.Matches(run.Err, Regex.Escape("launch app=com.quavilor.tv.MultiControlApp operation= extra={mode=SES_UPDATED}")).Count);
+        }
+
+        [Fact]
+        public void DeviceNameChangeLaunchesTheCloudAppWhenNotRunning()
+        {
+            var run = ProgramRun.Start(Part, "MultiControlService", new string[0],
+                "set systemsettings/DeviceName=Living Room TV\nwait 1\nset app/com.quavilor.tizen.quavilor-cloud/running=true\nset systemsettings/DeviceName=Kitchen TV\nwait 1\n",
+                new Dictionary<string, string> { [Supported] = "true" });
+            Assert.Contains("Quavilor Cloud App -- Already Launched", run.Err);
+            Assert.Equal(1, Regex.Matches(run.Err, Regex.Escape("launch app=com.quavilor.tizen.quavilor-cloud")).Count);
         }
 
         [Fact]
@@ -97,23 +127,6 @@ namespace Program.Tests
         private const string Enable = "db/multicontrol/enable";
 
         [Fact]
-        public void UpdateCompleteOrFailLaunchesSesUpdated()
-        {
-            using (var run = new HostRun(new Dictionary<string, string> { ["db/multicontrol/enable"] = "1" }))
-            {
-                foreach (string status in new[] { "Install", "Complete", "Fail" })
-                {
-                    var data = new Bundle();
-                    data.AddItem(status, "1");
-                    ApplicationEventManager.Publish("event.com.quavilor.tizen.quavilor-service-manager.update_status", data);
-                    Assert.True(run.WaitFor("==== [" + status + "] ===="));
-                }
-                Assert.True(run.WaitFor("extra={mode=SES_UPDATED}", 2));
-                Assert.Equal(2, run.Count("launch app=com.quavilor.tv.MultiControlApp"));
-            }
-        }
-
-        [Fact]
         public void EnableToggleLaunchesWithReplyRetriedUntilTheReply()
         {
             using (var run = new HostRun(new Dictionary<string, string> { [MultiControlServiceTests.AppReply] = "" }))
@@ -153,30 +166,6 @@ namespace Program.Tests
                 Assert.True(run.WaitFor("Multi Control is Enabled - Ignore this event"));
                 Assert.Equal(1, run.Count("SOURCE_CHANGED_PC"));
             }
-        }
-
-        [Fact]
-        public void DeviceNameChangeLaunchesTheCloudAppWhenNotRunning()
-        {
-            using (var run = new HostRun(new Dictionary<string, string>()))
-            {
-                SystemSettings.SetValueString((SystemSettingsKey)21, "Living Room TV");
-                Assert.True(run.WaitFor("launch app=com.quavilor.tizen.quavilor-cloud"));
-                DeviceStore.Set("app/com.quavilor.tizen.quavilor-cloud/running", true);
-                SystemSettings.SetValueString((SystemSettingsKey)21, "Kitchen TV");
-                Assert.True(run.WaitFor("Quavilor Cloud App -- Already Launched"));
-                Assert.Equal(1, run.Count("launch app=com.quavilor.tizen.quavilor-cloud"));
-            }
-        }
-
-        [Fact]
-        public void EnableStatusIsReadAndWrittenThroughVconf()
-        {
-            DeviceStore.Load();
-            Assert.Equal(0, MCEnableStatusManager.GetMCEnableStatus());
-            MCEnableStatusManager.SetMCEnableStatus(1);
-            Assert.Equal(1, MCEnableStatusManager.GetMCEnableStatus());
-            Assert.Equal(1, Vconf.GetInt(Enable));
         }
 
         /// <summary>The service's Main on a thread of its own, with Multi Control supported, the log captured

@@ -21,8 +21,9 @@ namespace Program.Tests
         [Fact]
         public void StartLoadsCommonSearchAndShowsTheSearchPage()
         {
-            var run = Run("", new Dictionary<string, string> { ["systemsettings/LocaleCountry"] = "US" });
+            var run = Run("lowmemory\n", new Dictionary<string, string> { ["systemsettings/LocaleCountry"] = "US" });
             Assert.Equal(0, run.ExitCode);
+            Assert.Contains("> OnLowMemory", run.Err);
             Assert.Contains("countryCode: US", run.Err);
             Assert.Contains("I/SAF: CreateUIPlugIn CommonSearchPlugin CommonSearch.dll Tizen.TV.Service.CommonSearch.CommonSearch", run.Err);
             Assert.DoesNotContain("CNCommonSearchPlugin", run.Err);
@@ -129,6 +130,13 @@ namespace Program.Tests
                 Assert.Contains("NList name=\"best_match\" shown", run.Out);
                 Assert.Contains("AppsThumbView name=\"News Today\" text=\"News Today\" url=\"http://127.0.0.1:1/a1.png\" shown", run.Out);
                 Assert.Contains("NList name=\"app\" shown", run.Out);
+                Assert.DoesNotContain("Garden Planner", run.Out);
+                Assert.Contains("I/SAF: CreateUtilityPlugIn SAFRestPlugin", run.Err);
+                Assert.Contains("I/SAFREST: GET " + server.Url + "/search?keyword=news&method=text", run.Err);
+                // Another keyword, other results.
+                var garden = Run("Up\ng\na\nr\nd\ne\nn\nwait 2\nwait 1\nwait 1\nReturn\nwait 1\n", Online(server));
+                Assert.Contains("AppsThumbView name=\"Garden Planner\" text=\"Garden Planner\"", garden.Out);
+                Assert.DoesNotContain("News Today", garden.Out);
             }
         }
 
@@ -168,6 +176,7 @@ namespace Program.Tests
                 Assert.Contains("I/VOICE: search handled", run.Err);
                 Assert.Contains("AppsThumbView name=\"News Today\" text=\"News Today\"", run.Out);
                 Assert.Contains("I/VOICE: selection handled", run.Err);
+                Assert.Matches("I/APPCONTROL: launch app=com.quavilor.tv.store operation=\\S+ extra=\\{Sub_Menu=detail, widget_id=org.example.app1", run.Err);
             }
         }
 
@@ -263,6 +272,24 @@ namespace Program.Tests
                 int tune = run.Err.IndexOf("> tune vc channel 9-2");
                 Assert.True(pin > 0 && pin < correct && correct < tune);
                 Assert.Contains("I/APPCONTROL: launch app=org.tizen.tv-viewer", run.Err.Substring(tune));
+            }
+        }
+
+        [Fact]
+        public void UnratedChannelAsksThePinToo()
+        {
+            using (var server = SearchServer())
+            {
+                var settings = Online(server);
+                settings["db/comss/countrycode"] = "US";
+                settings["systeminfo/model_year"] = "2023";
+                settings["db/menu/security/parental_lock"] = "true";
+                settings["db/menu/broadcasting/program-rating-lock"] = "true";
+                settings["tvservice/services"] = "9,3,103,SRC9";
+                var run = Run("Up\nm\no\nr\nn\ni\nn\ng\nwait 2\nwait 1\nwait 1\nReturn\nwait 1\nDown\nReturn\nwait 1\n", settings);
+                Assert.Contains("ChannelThumbView name=\"Morning Cartoons\"", run.Out);
+                Assert.Contains("\"eventType\": \"event_pin_popup_shown\"", run.Err);
+                Assert.DoesNotContain("> tune vc channel 9-3", run.Err);
             }
         }
     }

@@ -244,7 +244,89 @@ namespace Program.Tests
             var on = Run("Down\nLeft\n", new Dictionary<string, string> { ["db/setting/accessibility/tts"] = "true" });
 
             Assert.DoesNotContain("I/TTS: speak", off.Err);
-            Assert.Contains("I/TTS: speak COM_SID_MIX_BUTTON", on.Err);
+            Assert.Contains("I/TTS: speak COM_SID_MIX_BUTTON TV_SID_CONTROL_CBSEP_NUMBER_PAD", on.Err);
+        }
+
+        [Fact]
+        public void GadgetUiChangeEventHidesHintsAndAppsList()
+        {
+            var run = Run(Settle + "event event.com.quavilor.tv.quicklaunch.UIChangeEvent gadget_name=QuickSettings aihint=hide apps=hide\nwait 1\n");
+
+            Assert.Contains("caller gadget : QuickSettings, aihint : hide, apps : hide", run.Err);
+            Assert.Contains("AppsListLayout name=\"AppsListLayout\" hidden", run.Out);
+            Assert.Contains("BottomPaddingLayout hidden", run.Out);
+            Assert.Contains("ShowingMode : Gadget,", run.Err);
+        }
+
+        [Fact]
+        public void LocaleChangeExits()
+        {
+            var run = Run("locale ko_KR\nwait 11\n");
+
+            Assert.Contains("OnLocaleChanged ko_KR", run.Err);
+            Assert.Contains("I/APPLICATION: Exit", run.Err);
+            Assert.DoesNotContain("OnExitTImerTick", run.Err);
+        }
+
+        [Fact]
+        public void PauseTearsDownAndResumeShowsAgain()
+        {
+            var run = Run("pause\nresume\n");
+
+            int pause = run.Err.IndexOf("E/QuickLaunchApp: OnPause");
+            int resume = run.Err.IndexOf("E/QuickLaunchApp: OnResume", pause);
+            Assert.True(pause > 0 && resume > pause);
+            Assert.Contains(";show=0;", run.Err.Substring(pause, resume - pause));
+            Assert.Contains(";show=1;", run.Err.Substring(resume));
+            Assert.StartsWith("Window shown", run.Out);
+        }
+
+        [Fact]
+        public void PowerSuspendHidesTheOverlayAtOnce()
+        {
+            var run = Run("set deviced/power_state=SUSPEND\n");
+
+            Assert.Contains("HideApp, exit reason : PowerOff, exit app : True", run.Err);
+            Assert.DoesNotContain("[mainLayout] Hide Window", run.Err);
+            Assert.StartsWith("Window hidden", run.Out);
+        }
+
+        [Fact]
+        public void FullScreenAppChangePausesTheOverlay()
+        {
+            var run = Run("set memory/appfw/current_fullscreen_appid=org.tizen.tv-viewer\n");
+
+            Assert.Contains("Full Screen App is changed. So pause QuickLaunch.", run.Err);
+            Assert.Contains("HideApp, exit reason : SelfPause, exit app : True", run.Err);
+            Assert.StartsWith("Window hidden", run.Out);
+        }
+
+        [Fact]
+        public void RotationHidesTheOverlay()
+        {
+            var run = Run("set systeminfo/auto_rotation_sensor=true\npause\nresume\nset sensor/rotation=Degree_90\nwait 1\n");
+
+            Assert.Contains("sensorSupport True", run.Err);
+            Assert.Contains("HideApp, exit reason : Rotation, exit app : True", run.Err);
+            Assert.StartsWith("Window hidden", run.Out);
+        }
+
+        [Fact]
+        public void NudgeButtonFromTheAlertPopupGoesToTheSmartThingsGadget()
+        {
+            var run = Run("launch caller=org.tizen.alert-syspopup button=0\n");
+
+            Assert.Contains("IsNudgePopupButtonClicked : True", run.Err);
+            Assert.Contains("I/GADGET: appcontrol org.tizen.appfw.gadget.SmartThingsNUIGadget extra={button=nudge_popup}", run.Err);
+        }
+
+        [Fact]
+        public void SmartThingsResultIsShownAsAToast()
+        {
+            var run = Run("launch caller=com.quavilor.tv.vd-sc-client-service ResultText=Lamp_on\n");
+
+            Assert.Contains("IsSTResult : True", run.Err);
+            Assert.Contains("I/APPCONTROL: launch app=org.tizen.alert-syspopup operation=http://tizen.org/appcontrol/operation/default extra={type=toast, text=Lamp_on, timeout=3000", run.Err);
         }
 
         [Fact]
@@ -288,175 +370,6 @@ namespace Program.Tests
 
             Assert.Contains(";selected_hint=org.tizen.connection-guide-app;hint_position=2;", run.Err);
             Assert.Contains("I/APPCONTROL: launch app=org.tizen.connection-guide-app", run.Err);
-        }
-    }
-}
-
-namespace Program.Tests
-{
-    using System;
-    using System.IO;
-    using System.Reflection;
-    using Tizen;
-    using Tizen.Applications;
-    using Tizen.Applications.EventManager;
-
-    /// <summary>
-    /// 018 QuickLaunch's jobs that start from events a command line cannot send (app events, device
-    /// value changes, a second launch request, a locale change): the program runs on the stand-in host
-    /// in this process, and a script line naming an action runs that action on the main loop there.
-    /// </summary>
-    [Collection("Host")]
-    public class QuickLaunchEventTests
-    {
-        private sealed class Result
-        {
-            public string Out;
-            public string Err;
-        }
-
-        private static Result Run(string script, params (string Line, Action<CoreApplication> Act)[] actions)
-        {
-            var program = (CoreApplication)Activator.CreateInstance(Type.GetType("QuickLaunch.Program, QuickLaunch", true), true);
-            Action<string> onLine = line =>
-            {
-                foreach (var action in actions)
-                {
-                    if (action.Line == line) action.Act(program);
-                }
-            };
-            var output = new StringWriter();
-            var error = new StringWriter();
-            TextWriter oldOut = Console.Out, oldError = Console.Error;
-            MainLoop.KeyReceived += onLine;
-            MainLoop.Input = new StringReader(script);
-            Console.SetOut(output);
-            Console.SetError(error);
-            try
-            {
-                global::Tizen.TV.Service.CoBA.Common.FSEventManager.Initialize();
-                program.Run(new string[0]);
-            }
-            finally
-            {
-                Console.SetOut(oldOut);
-                Console.SetError(oldError);
-                MainLoop.Input = null;
-                MainLoop.KeyReceived -= onLine;
-            }
-            return new Result { Out = output.ToString(), Err = error.ToString() };
-        }
-
-        private static void Launch(CoreApplication program, string caller, string key, string value)
-        {
-            var request = new ReceivedAppControl { CallerApplicationId = caller };
-            request.ExtraData.Add(key, value);
-            program.GetType().GetMethod("OnAppControlReceived", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(program, new object[] { new AppControlReceivedEventArgs(request) });
-        }
-
-        [Fact]
-        public void GadgetUiChangeEventHidesHintsAndAppsList()
-        {
-            var result = Run(QuickLaunchTests.Settle + "@hide\nwait 1\n", ("@hide", p =>
-            {
-                var data = new Bundle();
-                data.AddItem("gadget_name", "QuickSettings");
-                data.AddItem("aihint", "hide");
-                data.AddItem("apps", "hide");
-                ApplicationEventManager.Publish("event.com.quavilor.tv.quicklaunch.UIChangeEvent", data);
-            }));
-
-            Assert.Contains("caller gadget : QuickSettings, aihint : hide, apps : hide", result.Err);
-            Assert.Contains("AppsListLayout name=\"AppsListLayout\" hidden", result.Out);
-            Assert.Contains("BottomPaddingLayout hidden", result.Out);
-            Assert.Contains("ShowingMode : Gadget,", result.Err);
-        }
-
-        [Fact]
-        public void PowerSuspendHidesTheOverlayAtOnce()
-        {
-            var result = Run("@suspend\n", ("@suspend", p => DeviceStore.Set("deviced/power_state", "SUSPEND")));
-
-            Assert.Contains("HideApp, exit reason : PowerOff, exit app : True", result.Err);
-            Assert.DoesNotContain("[mainLayout] Hide Window", result.Err);
-            Assert.StartsWith("Window hidden", result.Out);
-        }
-
-        [Fact]
-        public void FullScreenAppChangePausesTheOverlay()
-        {
-            var result = Run("@fullscreen\n", ("@fullscreen", p => DeviceStore.Set("memory/appfw/current_fullscreen_appid", "org.tizen.tv-viewer")));
-
-            Assert.Contains("Full Screen App is changed. So pause QuickLaunch.", result.Err);
-            Assert.Contains("HideApp, exit reason : SelfPause, exit app : True", result.Err);
-            Assert.StartsWith("Window hidden", result.Out);
-        }
-
-        [Fact]
-        public void LocaleChangeExits()
-        {
-            var result = Run("@locale\nwait 11\n", ("@locale", p =>
-                typeof(CoreApplication).GetMethod("OnLocaleChanged", BindingFlags.Instance | BindingFlags.NonPublic)
-                    .Invoke(p, new object[] { new LocaleChangedEventArgs("ko_KR") })));
-
-            Assert.Contains("OnLocaleChanged ko_KR", result.Err);
-            Assert.Contains("I/APPLICATION: Exit", result.Err);
-            Assert.DoesNotContain("OnExitTImerTick", result.Err);
-        }
-
-        private static void Call(CoreApplication program, string method)
-        {
-            var found = program.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic);
-            found.Invoke(program, new object[0]);
-        }
-
-        [Fact]
-        public void PauseTearsDownAndResumeShowsAgain()
-        {
-            var result = Run("@pause\n@resume\n", ("@pause", p => Call(p, "OnPause")), ("@resume", p => Call(p, "OnResume")));
-
-            int pause = result.Err.IndexOf("E/QuickLaunchApp: OnPause");
-            int resume = result.Err.IndexOf("E/QuickLaunchApp: OnResume", pause);
-            Assert.True(pause > 0 && resume > pause);
-            Assert.Contains(";show=0;", result.Err.Substring(pause, resume - pause));
-            Assert.Contains(";show=1;", result.Err.Substring(resume));
-            Assert.StartsWith("Window shown", result.Out);
-        }
-
-        [Fact]
-        public void RotationHidesTheOverlay()
-        {
-            var result = Run("@sensor\n@rotate\nwait 1\n",
-                ("@sensor", p =>
-                {
-                    DeviceStore.Set("systeminfo/auto_rotation_sensor", true);
-                    Call(p, "OnPause");
-                    Call(p, "OnResume");
-                }),
-                ("@rotate", p => DeviceStore.Set("sensor/rotation", "Degree_90")));
-
-            Assert.Contains("sensorSupport True", result.Err);
-            Assert.Contains("HideApp, exit reason : Rotation, exit app : True", result.Err);
-            Assert.StartsWith("Window hidden", result.Out);
-        }
-
-        [Fact]
-        public void NudgeButtonFromTheAlertPopupGoesToTheSmartThingsGadget()
-        {
-            var result = Run("@nudge\n", ("@nudge", p => Launch(p, "org.tizen.alert-syspopup", "button", "0")));
-
-            Assert.Contains("IsNudgePopupButtonClicked : True", result.Err);
-            Assert.Contains("I/GADGET: appcontrol org.tizen.appfw.gadget.SmartThingsNUIGadget extra={button=nudge_popup}", result.Err);
-        }
-
-        [Fact]
-        public void SmartThingsResultIsShownAsAToast()
-        {
-            var result = Run("@result\n", ("@result", p => Launch(p, "com.quavilor.tv.vd-sc-client-service", "ResultText", "Lamp on")));
-
-            Assert.Contains("IsSTResult : True", result.Err);
-            Assert.Contains("I/APPCONTROL: launch app=org.tizen.alert-syspopup operation=http://tizen.org/appcontrol/operation/default extra={type=toast, text=Lamp on, timeout=3000", result.Err);
         }
     }
 }

@@ -7,9 +7,17 @@ using Xunit;
 
 namespace Program.Tests
 {
-    /// <summary>MultiControlApp's jobs, each from the program's start (a launch request and keys).</summary>
+    /// <summary>MultiControlApp's jobs, each from the program's start (a launch request and keys). The program
+    /// empties its shared folders (share/MultiControl/*) at each start, so these run one at a time.</summary>
+    [Collection("MultiControlShare")]
     public class MultiControlAppTests
     {
+        /// <summary>Removes a file the test made, if it is there (the folder may be gone).</summary>
+        private static void Remove(string file)
+        {
+            if (System.IO.File.Exists(file)) System.IO.File.Delete(file);
+        }
+
         private static ProgramRun Run(string input, Dictionary<string, string> settings, params string[] args)
         {
             return ProgramRun.Start("020_MultiControlApp", "MultiControlApp", args, input, settings);
@@ -268,7 +276,7 @@ namespace Program.Tests
             }
             finally
             {
-                System.IO.File.Delete(layoutFile);
+                Remove(layoutFile);
             }
         }
 
@@ -304,8 +312,8 @@ namespace Program.Tests
             }
             finally
             {
-                System.IO.File.Delete(source);
-                System.IO.File.Delete(received);
+                Remove(source);
+                Remove(received);
             }
         }
 
@@ -333,8 +341,8 @@ namespace Program.Tests
             }
             finally
             {
-                System.IO.File.Delete(source);
-                System.IO.File.Delete(received);
+                Remove(source);
+                Remove(received);
             }
         }
 

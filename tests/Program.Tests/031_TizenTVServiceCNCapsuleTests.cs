@@ -38,8 +38,23 @@ namespace Program.Tests
         /// <summary>A JSON string holding the given JSON text, as the capsule nests its parts.</summary>
         private static string Quote(string json) => "\"" + json.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
 
+        /// <summary>The device path the program loads the hints predictor from.</summary>
+        private const string Predictor = "/opt/usr/apps/com.quavilor.tv.cnvoice-assistant/lib/libhints-recommender-api.so";
+
+        /// <summary>Installs the native predictor stand-in built into the program's folder at its device path
+        /// (a copy renamed into place, so that a run that has it loaded keeps its file).</summary>
+        private static void InstallPredictor()
+        {
+            string built = Path.Combine(Path.GetDirectoryName(ProgramRun.Output("031_TizenTVServiceCNCapsule", "Tizen.TV.Service.CNCapsule")), "libhints-recommender-api.so");
+            Directory.CreateDirectory(Path.GetDirectoryName(Predictor));
+            string copy = Predictor + "." + Guid.NewGuid().ToString("N");
+            File.Copy(built, copy);
+            File.Move(copy, Predictor, true);
+        }
+
         private static ProgramRun Run(string input, Dictionary<string, string> settings = null, params string[] args)
         {
+            InstallPredictor();
             var all = new Dictionary<string, string> { ["db/multi-assistant/default_assistant_appid"] = "org.tizen.voice-app" };
             foreach (var pair in settings ?? new Dictionary<string, string>())
             {
@@ -283,6 +298,29 @@ namespace Program.Tests
                 Assert.Contains("TextBox text=\"28°/15°\" shown", run.Out);
                 Assert.Contains("TextBox text=\"14:00\" shown", run.Out);
                 Assert.Contains("TextBox text=\"北京今天晴\" shown", run.Out);
+            }
+            finally
+            {
+                server.Kill();
+                File.Delete(data);
+            }
+        }
+
+        [Fact]
+        public void WeatherOfAnUnknownPlaceFallsBackToTheTvsOwnPlace()
+        {
+            string data = Path.GetTempFileName();
+            File.WriteAllText(data, "{\"\":{\"weather\":{\"location\":\"上海\",\"date\":\"05/01\",\"weekday\":\"周三\",\"response\":\"上海今天多云\","
+                + "\"now\":{\"image\":\"cloudy.png\",\"temperature\":\"22\",\"temperature_max\":\"24\",\"temperature_min\":\"18\"},\"index\":[],\"hours\":[]}}}");
+            var server = StartServer("WeatherServer", data, out string url);
+            try
+            {
+                string iflytek = "{\"domain\":\"Weather\",\"Action\":\"Weather_1\",\"params\":{\"location\":\"火星\"}}";
+                string reply = "send vivResponse={\"type\":\"65535\",\"viv\":{\"uitype\":\"weather\",\"params\":" + Quote("{\"iflytek\":" + Quote(iflytek) + "}") + "}}\n";
+                var run = Run(reply, new Dictionary<string, string> { ["rtc/db/comss/gpmurl/ciel"] = url });
+                Assert.Contains("weather response: BAD_REQUEST", run.Err);
+                Assert.Contains("TextBox text=\"上海\" shown", run.Out);
+                Assert.Contains("TextBox text=\"22°\" shown", run.Out);
             }
             finally
             {

@@ -11,3 +11,12 @@ namespace Program.Tests
     {
     }
 }
+
+namespace Program.Tests
+{
+    /// <summary>Tests that start MultiControlApp (020), which empties its shared folders at each start, run one at a time.</summary>
+    [CollectionDefinition("MultiControlShare", DisableParallelization = true)]
+    public class MultiControlShareCollection
+    {
+    }
+}

@@ -184,15 +184,15 @@ namespace Tizen.TV.FLUX.Component.Extension
 
         public void BindBridge(Bridge newBridge)
         {
-            if (bridge != null) bridge.Changed -= Rebuild;
+            if (bridge != null) { bridge.Changed -= Rebuild; bridge.Inserted -= Insert; }
             bridge = newBridge;
-            if (bridge != null) bridge.Changed += Rebuild;
+            if (bridge != null) { bridge.Changed += Rebuild; bridge.Inserted += Insert; }
             Rebuild();
         }
 
         public void UnbindBridge()
         {
-            if (bridge != null) bridge.Changed -= Rebuild;
+            if (bridge != null) { bridge.Changed -= Rebuild; bridge.Inserted -= Insert; }
             Clear();
             bridge = null;
         }
@@ -310,27 +310,56 @@ namespace Tizen.TV.FLUX.Component.Extension
                 int count = bridge.GetItemCount(g);
                 for (int i = 0; i < count; i++)
                 {
-                    string type = bridge.GetItemViewType(g, i);
-                    ComponentBase view;
-                    if (bridge is ScrollViewBridge sb)
-                    {
-                        view = sb.OnCreateItem(type);
-                        if (view == null) continue;
-                        sb.OnBindItem(view, g, i);
-                    }
-                    else
-                    {
-                        Component c = bridge.OnCreateItemView(type);
-                        if (c == null) continue;
-                        bridge.OnBindItemView(c, g, i);
-                        view = c;
-                    }
-                    int group = g, item = i;
-                    view.KeyEvent += (s, e) => OnItemKey(view, e, group, item);
+                    ComponentBase view = Make(g, i);
+                    if (view == null) continue;
                     items.Add((g, i, view));
                     Add(view);
                 }
             }
+        }
+
+        /// <summary>Makes the views of count items inserted at the place; the item views there already stay
+        /// (those after it in the group move on by count).</summary>
+        private void Insert(int group, int index, int count)
+        {
+            if (bridge == null) return;
+            for (int k = 0; k < items.Count; k++)
+            {
+                if (items[k].group == group && items[k].item >= index) items[k] = (group, items[k].item + count, items[k].view);
+            }
+            int at = items.FindIndex(e => e.group > group || (e.group == group && e.item >= index + count));
+            if (at < 0) at = items.Count;
+            for (int i = index; i < index + count && i < bridge.GetItemCount(group); i++)
+            {
+                ComponentBase view = Make(group, i);
+                if (view == null) continue;
+                View next = at < items.Count ? items[at].view : null;
+                items.Insert(at++, (group, i, view));
+                Add(view);
+                if (next != null && Children.Remove(view)) Children.Insert(Children.IndexOf(next), view);
+            }
+        }
+
+        /// <summary>The item view of that item, made and bound by the bridge (null where it makes none).</summary>
+        private ComponentBase Make(int g, int i)
+        {
+            string type = bridge.GetItemViewType(g, i);
+            ComponentBase view;
+            if (bridge is ScrollViewBridge sb)
+            {
+                view = sb.OnCreateItem(type);
+                if (view == null) return null;
+                sb.OnBindItem(view, g, i);
+            }
+            else
+            {
+                Component c = bridge.OnCreateItemView(type);
+                if (c == null) return null;
+                bridge.OnBindItemView(c, g, i);
+                view = c;
+            }
+            view.KeyEvent += (s, e) => OnItemKey(view, e);
+            return view;
         }
 
         private bool ContainsFocus()
@@ -342,10 +371,12 @@ namespace Tizen.TV.FLUX.Component.Extension
             return false;
         }
 
-        private bool OnItemKey(ComponentBase view, View.KeyEventArgs e, int group, int item)
+        private bool OnItemKey(ComponentBase view, View.KeyEventArgs e)
         {
             if (e.Key.State != Key.StateType.Down || e.Key.KeyPressedName != "Return") return false;
-            ItemClickEvent?.Invoke(this, new ItemClickEventArgs { Type = "Execute", GroupIndex = group, ItemIndex = item });
+            var entry = items.Find(x => x.view == view);
+            if (entry.view == null) return false;
+            ItemClickEvent?.Invoke(this, new ItemClickEventArgs { Type = "Execute", GroupIndex = entry.group, ItemIndex = entry.item });
             return ItemClickEvent != null;
         }
     }

@@ -9,6 +9,8 @@ namespace Tizen.TV.FLUX.Component
     {
         internal ListBase list;
         internal Action Changed;
+        /// <summary>Told, in place of Changed, when items are inserted (group, index, count).</summary>
+        internal Action<int, int, int> Inserted;
 
         /// <summary>Told when an item view changed its size after binding.</summary>
         public Action<ComponentBase> SizeChanged;
@@ -49,7 +51,7 @@ namespace Tizen.TV.FLUX.Component
 
         public virtual Component OnCreateGroupTitle(string titleType) => null;
 
-        public void NotifyDataInserted(int groupIndex, int itemIndex, bool resetPosition) => list?.Insert(itemIndex, 1);
+        public void NotifyDataInserted(int groupIndex, int itemIndex, bool resetPosition) => NotifyDataInserted(groupIndex, itemIndex, 1);
 
         public virtual void OnBindGroupTitle(Component titleView, int groupIndex)
         {
@@ -102,7 +104,7 @@ namespace Tizen.TV.FLUX.Component
         public void NotifyDataInserted(int groupIndex, int itemIndex, int count, bool a = false, bool b = false)
         {
             list?.Insert(itemIndex, count);
-            Changed?.Invoke();
+            if (Inserted != null) Inserted(groupIndex, itemIndex, count); else Changed?.Invoke();
         }
 
         public void NotifyDataRemoved(int groupIndex, int itemIndex, int count, bool a = false)
