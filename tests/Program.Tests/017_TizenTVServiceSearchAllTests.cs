@@ -21,8 +21,9 @@ namespace Program.Tests
         [Fact]
         public void StartLoadsCommonSearchAndShowsTheSearchPage()
         {
-            var run = Run("", new Dictionary<string, string> { ["systemsettings/LocaleCountry"] = "US" });
+            var run = Run("lowmemory\n", new Dictionary<string, string> { ["systemsettings/LocaleCountry"] = "US" });
             Assert.Equal(0, run.ExitCode);
+            Assert.Contains("> OnLowMemory", run.Err);
             Assert.Contains("countryCode: US", run.Err);
             Assert.Contains("I/SAF: CreateUIPlugIn CommonSearchPlugin CommonSearch.dll Tizen.TV.Service.CommonSearch.CommonSearch", run.Err);
             Assert.DoesNotContain("CNCommonSearchPlugin", run.Err);
@@ -81,20 +82,11 @@ namespace Program.Tests
             Assert.Contains("I/APPLICATION: Exit", run.Err.Substring(exit));
         }
 
-        private static string App(int i, string title) =>
-            "{\"type\":\"app\",\"domain\":[\"app\"],\"app_info\":{\"id\":\"org.example.app" + i + "\",\"title\":\"" + title + "\",\"category\":\"Video\",\"poster\":{\"images\":{\"url\":\"http://127.0.0.1:1/a" + i + ".png\"}}}}";
-
-        private static SearchServerHost SearchServer() => SearchServerHost.Start(new Dictionary<string, string>
-        {
-            ["/search"] = "{\"rsp\":{\"uuid\":\"u-1\",\"categories\":[\"app\"],\"tvcontent\":[" + App(1, "News Today") + "," + App(2, "News World") + "]}}",
-            ["/autocomplete"] = "{\"keywords\":[\"news\",\"newsroom\"]}",
-            ["/recommend"] = "{\"data\":{\"rsp\":{\"payload\":{\"groups\":[{\"group_title\":\"Trending\",\"group_tag\":\"trend\",\"items\":[{\"content_detail\":{\"type\":\"movie\",\"title\":\"Blue Sky\",\"content_id\":\"c1\",\"poster\":{\"images\":{\"url\":\"http://127.0.0.1:1/sky.png\"}},\"providers\":[{\"type\":\"OTT\",\"app_id\":\"org.example.ott\",\"deeplink\":\"ott://c1\"}],\"providers_summary\":{\"list_of_apps\":[\"org.example.ott\"]}}}]}]}}}}",
-        });
+        private static SearchServerHost SearchServer() => SearchServerHost.Start();
 
         private static Dictionary<string, string> Online(SearchServerHost server) => new Dictionary<string, string>
         {
-            ["rtc/db/comss/gpmurl/searchall"] = server.Url,
-            ["rtc/db/comss/gpmurl/terra"] = server.Url,
+            ["rtc/db/comss/gpmurl/apps"] = server.Url,
             ["db/smarthub/reset/searchall"] = "1",
             ["db/smarthub/terms_and_conditions"] = "1",
             ["memory/dnet/status"] = "1",
@@ -138,6 +130,13 @@ namespace Program.Tests
                 Assert.Contains("NList name=\"best_match\" shown", run.Out);
                 Assert.Contains("AppsThumbView name=\"News Today\" text=\"News Today\" url=\"http://127.0.0.1:1/a1.png\" shown", run.Out);
                 Assert.Contains("NList name=\"app\" shown", run.Out);
+                Assert.DoesNotContain("Garden Planner", run.Out);
+                Assert.Contains("I/SAF: CreateUtilityPlugIn SAFRestPlugin", run.Err);
+                Assert.Contains("I/SAFREST: GET " + server.Url + "/search?keyword=news&method=text", run.Err);
+                // Another keyword, other results.
+                var garden = Run("Up\ng\na\nr\nd\ne\nn\nwait 2\nwait 1\nwait 1\nReturn\nwait 1\n", Online(server));
+                Assert.Contains("AppsThumbView name=\"Garden Planner\" text=\"Garden Planner\"", garden.Out);
+                Assert.DoesNotContain("News Today", garden.Out);
             }
         }
 
@@ -177,6 +176,7 @@ namespace Program.Tests
                 Assert.Contains("I/VOICE: search handled", run.Err);
                 Assert.Contains("AppsThumbView name=\"News Today\" text=\"News Today\"", run.Out);
                 Assert.Contains("I/VOICE: selection handled", run.Err);
+                Assert.Matches("I/APPCONTROL: launch app=com.quavilor.tv.store operation=\\S+ extra=\\{Sub_Menu=detail, widget_id=org.example.app1", run.Err);
             }
         }
 
@@ -241,18 +241,13 @@ namespace Program.Tests
         [Fact]
         public void ChoosingAYoutubeResultOpensTheWebAppAtItsLink()
         {
-            string video = "{\"type\":\"youtube\",\"domain\":[\"youtube\"],\"title\":\"News Live\",\"content_id\":\"abc123\",\"target_link\":\"111299001912\"}";
-            using (var server = SearchServerHost.Start(new Dictionary<string, string>
-            {
-                ["/search"] = "{\"rsp\":{\"uuid\":\"u-1\",\"categories\":[\"youtube\"],\"tvcontent\":[" + video + "]}}",
-                ["/autocomplete"] = "{\"keywords\":[]}",
-            }))
+            using (var server = SearchServer())
             {
                 var settings = Online(server);
                 settings["package/111299001912/version"] = "1.0";
                 settings["package/111299001912/metadata/http://quavilor.com/tv/metadata/launch_search_v.link"] = "https://www.youtube.com/tv?v=";
-                var run = Run("Up\nn\ne\nw\ns\nwait 2\nwait 1\nwait 1\nReturn\nwait 1\nDown\nReturn\nwait 1\n", settings);
-                Assert.Contains("ProgramThumbView name=\"News Live\" text=\"News Live\"", run.Out);
+                var run = Run("Up\nq\nu\ni\nz\nwait 2\nwait 1\nwait 1\nReturn\nwait 1\nDown\nReturn\nwait 1\n", settings);
+                Assert.Contains("ProgramThumbView name=\"Quiz Live\" text=\"Quiz Live\"", run.Out);
                 Assert.Contains("I/APPCONTROL: launch app=111299001912 operation=http://tizen.org/appcontrol/operation/default extra={caller=com.quavilor.tv.searchall, PAYLOAD=https://www.youtube.com/tv?v=abc123, launch_type=deeplink}", run.Err);
             }
         }
@@ -260,12 +255,7 @@ namespace Program.Tests
         [Fact]
         public void LockedChannelAsksThePinThenTunes()
         {
-            string channel = "{\"type\":\"vc\",\"domain\":[\"vc\"],\"vc_channel\":{\"number\":\"9-2\"},\"umd_program\":{\"title\":\"Late Movie\",\"rating\":\"TV-MA\"}}";
-            using (var server = SearchServerHost.Start(new Dictionary<string, string>
-            {
-                ["/search"] = "{\"rsp\":{\"uuid\":\"u-1\",\"categories\":[\"vc\"],\"tvcontent\":[" + channel + "]}}",
-                ["/autocomplete"] = "{\"keywords\":[]}",
-            }))
+            using (var server = SearchServer())
             {
                 var settings = Online(server);
                 settings["db/comss/countrycode"] = "US";
@@ -282,6 +272,24 @@ namespace Program.Tests
                 int tune = run.Err.IndexOf("> tune vc channel 9-2");
                 Assert.True(pin > 0 && pin < correct && correct < tune);
                 Assert.Contains("I/APPCONTROL: launch app=org.tizen.tv-viewer", run.Err.Substring(tune));
+            }
+        }
+
+        [Fact]
+        public void UnratedChannelAsksThePinToo()
+        {
+            using (var server = SearchServer())
+            {
+                var settings = Online(server);
+                settings["db/comss/countrycode"] = "US";
+                settings["systeminfo/model_year"] = "2023";
+                settings["db/menu/security/parental_lock"] = "true";
+                settings["db/menu/broadcasting/program-rating-lock"] = "true";
+                settings["tvservice/services"] = "9,3,103,SRC9";
+                var run = Run("Up\nm\no\nr\nn\ni\nn\ng\nwait 2\nwait 1\nwait 1\nReturn\nwait 1\nDown\nReturn\nwait 1\n", settings);
+                Assert.Contains("ChannelThumbView name=\"Morning Cartoons\"", run.Out);
+                Assert.Contains("\"eventType\": \"event_pin_popup_shown\"", run.Err);
+                Assert.DoesNotContain("> tune vc channel 9-3", run.Err);
             }
         }
     }
