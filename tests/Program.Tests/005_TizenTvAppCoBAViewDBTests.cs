@@ -1,93 +1,39 @@
-using System;
-using System.IO;
-using Tizen.Applications;
-using Tizen.Tv.App.CoBA.ViewDB;
-using Tizen.TV.Service.CoBA.BPI;
-using Tizen.TV.Service.CoBA.Common;
-using Tizen.TV.Service.CoBA.Common.CustomIPC;
+using System.Collections.Generic;
 using Xunit;
 
 namespace Program.Tests
 {
     /// <summary>
-    /// 005: the view database keeps the entity tree in step with its DB rows and tells the view of
-    /// each change; the view's events for a row reach its entity. Driven in this process on the
-    /// stand-in host.
+    /// 005 as its host loads it (011 Home Sidebar's start): calls that arrive at its port reach the entities, or are
+    /// answered to the home shell's port when no entity has that row.
     /// </summary>
-    [Collection("Host")]
+    [Collection("Home")]
     public class ViewDBTests
     {
-        private sealed class Host : ServiceApplication
+        private static readonly Dictionary<string, string> Home = new Dictionary<string, string> { ["memory/eden/smarthub_reset_media"] = "1" };
+
+        private static HomeRun Start(string input) =>
+            HomeRun.Start("011_ComQuavilorTVHomeSidebar", "Com.Quavilor.TV.Home.Sidebar", "com.quavilor.tv.home.sidebar", input, Home);
+
+        [Fact]
+        public void ASelectionOfAnUnknownRowIsAnsweredDoneAndAKnownRowIsNot()
         {
-            private readonly Action created;
-
-            public Host(Action created)
-            {
-                this.created = created;
-            }
-
-            protected override void OnCreate()
-            {
-                base.OnCreate();
-                created();
-            }
-        }
-
-        private sealed class RecordingEntity : Entity
-        {
-            public Element Selected;
-
-            public override void OnSelected(Element element)
-            {
-                Selected = element;
-            }
-        }
-
-        private static string Run(string input, Action created)
-        {
-            var error = new StringWriter();
-            TextWriter oldErr = Console.Error;
-            Console.SetError(TextWriter.Synchronized(error));
-            MainLoop.Input = new StringReader(input);
-            try
-            {
-                new Host(created).Run(new string[0]);
-            }
-            finally
-            {
-                Console.SetError(oldErr);
-                MainLoop.Input = null;
-            }
-            return error.ToString();
+            var home = Start("wait 1\nipc DGB_STUB OnSelected KEY_FIRST_PARAM=999 RemoteType=1 KEY_SECOND_PARAM=d/art.category\n"
+                + "ipc DGB_STUB OnSelected KEY_FIRST_PARAM=4 RemoteType=2 KEY_SECOND_PARAM=d/art.category\nwait 1\n");
+            var done = Assert.Single(home.CallsOf("OnSelectedDone"));
+            Assert.Equal("999", done.GetProperty("bundle").GetProperty("KEY_FIRST_PARAM").GetString());
+            Assert.Contains("I/VDB: set SelectedBy=input", home.Run.Err);
         }
 
         [Fact]
-        public void AddedItemsAreWrittenAndTheViewIsToldOfTheChange()
+        public void AMoveOrMenuWithABadIndexIsDroppedAndTheRunGoesOn()
         {
-            string err = Run("wait 1\nwait 1\nwait 1\n", () =>
-            {
-                var db = Singleton<ImplViewDB>.GetInstance();
-                object root = db.AddItem(null, new Entity { ID = "root" });
-                db.AddItem(root, new Entity { ID = "tile" });
-            });
-            Assert.Contains("[END] DB Entity(1:root) is created", err);
-            Assert.Contains("[END] DB Entity(2:tile) is created: Parent(1:root-1)", err);
-            Assert.Contains("I/EVENT: publish event.Program.Tests.BPEvent {UID=1, DBBPITYPE=10, CHILDLIST=(", err);
-        }
-
-        [Fact]
-        public void ASelectionFromTheViewReachesTheEntityOfTheRow()
-        {
-            var entity = new RecordingEntity { ID = "sel", Elements = new[] { new Element { ElementID = "e0" }, new Element { ElementID = "e1" } } };
-            Singleton<EntityCache>.GetInstance().AddEntity(42, entity);
-            using (var bundle = new Bundle())
-            {
-                bundle.AddItem(CommonKey.KEY_FIRST_PARAM, "42");
-                bundle.AddItem("RemoteType", "1");
-                bundle.AddItem(CommonKey.KEY_THIRD_PARAM, "1");
-                new IPCService().Invoke("OnSelected", bundle);
-            }
-            Assert.Equal("e1", entity.Selected?.ElementID);
+            var home = Start("wait 1\nipc DGB_STUB OnMenuSelected KEY_FIRST_PARAM=4 menuIndex=x\nipc DGB_STUB OnMove KEY_FIRST_PARAM=a KEY_SECOND_PARAM=1 UID=4\n"
+                + "ipc DGB_STUB OnBPIEvent KEY_FIRST_PARAM=Show\nwait 1\n");
+            Assert.Contains("The input string 'x' was not in a correct format.", home.Run.Err);
+            Assert.Contains("The input string 'a' was not in a correct format.", home.Run.Err);
+            Assert.Contains("[Show] Send Finished", home.Run.Err);
+            Assert.Equal(0, home.Run.ExitCode);
         }
     }
 }

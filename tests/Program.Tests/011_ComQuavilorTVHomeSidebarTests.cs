@@ -1,39 +1,113 @@
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using Xunit;
 
 namespace Program.Tests
 {
-    /// <summary>Home Sidebar's jobs, each from the program's start (Main, then CoBA.Start with a launch request).</summary>
+    /// <summary>
+    /// Home Sidebar's jobs, each from the program's start (Main, then CoBA.Start with a launch request), with 005
+    /// loaded by the CoBA host: the tiles are read back from the view database file and the calls that reach the
+    /// home shell's port.
+    /// </summary>
+    [Collection("Home")]
     public class HomeSidebarTests
     {
-        private static readonly Dictionary<string, string> Home = new Dictionary<string, string> { ["AMBIENT_HOME_ID"] = "com.example.home" };
+        private const string Package = "com.quavilor.tv.home.sidebar";
+        private static readonly Dictionary<string, string> Home = new Dictionary<string, string> { ["AMBIENT_HOME_ID"] = "com.example.home", ["memory/eden/smarthub_reset_media"] = "1" };
 
-        private static ProgramRun Run(string input, Dictionary<string, string> settings = null, params string[] args)
+        private static HomeRun Start(string input, Dictionary<string, string> settings = null, bool keep = false, params string[] args)
         {
-            return ProgramRun.Start("011_ComQuavilorTVHomeSidebar", "Com.Quavilor.TV.Home.Sidebar", args, input, settings ?? Home);
+            return HomeRun.Start("011_ComQuavilorTVHomeSidebar", "Com.Quavilor.TV.Home.Sidebar", Package, input, settings ?? Home, keep, args);
+        }
+
+        private static ProgramRun Run(string input, Dictionary<string, string> settings = null, params string[] args) => Start(input, settings, false, args).Run;
+
+        [Fact]
+        public void StartWritesTheFirstScreenTilesToTheViewDatabaseAndTellsTheHome()
+        {
+            var home = Start("wait 1\nwait 1\n");
+            Assert.Equal(0, home.Run.ExitCode);
+            Assert.Equal(1, home.Entities().First(e => e.entityID == "s/firstscreen").UID);
+            Assert.Equal(new[] { "s/home.layer.account", "s/searchtab", "d/art.category", "d/media.category", "d/menu.category", "s/privacy_app",
+                "d/partialuilauncher", "d/mobilebff", "s/home.account.nudge", "s/smartthings.updater", "d/logo" }, home.Children("s/firstscreen"));
+            Assert.Equal("{\"title\":\"Smart Hub\",\"type\":\"Config\",\"hide_priority\":\"window\",\"extension\":{\"default_focus\":\"d/media.category\"}}", Assert.Single(home.Elements("s/firstscreen")));
+            Assert.True(File.Exists(HomeRun.Folder(Package) + "shared/trusted/db_ready"));
+            var changed = home.CallsOf("DBChanged");
+            Assert.Contains(changed, c => c.GetProperty("bundle").GetProperty("UID").GetString() == "1" && c.GetProperty("bundle").TryGetProperty("CHILDLIST", out _));
+            Assert.Empty(home.CallsOf("DBReset"));
+            Assert.Contains("I/DEVICE: set memory/eden/home_sidebar_ready=1", home.Run.Err);
         }
 
         [Fact]
-        public void StartShowsTheFirstScreenTilesFocusedOnMedia()
+        public void AndroidTvWritesItsOwnTilesAndNoSearch()
         {
-            var run = Run("");
-            Assert.Equal(0, run.ExitCode);
-            Assert.Contains("TextLabel name=\"s/firstscreen\" text=\"{\"title\":\"Smart Hub\",\"type\":\"Config\",\"hide_priority\":\"window\",\"extension\":{\"default_focus\":\"d/media.category\"}}\" shown", run.Out);
-            Assert.Contains("      TextLabel name=\"d/art.category\"", run.Out);
-            Assert.Contains("      TextLabel name=\"s/privacy_app\"", run.Out);
-            Assert.Contains("      TextLabel name=\"d/logo\"", run.Out);
-            Assert.DoesNotContain("d/cnqart.category", run.Out);
-            Assert.Contains("I/DEVICE: set memory/eden/home_sidebar_ready=1", run.Err);
+            var home = Start("", new Dictionary<string, string>(Home) { ["systeminfo/android_tv"] = "true" });
+            var tiles = home.Children("s/firstscreen");
+            Assert.Contains("d/cnqart.category", tiles);
+            Assert.Contains("s/cniot", tiles);
+            Assert.DoesNotContain("s/searchtab", tiles);
+            Assert.DoesNotContain("d/logo", tiles);
         }
 
         [Fact]
-        public void AndroidTvShowsItsOwnTilesAndNoSearch()
+        public void TheDatabaseOutlivesARestartUnlessItsHeaderIsBroken()
         {
-            var run = Run("", new Dictionary<string, string> { ["systeminfo/android_tv"] = "true" });
-            Assert.Contains("TextLabel name=\"d/cnqart.category\"", run.Out);
-            Assert.Contains("TextLabel name=\"s/cniot\"", run.Out);
-            Assert.DoesNotContain("s/searchtab", run.Out);
-            Assert.DoesNotContain("d/logo", run.Out);
+            Start("");
+            var kept = Start("", null, true);
+            Assert.DoesNotContain("DB Entity(1:s/firstscreen) is created", kept.Run.Err);
+            Assert.Equal(1, kept.Entities().Count(e => e.entityID == "s/firstscreen"));
+            using (var file = File.OpenWrite(HomeRun.Folder(Package) + "shared/trusted/sqlite.db")) file.Write(new byte[16]);
+            var rebuilt = Start("", null, true);
+            Assert.Contains("DB Entity(1:s/firstscreen) is created", rebuilt.Run.Err);
+            Assert.Equal("d/media.category", rebuilt.Children("s/firstscreen")[3]);
+        }
+
+        [Fact]
+        public void AServiceResetClearsTheDatabaseAndTellsTheHomeFirst()
+        {
+            var home = Start("wait 1\n", new Dictionary<string, string> { ["AMBIENT_HOME_ID"] = "com.example.home" });
+            Assert.Contains("I/DEVICE: set db/eden/category/list=none", home.Run.Err);
+            Assert.Equal("DBReset", home.Calls[0].GetProperty("call").GetString());
+            Assert.Contains(home.Calls, c => c.GetProperty("call").GetString() == "DBChanged");
+        }
+
+        [Fact]
+        public void TheServersCategoriesAreCachedAndBecomeTilesOnTheirTimer()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            string data = Path.GetTempFileName();
+            File.WriteAllText(data, "{\"categories\":[{\"id\":\"d/media.category\"},{\"id\":\"d/game.category\",\"countries\":[\"US\"]},{\"id\":\"d/cn.category\",\"countries\":[\"CN\"]},{\"id\":\"d/art.category\"}]}");
+            var info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
+            info.ArgumentList.Add(ProgramRun.Output("stubs/CategoryServer", "CategoryServer"));
+            info.ArgumentList.Add(port.ToString());
+            info.ArgumentList.Add(data);
+            using var server = Process.Start(info);
+            try
+            {
+                Assert.StartsWith("listening", server.StandardOutput.ReadLine());
+                var settings = new Dictionary<string, string>(Home)
+                {
+                    ["coba/server"] = "http://127.0.0.1:" + port, ["disclaimer/agreed"] = "true",
+                    ["MODEL_SETTINGS_CHINA_EDITION"] = "US", ["SYS_INDIVIDUAL_REQUEST_MODEL_CODE"] = "M1",
+                };
+                var home = Start("set RM_XCV_ATOKEN=token1\nwait 1\nwait 1\nwait 1\nwait 1\n", settings);
+                Assert.Equal(new[] { "s/home.layer.account", "s/searchtab", "d/media.category", "d/game.category", "d/art.category", "d/menu.category" }, home.Children("s/firstscreen").Take(6));
+                Assert.Equal(new[] { "3", "d/media.category", "d/game.category", "d/art.category" }, File.ReadAllLines(HomeRun.Folder(Package) + "data/.categoryCache"));
+                var cached = Start("", new Dictionary<string, string>(Home) { ["disclaimer/agreed"] = "true" }, true);
+                Assert.Equal("d/game.category", cached.Children("s/firstscreen")[3]);
+            }
+            finally
+            {
+                server.Kill();
+                File.Delete(data);
+            }
         }
 
         [Fact]

@@ -1,38 +1,77 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace Program.Tests
 {
-    /// <summary>Home Media's jobs, each from the program's start (Main, then CoBA.Start with a launch request).</summary>
+    /// <summary>
+    /// Home Media's jobs, each from the program's start (Main, then CoBA.Start with a launch request), with 005
+    /// loaded by the CoBA host: the view database file and the home shell's port show what it wrote and told.
+    /// </summary>
+    [Collection("Home")]
     public class HomeMediaTests
     {
+        private const string Package = "com.quavilor.tv.home.media";
         private const string Launch = "I/APPCONTROL: launch app=com.example.csfs operation=http://tizen.org/appcontrol/operation/default";
         private static readonly Dictionary<string, string> Csfs = new Dictionary<string, string> { ["Feature_CSFSLaunchID"] = "com.example.csfs" };
 
-        private static ProgramRun Run(string input, Dictionary<string, string> settings = null, params string[] args)
+        private static HomeRun Start(string input, Dictionary<string, string> settings = null, params string[] args)
         {
-            return ProgramRun.Start("025_ComQuavilorTVHomeMedia", "Com.Quavilor.TV.Home.Media", args, input, settings ?? Csfs);
+            return HomeRun.Start("025_ComQuavilorTVHomeMedia", "Com.Quavilor.TV.Home.Media", Package, input, settings ?? Csfs, false, args);
+        }
+
+        private static ProgramRun Run(string input, Dictionary<string, string> settings = null, params string[] args) => Start(input, settings, args).Run;
+
+        [Fact]
+        public void StartWritesTheMediaFirstScreenAndSystemLayer()
+        {
+            var home = Start("wait 1\n");
+            Assert.Equal(0, home.Run.ExitCode);
+            Assert.Equal(new[] { "d/media.category", "d/mobilebff" }, home.Children("s/firstscreen"));
+            Assert.Equal("{\"title\":\"Home Media Business\",\"type\":\"Config\",\"hide_priority\":\"window\"}", Assert.Single(home.Elements("s/firstscreen")));
+            Assert.Contains(home.Entities(), e => e.entityID == "s/system.layer");
+            Assert.True(File.Exists(HomeRun.Folder(Package) + "shared/trusted/db_ready"));
+            Assert.NotEmpty(home.CallsOf("DBChanged"));
+            Assert.Contains("I/DEVICE: set memory/eden/home_media_done=1", home.Run.Err);
         }
 
         [Fact]
-        public void StartShowsTheMediaFirstScreenAndSystemLayer()
+        public void StoreAppIsAddedToMediaWhenTheHomeReportsThePageReady()
         {
-            var run = Run("");
-            Assert.Equal(0, run.ExitCode);
-            Assert.Contains("    TextLabel name=\"s/firstscreen\" text=\"{\"title\":\"Home Media Business\",\"type\":\"Config\",\"hide_priority\":\"window\"}\" shown", run.Out);
-            Assert.Contains("      TextLabel name=\"d/media.category\" text=\"\" shown", run.Out);
-            Assert.Contains("      TextLabel name=\"d/mobilebff\" text=\"\" shown", run.Out);
-            Assert.Contains("    TextLabel name=\"s/system.layer\"", run.Out);
-            Assert.Contains("I/DEVICE: set memory/eden/home_media_done=1", run.Err);
+            var home = Start("wait 1\nipc DGB_STUB OnBPIEvent KEY_FIRST_PARAM=READY\nwait 1\n", null, "appId=org.example.app");
+            Assert.Single(home.CallsOf("RequestLoadPage"));
+            int ready = home.Run.Err.IndexOf("I/IPC: call DGB_STUB OnBPIEvent from input {KEY_FIRST_PARAM=READY}");
+            int add = home.Run.Err.IndexOf("I/CATEGORY: add app org.example.app to media");
+            Assert.True(ready >= 0 && add > ready, home.Run.Err);
         }
 
         [Fact]
-        public void StoreAppIsAddedToMediaOnceThePageIsLoaded()
+        public void TvKeyRemoveInALaterLaunchRequest()
         {
-            var run = Run("", null, "appId=org.example.app");
-            int load = run.Err.IndexOf("I/BPI: RequestLoadPage d/media.category");
-            int add = run.Err.IndexOf("I/CATEGORY: add app org.example.app to media");
-            Assert.True(load >= 0 && add > load, run.Err);
+            var run = Run("app control tvkey=remove tvkey_uuid=U1\n", null, "tvkey=add", "tvkey_uuid=U1");
+            Assert.Contains("I/CATEGORY: add source s/livetv#TVKEY/U1 to media launcher from LauncherUI", run.Err);
+            Assert.Contains("I/APPLIST: remove s/livetv#TVKEY/U1", run.Err);
+            Assert.Contains(Launch + " extra={tvkey=remove, tvkey_uuid=U1}", run.Err);
+        }
+
+        [Fact]
+        public void LowMemoryEndsTheProgramWhileTheHomeIsNotActive()
+        {
+            var settings = new Dictionary<string, string>(Csfs) { ["Feature_HomeLowMemKillPolicy"] = "4" };
+            var run = Run("app lowmemory\nset memory/eden/activate_status=1\n", settings);
+            Assert.Contains("Exit on Low Memory : Hard Warning", run.Err);
+            var active = Run("set memory/eden/activate_status=1\napp lowmemory\n", settings);
+            Assert.DoesNotContain("Exit on Low Memory", active.Err);
+        }
+
+        [Fact]
+        public void DBErrorKeepsTheDatabaseOnceItIsReady()
+        {
+            var home = Start("", null, "DBError=1");
+            Assert.Contains("DBError", home.Run.Err);
+            Assert.DoesNotContain("I/APPLICATION: Exit", home.Run.Err);
+            Assert.True(File.Exists(HomeRun.Folder(Package) + "shared/trusted/sqlite.db"));
         }
 
         [Fact]

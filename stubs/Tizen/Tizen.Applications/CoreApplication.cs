@@ -18,6 +18,7 @@ namespace Tizen.Applications
             MainLoop.Reset();
             // A change of the locale language (systemsettings/LocaleLanguage) is the platform's locale change.
             DeviceStore.Watch("systemsettings/LocaleLanguage", key => OnLocaleChanged(new LocaleChangedEventArgs(DeviceStore.GetString(key))));
+            MainLoop.AddCommand("app", AppLine);
             OnPreCreate();
             OnCreate();
             OnAppControlReceived(new AppControlReceivedEventArgs(ReceivedAppControl.FromArguments(args)));
@@ -27,6 +28,15 @@ namespace Tizen.Applications
             HostPause();
             OnTerminate();
             DeviceStore.FinishedRuns++;
+        }
+
+        /// <summary>Input lines of the platform's further calls: "app control k=v…" (a later launch request), "app lowmemory".</summary>
+        private void AppLine(string line)
+        {
+            string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0) return;
+            if (words[0] == "control") OnAppControlReceived(new AppControlReceivedEventArgs(ReceivedAppControl.FromArguments(words[1..])));
+            else if (words[0] == "lowmemory") OnLowMemory(new LowMemoryEventArgs());
         }
 
         protected virtual void OnPreCreate()

@@ -16,5 +16,10 @@ namespace Tizen.TV.Service.CoBA.BPI
         void ShowToastPopup(ToastPopup toastPopup);
         void VisibleChange(bool visible, bool ani = true, DimType type = DimType.Full, bool keepVisible = false);
         LibraryBase GetLibrary();
+        void RegisterApp(BPIMain app);
+        void RunApplication(string[] args);
+        object AddItem(object parent, Entity entity);
+        bool UpdateItem(object curr, Entity entity);
+        bool RemoveItem(object curr);
     }
 }

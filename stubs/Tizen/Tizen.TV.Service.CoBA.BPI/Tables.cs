@@ -1,9 +1,11 @@
-// Stand-in for the CoBA business-plug-in interface's database rows: entity, element and menu item.
+// Stand-in for the CoBA business-plug-in interface's database rows: entity, element and menu item (tables of
+// the view database file, each keyed by its UID).
 namespace Tizen.TV.Service.CoBA.BPI
 {
     [global::System.Serializable]
     public class TableEntity
     {
+        [SQLite.PrimaryKey, SQLite.AutoIncrement]
         public int UID { get; set; }
         public int parentUID { get; set; }
         public string entityID { get; set; }
@@ -23,6 +25,7 @@ namespace Tizen.TV.Service.CoBA.BPI
     [global::System.Serializable]
     public class TableElement
     {
+        [SQLite.PrimaryKey, SQLite.AutoIncrement]
         public int UID { get; set; }
         public int entityUID { get; set; }
         public string elementID { get; set; }
@@ -35,6 +38,7 @@ namespace Tizen.TV.Service.CoBA.BPI
     [global::System.Serializable]
     public class TableMenuItem
     {
+        [SQLite.PrimaryKey, SQLite.AutoIncrement]
         public int UID { get; set; }
         public int entityUID { get; set; }
         public int elementUID { get; set; }

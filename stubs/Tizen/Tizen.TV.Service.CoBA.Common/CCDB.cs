@@ -1,14 +1,14 @@
-// Stand-in for the CoBA service library's view database file: it lies in the program's folder.
+// Stand-in for the CoBA service library's view database file: sqlite.db in the package's shared trusted folder.
 namespace Tizen.TV.Service.CoBA.Common
 {
     public static class CCDB
     {
         private static string path;
 
-        /// <summary>The view database file: the one set, else ccdb.db in the program's folder.</summary>
+        /// <summary>The view database file: the one set, else sqlite.db in the shared trusted folder (DB).</summary>
         public static string PATH
         {
-            get => path ?? global::System.IO.Path.Combine(global::System.AppContext.BaseDirectory, "ccdb.db");
+            get => path ?? DB.PATH_SHARED_TRUSTED + "sqlite.db";
             set => path = value;
         }
 

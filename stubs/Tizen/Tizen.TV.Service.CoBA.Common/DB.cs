@@ -1,6 +1,7 @@
-// Stand-in for the CoBA service library's database places: the shared trusted and data folders are
-// the program's "shared/trusted" and "data" folders, as the application folders are (each path ends
-// with "/"); the package is the one the program names, else the running application's id.
+// Stand-in for the CoBA service library's database places: once the program names its package
+// (Initialize), the package's folders on the device, /home/owner/apps_rw/<package>/shared/trusted and
+// /data, made there as the device has them; before, the program's "shared/trusted" and "data" folders
+// (each path ends with "/"); the package is the one the program names, else the running application's id.
 using System.IO;
 
 namespace Tizen.TV.Service.CoBA.Common
@@ -15,7 +16,8 @@ namespace Tizen.TV.Service.CoBA.Common
 
         private static string Folder(string name)
         {
-            string path = global::System.AppContext.BaseDirectory.TrimEnd('/') + "/" + name;
+            string root = packageName != null ? "/home/owner/apps_rw/" + packageName : global::System.AppContext.BaseDirectory.TrimEnd('/');
+            string path = root + "/" + name;
             Directory.CreateDirectory(path);
             return path;
         }
@@ -26,6 +28,8 @@ namespace Tizen.TV.Service.CoBA.Common
         public static void Initialize(string package)
         {
             packageName = package;
+            Folder("data/");
+            Folder("shared/trusted/");
         }
     }
 }

@@ -1,7 +1,8 @@
 // Stand-in for the CoBA core's component: a node of the program's component tree. Run loads its
 // children from its cache (each made by the component manager from its id) and updates its
 // elements; each component is shown in the window's view tree as a TextLabel named by its id,
-// holding its current element's JSON (the presentation library that draws it is not loaded here).
+// holding its current element's JSON. When the host has loaded a presentation library (005), nothing is
+// drawn here: the component is its entity, added, updated and removed through the library.
 using System.Collections.Generic;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
@@ -38,8 +39,10 @@ namespace Tizen.TV.Service.CoBA.Core
         private static readonly List<Component> live = new List<Component>();
 
 
-        /// <summary>The component's node in the presentation's page tree: here, the component itself.</summary>
-        public object Node => this;
+        private object node;
+
+        /// <summary>The component's node in the presentation's page tree (without a presentation, the component itself).</summary>
+        public object Node => node ?? this;
         public bool Valid { get; private set; }
         /// <summary>True for a component that stands in the tree without a view of its own.</summary>
         public bool IsVirtual { get; set; }
@@ -89,6 +92,7 @@ namespace Tizen.TV.Service.CoBA.Core
         public virtual void Run(int syncCount = 0)
         {
             Valid = true;
+            AddToPresentation();
             ReloadChild();
             UpdateElements();
             UpdateItem();
@@ -98,6 +102,9 @@ namespace Tizen.TV.Service.CoBA.Core
         public virtual void OnExit()
         {
             Valid = false;
+            // A child dropped from a running parent leaves the presentation's tree; a whole tree ending keeps its rows.
+            if (node != null && (Parent as Component)?.Valid == true) BPIFactory.Presentation?.RemoveItem(node);
+            node = null;
             lock (live) { live.Remove(this); }
             foreach (Component child in children) child.OnExit();
             children.Clear();
@@ -163,20 +170,31 @@ namespace Tizen.TV.Service.CoBA.Core
             foreach (Element element in Elements) element.Update();
         }
 
-        /// <summary>Shows the component (and its children) in the view tree.</summary>
+        /// <summary>With a presentation library: the component's entity, added under its parent's.</summary>
+        private void AddToPresentation()
+        {
+            if (node == null && BPIFactory.Presentation != null) node = BPIFactory.Presentation.AddItem((Parent as Component)?.node, this);
+        }
+
+        /// <summary>Shows the component (and its children) in the view tree, or updates its entity in the presentation.</summary>
         public void UpdateItem()
         {
-            if (view == null)
+            if (BPIFactory.Presentation != null)
+            {
+                AddToPresentation();
+                BPIFactory.Presentation.UpdateItem(node, this);
+            }
+            else if (view == null)
             {
                 view = new TextLabel { Name = ID };
                 View parentView = (Parent as Component)?.view;
                 if (parentView != null) parentView.Add(view);
                 else Window.Instance?.Add(view);
             }
-            view.Text = CurrentElement?.UIJson ?? "";
+            if (view != null) view.Text = CurrentElement?.UIJson ?? "";
             foreach (Component child in children)
             {
-                if (child.view != null && child.view.GetParent() != view) view.Add(child.view);
+                if (view != null && child.view != null && child.view.GetParent() != view) view.Add(child.view);
             }
             (Parent as Component)?.OnChildEvent(viewUpdated ? ChildEvent.UPDATE_VIEW : ChildEvent.UPDATE_VIEW_FIRST, this);
             viewUpdated = true;

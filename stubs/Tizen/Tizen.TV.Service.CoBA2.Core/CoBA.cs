@@ -1,9 +1,15 @@
 // Stand-in for the CoBA framework's entry: Initialize keeps the start data; Start runs the program on
 // the stand-in host (a NUI program): its callbacks (bpiMain) are called through its life, the launch
 // request is handed over as AppControlEventArgs, and each component class the program added is made
-// as a root component and run (see Component). The presentation library named in the start data is
-// not loaded here.
+// as a root component and run (see Component). When the program's folder holds the presentation library
+// named in the start data (presentationDllName, 005's ImplViewDB.dll), that library runs the program
+// instead: its BPIBase made by Alloc registers the program's callbacks and runs its service app, and the
+// components are written through it (see StartPresentation).
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
 using Tizen.Applications;
 using Tizen.NUI;
 using Tizen.TV.Service.CoBA.BPI;
@@ -24,10 +30,12 @@ namespace Tizen.TV.Service.CoBA2.Core
             InitData = initData;
             if (!string.IsNullOrEmpty(initData?.logTag)) FSLogger.SetLogTag(initData.logTag);
             Log.Write("I", "COBA", "Initialize " + initData?.packageName);
+            LoadPresentation();
         }
 
         public static void Start(string[] args)
         {
+            if (StartPresentation(args)) return;
             app = new CoBAApplication();
             app.Run(args);
         }
@@ -52,6 +60,72 @@ namespace Tizen.TV.Service.CoBA2.Core
                 root.OnPrepare();
                 root.Run();
             }
+        }
+
+        /// <summary>
+        /// Loads the presentation library from the program's folder, as the platform's host does: its
+        /// BPIBase and BPIBaseExtension (each made by its static Alloc) take BPIFactory's calls from here on.
+        /// </summary>
+        private static void LoadPresentation()
+        {
+            string name = Path.GetFileName(InitData?.presentationDllName ?? "");
+            string file = Path.Combine(AppContext.BaseDirectory, name);
+            if (name.Length == 0 || !File.Exists(file)) return;
+            Assembly assembly = Assembly.LoadFrom(file);
+            if (Alloc(assembly, typeof(BPIBase)) is not BPIBase presentation) return;
+            Log.Write("I", "COBA", "presentation " + name);
+            BPIFactory.SetPresentation(presentation, Alloc(assembly, typeof(BPIBaseExtension)) as BPIBaseExtension);
+        }
+
+        /// <summary>With a presentation library loaded, the program's callbacks are registered with it and it runs the program.</summary>
+        private static bool StartPresentation(string[] args)
+        {
+            BPIBase presentation = BPIFactory.Presentation;
+            if (presentation == null) return false;
+            Tizen.TV.Service.CoBA.Common.CustomIPC.Stub.Stub.AddInputLine();
+            presentation.RegisterApp(new PresentationMain());
+            presentation.RunApplication(args);
+            EndProcessAfterMain();
+            return true;
+        }
+
+        private static object Alloc(Assembly assembly, Type baseType)
+        {
+            Type type = assembly.GetTypes().FirstOrDefault(t => !t.IsAbstract && baseType.IsAssignableFrom(t));
+            return type?.GetMethod("Alloc", BindingFlags.Public | BindingFlags.Static, Type.EmptyTypes)?.Invoke(null, null);
+        }
+
+        /// <summary>
+        /// The platform ends the program's process when its run is over, whatever threads the library
+        /// left running: a second after the run (Main's last lines), when the program is this process.
+        /// </summary>
+        private static void EndProcessAfterMain()
+        {
+            if (Assembly.GetEntryAssembly() != InitData?.bpiMain?.GetType().Assembly) return;
+            new global::System.Threading.Thread(() =>
+            {
+                global::System.Threading.Thread.Sleep(1000);
+                Console.Out.Flush();
+                Console.Error.Flush();
+                Environment.Exit(Environment.ExitCode);
+            }) { IsBackground = true }.Start();
+        }
+
+        /// <summary>What the presentation's service app calls: the program's callbacks, and the root components run at its creation.</summary>
+        private sealed class PresentationMain : BPIMain
+        {
+            private static BPIMain Main => InitData?.bpiMain;
+
+            public void OnCreate()
+            {
+                Main?.OnCreate();
+                RunRoots();
+            }
+
+            public void OnTerminate() => Main?.OnTerminate();
+            public void OnLowMemory() => Main?.OnLowMemory();
+            public void OnLocaleChanged(string locale) => Main?.OnLocaleChanged(locale);
+            public void OnAppControlReceived(AppControlEventArgs args) => Main?.OnAppControlReceived(args);
         }
 
         private sealed class CoBAApplication : NUIApplication
