@@ -134,6 +134,15 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void AddToHomeTakesTheAddInfoTheHomeSent()
+        {
+            var run = Run("ipc DGB_STUB CommonEvent type=AddToHome addType=CUSTOM_CONTENT\nwait 1\napp control addToHome=1\n");
+            Assert.Contains("I/ADDTOHOME: add info CUSTOM_CONTENT", run.Err);
+            Assert.Contains("I/ADDTOHOME: switch page and add CUSTOM_CONTENT", run.Err);
+            Assert.DoesNotContain("no add info yet", run.Err);
+        }
+
+        [Fact]
         public void SmartHubResetExitsAndResetsOnTerminate()
         {
             var run = Run("", null, "smarthub_reset=1");

@@ -1,5 +1,7 @@
-// Stand-in for the CoBA core's add-to-home manager: the add requests waiting (none unless a program
-// adds one) and the apps added to home (by CategoryManager).
+// Stand-in for the CoBA core's add-to-home manager: the add requests waiting (none until the home shell's
+// common event {type=AddToHome, addType=FCTILE|CUSTOM_CONTENT} brings one, see CoBA) and the apps added to
+// home (by CategoryManager).
+using System;
 using System.Collections.Generic;
 
 namespace Tizen.TV.Service.CoBA.Core
@@ -25,6 +27,17 @@ namespace Tizen.TV.Service.CoBA.Core
         public void SetAddInfo(AddType type) => addInfo.Add(type);
 
         public bool HasAddInfo(AddType type) => addInfo.Contains(type);
+
+        /// <summary>A common event from the home shell: an add-to-home request of that type waits for the program.</summary>
+        internal void OnCommonEvent(Dictionary<string, string> values)
+        {
+            if (values.TryGetValue("type", out string type) && type == "AddToHome"
+                && values.TryGetValue("addType", out string add) && Enum.TryParse(add, out AddType addType))
+            {
+                SetAddInfo(addType);
+                Log.Write("I", "ADDTOHOME", "add info " + addType);
+            }
+        }
 
         /// <summary>True when the app is already on home.</summary>
         public bool CheckAddApp(string appId) => addedApps.Contains(appId);

@@ -75,6 +75,8 @@ namespace Tizen.TV.Service.CoBA2.Core
             if (Alloc(assembly, typeof(BPIBase)) is not BPIBase presentation) return;
             Log.Write("I", "COBA", "presentation " + name);
             BPIFactory.SetPresentation(presentation, Alloc(assembly, typeof(BPIBaseExtension)) as BPIBaseExtension);
+            // The home shell's common events bring the add-to-home requests.
+            BPIFactory.GetExtInstance().SetCommonEventCallback(values => Singleton<AddToHomeManager>.GetInstance().OnCommonEvent(values));
         }
 
         /// <summary>With a presentation library loaded, the program's callbacks are registered with it and it runs the program.</summary>
