@@ -150,7 +150,7 @@ namespace com.quavilor.tv.CSBilling.Core
             }
 
             // The client identity is this process's security label.
-            string client = File.ReadAllText("/proc/self/attr/current");
+            string client = SecurityLabel.Current;
             string userName = Cynara.GetUid();
 
             try

@@ -44,7 +44,7 @@ namespace com.quavilor.tv.CSBilling.Core
         eFailVerifyLater = 4,
         CardAdded = 5,
         CardAddFailed = 6,
-        WinExit = 7,
+        WinExit = eCancel,
     }
 
     public enum PROMOTION_ITEM_TYPE

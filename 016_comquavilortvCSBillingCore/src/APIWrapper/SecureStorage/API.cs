@@ -48,7 +48,7 @@ namespace com.quavilor.tv.CSBilling.Core.APIWrapper.SecureStorage
         {
             privilegeName = "http://tizen.org/privilege/internal/default/platform";
             // The process SMACK label is read once here and reused for every later check.
-            smackLabel = File.ReadAllText("/proc/self/attr/current");
+            smackLabel = SecurityLabel.Current;
             uid = Tizen.TV.Security.Privilege.Cynara.GetUid();
             clientSession = "";
 
