@@ -6,6 +6,7 @@
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
+#include <dlfcn.h>
 
 typedef void (*billing_cb)(void *user_data, const char *result);
 static billing_cb callback;
@@ -51,7 +52,18 @@ static void field(const char *text, const char *key, char *out, size_t size)
         while (*p == ' ') p++;
         if (*p == '"')
         {
-            for (p++; *p && *p != '"' && n + 1 < size; p++) out[n++] = *p;
+            for (p++; *p && *p != '"' && n + 1 < size; p++)
+            {
+                /* JSON escapes: \uXXXX (ASCII) and \c */
+                if (*p == '\\' && p[1] == 'u' && p[2] && p[3] && p[4] && p[5])
+                {
+                    char hex[5] = { p[2], p[3], p[4], p[5], 0 };
+                    out[n++] = (char)strtol(hex, NULL, 16);
+                    p += 5;
+                }
+                else if (*p == '\\' && p[1]) out[n++] = *++p;
+                else out[n++] = *p;
+            }
         }
         else
         {
@@ -107,6 +119,60 @@ static double coupon_amount(const char *coupons, const char *id)
     return atof(amount);
 }
 
+/* The PIN key pair (RSA, made with the machine's libcrypto on first use): the public key goes to the client, which
+   sends the PIN encrypted with it; pinValidate decrypts it and compares it with the user's PIN (billing/pin, none by
+   default, so every PIN is refused unless the run's data sets one). */
+static void *pin_key;
+static int pin_retries;
+
+static void *crypto(const char *name)
+{
+    static void *lib;
+    if (!lib) lib = dlopen("libcrypto.so.3", RTLD_NOW);
+    return lib ? dlsym(lib, name) : NULL;
+}
+
+static void public_key(char *out, size_t size)
+{
+    void *(*keygen)(void *, const char *, const char *, ...) = crypto("EVP_PKEY_Q_keygen");
+    int (*to_der)(void *, unsigned char **) = crypto("i2d_PUBKEY");
+    int (*base64)(unsigned char *, const unsigned char *, int) = crypto("EVP_EncodeBlock");
+    unsigned char *der = NULL;
+    int n;
+    out[0] = 0;
+    if (!keygen || !to_der || !base64) return;
+    if (!pin_key) pin_key = keygen(NULL, NULL, "RSA", (size_t)1024);
+    n = pin_key ? to_der(pin_key, &der) : 0;
+    if (n > 0 && (size_t)(n / 3 + 2) * 4 < size) base64((unsigned char *)out, der, n);
+    free(der);
+}
+
+/* The PIN the client encrypted, or "" when it cannot be read. */
+static void decrypt_pin(const char *encrypted, char *out, size_t size)
+{
+    void *(*ctx_new)(void *, void *) = crypto("EVP_PKEY_CTX_new");
+    int (*init)(void *) = crypto("EVP_PKEY_decrypt_init");
+    int (*padding)(void *, int) = crypto("EVP_PKEY_CTX_set_rsa_padding");
+    int (*decrypt)(void *, unsigned char *, size_t *, const unsigned char *, size_t) = crypto("EVP_PKEY_decrypt");
+    void (*ctx_free)(void *) = crypto("EVP_PKEY_CTX_free");
+    int (*unbase64)(unsigned char *, const unsigned char *, int) = crypto("EVP_DecodeBlock");
+    unsigned char cipher[1024], plain[1024];
+    size_t length = sizeof plain, n = strlen(encrypted);
+    int bytes;
+    void *ctx;
+    out[0] = 0;
+    if (!pin_key || !ctx_new || !unbase64 || n == 0 || n > 1300) return;
+    bytes = unbase64(cipher, (const unsigned char *)encrypted, (int)n);
+    while (bytes > 0 && n > 0 && encrypted[--n] == '=') bytes--;
+    ctx = ctx_new(pin_key, NULL);
+    if (ctx && init(ctx) > 0 && padding(ctx, 1) > 0 && decrypt(ctx, plain, &length, cipher, (size_t)bytes) > 0 && length < size)
+    {
+        memcpy(out, plain, length);
+        out[length] = 0;
+    }
+    if (ctx) ctx_free(ctx);
+}
+
 static int starts(const char *name, const char *prefix)
 {
     return strncmp(name, prefix, strlen(prefix)) == 0;
@@ -133,12 +199,11 @@ static char *answer(const char *name, const char *info, const char *optional)
         if (!price[0]) strcpy(price, "0");
         snprintf(out, 65536, "{\"status\":\"100000\",\"eMail\":\"\",\"initStatus\":\"\",\"isEU\":false,\"popYN\":\"N\","
             "\"productDetail\":{\"invoiceId\":\"INV%d\",\"productId\":\"%s\",\"productTitle\":\"%s\",\"productDesc\":\"\","
-            "\"productType\":\"\",\"productPrice\":\"%s\",\"v_productPrice\":\"%s %s\",\"productCurrencyCode\":\"%s\","
-            "\"currSmbl\":\"%s\",\"currSmblPst\":\"R\",\"taxAmount\":\"0\",\"v_taxAmount\":\"0 %s\",\"taxIncludeYN\":\"Y\","
-            "\"finalAmount\":\"%s\",\"v_finalAmount\":\"%s %s\",\"paymentInfos\":{\"couponCount\":%d,\"markingCouponId\":\"\","
+            "\"productType\":\"\",\"productPrice\":\"%s\",\"v_productPrice\":\"%s\",\"productCurrencyCode\":\"%s\","
+            "\"currSmbl\":\"%s\",\"currSmblPst\":\"R\",\"taxAmount\":\"0\",\"v_taxAmount\":\"0\",\"taxIncludeYN\":\"Y\","
+            "\"finalAmount\":\"%s\",\"v_finalAmount\":\"%s\",\"paymentInfos\":{\"couponCount\":%d,\"markingCouponId\":\"\","
             "\"couponList\":%s}},\"payMethodInfos\":%s}",
-            ++invoices, product, title, price, price, currency, currency, currency, currency, price, price, currency,
-            count(coupons), coupons, methods);
+            ++invoices, product, title, price, price, currency, currency, price, price, count(coupons), coupons, methods);
         free(coupons);
         free(methods);
     }
@@ -150,12 +215,12 @@ static char *answer(const char *name, const char *info, const char *optional)
         saving = coupon_amount(coupons, id);
         total = atof(price) - saving;
         if (total < 0) total = 0;
-        snprintf(out, 65536, "{\"status\":\"100000\",\"couponSavingAmount\":\"%.2f\",\"v_couponSavingAmount\":\"%.2f %s\","
-            "\"finalTaxAmount\":\"0\",\"v_finalTaxAmount\":\"0 %s\",\"finalAmount\":\"%.2f\",\"v_finalAmount\":\"%.2f %s\","
-            "\"finalSavingAmount\":\"%.2f\",\"v_finalSavingAmount\":\"%.2f %s\",\"isFreeTrialPeriod\":false,"
+        snprintf(out, 65536, "{\"status\":\"100000\",\"couponSavingAmount\":\"%.2f\",\"v_couponSavingAmount\":\"%.2f\","
+            "\"finalTaxAmount\":\"0\",\"v_finalTaxAmount\":\"0\",\"finalAmount\":\"%.2f\",\"v_finalAmount\":\"%.2f\","
+            "\"finalSavingAmount\":\"%.2f\",\"v_finalSavingAmount\":\"%.2f\",\"isFreeTrialPeriod\":false,"
             "\"payAuthenticationType\":\"%s\",\"benefitType\":\"\",\"couponCount\":%d,\"markingCouponId\":\"%s\","
             "\"couponDetails\":%s,\"giftCardCount\":0,\"registeredGiftCards\":[]}",
-            saving, saving, currency, currency, total, total, currency, saving, saving, currency,
+            saving, saving, total, total, saving, saving,
             "", count(coupons), id, coupons);
         free(coupons);
     }
@@ -204,10 +269,21 @@ static char *answer(const char *name, const char *info, const char *optional)
     }
     else if (strcmp(name, "getPINCodePublicKey") == 0)
     {
-        status = setting("billing/pin_public_key");
-        snprintf(out, 65536, "{\"status\":\"100000\",\"publicKey\":\"%s\",\"pinStatus\":\"%s\"}", status,
-            status[0] ? "Y" : "N");
-        free(status);
+        char key[1024];
+        public_key(key, sizeof key);
+        snprintf(out, 65536, "{\"status\":\"%s\",\"publicKey\":\"%s\"}", key[0] ? "100000" : "1160003", key);
+    }
+    else if (strcmp(name, "pinValidate") == 0)
+    {
+        char entered[64], encrypted[1400], *pin = setting("billing/pin");
+        int same;
+        field(info, "pin", encrypted, sizeof encrypted);
+        decrypt_pin(encrypted, entered, sizeof entered);
+        same = pin[0] && strcmp(pin, entered) == 0;
+        pin_retries = same ? 0 : pin_retries + 1;
+        snprintf(out, 65536, "{\"status\":\"100000\",\"isPinIdentical\":%s,\"retryCount\":\"%d\",\"maxRetryCount\":\"5\"}",
+            same ? "true" : "false", pin_retries);
+        free(pin);
     }
     else if (strcmp(name, "getHelperVersion") == 0)
     {

@@ -105,6 +105,13 @@ namespace Tizen.TV.FLUX.Component
         public ListBase()
         {
             FocusManager.Instance.FocusChanged += OnFocusChanged;
+            FocusGained += (sender, e) => OnFocusGained();
+        }
+
+        /// <summary>Focus given to the list itself moves into its first item.</summary>
+        public override void OnFocusGained()
+        {
+            if (GetFocusedItemIndex(out _, out _) < 0) SetFocusTo(0, 0);
         }
 
         public event EventHandler<ListEventArgs> ListEvent;
