@@ -1,8 +1,8 @@
 /* Stand-in for the native billing service library (libbilling_api_internal.so): answers each request_api call through
    the registered callback, computed from the request. Invoices come from initPayment's product detail; pay methods,
    coupons and history are empty unless the run's settings file (STUB_SETTINGS) lists them (billing/paymethods,
-   billing/coupons, billing/history: JSON arrays); billing/status answers every request with that status (maintenance,
-   network). Every pay request (dummy, card, PayPal, QR) answers unpaid unless billing/pay_status is set. */
+   billing/coupons, billing/history: JSON arrays); billing/server=offline|maintenance makes every request fail so.
+   Every pay request (dummy, card, PayPal, QR) answers unpaid unless the run's data sets billing/pay_status. */
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
@@ -180,14 +180,17 @@ static int starts(const char *name, const char *prefix)
 
 static char *answer(const char *name, const char *info, const char *optional)
 {
-    char *out = malloc(65536), *status = setting("billing/status"), *list, id[128];
-    if (status[0] && strcmp(name, "getHelperVersion") != 0)
+    char *out = malloc(65536), *server = setting("billing/server"), *status, *list, id[128];
+    /* The server's state: offline (the service cannot reach it) or under maintenance (requests fail, and the
+       network check reports the maintenance). */
+    status = strcmp(server, "offline") == 0 ? "1111666" : strcmp(server, "maintenance") != 0 ? NULL
+        : strcmp(name, "checkNetworkOnline") == 0 ? "1160004" : "1160003";
+    free(server);
+    if (status && strcmp(name, "getHelperVersion") != 0)
     {
         snprintf(out, 65536, "{\"status\":\"%s\",\"resultTitle\":\"\",\"result\":\"%s\"}", status, name);
-        free(status);
         return out;
     }
-    free(status);
     if (starts(name, "initPayment"))
     {
         char *coupons = listed("billing/coupons"), *methods = listed("billing/paymethods");
