@@ -1,7 +1,7 @@
 /* Stand-in for the native billing service library (libbilling_api_internal.so): answers each request_api call through
    the registered callback, computed from the request. Invoices come from initPayment's product detail; pay methods,
    coupons and history are empty unless the run's settings file (STUB_SETTINGS) lists them (billing/paymethods,
-   billing/coupons, billing/history: JSON arrays); billing/server=offline|maintenance makes every request fail so.
+   billing/coupons, billing/history, billing/subscriptions: JSON arrays); billing/server=offline|maintenance makes every request fail so.
    Every pay request (dummy, card, PayPal, QR) answers unpaid unless the run's data sets billing/pay_status. */
 #include <stdio.h>
 #include <stdlib.h>
@@ -92,6 +92,33 @@ static char *listed(const char *key)
     if (list[0] == '[') return list;
     free(list);
     out = strdup("[]");
+    return out;
+}
+
+/* The entries of a JSON array whose key equals value (all entries when value is empty); n gets their count. */
+static char *filtered(const char *array, const char *key, const char *value, int *n)
+{
+    char *out = calloc(strlen(array) + 3, 1), field_value[256];
+    const char *p, *start = NULL;
+    int depth = 0;
+    *n = 0;
+    strcat(out, "[");
+    for (p = array; *p; p++)
+    {
+        if (*p == '{' && depth++ == 0) start = p;
+        else if (*p == '}' && --depth == 0 && start)
+        {
+            char *entry = strndup(start, (size_t)(p - start + 1));
+            field(entry, key, field_value, sizeof field_value);
+            if (!value[0] || strcmp(field_value, value) == 0)
+            {
+                if ((*n)++) strcat(out, ",");
+                strcat(out, entry);
+            }
+            free(entry);
+        }
+    }
+    strcat(out, "]");
     return out;
 }
 
@@ -241,9 +268,18 @@ static char *answer(const char *name, const char *info, const char *optional)
     }
     else if (starts(name, "getPurchaseHistory"))
     {
-        list = listed("billing/history");
-        snprintf(out, 65536, "{\"status\":\"100000\",\"totalCount\":%d,\"invoiceDetails\":%s}", count(list), list);
-        free(list);
+        /* The user's purchases and subscriptions, of the app asked for. */
+        char *invoices_of = listed("billing/history"), *subscriptions_of = listed("billing/subscriptions"), *a, *b;
+        int n, m;
+        field(info, "appid", id, sizeof id);
+        a = filtered(invoices_of, "appId", id, &n);
+        b = filtered(subscriptions_of, "appId", id, &m);
+        snprintf(out, 65536, "{\"status\":\"100000\",\"endidx\":%d,\"totalCount\":%d,\"invoiceCount\":%d,\"InvoiceDetails\":%s,"
+            "\"subscriptionCount\":%d,\"SubscriptionInfo\":%s}", n + m, n + m, n, a, m, b);
+        free(invoices_of);
+        free(subscriptions_of);
+        free(a);
+        free(b);
     }
     else if (starts(name, "requestPay") || starts(name, "requestDummyPay") || strstr(name, "Token"))
     {

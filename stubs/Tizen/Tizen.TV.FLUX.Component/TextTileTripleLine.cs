@@ -9,6 +9,18 @@ namespace Tizen.TV.FLUX.Component
         public string SubText2_1 { get; set; } = "";
         public UnitSize ComponentAreaUnitSize { get; set; }
 
+        /// <summary>The tile's parts; "ComponentArea" (the area beside the texts that holds a caller's view) is made when first asked for.</summary>
+        public override ComponentBase GetElement(string name)
+        {
+            ComponentBase element = base.GetElement(name);
+            if (element == null && name == "ComponentArea")
+            {
+                element = new Component { Name = name };
+                Add(element);
+            }
+            return element;
+        }
+
         public TextTileTripleLine(string preset = "C_TextTileTripleLine_01", bool checkBox = false)
         {
             Preset = preset;
