@@ -85,14 +85,14 @@ static void field(const char *text, const char *key, char *out, size_t size)
     }
 }
 
-/* The JSON array a setting lists, [] when none. */
+/* The JSON array a setting lists, [] when none; the pay methods are by default credit cards (added on the website)
+   with no card registered. */
 static char *listed(const char *key)
 {
-    char *list = setting(key), *out;
+    char *list = setting(key);
     if (list[0] == '[') return list;
     free(list);
-    out = strdup("[]");
-    return out;
+    return strdup(strcmp(key, "billing/paymethods") == 0 ? "[{\"payMethod\":\"GCC\",\"payProcessType\":\"2\",\"creditCardInfos\":[]}]" : "[]");
 }
 
 /* The entries of a JSON array whose key equals value (all entries when value is empty); n gets their count. */
@@ -281,12 +281,19 @@ static char *answer(const char *name, const char *info, const char *optional)
         free(a);
         free(b);
     }
-    else if (starts(name, "requestPay") || starts(name, "requestDummyPay") || strstr(name, "Token"))
+    else if (starts(name, "requestPay") || starts(name, "requestDummyPay"))
     {
         /* Unpaid: a failed payment unless the run's own data sets the answer. */
         status = setting("billing/pay_status");
         snprintf(out, 65536, "{\"status\":\"%s\",\"resultTitle\":\"\",\"result\":\"Payment failed\",\"invoiceId\":\"INV%d\"}",
             status[0] ? status : "1160301", invoices);
+        free(status);
+    }
+    else if (strstr(name, "Token"))
+    {
+        /* The card or account is still being authenticated on the website (001) unless the run's data says otherwise. */
+        status = setting("billing/token_status");
+        snprintf(out, 65536, "{\"status\":\"100000\",\"tokenStatus\":\"%s\",\"cardId\":\"\"}", status[0] ? status : "001");
         free(status);
     }
     else if (strcmp(name, "getTVPayYN") == 0)
@@ -296,14 +303,22 @@ static char *answer(const char *name, const char *info, const char *optional)
     }
     else if (strstr(name, "AuthCode"))
     {
-        snprintf(out, 65536, "{\"status\":\"100000\",\"authCode\":\"A%d\",\"qrUrl\":\"http://127.0.0.1/billing/qr/A%d\","
-            "\"pollingInterval\":\"5\",\"expireTime\":\"600\"}", invoices, invoices);
+        /* A new code for the QR screens, valid 300 seconds. */
+        static int codes;
+        char *pin = setting("billing/pin");
+        codes++;
+        snprintf(out, 65536, "{\"status\":\"100000\",\"authCode\":\"A%04d\",\"checkoutDomain\":\"127.0.0.1\","
+            "\"qrCode\":\"http://127.0.0.1/billing/A%04d\",\"deeplinkUrl\":\"\",\"webBillingClientPayUrl\":\"http://127.0.0.1/billing/pay\","
+            "\"webBillingClientPinUrl\":\"http://127.0.0.1/billing/pin\",\"timeout\":\"300\",\"maxRetryCount\":\"5\",\"isPinExist\":%s}",
+            codes, codes, pin[0] ? "true" : "false");
+        free(pin);
     }
     else if (strstr(name, "AuthStatus"))
     {
-        /* Not yet approved on the other device. */
+        /* Nothing done yet on the phone: not paid, no PIN set. */
         status = setting("billing/auth_status");
-        snprintf(out, 65536, "{\"status\":\"%s\",\"result\":\"waiting\"}", status[0] ? status : "1160302");
+        snprintf(out, 65536, "{\"status\":\"100000\",\"paymentStatus\":\"%s\",\"pinStatus\":\"%s\",\"invoiceId\":\"INV%d\"}",
+            status[0] ? status : "WAITING", status[0] ? status : "WAITING", invoices);
         free(status);
     }
     else if (strcmp(name, "getPINCodePublicKey") == 0)

@@ -3,44 +3,154 @@ using Xunit;
 
 namespace Program.Tests
 {
-    /// <summary>The billing program's launches, each from its start with a launch request.</summary>
+    /// <summary>The billing program's launches, each from its start with a launch request, on the billing stand-in.</summary>
+    [Collection("CSBilling")]
     public class CSBillingTests
     {
-        private static ProgramRun Run(params string[] args)
-        {
-            var settings = new Dictionary<string, string> { ["db/menu/smart_hub/homedatacontrol/defaultdisclaimeragree"] = "1" };
-            return ProgramRun.Start("022_comquavilortvCSBilling", "com.quavilor.tv.CSBilling", args, "", settings);
-        }
+        private const string PayDetail = "PAY_DETAIL={\"OrderItemID\":\"1\",\"OrderTitle\":\"Film\",\"OrderTotal\":\"4.99\",\"OrderCurrencyID\":\"USD\",\"OrderID\":\"O1\"}";
+        private const string Card = "[{\"payMethod\":\"GCC\",\"payProcessType\":\"1\",\"creditCardInfos\":[{\"cardId\":\"7\",\"cardType\":\"VISA\",\"cardAccountLast4Number\":\"1111\",\"zipCode\":\"12345\"}]}]";
 
-        [Fact]
-        public void PurchaseLaunchStopsAtTheBillingPrivilegeCheckAndRepliesUnpaid()
+        /// <summary>A signed-in TV with the billing privileges granted, plus the test's own values.</summary>
+        private static ProgramRun Run(string input, IDictionary<string, string> extra, params string[] args)
         {
-            var run = Run("APP_ID=com.example.app", "SERVER_TYPE=PRD", "PAY_DETAIL={\"OrderItemID\":\"1\"}");
-            Assert.Contains("APP_ID: com.example.app, PAY_DETAIL: {\"OrderItemID\":\"1\"}, SERVER_TYPE: PRD", run.Err);
-            Assert.Contains("Fail to Init RequestManager", run.Err);
-            Assert.Contains("Any launch type not matched", run.Err);
-            Assert.Contains("pay state: WinExit", run.Err);
-            Assert.Contains("reply Succeeded extra={PAY_RESULT=163, PAY_DETAIL=}", run.Err);
-            Assert.DoesNotContain("View", run.Out.Replace("Window", ""));
-        }
-
-        [Fact]
-        public void DeepLinkLaunchFailsBeforeAnyViewAndExits()
-        {
-            var run = Run("OPEN_DEEPLINK_TYPE=1");
-            Assert.Contains("Deep link router: 1", run.Err);
-            Assert.Contains("Failed to deeplink", run.Err);
-            Assert.Contains("I/APPLICATION: Exit", run.Err);
-            Assert.Contains("stack is empty!", run.Err);
+            var settings = new Dictionary<string, string>
+            {
+                ["db/menu/smart_hub/homedatacontrol/defaultdisclaimeragree"] = "1",
+                ["sso/login_status"] = "1",
+                ["db/comss/hwduid"] = "DUID0123456789",
+                ["package/com.quavilor.tv.CSBilling/version"] = "T25.0.1",
+                ["cynara/http://developer.quavilor.com/privilege/billing"] = "true",
+                ["cynara/http://tizen.org/privilege/internal/default/platform"] = "true",
+            };
+            foreach (var pair in extra ?? new Dictionary<string, string>())
+            {
+                if (pair.Value == null) settings.Remove(pair.Key);
+                else settings[pair.Key] = pair.Value;
+            }
+            var all = new List<string> { "caller=com.example.app" };
+            all.AddRange(args);
+            return ProgramRun.Start("022_comquavilortvCSBilling", "com.quavilor.tv.CSBilling", all.ToArray(), input, settings);
         }
 
         [Fact]
         public void LaunchWithoutDataGrabsKeysThenExits()
         {
-            var run = Run();
+            var run = Run("", null);
             Assert.Contains("I/TVWINDOW: grab XF86Home Shared", run.Err);
             Assert.Contains("Appcontrol ExtraDataCollection Count is zero!", run.Err);
             Assert.Contains("I/APPLICATION: Exit", run.Err);
         }
+
+        [Fact]
+        public void BillingPrivilegeIsCynarasAnswer()
+        {
+            var denied = Run("wait 1\n", new Dictionary<string, string> { ["cynara/http://developer.quavilor.com/privilege/billing"] = null }, "APP_ID=com.example.app", "SERVER_TYPE=PRD", PayDetail);
+            Assert.Contains("Privilege check fail", denied.Err);
+            Assert.Contains("Any launch type not matched", denied.Err);
+            Assert.DoesNotContain("BILLING_STUB", denied.Err);
+            Assert.Contains("reply Succeeded extra={PAY_RESULT=163, PAY_DETAIL=}", denied.Err);
+
+            var granted = Run("wait 1\n", null, "APP_ID=com.example.app", "SERVER_TYPE=PRD", PayDetail);
+            Assert.Contains("Privilege check pass", granted.Err);
+            Assert.Contains("request_api getTVPayYN", granted.Err);
+            Assert.Contains("request_api getUserPaymethodInfoV3", granted.Err);
+        }
+
+        [Fact]
+        public void NotSignedInShowsTheSignInErrorAndReplies()
+        {
+            var run = Run("wait 1\n", new Dictionary<string, string> { ["sso/login_status"] = null }, "APP_ID=com.example.app", "SERVER_TYPE=PRD", PayDetail);
+            Assert.Contains("TV_SID_SIGN_IN_QUAVILOR_ACCOUNT_FEATURE", run.Out);
+            Assert.DoesNotContain("BILLING_STUB", run.Err);
+            Assert.Contains("PAY_RESULT=163", run.Err);
+        }
+
+        [Fact]
+        public void PurchaseRefusesAWrongPinAndEndsUnpaid()
+        {
+            // The card, then Pay now; a wrong PIN first, then the user's PIN; the pay request answers unpaid.
+            var run = Run("wait 1\nReturn\nwait 1\nReturn\nwait 1\n6\n5\n4\n3\n2\n1\nwait 1\n1\n2\n3\n4\n5\n6\nwait 1\n",
+                new Dictionary<string, string> { ["billing/paymethods"] = Card, ["billing/pin"] = "123456" },
+                "APP_ID=com.example.app", "SERVER_TYPE=PRD", PayDetail);
+            Assert.Contains("request_api initPaymentV3", run.Err);
+            Assert.Contains("\"finalAmount\":\"4.99\"", run.Err);
+            Assert.Contains("isPINValid: False, maxRetryCnt: 5, retryCnt: 1", run.Err);
+            Assert.Contains("isPINValid: True", run.Err);
+            Assert.Contains("request_api requestPayV3", run.Err);
+            Assert.Contains("BillingPopup text=\" | Payment failed [COM_TV_SID_OK]\" shown", run.Out);
+            Assert.Contains("PAY_RESULT=163, PAY_DETAIL={\"OrderItemID\":\"1\"", run.Err);
+            Assert.DoesNotContain("PAY_RESULT=255", run.Err);
+        }
+
+        [Fact]
+        public void DummyPurchaseIsAnsweredUnpaid()
+        {
+            var run = Run("wait 1\nReturn\nwait 1\n", null, "APP_ID=com.example.app", "SERVER_TYPE=DUMMY", PayDetail);
+            Assert.Contains("ToViewID: .BillingDummyPurchaseView", run.Err);
+            Assert.Contains("request_api requestDummyPay server=10008", run.Err);
+            Assert.Contains("Payment failed", run.Out);
+            Assert.Contains("PAY_RESULT=163", run.Err);
+        }
+
+        [Fact]
+        public void UnknownServerTypeEndsBeforeAnyScreen()
+        {
+            var run = Run("wait 1\n", null, "APP_ID=com.example.app", "SERVER_TYPE=FAKE", PayDetail);
+            Assert.Contains("The given key 'FAKE' was not present", run.Err);
+            Assert.Contains("reply Succeeded extra={PAY_RESULT=163, PAY_DETAIL=}", run.Err);
+            Assert.DoesNotContain("RootLayout name=\".Billing", run.Out);
+        }
+
+        [Fact]
+        public void NoCardOpensTheWebsiteQRAndContinueWaitsForTheCard()
+        {
+            var run = Run("wait 2\nReturn\nwait 1\n", null, "APP_ID=com.example.app", "SERVER_TYPE=PRD", PayDetail);
+            Assert.Contains("ToViewID: .BillingAddCardOnWebsiteView", run.Err);
+            Assert.Contains("BillingTextBox name=\"authCode\" text=\"A0001\"", run.Out);
+            Assert.Contains("request_api checkGCCTokenV3 server=10005 authcode=A0001", run.Err);
+            Assert.Contains("TV_SID_BILLING_CBJUL_ADD_PAYMENT_METHOD_VISITING_MSG", run.Out);
+            Assert.Contains("PAY_RESULT=163", run.Err);
+        }
+
+        [Fact]
+        public void HistoryDeepLinkListsThePurchasesOfTheApp()
+        {
+            string history = "[{\"seq\":1,\"invoiceId\":\"INV9\",\"appId\":\"com.example.app\",\"productId\":\"P9\",\"productTitle\":\"Film\",\"productType\":\"1\",\"orderTime\":\"20261201120000\",\"productPrice\":\"4.99\",\"payMethod\":\"GCC\"},"
+                + "{\"seq\":2,\"invoiceId\":\"INV8\",\"appId\":\"com.other.app\",\"productId\":\"P8\",\"productTitle\":\"Other\",\"productType\":\"1\",\"orderTime\":\"20261201120000\",\"productPrice\":\"1\",\"payMethod\":\"GCC\"}]";
+            var run = Run("wait 1\n", new Dictionary<string, string> { ["billing/history"] = history },
+                "OPEN_DEEPLINK_TYPE=2", "OPEN_DEEPLINK_DATA={\"HistoryApp\":\"com.example.app\",\"HistoryDetail\":\"2\"}");
+            Assert.Contains("request_api getPurchaseHistory server=10005 pagesize=48&startidx=1&reqtype=2&appid=com.example.app", run.Err);
+            Assert.Contains("BillingTextTileTripleLine name=\"TextTile\" text=\"Film\"", run.Out);
+            Assert.DoesNotContain("Other", run.Out);
+            Assert.Contains("PAY_RESULT=179", run.Err);
+        }
+
+        [Fact]
+        public void BackAtTheRootAsksBeforeExiting()
+        {
+            var run = Run("wait 2\nXF86Back\nwait 1\nLeft\nReturn\n", new Dictionary<string, string> { ["billing/paymethods"] = Card },
+                "APP_ID=com.example.app", "SERVER_TYPE=PRD", PayDetail);
+            Assert.Contains("Text: TV_SID_DO_YOU_WANT_TO_EXIT", run.Err);
+            Assert.Contains("button index: 0, event type: Clicked", run.Err);
+            Assert.Contains("pay state: Cancelled", run.Err);
+            Assert.Contains("PAY_RESULT=163", run.Err);
+        }
+
+        [Fact]
+        public void ServerStatesShowTheirErrorPopups()
+        {
+            var maintenance = Run("wait 1\n", new Dictionary<string, string> { ["billing/server"] = "maintenance" }, "APP_ID=com.example.app", "SERVER_TYPE=PRD", PayDetail);
+            Assert.Contains("request_api checkNetworkOnline", maintenance.Err);
+            Assert.Contains("COM_TV_SID_SERVER_IS_UNDER_MAINTENANCE_KR_APPS16", maintenance.Out);
+
+            var offline = Run("wait 1\n", new Dictionary<string, string> { ["billing/server"] = "offline" }, "APP_ID=com.example.app", "SERVER_TYPE=PRD", PayDetail);
+            Assert.Contains("TV_SID_CBJAN_UNABLE_CONNECT_NW_TROUBLESHOOT_CONNECTION", offline.Out);
+            Assert.Contains("PAY_RESULT=163", offline.Err);
+        }
+    }
+
+    [CollectionDefinition("CSBilling", DisableParallelization = true)]
+    public class CSBillingCollection
+    {
     }
 }
