@@ -341,7 +341,7 @@ static char *answer(const char *name, const char *info, const char *optional)
     }
     else if (strcmp(name, "getHelperVersion") == 0)
     {
-        snprintf(out, 65536, "{\"status\":\"100000\",\"version\":\"1.0\"}");
+        snprintf(out, 65536, "{\"status\":\"100000\",\"result\":\"1.0\"}");
     }
     else
     {

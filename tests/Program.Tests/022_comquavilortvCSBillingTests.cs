@@ -126,6 +126,32 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void ManagementOpensTheCardsAndThePinSetupQRThatPolls()
+        {
+            var cards = Run("wait 2\nRight\nReturn\nwait 1\n", new Dictionary<string, string> { ["billing/paymethods"] = Card }, "OPEN_DEEPLINK_TYPE=1");
+            Assert.Contains("ManagementTile name=\"BillingItemView0-1\" shown", cards.Out);
+            Assert.Contains("ToViewID: .BillingCardManagementView", cards.Err);
+            Assert.Contains("CardManagementListTile name=\"BillingItemView0-0\"", cards.Out);
+
+            var pin = Run("wait 2\nReturn\nwait 1\nwait 20\n", null, "OPEN_DEEPLINK_TYPE=1");
+            Assert.Contains("ToViewID: .BillingQRForSetupPINView", pin.Err);
+            Assert.Contains("request_api getQRForSetupPINAuthStatus server=10005 authcode=A0001", pin.Err);
+            Assert.Contains("PaymentStatus: WAITING", pin.Err);
+            Assert.Contains("PAY_RESULT=179", pin.Err);
+        }
+
+        [Fact]
+        public void KeysRotateTheScreenShowTheToastAndTheVersion()
+        {
+            var run = Run("wait 2\nset sensor/rotation=Degree_90\nwait 1\nXF86MultiView\nwait 1\n1\n5\n3\n0\n0\nwait 1\n",
+                new Dictionary<string, string> { ["billing/paymethods"] = Card }, "APP_ID=com.example.app", "SERVER_TYPE=PRD", PayDetail);
+            Assert.Contains("Portrait Mode", run.Err);
+            Assert.Contains("PopupToast text=\" | SID_NOT_AVAILABLE\"", run.Out);
+            Assert.Contains("request_api getHelperVersion", run.Err);
+            Assert.Contains("Billing Helper : 1.0", run.Out);
+        }
+
+        [Fact]
         public void BackAtTheRootAsksBeforeExiting()
         {
             var run = Run("wait 2\nXF86Back\nwait 1\nLeft\nReturn\n", new Dictionary<string, string> { ["billing/paymethods"] = Card },

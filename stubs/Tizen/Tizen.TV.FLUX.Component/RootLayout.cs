@@ -24,9 +24,26 @@ namespace Tizen.TV.FLUX.Component
             UnitSize = new UnitSize(windowSize.Width / 8, windowSize.Height / 8);
         }
 
-        /// <summary>Rotation events fire only when code raises them.</summary>
+        /// <summary>A rotatable root raises PortraitHandler or LandscapeHandler when the device's rotation
+        /// ("sensor/rotation": Degree_0, Degree_90, Degree_180, Degree_270) changes.</summary>
         public RootLayout(Layer layer, LayoutTypes type, bool rotatable) : this(layer, type)
         {
+            if (rotatable) DeviceStore.Watch("sensor/rotation", OnRotation);
+        }
+
+        private void OnRotation(string key)
+        {
+            if (Disposed)
+            {
+                DeviceStore.Unwatch(key, OnRotation);
+                return;
+            }
+            if (!IsOnWindow) return;
+            string angle = DeviceStore.GetString(key);
+            Size2D size = Window.Instance.WindowSize;
+            bool portrait = angle == "Degree_90" || angle == "Degree_270";
+            var args = new Window.ResizedEventArgs { WindowSize = portrait ? new Size2D(size.Height, size.Width) : size };
+            (portrait ? PortraitHandler : LandscapeHandler)?.Invoke(this, args);
         }
 
         public enum UpdateLayoutFinishedTypes
