@@ -4,11 +4,16 @@
 // A standard input line "wizard NAME" clicks the wizard's own object NAME (Components) on the
 // page showing; "pause N" holds the loop N seconds of real time, so that server replies the
 // activity waits for come back before the next line. The activity hears the wizard's pause,
-// resume and end.
+// resume and end. A phone that sets the TV up and other programs reach it by input lines:
+// "mobile MESSAGE" (a phone's message, to the showing page if it is one of the activity's mobile
+// pages), "pagemsg FROM MESSAGE" (a message to the showing page), "message FROM MESSAGE" (a message
+// to the activity); a reply is logged ("I/WIZARD: reply …"). "bnr restore" asks the TV's
+// backup-and-restore service for a restore.
 using System;
 using Tizen;
 using Tizen.Applications;
 using Tizen.NUI;
+using Tizen.TV.Service.Bnr;
 using Tizen.TV.Service.Wizard;
 
 namespace WizardHost
@@ -28,6 +33,29 @@ namespace WizardHost
             {
                 double.TryParse(seconds.Trim(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double s);
                 System.Threading.Thread.Sleep(TimeSpan.FromSeconds(s));
+            });
+            MainLoop.AddCommand("mobile", message =>
+            {
+                if (activity != null && activity.MobilePageList.TryGetValue(activity.CurrentPageName, out IWizardMobilePage page)) page.OnMessageFromMobile(message.Trim());
+            });
+            MainLoop.AddCommand("pagemsg", line =>
+            {
+                string[] words = line.Trim().Split(' ', 2);
+                string reply = "";
+                if (activity == null || !activity.ProdPageList.TryGetValue(activity.CurrentPageName, out IWizardProdPage page)) return;
+                page.OnPageMessage(words[0], words.Length > 1 ? words[1] : "", ref reply);
+                Log.Info("WIZARD", "reply " + reply);
+            });
+            MainLoop.AddCommand("message", line =>
+            {
+                string[] words = line.Trim().Split(' ', 2);
+                string reply = "";
+                bool handled = activity?.OnMessageReceived(words[0], words.Length > 1 ? words[1] : "", ref reply) ?? false;
+                Log.Info("WIZARD", "reply " + handled + " " + reply);
+            });
+            MainLoop.AddCommand("bnr", action =>
+            {
+                if (action.Trim() == "restore") Bnr.RequestRestore();
             });
         }
 

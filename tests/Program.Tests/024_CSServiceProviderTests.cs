@@ -6,8 +6,8 @@ namespace Program.Tests
 {
     /// <summary>
     /// 024 CSServiceProvider: the wizard's service-provider activity ("CSPage-SP"), loaded from its
-    /// package DLL by the wizard stand-in (stubs/WizardHost) the way the set-up wizard loads it, with
-    /// the provider metadata server stand-in at the address the settings give.
+    /// package DLL by the wizard stand-in (stubs/WizardHost, started from its own folder) the way the
+    /// set-up wizard loads it, with the provider metadata server stand-in at the address the settings give.
     /// </summary>
     public class CSServiceProviderTests
     {
@@ -27,13 +27,11 @@ namespace Program.Tests
         };
 
         private static ProgramRun Run(string input, Dictionary<string, string> settings) =>
-            ProgramRun.Start("tests/Program.Tests", "WizardHost", Args, input, settings);
+            ProgramRun.Start("stubs/WizardHost", "WizardHost", Args, input, settings);
 
-        /// <summary>The server's configuration for the US: zip code entry, 10001 as the example.</summary>
-        private static Dictionary<string, string> UsZipCodeServer() => new Dictionary<string, string>
-        {
-            ["/meta/v1/US/configuration/2024"] = "{\"sp_supported\":true,\"sp_config\":{\"sp_type\":\"zipcode\",\"all_lineups_queryable\":false,\"sample_zipcode\":\"10001\"}}",
-        };
+        /// <summary>The server's catalogue for the US: zip code entry, 10001 as the example, and the lineups given.</summary>
+        private static string UsZipCodeServer(string lineups = "[]") =>
+            "{\"US\":{\"configuration\":{\"2024\":{\"sp_supported\":true,\"sp_config\":{\"sp_type\":\"zipcode\",\"all_lineups_queryable\":false,\"sample_zipcode\":\"10001\"}}},\"lineups\":" + lineups + "}}";
 
         [Fact]
         public void ZipCodePageAsksTheServerAndShowsTheZipCodeEntry()
@@ -56,12 +54,8 @@ namespace Program.Tests
         private const string EnterZipCode = "pause 1\nwait 1\nset memory/function-osd/number_pad_show=1\n1\n0\n0\n0\n1\nset memory/function-osd/number_pad_show=2\npause 1\nwait 1\npause 1\nwait 1\n";
 
         /// <summary>The US server with one cable lineup for 10001 on an aerial TV ("Y").</summary>
-        private static Dictionary<string, string> UsServerWithLineup(string deviceType)
-        {
-            var answers = UsZipCodeServer();
-            answers["/meta/v1/US/lineups/10001"] = "[{\"mso_id\":\"7\",\"mso_name\":\"Cable One\",\"lineup_id\":70,\"lineup_name\":\"Cable One Digital\",\"device_type\":\"" + deviceType + "\",\"mbr_name\":\"cableone\"}]";
-            return answers;
-        }
+        private static string UsServerWithLineup(string deviceType) =>
+            UsZipCodeServer("[{\"zipcodes\":[\"10001\"],\"mso_id\":\"7\",\"mso_name\":\"Cable One\",\"lineup_id\":70,\"lineup_name\":\"Cable One Digital\",\"device_type\":\"" + deviceType + "\",\"mbr_name\":\"cableone\"}]");
 
         [Fact]
         public void EnteredZipCodeListsTheProvidersTheServerHasForIt()
@@ -139,7 +133,7 @@ namespace Program.Tests
         [Fact]
         public void CountryTheServerDoesNotKnowIsStoredAsNotSupportedAndThePageLeaves()
         {
-            using var meta = ProviderMeta.Start(new Dictionary<string, string>());
+            using var meta = ProviderMeta.Start("{}");
             var run = Run("pause 1\nwait 1\n", Settings(meta.Address));
 
             Assert.Contains("GET /meta/v1/US/configuration/2024? HTTP/1.1", meta.Requests);
@@ -147,6 +141,68 @@ namespace Program.Tests
             Assert.Contains("nSwitchType: NEXT_STEP_SKIP", run.Err);
             Assert.Contains("I/WIZARD: next out of CSPage-SP", run.Err);
             Assert.DoesNotContain("GET /meta/v1/US/lineups", string.Join("\n", meta.Requests));
+        }
+
+        [Fact]
+        public void RestoreAskedAfterTheSetUpBringsBackTheLocationTheBackupWrote()
+        {
+            using var meta = ProviderMeta.Start(UsServerWithLineup("Y"));
+            var run = Run(EnterZipCode + "Return\nwait 1\nbnr restore\nwait 1\n", Settings(meta.Address));
+
+            Assert.Contains("I/BNR: Backup YOUR_BNR_APP_ID: {", run.Err);
+            string restore = run.Err.Substring(run.Err.IndexOf("I/BNR: restore requested"));
+            Assert.Contains("E/CSSP: trigger: Request", restore);
+            Assert.Contains("E/CSSP: response: RestoreResponseOk", restore);
+            Assert.Contains("\"providername\": \"Cable One Digital\"", restore);
+            Assert.Contains("E/CSSP: need to show the page with previous configs.", restore);
+            Assert.Contains("I/DEVICE: set db/provider_setup/entered_zipcode=10001", restore);
+        }
+
+        [Fact]
+        public void OneProviderFoundOnTheBoxPortIsSetWithoutAskingAndTheSummaryShows()
+        {
+            using var meta = ProviderMeta.Start(UsServerWithLineup("Y"));
+            var settings = Settings(meta.Address);
+            settings["wizard/type"] = "6";
+            settings["db/ontv/support_setting"] = "{\"strCountry\":\"US\",\"strProSetting\":\"Yes\",\"sp_type\":\"zipcode\",\"sample_zipcode\":\"10001\"}";
+            settings["serviceprovider/selected_port"] = "1";
+            settings["serviceprovider/lineups"] = "[{\"port\":1,\"mso_id\":7,\"mso_name\":\"Cable One\",\"headend_id\":70,\"headend_name\":\"Cable One Digital\",\"headend_mbr_name\":\"cableone\",\"headend_device_type\":\"Y\",\"zip_code\":\"10001\",\"zip_city_name\":\"New York\"},"
+                + "{\"port\":2,\"mso_id\":9,\"mso_name\":\"Metro Cable\",\"headend_id\":90,\"headend_name\":\"Metro Cable Box\",\"headend_mbr_name\":\"metrocable\",\"headend_device_type\":\"X\",\"zip_code\":\"10001\",\"zip_city_name\":\"New York\"}]";
+            var run = Run("pause 1\nwait 1\npause 1\nwait 1\n", settings);
+
+            Assert.Contains("I/KPI: 21_tvpnp INPUTZIP EV082 {fnlzip=10001;input=auto}", run.Err);
+            Assert.Contains("I/WIZARD: skip ZipCodePage", run.Err);
+            Assert.Contains("E/CSSP: status: SP_SINGLE_RECOMMENDATION", run.Err);
+            Assert.Contains("I/DEVICE: set mbr/activate=4;;Y;cableone", run.Err);
+            Assert.Contains("I/KPI: 21_tvpnp PROVIDER EV006 {zc=Y;provider=Cable One Digital;device=Y;autoselected=Y}", run.Err);
+            Assert.Contains("I/WIZARD: skip ProviderSelPage", run.Err);
+            Assert.Contains("TV_SID_CAJUL_SERVICE_PROVIDER: Cable One Digital", run.Out);
+        }
+
+        [Fact]
+        public void PhoneGetsThePageDataAndSetsTheZipCodeAndTheWizardAsksThePage()
+        {
+            using var meta = ProviderMeta.Start(UsServerWithLineup("Y"));
+            var run = Run("pause 1\nwait 1\n"
+                + "mobile {\"step\":\"ZipCodePage\",\"request\":{\"action\":\"getUiData\"}}\nwait 1\n"
+                + "mobile {\"step\":\"ZipCodePage\",\"submit\":{\"action\":\"setAddress\",\"data\":{\"strZipCode\":\"10001\",\"strCityName\":\"\"}}}\npause 1\nwait 1\n"
+                + "pagemsg org.tizen.wizard req_is_needed_ontv_setting\n", Settings(meta.Address));
+
+            Assert.Contains("\"action\": \"getUiData\"", run.Err);
+            Assert.Contains("\"sample_zipcode\": \"10001\"", run.Err);
+            Assert.Contains("GET /meta/v1/US/lineups/10001? HTTP/1.1", meta.Requests);
+            Assert.Contains("I/WIZARD: to mobile: {\"step\":\"ZipCodePage\",\"response\":{\"action\":\"setAddress\",\"data\":\"\",\"status\":\"OK\",\"statusDescription\":\"\"},\"error\":\"0\"}", run.Err);
+            Assert.Contains("I/WIZARD: reply false", run.Err);
+        }
+
+        [Fact]
+        public void RotatingTheScreenLaysTheShowingPageOutAgain()
+        {
+            using var meta = ProviderMeta.Start(UsZipCodeServer());
+            var run = Run("pause 1\nwait 1\nset window/orientation=0\nwait 1\n", Settings(meta.Address));
+
+            Assert.Contains("E/CSSP: curOrientation: Landscape, newOrientation: Portrait\nE/CSSP: curShowingPageName: ZipCodePage", run.Err);
+            Assert.Contains("E/CSSP: Window Size:1080; 1920", run.Err);
         }
     }
 }

@@ -44,7 +44,8 @@ namespace Tizen.NUI
             NoOrientationPreference = -1,
         }
 
-        /// <summary>Landscape unless the device store says "window/orientation" (degrees).</summary>
+        /// <summary>Landscape unless the device store says "window/orientation" (degrees); a change of
+        /// that setting turns the main window (portrait 1080x1920, else 1920x1080), which raises Resized.</summary>
         public WindowOrientation GetCurrentOrientation() => DeviceStore.Contains("window/orientation") ? (WindowOrientation)DeviceStore.GetInt("window/orientation") : WindowOrientation.Landscape;
 
         private static readonly List<Window> windows = new List<Window>();
@@ -56,6 +57,12 @@ namespace Tizen.NUI
 
         static Window()
         {
+            DeviceStore.Watch("window/orientation", key =>
+            {
+                WindowOrientation orientation = instance.GetCurrentOrientation();
+                bool portrait = orientation == WindowOrientation.Portrait || orientation == WindowOrientation.PortraitInverse;
+                instance.WindowSize = portrait ? new Size2D(1080, 1920) : new Size2D(1920, 1080);
+            });
             Tizen.Applications.MainLoop.AddCommand("pointer", Pointer);
             Tizen.Applications.MainLoop.AddCommand("keyboard", line =>
             {
