@@ -1,69 +1,77 @@
-using System;
-using System.IO;
-using Tizen;
-using Tizen.TV.Service.AppLaunchPlugin;
+using System.Collections.Generic;
+using SearchServer;
 using Xunit;
 
 namespace Program.Tests
 {
-    /// <summary>The app launch plug-in's rules: its popup controller and the checks its launches rest on.</summary>
-    [Collection("Host")]
+    /// <summary>
+    /// The app launch plug-in, loaded by the store (023 with 032) from its folder: the store's Open on
+    /// an installed app's detail page launches it through the plug-in.
+    /// </summary>
     public class AppLaunchPluginTests
     {
-        private static string Capture(Action act)
+        private static ProgramRun OpenFromTheStore(string input, Dictionary<string, string> app)
         {
-            var log = new StringWriter();
-            TextWriter stderr = Console.Error;
-            Console.SetError(TextWriter.Synchronized(log));
-            try
+            using var server = SearchServerHost.Start(new Dictionary<string, string>
             {
-                act();
-            }
-            finally
-            {
-                Console.SetError(stderr);
-            }
-            return log.ToString();
-        }
-
-        [Fact]
-        public void PopupRequestsBeforeInitAreDropped()
-        {
-            string log = Capture(() => new LaunchPluginPopupController().ShowPopup(LaunchPluginDefines.PopupType.PinPopup));
-            Assert.Contains("Error: type not support or PopupController no init!", log);
-            Assert.DoesNotContain("CreatePinPopup", log);
-        }
-
-        [Fact]
-        public void LaunchTypeNamesIgnoreCase()
-        {
-            Capture(() =>
-            {
-                Assert.Equal(LaunchPluginDefines.LaunchType.eDeeplink, LaunchPluginCommonUtils.GetLaunchType("DeepLink"));
-                Assert.Equal(LaunchPluginDefines.LaunchType.eForce, LaunchPluginCommonUtils.GetLaunchType("FORCELAUNCH"));
-                Assert.Equal(LaunchPluginDefines.LaunchType.eBackgroundAndDeeplink, LaunchPluginCommonUtils.GetLaunchType("backgroundanddeeplink"));
+                ["/store/marketplace/v2/detail/org.example.game"] = "{\"rsp\":{\"err\":null,\"app\":{\"id\":\"org.example.game\",\"title\":\"Space Game\",\"fileSize\":\"1048576\",\"version\":\"1.2\",\"description\":\"A game in space.\",\"relatedApps\":[]}}}",
             });
+            var settings = new Dictionary<string, string>
+            {
+                ["db/eden/category/list"] = "{\"categories\":[]}",
+                ["rtc/db/comss/gpmurl/apps"] = server.Url,
+                ["network/default_gateway"] = "true",
+                ["package/org.example.game/version"] = "1.2",
+                ["package/org.example.game/title"] = "Space Game",
+                ["systemsettings/ChannelLockPinNumber"] = "1234",
+            };
+            foreach (var pair in app)
+            {
+                settings[pair.Key] = pair.Value;
+            }
+            return ProgramRun.Start("023_TizenTVServiceCommonStore", "com.quavilor.tv.store", new[] { "Sub_Menu=detail", "widget_id=org.example.game" }, "wait 2\nReturn\nwait 1\n" + input, settings);
         }
 
         [Fact]
-        public void TizenLocalesBecomeDotnetCultures()
+        public void LockedAppAsksForThePinAndStartsOnlyOnTheRightOne()
         {
-            Assert.Equal("ko-KR", LaunchPluginCommonUtils.TizenToDotnetLocale("ko_KR.UTF-8"));
-            Assert.Equal("uz-Cyrl-UZ", LaunchPluginCommonUtils.TizenToDotnetLocale("uz_UZ@cyrillic"));
+            var run = OpenFromTheStore("0\n0\n0\n0\nwait 1\n", new Dictionary<string, string> { ["package/org.example.game/is_lock"] = "true" });
+            Assert.Contains("I/SAF: CreateUtilityPlugIn AppLaunchPlugin Tizen.TV.Service.AppLaunchPlugin.dll", run.Err);
+            Assert.Contains("PopupBottom text=\"COM_SID_UNLOCK_M_UNLOCK | COM_TV_SID_INCORRECT_PIN_TRY_MSG [COM_SID_CANCEL]\" shown", run.Out);
+            Assert.DoesNotContain("launch app=org.example.game", run.Err);
+
+            run = OpenFromTheStore("1\n2\n3\n4\nwait 1\n", new Dictionary<string, string> { ["package/org.example.game/is_lock"] = "true" });
+            Assert.Contains("action=unlock", run.Err);
+            Assert.Contains("I/APPCONTROL: launch app=org.example.game", run.Err);
+            Assert.DoesNotContain("Pin1Line", run.Out);
         }
 
         [Fact]
-        public void HotelModeOrChinaSkipsSignIn()
+        public void AppThatNeedsAnAccountAsksForSignInFirstExceptInHotelMode()
         {
-            DeviceStore.Set("systemsettings/DbPathCountryIso", "US");
-            DeviceStore.Set("systeminfo/HotelModeOn", "0");
-            Assert.False(LaunchPluginCommonUtils.IsNeedSkipSSO());
-            DeviceStore.Set("systeminfo/HotelModeOn", "1");
-            Assert.True(LaunchPluginCommonUtils.IsNeedSkipSSO());
-            DeviceStore.Set("systeminfo/HotelModeOn", "0");
-            DeviceStore.Set("systemsettings/DbPathCountryIso", "CN");
-            Assert.True(LaunchPluginCommonUtils.IsNeedSkipSSO());
-            DeviceStore.Set("systemsettings/DbPathCountryIso", "");
+            var app = new Dictionary<string, string> { ["package/org.example.game/is_need_login"] = "true" };
+            var run = OpenFromTheStore("", app);
+            Assert.Contains("I/APPCONTROL: launch sign-in account view caller=org.example.game", run.Err);
+            Assert.DoesNotContain("launch app=org.example.game", run.Err);
+
+            app["systeminfo/HotelModeOn"] = "1";
+            run = OpenFromTheStore("", app);
+            Assert.DoesNotContain("sign-in account view", run.Err);
+            Assert.Contains("I/APPCONTROL: launch app=org.example.game", run.Err);
+        }
+
+        [Fact]
+        public void AppThatNeedsAnUpdateOffersItAndUpdatesOnTheFirstButton()
+        {
+            var run = OpenFromTheStore("Return\nwait 1\n", new Dictionary<string, string>
+            {
+                ["package/org.example.game/is_need_update"] = "true",
+                ["db/apps/update_notification"] = "1",
+            });
+            Assert.Contains("D/APPLAUNCHPLUGIN: LaunchPluginPopupController.cs: ShowCSFNeedUpdatePopup", run.Err);
+            Assert.Contains("WAS: update org.example.game", run.Err);
+            Assert.DoesNotContain("launch app=org.example.game", run.Err);
+            Assert.DoesNotContain("MessageBoxPopup", run.Out);
         }
     }
 }

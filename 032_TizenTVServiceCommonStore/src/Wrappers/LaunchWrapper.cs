@@ -4,7 +4,7 @@ using Tizen.Applications;
 namespace Tizen.TV.Service.CommonStore
 {
     /// <summary>
-    /// Opens an installed app, with the content to show when one is given.
+    /// Opens an installed app through the app launch plug-in, with the content to show when one is given.
     /// </summary>
     public static class LaunchWrapper
     {
@@ -25,7 +25,9 @@ namespace Tizen.TV.Service.CommonStore
             {
                 launchParam["param"] = param;
             }
-            AppLauncher.LaunchApp(appId, launchParam, true);
+            launchParam["CallerId"] = "com.quavilor.tv.store";
+            launchParam["__K_EX_ENABLE_HOME_RETURN"] = "true";
+            AppLaunchPluginWrapper.Instance.LaunchApp(appId, launchParam);
         }
     }
 

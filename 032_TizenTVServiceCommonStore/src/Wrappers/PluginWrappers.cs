@@ -201,13 +201,36 @@ namespace Tizen.TV.Service.CommonStore
     }
 
     /// <summary>
-    /// The app launch plug-in (rating and launch popups shown over the store).
+    /// The app launch plug-in: launches an app with its checks (PIN of a locked app, sign-in, update)
+    /// and their popups shown over the store.
     /// </summary>
     public class AppLaunchPluginWrapper
     {
         public static AppLaunchPluginWrapper Instance { get; } = new AppLaunchPluginWrapper();
 
+        private const string DLL_NAME = "Tizen.TV.Service.AppLaunchPlugin.dll";
         private IUtilityPlugInBase plugIn = null;
+
+        private void Init()
+        {
+            if (plugIn == null)
+            {
+                plugIn = UtilityPlugInFactory.Instance.CreateUtilityPlugIn("AppLaunchPlugin", "com.quavilor.tv.SAFCommonPlugin",
+                    "/opt/usr/apps/com.quavilor.tv.SAFCommonPlugin/shared/lib/netcoreapp2.0/" + DLL_NAME, DLL_NAME, "Tizen.TV.Service.AppLaunchPlugin.AppLaunchPlugin");
+                plugIn?.CallAPI("Init");
+            }
+        }
+
+        public void LaunchApp(string appId, global::System.Collections.Generic.Dictionary<string, string> extraData)
+        {
+            Init();
+            if (plugIn == null)
+            {
+                AppsLogger.Log("AppLaunchPlugin is not ready", AppsLogger.LogLevel.LOG_ERROR);
+                return;
+            }
+            plugIn.CallAPI("LaunchApp", appId, extraData);
+        }
 
         public void Stop()
         {
