@@ -3,6 +3,8 @@
 // and returns a request id; the answer comes to the handler, posted to the main loop, as
 // {"id": <request id>, "status": "<HTTP status>", "stat": "ok" or "fail", "requrl": <url>,
 // "data": <the server's JSON>}.
+// With no address set, or while "network/default_gateway" is set false, no request is sent and the answer has status "0".
+// "headers": {<response header name>: <value>, …}, "data": <the server's JSON>}.
 // With no address set, no request is sent and the answer has status "0".
 using System;
 using System.Collections.Generic;
@@ -66,15 +68,17 @@ namespace Tizen.TV.Service.SAFRestPlugin
             // The request is answered before this returns, and the answer is posted to the main loop,
             // so the caller keeps the request id before its handler runs.
             {
-                var answer = new JsonObject { ["id"] = id, ["requrl"] = url };
+                var answer = new JsonObject { ["id"] = id, ["requrl"] = url, ["headers"] = new JsonObject() };
                 try
                 {
                     if (string.IsNullOrEmpty(server)) throw new InvalidOperationException("no server address");
+                    if (DeviceStore.Contains("network/default_gateway") && !DeviceStore.GetBool("network/default_gateway")) throw new InvalidOperationException("network not connected");
                     using (var cts = new CancellationTokenSource(timeoutMs))
                     using (HttpResponseMessage response = client.Send(request, cts.Token))
                     {
                         string text = response.Content.ReadAsStringAsync().Result;
                         answer["status"] = ((int)response.StatusCode).ToString();
+                        answer["headers"] = Headers(response);
                         answer["stat"] = response.IsSuccessStatusCode ? "ok" : "fail";
                         answer["data"] = string.IsNullOrEmpty(text) ? null : JsonNode.Parse(text);
                     }
@@ -96,6 +100,15 @@ namespace Tizen.TV.Service.SAFRestPlugin
                 }
             }
             return id;
+        }
+
+        /// <summary>The response's headers (and its content's), each name with its values joined by ", ".</summary>
+        private static JsonObject Headers(HttpResponseMessage response)
+        {
+            var headers = new JsonObject();
+            foreach (var header in response.Headers) headers[header.Key] = string.Join(", ", header.Value);
+            foreach (var header in response.Content.Headers) headers[header.Key] = string.Join(", ", header.Value);
+            return headers;
         }
     }
 }

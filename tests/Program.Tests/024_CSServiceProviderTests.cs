@@ -196,13 +196,14 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void RotatingTheScreenLaysTheShowingPageOutAgain()
+        public void RotatingTheScreenLaysTheShowingPageOutAgainAndLosingFocusHidesItsPopups()
         {
             using var meta = ProviderMeta.Start(UsZipCodeServer());
-            var run = Run("pause 1\nwait 1\nset window/orientation=0\nwait 1\n", Settings(meta.Address));
+            var run = Run("pause 1\nwait 1\nset window/orientation=0\nwait 1\napp pause\nwait 1\n", Settings(meta.Address));
 
             Assert.Contains("E/CSSP: curOrientation: Landscape, newOrientation: Portrait\nE/CSSP: curShowingPageName: ZipCodePage", run.Err);
             Assert.Contains("E/CSSP: Window Size:1080; 1920", run.Err);
+            Assert.Contains("E/CSSP: FocusGained: False, curShowingPageName: ZipCodePage\nE/CSSP: HidePopupIfFocusOut is called.", run.Err);
         }
     }
 }

@@ -15,7 +15,7 @@ namespace Tizen.TV.FLUX
             public const int Marquee = 3;
         }
 
-        public UnitSize UnitSize { get; set; }
+        public UnitSize UnitSize { get; set; } = new UnitSize(0, 0);
 
         public int UnitSizeWidth
         {
@@ -28,6 +28,9 @@ namespace Tizen.TV.FLUX
             get => UnitSize?.Height ?? 0;
             set => UnitSize = new UnitSize(UnitSize?.Width ?? 0, value);
         }
+
+        /// <summary>True while the view's native body exists (until it is disposed).</summary>
+        public bool HasBody() => !disposed;
 
         public UnitPosition UnitPosition { get; set; } = new UnitPosition(0, 0);
         public int UnitPositionX { get; set; }
