@@ -6,8 +6,8 @@ using Tizen.TV.Service.CoBA.Core;
 namespace Tizen.Tv.App.CoBA.Components
 {
     /// <summary>
-    /// The children of an apps tab row (layer): the tiles the preview data lists under the row's
-    /// instance id, each made as a category tile.
+    /// The children of an apps tab row or section (layer): the sections or tiles the preview data
+    /// lists under its instance id.
     /// </summary>
     internal class CompATCategoryLayerList : ComponentCache, IDisposable
     {
@@ -31,7 +31,10 @@ namespace Tizen.Tv.App.CoBA.Components
             List<string> ids = new List<string>();
             foreach (string child in childs)
             {
-                ids.Add(Component.ComponentID(CompATCategoryTile.CLASS_ID, child));
+                // A row's children are its sections (data of type "ContentLayer"), a section's its tiles.
+                string data = PreviewManager.GetInstance().Data(child);
+                bool section = !string.IsNullOrEmpty(data) && (string)global::System.Text.Json.Nodes.JsonNode.Parse(data)?["type"] == "ContentLayer";
+                ids.Add(Component.ComponentID(section ? CompATCategoryLayer.CLASS_ID : CompATCategoryTile.CLASS_ID, child));
             }
             items = ids.ToArray();
             return true;
