@@ -136,7 +136,7 @@ namespace Tizen.TV.Service.AppsCommon
         /// <summary>Message box types the Apps tab asks the widget for (its "type" value).</summary>
         public enum PopupType
         {
-            POPUP_TYPE_SEARCH_RESULT_NOT_SUPPORT = 12,
+            POPUP_TYPE_SEARCH_RESULT_NOT_SUPPORT = 6,
         }
 
         /// <summary>Message box types the Apps tab asks the widget for (its "type" value).</summary>
@@ -148,8 +148,8 @@ namespace Tizen.TV.Service.AppsCommon
 
         public enum AppsMsgBoxType
         {
-            MSG_SERVICE_APP_EXIST_HOME,
-            MSG_SERVICE_HOME_MAX,
+            MSG_SERVICE_APP_EXIST_HOME = 9,
+            MSG_SERVICE_HOME_MAX = 22,
         }
 
         public enum ThumbnailType

@@ -14,7 +14,7 @@ namespace Tizen.TV.Service.AppsCommon
 
         public enum AppsCommonMessageType
         {
-            MESSAGE_BOX,
+            MESSAGE_BOX = 6,
         }
     }
 }

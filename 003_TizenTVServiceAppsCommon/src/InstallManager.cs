@@ -449,7 +449,7 @@ namespace Tizen.TV.Service.AppsCommon
                     appIconData["UpdateApp"].SetJsonType(JsonType.Array);
                     appIconData["UpdateApp"].Add(cacheStruct);
 
-                    VconfWrapper.SetString(AppsCommonDefine.VCONF_APPSTORE_APP_ICON, appIconData.ToString());
+                    VconfWrapper.SetString(AppsCommonDefine.VCONF_APPSTORE_APP_ICON, appIconData.ToJson());
 
                     UpdateAllAppList.Remove(appId);
                     AppsCommonLogger.Error("Update Waiting Count: " + UpdateAllAppList.Count);
@@ -857,7 +857,7 @@ namespace Tizen.TV.Service.AppsCommon
                     appIconJson["InstallAppIcon"].Add(appInfoJson);
                 }
 
-                VconfWrapper.SetString(AppsCommonDefine.VCONF_APPSTORE_APP_ICON, appIconJson.ToString());
+                VconfWrapper.SetString(AppsCommonDefine.VCONF_APPSTORE_APP_ICON, appIconJson.ToJson());
 
                 AppsCommonLogger.Error("SaveInstalledAppIcon End.");
             }

@@ -278,7 +278,7 @@ namespace Tizen.TV.Service.AppsCommon
 
                 root[AppInstallStatus.UpdateApp].Add(updateAppJson); 
 
-                VconfWrapper.SetString(AppsCommonDefine.VCONF_APPSTORE_APP_ICON, root.ToString());
+                VconfWrapper.SetString(AppsCommonDefine.VCONF_APPSTORE_APP_ICON, root.ToJson());
             }
         }
 

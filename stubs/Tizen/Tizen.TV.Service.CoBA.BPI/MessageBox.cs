@@ -26,12 +26,12 @@ namespace Tizen.TV.Service.CoBA.BPI
 
     public class MessageBox
     {
-        /// <summary>The kinds of message box a component asks for.</summary>
+        /// <summary>The kinds of message box a component asks for (the apps widget's numbers).</summary>
         public enum TYPE
         {
-            DELETE_DISABLED,
-            DELETE_CONFIRM_POPUP,
-            LOCK_DISABLED,
+            DELETE_DISABLED = 1,
+            DELETE_CONFIRM_POPUP = 4,
+            LOCK_DISABLED = 6,
         }
 
         private readonly string title;

@@ -1,5 +1,6 @@
 // Stand-in for the CoBA core's component: a node of the program's component tree. Run loads its
-// children from its cache (each made by the component manager from its id) and updates its
+// children from its cache (each made by the component manager from its id, then told to the parent
+// as AddCh) and updates its
 // elements; each component is shown in the window's view tree as a TextLabel named by its id,
 // holding its current element's JSON (the presentation library that draws it is not loaded here).
 using System.Collections.Generic;
@@ -153,6 +154,7 @@ namespace Tizen.TV.Service.CoBA.Core
                 if (child == null) continue;
                 children.Add(child);
                 child.Run();
+                OnChildEvent(ChildEvent.AddCh, child);
             }
             Singleton<ComponentObserver>.GetInstance().Notify(CompNotifyType.RELOAD_VIEW, this);
         }

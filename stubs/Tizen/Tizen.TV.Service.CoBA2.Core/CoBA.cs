@@ -78,6 +78,7 @@ namespace Tizen.TV.Service.CoBA2.Core
 
         public static void Start(string[] args)
         {
+            MainLoop.AddCommand("coba", Input);
             app = new CoBAApplication();
             app.Run(args);
         }
@@ -87,6 +88,43 @@ namespace Tizen.TV.Service.CoBA2.Core
             foreach (Component root in roots) root.OnExit();
             roots.Clear();
             Log.Write("I", "COBA", "Finish");
+        }
+
+        /// <summary>
+        /// The input line "coba …" stands for what the view reports: "coba select ID" (the component of
+        /// that id is selected), "coba move ID FROM TO" (it moves a child), "coba menu ID ITEM" (its
+        /// menu item is chosen), "coba event NAME" (a platform event to the listeners).
+        /// </summary>
+        private static void Input(string line)
+        {
+            string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length < 2) return;
+            if (words[0] == "event")
+            {
+                BPIFactory.GetInstance().RaiseEvent(Enum.Parse<BPIEvent>(words[1]));
+                return;
+            }
+            Component comp = Component.Live().Find(c => c.ID == words[1]);
+            if (comp == null)
+            {
+                Log.Write("W", "COBA", "no component " + words[1]);
+                return;
+            }
+            switch (words[0])
+            {
+                case "select":
+                    (comp.Parent as Component)?.OnChildEvent(ChildEvent.SelCh, comp);
+                    comp.OnSelected(comp.CurrentElement);
+                    break;
+                case "move":
+                    comp.OnMove(int.Parse(words[2]), int.Parse(words[3]));
+                    break;
+                case "menu":
+                    MenuItem item = comp.CurrentElement?.Menu?.Find(m => m.ID == words[2]);
+                    if (item == null) Log.Write("W", "COBA", "no menu item " + words[2] + " on " + words[1]);
+                    item?.OnSelected();
+                    break;
+            }
         }
 
         /// <summary>The program is hidden: it is paused, as when the platform hides its window.</summary>

@@ -393,7 +393,7 @@ namespace Tizen.TV.Service.AppsTab
             // Publishes the change through this vconf key so other apps learn of it. It runs after
             // WasWrapper and LockAppManager are updated, so the announced state is the one already
             // stored.
-            VconfWrapper.SetString(AppsCommonDefine.VCONF_APPSTORE_APP_ICON, jsonValues.ToString());
+            VconfWrapper.SetString(AppsCommonDefine.VCONF_APPSTORE_APP_ICON, jsonValues.ToJson());
         }
     }
 }

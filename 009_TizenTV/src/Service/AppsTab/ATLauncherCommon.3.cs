@@ -127,7 +127,7 @@ namespace Tizen.TV.Service.AppsTab
                     retApps["ReinstallApp"].SetJsonType(JsonType.Array);
                     retApps["ReinstallApp"].Add(tmpValueApps);
 
-                    VconfWrapper.SetString(AppsCommonDefine.VCONF_APPSTORE_APP_ICON, retApps.ToString());
+                    VconfWrapper.SetString(AppsCommonDefine.VCONF_APPSTORE_APP_ICON, retApps.ToJson());
                     if (appInfo != null)
                     {
                         // The tile status is cleared to an empty string before the install request

@@ -803,7 +803,7 @@ namespace Tizen.Tv.App.CoBA.Components
                             appList["UpdateApp"]
                                   .SetJsonType(JsonType.Array);
                             appList["UpdateApp"].Add(callerData);
-                            VconfWrapper.SetString(AppsCommonDefine.VCONF_APPSTORE_APP_ICON, appList.ToString());
+                            VconfWrapper.SetString(AppsCommonDefine.VCONF_APPSTORE_APP_ICON, appList.ToJson());
                         }
                         else if (retParam == "1")
                         {
