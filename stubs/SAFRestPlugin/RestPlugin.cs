@@ -3,7 +3,7 @@
 // and returns a request id; the answer comes to the handler, posted to the main loop, as
 // {"id": <request id>, "status": "<HTTP status>", "stat": "ok" or "fail", "requrl": <url>,
 // "headers": {<response header name>: <value>, …}, "data": <the server's JSON>}.
-// With no address set, no request is sent and the answer has status "0".
+// With no address set, no request is sent and the answer has status "0" (and data null).
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -66,7 +66,7 @@ namespace Tizen.TV.Service.SAFRestPlugin
             // The request is answered before this returns, and the answer is posted to the main loop,
             // so the caller keeps the request id before its handler runs.
             {
-                var answer = new JsonObject { ["id"] = id, ["requrl"] = url, ["headers"] = new JsonObject() };
+                var answer = new JsonObject { ["id"] = id, ["requrl"] = url, ["headers"] = new JsonObject(), ["data"] = null };
                 try
                 {
                     if (string.IsNullOrEmpty(server)) throw new InvalidOperationException("no server address");

@@ -189,3 +189,80 @@ namespace Program.Tests
         }
     }
 }
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// 009 from a program's start: Home Media (025) lists the apps tab package in its loading order and
+    /// the CoBA host loads it from the program's folder; the view's reports come as "coba …" input lines.
+    /// </summary>
+    [Collection("Host")]
+    public class AppsTabStartTests
+    {
+        private static readonly Dictionary<string, string> Agreed = new Dictionary<string, string> { ["disclaimer/agreed"] = "true" };
+
+        private static ProgramRun Run(string input, Dictionary<string, string> settings, bool hook = false)
+        {
+            var environment = hook ? new Dictionary<string, string> { ["DOTNET_STARTUP_HOOKS"] = typeof(StartupHook).Assembly.Location } : null;
+            return ProgramRun.Start("025_ComQuavilorTVHomeMedia", "Com.Quavilor.TV.Home.Media", new string[0], input, settings, environment: environment);
+        }
+
+        [Fact]
+        public void HomeMediaLoadsTheAppsTabWithItsRowsSectionsAndTiles()
+        {
+            var run = Run("wait 1\n", Agreed);
+            Assert.Contains("I/COBA: package com.quavilor.tv.coba.apps loaded: d/apps.tab, d/apps.tab.content, d/apps.tab.content.layer, d/apps.tab.content.layer.tile", run.Err);
+            Assert.Contains("I/COBA: package com.quavilor.tv.coba.newhome not installed", run.Err);
+            string tab = run.Out.Substring(run.Out.IndexOf("    TextLabel name=\"d/apps.tab\""));
+            Assert.Contains("\n      TextLabel name=\"CategoryID_Content_SETTING\" text=\"{\"type\":\"CategoryLayer\",\"title\":\"Settings\"", tab);
+            Assert.Contains("\n        TextLabel name=\"SETTING-0\" text=\"{\"type\":\"ContentLayer\"", tab);
+            Assert.Contains("\n          TextLabel name=\"SETTING-0-0\" text=\"{\"type\":\"VPATSettingOptionTile\",\"title\":\"TV_SID_APPS_CDSEP_APP_SETTINGS\"", tab);
+            Assert.Contains("\n      TextLabel name=\"s/terra.bottom@d/apps.tab\"", tab);
+        }
+
+        [Fact]
+        public void SelectingTheAppSettingsTileOpensTheStoresSettings()
+        {
+            var run = Run("wait 1\ncoba select SETTING-0-0\nwait 1\n", Agreed);
+            Assert.Contains("I/APPCONTROL: launch app=com.quavilor.tv.store operation= extra={Sub_Menu=setting", run.Err);
+        }
+
+        [Fact]
+        public void WithoutAgreedTermsTheTabShowsTheSignInGuideWhoseTileOpensTheDisclaimer()
+        {
+            var run = Run("wait 1\ncoba select ATLIVETVBANNER-0Tile-0\nwait 1\n", new Dictionary<string, string>());
+            Assert.Contains("TextLabel name=\"ATLIVETVBANNER-0Tile-0\" text=\"{\"type\":\"VPATPreviewGuide\"", run.Out);
+            Assert.DoesNotContain("CategoryID_Content_SETTING", run.Out);
+            Assert.Contains("I/APPCONTROL: launch app=org.tizen.smarthub-disclaimer", run.Err);
+        }
+
+        [Fact]
+        public void AfterTheRefreshIntervalTheNextVisitToTheTabFetchesTheHomeDataAgain()
+        {
+            // The 2-hour refresh, shortened to 0.2 s by the startup hook.
+            var run = Run("wait 1\napps-refresh 200\nsleep 1\nset memory/eden/current_tab=d/apps.tab\nwait 1\n", Agreed, hook: true);
+            string after = run.Err.Substring(run.Err.IndexOf("I/DEVICE: set memory/eden/current_tab=d/apps.tab"));
+            Assert.Contains("I/SAFREST: GET apps/marketplace/v3/categories/home?", run.Err);
+            Assert.Contains("I/SAFREST: GET apps/marketplace/v3/categories/home?", after);
+        }
+    }
+}
+
+/// <summary>
+/// Loaded into a program that hosts the apps tab (DOTNET_STARTUP_HOOKS, through StartupHook): "widgets" is
+/// the home shell's widget loader loading the apps tab widget (013), "apps-refresh MS" sets the tab's
+/// 2-hour data refresh to MS milliseconds.
+/// </summary>
+internal static class AppsTabHook
+{
+    public static void Initialize()
+    {
+        MainLoop.AddCommand("widgets", _ => Singleton<Tizen.TV.Service.AppsTab.Widget.AppsTabWidget>.GetInstance().Load());
+        MainLoop.AddCommand("apps-refresh", ms =>
+        {
+            var timer = (System.Timers.Timer)typeof(AppsTabDataManager).GetField("timer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .GetValue(Singleton<AppsTabDataManager>.GetInstance());
+            timer.Interval = double.Parse(ms);
+        });
+    }
+}

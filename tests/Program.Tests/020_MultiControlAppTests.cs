@@ -374,5 +374,6 @@ internal static class StartupHook
     {
         MainLoop.AddCommand("idle", ms => McfAgent.Instance.messageHandler.lastMCFMessageTimer.Interval = double.Parse(ms));
         MainLoop.AddCommand("sleep", seconds => Thread.Sleep(TimeSpan.FromSeconds(double.Parse(seconds))));
+        AppsTabHook.Initialize();
     }
 }
