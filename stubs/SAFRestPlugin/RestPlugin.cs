@@ -2,6 +2,8 @@
 // address the device value "rtc/db/comss/gpmurl/apps" holds (the request's path is appended to it)
 // and returns a request id; the answer comes to the handler, posted to the main loop, as
 // {"id": <request id>, "status": "<HTTP status>", "stat": "ok" or "fail", "requrl": <url>,
+// "data": <the server's JSON>}.
+// With no address set, or while "network/default_gateway" is set false, no request is sent and the answer has status "0".
 // "headers": {<response header name>: <value>, …}, "data": <the server's JSON>}.
 // With no address set, no request is sent and the answer has status "0" (and data null).
 using System;
@@ -70,6 +72,7 @@ namespace Tizen.TV.Service.SAFRestPlugin
                 try
                 {
                     if (string.IsNullOrEmpty(server)) throw new InvalidOperationException("no server address");
+                    if (DeviceStore.Contains("network/default_gateway") && !DeviceStore.GetBool("network/default_gateway")) throw new InvalidOperationException("network not connected");
                     using (var cts = new CancellationTokenSource(timeoutMs))
                     using (HttpResponseMessage response = client.Send(request, cts.Token))
                     {
