@@ -749,11 +749,11 @@ namespace Tizen.TV.Service.CommonStore
                                         break;
                                     }
                                
-                                    if(root["values"] != null)
+                                    if(root.ContainsKey("values") && root["values"] != null)
                                     {
-                                        AppsLogger.Log("deeplinkData = " + root["values"].ToString());
-                                        LitJson.JsonData deeplinkData = LitJson.JsonMapper.ToObject(root["values"].ToString());
-                                        if (deeplinkData == null || deeplinkData["PreviewAppId"] == null)
+                                        AppsLogger.Log("deeplinkData = " + root["values"].ToJson());
+                                        LitJson.JsonData deeplinkData = LitJson.JsonMapper.ToObject(root["values"].ToJson());
+                                        if (deeplinkData == null || !deeplinkData.ContainsKey("PreviewAppId") || deeplinkData["PreviewAppId"] == null)
                                         {
                                             break;
                                         }

@@ -91,9 +91,9 @@ namespace Tizen.TV.Service.CommonStore
                     AppsLogger.Log("GetDownloadAppThumbnail app_icon_path = " + partIconPath);
 
                 }
-                else if (jData["panel_icon"] != null && jData["panel_icon"].ToString().Length > 0)
+                else if (jData.ContainsKey("app_panel_icon_path") && jData["app_panel_icon_path"] != null && jData["app_panel_icon_path"].ToString().Length > 0)
                 {
-                    partIconPath = jData["panel_icon"].ToString();
+                    partIconPath = jData["app_panel_icon_path"].ToString();
                     AppsLogger.Log("GetDownloadAppThumbnail panel_icon = " + partIconPath);
                 }
 
@@ -686,6 +686,7 @@ namespace Tizen.TV.Service.CommonStore
         {
             JsonData data = new JsonData();
             data["msgBoxType"] = 40;
+            data["preTouch"] = "false";
             PopupController.ShowPopup(CommonDefines.PopupType.MessageBox, null, data, null);
         }
 

@@ -514,7 +514,7 @@ namespace Tizen.TV.Service.CommonStore
                     currentJsonData["InstallAppIcon"].Add(paramDict);
                 }
 
-                VconfWrapper.SetString(CommonDefines.VCONF_APPSTORE_APP_ICON, currentJsonData.ToString());
+                VconfWrapper.SetString(CommonDefines.VCONF_APPSTORE_APP_ICON, currentJsonData.ToJson());
                 AppsLogger.Log("SaveInstalledAppIcon End.");
             }
             catch (Exception e)
@@ -542,7 +542,7 @@ namespace Tizen.TV.Service.CommonStore
                 currentJsonData["RemoveApp"].SetJsonType(JsonType.Array);
                 currentJsonData["RemoveApp"].Add(paramDict);
 
-                VconfWrapper.SetString(CommonDefines.VCONF_APPSTORE_APP_ICON, currentJsonData.ToString());
+                VconfWrapper.SetString(CommonDefines.VCONF_APPSTORE_APP_ICON, currentJsonData.ToJson());
                 AppsLogger.Log("RemoveAppFromAppsTab End.");
             }
             catch (Exception e)
@@ -730,7 +730,7 @@ namespace Tizen.TV.Service.CommonStore
                                     currentJsonData["UpdateApp"].SetJsonType(JsonType.Array);
                                     currentJsonData["UpdateApp"].Add(paramDict);
 
-                                    VconfWrapper.SetString(CommonDefines.VCONF_APPSTORE_APP_ICON, currentJsonData.ToString());
+                                    VconfWrapper.SetString(CommonDefines.VCONF_APPSTORE_APP_ICON, currentJsonData.ToJson());
                                 }
                                 // This avoids adding a second entry to the My Apps download list
                                 // for the same id.

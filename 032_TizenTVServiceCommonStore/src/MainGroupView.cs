@@ -1428,6 +1428,7 @@ namespace Tizen.TV.Service.CommonStore
             AppsLogger.Log("OnCloseButtonClicked", AppsLogger.LogLevel.LOG_ERROR);
             JsonData data = new JsonData();
             data["msgBoxType"] = 40;
+            data["preTouch"] = "true";
             PopupController.ShowPopup(CommonDefines.PopupType.MessageBox, null, data);
         }
 
