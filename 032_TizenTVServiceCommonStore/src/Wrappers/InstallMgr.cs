@@ -51,6 +51,17 @@ namespace Tizen.TV.Service.CommonStore
         {
             AppsLogger.Log("appId = " + appId);
             WasWrapper.UninstallApp(appId, false, OnUninstallEvent);
+            NotifyStart(appId);
+        }
+
+        /// <summary>Tells the views and my apps that the app is being removed.</summary>
+        private static void NotifyStart(string appId)
+        {
+            JsonData data = new JsonData();
+            data["app_id"] = appId;
+            data["appID"] = appId;
+            data["eventType"] = "EVENT_UNINSTALL_START";
+            EventMediator.Trigger("EVENT_UNINSTALL_START", data);
         }
 
         /// <summary>appList: the apps, each with its "app_id".</summary>
@@ -67,6 +78,10 @@ namespace Tizen.TV.Service.CommonStore
             }
             IsMultiUninstall = true;
             WasWrapper.MultiUninstallApps(ids, ids.Length, OnUninstallEvent, global::System.IntPtr.Zero);
+            foreach (string id in ids)
+            {
+                NotifyStart(id);
+            }
         }
 
         private static void OnUninstallEvent(string storeId, Tizen.TV.DownloadableApplications.AppManager.CallBackEventType type, int progress, Tizen.TV.DownloadableApplications.AppManager.ErrorCodeEnum errorCode, global::System.IntPtr userData)

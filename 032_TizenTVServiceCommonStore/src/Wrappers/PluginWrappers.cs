@@ -24,7 +24,7 @@ namespace Tizen.TV.Service.CommonStore
         {
             DEFAULT_FOCUS_OK_GONE_CANCEL = 0,
             DEFAULT_FOCUS_OK_GONE_CLOSE = 1,
-            NO_FOCUS_OK_GONE_CANCEL_FULL_HORIZONTAL = 2,
+            NO_FOCUS_OK_GONE_CANCEL_FULL_HORIZONTAL = 3,
         }
     }
 

@@ -1,6 +1,6 @@
 // Stand-in for the TV UI framework's list: it holds one item view per item of its bridge's first
 // group, moves focus between them on Left/Right, raises ItemClickEvent on Return (pressed and
-// released on it, where no key handler of the list took them), and raises ListEvent whenever focus moves onto, within or off its items.
+// released on it, where no key handler of the list took the release), and raises ListEvent whenever focus moves onto, within or off its items.
 // ListEventArgs.param is { previous group, previous index, current group, current index }, -1 where
 // focus is not on an item.
 using System;
@@ -184,10 +184,10 @@ namespace Tizen.TV.FLUX.Component
             }
         }
 
-        /// <summary>Return goes to the list after its key handlers, and only when none of them took it.</summary>
-        protected override bool OnKeyEvent(object sender, View.KeyEventArgs e) => e.Key.KeyPressedName != "Return" && OnKey(e.Key);
+        /// <summary>The release of Return goes to the list after its key handlers, and only when none of them took it.</summary>
+        protected override bool OnKeyEvent(object sender, View.KeyEventArgs e) => (e.Key.KeyPressedName != "Return" || e.Key.State == Key.StateType.Down) && OnKey(e.Key);
 
-        internal override bool OnKeyNotConsumed(Key key) => key.KeyPressedName == "Return" && OnKey(key);
+        internal override bool OnKeyNotConsumed(Key key) => key.KeyPressedName == "Return" && key.State == Key.StateType.Up && OnKey(key);
 
         /// <summary>A vertical list moves between its items on Up/Down instead of Left/Right.</summary>
         protected virtual bool Vertical => false;
