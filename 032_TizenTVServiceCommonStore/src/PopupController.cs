@@ -167,6 +167,7 @@ namespace Tizen.TV.Service.CommonStore
             {
                 case CommonDefines.PopupType.MessageBox:
                 case CommonDefines.PopupType.NetworkErrorPopup:
+                case CommonDefines.PopupType.POPUP_INSUFFICIENT:
                 {
                     // The flag is raised before the box is built, so it is already set when
                     // ShowMessageBox runs its own checks.

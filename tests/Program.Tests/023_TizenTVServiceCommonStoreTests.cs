@@ -14,13 +14,7 @@ namespace Program.Tests
         private const string Part = "023_TizenTVServiceCommonStore";
         private const string Assembly = "com.quavilor.tv.store";
 
-        private const string Detail = "{\"rsp\":{\"err\":null,\"app\":{\"id\":\"org.example.game\",\"title\":\"Space Game\",\"icon\":\"http://127.0.0.1:1/icon.png\",\"fileSize\":\"1048576\",\"fileExtension\":\"wgt\",\"version\":\"1.2\",\"description\":\"A game in space.\",\"screenshot1\":\"http://127.0.0.1:1/s1.png\",\"relatedApps\":[{\"id\":\"org.example.other\",\"title\":\"Other Game\",\"icon\":\"http://127.0.0.1:1/o.png\"}]}}}";
-
-        private static SearchServerHost StoreServer() => SearchServerHost.Start(new Dictionary<string, string>
-        {
-            ["/store/marketplace/v2/detail/org.example.game"] = Detail,
-            ["/apps/marketplace/v3/categories/home"] = "{\"rsp\":{\"err\":null,\"categories\":[{\"id\":\"POPULAR\",\"type\":\"APPLIST\",\"title\":\"Popular\",\"apps\":[{\"id\":\"org.example.game\",\"title\":\"Space Game\"}]}]}}",
-        });
+        private static SearchServerHost StoreServer() => SearchServerHost.Start();
 
         private static Dictionary<string, string> Settings(SearchServerHost server, Dictionary<string, string> more = null)
         {
@@ -121,6 +115,89 @@ namespace Program.Tests
                 Assert.Contains("Sorry, Hotel guest model is not support.", run.Err);
                 Assert.Contains("Window hidden", run.Out);
                 Assert.DoesNotContain("MainView.Header", run.Out);
+            }
+        }
+    
+        private const string Detail = "Sub_Menu=detail";
+
+        private static Dictionary<string, string> Installed(string id) => new Dictionary<string, string> { ["package/" + id + "/version"] = "1.2", ["package/" + id + "/title"] = "Space Game" };
+
+        /// <summary>The home data with the downloaded apps' row first.</summary>
+        private static SearchServerHost StoreServerWithMyApps() => SearchServerHost.Start("{\"store_row\":{\"id\":\"MYAPPS\",\"type\":\"EMPTY\",\"title\":\"My Apps\"}}");
+
+        [Fact]
+        public void InstallRunsToCompleteOrIsCancelledWithItsProgress()
+        {
+            using (var server = StoreServer())
+            {
+                var synced = new Dictionary<string, string> { ["was/app_sync_status"] = "9" };
+                string steps = "wait 1\nwait 1\nwait 1\nwait 1\nwait 1\nwait 1\nwait 1\n";
+                var run = ProgramRun.Start(Part, Assembly, new[] { Detail, "widget_id=org.example.game" }, "wait 2\nReturn\n" + steps, Settings(server, synced));
+                Assert.Contains("I/DEVICE: set package/org.example.game/version=1.0", run.Err);
+                Assert.Contains("ButtonBasicText name=\"DetailView.Install\" text=\"COM_SID_OPEN\"", run.Out);
+                Assert.Contains("I/DEVICE: set vconf/appstore/app/icon={\"From\":\"AppStore\",\"InstallAppIcon\":[{\"appId\":\"org.example.game\"", run.Err);
+
+                var cancelled = ProgramRun.Start(Part, Assembly, new[] { Detail, "widget_id=org.example.game" }, "wait 2\nReturn\nwait 1\nReturn\n" + steps, Settings(server, synced));
+                Assert.Contains("WAS: cancel org.example.game", cancelled.Err);
+                Assert.DoesNotContain("package/org.example.game/version", cancelled.Err);
+                Assert.Contains("ButtonBasicText name=\"DetailView.Install\" text=\"COM_SID_INSTALL\"", cancelled.Out);
+            }
+        }
+
+        [Fact]
+        public void VoicePayLoadOpensTheDetailOfAnAppNotInstalledAndLaunchesAnInstalledOne()
+        {
+            using (var server = StoreServer())
+            {
+                string payLoad = "PayLoad={\"values\":{\"PreviewAppId\":\"org.example.game\"}}";
+                var run = ProgramRun.Start(Part, Assembly, new[] { payLoad }, "wait 2\n", Settings(server));
+                Assert.Equal(0, run.ExitCode);
+                Assert.Contains("TextBox name=\"DetailView.Title\" text=\"Space Game\" shown", run.Out);
+
+                var installed = ProgramRun.Start(Part, Assembly, new[] { payLoad }, "wait 2\n", Settings(server, Installed("org.example.game")));
+                Assert.Contains("I/APPCONTROL: launch app=org.example.game", installed.Err);
+                Assert.DoesNotContain("DetailView.Title", installed.Out);
+            }
+        }
+
+        [Fact]
+        public void BackOnTheMainPageAsksToExitAndExitEndsTheProgram()
+        {
+            using (var server = StoreServer())
+            {
+                var run = ProgramRun.Start(Part, Assembly, new string[0], "wait 2\nwait 1\nwait 1\nwait 1\nXF86Back\nwait 1\nReturn\nwait 1\n", Settings(server));
+                Assert.Contains("\"message\": \"TV_SID_DO_YOU_WANT_TO_EXIT\"", run.Err);
+                Assert.Contains("I/APPLICATION: Exit", run.Err);
+                Assert.Equal(0, run.ExitCode);
+            }
+        }
+
+        [Fact]
+        public void HeldReturnOnMyAppsOpensTheMenuWhoseDeleteUninstallsTheApp()
+        {
+            using (var server = StoreServerWithMyApps())
+            {
+                string input = "wait 2\nwait 1\nwait 1\nwait 1\nhold Return 2\nwait 1\nDown\nReturn\nwait 1\nLeft\nReturn\nwait 2\n";
+                var run = ProgramRun.Start(Part, Assembly, new string[0], input, Settings(server, Installed("org.example.game")));
+                Assert.Contains("TextTileSingleLine name=\"Option1\" text=\"COM_SID_DELETE\"", run.Out);
+                Assert.Contains("\"message\": \"COM_TV_SID_MIX_WANT_TO_DLELTE_KR_ITEM\"", run.Err.Replace("contentText", "message"));
+                Assert.Contains("WAS: uninstall app= operation= extra={id=org.example.game}", run.Err);
+                Assert.Contains("I/DEVICE: remove package/org.example.game/version", run.Err);
+                Assert.DoesNotContain("MainDownloadListItemView", run.Out);
+            }
+        }
+
+        [Fact]
+        public void PauseAndResumeMoveTheWindowFocusAndTheActiveState()
+        {
+            using (var server = StoreServer())
+            {
+                var run = ProgramRun.Start(Part, Assembly, new string[0], "wait 2\npause\nresume\nwait 1\n", Settings(server));
+                int pause = run.Err.IndexOf("OnPause");
+                Assert.True(pause > 0);
+                Assert.Contains("state Stat_Active -> Stat_Deactive", run.Err.Substring(0, pause));
+                Assert.Contains("state Stat_Pause -> Stat_Active", run.Err.Substring(pause));
+                Assert.Contains("OnWindowFocusIn.", run.Err.Substring(pause));
             }
         }
     }

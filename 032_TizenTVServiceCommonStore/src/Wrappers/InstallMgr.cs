@@ -5,7 +5,8 @@ namespace Tizen.TV.Service.CommonStore
 {
     /// <summary>
     /// Starts installing an app: only with the network up, and for an app that needs an account
-    /// only while signed in (else the sign-in message box is shown).
+    /// (or on a TV whose configuration enforces sign-in) only while signed in (else the sign-in
+    /// message box is shown).
     /// </summary>
     public static class InstallMgr
     {
@@ -16,7 +17,8 @@ namespace Tizen.TV.Service.CommonStore
             {
                 return;
             }
-            if (IsNeedLogin(appId) && SSOWrapper.GetSSOLoginState() == (int)SsoLoginType.SIGN_OUT)
+            bool enforceLogin = string.Equals(DeviceInfo.Instance.IsEnforceLogin, "true", global::System.StringComparison.OrdinalIgnoreCase);
+            if ((enforceLogin || IsNeedLogin(appId)) && SSOWrapper.GetSSOLoginState() == (int)SsoLoginType.SIGN_OUT)
             {
                 JsonData param = new JsonData();
                 param["msgBoxType"] = (int)CommonDefines.MsgBoxType.eMsgBoxTypeNeedSignInSso;

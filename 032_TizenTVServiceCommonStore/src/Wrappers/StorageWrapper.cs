@@ -3,8 +3,8 @@ using Tizen.TV.Service.Flux.SAF;
 namespace Tizen.TV.Service.CommonStore
 {
     /// <summary>
-    /// USB storage: apps installed on a USB device come and go with it (EVENT_USB_STORAGE_CHANGED
-    /// when the device store's "memory/usb/connected" changes).
+    /// USB storage: apps installed on a USB device come and go with it (EVENT_CONNECT_STORAGE or
+    /// EVENT_DISCONNECT_STORAGE when the device store's "memory/usb/connected" changes).
     /// </summary>
     public static class StorageWrapper
     {
@@ -25,7 +25,8 @@ namespace Tizen.TV.Service.CommonStore
         private static void OnUsbChanged(global::System.IntPtr node, global::System.IntPtr userData)
         {
             AppsLogger.Log("usb connected = " + VconfWrapper.GetBool(USB_CONNECTED));
-            EventMediator.Trigger("EVENT_USB_STORAGE_CHANGED", VconfWrapper.GetBool(USB_CONNECTED));
+            bool connected = VconfWrapper.GetBool(USB_CONNECTED);
+            EventMediator.Trigger(connected ? "EVENT_CONNECT_STORAGE" : "EVENT_DISCONNECT_STORAGE", connected);
         }
     }
 

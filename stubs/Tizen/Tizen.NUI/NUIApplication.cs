@@ -59,7 +59,7 @@ namespace Tizen.NUI
             Window.Instance.DeliverKey(words[0], Key.StateType.Up);
         }
 
-        /// <summary>The window has the focus while the program is resumed (start, "app resume"), not while paused.</summary>
+        /// <summary>The window has the focus while the program is resumed (start, "resume"), not while paused.</summary>
         internal override void HostResume()
         {
             base.HostResume();
