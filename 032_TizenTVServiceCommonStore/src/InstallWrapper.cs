@@ -170,7 +170,7 @@ namespace Tizen.TV.Service.CommonStore
             // bLaunchUpdate defaults to 0 when absent. Only the value 1 turns on update toasts. It
             // also replaces the fail popup and Apps-tab removal on download or install failure.
             int bLaunchUpdate = 0;
-            if (null != data["bLaunchUpdate"])
+            if (data.ContainsKey("bLaunchUpdate") && null != data["bLaunchUpdate"])
             {
                 bLaunchUpdate = (int)data["bLaunchUpdate"];
             }

@@ -2,7 +2,7 @@
 // address the device value "rtc/db/comss/gpmurl/apps" holds (the request's path is appended to it)
 // and returns a request id; the answer comes to the handler, posted to the main loop, as
 // {"id": <request id>, "status": "<HTTP status>", "stat": "ok" or "fail", "requrl": <url>,
-// "data": <the server's JSON>}.
+// "data": <the server's JSON>, null when nothing came back}.
 // With no address set, or while "network/default_gateway" is set false, no request is sent and the answer has status "0".
 // "headers": {<response header name>: <value>, …}, "data": <the server's JSON>}.
 // With no address set, no request is sent and the answer has status "0".
@@ -88,6 +88,7 @@ namespace Tizen.TV.Service.SAFRestPlugin
                     Log.Error("SAFREST", "request failed: " + e.Message);
                     answer["status"] = "0";
                     answer["stat"] = "fail";
+                    answer["data"] = null;
                 }
                 string result = answer.ToJsonString();
                 if (loop != null)

@@ -87,10 +87,24 @@ namespace Program.Tests
         {
             using (var server = StoreServer())
             {
-                var offline = new Dictionary<string, string> { ["network/default_gateway"] = "false" };
-                var run = ProgramRun.Start(Part, Assembly, new[] { "Sub_Menu=detail", "widget_id=org.example.game" }, "wait 2\nReturn\n", Settings(server, offline));
+                var run = ProgramRun.Start(Part, Assembly, new[] { "Sub_Menu=detail", "widget_id=org.example.game" }, "wait 2\nset network/default_gateway=false\nReturn\n", Settings(server));
                 Assert.Contains("PopupBottom name=\"NetErrorPopup\" text=\"COM_SID_ERROR_KR_ERROR | PJT_SID_PRINCIPLE_NETWORK_NOT_CONNECTED_GUIDE_MSG", run.Out);
                 Assert.DoesNotContain("WAS: install", run.Err);
+            }
+        }
+
+        [Fact]
+        public void OfflineTheDetailPageShowsTheNetworkErrorPopupWhoseTroubleshootOpensTheConnectionTest()
+        {
+            using (var server = StoreServer())
+            {
+                var offline = new Dictionary<string, string> { ["network/default_gateway"] = "false" };
+                var run = ProgramRun.Start(Part, Assembly, new[] { "Sub_Menu=detail", "widget_id=org.example.game" }, "wait 2\nwait 1\n", Settings(server, offline));
+                Assert.Contains("PopupBottom name=\"NetErrorPopup\" text=\"COM_SID_ERROR_KR_ERROR | PJT_SID_PRINCIPLE_NETWORK_NOT_CONNECTED_GUIDE_MSG [COM_TV_SID_TROUBLESHOOT|COM_SID_CANCEL]\" shown", run.Out);
+                Assert.DoesNotContain(server.Requests, r => r.Contains("/detail/"));
+
+                var troubleshoot = ProgramRun.Start(Part, Assembly, new[] { "Sub_Menu=detail", "widget_id=org.example.game" }, "wait 2\nwait 1\nReturn\nwait 1\n", Settings(server, offline));
+                Assert.Contains("I/APPCONTROL: launch app=org.tizen.smarthub-connection-test", troubleshoot.Err);
             }
         }
 
@@ -130,7 +144,7 @@ namespace Program.Tests
         {
             using (var server = StoreServer())
             {
-                var synced = new Dictionary<string, string> { ["was/app_sync_status"] = "9" };
+                var synced = new Dictionary<string, string> { ["was/sync_status"] = "InSync" };
                 string steps = "wait 1\nwait 1\nwait 1\nwait 1\nwait 1\nwait 1\nwait 1\n";
                 var run = ProgramRun.Start(Part, Assembly, new[] { Detail, "widget_id=org.example.game" }, "wait 2\nReturn\n" + steps, Settings(server, synced));
                 Assert.Contains("I/DEVICE: set package/org.example.game/version=1.0", run.Err);
@@ -198,6 +212,21 @@ namespace Program.Tests
                 Assert.Contains("state Stat_Active -> Stat_Deactive", run.Err.Substring(0, pause));
                 Assert.Contains("state Stat_Pause -> Stat_Active", run.Err.Substring(pause));
                 Assert.Contains("OnWindowFocusIn.", run.Err.Substring(pause));
+            }
+        }
+    
+        [Fact]
+        public void SettingPageShowsTheAppsOptionsAndAddToHomeLaunchesTheHomeOnItsCategory()
+        {
+            using (var server = StoreServer())
+            {
+                var home = Installed("org.example.game");
+                home["db/home/categoryinfo"] = "{\"category_infos\":{\"media\":{\"CategoryName\":\"d/media.category\",\"ProcessName\":\"org.example.homemedia\",\"LauncherVconf\":\"db/home/media/launcher\",\"MenuSID\":\"Media\"}}}";
+                var run = ProgramRun.Start(Part, Assembly, new[] { "Sub_Menu=setting" }, "wait 2\nwait 1\nwait 1\nReturn\nwait 1\n", Settings(server, home));
+                Assert.Contains("ListHEx name=\"SettingView.AppList\" shown", run.Out);
+                Assert.Contains("TextTileSingleLine name=\"Option1\" text=\"COM_SID_DELETE\" shown", run.Out);
+                Assert.Contains("switch_page=d/media.category}", run.Err);
+                Assert.Contains("I/APPCONTROL: launch app=org.example.homemedia operation= extra={addToHomeType=app, addToHomeId=org.example.game}", run.Err);
             }
         }
     }

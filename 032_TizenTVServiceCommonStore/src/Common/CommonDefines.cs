@@ -72,7 +72,7 @@ namespace Tizen.TV.Service.CommonStore
         public const string MEMORY_WAS_NOFITY_APPID = "memory/was/nofity/appid";
         public const string MESSAGE_BOX_TYPE = "msgBoxType";
         public const string MESSAGE_TEXT = "message";
-        public const string NETWORK_CONNECTION_TEST = "NETWORK_CONNECTION_TEST";
+        public const string NETWORK_CONNECTION_TEST = "org.tizen.smarthub-connection-test";
         public static string NetFlix_ID = "netflix";
         public const string ON_CREATE_END = "ON_CREATE_END";
         public const string ON_CREATE_START = "ON_CREATE_START";

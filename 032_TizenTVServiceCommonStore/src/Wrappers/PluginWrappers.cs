@@ -171,7 +171,7 @@ namespace Tizen.TV.Service.CommonStore
             if (netErrorPopupPlugIn == null)
             {
                 netErrorPopupPlugIn = UIPlugInFactory.Instance.CreateUIPlugIn("SAFNetErrorPopupPlugIn");
-                netErrorPopupPlugIn?.Init(CommonFunctions.GetPopupParent(), "com.quavilor.tv.store", null);
+                netErrorPopupPlugIn?.Init(CommonFunctions.GetPopupParent(), "com.quavilor.tv.store", OnPlugInEvent);
             }
         }
 
@@ -196,7 +196,33 @@ namespace Tizen.TV.Service.CommonStore
                 MsgBoxPluginWrapper.Instance.ShowMsgBox(type, lastFocus, param, caller);
                 return;
             }
+            shownType = type;
+            shownParam = param;
             netErrorPopupPlugIn.Show(MsgBoxInfoProvider.Instance.GetMsgBoxInfo(type, param)?.ToJson());
+        }
+
+        private CommonDefines.MsgBoxType shownType;
+        private JsonData shownParam;
+
+        /// <summary>
+        /// A pressed button of the network error popup comes back as MSG_POPUP_BUTTON_CLICKED with
+        /// the popup's type, the button index and its parameters, as the message box's do.
+        /// </summary>
+        private void OnPlugInEvent(object sender, object data)
+        {
+            JsonObject result = data as JsonObject;
+            if (result == null || result["eventType"]?.ToString() != "event_net_error_popup_button_clicked" || result["FocusButtonIndex"] == null)
+            {
+                return;
+            }
+            var msgBoxEvent = new MsgBoxInfoProvider.MsgBoxEvent
+            {
+                msgBoxType = shownType,
+                buttonIndex = (int)result["FocusButtonIndex"],
+                param = shownParam,
+            };
+            netErrorPopupPlugIn?.Hide();
+            EventMediator.Trigger(EventManager.MSG_POPUP_BUTTON_CLICKED, msgBoxEvent);
         }
     }
 
