@@ -170,7 +170,7 @@ namespace Tizen.TV.Service.CommonStore
             // bLaunchUpdate defaults to 0 when absent. Only the value 1 turns on update toasts. It
             // also replaces the fail popup and Apps-tab removal on download or install failure.
             int bLaunchUpdate = 0;
-            if (null != data["bLaunchUpdate"])
+            if (data.ContainsKey("bLaunchUpdate") && null != data["bLaunchUpdate"])
             {
                 bLaunchUpdate = (int)data["bLaunchUpdate"];
             }
@@ -514,7 +514,7 @@ namespace Tizen.TV.Service.CommonStore
                     currentJsonData["InstallAppIcon"].Add(paramDict);
                 }
 
-                VconfWrapper.SetString(CommonDefines.VCONF_APPSTORE_APP_ICON, currentJsonData.ToString());
+                VconfWrapper.SetString(CommonDefines.VCONF_APPSTORE_APP_ICON, currentJsonData.ToJson());
                 AppsLogger.Log("SaveInstalledAppIcon End.");
             }
             catch (Exception e)
@@ -542,7 +542,7 @@ namespace Tizen.TV.Service.CommonStore
                 currentJsonData["RemoveApp"].SetJsonType(JsonType.Array);
                 currentJsonData["RemoveApp"].Add(paramDict);
 
-                VconfWrapper.SetString(CommonDefines.VCONF_APPSTORE_APP_ICON, currentJsonData.ToString());
+                VconfWrapper.SetString(CommonDefines.VCONF_APPSTORE_APP_ICON, currentJsonData.ToJson());
                 AppsLogger.Log("RemoveAppFromAppsTab End.");
             }
             catch (Exception e)
@@ -730,7 +730,7 @@ namespace Tizen.TV.Service.CommonStore
                                     currentJsonData["UpdateApp"].SetJsonType(JsonType.Array);
                                     currentJsonData["UpdateApp"].Add(paramDict);
 
-                                    VconfWrapper.SetString(CommonDefines.VCONF_APPSTORE_APP_ICON, currentJsonData.ToString());
+                                    VconfWrapper.SetString(CommonDefines.VCONF_APPSTORE_APP_ICON, currentJsonData.ToJson());
                                 }
                                 // This avoids adding a second entry to the My Apps download list
                                 // for the same id.

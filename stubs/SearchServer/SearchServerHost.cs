@@ -4,7 +4,8 @@
 // keyword, "/autocomplete?keyword=" the title words that start with it, "/recommend?group=" the
 // recommendation items (those with a "group") by group, "/domains" the result types, and the store's
 // "…/detail/<app id>" and "…/categories/<category>/apps" (or "…/dynamic/<category>/apps") the app of
-// that id or the apps of that category, "…/categories/home" the apps by category. Other paths: 404.
+// that id or the apps of that category, "…/categories/home" the rows of the items with a "store_row",
+// then the apps by category. Other paths: 404.
 // It keeps each request line it got.
 using System;
 using System.Collections.Generic;
@@ -186,7 +187,9 @@ namespace SearchServer
                     ["title"] = g.Key,
                     ["apps"] = Copies(g),
                 });
-                return Store("categories", new JsonArray(categories.ToArray()));
+                // Rows of other kinds (the downloaded apps' row "EMPTY", promoted apps…) come first, as the catalogue gives them.
+                var rows = items.Where(i => i["store_row"] is JsonObject).Select(i => i["store_row"].DeepClone());
+                return Store("categories", new JsonArray(rows.Concat(categories).ToArray()));
             }
             if (segments.Length >= 3 && segments[segments.Length - 1] == "apps" && (segments[segments.Length - 3] == "categories" || segments[segments.Length - 3] == "dynamic"))
             {

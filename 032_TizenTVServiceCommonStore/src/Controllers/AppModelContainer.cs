@@ -26,6 +26,7 @@ namespace Tizen.TV.Service.CommonStore
             {
                 model = new AppModel(appId);
                 appModels[appId] = model;
+                model.Init();
             }
             return model;
         }

@@ -24,7 +24,24 @@ namespace Tizen.TV.Service.CommonStore
             DetailList = new ListHEx(CommonDefines.LinearType.eLinearDetail, "P_ListH_01") { Name = "DetailView.ReleatedList" };
             ScrollView?.Add(ScreenshotList);
             ScrollView?.Add(DetailList);
+            DetailList.ItemClickEvent += OnRelatedAppClick;
             ShowView(appId);
+        }
+
+        /// <summary>A related app chosen opens its own detail page over this one (Back returns here).</summary>
+        private void OnRelatedAppClick(object sender, ListBase.ItemClickEventArgs e)
+        {
+            var app = (DetailList?.GetBridge() as ListHBridge)?.GetData(e.GroupIndex, e.ItemIndex) as RelatedApps;
+            if (app == null || string.IsNullOrEmpty(app.id))
+            {
+                return;
+            }
+            AppsLogger.Log("related app = " + app.id);
+            var viewInfo = new Tizen.TV.Service.Flux.SAF.ViewInfo();
+            viewInfo.currentViewInfo.Parameter = new AppsViewInfo { FocusWidget = DetailList, FocusWidgetGroupIndex = e.GroupIndex, FocusWidgetItemIndex = e.ItemIndex };
+            viewInfo.navigateViewInfo.Parameter = new AppsViewInfo { AppID = app.id };
+            viewInfo.navigateViewInfo.ViewID = "DetailView";
+            Tizen.TV.Service.Flux.SAF.Router.GetInstance().Navigate("DetailView", viewInfo);
         }
 
         /// <summary>Fills the lists from the app's detail data.</summary>
@@ -70,6 +87,10 @@ namespace Tizen.TV.Service.CommonStore
 
         public void DestroyView()
         {
+            if (DetailList != null)
+            {
+                DetailList.ItemClickEvent -= OnRelatedAppClick;
+            }
             CommonFunctions.ComponentDispose(ScreenshotList);
             ScreenshotList = null;
             CommonFunctions.ComponentDispose(DetailList);

@@ -5,7 +5,8 @@ namespace Tizen.TV.Service.CommonStore
 {
     /// <summary>
     /// Starts installing an app: only with the network up, and for an app that needs an account
-    /// only while signed in (else the sign-in message box is shown).
+    /// (or on a TV whose configuration enforces sign-in) only while signed in (else the sign-in
+    /// message box is shown).
     /// </summary>
     public static class InstallMgr
     {
@@ -16,7 +17,8 @@ namespace Tizen.TV.Service.CommonStore
             {
                 return;
             }
-            if (IsNeedLogin(appId) && SSOWrapper.GetSSOLoginState() == (int)SsoLoginType.SIGN_OUT)
+            bool enforceLogin = string.Equals(DeviceInfo.Instance.IsEnforceLogin, "true", global::System.StringComparison.OrdinalIgnoreCase);
+            if ((enforceLogin || IsNeedLogin(appId)) && SSOWrapper.GetSSOLoginState() == (int)SsoLoginType.SIGN_OUT)
             {
                 JsonData param = new JsonData();
                 param["msgBoxType"] = (int)CommonDefines.MsgBoxType.eMsgBoxTypeNeedSignInSso;
@@ -51,6 +53,17 @@ namespace Tizen.TV.Service.CommonStore
         {
             AppsLogger.Log("appId = " + appId);
             WasWrapper.UninstallApp(appId, false, OnUninstallEvent);
+            NotifyStart(appId);
+        }
+
+        /// <summary>Tells the views and my apps that the app is being removed.</summary>
+        private static void NotifyStart(string appId)
+        {
+            JsonData data = new JsonData();
+            data["app_id"] = appId;
+            data["appID"] = appId;
+            data["eventType"] = "EVENT_UNINSTALL_START";
+            EventMediator.Trigger("EVENT_UNINSTALL_START", data);
         }
 
         /// <summary>appList: the apps, each with its "app_id".</summary>
@@ -67,6 +80,10 @@ namespace Tizen.TV.Service.CommonStore
             }
             IsMultiUninstall = true;
             WasWrapper.MultiUninstallApps(ids, ids.Length, OnUninstallEvent, global::System.IntPtr.Zero);
+            foreach (string id in ids)
+            {
+                NotifyStart(id);
+            }
         }
 
         private static void OnUninstallEvent(string storeId, Tizen.TV.DownloadableApplications.AppManager.CallBackEventType type, int progress, Tizen.TV.DownloadableApplications.AppManager.ErrorCodeEnum errorCode, global::System.IntPtr userData)

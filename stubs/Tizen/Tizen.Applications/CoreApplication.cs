@@ -19,11 +19,6 @@ namespace Tizen.Applications
             MainLoop.Reset();
             // A change of the locale language (systemsettings/LocaleLanguage) is the platform's locale change.
             DeviceStore.Watch("systemsettings/LocaleLanguage", key => OnLocaleChanged(new LocaleChangedEventArgs(DeviceStore.GetString(key))));
-            // "app pause" / "app resume": the program goes to the background and comes back.
-            MainLoop.AddCommand("app", line =>
-            {
-                if (line.Trim() == "pause") HostPause();
-                else if (line.Trim() == "resume") HostResume();
             // The platform's events as input lines: "launch k=v …" (a further launch request), "pause", "resume",
             // "lowmemory", "locale xx_YY" (the locale language changes) and "event NAME k=v …" (an application event).
             MainLoop.AddCommand("launch", line => OnAppControlReceived(new AppControlReceivedEventArgs(ReceivedAppControl.FromArguments(line.Split(' ', StringSplitOptions.RemoveEmptyEntries)))));
