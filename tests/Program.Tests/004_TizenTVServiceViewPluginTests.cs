@@ -102,8 +102,13 @@ namespace Program.Tests
         public void AnInstalledAppTileShowsItsIconAndBadgesAndChoosingItLaunchesTheApp()
         {
             (Component tile, ViewPluginBase plugin, FluxView view) shown = default;
+            FluxView content = null;
             string log = Capture(new Dictionary<string, string> { ["package/org.example.game/version"] = "1.0" }, () =>
             {
+                var listed = new TileData { type = "VPATAppContentTile", title = "Game", subtitle = "Arcade", extra_app_id = "org.example.game", focused_icon = "/tmp/game-shot.png", is_installed = true };
+                listed.extension.appicon = "/tmp/game-icon.png";
+                listed.InstanceID = "EDITORSCHOICE-0-org.example.game";
+                content = Show(listed).view;
                 var data = new TileData { type = "VPATDownloadaedAppTile", title = "Game", extra_app_id = "org.example.game", focused_icon = "/opt/usr/apps/org.example.game/icon.png" };
                 data.is_installed = true;
                 data.is_lock = true;
@@ -121,6 +126,9 @@ namespace Program.Tests
             Assert.Contains("i_icon_thumbnailinfo_update", badges[0]);
             Assert.Contains("i_icon_thumbnailinfo_lock", badges[1]);
             Assert.Contains("launch app=org.example.game", log);
+            var listedTile = Find<ImageTileBottom>(content, "AppsTab_AppContent_ImageTile");
+            Assert.Equal(("Game", "COM_TV_SID_INSTALLED"), (listedTile.MainText, listedTile.SubText1));
+            Assert.Equal(("/tmp/game-shot.png", "/tmp/game-icon.png"), (listedTile.MainImageResourceURL, listedTile.SubImageResourceURL));
         }
 
         [Fact]
