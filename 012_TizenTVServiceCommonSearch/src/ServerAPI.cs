@@ -117,7 +117,7 @@ namespace Tizen.TV.Service.CommonSearch
         }
     }
 
-    /// <summary>The recommendation (UG) rows from the Terra server (the vconf key of the Terra GPM URL).</summary>
+    /// <summary>The recommendation (UG) rows, asked through the REST plug-in.</summary>
     internal static class RecommendAPI
     {
         public static void RequestTerraRecommendadData()

@@ -80,7 +80,7 @@ namespace Program.Tests
         [Fact]
         public void SignInLaunchesTheSignInAppAndExitsOnTheReply()
         {
-            var run = Run("Return\n");
+            var run = Run("Return\n", new Dictionary<string, string> { ["appcontrol/org.tizen.sso/reply"] = "result=0" });
             Assert.Contains("button_name=SI;", run.Err);
             Assert.Contains("I/APPCONTROL: launch app=org.tizen.sso operation=http://tizen.org/appcontrol/operation/default extra={caller=com.quavilor.tv.AccountNudgeService, page=98, LAUNCH_TYPE=RemoteLoginQR_Signin}", run.Err);
             Assert.True(run.Err.IndexOf("Reply Callback") > run.Err.IndexOf("I/APPLICATION: Exit"));
