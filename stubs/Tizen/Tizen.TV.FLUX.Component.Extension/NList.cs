@@ -323,6 +323,9 @@ namespace Tizen.TV.FLUX.Component.Extension
         private void Insert(int group, int index, int count)
         {
             if (bridge == null) return;
+            // Items the list made views for already (bound before the notice) are not made twice.
+            count = global::System.Math.Min(count, bridge.GetItemCount(group) - items.FindAll(e => e.group == group).Count);
+            if (count <= 0) return;
             for (int k = 0; k < items.Count; k++)
             {
                 if (items[k].group == group && items[k].item >= index) items[k] = (group, items[k].item + count, items[k].view);

@@ -181,6 +181,8 @@ namespace Tizen.TV.FLUX.Component
         {
             if (bridge == null) return;
             itemIndex = Math.Max(0, Math.Min(itemIndex, items.Count));
+            // Items the list made views for already (bound before the notice) are not made twice.
+            count = Math.Min(count, bridge.GetItemCount(0) - items.Count);
             int at = itemIndex;
             for (int i = itemIndex; i < itemIndex + count && i < bridge.GetItemCount(0); i++)
             {
