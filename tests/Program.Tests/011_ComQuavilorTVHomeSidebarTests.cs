@@ -24,6 +24,7 @@ namespace Program.Tests
             Assert.Contains("      TextLabel name=\"d/logo\"", run.Out);
             Assert.DoesNotContain("d/cnqart.category", run.Out);
             Assert.Contains("I/DEVICE: set memory/eden/home_sidebar_ready=1", run.Err);
+            Assert.Contains("D/WATCHDOG: notify", run.Err);
         }
 
         [Fact]

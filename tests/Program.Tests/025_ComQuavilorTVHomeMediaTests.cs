@@ -24,6 +24,8 @@ namespace Program.Tests
             Assert.Contains("      TextLabel name=\"d/mobilebff\" text=\"\" shown", run.Out);
             Assert.Contains("    TextLabel name=\"s/system.layer\"", run.Out);
             Assert.Contains("I/DEVICE: set memory/eden/home_media_done=1", run.Err);
+            // The watchdog registers through the native library (its stand-in in the program's folder).
+            Assert.Contains("D/WATCHDOG: register 180", run.Err);
         }
 
         [Fact]
