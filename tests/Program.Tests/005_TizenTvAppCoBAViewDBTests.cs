@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using Xunit;
 
 namespace Program.Tests
@@ -23,6 +24,20 @@ namespace Program.Tests
             var done = Assert.Single(home.CallsOf("OnSelectedDone"));
             Assert.Equal("999", done.GetProperty("bundle").GetProperty("KEY_FIRST_PARAM").GetString());
             Assert.Contains("I/VDB: set SelectedBy=input", home.Run.Err);
+        }
+
+        [Fact]
+        public void ADatabaseFileThatIsNoDatabaseIsDeletedAndTheProgramEndsAfterTellingTheHome()
+        {
+            var first = Start("");
+            string db = HomeRun.Folder(first.Package) + "shared/trusted/sqlite.db";
+            using (var file = new FileStream(db, FileMode.Open)) { file.Position = 16; file.Write(new byte[4096]); }
+            var broken = first.Restart("011_ComQuavilorTVHomeSidebar", "Com.Quavilor.TV.Home.Sidebar", "wait 1\nwait 1\nwait 1\n", Home);
+            Assert.Contains("[BusinessDB Exception] Delete DB Files", broken.Run.Err);
+            Assert.Single(broken.CallsOf("ResetAndTerminate"));
+            Assert.Contains("I/APPLICATION: Exit", broken.Run.Err);
+            Assert.False(File.Exists(db));
+            Assert.False(File.Exists(HomeRun.Folder(first.Package) + "shared/trusted/db_ready"));
         }
 
         [Fact]

@@ -160,6 +160,16 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void VoiceAppsTabFromAnotherPageFocusesTheTabWhenTheHomeReportsTheFocusChange()
+        {
+            var settings = new Dictionary<string, string>(Home) { ["ConfigStrHomeTab"] = "{\"t/apps\":\"Apps\"}", ["ConfigStrCurrentPage"] = "d/art.category" };
+            var run = Run("bixby tvLauncher.OpenHomeTab item=Apps\nipc DGB_STUB OnBPIEvent KEY_FIRST_PARAM=BPIEventFocusChanged\n", settings);
+            int switched = run.Err.IndexOf("extra={switch_page=d/media.category");
+            int focused = run.Err.IndexOf("extra={setfocusto=t/apps}");
+            Assert.True(switched >= 0 && focused > switched, run.Err);
+        }
+
+        [Fact]
         public void VoiceContentBrowserWaitsForPowerOn()
         {
             var settings = new Dictionary<string, string>(Home) { ["power/state"] = "STANDBY" };

@@ -37,6 +37,16 @@ namespace Program.Tests
         {
             var home = new HomeRun { Package = package };
             if (!keep && Directory.Exists(Folder(package))) Directory.Delete(Folder(package), true);
+            return home.Launch(part, assembly, input, settings, args);
+        }
+
+        /// <summary>Another run of the program over what the runs before left.</summary>
+        public HomeRun Restart(string part, string assembly, string input, IDictionary<string, string> settings, params string[] args) =>
+            new HomeRun { Package = Package }.Launch(part, assembly, input, settings, args);
+
+        private HomeRun Launch(string part, string assembly, string input, IDictionary<string, string> settings, string[] args)
+        {
+            var home = this;
             string ipc = Path.Combine(Path.GetTempPath(), "coba-ipc-" + Guid.NewGuid().ToString("N").Substring(0, 8));
             string port = Path.Combine(ipc, "com.quavilor.tv.csfs", "DGP_STUB");
             Directory.CreateDirectory(Path.GetDirectoryName(port));
@@ -52,11 +62,16 @@ namespace Program.Tests
                         Socket client = shell.Accept();
                         new Thread(() =>
                         {
-                            using var reader = new StreamReader(new NetworkStream(client, true));
+                            var stream = new NetworkStream(client, true);
+                            using var reader = new StreamReader(stream);
+                            var writer = new StreamWriter(stream) { AutoFlush = true };
                             string line;
                             while ((line = reader.ReadLine()) != null)
                             {
-                                lock (home.Calls) home.Calls.Add(JsonDocument.Parse(line).RootElement);
+                                JsonElement call = JsonDocument.Parse(line).RootElement;
+                                lock (home.Calls) home.Calls.Add(call);
+                                // A synchronous call is answered with an empty bundle.
+                                if (call.GetProperty("sync").GetBoolean()) writer.WriteLine("{\"reply\":" + call.GetProperty("id").GetInt64() + ",\"bundle\":{}}");
                             }
                         }) { IsBackground = true }.Start();
                     }
