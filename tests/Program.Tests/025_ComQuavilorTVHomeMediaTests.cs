@@ -66,6 +66,16 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void TheWatchdogIsNotifiedEveryTenSecondsOnTheLibrarysTimer()
+        {
+            var run = ProgramRun.Start("025_ComQuavilorTVHomeMedia", "Com.Quavilor.TV.Home.Media", new string[0], "wait 1\n", Csfs, inputAfter: "D/WATCHDOG: notify",
+                environment: new Dictionary<string, string> { ["COBA_IPC_DIR"] = Path.Combine(Path.GetTempPath(), "coba-ipc-watchdog") });
+            Assert.Contains("D/WATCHDOG: register 180", run.Err);
+            Assert.Contains("Invoke OnTimer(): Interval (10000)", run.Err);
+            Assert.Contains("timerListener.OnTimer() returns true. Timer Working!!!: Interval (10000)", run.Err);
+        }
+
+        [Fact]
         public void DBErrorKeepsTheDatabaseOnceItIsReady()
         {
             var home = Start("", null, "DBError=1");
