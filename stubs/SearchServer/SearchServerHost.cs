@@ -4,7 +4,7 @@
 // keyword, "/autocomplete?keyword=" the title words that start with it, "/recommend?group=" the
 // recommendation items (those with a "group") by group, "/domains" the result types, and the store's
 // "…/detail/<app id>" and "…/categories/<category>/apps" (or "…/dynamic/<category>/apps") the app of
-// that id or the apps of that category, "…/categories/home" the rows of the items with a "store_row",
+// that id or the apps of that category (the "page" of "perpage" apps, with the category's totalCount), "…/categories/home" the rows of the items with a "store_row",
 // then the apps by category. Other paths: 404.
 // It keeps each request line it got.
 using System;
@@ -194,7 +194,14 @@ namespace SearchServer
             if (segments.Length >= 3 && segments[segments.Length - 1] == "apps" && (segments[segments.Length - 3] == "categories" || segments[segments.Length - 3] == "dynamic"))
             {
                 string category = segments[segments.Length - 2];
-                return Store("apps", Copies(Apps().Where(a => Text(a, "category") == category)));
+                var inCategory = Apps().Where(a => Text(a, "category") == category).ToList();
+                // A page of "perpage" apps ("page" counts from 1) when the request names them.
+                int.TryParse(query.GetValueOrDefault("page"), out int page);
+                int.TryParse(query.GetValueOrDefault("perpage"), out int perPage);
+                var shown = perPage > 0 ? inCategory.Skip(Math.Max(page - 1, 0) * perPage).Take(perPage) : inCategory;
+                JsonObject answer = Store("apps", Copies(shown));
+                answer["rsp"]["category"] = new JsonObject { ["id"] = category, ["title"] = category, ["totalCount"] = inCategory.Count.ToString() };
+                return answer;
             }
             return null;
         }
