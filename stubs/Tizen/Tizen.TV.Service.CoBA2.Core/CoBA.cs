@@ -7,6 +7,14 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+// as a root component and run (see Component). When the program's folder holds the presentation library
+// named in the start data (presentationDllName, 005's ImplViewDB.dll), that library runs the program
+// instead: its BPIBase made by Alloc registers the program's callbacks and runs its service app, and the
+// components are written through it (see StartPresentation).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Reflection;
 using Tizen.Applications;
 using Tizen.NUI;
@@ -74,10 +82,13 @@ namespace Tizen.TV.Service.CoBA2.Core
                 for (int i = before + 1; i < manager.ClassIds.Count; i++) packageChildren.Add(manager.ClassIds[i]);
                 Log.Write("I", "COBA", "package " + package + " loaded: " + string.Join(", ", cvm.Agents.Keys));
             }
+            LoadPresentation();
         }
 
         public static void Start(string[] args)
         {
+            if (StartPresentation(args)) return;
+            MainLoop.AddCommand("coba", Input);
             app = new CoBAApplication();
             app.Run(args);
         }
@@ -87,6 +98,43 @@ namespace Tizen.TV.Service.CoBA2.Core
             foreach (Component root in roots) root.OnExit();
             roots.Clear();
             Log.Write("I", "COBA", "Finish");
+        }
+
+        /// <summary>
+        /// The input line "coba …" stands for what the view reports: "coba select ID" (the component of
+        /// that id is selected), "coba move ID FROM TO" (it moves a child), "coba menu ID ITEM" (its
+        /// menu item is chosen), "coba event NAME" (a platform event to the listeners).
+        /// </summary>
+        private static void Input(string line)
+        {
+            string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length < 2) return;
+            if (words[0] == "event")
+            {
+                BPIFactory.GetInstance().RaiseEvent(Enum.Parse<BPIEvent>(words[1]));
+                return;
+            }
+            Component comp = Component.Live().Find(c => c.ID == words[1]);
+            if (comp == null)
+            {
+                Log.Write("W", "COBA", "no component " + words[1]);
+                return;
+            }
+            switch (words[0])
+            {
+                case "select":
+                    (comp.Parent as Component)?.OnChildEvent(ChildEvent.SelCh, comp);
+                    comp.OnSelected(comp.CurrentElement);
+                    break;
+                case "move":
+                    comp.OnMove(int.Parse(words[2]), int.Parse(words[3]));
+                    break;
+                case "menu":
+                    MenuItem item = comp.CurrentElement?.Menu?.Find(m => m.ID == words[2]);
+                    if (item == null) Log.Write("W", "COBA", "no menu item " + words[2] + " on " + words[1]);
+                    item?.OnSelected();
+                    break;
+            }
         }
 
         /// <summary>The program is hidden: it is paused, as when the platform hides its window.</summary>
@@ -103,6 +151,74 @@ namespace Tizen.TV.Service.CoBA2.Core
                 root.OnPrepare();
                 root.Run();
             }
+        }
+
+        /// <summary>
+        /// Loads the presentation library from the program's folder, as the platform's host does: its
+        /// BPIBase and BPIBaseExtension (each made by its static Alloc) take BPIFactory's calls from here on.
+        /// </summary>
+        private static void LoadPresentation()
+        {
+            string name = Path.GetFileName(InitData?.presentationDllName ?? "");
+            string file = Path.Combine(AppContext.BaseDirectory, name);
+            if (name.Length == 0 || !File.Exists(file)) return;
+            Assembly assembly = Assembly.LoadFrom(file);
+            if (Alloc(assembly, typeof(BPIBase)) is not BPIBase presentation) return;
+            Log.Write("I", "COBA", "presentation " + name);
+            BPIFactory.SetPresentation(presentation, Alloc(assembly, typeof(BPIBaseExtension)) as BPIBaseExtension);
+            // The home shell's common events bring the add-to-home requests.
+            BPIFactory.GetExtInstance().SetCommonEventCallback(values => Singleton<AddToHomeManager>.GetInstance().OnCommonEvent(values));
+        }
+
+        /// <summary>With a presentation library loaded, the program's callbacks are registered with it and it runs the program.</summary>
+        private static bool StartPresentation(string[] args)
+        {
+            BPIBase presentation = BPIFactory.Presentation;
+            if (presentation == null) return false;
+            Tizen.TV.Service.CoBA.Common.CustomIPC.Stub.Stub.AddInputLine();
+            presentation.RegisterApp(new PresentationMain());
+            presentation.RunApplication(args);
+            EndProcessAfterMain();
+            return true;
+        }
+
+        private static object Alloc(Assembly assembly, Type baseType)
+        {
+            Type type = assembly.GetTypes().FirstOrDefault(t => !t.IsAbstract && baseType.IsAssignableFrom(t));
+            return type?.GetMethod("Alloc", BindingFlags.Public | BindingFlags.Static, Type.EmptyTypes)?.Invoke(null, null);
+        }
+
+        /// <summary>
+        /// The platform ends the program's process when its run is over, whatever threads the library
+        /// left running: a second after the run (Main's last lines), when the program is this process.
+        /// </summary>
+        private static void EndProcessAfterMain()
+        {
+            if (Assembly.GetEntryAssembly() != InitData?.bpiMain?.GetType().Assembly) return;
+            new global::System.Threading.Thread(() =>
+            {
+                global::System.Threading.Thread.Sleep(1000);
+                Console.Out.Flush();
+                Console.Error.Flush();
+                Environment.Exit(Environment.ExitCode);
+            }) { IsBackground = true }.Start();
+        }
+
+        /// <summary>What the presentation's service app calls: the program's callbacks, and the root components run at its creation.</summary>
+        private sealed class PresentationMain : BPIMain
+        {
+            private static BPIMain Main => InitData?.bpiMain;
+
+            public void OnCreate()
+            {
+                Main?.OnCreate();
+                RunRoots();
+            }
+
+            public void OnTerminate() => Main?.OnTerminate();
+            public void OnLowMemory() => Main?.OnLowMemory();
+            public void OnLocaleChanged(string locale) => Main?.OnLocaleChanged(locale);
+            public void OnAppControlReceived(AppControlEventArgs args) => Main?.OnAppControlReceived(args);
         }
 
         private sealed class CoBAApplication : NUIApplication
