@@ -1,11 +1,11 @@
 // Stand-in for the search, recommendation and store servers: listens on 127.0.0.1 (a free port) and
-// answers each GET from its catalogue (catalogue.json beside this assembly, plus the items a test adds),
+// answers each GET from its catalogue (search_catalogue.json beside this assembly, plus the items a test adds),
 // filtered by the request's values: "/search?keyword=" the results whose titles hold a word of the
 // keyword, "/autocomplete?keyword=" the title words that start with it, "/recommend?group=" the
 // recommendation items (those with a "group") by group, "/domains" the result types, and the store's
 // "…/detail/<app id>" and "…/categories/<category>/apps" (or "…/dynamic/<category>/apps") the app of
 // that id or the apps of that category (the "page" of "perpage" apps, with the category's totalCount), "…/categories/home" the rows of the items with a "store_row",
-// then the apps by category. Other paths: 404.
+// then the apps by category; a catalogue file ("file_path") its "file_content". Other paths: 404.
 // It keeps each request line it got.
 using System;
 using System.Collections.Generic;
@@ -27,8 +27,8 @@ namespace SearchServer
 
         private SearchServerHost(IEnumerable<string> added)
         {
-            string file = Path.Combine(AppContext.BaseDirectory, "catalogue.json");
-            if (!File.Exists(file)) file = Path.Combine(Path.GetDirectoryName(typeof(SearchServerHost).Assembly.Location), "catalogue.json");
+            string file = Path.Combine(AppContext.BaseDirectory, "search_catalogue.json");
+            if (!File.Exists(file)) file = Path.Combine(Path.GetDirectoryName(typeof(SearchServerHost).Assembly.Location), "search_catalogue.json");
             items = JsonNode.Parse(File.ReadAllText(file))["items"].AsArray().Select(i => i.AsObject()).ToList();
             items.AddRange(added.Select(text => JsonNode.Parse(text).AsObject()));
             listener = new TcpListener(IPAddress.Loopback, 0);
@@ -36,7 +36,7 @@ namespace SearchServer
             new Thread(Serve) { IsBackground = true }.Start();
         }
 
-        /// <summary>Starts a server on the catalogue and the given items (each the JSON of one item, as in catalogue.json).</summary>
+        /// <summary>Starts a server on the catalogue and the given items (each the JSON of one item, as in search_catalogue.json).</summary>
         public static SearchServerHost Start(params string[] items) => new SearchServerHost(items);
 
         /// <summary>The address to give the program, for example "http://127.0.0.1:40123".</summary>
@@ -87,7 +87,10 @@ namespace SearchServer
                 query[Uri.UnescapeDataString(eq < 0 ? pair : pair.Substring(0, eq))] = eq < 0 ? "" : Uri.UnescapeDataString(pair.Substring(eq + 1).Replace('+', ' '));
             }
             JsonNode answer = Compute(path, query);
-            byte[] body = Encoding.UTF8.GetBytes(answer == null ? "{}" : answer.ToJsonString());
+            // A file of the catalogue ({"file_path": …, "file_content": …}, an image a tile loads) is sent as it is.
+            JsonObject file = items.FirstOrDefault(i => Text(i, "file_path") == path);
+            if (file != null) answer = file["file_content"]?.DeepClone();
+            byte[] body = Encoding.UTF8.GetBytes(answer == null ? "{}" : file != null ? Text(file, "file_content") : answer.ToJsonString());
             string status = answer == null ? "404 Not Found" : "200 OK";
             byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + "\r\nContent-Type: application/json; charset=utf-8\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
             stream.Write(head, 0, head.Length);

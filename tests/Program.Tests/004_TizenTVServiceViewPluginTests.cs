@@ -161,7 +161,7 @@ namespace Program.Tests
         [Fact]
         public void AGenreTileDownloadsItsImageIntoTheCacheAndTheNextTileUsesTheCachedFile()
         {
-            using var server = SearchServerHost.Start(new Dictionary<string, string> { ["/genre/puzzle.png"] = "PNGDATA" });
+            using var server = SearchServerHost.Start("{\"file_path\":\"/genre/puzzle.png\",\"file_content\":\"PNGDATA\"}");
             string url = server.Url + "/genre/puzzle.png";
             string cached = AppsTabLocalStorage.IMAGE_PATH + "4-2-puzzle.png";
             File.Delete(cached);

@@ -10,12 +10,9 @@ namespace Program.Tests
     /// </summary>
     public class AppLaunchPluginTests
     {
-        private static ProgramRun OpenFromTheStore(string input, Dictionary<string, string> app)
+        private static ProgramRun OpenFromTheStore(string input, Dictionary<string, string> app, string before = "")
         {
-            using var server = SearchServerHost.Start(new Dictionary<string, string>
-            {
-                ["/store/marketplace/v2/detail/org.example.game"] = "{\"rsp\":{\"err\":null,\"app\":{\"id\":\"org.example.game\",\"title\":\"Space Game\",\"fileSize\":\"1048576\",\"version\":\"1.2\",\"description\":\"A game in space.\",\"relatedApps\":[]}}}",
-            });
+            using var server = SearchServerHost.Start();
             var settings = new Dictionary<string, string>
             {
                 ["db/eden/category/list"] = "{\"categories\":[]}",
@@ -29,7 +26,7 @@ namespace Program.Tests
             {
                 settings[pair.Key] = pair.Value;
             }
-            return ProgramRun.Start("023_TizenTVServiceCommonStore", "com.quavilor.tv.store", new[] { "Sub_Menu=detail", "widget_id=org.example.game" }, "wait 2\nReturn\nwait 1\n" + input, settings);
+            return ProgramRun.Start("023_TizenTVServiceCommonStore", "com.quavilor.tv.store", new[] { "Sub_Menu=detail", "widget_id=org.example.game" }, "wait 2\n" + before + "Return\nwait 1\n" + input, settings);
         }
 
         [Fact]
@@ -63,11 +60,11 @@ namespace Program.Tests
         [Fact]
         public void AppThatNeedsAnUpdateOffersItAndUpdatesOnTheFirstButton()
         {
+            // The update comes while the detail page is open (the page itself offers an update it knows of).
             var run = OpenFromTheStore("Return\nwait 1\n", new Dictionary<string, string>
             {
-                ["package/org.example.game/is_need_update"] = "true",
                 ["db/apps/update_notification"] = "1",
-            });
+            }, "set package/org.example.game/is_need_update=true\n");
             Assert.Contains("D/APPLAUNCHPLUGIN: LaunchPluginPopupController.cs: ShowCSFNeedUpdatePopup", run.Err);
             Assert.Contains("WAS: update org.example.game", run.Err);
             Assert.DoesNotContain("launch app=org.example.game", run.Err);
