@@ -263,7 +263,8 @@ static char *answer(const char *name, const char *info, const char *optional)
     else if (starts(name, "getUserBenefits"))
     {
         list = listed("billing/coupons");
-        snprintf(out, 65536, "{\"status\":\"100000\",\"couponCount\":%d,\"couponList\":%s}", count(list), list);
+        snprintf(out, 65536, "{\"status\":\"100000\",\"benefitType\":\"\",\"couponCount\":%d,\"couponDetails\":%s,"
+            "\"giftCardCount\":0,\"registeredGiftCards\":[]}", count(list), list);
         free(list);
     }
     else if (starts(name, "getPurchaseHistory"))

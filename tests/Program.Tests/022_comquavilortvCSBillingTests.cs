@@ -113,6 +113,17 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void PromotionCodesDeepLinkListsTheUsersCoupons()
+        {
+            var run = Run("wait 1\n", new Dictionary<string, string> { ["billing/coupons"] = "[{\"couponId\":\"C1\",\"couponName\":\"Spring 10\",\"couponType\":\"1\",\"couponAmount\":\"1.00\",\"useValidEndDate\":\"20271231\",\"applyYN\":\"Y\"}]" },
+                "OPEN_DEEPLINK_TYPE=3");
+            Assert.Contains("request_api getUserBenefits", run.Err);
+            Assert.Contains("PromotionCodesTile name=\"BillingItemView0-0\"", run.Out);
+            Assert.Contains("TextBox name=\"MainText\" text=\"Spring 10\"", run.Out);
+            Assert.Contains("PAY_RESULT=179", run.Err);
+        }
+
+        [Fact]
         public void HistoryDeepLinkListsThePurchasesOfTheApp()
         {
             string history = "[{\"seq\":1,\"invoiceId\":\"INV9\",\"appId\":\"com.example.app\",\"productId\":\"P9\",\"productTitle\":\"Film\",\"productType\":\"1\",\"orderTime\":\"20261201120000\",\"productPrice\":\"4.99\",\"payMethod\":\"GCC\"},"
