@@ -23,13 +23,13 @@ namespace com.quavilor.tv.CSBilling
             switch (model.PopupStatus)
             {
                 case BillingPayWithQuavilorPayPopupModel.PopupStatusType.eQuavilorPayStatusItemNotAvailable:
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.eEventQuavilorPayItemNotAvailableDone);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_eEventQuavilorPayItemNotAvailableDone);
                     break;
                 case BillingPayWithQuavilorPayPopupModel.PopupStatusType.eQuavilorPayStatusConnectionErr:
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.eEventQuavilorPayConnectionErrorDone);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_eEventQuavilorPayConnectionErrorDone);
                     break;
                 case BillingPayWithQuavilorPayPopupModel.PopupStatusType.eQuavilorPayStatusUnknownErr:
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.eEventQuavilorPayUnknownErrorDone);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_eEventQuavilorPayUnknownErrorDone);
                     break;
             }
         }
@@ -40,13 +40,13 @@ namespace com.quavilor.tv.CSBilling
             switch (model.PopupStatus)
             {
                 case BillingPayWithQuavilorPayPopupModel.PopupStatusType.eQuavilorPayStatusItemNotAvailable:
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.eEventQuavilorPayItemNotAvailableRequestAgain);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_eEventQuavilorPayItemNotAvailableRequestAgain);
                     break;
                 case BillingPayWithQuavilorPayPopupModel.PopupStatusType.eQuavilorPayStatusConnectionErr:
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.eEventQuavilorPayConnectionErrorRequestAgain);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_eEventQuavilorPayConnectionErrorRequestAgain);
                     break;
                 case BillingPayWithQuavilorPayPopupModel.PopupStatusType.eQuavilorPayStatusUnknownErr:
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.eEventQuavilorPayUnknownErrorRequestAgain);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_eEventQuavilorPayUnknownErrorRequestAgain);
                     break;
             }
         }
@@ -57,13 +57,13 @@ namespace com.quavilor.tv.CSBilling
             switch (model.PopupStatus)
             {
                 case BillingPayWithQuavilorPayPopupModel.PopupStatusType.eQuavilorPayStatusItemNotAvailable:
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.eEventQuavilorPayItemNotAvailableCancel);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_eEventQuavilorPayItemNotAvailableCancel);
                     break;
                 case BillingPayWithQuavilorPayPopupModel.PopupStatusType.eQuavilorPayStatusConnectionErr:
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.eEventQuavilorPayConnectionErrorCancel);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_eEventQuavilorPayConnectionErrorCancel);
                     break;
                 case BillingPayWithQuavilorPayPopupModel.PopupStatusType.eQuavilorPayStatusUnknownErr:
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.eEventQuavilorPayUnknownErrorCancel);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_eEventQuavilorPayUnknownErrorCancel);
                     break;
             }
         }

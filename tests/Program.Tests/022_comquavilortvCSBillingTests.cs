@@ -109,6 +109,7 @@ namespace Program.Tests
             Assert.Contains("BillingTextBox name=\"authCode\" text=\"A0001\"", run.Out);
             Assert.Contains("request_api checkGCCTokenV3 server=10005 authcode=A0001", run.Err);
             Assert.Contains("TV_SID_BILLING_CBJUL_ADD_PAYMENT_METHOD_VISITING_MSG", run.Out);
+            Assert.Contains("I/KPI: payment  SUCCESS_ADD_CREDIT_CARD", run.Err);
             Assert.Contains("PAY_RESULT=163", run.Err);
         }
 

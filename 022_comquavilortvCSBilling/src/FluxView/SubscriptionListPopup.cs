@@ -301,12 +301,12 @@ namespace com.quavilor.tv.CSBilling.FluxView
                 {
                     if (e.ButtonIndex == 0)
                     {
-                        BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.SubscriptionListGoToSubscriptions);
+                        BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_SubscriptionListGoToSubscriptions);
                         PopupBackEvent?.Invoke(this, new SubscriptionListPopupBackEventArgs(SubscriptionListPopupBackEventType.GotoSubscriptions));
                     }
                     else
                     {
-                        BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.SubscriptionListOK);
+                        BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_SubscriptionListOK);
                         PopupBackEvent?.Invoke(this, new SubscriptionListPopupBackEventArgs(SubscriptionListPopupBackEventType.Ok));
                     }
                     return;
