@@ -109,7 +109,19 @@ namespace Program.Tests
             Assert.Contains("BillingTextBox name=\"authCode\" text=\"A0001\"", run.Out);
             Assert.Contains("request_api checkGCCTokenV3 server=10005 authcode=A0001", run.Err);
             Assert.Contains("TV_SID_BILLING_CBJUL_ADD_PAYMENT_METHOD_VISITING_MSG", run.Out);
+            Assert.Contains("I/KPI: payment  SUCCESS_ADD_CREDIT_CARD", run.Err);
             Assert.Contains("PAY_RESULT=163", run.Err);
+        }
+
+        [Fact]
+        public void PromotionCodesDeepLinkListsTheUsersCoupons()
+        {
+            var run = Run("wait 1\n", new Dictionary<string, string> { ["billing/coupons"] = "[{\"couponId\":\"C1\",\"couponName\":\"Spring 10\",\"couponType\":\"1\",\"couponAmount\":\"1.00\",\"useValidEndDate\":\"20271231\",\"applyYN\":\"Y\"}]" },
+                "OPEN_DEEPLINK_TYPE=3");
+            Assert.Contains("request_api getUserBenefits", run.Err);
+            Assert.Contains("PromotionCodesTile name=\"BillingItemView0-0\"", run.Out);
+            Assert.Contains("TextBox name=\"MainText\" text=\"Spring 10\"", run.Out);
+            Assert.Contains("PAY_RESULT=179", run.Err);
         }
 
         [Fact]
