@@ -41,6 +41,7 @@ public sealed class ResourceMultiControl
     public enum TextType
     {
         AISettings,
+        SettingLongTitle,
         Ok,
         Cancel,
         Information,
@@ -68,6 +69,9 @@ public sealed class ResourceMultiControl
                     return ResourceSettingHelper.Text("TV_SID_SETTINGS_INTEELIGENT_MODE_SETTINGS");
                 }
             
+            case TextType.SettingLongTitle:
+                return ResourceSettingHelper.Text("COM_SID_MC_CDNOV_MULTI_CONTROL_SETTINGS");
+
             case TextType.Ok:
                 return ResourceSettingHelper.Text("COM_SID_OK");
 

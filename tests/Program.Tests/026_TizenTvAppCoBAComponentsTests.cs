@@ -1,113 +1,94 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
-using Tizen;
-using Tizen.Tv.App.CoBA.Components;
-using Tizen.Tv.App.CoBA.Components.Setting;
-using Tizen.TV.Service.CoBA.Core;
 using Xunit;
 
 namespace Program.Tests
 {
     /// <summary>
-    /// The setting components (026, with 033's texts and cards): made as the component host makes
-    /// them, from the package's Factory, in this process.
+    /// The setting components (026, with 033's texts and cards), loaded by Home Sidebar (011) from its
+    /// folder as the package "com.quavilor.tv.coba.setting" of its loading order; the presentation's
+    /// selections are the CoBA host's input lines ("coba select ID", "coba menu ID N").
     /// </summary>
-    [Collection("Host")]
     public class CoBAComponentsTests
     {
-        private const string Support = "systeminfo/com.quavilor/featureconf/multi_control.support";
-        private const string Enable = "db/multicontrol/enable";
+        private const string Id = "s/setting.layer.multicontrol";
 
-        private static string Capture(Dictionary<string, string> settings, Action act)
+        private static Dictionary<string, string> Ready(params (string key, string value)[] changes)
         {
-            var log = new StringWriter();
-            TextWriter stderr = Console.Error;
-            Console.SetError(TextWriter.Synchronized(log));
-            try
+            var settings = new Dictionary<string, string>
             {
-                foreach (var pair in settings) DeviceStore.Set(pair.Key, pair.Value);
-                act();
-            }
-            finally
-            {
-                Console.SetError(stderr);
-            }
-            return log.ToString();
+                ["systeminfo/com.quavilor/featureconf/multi_control.support"] = "true", ["db/multicontrol/enable"] = "0",
+                ["sso/login_status"] = "1", ["db/wifi/enabled"] = "1", ["wifi/connection_state"] = "Connected",
+            };
+            foreach (var (key, value) in changes) settings[key] = value;
+            return settings;
         }
 
-        private static Component Create()
-        {
-            var cvm = new ComponentVersionManager();
-            Assert.True(new Factory().GetComponents(ref cvm));
-            return cvm.Agents[CompSettingMultiControl.CLASS_ID].Alloc(null, CompSettingMultiControl.CLASS_ID);
-        }
-
-        private static readonly Dictionary<string, string> Ready = new Dictionary<string, string>
-        {
-            [Support] = "true", [Enable] = "0", ["sso/login_status"] = "1", ["db/wifi/enabled"] = "1",
-            ["wifi/connection_state"] = "Connected", ["memory/multiscreen/info"] = "",
-        };
+        private static ProgramRun Run(string input, Dictionary<string, string> settings) =>
+            ProgramRun.Start("011_ComQuavilorTVHomeSidebar", "Com.Quavilor.TV.Home.Sidebar", new string[0], input, settings);
 
         [Fact]
-        public void FactoryAddsMultiControlOnlyWhenSupported()
+        public void SidebarAddsMultiControlOnlyWhenSupported()
         {
-            var cvm = new ComponentVersionManager();
-            Capture(new Dictionary<string, string> { [Support] = "false" }, () => new Factory().GetComponents(ref cvm));
-            Assert.False(cvm.Agents.ContainsKey(CompSettingMultiControl.CLASS_ID));
-            Capture(new Dictionary<string, string> { [Support] = "true" }, () => new Factory().GetComponents(ref cvm));
-            Assert.True(cvm.Agents.ContainsKey(CompSettingMultiControl.CLASS_ID));
+            var run = Run("", Ready());
+            Assert.Contains("I/COBA: package com.quavilor.tv.coba.setting loaded: " + Id, run.Err);
+            Assert.Contains("TextLabel name=\"" + Id + "\"", run.Out);
+
+            run = Run("", Ready(("systeminfo/com.quavilor/featureconf/multi_control.support", "false")));
+            Assert.Contains("I/COBA: package com.quavilor.tv.coba.setting loaded: \n", run.Err);
+            Assert.DoesNotContain(Id, run.Out);
         }
 
         [Fact]
         public void CardShowsTheStoredState()
         {
-            Component component = null;
-            Capture(Ready, () => component = Create());
-            Assert.Contains("\"title\":\"COM_SID_MC_CDNOV_MULTI_CONTROL\"", component.CurrentElement.UIJson);
-            Assert.Contains("\"subtitle\":\"COM_SID_SECURITY_OFF\"", component.CurrentElement.UIJson);
-            Assert.Same(component.Elements[0], component.CurrentElement);
+            var run = Run("", Ready(("db/multicontrol/enable", "1")));
+            Assert.Contains("\"title\":\"COM_SID_MC_CDNOV_MULTI_CONTROL\",\"subtitle\":\"COM_SID_SECURITY_ON\"", run.Out);
         }
 
         [Fact]
         public void SelectingWhenReadyTurnsMultiControlOn()
         {
-            Component component = null;
-            string log = Capture(Ready, () =>
-            {
-                component = Create();
-                component.OnSelected(component.CurrentElement);
-            });
-            Assert.Contains("I/DEVICE: set db/multicontrol/enable=1", log);
-            Assert.Contains("I/KPI: select " + CompSettingMultiControl.CLASS_ID, log);
-            Assert.Contains("\"subtitle\":\"COM_SID_SECURITY_ON\"", component.CurrentElement.UIJson);
+            var run = Run("coba select " + Id + "\nwait 1\n", Ready());
+            Assert.Contains("I/DEVICE: set db/multicontrol/enable=1", run.Err);
+            Assert.Contains("I/KPI: select " + Id, run.Err);
+            Assert.Contains("\"subtitle\":\"COM_SID_SECURITY_ON\"", run.Out);
         }
 
         [Fact]
-        public void SelectingSignedOutAsksForTheAccountAndKeepsTheState()
+        public void SelectingWithAFailedCheckShowsItsNoticeAndKeepsTheState()
         {
-            var settings = new Dictionary<string, string>(Ready) { ["sso/login_status"] = "0" };
-            string log = Capture(settings, () =>
+            var cases = new Dictionary<string, (string key, string value)>
             {
-                Component component = Create();
-                component.OnSelected(component.CurrentElement);
-            });
-            Assert.Contains("I/TOAST: COM_SID_MC_CDNOV_THIS_FEATURE_NEEDS_TO_BE_REGISTERED_WITH_YOUR_QUAVILOR_ACCOUNT", log);
-            Assert.DoesNotContain("set db/multicontrol/enable=1", log);
+                ["COM_SID_MC_CDNOV_THIS_FEATURE_IS_NOT_AVAILABLE_ON_MULTI_VIEW"] = ("memory/multiscreen/info", "{\"mode\":\"on\"}"),
+                ["COM_SID_MC_CDNOV_THIS_FEATURE_NEEDS_TO_BE_REGISTERED_WITH_YOUR_QUAVILOR_ACCOUNT"] = ("sso/login_status", "0"),
+                ["COM_SID_MC_CDNOV_TO_SET_UP_THIS_FEATURE_TURN_ON_WI_FI"] = ("db/wifi/enabled", "0"),
+            };
+            foreach (var check in cases)
+            {
+                var run = Run("coba select " + Id + "\nwait 1\n", Ready(check.Value));
+                Assert.Contains("I/TOAST: " + check.Key, run.Err);
+                Assert.DoesNotContain("set db/multicontrol/enable=1", run.Err);
+            }
+            var wired = Run("coba select " + Id + "\nwait 1\n", Ready(("network/connection_type", "Ethernet"), ("network/connection_state", "Connected")));
+            Assert.Contains("I/TOAST: COM_SID_MC_CDNOV_THIS_FEATURE_NEEDS_A_WI_FI_CONNECTION", wired.Err);
+            Assert.DoesNotContain("set db/multicontrol/enable=1", wired.Err);
         }
 
         [Fact]
-        public void SelectingOnAWiredNetworkAsksForWiFi()
+        public void LanguageChangeRebuildsTheCard()
         {
-            var settings = new Dictionary<string, string>(Ready) { ["network/connection_type"] = "Ethernet", ["network/connection_state"] = "Connected" };
-            string log = Capture(settings, () =>
-            {
-                Component component = Create();
-                component.OnSelected(component.CurrentElement);
-            });
-            DeviceStore.Set("network/connection_type", "");
-            Assert.Contains("I/TOAST: COM_SID_MC_CDNOV_THIS_FEATURE_NEEDS_A_WI_FI_CONNECTION", log);
-            Assert.DoesNotContain("set db/multicontrol/enable=1", log);
+            var run = Run("set systemsettings/LocaleLanguage=ko_KR\nwait 1\n", Ready());
+            string after = run.Err.Substring(run.Err.IndexOf("LANGUAGE_CHANGED"));
+            Assert.Contains("MultiControl GenerateElements Function", after);
+            Assert.Contains("TextLabel name=\"" + Id + "\"", run.Out);
+        }
+
+        [Fact]
+        public void SettingsMenuItemOpensMultiControlSetUp()
+        {
+            var run = Run("coba menu " + Id + " 0\n", Ready());
+            Assert.Contains("I/MENU: selected COM_SID_MC_CDNOV_MULTI_CONTROL_SETTINGS", run.Err);
+            Assert.Contains("I/APPCONTROL: launch app=com.quavilor.tv.MultiControlApp operation=http://tizen.org/appcontrol/operation/default extra={mode=CONFIGURATION, __K_EX_ENABLE_HOME_RETURN=true}", run.Err);
         }
     }
 }

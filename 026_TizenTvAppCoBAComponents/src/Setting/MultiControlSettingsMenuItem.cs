@@ -22,7 +22,7 @@ namespace Tizen.Tv.App.CoBA.Components.Setting
             FSLogger.Info("Enable is " + Enable);
 
             // Only Title is refreshed here. The owning element sets Enable before calling Update.
-            Title = ResourceMultiControl.Text(ResourceMultiControl.TextType.AISettings);
+            Title = ResourceMultiControl.Text(ResourceMultiControl.TextType.SettingLongTitle);
         }
 
         public override void OnSelected()

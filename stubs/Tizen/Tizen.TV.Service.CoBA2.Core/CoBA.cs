@@ -4,6 +4,8 @@
 // as a root component and run (see Component). The presentation library named in the start data is
 // not loaded here. Initialize loads each package of the component manager's loading order (see
 // LoadPackages): the package's first class is its category, made as a root after the program's own.
+// The presentation's selections come as input lines: "coba select ID" (the component of that id or
+// class is selected on its current element), "coba menu ID N" (item N of its current element's menu).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,6 +25,23 @@ namespace Tizen.TV.Service.CoBA2.Core
         private static readonly HashSet<string> packageChildren = new HashSet<string>();
 
         public static CoBAInitData InitData { get; private set; }
+
+        static CoBA()
+        {
+            MainLoop.AddCommand("coba", line =>
+            {
+                string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                if (words.Length < 2) return;
+                Component target = Component.Live().Find(c => c.ID == words[1] || c.ClassID == words[1]);
+                if (target == null) return;
+                if (words[0] == "select") target.OnSelected(target.CurrentElement);
+                else if (words[0] == "menu" && words.Length > 2 && int.TryParse(words[2], out int index)
+                    && target.CurrentElement?.Menu != null && index >= 0 && index < target.CurrentElement.Menu.Count)
+                {
+                    target.CurrentElement.Menu[index].OnSelected();
+                }
+            });
+        }
 
         public static void Initialize(CoBAInitData initData, long startTime = 0)
         {
