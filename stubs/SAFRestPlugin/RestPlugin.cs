@@ -2,10 +2,9 @@
 // address the device value "rtc/db/comss/gpmurl/apps" holds (the request's path is appended to it)
 // and returns a request id; the answer comes to the handler, posted to the main loop, as
 // {"id": <request id>, "status": "<HTTP status>", "stat": "ok" or "fail", "requrl": <url>,
-// "data": <the server's JSON>}.
-// With no address set, or while "network/default_gateway" is set false, no request is sent and the answer has status "0".
-// "headers": {<response header name>: <value>, …}, "data": <the server's JSON>}.
-// With no address set, no request is sent and the answer has status "0" (and data null).
+// "headers": {<response header name>: <value>, …; "ETag" always}, "data": <the server's JSON>}.
+// With no address set, or while "network/default_gateway" is set false, no request is sent and the answer has status "0"
+// (and data null).
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -13,6 +12,7 @@ using System.Text;
 using System.Text.Json.Nodes;
 using System.Threading;
 using Tizen;
+using Tizen.Applications;
 using Tizen.TV.Service.SAFSdk;
 
 namespace Tizen.TV.Service.SAFRestPlugin
@@ -66,9 +66,12 @@ namespace Tizen.TV.Service.SAFRestPlugin
                 request.Content = new StringContent(body, Encoding.UTF8, "application/json");
             }
             // The request is answered before this returns, and the answer is posted to the main loop,
-            // so the caller keeps the request id before its handler runs.
+            // so the caller keeps the request id before its handler runs. Sent from a worker thread, it
+            // is answered on another thread (as over the network) and the answer posted to the main loop.
+            bool fromWorker = loop == null && MainLoop.LoopThreadId != -1;
+            Action send = () =>
             {
-                var answer = new JsonObject { ["id"] = id, ["requrl"] = url, ["headers"] = new JsonObject(), ["data"] = null };
+                var answer = new JsonObject { ["id"] = id, ["requrl"] = url, ["headers"] = new JsonObject { ["ETag"] = null }, ["data"] = null };
                 try
                 {
                     if (string.IsNullOrEmpty(server)) throw new InvalidOperationException("no server address");
@@ -94,18 +97,27 @@ namespace Tizen.TV.Service.SAFRestPlugin
                 {
                     loop.Post(__ => handler?.Invoke(this, result), null);
                 }
+                else if (fromWorker)
+                {
+                    MainLoop.Post(() => handler?.Invoke(this, result));
+                }
                 else
                 {
                     handler?.Invoke(this, result);
                 }
-            }
+            };
+            if (fromWorker) global::System.Threading.Tasks.Task.Run(() => { Thread.Sleep(20); send(); });
+            else send();
             return id;
         }
 
-        /// <summary>The response's headers (and its content's), each name with its values joined by ", ".</summary>
+        /// <summary>
+        /// The response's headers (and its content's), each name with its values joined by ", "; "ETag",
+        /// which the callers read, is there (null) when the server sent none.
+        /// </summary>
         private static JsonObject Headers(HttpResponseMessage response)
         {
-            var headers = new JsonObject();
+            var headers = new JsonObject { ["ETag"] = null };
             foreach (var header in response.Headers) headers[header.Key] = string.Join(", ", header.Value);
             foreach (var header in response.Content.Headers) headers[header.Key] = string.Join(", ", header.Value);
             return headers;

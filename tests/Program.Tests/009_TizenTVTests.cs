@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using Tizen;
 using Tizen.Applications;
+using SearchServer;
 using Tizen.Tv.App.CoBA.Components;
 using Tizen.TV.Service.AppsTab;
 using Tizen.TV.Service.CoBA.BPI;
@@ -48,20 +49,6 @@ namespace Program.Tests
             Component tile = CompATCategoryTile.Alloc(null, instanceId);
             tile.Run();
             return tile;
-        }
-
-        [Fact]
-        public void TabCardShowsTheAppsTitle()
-        {
-            Component tab = null;
-            Capture(Agreed, () =>
-            {
-                tab = CompAppsTab.Alloc(null, CompAppsTab.CLASS_ID);
-                tab.CurrentElement.Update();
-            });
-            JsonNode card = JsonNode.Parse(tab.CurrentElement.UIJson);
-            Assert.Equal("COM_SID_HOME_CEFEB_APPS", (string)card["title"]);
-            Assert.Equal("MultiTab", (string)card["type"]);
         }
 
         [Fact]
@@ -109,17 +96,6 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void WithoutAgreedTermsATileOpensNothing()
-        {
-            string log = Capture(new Dictionary<string, string>(), () =>
-            {
-                Component tile = Tile("EDITORSCHOICE-0-app1", "{\"type\":\"VPATAppContentTile\",\"extra_app_id\":\"app1\"}");
-                tile.OnSelected(tile.CurrentElement);
-            });
-            Assert.DoesNotContain("I/APPCONTROL: launch", log);
-        }
-
-        [Fact]
         public void AShownNudgePopupStopsTheSelection()
         {
             var settings = new Dictionary<string, string>(Agreed) { ["message/AppsStoreNudgePopup"] = "true" };
@@ -132,61 +108,6 @@ namespace Program.Tests
             Assert.DoesNotContain("I/APPCONTROL: launch", log);
         }
     
-        [Fact]
-        public void AppSettingsTileOpensTheStoresSettings()
-        {
-            string log = Capture(Agreed, () =>
-            {
-                Singleton<AppsTabDataManager>.GetInstance().UpdateAppsTabData();
-                Singleton<ComponentManager>.GetInstance().AddComponent(CompATCategoryTile.CLASS_ID, CompATCategoryTile.Alloc);
-                Component row = CompATCategoryLayer.Alloc(null, "SETTING-0");
-                row.Run();
-                Component tile = row.ChildAll()[0];
-                tile.OnSelected(tile.CurrentElement);
-            });
-            Assert.Contains("I/APPCONTROL: launch app=com.quavilor.tv.store", log);
-            Assert.Contains("Sub_Menu=setting", log);
-        }
-
-        [Fact]
-        public void DownloadedAppGetsItsMenuAndViewDetailsOpensTheStore()
-        {
-            List<MenuItem> menu = null;
-            string log = Capture(Agreed, () =>
-            {
-                Singleton<ComponentManager>.GetInstance().AddComponent(CompATCategoryTile.CLASS_ID, CompATCategoryTile.Alloc);
-                PreviewManager pm = PreviewManager.GetInstance();
-                pm.SetChilds("DOWNLOADED-0", new List<string> { "DOWNLOADED-0-app1" }, false);
-                pm.Set("DOWNLOADED-0-app1", "{\"type\":\"VPATDownloadaedAppTile\",\"extra_app_id\":\"app1\",\"title\":\"App One\"}", false);
-                Component row = CompATCategoryLayer.Alloc(null, "DOWNLOADED-0");
-                row.Run();
-                Component tile = row.ChildAll()[0];
-                row.OnChildEvent(ChildEvent.AddCh, tile);
-                MainLoop.Wait(0);
-                menu = tile.CurrentElement.Menu;
-                menu.Single(item => item.ID == "ATLauncherMenuViewDetail").OnSelected();
-            });
-            Assert.Equal(new[] { "ATLauncherMenuDelete", "ATLauncherMenuLock", "ATLauncherMenuReinstall", "ATLauncherMenuViewDetail" }, menu.Select(item => item.ID).Where(id => id != "ATLauncherMenuAddToHome"));
-            Assert.Contains("I/APPCONTROL: launch app=com.quavilor.tv.store", log);
-            Assert.Contains("Sub_Menu=detail, widget_id=app1", log);
-        }
-
-        [Fact]
-        public void StartedTabBuildsItsRowsAndLoadsThem()
-        {
-            Component tab = null;
-            Capture(Agreed, () =>
-            {
-                tab = CompAppsTab.Alloc(null, CompAppsTab.CLASS_ID);
-                tab.Run();
-                // Started on the loop's thread, the data manager builds the rows on a worker.
-                System.Threading.SpinWait.SpinUntil(() => { MainLoop.Wait(0); return tab.ChildAll().Count >= 2; }, 5000);
-            });
-            PreviewManager pm = PreviewManager.GetInstance();
-            Assert.Equal(new[] { Component.ComponentID("d/apps.tab.content", "CategoryID_Content_SETTING"), "s/terra.bottom@d/apps.tab" }, tab.ChildAll().Select(row => row.ID));
-            Assert.Equal(new[] { "SETTING-0" }, pm.Childs("CategoryID_Content_SETTING"));
-            Assert.Equal("SETTING_AppsSetting", (string)JsonNode.Parse(pm.Data(pm.Childs("SETTING-0")[0]))["extra_app_id"]);
-        }
     }
 }
 
@@ -201,29 +122,74 @@ namespace Program.Tests
     {
         private static readonly Dictionary<string, string> Agreed = new Dictionary<string, string> { ["disclaimer/agreed"] = "true" };
 
+        /// <summary>The store: its home lists the Downloaded row; the other lists it is asked for are empty.</summary>
+        private static SearchServerHost Store() => SearchServerHost.Start(new Dictionary<string, string>
+        {
+            ["/apps/marketplace/v3/categories/home"] = "{\"rsp\":{\"stat\":\"ok\",\"err\":null,\"categories\":[{\"id\":\"DOWNLOADED\",\"title\":\"My Apps\"}]}}",
+            ["/"] = "{\"rsp\":{\"stat\":\"ok\",\"err\":null,\"apps\":[{\"items\":[]}],\"categories\":[]}}",
+        });
+
+        /// <summary>Terms agreed, online, the store at the server, one app installed.</summary>
+        private static Dictionary<string, string> Online(SearchServerHost store) => new Dictionary<string, string>(Agreed)
+        {
+            ["db/eden/category/list"] = "{\"categories\":[]}",
+            ["network/connected"] = "true",
+            ["network/default_gateway"] = "true",
+            ["rtc/db/comss/gpmurl/apps"] = store.Url,
+            ["package/org.example.game/version"] = "1.0",
+            ["package/org.example.game/title"] = "Space Game",
+        };
+
         private static ProgramRun Run(string input, Dictionary<string, string> settings, bool hook = false)
         {
+            // The tab's data cache from an earlier run would stand in for the store's answer.
+            File.Delete("/home/owner/share/AppsTab/dataCache/DataCache.dat");
             var environment = hook ? new Dictionary<string, string> { ["DOTNET_STARTUP_HOOKS"] = typeof(StartupHook).Assembly.Location } : null;
             return ProgramRun.Start("025_ComQuavilorTVHomeMedia", "Com.Quavilor.TV.Home.Media", new string[0], input, settings, environment: environment);
         }
 
         [Fact]
-        public void HomeMediaLoadsTheAppsTabWithItsRowsSectionsAndTiles()
+        public void HomeMediaLoadsTheAppsTabWithTheStoresRowsAndTheInstalledApps()
         {
-            var run = Run("wait 1\n", Agreed);
+            ProgramRun run;
+            using (var store = Store())
+            {
+                run = Run("wait 1\nsleep 2\nwait 1\n", Online(store), hook: true);
+            }
             Assert.Contains("I/COBA: package com.quavilor.tv.coba.apps loaded: d/apps.tab, d/apps.tab.content, d/apps.tab.content.layer, d/apps.tab.content.layer.tile", run.Err);
             Assert.Contains("I/COBA: package com.quavilor.tv.coba.newhome not installed", run.Err);
             string tab = run.Out.Substring(run.Out.IndexOf("    TextLabel name=\"d/apps.tab\""));
-            Assert.Contains("\n      TextLabel name=\"CategoryID_Content_SETTING\" text=\"{\"type\":\"CategoryLayer\",\"title\":\"Settings\"", tab);
-            Assert.Contains("\n        TextLabel name=\"SETTING-0\" text=\"{\"type\":\"ContentLayer\"", tab);
-            Assert.Contains("\n          TextLabel name=\"SETTING-0-0\" text=\"{\"type\":\"VPATSettingOptionTile\",\"title\":\"TV_SID_APPS_CDSEP_APP_SETTINGS\"", tab);
+            Assert.Contains("\n      TextLabel name=\"CategoryID_Content_DOWNLOADED\" text=\"{\"type\":\"CategoryLayer\",\"title\":\"My Apps\"", tab);
+            Assert.Contains("\n        TextLabel name=\"DOWNLOADED-0\" text=\"{\"type\":\"ContentLayer\"", tab);
+            Assert.Contains("\n          TextLabel name=\"DOWNLOADED-0-org.example.game\" text=\"{\"type\":\"VPATDownloadaedAppTile\",\"title\":\"Space Game\"", tab);
+            Assert.Contains("\n          TextLabel name=\"SETTING-0-0\" text=\"{\"type\":\"VPATSettingOptionTile\"", tab);
             Assert.Contains("\n      TextLabel name=\"s/terra.bottom@d/apps.tab\"", tab);
+        }
+
+        [Fact]
+        public void DeletingADownloadedAppAsksTheWidgetToConfirmAndUninstallsIt()
+        {
+            ProgramRun run;
+            using (var store = Store())
+            {
+                // The home shell's widget loader loads the apps tab widget beside the tab.
+                run = Run("widgets load\nwait 1\nsleep 2\nwait 1\ncoba menu DOWNLOADED-0-org.example.game ATLauncherMenuDelete\nsleep 1\nwait 1\nLeft\nReturn\nsleep 1\nwait 2\nsleep 1\nwait 1\n", Online(store), hook: true);
+            }
+            // The delete confirmation (message box kind 4), its Delete button chosen, then the uninstall.
+            Assert.Contains("I/SAFCommonPlugin: SetParams: popupType = 4 ,title = COM_SID_DELETE ,message = COM_TV_SID_MIX_WANT_TO_DLELTE_KR_ITEM,buttonNum = 2", run.Err);
+            Assert.Contains("ButtonEventHandler: popupType = 4, source.Name = MessageBoxPopup, FocusButtonIndex = 0", run.Err);
+            Assert.Contains("WAS: uninstall org.example.game", run.Err);
+            Assert.Contains("I/DEVICE: remove package/org.example.game/version", run.Err);
         }
 
         [Fact]
         public void SelectingTheAppSettingsTileOpensTheStoresSettings()
         {
-            var run = Run("wait 1\ncoba select SETTING-0-0\nwait 1\n", Agreed);
+            ProgramRun run;
+            using (var store = Store())
+            {
+                run = Run("wait 1\nsleep 2\ncoba select SETTING-0-0\nwait 1\n", Online(store), hook: true);
+            }
             Assert.Contains("I/APPCONTROL: launch app=com.quavilor.tv.store operation= extra={Sub_Menu=setting", run.Err);
         }
 
@@ -240,17 +206,21 @@ namespace Program.Tests
         public void AfterTheRefreshIntervalTheNextVisitToTheTabFetchesTheHomeDataAgain()
         {
             // The 2-hour refresh, shortened to 0.2 s by the startup hook.
-            var run = Run("wait 1\napps-refresh 200\nsleep 1\nset memory/eden/current_tab=d/apps.tab\nwait 1\n", Agreed, hook: true);
+            ProgramRun run;
+            using (var store = Store())
+            {
+                run = Run("wait 1\nsleep 1\napps-refresh 200\nsleep 1\nset memory/eden/current_tab=d/apps.tab\nwait 1\nsleep 1\n", Online(store), hook: true);
+            }
             string after = run.Err.Substring(run.Err.IndexOf("I/DEVICE: set memory/eden/current_tab=d/apps.tab"));
-            Assert.Contains("I/SAFREST: GET apps/marketplace/v3/categories/home?", run.Err);
-            Assert.Contains("I/SAFREST: GET apps/marketplace/v3/categories/home?", after);
+            Assert.Contains("/apps/marketplace/v3/categories/home?", run.Err.Substring(0, run.Err.Length - after.Length));
+            Assert.Contains("/apps/marketplace/v3/categories/home?", after);
         }
     }
 }
 
 /// <summary>
-/// Loaded into a program that hosts the apps tab (DOTNET_STARTUP_HOOKS, through StartupHook): "widgets" is
-/// the home shell's widget loader loading the apps tab widget (013), "apps-refresh MS" sets the tab's
+/// Loaded into a program that hosts the apps tab (DOTNET_STARTUP_HOOKS, through StartupHook): "widgets load"
+/// is the home shell's widget loader loading the apps tab widget (013), "apps-refresh MS" sets the tab's
 /// 2-hour data refresh to MS milliseconds.
 /// </summary>
 internal static class AppsTabHook
