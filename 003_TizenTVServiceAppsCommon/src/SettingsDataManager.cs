@@ -31,9 +31,12 @@ namespace Tizen.TV.Service.AppsCommon
             AppsCommonServerAPI.GetInstance().GetCopyRightData();
         }
 
+        /// <summary>Keeps the server's answer (the REST answer's data.rsp: title, contentText).</summary>
         private void OnCopyrightDataReady(object para)
         {
-            CopyrightData = para as JsonData;
+            JsonData answer = para as JsonData;
+            JsonData data = answer != null && answer.ContainsKey("data") ? answer["data"] : null;
+            CopyrightData = data != null && data.IsObject && data.ContainsKey("rsp") ? data["rsp"] : null;
             EventMediator.Trigger("EVENT_PARSE_COPYRIGHT_DATA_COMPLETE", null);
         }
 

@@ -3,8 +3,7 @@
 // and returns a request id; the answer comes to the handler, posted to the main loop, as
 // {"id": <request id>, "status": "<HTTP status>", "stat": "ok" or "fail", "requrl": <url>,
 // "headers": {<response header name>: <value>, …; "ETag" always}, "data": <the server's JSON>}.
-// With no address set, or while "network/default_gateway" is set false, no request is sent and the answer has status "0"
-// (and data null).
+// With no address set, or while "network/default_gateway" is set false, no request is sent and the answer has status "0".
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -71,7 +70,7 @@ namespace Tizen.TV.Service.SAFRestPlugin
             bool fromWorker = loop == null && MainLoop.LoopThreadId != -1;
             Action send = () =>
             {
-                var answer = new JsonObject { ["id"] = id, ["requrl"] = url, ["headers"] = new JsonObject { ["ETag"] = null }, ["data"] = null };
+                var answer = new JsonObject { ["id"] = id, ["requrl"] = url, ["headers"] = new JsonObject { ["ETag"] = null } };
                 try
                 {
                     if (string.IsNullOrEmpty(server)) throw new InvalidOperationException("no server address");

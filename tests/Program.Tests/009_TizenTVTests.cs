@@ -183,6 +183,25 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void InTheUsTheCopyrightTileShowsTheNoticeTheStoreSent()
+        {
+            ProgramRun run;
+            using (var store = SearchServerHost.Start(new Dictionary<string, string>
+            {
+                ["/apps/marketplace/v3/categories/home"] = "{\"rsp\":{\"stat\":\"ok\",\"err\":null,\"categories\":[{\"id\":\"DOWNLOADED\",\"title\":\"My Apps\"}]}}",
+                ["/store/marketplace/v1/digitalcopyright"] = "{\"rsp\":{\"stat\":\"ok\",\"err\":null,\"contentText\":\"Apps are the work of their makers.\"}}",
+                ["/"] = "{\"rsp\":{\"stat\":\"ok\",\"err\":null,\"apps\":[{\"items\":[]}],\"categories\":[]}}",
+            }))
+            {
+                var settings = Online(store);
+                settings["db/comss/countrycode"] = "US";
+                run = Run("widgets load\nwait 1\nsleep 2\nwait 1\ncoba select SETTING-0-4\nsleep 1\nwait 1\n", settings, hook: true);
+            }
+            Assert.Contains("TextLabel name=\"SETTING-0-4\" text=\"{\"type\":\"VPATSettingOptionTile\",\"title\":\"TV_SID_COPYRIGHT\"", run.Out);
+            Assert.Contains("I/SAFCommonPlugin: SetParams: popupType = 6 ,title = TV_SID_COPYRIGHT ,message = Apps are the work of their makers.,buttonNum = 1", run.Err);
+        }
+
+        [Fact]
         public void SelectingTheAppSettingsTileOpensTheStoresSettings()
         {
             ProgramRun run;

@@ -153,17 +153,5 @@ namespace Program.Tests
             Assert.DoesNotContain("ageLockDropdownBt", run.Out);
         }
 
-        [Fact]
-        public void Copyright_ShowsTheLoadedNoticeInAnInformationBox()
-        {
-            // The copyright data as the Apps home keeps it when the store server sends it.
-            typeof(SettingsDataManager).GetProperty("CopyrightData").SetValue(SettingsDataManager.Instance, LitJson.JsonMapper.ToObject("{\"contentText\":\"Notice text\"}"));
-            var replies = new List<object>();
-            var run = Run(new Dictionary<string, string>(), "AppsTabCopyrightPopupInfo", new Dictionary<string, string>(), replies, "Return\nwait 1\n");
-
-            Assert.Contains("name=\"MessageBoxPopup\" text=\"TV_SID_COPYRIGHT | Notice text [SID_OK]\" shown", run.Tree);
-            Assert.Empty(replies);
-            Assert.DoesNotContain("MessageBoxPopup", run.Out);
-        }
     }
 }
