@@ -2,7 +2,7 @@
 // ("package=", a DLL in this program's folder) and the activity ("activity="); it forks that
 // activity, gives it the default layer, and enters it at its first page (or at "page=").
 // A standard input line "wizard NAME" clicks the wizard's own object NAME (Components) on the
-// page showing; "pause N" holds the loop N seconds of real time, so that server replies the
+// page showing; "sleep N" holds the loop N seconds of real time, so that server replies the
 // activity waits for come back before the next line. The activity hears the wizard's pause,
 // resume and end. A phone that sets the TV up and other programs reach it by input lines:
 // "mobile MESSAGE" (a phone's message, to the showing page if it is one of the activity's mobile
@@ -29,7 +29,7 @@ namespace WizardHost
             {
                 if (Enum.TryParse(name.Trim(), out Components obj)) activity?.ClickObject(obj);
             });
-            MainLoop.AddCommand("pause", seconds =>
+            MainLoop.AddCommand("sleep", seconds =>
             {
                 double.TryParse(seconds.Trim(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double s);
                 System.Threading.Thread.Sleep(TimeSpan.FromSeconds(s));

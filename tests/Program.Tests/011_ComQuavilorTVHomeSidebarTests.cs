@@ -136,7 +136,7 @@ namespace Program.Tests
         [Fact]
         public void AddToHomeTakesTheAddInfoTheHomeSent()
         {
-            var run = Run("ipc DGB_STUB CommonEvent type=AddToHome addType=CUSTOM_CONTENT\nwait 1\napp control addToHome=1\n");
+            var run = Run("ipc DGB_STUB CommonEvent type=AddToHome addType=CUSTOM_CONTENT\nwait 1\nlaunch addToHome=1\n");
             Assert.Contains("I/ADDTOHOME: add info CUSTOM_CONTENT", run.Err);
             Assert.Contains("I/ADDTOHOME: switch page and add CUSTOM_CONTENT", run.Err);
             Assert.DoesNotContain("no add info yet", run.Err);

@@ -37,7 +37,7 @@ namespace Program.Tests
         public void ZipCodePageAsksTheServerAndShowsTheZipCodeEntry()
         {
             using var meta = ProviderMeta.Start(UsZipCodeServer());
-            var run = Run("pause 1\nwait 1\n", Settings(meta.Address));
+            var run = Run("sleep 1\nwait 1\n", Settings(meta.Address));
 
             Assert.Contains("GET /meta/v1/US/configuration/2024? HTTP/1.1", meta.Requests);
             Assert.Contains("I/WIZARD: show ZipCodePage", run.Err);
@@ -51,7 +51,7 @@ namespace Program.Tests
         }
 
         /// <summary>The zip code page up, then 10001 typed on the number pad and the pad closed with Done.</summary>
-        private const string EnterZipCode = "pause 1\nwait 1\nset memory/function-osd/number_pad_show=1\n1\n0\n0\n0\n1\nset memory/function-osd/number_pad_show=2\npause 1\nwait 1\npause 1\nwait 1\n";
+        private const string EnterZipCode = "sleep 1\nwait 1\nset memory/function-osd/number_pad_show=1\n1\n0\n0\n0\n1\nset memory/function-osd/number_pad_show=2\nsleep 1\nwait 1\nsleep 1\nwait 1\n";
 
         /// <summary>The US server with one cable lineup for 10001 on an aerial TV ("Y").</summary>
         private static string UsServerWithLineup(string deviceType) =>
@@ -134,7 +134,7 @@ namespace Program.Tests
         public void CountryTheServerDoesNotKnowIsStoredAsNotSupportedAndThePageLeaves()
         {
             using var meta = ProviderMeta.Start("{}");
-            var run = Run("pause 1\nwait 1\n", Settings(meta.Address));
+            var run = Run("sleep 1\nwait 1\n", Settings(meta.Address));
 
             Assert.Contains("GET /meta/v1/US/configuration/2024? HTTP/1.1", meta.Requests);
             Assert.Contains("I/DEVICE: set db/ontv/support_setting={\n  \"strCountry\": \"US\",\n  \"strProSetting\": \"No\"\n}", run.Err);
@@ -168,7 +168,7 @@ namespace Program.Tests
             settings["serviceprovider/selected_port"] = "1";
             settings["serviceprovider/lineups"] = "[{\"port\":1,\"mso_id\":7,\"mso_name\":\"Cable One\",\"headend_id\":70,\"headend_name\":\"Cable One Digital\",\"headend_mbr_name\":\"cableone\",\"headend_device_type\":\"Y\",\"zip_code\":\"10001\",\"zip_city_name\":\"New York\"},"
                 + "{\"port\":2,\"mso_id\":9,\"mso_name\":\"Metro Cable\",\"headend_id\":90,\"headend_name\":\"Metro Cable Box\",\"headend_mbr_name\":\"metrocable\",\"headend_device_type\":\"X\",\"zip_code\":\"10001\",\"zip_city_name\":\"New York\"}]";
-            var run = Run("pause 1\nwait 1\npause 1\nwait 1\n", settings);
+            var run = Run("sleep 1\nwait 1\nsleep 1\nwait 1\n", settings);
 
             Assert.Contains("I/KPI: 21_tvpnp INPUTZIP EV082 {fnlzip=10001;input=auto}", run.Err);
             Assert.Contains("I/WIZARD: skip ZipCodePage", run.Err);
@@ -183,9 +183,9 @@ namespace Program.Tests
         public void PhoneGetsThePageDataAndSetsTheZipCodeAndTheWizardAsksThePage()
         {
             using var meta = ProviderMeta.Start(UsServerWithLineup("Y"));
-            var run = Run("pause 1\nwait 1\n"
+            var run = Run("sleep 1\nwait 1\n"
                 + "mobile {\"step\":\"ZipCodePage\",\"request\":{\"action\":\"getUiData\"}}\nwait 1\n"
-                + "mobile {\"step\":\"ZipCodePage\",\"submit\":{\"action\":\"setAddress\",\"data\":{\"strZipCode\":\"10001\",\"strCityName\":\"\"}}}\npause 1\nwait 1\n"
+                + "mobile {\"step\":\"ZipCodePage\",\"submit\":{\"action\":\"setAddress\",\"data\":{\"strZipCode\":\"10001\",\"strCityName\":\"\"}}}\nsleep 1\nwait 1\n"
                 + "pagemsg org.tizen.wizard req_is_needed_ontv_setting\n", Settings(meta.Address));
 
             Assert.Contains("\"action\": \"getUiData\"", run.Err);
@@ -199,7 +199,7 @@ namespace Program.Tests
         public void RotatingTheScreenLaysTheShowingPageOutAgainAndLosingFocusHidesItsPopups()
         {
             using var meta = ProviderMeta.Start(UsZipCodeServer());
-            var run = Run("pause 1\nwait 1\nset window/orientation=0\nwait 1\napp pause\nwait 1\n", Settings(meta.Address));
+            var run = Run("sleep 1\nwait 1\nset window/orientation=0\nwait 1\npause\nwait 1\n", Settings(meta.Address));
 
             Assert.Contains("E/CSSP: curOrientation: Landscape, newOrientation: Portrait\nE/CSSP: curShowingPageName: ZipCodePage", run.Err);
             Assert.Contains("E/CSSP: Window Size:1080; 1920", run.Err);

@@ -49,7 +49,7 @@ namespace Program.Tests
         [Fact]
         public void TvKeyRemoveInALaterLaunchRequest()
         {
-            var run = Run("app control tvkey=remove tvkey_uuid=U1\n", null, "tvkey=add", "tvkey_uuid=U1");
+            var run = Run("launch tvkey=remove tvkey_uuid=U1\n", null, "tvkey=add", "tvkey_uuid=U1");
             Assert.Contains("I/CATEGORY: add source s/livetv#TVKEY/U1 to media launcher from LauncherUI", run.Err);
             Assert.Contains("I/APPLIST: remove s/livetv#TVKEY/U1", run.Err);
             Assert.Contains(Launch + " extra={tvkey=remove, tvkey_uuid=U1}", run.Err);
@@ -59,9 +59,9 @@ namespace Program.Tests
         public void LowMemoryEndsTheProgramWhileTheHomeIsNotActive()
         {
             var settings = new Dictionary<string, string>(Csfs) { ["Feature_HomeLowMemKillPolicy"] = "4" };
-            var run = Run("app lowmemory\nset memory/eden/activate_status=1\n", settings);
+            var run = Run("lowmemory\nset memory/eden/activate_status=1\n", settings);
             Assert.Contains("Exit on Low Memory : Hard Warning", run.Err);
-            var active = Run("set memory/eden/activate_status=1\napp lowmemory\n", settings);
+            var active = Run("set memory/eden/activate_status=1\nlowmemory\n", settings);
             Assert.DoesNotContain("Exit on Low Memory", active.Err);
         }
 

@@ -37,7 +37,6 @@ namespace Tizen.Applications
                 }
                 if (words.Length > 0) EventManager.ApplicationEventManager.Publish(words[0], data);
             });
-            MainLoop.AddCommand("app", AppLine);
             OnPreCreate();
             OnCreate();
             OnAppControlReceived(new AppControlReceivedEventArgs(ReceivedAppControl.FromArguments(args)));
@@ -47,15 +46,6 @@ namespace Tizen.Applications
             HostPause();
             OnTerminate();
             DeviceStore.FinishedRuns++;
-        }
-
-        /// <summary>Input lines of the platform's further calls: "app control k=v…" (a later launch request), "app lowmemory".</summary>
-        private void AppLine(string line)
-        {
-            string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            if (words.Length == 0) return;
-            if (words[0] == "control") OnAppControlReceived(new AppControlReceivedEventArgs(ReceivedAppControl.FromArguments(words[1..])));
-            else if (words[0] == "lowmemory") OnLowMemory(new LowMemoryEventArgs());
         }
 
         protected virtual void OnPreCreate()

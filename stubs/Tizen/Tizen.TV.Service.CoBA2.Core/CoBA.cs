@@ -1,18 +1,12 @@
 // Stand-in for the CoBA framework's entry: Initialize keeps the start data; Start runs the program on
 // the stand-in host (a NUI program): its callbacks (bpiMain) are called through its life, the launch
 // request is handed over as AppControlEventArgs, and each component class the program added is made
-// as a root component and run (see Component). The presentation library named in the start data is
-// not loaded here. Initialize loads each package of the component manager's loading order (see
-// LoadPackages): the package's first class is its category, made as a root after the program's own.
-// The presentation's selections come as input lines: "coba select ID" (the component of that id or
-// class is selected on its current element), "coba menu ID N" (item N of its current element's menu).
-using System;
-using System.Collections.Generic;
-using System.IO;
 // as a root component and run (see Component). When the program's folder holds the presentation library
 // named in the start data (presentationDllName, 005's ImplViewDB.dll), that library runs the program
 // instead: its BPIBase made by Alloc registers the program's callbacks and runs its service app, and the
-// components are written through it (see StartPresentation).
+// components are written through it (see StartPresentation). Initialize loads each package of the
+// component manager's loading order (see LoadPackages): the package's first class is its category, made
+// as a root after the program's own. What the view reports comes as "coba …" input lines (see Input).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -36,19 +30,7 @@ namespace Tizen.TV.Service.CoBA2.Core
 
         static CoBA()
         {
-            MainLoop.AddCommand("coba", line =>
-            {
-                string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-                if (words.Length < 2) return;
-                Component target = Component.Live().Find(c => c.ID == words[1] || c.ClassID == words[1]);
-                if (target == null) return;
-                if (words[0] == "select") target.OnSelected(target.CurrentElement);
-                else if (words[0] == "menu" && words.Length > 2 && int.TryParse(words[2], out int index)
-                    && target.CurrentElement?.Menu != null && index >= 0 && index < target.CurrentElement.Menu.Count)
-                {
-                    target.CurrentElement.Menu[index].OnSelected();
-                }
-            });
+            MainLoop.AddCommand("coba", Input);
         }
 
         public static void Initialize(CoBAInitData initData, long startTime = 0)
@@ -107,7 +89,6 @@ namespace Tizen.TV.Service.CoBA2.Core
         public static void Start(string[] args)
         {
             if (StartPresentation(args)) return;
-            MainLoop.AddCommand("coba", Input);
             app = new CoBAApplication();
             app.Run(args);
         }
@@ -121,8 +102,9 @@ namespace Tizen.TV.Service.CoBA2.Core
 
         /// <summary>
         /// The input line "coba …" stands for what the view reports: "coba select ID" (the component of
-        /// that id is selected), "coba move ID FROM TO" (it moves a child), "coba menu ID ITEM" (its
-        /// menu item is chosen), "coba event NAME" (a platform event to the listeners).
+        /// that id, or else of that class, is selected), "coba move ID FROM TO" (it moves a child), "coba menu
+        /// ID ITEM" (its menu item of that id, or else at that index, is chosen), "coba event NAME" (a
+        /// platform event to the listeners).
         /// </summary>
         private static void Input(string line)
         {
@@ -133,7 +115,7 @@ namespace Tizen.TV.Service.CoBA2.Core
                 BPIFactory.GetInstance().RaiseEvent(Enum.Parse<BPIEvent>(words[1]));
                 return;
             }
-            Component comp = Component.Live().Find(c => c.ID == words[1]);
+            Component comp = Component.Live().Find(c => c.ID == words[1]) ?? Component.Live().Find(c => c.ClassID == words[1]);
             if (comp == null)
             {
                 Log.Write("W", "COBA", "no component " + words[1]);
@@ -149,7 +131,9 @@ namespace Tizen.TV.Service.CoBA2.Core
                     comp.OnMove(int.Parse(words[2]), int.Parse(words[3]));
                     break;
                 case "menu":
-                    MenuItem item = comp.CurrentElement?.Menu?.Find(m => m.ID == words[2]);
+                    var menu = comp.CurrentElement?.Menu;
+                    MenuItem item = menu?.Find(m => m.ID == words[2])
+                        ?? (int.TryParse(words[2], out int index) && menu != null && index >= 0 && index < menu.Count ? menu[index] : null);
                     if (item == null) Log.Write("W", "COBA", "no menu item " + words[2] + " on " + words[1]);
                     item?.OnSelected();
                     break;
