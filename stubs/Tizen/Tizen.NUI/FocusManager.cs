@@ -37,9 +37,12 @@ namespace Tizen.NUI
             return current;
         }
 
-        public bool SetCurrentFocusView(View view)
+        public bool SetCurrentFocusView(View view) => view != null && view.Focusable && Focus(view);
+
+        /// <summary>Focuses a list's item, which the list itself makes focusable (its Focusable may be false).</summary>
+        internal bool Focus(View view)
         {
-            if (view == null || view.Disposed || !view.Focusable) return false;
+            if (view == null || view.Disposed) return false;
             View previous = GetCurrentFocusView();
             if (previous == view) return true;
             current = view;

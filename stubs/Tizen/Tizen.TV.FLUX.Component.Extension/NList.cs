@@ -167,7 +167,7 @@ namespace Tizen.TV.FLUX.Component.Extension
         public float ItemFocusScaleValue { get; set; }
         public VerticalAlignmentType CellVerticalAlignment { get; set; }
         public HorizontalAlignmentType CellHorizontalAlignment { get; set; }
-        public ClippingArea ExpandingClippingArea { get; set; }
+        public ClippingArea ExpandingClippingArea { get; set; } = new ClippingArea();
         public bool BounceBackEnabled { get; set; }
         public bool ClippingEnabled { get; set; }
         public bool PressFeedbackEnabled { get; set; }
@@ -228,7 +228,7 @@ namespace Tizen.TV.FLUX.Component.Extension
             if (view == null) return false;
             if (view.Focusable) return FocusManager.Instance.SetCurrentFocusView(view);
             View inner = FirstFocusable(view);
-            return inner != null && FocusManager.Instance.SetCurrentFocusView(inner);
+            return inner != null ? FocusManager.Instance.SetCurrentFocusView(inner) : FocusManager.Instance.Focus(view);
         }
 
         public bool SetFocusToFirstItem() => SetFocusTo(0, 0);

@@ -12,8 +12,14 @@ namespace Tizen.TV.Service.CoBA.BPI
         public int ElementIndex { get; set; }
         public Element[] Elements { get; set; } = new Element[0];
 
-        /// <summary>The element shown now.</summary>
-        public Element CurrentElement { get; set; }
+        private Element currentElement;
+
+        /// <summary>The element shown now: the one set, else the element at ElementIndex.</summary>
+        public Element CurrentElement
+        {
+            get => currentElement ?? (ElementIndex >= 0 && ElementIndex < Elements.Length ? Elements[ElementIndex] : null);
+            set => currentElement = value;
+        }
 
         public virtual void OnSelected(Element element) { }
         public virtual void OnMenuSelected(int menuIndex) { }
