@@ -97,7 +97,7 @@ namespace Program.Tests
                     ["coba/server"] = "http://127.0.0.1:" + port, ["disclaimer/agreed"] = "true",
                     ["MODEL_SETTINGS_CHINA_EDITION"] = "US", ["SYS_INDIVIDUAL_REQUEST_MODEL_CODE"] = "M1",
                 };
-                var home = Start("set RM_XCV_ATOKEN=token1\nwait 1\nwait 1\nwait 1\nwait 1\n", settings);
+                var home = Start("set RM_XCV_ATOKEN=token1\n" + string.Concat(Enumerable.Repeat("wait 1\n", 8)), settings);
                 Assert.Equal(new[] { "s/home.layer.account", "s/searchtab", "d/media.category", "d/game.category", "d/art.category", "d/menu.category" }, home.Children("s/firstscreen").Take(6));
                 Assert.Equal(new[] { "3", "d/media.category", "d/game.category", "d/art.category" }, File.ReadAllLines(HomeRun.Folder(Package) + "data/.categoryCache"));
                 var cached = Start("", new Dictionary<string, string>(Home) { ["disclaimer/agreed"] = "true" }, true);
