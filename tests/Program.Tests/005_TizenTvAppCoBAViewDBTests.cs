@@ -32,7 +32,7 @@ namespace Program.Tests
             var first = Start("");
             string db = HomeRun.Folder(first.Package) + "shared/trusted/sqlite.db";
             using (var file = new FileStream(db, FileMode.Open)) { file.Position = 16; file.Write(new byte[4096]); }
-            var broken = first.Restart("011_ComQuavilorTVHomeSidebar", "Com.Quavilor.TV.Home.Sidebar", "wait 1\nwait 1\nwait 1\n", Home);
+            var broken = first.Restart("011_ComQuavilorTVHomeSidebar", "Com.Quavilor.TV.Home.Sidebar", "wait 1\n", Home, "Start FlushNotifyEvent");
             Assert.Contains("[BusinessDB Exception] Delete DB Files", broken.Run.Err);
             Assert.Single(broken.CallsOf("ResetAndTerminate"));
             Assert.Contains("I/APPLICATION: Exit", broken.Run.Err);
