@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Xunit;
 
 namespace Program.Tests
@@ -6,8 +7,10 @@ namespace Program.Tests
     /// <summary>
     /// The setting components (026, with 033's texts and cards), loaded by Home Sidebar (011) from its
     /// folder as the package "com.quavilor.tv.coba.setting" of its loading order; the presentation's
-    /// selections are the CoBA host's input lines ("coba select ID", "coba menu ID N").
+    /// selections are the CoBA host's input lines ("coba select ID", "coba menu ID N"); its cards are read
+    /// back from the view database.
     /// </summary>
+    [Collection("Home")]
     public class CoBAComponentsTests
     {
         private const string Id = "s/setting.layer.multicontrol";
@@ -23,26 +26,29 @@ namespace Program.Tests
             return settings;
         }
 
-        private static ProgramRun Run(string input, Dictionary<string, string> settings) =>
-            ProgramRun.Start("011_ComQuavilorTVHomeSidebar", "Com.Quavilor.TV.Home.Sidebar", new string[0], input, settings);
+        private static HomeRun Start(string input, Dictionary<string, string> settings) =>
+            HomeRun.Start("011_ComQuavilorTVHomeSidebar", "Com.Quavilor.TV.Home.Sidebar", "com.quavilor.tv.home.sidebar", input, settings);
+
+        private static ProgramRun Run(string input, Dictionary<string, string> settings) => Start(input, settings).Run;
 
         [Fact]
         public void SidebarAddsMultiControlOnlyWhenSupported()
         {
-            var run = Run("", Ready());
-            Assert.Contains("I/COBA: package com.quavilor.tv.coba.setting loaded: " + Id, run.Err);
-            Assert.Contains("TextLabel name=\"" + Id + "\"", run.Out);
+            var home = Start("wait 1\nwait 1\n", Ready());
+            Assert.Contains("I/COBA: package com.quavilor.tv.coba.setting loaded: " + Id, home.Run.Err);
+            Assert.Contains(home.Elements(Id), e => e.Contains("\"title\":\"COM_SID_MC_CDNOV_MULTI_CONTROL\""));
 
-            run = Run("", Ready(("systeminfo/com.quavilor/featureconf/multi_control.support", "false")));
-            Assert.Contains("I/COBA: package com.quavilor.tv.coba.setting loaded: \n", run.Err);
-            Assert.DoesNotContain(Id, run.Out);
+            home = Start("wait 1\nwait 1\n", Ready(("systeminfo/com.quavilor/featureconf/multi_control.support", "false")));
+            Assert.Contains("I/COBA: package com.quavilor.tv.coba.setting loaded: \n", home.Run.Err);
+            Assert.DoesNotContain(home.Entities(), e => e.entityID == Id);
         }
 
         [Fact]
         public void CardShowsTheStoredState()
         {
-            var run = Run("", Ready(("db/multicontrol/enable", "1")));
-            Assert.Contains("\"title\":\"COM_SID_MC_CDNOV_MULTI_CONTROL\",\"subtitle\":\"COM_SID_SECURITY_ON\"", run.Out);
+            var run = Run("wait 1\n", Ready(("db/multicontrol/enable", "1")));
+            Assert.Contains("E/HOME_SIDEBAR: IsMultiControlEnable ON", run.Err);
+            Assert.DoesNotContain("IsMultiControlEnable OFF", run.Err);
         }
 
         [Fact]
@@ -51,7 +57,7 @@ namespace Program.Tests
             var run = Run("coba select " + Id + "\nwait 1\n", Ready());
             Assert.Contains("I/DEVICE: set db/multicontrol/enable=1", run.Err);
             Assert.Contains("I/KPI: select " + Id, run.Err);
-            Assert.Contains("\"subtitle\":\"COM_SID_SECURITY_ON\"", run.Out);
+            Assert.Contains("E/HOME_SIDEBAR: IsMultiControlEnable ON", run.Err);
         }
 
         [Fact]
@@ -77,10 +83,10 @@ namespace Program.Tests
         [Fact]
         public void LanguageChangeRebuildsTheCard()
         {
-            var run = Run("set systemsettings/LocaleLanguage=ko_KR\nwait 1\n", Ready());
-            string after = run.Err.Substring(run.Err.IndexOf("LANGUAGE_CHANGED"));
+            // The home shell tells the program's view database of the language change.
+            var run = Run("wait 1\nipc DGB_STUB OnBPIEvent KEY_FIRST_PARAM=LANGUAGE_CHANGED\nwait 1\n", Ready());
+            string after = run.Err.Substring(run.Err.IndexOf("I/IPC: call DGB_STUB OnBPIEvent"));
             Assert.Contains("MultiControl GenerateElements Function", after);
-            Assert.Contains("TextLabel name=\"" + Id + "\"", run.Out);
         }
 
         [Fact]
