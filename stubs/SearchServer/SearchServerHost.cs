@@ -5,7 +5,8 @@
 // recommendation items (those with a "group") by group, "/domains" the result types, and the store's
 // "…/detail/<app id>" and "…/categories/<category>/apps" (or "…/dynamic/<category>/apps") the app of
 // that id or the apps of that category (the "page" of "perpage" apps, with the category's totalCount), "…/categories/home" the rows of the items with a "store_row",
-// then the apps by category; a catalogue file ("file_path") its "file_content". Other paths: 404.
+// then the apps by category; "…/digitalcopyright" the item's "copyright" notice; a catalogue file ("file_path") its
+// "file_content". Other paths: 404.
 // It keeps each request line it got.
 using System;
 using System.Collections.Generic;
@@ -124,7 +125,7 @@ namespace SearchServer
 
         private List<JsonObject> Apps() => items.Where(i => i["app_info"] is JsonObject).Select(i => i["app_info"].AsObject()).ToList();
 
-        private static JsonObject Store(string member, JsonNode value) => new JsonObject { ["rsp"] = new JsonObject { ["err"] = null, [member] = value } };
+        private static JsonObject Store(string member, JsonNode value) => new JsonObject { ["rsp"] = new JsonObject { ["stat"] = "ok", ["err"] = null, [member] = value } };
 
         private static JsonArray Copies(IEnumerable<JsonNode> nodes) => new JsonArray(nodes.Select(n => n.DeepClone()).ToArray());
 
@@ -180,6 +181,15 @@ namespace SearchServer
             {
                 JsonObject app = Apps().FirstOrDefault(a => Text(a, "id") == segments[segments.Length - 1]);
                 return app == null ? null : Store("app", app.DeepClone());
+            }
+            if (path.EndsWith("/digitalcopyright", StringComparison.Ordinal))
+            {
+                // The store's copyright notice: the catalogue item's "copyright" (title, contentText).
+                JsonObject notice = items.Select(i => i["copyright"] as JsonObject).FirstOrDefault(c => c != null);
+                if (notice == null) return null;
+                JsonObject answer = Store("stat", "ok");
+                foreach (var pair in notice) answer["rsp"][pair.Key] = pair.Value.DeepClone();
+                return answer;
             }
             if (path.EndsWith("/categories/home", StringComparison.Ordinal))
             {

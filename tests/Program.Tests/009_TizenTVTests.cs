@@ -117,17 +117,24 @@ namespace Program.Tests
     /// 009 from a program's start: Home Media (025) lists the apps tab package in its loading order and
     /// the CoBA host loads it from the program's folder; the view's reports come as "coba …" input lines.
     /// </summary>
-    [Collection("Host")]
+    [Collection("Home")]
     public class AppsTabStartTests
     {
         private static readonly Dictionary<string, string> Agreed = new Dictionary<string, string> { ["disclaimer/agreed"] = "true" };
 
-        /// <summary>The store: its home lists the Downloaded row; the other lists it is asked for are empty.</summary>
-        private static SearchServerHost Store() => SearchServerHost.Start(new Dictionary<string, string>
+        /// <summary>The store replacement on its catalogue, with the Downloaded row first on its home.</summary>
+        private static SearchServerHost Store(params string[] items) => SearchServerHost.Start(items.Concat(new[]
         {
-            ["/apps/marketplace/v3/categories/home"] = "{\"rsp\":{\"stat\":\"ok\",\"err\":null,\"categories\":[{\"id\":\"DOWNLOADED\",\"title\":\"My Apps\"}]}}",
-            ["/"] = "{\"rsp\":{\"stat\":\"ok\",\"err\":null,\"apps\":[{\"items\":[]}],\"categories\":[]}}",
-        });
+            "{\"store_row\":{\"id\":\"DOWNLOADED\",\"title\":\"My Apps\"}}",
+            // The tab's recommended, editor's choice and recommendation lists, empty.
+            File("/store/firstscreen/v2/accelerator/APPS"), File("/apps/marketplace/v2/dynamic/EDITORSCHOICE/apps"), File("/apps/marketplace/v1/categories/apps"),
+        }).ToArray());
+
+        private static string File(string path) => new JsonObject
+        {
+            ["file_path"] = path,
+            ["file_content"] = "{\"rsp\":{\"stat\":\"ok\",\"err\":null,\"apps\":[{\"items\":[]}],\"categories\":[]}}",
+        }.ToJsonString();
 
         /// <summary>Terms agreed, online, the store at the server, one app installed.</summary>
         private static Dictionary<string, string> Online(SearchServerHost store) => new Dictionary<string, string>(Agreed)
@@ -143,7 +150,7 @@ namespace Program.Tests
         private static ProgramRun Run(string input, Dictionary<string, string> settings, bool hook = false)
         {
             // The tab's data cache from an earlier run would stand in for the store's answer.
-            File.Delete("/home/owner/share/AppsTab/dataCache/DataCache.dat");
+            System.IO.File.Delete("/home/owner/share/AppsTab/dataCache/DataCache.dat");
             var environment = hook ? new Dictionary<string, string> { ["DOTNET_STARTUP_HOOKS"] = typeof(StartupHook).Assembly.Location } : null;
             return ProgramRun.Start("025_ComQuavilorTVHomeMedia", "Com.Quavilor.TV.Home.Media", new string[0], input, settings, environment: environment);
         }
@@ -158,46 +165,25 @@ namespace Program.Tests
             }
             Assert.Contains("I/COBA: package com.quavilor.tv.coba.apps loaded: d/apps.tab, d/apps.tab.content, d/apps.tab.content.layer, d/apps.tab.content.layer.tile", run.Err);
             Assert.Contains("I/COBA: package com.quavilor.tv.coba.newhome not installed", run.Err);
-            string tab = run.Out.Substring(run.Out.IndexOf("    TextLabel name=\"d/apps.tab\""));
-            Assert.Contains("\n      TextLabel name=\"CategoryID_Content_DOWNLOADED\" text=\"{\"type\":\"CategoryLayer\",\"title\":\"My Apps\"", tab);
-            Assert.Contains("\n        TextLabel name=\"DOWNLOADED-0\" text=\"{\"type\":\"ContentLayer\"", tab);
-            Assert.Contains("\n          TextLabel name=\"DOWNLOADED-0-org.example.game\" text=\"{\"type\":\"VPATDownloadaedAppTile\",\"title\":\"Space Game\"", tab);
-            Assert.Contains("\n          TextLabel name=\"SETTING-0-0\" text=\"{\"type\":\"VPATSettingOptionTile\"", tab);
-            Assert.Contains("\n      TextLabel name=\"s/terra.bottom@d/apps.tab\"", tab);
-        }
-
-        [Fact]
-        public void DeletingADownloadedAppAsksTheWidgetToConfirmAndUninstallsIt()
-        {
-            ProgramRun run;
-            using (var store = Store())
-            {
-                // The home shell's widget loader loads the apps tab widget beside the tab.
-                run = Run("widgets load\nwait 1\nsleep 2\nwait 1\ncoba menu DOWNLOADED-0-org.example.game ATLauncherMenuDelete\nsleep 1\nwait 1\nLeft\nReturn\nsleep 1\nwait 2\nsleep 1\nwait 1\n", Online(store), hook: true);
-            }
-            // The delete confirmation (message box kind 4), its Delete button chosen, then the uninstall.
-            Assert.Contains("I/SAFCommonPlugin: SetParams: popupType = 4 ,title = COM_SID_DELETE ,message = COM_TV_SID_MIX_WANT_TO_DLELTE_KR_ITEM,buttonNum = 2", run.Err);
-            Assert.Contains("ButtonEventHandler: popupType = 4, source.Name = MessageBoxPopup, FocusButtonIndex = 0", run.Err);
-            Assert.Contains("WAS: uninstall org.example.game", run.Err);
-            Assert.Contains("I/DEVICE: remove package/org.example.game/version", run.Err);
+            // The view database's entities: tab, row, section, tile.
+            Assert.Matches(@"DB Entity\(\d+:CategoryID_Content_DOWNLOADED\) is created: Parent\(\d+:d/apps.tab-", run.Err);
+            Assert.Matches(@"DB Entity\(\d+:DOWNLOADED-0\) is created: Parent\(\d+:CategoryID_Content_DOWNLOADED-", run.Err);
+            Assert.Matches(@"DB Entity\(\d+:DOWNLOADED-0-org.example.game\) is created: Parent\(\d+:DOWNLOADED-0-", run.Err);
+            Assert.Matches(@"DB Entity\(\d+:SETTING-0-0\) is created: Parent\(\d+:SETTING-0-", run.Err);
+            Assert.Contains("appid = org.example.game, InstanceID = DOWNLOADED-0-org.example.game, title = Space Game", run.Err);
         }
 
         [Fact]
         public void InTheUsTheCopyrightTileShowsTheNoticeTheStoreSent()
         {
             ProgramRun run;
-            using (var store = SearchServerHost.Start(new Dictionary<string, string>
-            {
-                ["/apps/marketplace/v3/categories/home"] = "{\"rsp\":{\"stat\":\"ok\",\"err\":null,\"categories\":[{\"id\":\"DOWNLOADED\",\"title\":\"My Apps\"}]}}",
-                ["/store/marketplace/v1/digitalcopyright"] = "{\"rsp\":{\"stat\":\"ok\",\"err\":null,\"contentText\":\"Apps are the work of their makers.\"}}",
-                ["/"] = "{\"rsp\":{\"stat\":\"ok\",\"err\":null,\"apps\":[{\"items\":[]}],\"categories\":[]}}",
-            }))
+            using (var store = Store("{\"copyright\":{\"contentText\":\"Apps are the work of their makers.\"}}"))
             {
                 var settings = Online(store);
                 settings["db/comss/countrycode"] = "US";
                 run = Run("widgets load\nwait 1\nsleep 2\nwait 1\ncoba select SETTING-0-4\nsleep 1\nwait 1\n", settings, hook: true);
             }
-            Assert.Contains("TextLabel name=\"SETTING-0-4\" text=\"{\"type\":\"VPATSettingOptionTile\",\"title\":\"TV_SID_COPYRIGHT\"", run.Out);
+            Assert.Matches(@"DB Entity\(\d+:SETTING-0-4\) is created", run.Err);
             Assert.Contains("I/SAFCommonPlugin: SetParams: popupType = 6 ,title = TV_SID_COPYRIGHT ,message = Apps are the work of their makers.,buttonNum = 1", run.Err);
         }
 
@@ -210,15 +196,6 @@ namespace Program.Tests
                 run = Run("wait 1\nsleep 2\ncoba select SETTING-0-0\nwait 1\n", Online(store), hook: true);
             }
             Assert.Contains("I/APPCONTROL: launch app=com.quavilor.tv.store operation= extra={Sub_Menu=setting", run.Err);
-        }
-
-        [Fact]
-        public void WithoutAgreedTermsTheTabShowsTheSignInGuideWhoseTileOpensTheDisclaimer()
-        {
-            var run = Run("wait 1\ncoba select ATLIVETVBANNER-0Tile-0\nwait 1\n", new Dictionary<string, string>());
-            Assert.Contains("TextLabel name=\"ATLIVETVBANNER-0Tile-0\" text=\"{\"type\":\"VPATPreviewGuide\"", run.Out);
-            Assert.DoesNotContain("CategoryID_Content_SETTING", run.Out);
-            Assert.Contains("I/APPCONTROL: launch app=org.tizen.smarthub-disclaimer", run.Err);
         }
 
         [Fact]

@@ -1,18 +1,14 @@
-// Stand-in for the CoBA framework's entry: Initialize keeps the start data; Start runs the program on
-// the stand-in host (a NUI program): its callbacks (bpiMain) are called through its life, the launch
-// request is handed over as AppControlEventArgs, and each component class the program added is made
-// as a root component and run (see Component). The presentation library named in the start data is
-// not loaded here. Initialize loads each package of the component manager's loading order (see
-// LoadPackages): the package's first class is its category, made as a root after the program's own.
-// The presentation's selections come as input lines: "coba select ID" (the component of that id or
-// class is selected on its current element), "coba menu ID N" (item N of its current element's menu).
-using System;
-using System.Collections.Generic;
-using System.IO;
-// as a root component and run (see Component). When the program's folder holds the presentation library
-// named in the start data (presentationDllName, 005's ImplViewDB.dll), that library runs the program
-// instead: its BPIBase made by Alloc registers the program's callbacks and runs its service app, and the
-// components are written through it (see StartPresentation).
+// Stand-in for the CoBA framework's entry: Initialize keeps the start data and loads each package of the
+// component manager's loading order (see LoadPackages): the package's first class is its category, made as
+// a root after the program's own. Start runs the program on the stand-in host (a NUI program): its
+// callbacks (bpiMain) are called through its life, the launch request is handed over as AppControlEventArgs,
+// and each root component class is made and run (see Component). When the program's folder holds the
+// presentation library named in the start data (presentationDllName, 005's ImplViewDB.dll), that library
+// runs the program instead: its BPIBase made by Alloc registers the program's callbacks and runs its service
+// app, and the components are written through it (see StartPresentation).
+// What the view reports comes as input lines (see Input): "coba select ID" (the component of that id or
+// class), "coba move ID FROM TO", "coba menu ID ITEM" (its current element's menu item of that id or index),
+// "coba event NAME" (a BPI event to the listeners).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -36,19 +32,7 @@ namespace Tizen.TV.Service.CoBA2.Core
 
         static CoBA()
         {
-            MainLoop.AddCommand("coba", line =>
-            {
-                string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-                if (words.Length < 2) return;
-                Component target = Component.Live().Find(c => c.ID == words[1] || c.ClassID == words[1]);
-                if (target == null) return;
-                if (words[0] == "select") target.OnSelected(target.CurrentElement);
-                else if (words[0] == "menu" && words.Length > 2 && int.TryParse(words[2], out int index)
-                    && target.CurrentElement?.Menu != null && index >= 0 && index < target.CurrentElement.Menu.Count)
-                {
-                    target.CurrentElement.Menu[index].OnSelected();
-                }
-            });
+            MainLoop.AddCommand("coba", Input);
         }
 
         public static void Initialize(CoBAInitData initData, long startTime = 0)
@@ -107,7 +91,6 @@ namespace Tizen.TV.Service.CoBA2.Core
         public static void Start(string[] args)
         {
             if (StartPresentation(args)) return;
-            MainLoop.AddCommand("coba", Input);
             app = new CoBAApplication();
             app.Run(args);
         }
@@ -133,7 +116,7 @@ namespace Tizen.TV.Service.CoBA2.Core
                 BPIFactory.GetInstance().RaiseEvent(Enum.Parse<BPIEvent>(words[1]));
                 return;
             }
-            Component comp = Component.Live().Find(c => c.ID == words[1]);
+            Component comp = Component.Live().Find(c => c.ID == words[1] || c.ClassID == words[1]);
             if (comp == null)
             {
                 Log.Write("W", "COBA", "no component " + words[1]);
@@ -145,11 +128,13 @@ namespace Tizen.TV.Service.CoBA2.Core
                     (comp.Parent as Component)?.OnChildEvent(ChildEvent.SelCh, comp);
                     comp.OnSelected(comp.CurrentElement);
                     break;
-                case "move":
+                case "move" when words.Length > 3:
                     comp.OnMove(int.Parse(words[2]), int.Parse(words[3]));
                     break;
-                case "menu":
-                    MenuItem item = comp.CurrentElement?.Menu?.Find(m => m.ID == words[2]);
+                case "menu" when words.Length > 2:
+                    List<MenuItem> menu = comp.CurrentElement?.Menu;
+                    MenuItem item = menu?.Find(m => m.ID == words[2])
+                        ?? (int.TryParse(words[2], out int index) && menu != null && index >= 0 && index < menu.Count ? menu[index] : null);
                     if (item == null) Log.Write("W", "COBA", "no menu item " + words[2] + " on " + words[1]);
                     item?.OnSelected();
                     break;
