@@ -7,6 +7,17 @@
 // components are written through it (see StartPresentation). Initialize loads each package of the
 // component manager's loading order (see LoadPackages): the package's first class is its category, made
 // as a root after the program's own. What the view reports comes as "coba …" input lines (see Input).
+// Stand-in for the CoBA framework's entry: Initialize keeps the start data and loads each package of the
+// component manager's loading order (see LoadPackages): the package's first class is its category, made as
+// a root after the program's own. Start runs the program on the stand-in host (a NUI program): its
+// callbacks (bpiMain) are called through its life, the launch request is handed over as AppControlEventArgs,
+// and each root component class is made and run (see Component). When the program's folder holds the
+// presentation library named in the start data (presentationDllName, 005's ImplViewDB.dll), that library
+// runs the program instead: its BPIBase made by Alloc registers the program's callbacks and runs its service
+// app, and the components are written through it (see StartPresentation).
+// What the view reports comes as input lines (see Input): "coba select ID" (the component of that id or
+// class), "coba move ID FROM TO", "coba menu ID ITEM" (its current element's menu item of that id or index),
+// "coba event NAME" (a BPI event to the listeners).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -116,6 +127,7 @@ namespace Tizen.TV.Service.CoBA2.Core
                 return;
             }
             Component comp = Component.Live().Find(c => c.ID == words[1]) ?? Component.Live().Find(c => c.ClassID == words[1]);
+            Component comp = Component.Live().Find(c => c.ID == words[1] || c.ClassID == words[1]);
             if (comp == null)
             {
                 Log.Write("W", "COBA", "no component " + words[1]);
@@ -127,11 +139,13 @@ namespace Tizen.TV.Service.CoBA2.Core
                     (comp.Parent as Component)?.OnChildEvent(ChildEvent.SelCh, comp);
                     comp.OnSelected(comp.CurrentElement);
                     break;
-                case "move":
+                case "move" when words.Length > 3:
                     comp.OnMove(int.Parse(words[2]), int.Parse(words[3]));
                     break;
                 case "menu":
                     var menu = comp.CurrentElement?.Menu;
+                case "menu" when words.Length > 2:
+                    List<MenuItem> menu = comp.CurrentElement?.Menu;
                     MenuItem item = menu?.Find(m => m.ID == words[2])
                         ?? (int.TryParse(words[2], out int index) && menu != null && index >= 0 && index < menu.Count ? menu[index] : null);
                     if (item == null) Log.Write("W", "COBA", "no menu item " + words[2] + " on " + words[1]);
