@@ -126,7 +126,6 @@ namespace Tizen.TV.Service.CoBA2.Core
                 BPIFactory.GetInstance().RaiseEvent(Enum.Parse<BPIEvent>(words[1]));
                 return;
             }
-            Component comp = Component.Live().Find(c => c.ID == words[1]) ?? Component.Live().Find(c => c.ClassID == words[1]);
             Component comp = Component.Live().Find(c => c.ID == words[1] || c.ClassID == words[1]);
             if (comp == null)
             {
@@ -142,8 +141,6 @@ namespace Tizen.TV.Service.CoBA2.Core
                 case "move" when words.Length > 3:
                     comp.OnMove(int.Parse(words[2]), int.Parse(words[3]));
                     break;
-                case "menu":
-                    var menu = comp.CurrentElement?.Menu;
                 case "menu" when words.Length > 2:
                     List<MenuItem> menu = comp.CurrentElement?.Menu;
                     MenuItem item = menu?.Find(m => m.ID == words[2])
