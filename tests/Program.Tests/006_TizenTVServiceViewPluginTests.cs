@@ -91,14 +91,6 @@ namespace Program.Tests
             return frame;
         }
 
-        /// <summary>The views under the view: type and name, one a line.</summary>
-        private static string Tree(Tizen.NUI.BaseComponents.View view, string indent)
-        {
-            var text = new System.Text.StringBuilder(indent + view.GetType().Name + " " + view.Name + "\n");
-            foreach (var child in view.Children) text.Append(Tree(child, indent + "  "));
-            return text.ToString();
-        }
-
         private static Tizen.NUI.BaseComponents.View Find(Tizen.NUI.BaseComponents.View view, string prefix)
         {
             if (view.Name != null && view.Name.StartsWith(prefix)) return view;
