@@ -781,6 +781,36 @@ namespace com.quavilor.tv.CSBilling.Core
              BillingLogger.Info($"Ret: {iSlpRet}");
         }
 
+        /// <summary>
+        /// Registers a card typed on the TV. The number and security code come from the secure
+        /// keyboard as its encrypted packets; the card type "GCC" goes into the helper as
+        /// OpPayMethod.
+        /// </summary>
+        public void RegisterPaymethod(string cardNumber, string expirationDate, string securityCode, string ZIPCode, string callbackEventName)
+        {
+            BillingLogger.Start("");
+            cbEventName = callbackEventName;
+
+            JsonObject creditCardObject = new JsonObject();
+            creditCardObject.Add("cardNumber", cardNumber);
+            creditCardObject.Add("expirationDate", expirationDate);
+            creditCardObject.Add("securityCode", securityCode);
+            creditCardObject.Add("zipCode", ZIPCode);
+
+            JsonObject jsonObj = new JsonObject();
+            jsonObj.Add("storeId", "1");
+            jsonObj.Add("storeProdCode", "1");
+            jsonObj.Add("payMethod", "GCC");
+            jsonObj.Add("creditCardInfo", creditCardObject);
+
+            string strApiJsonParam = JsonSerializer.Serialize(jsonObj);
+
+            string strHelperJsonParam = GetHelperParams("GCC");
+
+            bool iSlpRet = pluginBilling.RequestAPI("registerPaymethod", strApiJsonParam, strHelperJsonParam, serverType);
+            BillingLogger.Info($"Ret: {iSlpRet}");
+        }
+
         public void RequestPromotionalCodes(string callbackEventName)
         {
             cbEventName = callbackEventName;

@@ -282,6 +282,17 @@ static char *answer(const char *name, const char *info, const char *optional)
         free(a);
         free(b);
     }
+    else if (starts(name, "registerPaymethod"))
+    {
+        /* A card typed on the TV: declined unless the run's own data sets the answer; a registered card gets a new id. */
+        static int cards;
+        char zip[32];
+        status = setting("billing/register_status");
+        field(info, "zipCode", zip, sizeof zip);
+        snprintf(out, 65536, "{\"status\":\"%s\",\"resultTitle\":\"\",\"result\":\"Card registration failed\","
+            "\"creditCardInfo\":{\"cardId\":\"N%d\",\"zipCode\":\"%s\"}}", status[0] ? status : "1160301", ++cards, zip);
+        free(status);
+    }
     else if (starts(name, "requestPay") || starts(name, "requestDummyPay"))
     {
         /* Unpaid: a failed payment unless the run's own data sets the answer. */

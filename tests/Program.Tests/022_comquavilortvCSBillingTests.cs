@@ -152,6 +152,44 @@ namespace Program.Tests
             Assert.Contains("PAY_RESULT=179", pin.Err);
         }
 
+        // Card entry on the TV: the number and the security code through the secure keyboard (Return opens and closes it),
+        // the expiration date and the ZIP code typed into their fields, then the register button.
+        private const string NoCardOnTV = "[{\"payMethod\":\"GCC\",\"payProcessType\":\"1\",\"creditCardInfos\":[]}]";
+        private const string TypeCard = "Return\n4\n1\n1\n1\n1\n1\n1\n1\n1\n1\n1\n1\n1\n1\n1\n1\nReturn\nDown\n1\n2\n2\n9\nDown\nReturn\n1\n2\n3\nReturn\nDown\n9\n4\n1\n0\n5\nDown\nReturn\nwait 1\n";
+
+        [Fact]
+        public void CardEntryOnTheTVSendsTheRegistrationAndShowsItsFailure()
+        {
+            var purchase = Run("wait 2\n" + TypeCard, new Dictionary<string, string> { ["billing/paymethods"] = NoCardOnTV },
+                "APP_ID=com.example.app", "SERVER_TYPE=PRD", PayDetail);
+            Assert.Contains("ToViewID: .BillingAddCardOnTVView", purchase.Err);
+            Assert.Contains("I/SECUREIME: show type 1 length 14-16", purchase.Err);
+            Assert.Contains("BillingInputFieldStack name=\"cardNumberInputfield\" text=\"****************\"", purchase.Out);
+            Assert.Contains("BillingInputFieldStack name=\"securityCodeInputfield\" text=\"***\"", purchase.Out);
+            Assert.Contains("request_api registerPaymethodV3 server=10005", purchase.Err);
+            Assert.Contains("\"expirationDate\":\"1229\"", purchase.Err);
+            Assert.Contains("\"zipCode\":\"94105\"", purchase.Err);
+            Assert.DoesNotContain("\"cardNumber\":\"4111", purchase.Err);
+            Assert.Contains("BillingPopup text=\" | Card registration failed [COM_TV_SID_OK]\" shown", purchase.Out);
+            Assert.Contains("PAY_RESULT=163", purchase.Err);
+
+            var management = Run("wait 2\nRight\nReturn\nwait 1\n" + TypeCard, new Dictionary<string, string> { ["billing/paymethods"] = NoCardOnTV }, "OPEN_DEEPLINK_TYPE=1");
+            Assert.Contains("FromViewID: .BillingManagementView, ToViewID: .BillingAddCardOnTVView", management.Err);
+            Assert.Contains("request_api registerPaymethodV3", management.Err);
+            Assert.Contains("Card registration failed [COM_TV_SID_OK]\" shown", management.Out);
+        }
+
+        [Fact]
+        public void ARegisteredCardReturnsToTheManagementScreen()
+        {
+            var run = Run("wait 2\nRight\nReturn\nwait 1\n" + TypeCard,
+                new Dictionary<string, string> { ["billing/paymethods"] = NoCardOnTV, ["billing/register_status"] = "100000" }, "OPEN_DEEPLINK_TYPE=1");
+            Assert.Contains("FromViewID: .BillingAddCardOnTVView, ToViewID: .BillingCircleEndView", run.Err);
+            Assert.Contains("RootLayout name=\".BillingManagementViewRootLayout\" shown", run.Out);
+            Assert.DoesNotContain("AddCardOnTV", run.Out);
+            Assert.DoesNotContain("Card registration failed", run.Out);
+        }
+
         [Fact]
         public void KeysRotateTheScreenShowTheToastAndTheVersion()
         {

@@ -79,6 +79,7 @@ namespace com.quavilor.tv.CSBilling.Core.Interfaces
         void ChangeCreditCardAuth(string callbackEventName, string CardID, string subscriptionId);
 
         void UpdateZIPCode(string CardID, string ZIPCode, string callbackEventName);
+        void RegisterPaymethod(string cardNumber, string expirationDate, string securityCode, string ZIPCode, string callbackEventName);
 
         void RequestPromotionalCodes(string callbackEventName);
 
