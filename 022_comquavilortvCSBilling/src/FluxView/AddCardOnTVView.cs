@@ -167,12 +167,16 @@ namespace com.quavilor.tv.CSBilling.FluxView
 
         protected override bool OnKeyEvent(object source, View.KeyEventArgs e)
         {
-            if (Key.StateType.Down == e.Key.State && Utils.InputValidationChecker.IsDigitKey(e.Key.KeyPressedName))
+            // A number key on the expiration date or ZIP code field is typed into it; digits beyond
+            // MaximumLengthOfText are dropped.
+            var focused = FocusManager.Instance.GetCurrentFocusView();
+            if (Key.StateType.Down == e.Key.State && Utils.InputValidationChecker.IsDigitKey(e.Key.KeyPressedName)
+                && (focused == expirationDateInputfield || focused == zipCodeInputfield))
             {
-                var focused = FocusManager.Instance.GetCurrentFocusView() as BillingInputFieldStack;
-                if ((focused == expirationDateInputfield || focused == zipCodeInputfield) && focused.Text.Length < focused.MaximumLengthOfText)
+                var inputField = focused as BillingInputFieldStack;
+                if (inputField.Text.Length < inputField.MaximumLengthOfText)
                 {
-                    focused.Text += e.Key.KeyPressedName;
+                    inputField.Text += e.Key.KeyPressedName;
                 }
                 return true;
             }
