@@ -25,7 +25,7 @@ namespace Tizen.TV.Service.CoBA.Common
 
         /// <summary>
         /// "%dN" takes dN and "%sN" takes sN; a marker whose argument was not given takes the
-        /// arguments in the order they were given, in the order the markers appear.
+        /// arguments in the order they were given, in the order the markers appear; "{N}" takes the Nth argument.
         /// </summary>
         private const long Unused = 9999999L;
 
@@ -50,6 +50,12 @@ namespace Tizen.TV.Service.CoBA.Common
                 object value = marker[1] == 'd' ? (n >= 0 && n < d.Length ? d[n] : null) : (n >= 0 && n < s.Length ? s[n] : null);
                 if (value == null && i < given.Count) value = given[i];
                 text = text.Replace(marker, value?.ToString() ?? "(null)");
+            }
+            // A composite format ("{0}") takes the arguments by position (d1…d5, then s1…s6).
+            if (seen.Count == 0 && global::System.Text.RegularExpressions.Regex.IsMatch(text, "\\{[0-9]+\\}"))
+            {
+                try { text = string.Format(text, d[0], d[1], d[2], d[3], d[4], s1, s2, s3, s4, s5, s6); }
+                catch (FormatException) { }
             }
             return text;
         }

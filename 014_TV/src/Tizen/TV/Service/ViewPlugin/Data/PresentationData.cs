@@ -65,6 +65,8 @@ namespace Tizen.TV.Service.ViewPlugin.Data
                 entityManager = Singleton<EntityManager>.GetInstance();
                 hasEntityMap = false;
 
+                dbLoadingThread = new Thread(DefaultFocusDBLoading);
+                dbLoadingThread.Start();
             }
             catch (Exception e)
             {

@@ -1,16 +1,48 @@
 using System.Collections.Generic;
 using Tizen.Applications;
 using Tizen.TV.Service.CoBA.Common;
+using Tizen.TV.Service.CoBA.Common.CustomIPC;
 using Tizen.TV.Service.CoBA.Common.CustomIPC.Stub;
+using Tizen.TV.Service.CoBA.Core;
+using Tizen.TV.Service.ViewPlugin;
 
 namespace Tizen.Tv.App.CoBA.Edenview.NUI
 {
     /// <summary>
     /// The home's end of the DB processes' IPC (port "DGP_STUB"): a call received is passed to
-    /// every registered receiver.
+    /// every registered receiver. The stub makes one of these for each connected DB process; the
+    /// home's own instance (the Singleton) holds the receivers.
     /// </summary>
-    public class IPC_Stub
+    public class IPC_Stub : ServiceBase
     {
+        public IPC_Stub()
+        {
+            RegisterFunction();
+        }
+
+        /// <summary>
+        /// The calls the DB processes (005) send. IsServiceReady is answered at once with
+        /// KEY_RETURN_VALUE 1 when the service manager has that command; the others go to the receivers.
+        /// </summary>
+        protected override void RegisterFunction()
+        {
+            foreach (string name in new[] { "DBChanged", "RequestLoadPage", "RequestMove", "RequestMenu", "SetFocus", "UpdateAll", "OnSelectedDone", "DBReset", "ShowMessageBox", "ResetAndTerminate", "Pause" })
+            {
+                functionList[name] = bundle =>
+                {
+                    Singleton<IPC_Stub>.GetInstance().Received(Sender, name, bundle);
+                    return null;
+                };
+            }
+            functionList["IsServiceReady"] = bundle =>
+            {
+                bundle.TryGetItem("SERVICE_COMMAND", out string command);
+                var reply = new Bundle();
+                reply.AddItem(CommonKey.KEY_RETURN_VALUE, ServiceManager.GetInstance().IsServiceReady(command) ? "1" : "0");
+                return reply;
+            };
+        }
+
         private Stub stub = null;
         private readonly List<IReceived> listeners = new List<IReceived>();
 

@@ -1,11 +1,14 @@
 using System.Collections.Generic;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
+using Tizen.TV.FLUX;
+using Tizen.TV.Service.CoBA.Public.ViewPlugin.Page;
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.ViewPlugin;
 using Tizen.TV.Service.ViewPlugin.Common;
 using Tizen.TV.Service.ViewPlugin.Page;
+using Tizen.TV.Service.ViewPlugin.Data;
 
 namespace Tizen.Tv.App.CoBA.Edenview.NUI
 {
@@ -20,6 +23,8 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
         private View homeView = null;
         private bool callByResume = false;
         private bool waitDPIReady = false;
+        private readonly Dictionary<string, ViewPluginPageBase> pages = new Dictionary<string, ViewPluginPageBase>();
+        private ViewPluginPageBase currentPage = null;
 
         public void SetShowController(CsfsShowController controller)
         {
@@ -36,12 +41,119 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             homeView.Hide();
             Window.Instance.GetDefaultLayer().Add(homeView);
             Singleton.Register(new FullViewModel(homeView));
+            ViewEventHandler.GetInstance().ViewEventReceived += OnViewEvent;
         }
 
         public void Stop()
         {
+            ViewEventHandler.GetInstance().ViewEventReceived -= OnViewEvent;
+            foreach (var page in pages.Values)
+            {
+                page.Stop(false);
+                page.Destroy();
+            }
+            pages.Clear();
+            currentPage = null;
             homeView?.Unparent();
             homeView = null;
+        }
+
+        /// <summary>
+        /// The view events the home acts on: WindowActive names the category whose page is shown,
+        /// SetFocusToHome gives that page the focus.
+        /// </summary>
+        private void OnViewEvent(ViewEvent e, object param)
+        {
+            switch (e)
+            {
+                case ViewEvent.WindowActive:
+                    if (param is string categoryId)
+                    {
+                        SwitchPage(categoryId);
+                    }
+                    break;
+                case ViewEvent.SetFocusToHome:
+                    // A home shown before any page was chosen opens on the sidebar's default category.
+                    if (currentPage == null)
+                    {
+                        SwitchPage(Singleton<ViewPluginDataController>.GetInstance().GetSidebarDefaultFocus());
+                    }
+                    currentPage?.OnFocused();
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// The page class of a category tile: the type its UI JSON names when a page of that class is
+        /// registered, else the system menu page for the menu category, the floating page for the
+        /// account layer and the media page (tab media in category tab mode) for the others.
+        /// </summary>
+        private static string PageClassOf(Tile tile)
+        {
+            string type = tile.CurrentElement?.Type;
+            if (ViewPluginPage.VersionManager.Contains(type))
+            {
+                return type;
+            }
+            if (tile.ID == DataDef.SYSTEM_TILE_ID)
+            {
+                return "SysMultiLayer";
+            }
+            if (tile.ID == "s/home.layer.account")
+            {
+                return "FloatingPage";
+            }
+            return DataDef.CATEGORY_TAB_MODE ? "TabMediaLayer" : "MultiMediaLayer";
+        }
+
+        /// <summary>
+        /// Shows the page of the root's category tile of that id, made the first time through the
+        /// page registry in its own frame; the page shown before is hidden.
+        /// </summary>
+        public void SwitchPage(string categoryId)
+        {
+            Tile root = Singleton.Resolve<FullViewModel>()?.Root;
+            Tile tile = null;
+            if (root != null)
+            {
+                foreach (var child in NewPageModel.GetInstance().GetChildren(root))
+                {
+                    if (child.ID == categoryId)
+                    {
+                        tile = child;
+                        break;
+                    }
+                }
+            }
+            if (tile == null || homeView == null)
+            {
+                FSLogger.ErrorC($"SwitchPage {categoryId}: no such category");
+                return;
+            }
+            if (!pages.TryGetValue(categoryId, out var page))
+            {
+                string classId = PageClassOf(tile);
+                page = ViewPluginPage.VersionManager.Create(classId, categoryId);
+                if (page == null)
+                {
+                    FSLogger.ErrorC($"SwitchPage {categoryId}: no page {classId}");
+                    return;
+                }
+                var frame = new Tizen.TV.FLUX.Component.Layout() { Name = categoryId, WidthResizePolicy = ResizePolicyType.FillToParent, HeightResizePolicy = ResizePolicyType.FillToParent };
+                homeView.Add(frame);
+                page.Create(frame, tile);
+                pages[categoryId] = page;
+            }
+            if (page != currentPage)
+            {
+                currentPage?.Hide();
+                currentPage?.Stop(true);
+                currentPage = page;
+                CurrentStateManager.SelectedPageTile = tile;
+                page.Start();
+                page.Show(false);
+                FSLogger.InfoC($"SwitchPage {categoryId} {page.ClassID}");
+            }
         }
 
         public void OnShow()

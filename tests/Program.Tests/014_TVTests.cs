@@ -1,0 +1,39 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// 014 home shell's jobs, each from its start (Main, the window manager's ready file, then Run), after 011 and
+    /// 025 have written their view databases (the same apps_rw folders, so collection "Home"); the home loads the
+    /// pages (001) and tiles (004, 006) from its folder.
+    /// </summary>
+    [Collection("Home")]
+    public class HomeShellTests
+    {
+        /// <summary>011 and 025 run first (each from an emptied folder), then the home shell on its own IPC folder.</summary>
+        private static ProgramRun Shell(string input, Dictionary<string, string> settings = null, params string[] args)
+        {
+            HomeRun.Start("011_ComQuavilorTVHomeSidebar", "Com.Quavilor.TV.Home.Sidebar", "com.quavilor.tv.home.sidebar", "wait 1\n", null);
+            HomeRun.Start("025_ComQuavilorTVHomeMedia", "Com.Quavilor.TV.Home.Media", "com.quavilor.tv.home.media", "wait 1\n", null);
+            File.WriteAllText("/run/.wm_ready", "");
+            var all = new Dictionary<string, string> { ["db/home/firstscreen_mode"] = "1" };
+            foreach (var pair in settings ?? new Dictionary<string, string>()) all[pair.Key] = pair.Value;
+            string ipc = Path.Combine(Path.GetTempPath(), "coba-ipc-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            var run = ProgramRun.Start("014_TV", "com.quavilor.tv.csfs", args, input, all, environment: new Dictionary<string, string> { ["COBA_IPC_DIR"] = ipc });
+            if (Directory.Exists(ipc)) Directory.Delete(ipc, true);
+            return run;
+        }
+
+        [Fact]
+        public void StartShowsTheDefaultCategorysPageFromTheSidebarsDatabase()
+        {
+            var run = Shell("wait 2\n");
+            Assert.Contains("E/FSLOG: LoadDB = {d/media.category}", run.Err);
+            Assert.Contains("I/FSLOG: SwitchPage d/media.category MultiMediaLayer", run.Err);
+            Assert.Contains("    View name=\"Home\" shown\n      Layout name=\"d/media.category\" shown\n        BackgroundView name=\"backgroundView\" shown", run.Out);
+        }
+    }
+}
