@@ -35,5 +35,18 @@ namespace Program.Tests
             Assert.Contains("I/FSLOG: SwitchPage d/media.category MultiMediaLayer", run.Err);
             Assert.Contains("    View name=\"Home\" shown\n      Layout name=\"d/media.category\" shown\n        BackgroundView name=\"backgroundView\" shown", run.Out);
         }
+    
+
+        [Fact]
+        public void BackHidesTheHomeAndAShownHomeHidesOnTheDbProcesssPause()
+        {
+            var run = Shell("wait 1\nXF86Back\nwait 1\nlaunch entry_point=smarthub_key\nwait 1\nipc DGP_STUB Pause\nwait 1\n");
+            int back = run.Err.IndexOf("I/FSLOG: XF86Back: hide\nI/FSLOG: Hide bySelf=T\nI/DEVICE: set LauncherShowingState=0");
+            int shown = run.Err.IndexOf("I/FSLOG: visible=T", back);
+            int pause = run.Err.IndexOf("I/IPC: call DGP_STUB Pause from input {}\n", shown);
+            Assert.True(back > 0 && shown > back && pause > shown, run.Err);
+            Assert.Contains("I/FSLOG: Hide bySelf=T", run.Err.Substring(pause));
+            Assert.Contains("    View name=\"Home\" hidden\n", run.Out);
+        }
     }
 }

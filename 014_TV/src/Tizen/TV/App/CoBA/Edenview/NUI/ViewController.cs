@@ -42,11 +42,31 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             Window.Instance.GetDefaultLayer().Add(homeView);
             Singleton.Register(new FullViewModel(homeView));
             ViewEventHandler.GetInstance().ViewEventReceived += OnViewEvent;
+            Window.Instance.KeyEvent += OnKeyEvent;
+        }
+
+        /// <summary>
+        /// Back or Exit that no page took: an open menu closes, else the home hides itself.
+        /// </summary>
+        private void OnKeyEvent(object sender, Window.KeyEventArgs e)
+        {
+            if (e.Key.State != Key.StateType.Down || !CurrentState.Shown || (e.Key.KeyPressedName != "XF86Back" && e.Key.KeyPressedName != "XF86Exit"))
+            {
+                return;
+            }
+            if (CurrentState.MenuDisplayed && e.Key.KeyPressedName == "XF86Back")
+            {
+                HideMenu();
+                return;
+            }
+            FSLogger.InfoC($"{e.Key.KeyPressedName}: hide");
+            GUIDef.SelfHide?.Invoke(true);
         }
 
         public void Stop()
         {
             ViewEventHandler.GetInstance().ViewEventReceived -= OnViewEvent;
+            Window.Instance.KeyEvent -= OnKeyEvent;
             foreach (var page in pages.Values)
             {
                 page.Stop(false);
