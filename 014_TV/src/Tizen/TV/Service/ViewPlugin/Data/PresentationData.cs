@@ -2162,6 +2162,15 @@ namespace Tizen.TV.Service.ViewPlugin.Data
 
         private void ProcessRecivedData(string process, string funcName, Bundle data)
         {
+            if (funcName == "ResetAndTerminate")
+            {
+                // The DB process deleted its broken database and ends: its data is dropped and it
+                // is launched again to write it anew.
+                FSLogger.ErrorC("ResetAndTerminate: {0}", process);
+                businessDB.Remove(GetDBPath(process));
+                AppControlSendLaunchRequest(null, process);
+                return;
+            }
             data.TryGetItem("UID", out string UID);
             if (string.IsNullOrEmpty(UID))
             {
