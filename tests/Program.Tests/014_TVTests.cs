@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net.Sockets;
+using System.Threading;
 using Xunit;
 
 namespace Program.Tests
@@ -13,6 +15,9 @@ namespace Program.Tests
     [Collection("Home")]
     public class HomeShellTests
     {
+        /// <summary>The calls the last run sent to its sender's stub.</summary>
+        private static string Sent;
+
         /// <summary>011 and 025 run first (each from an emptied folder), then the home shell on its own IPC folder.</summary>
         private static ProgramRun Shell(string input, Dictionary<string, string> settings = null, params string[] args)
         {
@@ -22,7 +27,25 @@ namespace Program.Tests
             var all = new Dictionary<string, string> { ["db/home/firstscreen_mode"] = "1" };
             foreach (var pair in settings ?? new Dictionary<string, string>()) all[pair.Key] = pair.Value;
             string ipc = Path.Combine(Path.GetTempPath(), "coba-ipc-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            // The stub of the calls' sender ("input"): what the home sends back to it.
+            string stub = Path.Combine(ipc, "input", "DGB_STUB");
+            Directory.CreateDirectory(Path.GetDirectoryName(stub));
+            using var listener = new Socket(AddressFamily.Unix, SocketType.Stream, ProtocolType.Unspecified);
+            listener.Bind(new UnixDomainSocketEndPoint(stub));
+            listener.Listen(4);
+            var sent = new List<string>();
+            new Thread(() =>
+            {
+                try
+                {
+                    using var reader = new StreamReader(new NetworkStream(listener.Accept(), true));
+                    for (string line; (line = reader.ReadLine()) != null;) lock (sent) sent.Add(line);
+                }
+                catch (Exception) { }
+            }) { IsBackground = true }.Start();
             var run = ProgramRun.Start("014_TV", "com.quavilor.tv.csfs", args, input, all, environment: new Dictionary<string, string> { ["COBA_IPC_DIR"] = ipc });
+            Thread.Sleep(300);
+            lock (sent) Sent = string.Join("\n", sent);
             if (Directory.Exists(ipc)) Directory.Delete(ipc, true);
             return run;
         }
@@ -67,6 +90,20 @@ namespace Program.Tests
             int reset = run.Err.IndexOf("E/FSLOG: ResetAndTerminate: input");
             Assert.True(reset > 0, run.Err);
             Assert.Contains("I/APPCONTROL: launch app=input operation= extra={ICULoadDisable=ICULoadDisable}", run.Err.Substring(reset));
+        }
+    
+
+        [Fact]
+        public void ADbProcesssMessageBoxIsShownAndItsChosenButtonSentBack()
+        {
+            var shown = Shell("wait 1\nipc DGP_STUB ShowMessageBox MSGTITLE=Update MSGCONTENTS=Restart MsgBoxId=7 MSGBUTTONNUM=2 BUTTON0=OK BUTTON1=Cancel\nwait 1\n");
+            Assert.Contains("    View name=\"MessageBox\" shown\n      TextLabel name=\"title\" text=\"Update\" shown\n      TextLabel name=\"contents\" text=\"Restart\" shown\n"
+                + "      TextLabel name=\"button0\" text=\"OK\" shown\n      TextLabel name=\"button1\" text=\"Cancel\" shown", shown.Out);
+
+            var chosen = Shell("wait 1\nipc DGP_STUB ShowMessageBox MSGTITLE=Update MSGCONTENTS=Restart MsgBoxId=7 MSGBUTTONNUM=1 BUTTON0=OK\nwait 1\nReturn\nwait 1\n");
+            Assert.DoesNotContain("MessageBox", chosen.Out);
+            Assert.Contains("\"call\":\"InvokeMsgBoxButtonCB\"", Sent);
+            Assert.Contains("KEY_FIRST_PARAM", Sent);
         }
     }
 }

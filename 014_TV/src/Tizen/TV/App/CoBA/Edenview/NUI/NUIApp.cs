@@ -1416,6 +1416,9 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI {
                     FSLogger.InfoC($"{funcName}");
                     GUIDef.SelfHide?.Invoke(true);
                     break;
+                case "ShowMessageBox":
+                    Singleton.Resolve<WidgetManager>()?.ShowMessageBox(process, data);
+                    break;
             }
         }
 

@@ -1,4 +1,9 @@
 using System.Collections.Generic;
+using Tizen.Applications;
+using Tizen.NUI;
+using Tizen.NUI.BaseComponents;
+using Tizen.TV.Service.CoBA.Common.CustomIPC;
+using Tizen.TV.Service.CoBA.Common.CustomIPC.Proxy;
 using Tizen.TV.Service.CoBA.BPI;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.ViewPlugin.Page;
@@ -46,6 +51,74 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                 return;
             }
             FSLogger.InfoC($"MessageBox {msgBox?.Title()}: {msgBox?.Contents()}");
+            if (msgBox == null)
+            {
+                return;
+            }
+            // The box: its title, its text and a button a line; Return on a button closes the box
+            // and runs that button's handler.
+            var popup = new View() { Name = "MessageBox" };
+            popup.Add(new TextLabel(msgBox.Title() ?? "") { Name = "title" });
+            popup.Add(new TextLabel(msgBox.Contents() ?? "") { Name = "contents" });
+            View focus = null;
+            var buttons = msgBox.ListButtons();
+            for (int i = 0; i < buttons.Count; i++)
+            {
+                var button = buttons[i];
+                var view = new TextLabel(button.Text()) { Name = "button" + i, Focusable = true };
+                view.KeyEvent += (s, e) =>
+                {
+                    if (e.Key.State != Key.StateType.Down || e.Key.KeyPressedName != "Return")
+                    {
+                        return false;
+                    }
+                    popup.Unparent();
+                    button.Handler()?.Invoke();
+                    return true;
+                };
+                popup.Add(view);
+                if (i == msgBox.FocusButtonIndex() || focus == null)
+                {
+                    focus = view;
+                }
+            }
+            Window.Instance.GetDefaultLayer().Add(popup);
+            if (focus != null)
+            {
+                FocusManager.Instance.SetCurrentFocusView(focus);
+            }
+        }
+
+        /// <summary>
+        /// A DB process's message box (its IPC call ShowMessageBox): a button chosen is sent back to
+        /// that process's stub as InvokeMsgBoxButtonCB with the box's id and the button's index.
+        /// </summary>
+        public void ShowMessageBox(string process, Bundle data)
+        {
+            data.TryGetItem("MSGTITLE", out string title);
+            data.TryGetItem("MSGCONTENTS", out string contents);
+            data.TryGetItem("MsgBoxId", out string id);
+            data.TryGetItem("MSGBUTTONNUM", out string count);
+            var msgBox = new MessageBox(title, contents);
+            int.TryParse(count, out int buttonCount);
+            for (int i = 0; i < buttonCount; i++)
+            {
+                data.TryGetItem("BUTTON" + i, out string text);
+                string index = i.ToString();
+                msgBox.AddButton(new MessageBoxButton(text, () =>
+                {
+                    var proxy = new Proxy(process, "DGB_STUB");
+                    proxy.Connected += (s, e) =>
+                    {
+                        var bundle = new Bundle();
+                        bundle.AddItem(CommonKey.KEY_FIRST_PARAM, id);
+                        bundle.AddItem(CommonKey.KEY_SECOND_PARAM, index);
+                        proxy.SendAsync("InvokeMsgBoxButtonCB", bundle);
+                    };
+                    proxy.Connect();
+                }));
+            }
+            ShowMessageBox(msgBox);
         }
 
         public void CheckDelayedMessageBox()
