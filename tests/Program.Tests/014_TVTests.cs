@@ -105,5 +105,19 @@ namespace Program.Tests
             Assert.Contains("\"call\":\"InvokeMsgBoxButtonCB\"", Sent);
             Assert.Contains("KEY_FIRST_PARAM", Sent);
         }
+    
+
+        [Fact]
+        public void AWakeFromStandbyByAKeyClearsTheRecentAppAndLaunchesTheTvViewer()
+        {
+            var standby = new Dictionary<string, string> { ["power/state"] = "STANDBY", ["deviced/wakeup_reason"] = "KEY", ["DisplayWillBeOn"] = "1" };
+            var run = Shell("wait 1\nset power/state=NORMAL\nwait 1\n", standby);
+            int wake = run.Err.IndexOf("D/FSLOG: [STANDBY -> ON] wakeupReason: KEY, autoStart: 1\nE/FSLOG: Clear Recent App ID (Power On By Channel Key)\nI/DEVICE: set memory/eden/recent_app_id=\n");
+            Assert.True(wake > 0, run.Err);
+            Assert.Contains("I/APPCONTROL: launch app=org.tizen.tv-viewer", run.Err.Substring(wake));
+
+            var timer = Shell("wait 1\nset power/state=NORMAL\nwait 1\n", new Dictionary<string, string> { ["power/state"] = "STANDBY" });
+            Assert.DoesNotContain("org.tizen.tv-viewer", timer.Err);
+        }
     }
 }
