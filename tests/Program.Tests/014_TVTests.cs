@@ -1,0 +1,123 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Sockets;
+using System.Threading;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// 014 home shell's jobs, each from its start (Main, the window manager's ready file, then Run), after 011 and
+    /// 025 have written their view databases (the same apps_rw folders, so collection "Home"); the home loads the
+    /// pages (001) and tiles (004, 006) from its folder.
+    /// </summary>
+    [Collection("Home")]
+    public class HomeShellTests
+    {
+        /// <summary>The calls the last run sent to its sender's stub.</summary>
+        private static string Sent;
+
+        /// <summary>011 and 025 run first (each from an emptied folder), then the home shell on its own IPC folder.</summary>
+        private static ProgramRun Shell(string input, Dictionary<string, string> settings = null, params string[] args)
+        {
+            HomeRun.Start("011_ComQuavilorTVHomeSidebar", "Com.Quavilor.TV.Home.Sidebar", "com.quavilor.tv.home.sidebar", "wait 1\n", null);
+            HomeRun.Start("025_ComQuavilorTVHomeMedia", "Com.Quavilor.TV.Home.Media", "com.quavilor.tv.home.media", "wait 1\n", null);
+            File.WriteAllText("/run/.wm_ready", "");
+            var all = new Dictionary<string, string> { ["db/home/firstscreen_mode"] = "1" };
+            foreach (var pair in settings ?? new Dictionary<string, string>()) all[pair.Key] = pair.Value;
+            string ipc = Path.Combine(Path.GetTempPath(), "coba-ipc-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            // The stub of the calls' sender ("input"): what the home sends back to it.
+            string stub = Path.Combine(ipc, "input", "DGB_STUB");
+            Directory.CreateDirectory(Path.GetDirectoryName(stub));
+            using var listener = new Socket(AddressFamily.Unix, SocketType.Stream, ProtocolType.Unspecified);
+            listener.Bind(new UnixDomainSocketEndPoint(stub));
+            listener.Listen(4);
+            var sent = new List<string>();
+            new Thread(() =>
+            {
+                try
+                {
+                    using var reader = new StreamReader(new NetworkStream(listener.Accept(), true));
+                    for (string line; (line = reader.ReadLine()) != null;) lock (sent) sent.Add(line);
+                }
+                catch (Exception) { }
+            }) { IsBackground = true }.Start();
+            var run = ProgramRun.Start("014_TV", "com.quavilor.tv.csfs", args, input, all, environment: new Dictionary<string, string> { ["COBA_IPC_DIR"] = ipc });
+            Thread.Sleep(300);
+            lock (sent) Sent = string.Join("\n", sent);
+            if (Directory.Exists(ipc)) Directory.Delete(ipc, true);
+            return run;
+        }
+
+        [Fact]
+        public void StartShowsTheDefaultCategorysPageFromTheSidebarsDatabase()
+        {
+            var run = Shell("wait 2\n");
+            Assert.Contains("E/FSLOG: LoadDB = {d/media.category}", run.Err);
+            Assert.Contains("I/FSLOG: SwitchPage d/media.category MultiMediaLayer", run.Err);
+            Assert.Contains("    View name=\"Home\" shown\n      Layout name=\"d/media.category\" shown\n        BackgroundView name=\"backgroundView\" shown", run.Out);
+        }
+    
+
+        [Fact]
+        public void BackHidesTheHomeAndAShownHomeHidesOnTheDbProcesssPause()
+        {
+            var run = Shell("wait 1\nXF86Back\nwait 1\nlaunch entry_point=smarthub_key\nwait 1\nipc DGP_STUB Pause\nwait 1\n");
+            int back = run.Err.IndexOf("I/FSLOG: XF86Back: hide\nI/FSLOG: Hide bySelf=T\nI/DEVICE: set LauncherShowingState=0");
+            int shown = run.Err.IndexOf("I/FSLOG: visible=T", back);
+            int pause = run.Err.IndexOf("I/IPC: call DGP_STUB Pause from input {}\n", shown);
+            Assert.True(back > 0 && shown > back && pause > shown, run.Err);
+            Assert.Contains("I/FSLOG: Hide bySelf=T", run.Err.Substring(pause));
+            Assert.Contains("    View name=\"Home\" hidden\n", run.Out);
+        }
+    
+
+        [Fact]
+        public void SmartHubKeyShowsTheHomeFullAndRepliesToTheCaller()
+        {
+            var run = Shell("wait 1\n", null, "entry_point=smarthub_key", "caller=org.example.app");
+            int reply = run.Err.IndexOf("I/APPCONTROL: reply Succeeded extra={}");
+            Assert.True(reply > run.Err.IndexOf("D/FSLOG: entry_point=smarthub_key"), run.Err);
+            Assert.Contains("I/FSLOG: CurrentState.CurrentShowState full", run.Err.Substring(reply));
+            Assert.Contains("    View name=\"Home\" shown\n      Layout name=\"d/media.category\" shown", run.Out);
+        }
+
+        [Fact]
+        public void ADbProcessThatResetsAndEndsIsLaunchedAgain()
+        {
+            var run = Shell("wait 1\nipc DGP_STUB ResetAndTerminate\nwait 1\n");
+            int reset = run.Err.IndexOf("E/FSLOG: ResetAndTerminate: input");
+            Assert.True(reset > 0, run.Err);
+            Assert.Contains("I/APPCONTROL: launch app=input operation= extra={ICULoadDisable=ICULoadDisable}", run.Err.Substring(reset));
+        }
+    
+
+        [Fact]
+        public void ADbProcesssMessageBoxIsShownAndItsChosenButtonSentBack()
+        {
+            var shown = Shell("wait 1\nipc DGP_STUB ShowMessageBox MSGTITLE=Update MSGCONTENTS=Restart MsgBoxId=7 MSGBUTTONNUM=2 BUTTON0=OK BUTTON1=Cancel\nwait 1\n");
+            Assert.Contains("    View name=\"MessageBox\" shown\n      TextLabel name=\"title\" text=\"Update\" shown\n      TextLabel name=\"contents\" text=\"Restart\" shown\n"
+                + "      TextLabel name=\"button0\" text=\"OK\" shown\n      TextLabel name=\"button1\" text=\"Cancel\" shown", shown.Out);
+
+            var chosen = Shell("wait 1\nipc DGP_STUB ShowMessageBox MSGTITLE=Update MSGCONTENTS=Restart MsgBoxId=7 MSGBUTTONNUM=1 BUTTON0=OK\nwait 1\nReturn\nwait 1\n");
+            Assert.DoesNotContain("MessageBox", chosen.Out);
+            Assert.Contains("\"call\":\"InvokeMsgBoxButtonCB\"", Sent);
+            Assert.Contains("KEY_FIRST_PARAM", Sent);
+        }
+    
+
+        [Fact]
+        public void AWakeFromStandbyByAKeyClearsTheRecentAppAndLaunchesTheTvViewer()
+        {
+            var standby = new Dictionary<string, string> { ["power/state"] = "STANDBY", ["deviced/wakeup_reason"] = "KEY", ["DisplayWillBeOn"] = "1" };
+            var run = Shell("wait 1\nset power/state=NORMAL\nwait 1\n", standby);
+            int wake = run.Err.IndexOf("D/FSLOG: [STANDBY -> ON] wakeupReason: KEY, autoStart: 1\nE/FSLOG: Clear Recent App ID (Power On By Channel Key)\nI/DEVICE: set memory/eden/recent_app_id=\n");
+            Assert.True(wake > 0, run.Err);
+            Assert.Contains("I/APPCONTROL: launch app=org.tizen.tv-viewer", run.Err.Substring(wake));
+
+            var timer = Shell("wait 1\nset power/state=NORMAL\nwait 1\n", new Dictionary<string, string> { ["power/state"] = "STANDBY" });
+            Assert.DoesNotContain("org.tizen.tv-viewer", timer.Err);
+        }
+    }
+}
