@@ -663,8 +663,9 @@ namespace Tizen.TV.Service.CommonStore
                 }
                 else
                 {
-                    // All other keys are consumed only if QuickKeyController handles them.
-                    return QuickKeyController.Instance.ProcessKey(e.Key.KeyPressedName, e.Key.Time);
+                    // All other keys are consumed only if QuickKeyController handles them; 1 2 3 4 5
+                    // opens the developer mode popup.
+                    return DevModeKeyController.Instance.ProcessKey(e.Key.KeyPressedName) || QuickKeyController.Instance.ProcessKey(e.Key.KeyPressedName, e.Key.Time);
                 }
             }
             return false;

@@ -549,10 +549,10 @@ namespace Tizen.TV.Service.CommonStore
                     popupParam.LastFocusV = vLastFocusWgt;
                     popupParam.Param = param;
                     sViewName = "PinPopupView";
-                    string limitAge = param["limitAge"]?.ToString();
+                    string limitAge = param.ContainsKey("limitAge") ? param["limitAge"]?.ToString() : null;
                     JsonData SetPinParam = new JsonData();
                     
-                    string appTitle = param["title"]?.ToString();
+                    string appTitle = param.ContainsKey("title") ? param["title"]?.ToString() : null;
 
                     SetPinParam["popupType"] = Convert.ToInt32(CommonDefines.PopupType.PinPopup);
 
@@ -566,7 +566,7 @@ namespace Tizen.TV.Service.CommonStore
                         SetPinParam["message"] = StoreResources.GetText("COM_ENTER_YOUR_PIN");
                         SetPinParam[CommonDefines.LIMIT_AGE] = limitAge;                             
                     }
-                    else if (param["isLocked"]!=null && (bool)param["isLocked"])
+                    else if (param.ContainsKey("isLocked") && param["isLocked"]!=null && (bool)param["isLocked"])
                     {
                         SetPinParam["title"] = StoreResources.GetText("COM_SID_UNLOCK_M_UNLOCK");
                     }
@@ -578,7 +578,7 @@ namespace Tizen.TV.Service.CommonStore
                     SetPinParam["buttonText"] = StoreResources.GetText("COM_SID_CLOSE");
                     // The stored PIN read from vconf is handed to the plugin along with the texts.
                     SetPinParam["pinCode"] = VconfWrapper.GetString("db/menu/system/change_pin");
-                    SetPinParam["appId"]  = param["appId"];
+                    SetPinParam["appId"]  = param.ContainsKey("appId") ? param["appId"] : null;
                     SetPinParam["preset"] = "P_PopupBasicBottom_01";
                     SetPinParam["ThemeCustomAreaColorChip"] = "CC_BG200";
                     SetPinParam["timer"] = 60000;

@@ -1011,7 +1011,7 @@ namespace Tizen.TV.Service.CommonStore
             isLockedJsonData["LockApp"].SetJsonType(JsonType.Array);
             isLockedJsonData["LockApp"].Add(appLockJson);
 
-            VconfWrapper.SetString(CommonDefines.VCONF_APPSTORE_APP_ICON, isLockedJsonData.ToString());
+            VconfWrapper.SetString(CommonDefines.VCONF_APPSTORE_APP_ICON, isLockedJsonData.ToJson());
             // The lock entry may read either lock or unlock, so it is found by either text before
             // its label is refreshed.
             int lockIndex = GetLockItemIndex();

@@ -229,5 +229,39 @@ namespace Program.Tests
                 Assert.Contains("I/APPCONTROL: launch app=org.example.homemedia operation= extra={addToHomeType=app, addToHomeId=org.example.game}", run.Err);
             }
         }
+
+        [Fact]
+        public void LockOptionLocksTheAppOnlyWithTheTvPin()
+        {
+            using (var server = StoreServer())
+            {
+                var device = Installed("org.example.game");
+                device["db/setting/parental/lock"] = "1";
+                device["db/menu/system/change_pin"] = "1234";
+                string open = "wait 2\nwait 1\nwait 1\nDown\nDown\nReturn\nwait 1\n";
+                var wrong = ProgramRun.Start(Part, Assembly, new[] { "Sub_Menu=setting" }, open + "1\n1\n1\n1\nwait 1\n", Settings(server, device));
+                Assert.Contains("Pin1Line text=\"COM_ENTER_YOUR_PIN_KR_PIN [----]\" shown", wrong.Out);
+                Assert.DoesNotContain("set package/org.example.game/is_lock", wrong.Err);
+
+                var right = ProgramRun.Start(Part, Assembly, new[] { "Sub_Menu=setting" }, open + "1\n2\n3\n4\nwait 1\n", Settings(server, device));
+                Assert.Contains("I/DEVICE: set package/org.example.game/is_lock=true", right.Err);
+                Assert.Contains("I/DEVICE: set vconf/appstore/app/icon={\"From\":\"AppStore\",\"LockApp\":[{\"appLock\":true,\"appId\":\"org.example.game\"}]}", right.Err);
+                Assert.Contains("TextTileSingleLine name=\"Option2\" text=\"COM_SID_UNLOCK_M_UNLOCK\" shown", right.Out);
+            }
+        }
+
+        [Fact]
+        public void OneToFiveOnTheMainPageOpensDeveloperModeWhoseHostIpIsSaved()
+        {
+            using (var server = StoreServer())
+            {
+                string input = "wait 2\nwait 1\nwait 1\n1\n2\n3\n4\n5\nwait 1\nReturn\nRight\nRight\n1\n0\nRight\n0\nRight\n0\nRight\n7\nDown\nReturn\nwait 1\n";
+                var run = ProgramRun.Start(Part, Assembly, new string[0], input, Settings(server));
+                Assert.Contains("DevModeSettingPopupView: ShowView", run.Err);
+                Assert.Contains("I/DEVICE: set db/sdk/developer/mode=1", run.Err);
+                Assert.Contains("I/DEVICE: set db/sdk/developer/ip=10.0.0.7", run.Err);
+                Assert.DoesNotContain("DevModeSettingPopupView", run.Out);
+            }
+        }
     }
 }

@@ -14,7 +14,16 @@ namespace Tizen.TV.FLUX.Component
         /// <summary>Raised when the component is laid out again (UpdateLayout).</summary>
         public event global::System.EventHandler Relayout;
 
-        protected void RaiseRelayout() => Relayout?.Invoke(this, global::System.EventArgs.Empty);
+        private bool inRelayout;
+
+        /// <summary>A handler that lays the component out again while it runs raises no second event.</summary>
+        protected void RaiseRelayout()
+        {
+            if (inRelayout) return;
+            inRelayout = true;
+            try { Relayout?.Invoke(this, global::System.EventArgs.Empty); }
+            finally { inRelayout = false; }
+        }
 
         public ComponentBase()
         {
@@ -100,9 +109,21 @@ namespace Tizen.TV.FLUX.Component
         {
         }
 
+        /// <summary>Lays out the component; the components it holds are laid out in the loop's next
+        /// pass (each raises Relayout then), as a renderer's layout pass runs after the update.</summary>
         public virtual void UpdateLayout()
         {
             RaiseRelayout();
+            global::System.Threading.SynchronizationContext.Current?.Post(_ => LayOutChildren(this), null);
+        }
+
+        private static void LayOutChildren(View view)
+        {
+            foreach (var child in new global::System.Collections.Generic.List<View>(view.Children))
+            {
+                if (child is ComponentBase component) { component.RaiseRelayout(); LayOutChildren(component); }
+                else LayOutChildren(child);
+            }
         }
 
         protected virtual void OnHighContrastChanged(object sender, global::System.EventArgs e)
