@@ -263,5 +263,23 @@ namespace Program.Tests
                 Assert.DoesNotContain("DevModeSettingPopupView", run.Out);
             }
         }
+
+        [Fact]
+        public void AFailedAutoUpdateShowsItsPopupOverTheSettingsPageUntilOkClosesIt()
+        {
+            using (var server = StoreServer())
+            {
+                var device = Installed("org.example.game");
+                device["db/cobalt/youtube/update"] = "1";
+                device["db/menu/smarthub/app/auto/update"] = "true";
+                var run = ProgramRun.Start(Part, Assembly, new[] { "Sub_Menu=setting" }, "wait 2\n", Settings(server, device));
+                Assert.Contains("PopupBottom name=\"AutoUpdatePopupView\" text=\"COM_AUTO_UPDATE [SID_OK]\" shown", run.Out);
+                Assert.Contains("I/DEVICE: set db/cobalt/youtube/update=2", run.Err);
+
+                var ok = ProgramRun.Start(Part, Assembly, new[] { "Sub_Menu=setting" }, "wait 2\nReturn\nwait 1\n", Settings(server, device));
+                Assert.DoesNotContain("AutoUpdatePopupView", ok.Out);
+                Assert.DoesNotContain("I/APPCONTROL: launch", ok.Err);
+            }
+        }
     }
 }

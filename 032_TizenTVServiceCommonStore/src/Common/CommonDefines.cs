@@ -300,7 +300,7 @@ namespace Tizen.TV.Service.CommonStore
 
         public enum VCONFErrorCode
         {
-            ERROR,
+            ERROR = -1,
         }
 
         public enum ViewType
@@ -312,8 +312,8 @@ namespace Tizen.TV.Service.CommonStore
 
         public enum YouTubeUpdateStatus
         {
-            YouTubeUpdateChecked,
-            YouTubeUpdateFail,
+            YouTubeUpdateFail = 1,
+            YouTubeUpdateChecked = 2,
         }
     }
 }

@@ -87,7 +87,7 @@ namespace Tizen.TV.Service.CommonStore
             }
         }
 
-        /// <summary>The app focused in the row gets the options, which take the focus.</summary>
+        /// <summary>The app focused in the row gets the options, which take the focus unless a popup is shown.</summary>
         private void OnAppListEvent(object sender, ListBase.ListEventArgs e)
         {
             if (e.EventType != ListBase.ListEventType.FocusChanged || e.param[3] < 0 || optionView == null)
@@ -102,7 +102,11 @@ namespace Tizen.TV.Service.CommonStore
             optionView.UpdateInfo(model, 0, e.param[3], appList);
             optionView.ShowView();
             optionView.MoveOptionList();
-            StoreFocusController.SetOptionListFocus(optionView.OptionList, 0);
+            // A popup over the page (auto update at start) keeps the focus.
+            if (!PopupController.IsPopupShow())
+            {
+                StoreFocusController.SetOptionListFocus(optionView.OptionList, 0);
+            }
         }
 
         private void OnNoApp(object obj)
