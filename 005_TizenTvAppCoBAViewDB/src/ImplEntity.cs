@@ -14,14 +14,18 @@ namespace Tizen.Tv.App.CoBA.ViewDB
         public int UID { get; set; } = -1;
         public int Depth { get; set; }
 
-        /// <summary>True when other lies below this node (not when it is this node).</summary>
+        /// <summary>
+        /// True when other lies below this node (not when it is this node): up from other through
+        /// Parent, or down through the children lists (a removed node's children have Parent cleared
+        /// but stay in its list).
+        /// </summary>
         public bool IsAncestorOf(ImplEntity other)
         {
             for (ImplEntity node = other?.Parent; node != null; node = node.Parent)
             {
                 if (node == this) return true;
             }
-            return false;
+            return Children != null && Children.Exists(c => c == other || c.IsAncestorOf(other));
         }
     }
 }
