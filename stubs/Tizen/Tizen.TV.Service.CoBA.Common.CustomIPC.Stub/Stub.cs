@@ -1,7 +1,7 @@
 // Stand-in for the CoBA custom IPC's stub: listens on the program's port (a local socket, see IpcWire) and
 // creates the service type for each connection; each call runs the service's function on the main loop,
 // and a synchronous call gets the function's bundle back. The input line "ipc PORT FUNCTION k=v…"
-// delivers a call to this program's own stub on that port (sender "input").
+// delivers a call to this program's own stub on that port (sender "input", or APP for a word "@APP").
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -105,7 +105,7 @@ namespace Tizen.TV.Service.CoBA.Common.CustomIPC.Stub
             }
         }
 
-        /// <summary>Adds the input line "ipc PORT FUNCTION k=v…" (a call to this program's own stub).</summary>
+        /// <summary>Adds the input line "ipc PORT FUNCTION k=v… [@SENDER]" (a call to this program's own stub).</summary>
         public static void AddInputLine()
         {
             MainLoop.AddCommand("ipc", line =>
@@ -119,13 +119,15 @@ namespace Tizen.TV.Service.CoBA.Common.CustomIPC.Stub
                     return;
                 }
                 var bundle = new Bundle();
+                string sender = "input";
                 for (int i = 2; i < words.Length; i++)
                 {
+                    if (words[i][0] == '@') sender = words[i].Substring(1);
                     int eq = words[i].IndexOf('=');
                     if (eq > 0) bundle.AddItem(words[i].Substring(0, eq), words[i].Substring(eq + 1));
                 }
                 stub.inputService ??= (ServiceBase)Activator.CreateInstance(stub.serviceType);
-                stub.Run(stub.inputService, "input", words[1], bundle);
+                stub.Run(stub.inputService, sender, words[1], bundle);
             });
         }
     }
