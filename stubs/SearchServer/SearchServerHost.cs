@@ -3,9 +3,12 @@
 // filtered by the request's values: "/search?keyword=" the results whose titles hold a word of the
 // keyword, "/autocomplete?keyword=" the title words that start with it, "/recommend?group=" the
 // recommendation items (those with a "group") by group, "/domains" the result types, and the store's
-// "…/detail/<app id>" and "…/categories/<category>/apps" (or "…/dynamic/<category>/apps") the app of
-// that id or the apps of that category (the "page" of "perpage" apps, with the category's totalCount), "…/categories/home" the rows of the items with a "store_row",
-// then the apps by category; "…/digitalcopyright" the item's "copyright" notice; a catalogue file ("file_path") its
+// "…/detail/<app id>" and "…/categories/<category>/apps" the app of that id or the apps of that category (the "page"
+// of "perpage" apps, with the category's totalCount); the store's lists from the apps' "lists" (and "countries", matched
+// against the request's countrycode): "…/dynamic/<list>/apps" one page {page, items} of that list or category,
+// "…/accelerator/<list>" that list, "…/v1/categories/apps" the apps by category ("applimit", "sort=popularity");
+// "…/categories/home" the rows of the items with a "store_row",
+// then the apps by category (as "apps" and "items"); "…/digitalcopyright" the item's "copyright" notice; a catalogue file ("file_path") its
 // "file_content". Other paths: 404.
 // It keeps each request line it got.
 using System;
@@ -125,6 +128,15 @@ namespace SearchServer
 
         private List<JsonObject> Apps() => items.Where(i => i["app_info"] is JsonObject).Select(i => i["app_info"].AsObject()).ToList();
 
+        /// <summary>The apps offered in the request's country ("countries", when an app names them), on the
+        /// store list of that name ("lists"), or all of them for none.</summary>
+        private List<JsonObject> Listed(Dictionary<string, string> query, string list)
+        {
+            string country = query.GetValueOrDefault("countrycode") ?? "";
+            return Apps().Where(a => (a["countries"] is not JsonArray c || c.Any(n => n.GetValue<string>() == country))
+                && (list == null || (a["lists"] is JsonArray l && l.Any(n => n.GetValue<string>() == list)))).ToList();
+        }
+
         private static JsonObject Store(string member, JsonNode value) => new JsonObject { ["rsp"] = new JsonObject { ["stat"] = "ok", ["err"] = null, [member] = value } };
 
         private static JsonArray Copies(IEnumerable<JsonNode> nodes) => new JsonArray(nodes.Select(n => n.DeepClone()).ToArray());
@@ -199,12 +211,46 @@ namespace SearchServer
                     ["type"] = "APPLIST",
                     ["title"] = g.Key,
                     ["apps"] = Copies(g),
+                    ["items"] = Copies(g),
                 });
                 // Rows of other kinds (the downloaded apps' row "EMPTY", promoted apps…) come first, as the catalogue gives them.
                 var rows = items.Where(i => i["store_row"] is JsonObject).Select(i => i["store_row"].DeepClone());
                 return Store("categories", new JsonArray(rows.Concat(categories).ToArray()));
             }
-            if (segments.Length >= 3 && segments[segments.Length - 1] == "apps" && (segments[segments.Length - 3] == "categories" || segments[segments.Length - 3] == "dynamic"))
+            if (segments.Length >= 2 && segments[segments.Length - 2] == "accelerator")
+            {
+                // A first-screen list ("…/accelerator/APPS"): the apps whose "lists" name it, with its title.
+                JsonObject answer = Store("apps", Copies(Listed(query, segments[segments.Length - 1])));
+                answer["rsp"]["title"] = segments[segments.Length - 1];
+                return answer;
+            }
+            if (segments.Length >= 3 && segments[segments.Length - 3] == "dynamic" && segments[segments.Length - 1] == "apps")
+            {
+                // A dynamic list ("…/dynamic/EDITORSCHOICE/apps"): the apps of that category or whose "lists" name it,
+                // the "page" of "perpage" apps as one page {page, items}.
+                string list = segments[segments.Length - 2];
+                var listed = Listed(query, list).Concat(Listed(query, null).Where(a => Text(a, "category") == list)).Distinct().ToList();
+                int.TryParse(query.GetValueOrDefault("page"), out int page);
+                int.TryParse(query.GetValueOrDefault("perpage"), out int perPage);
+                var shown = perPage > 0 ? listed.Skip(Math.Max(page - 1, 0) * perPage).Take(perPage) : listed;
+                var onePage = new JsonObject { ["page"] = Math.Max(page, 1).ToString(), ["totalCount"] = listed.Count.ToString(), ["items"] = Copies(shown) };
+                return Store("apps", new JsonArray(onePage));
+            }
+            if (path.EndsWith("/v1/categories/apps", StringComparison.Ordinal))
+            {
+                // The apps by category (the recommendation row): each category's first "applimit" apps, the most
+                // "popularity" first when "sort=popularity".
+                int.TryParse(query.GetValueOrDefault("applimit"), out int limit);
+                var categories = Listed(query, null).GroupBy(a => Text(a, "category")).Select(g => (JsonNode)new JsonObject
+                {
+                    ["id"] = g.Key,
+                    ["title"] = g.Key,
+                    ["apps"] = Copies((query.GetValueOrDefault("sort") == "popularity" ? g.OrderByDescending(a => a["popularity"]?.GetValue<int>() ?? 0) : g.AsEnumerable())
+                        .Take(limit > 0 ? limit : int.MaxValue)),
+                });
+                return Store("categories", new JsonArray(categories.ToArray()));
+            }
+            if (segments.Length >= 3 && segments[segments.Length - 1] == "apps" && segments[segments.Length - 3] == "categories")
             {
                 string category = segments[segments.Length - 2];
                 var inCategory = Apps().Where(a => Text(a, "category") == category).ToList();
