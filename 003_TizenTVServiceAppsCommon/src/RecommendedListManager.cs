@@ -53,27 +53,23 @@ namespace Tizen.TV.Service.AppsCommon
                 }
 
                 JsonData rsp = jsonObj["data"]["rsp"];
-                if (rsp.ContainsKey("apps") && rsp["apps"] != null && rsp["apps"].IsArray && rsp["apps"].Count > 0)
+                if (rsp.ContainsKey("apps") && rsp["apps"] != null && rsp["apps"].IsArray)
                 {
-                    JsonData apps = rsp["apps"][0];
-                    if (apps.ContainsKey("items") && apps["items"] != null && apps["items"].IsArray)
+                    recommendedCategory.sectionData0.Clear();
+                    foreach (JsonData item in rsp["apps"])
                     {
-                        recommendedCategory.sectionData0.Clear();
-                        foreach (JsonData item in apps["items"])
+                        TileData tile = new TileData();
+                        tile.extra_app_id = item.ContainsKey("id") ? item["id"].ToString() : "";
+                        tile.title = item.ContainsKey("title") ? item["title"].ToString() : "";
+                        if (item.ContainsKey("icon") && item["icon"] != null)
                         {
-                            TileData tile = new TileData();
-                            tile.extra_app_id = item.ContainsKey("id") ? item["id"].ToString() : "";
-                            tile.title = item.ContainsKey("title") ? item["title"].ToString() : "";
-                            if (item.ContainsKey("icon") && item["icon"] != null)
-                            {
-                                tile.extension.appicon = AppsCommonFunction.Instance.GetReplacedThumbnailUrl(AppsCommonDefine.ThumbnailType.eRecommendedIcon, item["icon"].ToString());
-                            }
-                            tile.type = "VPATAppContentTile";
-                            tile.InstanceID = recommendedCategory.categoryId + "-0-" + tile.extra_app_id;
-                            recommendedCategory.sectionData0.Add(tile);
+                            tile.extension.appicon = AppsCommonFunction.Instance.GetReplacedThumbnailUrl(AppsCommonDefine.ThumbnailType.eRecommendedIcon, item["icon"].ToString());
                         }
-                        OnRecommendedDataChangedEvent?.Invoke();
+                        tile.type = "VPATAppContentTile";
+                        tile.InstanceID = recommendedCategory.categoryId + "-0-" + tile.extra_app_id;
+                        recommendedCategory.sectionData0.Add(tile);
                     }
+                    OnRecommendedDataChangedEvent?.Invoke();
                 }
             }
             catch (Exception ex)

@@ -123,18 +123,7 @@ namespace Program.Tests
         private static readonly Dictionary<string, string> Agreed = new Dictionary<string, string> { ["disclaimer/agreed"] = "true" };
 
         /// <summary>The store replacement on its catalogue, with the Downloaded row first on its home.</summary>
-        private static SearchServerHost Store(params string[] items) => SearchServerHost.Start(items.Concat(new[]
-        {
-            "{\"store_row\":{\"id\":\"DOWNLOADED\",\"title\":\"My Apps\"}}",
-            // The tab's recommended, editor's choice and recommendation lists, empty.
-            File("/store/firstscreen/v2/accelerator/APPS"), File("/apps/marketplace/v2/dynamic/EDITORSCHOICE/apps"), File("/apps/marketplace/v1/categories/apps"),
-        }).ToArray());
-
-        private static string File(string path) => new JsonObject
-        {
-            ["file_path"] = path,
-            ["file_content"] = "{\"rsp\":{\"stat\":\"ok\",\"err\":null,\"apps\":[{\"items\":[]}],\"categories\":[]}}",
-        }.ToJsonString();
+        private static SearchServerHost Store(params string[] items) => SearchServerHost.Start(items.Append("{\"store_row\":{\"id\":\"DOWNLOADED\",\"title\":\"My Apps\"}}").ToArray());
 
         /// <summary>Terms agreed, online, the store at the server, one app installed.</summary>
         private static Dictionary<string, string> Online(SearchServerHost store) => new Dictionary<string, string>(Agreed)
@@ -170,6 +159,8 @@ namespace Program.Tests
             Assert.Matches(@"DB Entity\(\d+:DOWNLOADED-0\) is created: Parent\(\d+:CategoryID_Content_DOWNLOADED-", run.Err);
             Assert.Matches(@"DB Entity\(\d+:DOWNLOADED-0-org.example.game\) is created: Parent\(\d+:DOWNLOADED-0-", run.Err);
             Assert.Matches(@"DB Entity\(\d+:SETTING-0-0\) is created: Parent\(\d+:SETTING-0-", run.Err);
+            // A row of the store's home: the catalogue's apps of a category.
+            Assert.Matches(@"DB Entity\(\d+:Video-0-org.example.app2\) is created: Parent\(\d+:Video-0-", run.Err);
             Assert.Contains("appid = org.example.game, InstanceID = DOWNLOADED-0-org.example.game, title = Space Game", run.Err);
         }
 
