@@ -21,5 +21,7 @@ namespace Tizen.TV.Service.CoBA.BPI
         object AddItem(object parent, Entity entity);
         bool UpdateItem(object curr, Entity entity);
         bool RemoveItem(object curr);
+        object InsertItem(object parent, object previous, Entity entity);
+        bool MoveItem(object parent, object previous, object curr);
     }
 }

@@ -3,7 +3,8 @@
 // as AddCh) and updates its
 // elements; each component is shown in the window's view tree as a TextLabel named by its id,
 // holding its current element's JSON. When the host has loaded a presentation library (005), nothing is
-// drawn here: the component is its entity, added, updated and removed through the library.
+// drawn here: the component is its entity, added, updated and removed through the library. A reload keeps
+// the children whose id stays (moved to their new place), and inserts the new ones after their previous sibling.
 using System.Collections.Generic;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
@@ -41,6 +42,10 @@ namespace Tizen.TV.Service.CoBA.Core
 
 
         private object node;
+        /// <summary>The id the component was made from by its parent's reload, and the sibling it is inserted after (when inserted).</summary>
+        private string madeFrom;
+        private Component insertAfter;
+        private bool inserted;
 
         /// <summary>The component's node in the presentation's page tree (without a presentation, the component itself).</summary>
         public object Node => node ?? this;
@@ -148,21 +153,51 @@ namespace Tizen.TV.Service.CoBA.Core
         {
         }
 
-        /// <summary>Makes the children again from the ids the cache gives.</summary>
+        /// <summary>Makes the children from the ids the cache gives: a child whose id stays is kept and moved to its new
+        /// place, the others leave, each new one is made and inserted after its previous sibling. With a presentation, its
+        /// stored children are then synced to these (none left: the children are cleared).</summary>
         public void ReloadChild()
         {
             string[] items = null;
             if (m_control?.Cache == null || !m_control.Cache.GetItems(out items) || items == null) items = new string[0];
-            foreach (Component child in children) child.OnExit();
-            children.Clear();
+            var leaving = new List<Component>(children);
+            var next = new List<Component>();
             foreach (string id in items)
             {
-                Component child = Singleton<ComponentManager>.GetInstance().Create(this, id);
+                Component kept = leaving.Find(c => c.madeFrom == id);
+                leaving.Remove(kept);
+                next.Add(kept);
+            }
+            bool clear = items.Length == 0 && children.Count > 0 && node != null && BPIFactory.Presentation != null;
+            foreach (Component child in leaving)
+            {
+                if (clear) child.node = null;
+                child.OnExit();
+                children.Remove(child);
+            }
+            if (clear) BPIFactory.GetExtInstance().ClearChild(node);
+            for (int i = 0; i < items.Length; i++)
+            {
+                Component previous = i > 0 ? children[i - 1] : null;
+                Component child = next[i];
+                if (child != null)
+                {
+                    if (children.IndexOf(child) == i) continue;
+                    children.Remove(child);
+                    children.Insert(i, child);
+                    if (node != null) BPIFactory.Presentation?.MoveItem(node, previous?.node, child.node);
+                    continue;
+                }
+                child = Singleton<ComponentManager>.GetInstance().Create(this, items[i]);
                 if (child == null) continue;
-                children.Add(child);
+                child.madeFrom = items[i];
+                child.insertAfter = previous;
+                child.inserted = i < children.Count;
+                children.Insert(i, child);
                 child.Run();
                 OnChildEvent(ChildEvent.AddCh, child);
             }
+            if (children.Count > 0 && node != null && BPIFactory.Presentation != null) BPIFactory.GetExtInstance().SyncChildList(node);
             Singleton<ComponentObserver>.GetInstance().Notify(CompNotifyType.RELOAD_VIEW, this);
         }
 
@@ -175,7 +210,9 @@ namespace Tizen.TV.Service.CoBA.Core
         /// <summary>With a presentation library: the component's entity, added under its parent's.</summary>
         private void AddToPresentation()
         {
-            if (node == null && BPIFactory.Presentation != null) node = BPIFactory.Presentation.AddItem((Parent as Component)?.node, this);
+            if (node != null || BPIFactory.Presentation == null) return;
+            object parentNode = (Parent as Component)?.node;
+            node = inserted && parentNode != null ? BPIFactory.Presentation.InsertItem(parentNode, insertAfter?.node, this) : BPIFactory.Presentation.AddItem(parentNode, this);
         }
 
         /// <summary>Shows the component (and its children) in the view tree, or updates its entity in the presentation.</summary>
