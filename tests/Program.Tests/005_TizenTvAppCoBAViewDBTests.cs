@@ -41,6 +41,30 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void ABatchThatFindsTheDatabaseLockedIsRolledBackAndWrittenAgainOnTheNextTry()
+        {
+            var first = Start("wait 1\n");
+            string db = HomeRun.Folder(first.Package) + "shared/trusted/sqlite.db";
+            // Another program holds the write lock: the tiles of the next start (other ones) wait for it.
+            var other = new SQLite.SQLiteConnection(db);
+            other.Execute("BEGIN IMMEDIATE");
+            var android = new Dictionary<string, string>(Home) { ["systeminfo/android_tv"] = "true" };
+            bool released = false;
+            var home = first.Restart("011_ComQuavilorTVHomeSidebar", "Com.Quavilor.TV.Home.Sidebar", "wait 1\nwait 1\n", android, onLog: line =>
+            {
+                if (released || !line.Contains("[BusinessDB Exception][Retry(1 / 5)] Busy(5)")) return;
+                released = true;
+                other.Execute("ROLLBACK");
+                other.Dispose();
+            });
+            Assert.True(released, home.Run.Err);
+            Assert.Matches(@"ExecuteDBWithRetry success at [2-5] time", home.Run.Err);
+            Assert.DoesNotContain("Delete DB Files", home.Run.Err);
+            Assert.Contains("s/cniot", home.Children("s/firstscreen"));
+            Assert.Contains(home.Entities(), e => e.entityID == "d/cnqart.category");
+        }
+
+        [Fact]
         public void AMoveOrMenuWithABadIndexIsDroppedAndTheRunGoesOn()
         {
             var home = Start("wait 1\nipc DGB_STUB OnMenuSelected KEY_FIRST_PARAM=4 menuIndex=x\nipc DGB_STUB OnMove KEY_FIRST_PARAM=a KEY_SECOND_PARAM=1 UID=4\n"

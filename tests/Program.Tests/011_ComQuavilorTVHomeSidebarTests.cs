@@ -67,6 +67,16 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void ARestartDropsTheStoredTilesThatAreNoLongerChildren()
+        {
+            Start("wait 1\n", new Dictionary<string, string>(Home) { ["systeminfo/android_tv"] = "true" });
+            var home = Start("wait 1\n", null, true);
+            Assert.Equal("d/media.category", home.Children("s/firstscreen")[3]);
+            Assert.DoesNotContain(home.Entities(), e => e.entityID == "s/cniot" || e.entityID == "d/cnqart.category");
+            Assert.Equal(11, home.Entities().Count(e => e.parentUID == 1));
+        }
+
+        [Fact]
         public void AServiceResetClearsTheDatabaseAndTellsTheHomeFirst()
         {
             var home = Start("wait 1\n", new Dictionary<string, string> { ["AMBIENT_HOME_ID"] = "com.example.home" });
@@ -100,7 +110,11 @@ namespace Program.Tests
                 var home = Start("set RM_XCV_ATOKEN=token1\n" + string.Concat(Enumerable.Repeat("wait 1\n", 8)), settings);
                 Assert.Equal(new[] { "s/home.layer.account", "s/searchtab", "d/media.category", "d/game.category", "d/art.category", "d/menu.category" }, home.Children("s/firstscreen").Take(6));
                 Assert.Equal(new[] { "3", "d/media.category", "d/game.category", "d/art.category" }, File.ReadAllLines(HomeRun.Folder(Package) + "data/.categoryCache"));
-                var cached = Start("", new Dictionary<string, string>(Home) { ["disclaimer/agreed"] = "true" }, true);
+                // The reload keeps the tiles that stay: media moves after the search tab, game is inserted after it.
+                Assert.Matches(@"\[MoveItem END\] Entity\(UID\[\d+\], ID\[d/media.category\]\) is moved after Previous\(UID\[\d+\], ID\[s/searchtab\]\)", home.Run.Err);
+                Assert.Matches(@"\[InsertItem END\] New Entity\(UID\[-1\], ID\[d/game.category\]\) is inserted of Parent\(UID\[1\], ID\[s/firstscreen\]\), Previous\(UID\[\d+\], ID\[d/media.category\]\)", home.Run.Err);
+                Assert.True(home.CallsOf("DBChanged").Count(c => c.GetProperty("bundle").GetProperty("UID").GetString() == "1") >= 2);
+                var cached = Start("wait 1\n", new Dictionary<string, string>(Home) { ["disclaimer/agreed"] = "true" }, true);
                 Assert.Equal("d/game.category", cached.Children("s/firstscreen")[3]);
             }
             finally
@@ -113,8 +127,9 @@ namespace Program.Tests
         [Fact]
         public void TvKeyRequestLaunchesMedia()
         {
-            var run = Run("", null, "tvkey=1");
+            var run = Run("launch livetv_enable=false\n", null, "tvkey=1");
             Assert.Contains("I/APPCONTROL: launch app=com.quavilor.tv.home.media operation=http://tizen.org/appcontrol/operation/default extra={tvkey=1}", run.Err);
+            Assert.Contains("I/APPCONTROL: launch app=com.quavilor.tv.home.media operation=http://tizen.org/appcontrol/operation/default extra={livetv_enable=false}", run.Err);
         }
 
         [Fact]

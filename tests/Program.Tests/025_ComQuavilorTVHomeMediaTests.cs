@@ -118,6 +118,23 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void AFocusGroupTagAsksTheHomeToFocusTheComponentThePreviewNamesForIt()
+        {
+            var settings = new Dictionary<string, string>(Csfs) { ["preview/G1/ComponentID"] = "s/livetv#HDMI1" };
+            var run = Run("launch __COBA_REQUEST_FOCUS_GROUPTAG__=G2\nwait 1\n", settings, "__COBA_REQUEST_FOCUS_GROUPTAG__=G1");
+            Assert.Contains("I/APPCONTROL: launch app=com.quavilor.tv.csfs operation=http://tizen.org/appcontrol/operation/default extra={__COBA_REQUEST_FOCUS_GROUPTAG__=s/livetv#HDMI1}", run.Err);
+            Assert.Single(run.Err.Split('\n'), l => l.Contains("extra={__COBA_REQUEST_FOCUS_GROUPTAG__="));
+        }
+
+        [Fact]
+        public void LiveTvEnableLaunchesTheHomeWithItUnlessNotRaised()
+        {
+            var run = Run("launch livetv_enable=false __NO_RAISE_WINDOW=enable\n", null, "livetv_enable=true");
+            Assert.Contains(Launch + " extra={livetv_enable=true}", run.Err);
+            Assert.DoesNotContain(Launch + " extra={livetv_enable=false", run.Err);
+        }
+
+        [Fact]
         public void SmartHubResetExitsAndResetsOnTerminate()
         {
             var run = Run("", null, "smarthub_reset=1");

@@ -42,10 +42,11 @@ namespace Program.Tests
 
         /// <summary>Another run of the program over what the runs before left.</summary>
         /// <param name="inputAfter">When given, the input is written once the log shows this text.</param>
-        public HomeRun Restart(string part, string assembly, string input, IDictionary<string, string> settings, string inputAfter = null) =>
-            new HomeRun { Package = Package }.Launch(part, assembly, input, settings, new string[0], inputAfter);
+        /// <param name="onLog">When given, called with each line of the log as it comes.</param>
+        public HomeRun Restart(string part, string assembly, string input, IDictionary<string, string> settings, string inputAfter = null, Action<string> onLog = null) =>
+            new HomeRun { Package = Package }.Launch(part, assembly, input, settings, new string[0], inputAfter, onLog);
 
-        private HomeRun Launch(string part, string assembly, string input, IDictionary<string, string> settings, string[] args, string inputAfter = null)
+        private HomeRun Launch(string part, string assembly, string input, IDictionary<string, string> settings, string[] args, string inputAfter = null, Action<string> onLog = null)
         {
             var home = this;
             string ipc = Path.Combine(Path.GetTempPath(), "coba-ipc-" + Guid.NewGuid().ToString("N").Substring(0, 8));
@@ -84,7 +85,7 @@ namespace Program.Tests
             var all = new Dictionary<string, string>();
             foreach (string line in ShellSettings.Split('\n')) all[line.Split('=')[0]] = line.Split('=')[1];
             foreach (var pair in settings ?? new Dictionary<string, string>()) all[pair.Key] = pair.Value;
-            home.Run = ProgramRun.Start(part, assembly, args, input, all, inputAfter, environment: new Dictionary<string, string> { ["COBA_IPC_DIR"] = ipc });
+            home.Run = ProgramRun.Start(part, assembly, args, input, all, inputAfter, environment: new Dictionary<string, string> { ["COBA_IPC_DIR"] = ipc }, onLog: onLog);
             Thread.Sleep(200);
             shell.Close();
             Directory.Delete(ipc, true);

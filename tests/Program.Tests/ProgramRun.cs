@@ -38,7 +38,8 @@ namespace Program.Tests
 
         /// <param name="inputAfter">When given, standard input is written only once the log has shown this text
         /// (work the program starts on other threads, such as registering a callback, is then done).</param>
-        public static ProgramRun Start(string part, string assembly, string[] args, string input = "", IDictionary<string, string> settings = null, string inputAfter = null, IDictionary<string, string> environment = null)
+        /// <param name="onLog">When given, called with each line of the log as it comes.</param>
+        public static ProgramRun Start(string part, string assembly, string[] args, string input = "", IDictionary<string, string> settings = null, string inputAfter = null, IDictionary<string, string> environment = null, Action<string> onLog = null)
         {
             var info = new ProcessStartInfo("dotnet")
             {
@@ -71,14 +72,15 @@ namespace Program.Tests
             using (var process = Process.Start(info))
             {
                 var ready = new TaskCompletionSource();
-                var err = inputAfter == null ? process.StandardError.ReadToEndAsync() : Task.Run(() =>
+                var err = inputAfter == null && onLog == null ? process.StandardError.ReadToEndAsync() : Task.Run(() =>
                 {
                     var text = new StringBuilder();
                     string line;
                     while ((line = process.StandardError.ReadLine()) != null)
                     {
                         text.Append(line).Append('\n');
-                        if (line.Contains(inputAfter)) ready.TrySetResult();
+                        onLog?.Invoke(line);
+                        if (inputAfter != null && line.Contains(inputAfter)) ready.TrySetResult();
                     }
                     ready.TrySetResult();
                     return text.ToString();
