@@ -400,7 +400,7 @@ namespace Tizen.TV.Service.CommonStore
                         string content = "";
                         // The app is named when app_title is given; otherwise the generic
                         // selected-items question is used.
-                        if (jsonParam != null && jsonParam["app_title"] != null)
+                        if (jsonParam != null && jsonParam.ContainsKey("app_title") && jsonParam["app_title"] != null)
                         {
                             content = StoreResources.GetText("COM_TV_SID_MIX_WANT_TO_DLELTE_KR_ITEM").Replace("{0}", jsonParam["app_title"].ToString());
                         }

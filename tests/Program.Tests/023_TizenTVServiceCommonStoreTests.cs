@@ -281,5 +281,42 @@ namespace Program.Tests
                 Assert.DoesNotContain("I/APPCONTROL: launch", ok.Err);
             }
         }
+
+        [Fact]
+        public void SmartHubInfoDeepLinkShowsTheInformationPopupWhoseOkLeavesTheStore()
+        {
+            using (var server = StoreServer())
+            {
+                var synced = new Dictionary<string, string> { ["was/sync_status"] = "InSync" };
+                var run = ProgramRun.Start(Part, Assembly, new[] { "Sub_Menu=smartHubInfo" }, "wait 2\n", Settings(server, synced));
+                Assert.Contains("PopupBottom name=\"SmartHubInfoPopup\" text=\"COM_SID_INFORMATION_KR_AENNAE | [1] apps_db_status", run.Out);
+                Assert.Contains("[16] sync_status : InSync", run.Out);
+
+                var ok = ProgramRun.Start(Part, Assembly, new[] { "Sub_Menu=smartHubInfo" }, "wait 2\nReturn\nwait 1\n", Settings(server));
+                Assert.Contains("I/APPLICATION: Exit", ok.Err);
+                Assert.DoesNotContain("SmartHubInfoPopup", ok.Out);
+            }
+        }
+
+        [Fact]
+        public void InsufficientSpaceOffersTheDownloadedAppsAndDeletesTheCheckedOnes()
+        {
+            using (var server = StoreServer())
+            {
+                var device = Installed("org.example.game");
+                device["package/org.example.news/version"] = "2.0";
+                device["package/org.example.news/title"] = "News";
+                string[] args = { "Sub_Menu=insufficient", "widget_id=org.example.news" };
+                var shown = ProgramRun.Start(Part, Assembly, args, "wait 2\nwait 1\nReturn\nwait 1\n", Settings(server, device));
+                Assert.Contains("PopupBottom name=\"DeleteAppPopupView\" text=\"TV_SID_DELETE_APP | TV_SID_SPACE_REQUIRED", shown.Out);
+                Assert.Contains("Selection name=\"org.example.game\" text=\"off\"", shown.Out);
+
+                string input = "wait 2\nwait 1\nReturn\nwait 1\nDown\nReturn\nDown\nReturn\nwait 1\nLeft\nReturn\nwait 3\n";
+                var run = ProgramRun.Start(Part, Assembly, args, input, Settings(server, device));
+                Assert.Contains("\"message\": \"COM_TV_SID_DO_YOU_WANT_TO_DELETE_THE_SELECTED_ITEMS\"", run.Err);
+                Assert.Contains("WAS: uninstall app= operation= extra={id=org.example.game}", run.Err);
+                Assert.DoesNotContain("remove package/org.example.news/version", run.Err);
+            }
+        }
     }
 }

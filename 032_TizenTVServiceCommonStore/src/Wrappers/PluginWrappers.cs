@@ -54,8 +54,9 @@ namespace Tizen.TV.Service.CommonStore
                     AppsLogger.Log("SAFMessageBoxPlugin is not ready", AppsLogger.LogLevel.LOG_ERROR);
                     return;
                 }
-                plugIn.Init(CommonFunctions.GetPopupParent(), "com.quavilor.tv.store", OnPlugInEvent);
             }
+            // The plug-in's Hide drops its parent and callback: each box is given them again.
+            plugIn.Init(CommonFunctions.GetPopupParent(), "com.quavilor.tv.store", OnPlugInEvent);
             shownType = type;
             shownParam = param;
             lastFocusWgtName = lastFocus?.FocusWidget?.Name ?? lastFocusWgtName;
@@ -123,8 +124,8 @@ namespace Tizen.TV.Service.CommonStore
                     AppsLogger.Log("SAFPinPopupPlugin is not ready", AppsLogger.LogLevel.LOG_ERROR);
                     return;
                 }
-                plugIn.Init(CommonFunctions.GetPopupParent(), "com.quavilor.tv.store", OnPlugInEvent);
             }
+            plugIn.Init(CommonFunctions.GetPopupParent(), "com.quavilor.tv.store", OnPlugInEvent);
             plugIn.Show(pinParam?.ToJson());
         }
 
@@ -171,7 +172,6 @@ namespace Tizen.TV.Service.CommonStore
             if (netErrorPopupPlugIn == null)
             {
                 netErrorPopupPlugIn = UIPlugInFactory.Instance.CreateUIPlugIn("SAFNetErrorPopupPlugIn");
-                netErrorPopupPlugIn?.Init(CommonFunctions.GetPopupParent(), "com.quavilor.tv.store", OnPlugInEvent);
             }
         }
 
@@ -198,6 +198,7 @@ namespace Tizen.TV.Service.CommonStore
             }
             shownType = type;
             shownParam = param;
+            netErrorPopupPlugIn.Init(CommonFunctions.GetPopupParent(), "com.quavilor.tv.store", OnPlugInEvent);
             netErrorPopupPlugIn.Show(MsgBoxInfoProvider.Instance.GetMsgBoxInfo(type, param)?.ToJson());
         }
 
