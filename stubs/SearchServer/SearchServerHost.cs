@@ -3,7 +3,7 @@
 // filtered by the request's values: "/search?keyword=" the results whose titles hold a word of the
 // keyword, "/autocomplete?keyword=" the title words that start with it, "/recommend?group=" the
 // recommendation items (those with a "group") by group, "/domains" the result types, and the store's
-// "…/detail/<app id>" and "…/categories/<category>/apps" (or "…/dynamic/<category>/apps") the app of
+// "…/detail/<app id>" (its "…/iap": the app's in-app items) and "…/categories/<category>/apps" (or "…/dynamic/<category>/apps") the app of
 // that id or the apps of that category (the "page" of "perpage" apps, with the category's totalCount), "…/categories/home" the rows of the items with a "store_row",
 // then the apps by category; "…/digitalcopyright" the item's "copyright" notice; a catalogue file ("file_path") its
 // "file_content". Other paths: 404.
@@ -181,6 +181,15 @@ namespace SearchServer
             {
                 JsonObject app = Apps().FirstOrDefault(a => Text(a, "id") == segments[segments.Length - 1]);
                 return app == null ? null : Store("app", app.DeepClone());
+            }
+            if (segments.Length >= 3 && segments[segments.Length - 3] == "detail" && segments[segments.Length - 1] == "iap")
+            {
+                // The store's in-app items of an app: the catalogue app's "IapProductDetails".
+                JsonObject app = Apps().FirstOrDefault(a => Text(a, "id") == segments[segments.Length - 2]);
+                if (app?["IapProductDetails"] is not JsonArray products) return null;
+                JsonObject answer = Store("IapProductDetails", products.DeepClone());
+                answer["rsp"]["IapTotalCount"] = products.Count.ToString();
+                return answer;
             }
             if (path.EndsWith("/digitalcopyright", StringComparison.Ordinal))
             {

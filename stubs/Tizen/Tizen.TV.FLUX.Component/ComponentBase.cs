@@ -16,6 +16,9 @@ namespace Tizen.TV.FLUX.Component
 
         private bool inRelayout;
 
+        /// <summary>The size the layout pass last raised Relayout for (a pass raises it again only when the size changed).</summary>
+        private string laidOutSize;
+
         /// <summary>A handler that lays the component out again while it runs raises no second event.</summary>
         protected void RaiseRelayout()
         {
@@ -110,7 +113,7 @@ namespace Tizen.TV.FLUX.Component
         }
 
         /// <summary>Lays out the component; the components it holds are laid out in the loop's next
-        /// pass (each raises Relayout then), as a renderer's layout pass runs after the update.</summary>
+        /// pass (each raises Relayout then when its size changed), as a renderer's layout pass runs after the update.</summary>
         public virtual void UpdateLayout()
         {
             RaiseRelayout();
@@ -121,7 +124,12 @@ namespace Tizen.TV.FLUX.Component
         {
             foreach (var child in new global::System.Collections.Generic.List<View>(view.Children))
             {
-                if (child is ComponentBase component) { component.RaiseRelayout(); LayOutChildren(component); }
+                if (child is ComponentBase component)
+                {
+                    string size = component.UnitSize?.Width + "x" + component.UnitSize?.Height;
+                    if (component.laidOutSize != size) { component.laidOutSize = size; component.RaiseRelayout(); }
+                    LayOutChildren(component);
+                }
                 else LayOutChildren(child);
             }
         }
