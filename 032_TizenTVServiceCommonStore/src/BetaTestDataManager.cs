@@ -391,7 +391,7 @@ namespace Tizen.TV.Service.CommonStore
 
                 // Any status other than the string "200" is treated as a failed request, even when
                 // rsp is present.
-                if((jsonObject["data"] != null) && (jsonObject["data"]["status"] != null) && (jsonObject["data"]["status"].ToString() != "200"))
+                if((jsonObject["data"] != null) && jsonObject["data"].ContainsKey("status") && (jsonObject["data"]["status"].ToString() != "200"))
                 {
                     Task.Factory.StartNew(() =>
                     {

@@ -281,5 +281,63 @@ namespace Program.Tests
                 Assert.DoesNotContain("I/APPCONTROL: launch", ok.Err);
             }
         }
+
+        [Fact]
+        public void TheMorePopupOfAnAppWithInAppItemsListsTheNamedItemsFromTheStore()
+        {
+            string coins = "{\"type\":\"app\",\"app_info\":{\"id\":\"org.example.coins\",\"title\":\"Coin Quest\",\"category\":\"Games\",\"fileSize\":\"2048\",\"fileExtension\":\"wgt\",\"IapSupport\":\"true\","
+                + "\"IapProductDetails\":[{\"productName\":\"Gold Pack\",\"productCurrencyCode\":\"EUR\",\"productPrice\":\"1.99\"},{\"productName\":\"\",\"productCurrencyCode\":\"EUR\",\"productPrice\":\"0.99\"}]}}";
+            using (var server = SearchServerHost.Start(coins))
+            {
+                var run = ProgramRun.Start(Part, Assembly, new[] { Detail, "widget_id=org.example.coins" }, "wait 2\nDown\nReturn\nwait 1\n", Settings(server));
+                Assert.Contains(server.Requests, r => r.StartsWith("GET /store/marketplace/v2/detail/org.example.coins/iap?"));
+                Assert.Contains("TextBox name=\"PriceBox\" text=\"|  TV_PRICE: COM_TV_SID_IN_APP_PURCHASES", run.Out);
+                Assert.Contains("COM_TV_SID_IN_APP_PURCHASES\nGold Pack: EUR 1.99\n", run.Out);
+                Assert.DoesNotContain("EUR 0.99", run.Out);
+            }
+        }
+
+        [Fact]
+        public void ABetaAppsOptionsAskForItsReviewAndLeaveReinstallsTheReleaseWithoutItsTestGroup()
+        {
+            string racer = "{\"type\":\"app\",\"app_info\":{\"id\":\"org.example.racer\",\"title\":\"Racer\",\"category\":\"Games\",\"version\":\"2.0\",\"fileSize\":\"4096\",\"fileExtension\":\"wgt\","
+                + "\"beta\":{\"betaTargetGroupTag\":\"G4\",\"appReviewURL\":\"http://127.0.0.1:1/review\",\"tkn\":\"t9\"}}}";
+            using (var server = SearchServerHost.Start(racer))
+            {
+                var device = new Dictionary<string, string>
+                {
+                    ["package/org.example.racer/version"] = "2.1", ["package/org.example.racer/title"] = "Racer",
+                    ["package/org.example.racer/target_group_tag"] = "G4", ["package/org.example.racer/target_group_type"] = "OB", ["db/was/btgid"] = "G1,G4",
+                };
+                string options = "wait 2\nwait 1\nDown\nDown\nDown\nDown\nDown\n";
+                var review = ProgramRun.Start(Part, Assembly, new[] { "Sub_Menu=setting" }, options + "Return\nwait 2\n", Settings(server, device));
+                Assert.Contains("TextTileSingleLine name=\"Option5\" text=\"DREAM_SAPPS_BUTTON_REVIEWS_7\" shown", review.Out);
+                Assert.Contains(server.Requests, r => r.StartsWith("GET /apps/marketplace/v1/closed/beta/review/org.example.racer?appVersion=2.1&") && r.Contains("betatargetgrouptag=G4"));
+                Assert.Contains("ReviewBetaApp", review.Err);
+                Assert.Contains("qrcodeUrl length = 32", review.Err);
+
+                var leave = ProgramRun.Start(Part, Assembly, new[] { "Sub_Menu=setting" }, options + "Down\nReturn\nwait 2\n", Settings(server, device));
+                Assert.Contains("I/DEVICE: set db/was/btgid=G1\n", leave.Err);
+                Assert.Contains("WAS: install app= operation= extra={id=org.example.racer}", leave.Err);
+            }
+        }
+
+        [Fact]
+        public void TheCategoryGridAsksForItsNextPageWhenScrolledAndOpensTheChosenAppsDetail()
+        {
+            var puzzles = new List<string>();
+            for (int i = 0; i < 103; i++)
+            {
+                puzzles.Add("{\"type\":\"app\",\"app_info\":{\"id\":\"org.example.q" + i + "\",\"title\":\"Q " + i + "\",\"category\":\"Puzzle\"}}");
+            }
+            using (var server = SearchServerHost.Start(puzzles.ToArray()))
+            {
+                var run = ProgramRun.Start(Part, Assembly, new[] { "Sub_Menu=group", "category_id=Puzzle" }, "wait 2\nDown\nwait 1\nDown\nwait 2\nDown\nRight\nReturn\nwait 1\n", Settings(server));
+                Assert.Contains(server.Requests, r => r.StartsWith("GET /store/marketplace/v2/categories/Puzzle/apps?") && r.Contains("&page=1&"));
+                Assert.Contains(server.Requests, r => r.StartsWith("GET /store/marketplace/v2/categories/Puzzle/apps?") && r.Contains("&page=2&"));
+                Assert.Single(run.Out.Split('\n'), l => l.Contains("GridAppItemView name=\"org.example.q102\""));
+                Assert.Contains(server.Requests, r => r.StartsWith("GET /store/marketplace/v2/detail/org.example.q19?"));
+            }
+        }
     }
 }

@@ -63,6 +63,28 @@ namespace Tizen.TV.Service.CommonStore
         {
             SetFocusTo(groupIndex, itemIndex);
         }
+
+        /// <summary>Up and Down move a row (SpanCount items), Left and Right an item inside the row;
+        /// past the grid's edge the key is not used.</summary>
+        public override bool OnKey(Tizen.NUI.Key key)
+        {
+            int index = GetFocusedItemIndex(out _, out _);
+            string name = key.KeyPressedName;
+            if (index < 0 || SpanCount <= 0 || (name != "Up" && name != "Down" && name != "Left" && name != "Right"))
+            {
+                return base.OnKey(key);
+            }
+            int target = index + (name == "Up" ? -SpanCount : name == "Down" ? SpanCount : name == "Left" ? -1 : 1);
+            if ((name == "Left" || name == "Right") && target / SpanCount != index / SpanCount || target < 0 || GetItemView(0, target) == null)
+            {
+                return false;
+            }
+            if (key.State == Tizen.NUI.Key.StateType.Down)
+            {
+                SetFocusTo(0, target);
+            }
+            return true;
+        }
     }
 
     /// <summary>

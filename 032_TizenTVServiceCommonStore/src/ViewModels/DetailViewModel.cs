@@ -49,6 +49,7 @@ namespace Tizen.TV.Service.CommonStore
             if (listening)
             {
                 EventMediator.Remove("EVENT_DETAIL_DATA_READY", OnDetailDataReady);
+                EventMediator.Remove("EVENT_IAP_DATA_READY", OnIapDataReady);
                 listening = false;
             }
         }
@@ -124,7 +125,33 @@ namespace Tizen.TV.Service.CommonStore
             UpdateDetailAppSizeText(null);
             UpdateRating();
             DataValid = true;
+            if (detail.IapSupport == "true")
+            {
+                // The in-app items come in their own request; the More popup lists them.
+                EventMediator.Remove("EVENT_IAP_DATA_READY", OnIapDataReady);
+                EventMediator.On("EVENT_IAP_DATA_READY", OnIapDataReady);
+                ServerAPI.GetInstance().GetAppIAP(AppID);
+            }
             EventMediator.Trigger("EVENT_SHOW_DETAIL", null);
+        }
+
+        /// <summary>Fills the model's in-app items (IapTotalCount, IapProductDetails) from the IAP response.</summary>
+        private void OnIapDataReady(object obj)
+        {
+            EventMediator.Remove("EVENT_IAP_DATA_READY", OnIapDataReady);
+            JsonData products = Find(obj as JsonData, "IapProductDetails");
+            if (model == null || products == null || !products.IsArray)
+            {
+                return;
+            }
+            JsonData total = Find(obj as JsonData, "IapTotalCount");
+            model.IapTotalCount = total != null ? total.ToString() : products.Count.ToString();
+            model.IapProductDetails.Clear();
+            foreach (JsonData product in products)
+            {
+                model.IapProductDetails.Add(JsonMapper.ToObject<IapItem>(product.ToJson()));
+            }
+            AppsLogger.Log("iap items of " + AppID + ": " + model.IapProductDetails.Count);
         }
 
         /// <summary>The first object named name in the response (the response nests it under data/rsp).</summary>

@@ -79,7 +79,7 @@ namespace Tizen.TV.Service.CommonStore
             }
             else
             {
-                DataList[0].AddRange(items);
+                // The grid's bridge appends the page to DataList[0], the list it is bound to.
                 EventMediator.Trigger("EVENT_UPDATE_GROUP", items);
             }
         }
