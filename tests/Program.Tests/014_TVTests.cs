@@ -61,6 +61,22 @@ namespace Program.Tests
     
 
         [Fact]
+        public void EachCategoryTheSidebarLoadsShowsItsPageAndHidesThePageBefore()
+        {
+            const string sidebar = " @com.quavilor.tv.home.sidebar\nwait 1\n";
+            var run = Shell("wait 1\nipc DGP_STUB RequestLoadPage UID=6" + sidebar + "ipc DGP_STUB RequestLoadPage UID=8" + sidebar + "ipc DGP_STUB RequestLoadPage UID=2" + sidebar);
+            int menu = run.Err.IndexOf("I/FSLOG: SwitchPage d/menu.category SysMultiLayer");
+            int setting = run.Err.IndexOf("I/FSLOG: SwitchPage d/partialuilauncher SysSingleLayer");
+            int account = run.Err.IndexOf("I/FSLOG: SwitchPage s/home.layer.account FloatingPage");
+            Assert.True(menu > 0 && setting > menu && account > setting, run.Err);
+            Assert.Contains("      Layout name=\"d/media.category\" hidden\n", run.Out);
+            Assert.Contains("      Layout name=\"d/menu.category\" hidden\n        PartialBackground name=\"partialBackground\" hidden\n          Layout name=\"partialBackground.bgLayout\" shown\n"
+                + "            Layout name=\"topmenuLayout\" shown\n              Layout name=\"layerBg\" shown\n                FSNList name=\"[LayerView_0].list\" shown", run.Out);
+            Assert.Contains("      Layout name=\"d/partialuilauncher\" hidden\n", run.Out);
+            Assert.Contains("      Layout name=\"s/home.layer.account\" shown\n        AccountBackground name=\"accountBackground\" shown", run.Out);
+        }
+
+        [Fact]
         public void BackHidesTheHomeAndAShownHomeHidesOnTheDbProcesssPause()
         {
             var run = Shell("wait 1\nXF86Back\nwait 1\nlaunch entry_point=smarthub_key\nwait 1\nipc DGP_STUB Pause\nwait 1\n");

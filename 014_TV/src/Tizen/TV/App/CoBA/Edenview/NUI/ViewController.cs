@@ -25,6 +25,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
         private bool waitDPIReady = false;
         private readonly Dictionary<string, ViewPluginPageBase> pages = new Dictionary<string, ViewPluginPageBase>();
         private ViewPluginPageBase currentPage = null;
+        private readonly Dictionary<ViewPluginPageBase, View> frames = new Dictionary<ViewPluginPageBase, View>();
 
         public void SetShowController(CsfsShowController controller)
         {
@@ -73,6 +74,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                 page.Destroy();
             }
             pages.Clear();
+            frames.Clear();
             currentPage = null;
             homeView?.Unparent();
             homeView = null;
@@ -87,10 +89,25 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             switch (e)
             {
                 case ViewEvent.WindowActive:
-                    if (param is string categoryId)
+                    // A DB process's RequestLoadPage names the category (ViewEventArgs: id, show).
+                    if ((param as ViewEventArgs)?.param1 is string categoryId || param is string)
                     {
-                        SwitchPage(categoryId);
+                        SwitchPage((param as string) ?? (string)((ViewEventArgs)param).param1);
                     }
+                    break;
+                case ViewEvent.MenuShown:
+                    // A page opened a tile's menu (LauncherMenu or SystemMenu).
+                    CurrentState.MenuDisplayed = true;
+                    break;
+                case ViewEvent.CloseSettingMenu:
+                case ViewEvent.ClosePartialUIMenu:
+                case ViewEvent.SettingMenuReturned:
+                    CurrentState.MenuDisplayed = false;
+                    break;
+                case ViewEvent.ON_CHANGE_MOVE_MODE:
+                    // The row's move mode: enabled or updated while moving, else ended.
+                    CurrentState.MovingState = param is MoveMode mode && (mode == MoveMode.ENABLE_MOVE || mode == MoveMode.UPDATE_MOVE);
+                    FSLogger.InfoC($"MoveMode {param} moving={(CurrentState.MovingState ? 'T' : 'F')}");
                     break;
                 case ViewEvent.SetFocusToHome:
                     // A home shown before any page was chosen opens on the sidebar's default category.
@@ -122,6 +139,10 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             if (tile.ID == "s/home.layer.account")
             {
                 return "FloatingPage";
+            }
+            if (tile.ID == DataDef.PARTIAL_UI_LAUNCHER_ID)
+            {
+                return "SysSingleLayer";
             }
             return DataDef.CATEGORY_TAB_MODE ? "TabMediaLayer" : "MultiMediaLayer";
         }
@@ -163,12 +184,19 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                 homeView.Add(frame);
                 page.Create(frame, tile);
                 pages[categoryId] = page;
+                frames[page] = frame;
             }
             if (page != currentPage)
             {
+                HideMenu();
                 currentPage?.Hide();
                 currentPage?.Stop(true);
+                if (currentPage != null && frames.TryGetValue(currentPage, out var shownFrame))
+                {
+                    shownFrame.Hide();
+                }
                 currentPage = page;
+                frames[page].Show();
                 CurrentStateManager.SelectedPageTile = tile;
                 page.Start();
                 page.Show(false);
@@ -214,8 +242,13 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                 return;
             }
             HideMenu();
+            if (CurrentState.MovingState)
+            {
+                currentPage?.MainView?.CancelMoveMode();
+            }
             CurrentState.MovingState = false;
             CurrentState.FocusedTile = null;
+            currentPage?.MainView?.OnStateChanged("InitState", null);
         }
 
         public void SetCallByResume(bool byResume)
@@ -223,38 +256,74 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             callByResume = byResume;
         }
 
+        /// <summary>
+        /// A show by resume: the page shown (else the sidebar's default category) takes the focus again.
+        /// </summary>
         public void ShowSystemPage()
         {
             ViewEventHandler.GetInstance().SendViewEvent(ViewEvent.SetFocusToHome, null);
         }
 
+        /// <summary>
+        /// The focus goes back where it was: the page's focused tile (or its default focus).
+        /// </summary>
         public void FocusTo(FocusType type)
         {
             CurrentState.SetFocused(type);
+            FSLogger.InfoC($"FocusTo {type} {currentPage?.ClassID}");
+            currentPage?.MainView?.SetFocus(type == FocusType.DefaultFocus, CurrentState.FocusedTile, false);
         }
 
+        /// <summary>
+        /// A DB process puts the focus on a tile: the page holding it (its category's) takes it.
+        /// </summary>
         public void SetFocus(Tile tile)
         {
             CurrentState.FocusedTile = tile;
+            bool done = PageOf(tile)?.MainView?.SetFocus(false, tile, false) ?? false;
+            FSLogger.InfoC($"SetFocus {tile?.ID} {(done ? 'T' : 'F')}");
         }
 
+        /// <summary>
+        /// The page shown, when it holds the tile (the tile's ancestor below the root is its category).
+        /// </summary>
+        private ViewPluginPageBase PageOf(Tile tile)
+        {
+            Tile category = NewPageModel.GetInstance().GetParent(tile, 1);
+            return category != null && category.ID == currentPage?.InstanceID ? currentPage : null;
+        }
+
+        /// <summary>
+        /// A DB process asks for a tile's menu: the page shown opens it on the tile (the launcher
+        /// row's LauncherMenu, a setting tile's SystemMenu); it tells MenuShown once it is shown.
+        /// </summary>
         public void RequestMenu(Entity entity)
         {
-            FSLogger.InfoC($"RequestMenu {entity?.ID}");
-            CurrentState.MenuDisplayed = true;
-            ViewEventHandler.GetInstance().SendViewEvent(ViewEvent.MenuShown, entity);
+            Tile tile = NewPageModel.GetInstance().GetTile(entity);
+            bool done = PageOf(tile)?.MainView?.RequestMenu(tile) ?? false;
+            FSLogger.InfoC($"RequestMenu {entity?.ID} {(done ? 'T' : 'F')}");
         }
 
         public void HideMenu()
         {
+            if (CurrentState.MenuDisplayed)
+            {
+                currentPage?.MainView?.OnStateChanged("InitState", null);
+                ViewEventHandler.GetInstance().SendViewEvent(ViewEvent.CloseSettingMenu);
+            }
             CurrentState.MenuDisplayed = false;
         }
 
-        public void RequestMove(Entity entity, bool moving)
+        /// <summary>
+        /// A DB process asks to move a tile: the page shown puts its row in move mode on it (with the
+        /// time-out the call gave); moving=false ends a move mode.
+        /// </summary>
+        public void RequestMove(Entity entity, bool timeout)
         {
-            FSLogger.InfoC($"RequestMove {entity?.ID} {(moving ? 'T' : 'F')}");
-            CurrentState.MovingState = moving;
-            ViewEventHandler.GetInstance().SendViewEvent(ViewEvent.MoveRequest, new ViewEventArgs(entity, moving));
+            Tile tile = NewPageModel.GetInstance().GetTile(entity);
+            var view = PageOf(tile)?.MainView;
+            bool done = view?.RequestMove(tile, timeout) ?? false;
+            FSLogger.InfoC($"RequestMove {entity?.ID} {(done ? 'T' : 'F')}");
         }
 
         /// <summary>
