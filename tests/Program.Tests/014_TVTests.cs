@@ -76,6 +76,46 @@ namespace Program.Tests
             Assert.Contains("      Layout name=\"s/home.layer.account\" shown\n        AccountBackground name=\"accountBackground\" shown", run.Out);
         }
 
+        /// <summary>An app in full screen, so that the recent-app check runs for the entry point.</summary>
+        private static readonly Dictionary<string, string> FullScreen = new Dictionary<string, string> { ["memory/appfw/current_fullscreen_appid"] = "org.example.app" };
+
+        [Fact]
+        public void PowerKeyLeavesTheRecentAppCheckToTheResume()
+        {
+            var run = Shell("wait 1\n", FullScreen, "entry_point=power_key", "caller=org.example.app");
+            int reply = run.Err.IndexOf("I/APPCONTROL: reply Succeeded");
+            int check = run.Err.IndexOf("I/FSLOG: Entry - Home: F, ReturnArtApp: F, ReturnOrExit: F");
+            Assert.True(reply > 0 && check > reply, run.Err);
+        }
+
+        [Fact]
+        public void ReturnKeyFromTheArtAppAndExitKeyAreCheckedBeforeTheReply()
+        {
+            var art = Shell("wait 1\n", FullScreen, "entry_point=return_key_artapp", "caller=org.example.app");
+            int check = art.Err.IndexOf("I/FSLOG: Entry - Home: F, ReturnArtApp: T, ReturnOrExit: F");
+            Assert.True(check > 0 && art.Err.IndexOf("I/APPCONTROL: reply Succeeded") > check, art.Err);
+
+            var exit = Shell("wait 1\n", FullScreen, "entry_point=exit_key", "caller=org.example.app");
+            check = exit.Err.IndexOf("I/FSLOG: Entry - Home: F, ReturnArtApp: F, ReturnOrExit: T");
+            Assert.True(check > 0 && exit.Err.IndexOf("I/APPCONTROL: reply Succeeded") > check, exit.Err);
+        }
+
+        [Fact]
+        public void TheBootSoundPlaysOnceTheHomeIsInFullScreenAndTheAudioIsReady()
+        {
+            File.WriteAllText("/run/.volume_init_ready", "");
+            try
+            {
+                var run = Shell("wait 1\nset memory/appfw/current_fullscreen_appid=com.quavilor.tv.coba.edenview\nwait 1\nwait 1\nwait 1\n");
+                int full = run.Err.IndexOf("I/FSLOG: Success ===> Fullscreen");
+                Assert.True(full > 0 && run.Err.IndexOf("I/FEEDBACK: play Sound LIBERTY_VIEW_BOOTING_EFFECT") > full, run.Err);
+            }
+            finally
+            {
+                File.Delete("/run/.volume_init_ready");
+            }
+        }
+
         [Fact]
         public void BackHidesTheHomeAndAShownHomeHidesOnTheDbProcesssPause()
         {
