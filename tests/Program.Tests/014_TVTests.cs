@@ -117,6 +117,36 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void ADbProcesssDbResetReadsItsDatabaseAgainUnderTheShownPage()
+        {
+            var run = Shell("wait 1\nipc DGP_STUB DBReset UID=1 @com.quavilor.tv.home.media\nwait 1\n");
+            int reset = run.Err.IndexOf("E/FSLOG: DBReset: com.quavilor.tv.home.media");
+            Assert.True(reset > 0 && run.Err.IndexOf("E/FSLOG: Start DBChanged - [com.quavilor.tv.home.media]", reset) > 0, run.Err);
+            Assert.Contains("      Layout name=\"d/media.category\" shown\n        BackgroundView name=\"backgroundView\" shown", run.Out);
+        }
+
+        [Fact]
+        public void AFactoryResetClearsTheHomesDataAndLaunchesTheDbProgramsOnTheSidebarsUpdateAll()
+        {
+            string folder = Path.GetDirectoryName(ProgramRun.Output("014_TV", "com.quavilor.tv.csfs")) + "/";
+            File.WriteAllText(folder + "data/kept", "");
+            try
+            {
+                var run = Shell("wait 1\nipc DGP_STUB UpdateAll UID=1 @com.quavilor.tv.home.sidebar\nwait 2\n", new Dictionary<string, string> { ["BASE_FACTORY_RESET"] = "1" });
+                Assert.Contains("E/FSLOG: Initialize. hasEntityMap: false, isReset: true", run.Err);
+                Assert.False(File.Exists(folder + "data/kept"));
+                int update = run.Err.IndexOf("I/IPC: call DGP_STUB UpdateAll from com.quavilor.tv.home.sidebar");
+                Assert.True(update > 0 && run.Err.IndexOf("I/APPCONTROL: launch app=com.quavilor.tv.home.media operation= extra={ICULoadDisable=ICULoadDisable}", update) > 0, run.Err);
+            }
+            finally
+            {
+                // The reset counters saved by the run: the next start is a first start again.
+                File.Delete(folder + "shared/trusted/.resetflag");
+                File.Delete(folder + "data/kept");
+            }
+        }
+
+        [Fact]
         public void BackHidesTheHomeAndAShownHomeHidesOnTheDbProcesssPause()
         {
             var run = Shell("wait 1\nXF86Back\nwait 1\nlaunch entry_point=smarthub_key\nwait 1\nipc DGP_STUB Pause\nwait 1\n");

@@ -2171,6 +2171,25 @@ namespace Tizen.TV.Service.ViewPlugin.Data
                 AppControlSendLaunchRequest(null, process);
                 return;
             }
+            if (funcName == "DBReset")
+            {
+                // The DB process made its database anew: it is read again, and its categories with it.
+                FSLogger.ErrorC("DBReset: {0}", process);
+                businessDB.Remove(GetDBPath(process));
+                CheckDBPath(process);
+                if (process == DataDef.SIDEBAR_PROCESS)
+                {
+                    this.DBChanged(process, DataDef.ROOT_ID, 0, true);
+                }
+                foreach (var category in entityManager.GetChildren(DataDef.ROOT_ID) ?? new List<CompCSFS>())
+                {
+                    if (process != DataDef.SIDEBAR_PROCESS && GetAppID(entityManager.GetTile(category)) == process)
+                    {
+                        this.DBChanged(process, category.ID);
+                    }
+                }
+                return;
+            }
             data.TryGetItem("UID", out string UID);
             if (string.IsNullOrEmpty(UID))
             {

@@ -21,7 +21,13 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
         public void SetRoot(Tile root)
         {
             FSLogger.InfoC($"SetRoot {root?.ID}");
+            Tile before = Root;
             Root = root;
+            // A root read anew (a reset) gets its pages made again.
+            if (before != null && root != before)
+            {
+                Singleton.Resolve<ViewController>()?.ResetPages();
+            }
         }
     }
 }

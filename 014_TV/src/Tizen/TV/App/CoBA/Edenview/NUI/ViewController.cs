@@ -204,6 +204,29 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             }
         }
 
+        /// <summary>
+        /// The pages made for an old root are destroyed; the category shown gets its page again.
+        /// </summary>
+        public void ResetPages()
+        {
+            string shown = currentPage?.InstanceID;
+            HideMenu();
+            foreach (var page in pages.Values)
+            {
+                page.Stop(false);
+                page.Destroy();
+                frames[page].Unparent();
+            }
+            pages.Clear();
+            frames.Clear();
+            currentPage = null;
+            FSLogger.InfoC($"ResetPages {shown}");
+            if (shown != null)
+            {
+                SwitchPage(shown);
+            }
+        }
+
         public void OnShow()
         {
             homeView?.Show();
