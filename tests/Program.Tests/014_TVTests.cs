@@ -61,6 +61,92 @@ namespace Program.Tests
     
 
         [Fact]
+        public void EachCategoryTheSidebarLoadsShowsItsPageAndHidesThePageBefore()
+        {
+            const string sidebar = " @com.quavilor.tv.home.sidebar\nwait 1\n";
+            var run = Shell("wait 1\nipc DGP_STUB RequestLoadPage UID=6" + sidebar + "ipc DGP_STUB RequestLoadPage UID=8" + sidebar + "ipc DGP_STUB RequestLoadPage UID=2" + sidebar);
+            int menu = run.Err.IndexOf("I/FSLOG: SwitchPage d/menu.category SysMultiLayer");
+            int setting = run.Err.IndexOf("I/FSLOG: SwitchPage d/partialuilauncher SysSingleLayer");
+            int account = run.Err.IndexOf("I/FSLOG: SwitchPage s/home.layer.account FloatingPage");
+            Assert.True(menu > 0 && setting > menu && account > setting, run.Err);
+            Assert.Contains("      Layout name=\"d/media.category\" hidden\n", run.Out);
+            Assert.Contains("      Layout name=\"d/menu.category\" hidden\n        PartialBackground name=\"partialBackground\" hidden\n          Layout name=\"partialBackground.bgLayout\" shown\n"
+                + "            Layout name=\"topmenuLayout\" shown\n              Layout name=\"layerBg\" shown\n                FSNList name=\"[LayerView_0].list\" shown", run.Out);
+            Assert.Contains("      Layout name=\"d/partialuilauncher\" hidden\n", run.Out);
+            Assert.Contains("      Layout name=\"s/home.layer.account\" shown\n        AccountBackground name=\"accountBackground\" shown", run.Out);
+        }
+
+        /// <summary>An app in full screen, so that the recent-app check runs for the entry point.</summary>
+        private static readonly Dictionary<string, string> FullScreen = new Dictionary<string, string> { ["memory/appfw/current_fullscreen_appid"] = "org.example.app" };
+
+        [Fact]
+        public void PowerKeyLeavesTheRecentAppCheckToTheResume()
+        {
+            var run = Shell("wait 1\n", FullScreen, "entry_point=power_key", "caller=org.example.app");
+            int reply = run.Err.IndexOf("I/APPCONTROL: reply Succeeded");
+            int check = run.Err.IndexOf("I/FSLOG: Entry - Home: F, ReturnArtApp: F, ReturnOrExit: F");
+            Assert.True(reply > 0 && check > reply, run.Err);
+        }
+
+        [Fact]
+        public void ReturnKeyFromTheArtAppAndExitKeyAreCheckedBeforeTheReply()
+        {
+            var art = Shell("wait 1\n", FullScreen, "entry_point=return_key_artapp", "caller=org.example.app");
+            int check = art.Err.IndexOf("I/FSLOG: Entry - Home: F, ReturnArtApp: T, ReturnOrExit: F");
+            Assert.True(check > 0 && art.Err.IndexOf("I/APPCONTROL: reply Succeeded") > check, art.Err);
+
+            var exit = Shell("wait 1\n", FullScreen, "entry_point=exit_key", "caller=org.example.app");
+            check = exit.Err.IndexOf("I/FSLOG: Entry - Home: F, ReturnArtApp: F, ReturnOrExit: T");
+            Assert.True(check > 0 && exit.Err.IndexOf("I/APPCONTROL: reply Succeeded") > check, exit.Err);
+        }
+
+        [Fact]
+        public void TheBootSoundPlaysOnceTheHomeIsInFullScreenAndTheAudioIsReady()
+        {
+            File.WriteAllText("/run/.volume_init_ready", "");
+            try
+            {
+                var run = Shell("wait 1\nset memory/appfw/current_fullscreen_appid=com.quavilor.tv.coba.edenview\nwait 1\nwait 1\nwait 1\n");
+                int full = run.Err.IndexOf("I/FSLOG: Success ===> Fullscreen");
+                Assert.True(full > 0 && run.Err.IndexOf("I/FEEDBACK: play Sound LIBERTY_VIEW_BOOTING_EFFECT") > full, run.Err);
+            }
+            finally
+            {
+                File.Delete("/run/.volume_init_ready");
+            }
+        }
+
+        [Fact]
+        public void ADbProcesssDbResetReadsItsDatabaseAgainUnderTheShownPage()
+        {
+            var run = Shell("wait 1\nipc DGP_STUB DBReset UID=1 @com.quavilor.tv.home.media\nwait 1\n");
+            int reset = run.Err.IndexOf("E/FSLOG: DBReset: com.quavilor.tv.home.media");
+            Assert.True(reset > 0 && run.Err.IndexOf("E/FSLOG: Start DBChanged - [com.quavilor.tv.home.media]", reset) > 0, run.Err);
+            Assert.Contains("      Layout name=\"d/media.category\" shown\n        BackgroundView name=\"backgroundView\" shown", run.Out);
+        }
+
+        [Fact]
+        public void AFactoryResetClearsTheHomesDataAndLaunchesTheDbProgramsOnTheSidebarsUpdateAll()
+        {
+            string folder = Path.GetDirectoryName(ProgramRun.Output("014_TV", "com.quavilor.tv.csfs")) + "/";
+            File.WriteAllText(folder + "data/kept", "");
+            try
+            {
+                var run = Shell("wait 1\nipc DGP_STUB UpdateAll UID=1 @com.quavilor.tv.home.sidebar\nwait 2\n", new Dictionary<string, string> { ["BASE_FACTORY_RESET"] = "1" });
+                Assert.Contains("E/FSLOG: Initialize. hasEntityMap: false, isReset: true", run.Err);
+                Assert.False(File.Exists(folder + "data/kept"));
+                int update = run.Err.IndexOf("I/IPC: call DGP_STUB UpdateAll from com.quavilor.tv.home.sidebar");
+                Assert.True(update > 0 && run.Err.IndexOf("I/APPCONTROL: launch app=com.quavilor.tv.home.media operation= extra={ICULoadDisable=ICULoadDisable}", update) > 0, run.Err);
+            }
+            finally
+            {
+                // The reset counters saved by the run: the next start is a first start again.
+                File.Delete(folder + "shared/trusted/.resetflag");
+                File.Delete(folder + "data/kept");
+            }
+        }
+
+        [Fact]
         public void BackHidesTheHomeAndAShownHomeHidesOnTheDbProcesssPause()
         {
             var run = Shell("wait 1\nXF86Back\nwait 1\nlaunch entry_point=smarthub_key\nwait 1\nipc DGP_STUB Pause\nwait 1\n");
