@@ -111,9 +111,20 @@ namespace Tizen.TV.Service.CoBA.BusinessData
 
         public TableElement CreateElementData(ControlDBHandler handler, TableEntity entity, Element element)
         {
+            bool first = !Db.Table<TableElement>().Any(e => e.entityUID == entity.UID);
             var row = new TableElement { entityUID = entity.UID, elementID = element?.ElementID, UIJson = element?.UIJson, elementFocusable = element?.Focusable ?? false };
             Db.Insert(row);
+            if (first) CopyFirstElement(entity, row);
             return row;
+        }
+
+        /// <summary>The entity's row holds its first element's id, UI JSON and focusability too (as the home shell reads them).</summary>
+        private void CopyFirstElement(TableEntity entity, TableElement element)
+        {
+            entity.elementID = element.elementID;
+            entity.UIJson = element.UIJson;
+            entity.elementFocusable = element.elementFocusable;
+            Db.Update(entity);
         }
 
         public int CreateMenuItem(ControlDBHandler handler, int entityUID, int elementUID, MenuItem menuItem)
@@ -141,6 +152,8 @@ namespace Tizen.TV.Service.CoBA.BusinessData
                 dbElement.elementFocusable = element.Focusable;
             }
             Db.Update(dbElement);
+            int first = Order(entity?.childElementList).DefaultIfEmpty(dbElement.UID).First();
+            if (entity != null && first == dbElement.UID) CopyFirstElement(entity, dbElement);
         }
 
         public void UpdateMenuItem(ControlDBHandler handler, TableMenuItem dbMenuItem, MenuItem menuItem)

@@ -148,6 +148,15 @@ namespace Tizen.TV.Service.CoBA.Core
         {
         }
 
+        /// <summary>A child made outside the cache (a package's category in the program's category), run and told to this one.</summary>
+        internal void AddChild(Component child)
+        {
+            children.Add(child);
+            child.OnPrepare();
+            child.Run();
+            OnChildEvent(ChildEvent.AddCh, child);
+        }
+
         /// <summary>Makes the children again from the ids the cache gives.</summary>
         public void ReloadChild()
         {

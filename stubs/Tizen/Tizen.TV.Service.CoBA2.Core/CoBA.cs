@@ -36,6 +36,7 @@ namespace Tizen.TV.Service.CoBA2.Core
         private static CoBAApplication app;
         private static readonly List<Component> roots = new List<Component>();
         private static readonly HashSet<string> packageChildren = new HashSet<string>();
+        private static readonly HashSet<string> packageCategories = new HashSet<string>();
 
         public static CoBAInitData InitData { get; private set; }
 
@@ -92,6 +93,7 @@ namespace Tizen.TV.Service.CoBA2.Core
                     ((IComponentFactory)Activator.CreateInstance(type)).GetComponents(ref cvm);
                 }
                 for (int i = before + 1; i < manager.ClassIds.Count; i++) packageChildren.Add(manager.ClassIds[i]);
+                if (manager.ClassIds.Count > before) packageCategories.Add(manager.ClassIds[before]);
                 Log.Write("I", "COBA", "package " + package + " loaded: " + string.Join(", ", cvm.Agents.Keys));
             }
             LoadPresentation();
@@ -160,6 +162,15 @@ namespace Tizen.TV.Service.CoBA2.Core
             foreach (string classId in manager.ClassIds)
             {
                 if (packageChildren.Contains(classId)) continue;
+                // A package's category joins the program's own category (the one plain "….category" component
+                // its components made, as Home Media's d/media.category), where there is one; else it is a root.
+                List<Component> own = packageCategories.Contains(classId)
+                    ? Component.Live().FindAll(c => c.GetType() == typeof(Component) && c.ClassID.EndsWith(".category")) : null;
+                if (own?.Count == 1)
+                {
+                    own[0].AddChild(manager.Create(own[0], classId));
+                    continue;
+                }
                 Component root = manager.Create(null, classId);
                 roots.Add(root);
                 root.OnPrepare();

@@ -24,6 +24,7 @@ namespace Tizen.TV.Service.ViewPlugin.Common
             }
             if (json != null)
             {
+                Type = json["type"]?.Type == JTokenType.String ? (string)json["type"] : null;
                 Title = (string)json["title"];
                 Subtitle = (string)json["subtitle"];
                 UiExtension = json["extension"] as JObject;

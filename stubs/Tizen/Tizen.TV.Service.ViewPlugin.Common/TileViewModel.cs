@@ -12,8 +12,9 @@ namespace Tizen.TV.Service.ViewPlugin.Common
 
         public Tile Tile { get; }
         public TileElement CurrentElement => Tile?.CurrentElement;
-        /// <summary>The view type the tile is drawn with.</summary>
-        public virtual string Type => Tile?.Type;
+        /// <summary>The view type the tile is drawn with: its element's type ("type" of its UI JSON) where a view plug-in
+        /// of that name is added, else the tile's.</summary>
+        public virtual string Type => ViewPluginManager.GetInstance().Verification(CurrentElement?.Type) ? CurrentElement.Type : Tile?.Type;
         /// <summary>The view plug-in drawn for the tile.</summary>
         public object ViewPlugObj { get; set; }
 
