@@ -1,8 +1,6 @@
-using Tizen.TV.FLUX;
 using Tizen.TV.FLUX.Component;
-using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.FLUX.Component.Extension;
-using static Tizen.TV.FLUX.Component.Extension.NList;
+using Tizen.TV.Service.CoBA.Common;
 
 namespace Tizen.TV.Service.ViewPlugin.Page
 {
@@ -19,35 +17,28 @@ namespace Tizen.TV.Service.ViewPlugin.Page
         {
         }
 
-        /// <summary>
-        /// The row's background (layerBg) in the parent layout, holding the row's list.
-        /// </summary>
-        public override void CreateViews(object parent)
+        /// <summary>The row: its background layout holding the list of its items, as the layer's style sizes them.</summary>
+        protected override void CreateLayerView()
         {
-            base.CreateViews(parent);
-            if (parentLayout == null)
-            {
-                return;
-            }
-            layerBg = new Layout(LayoutTypes.VBox) { Name = "layerBg", UnitSizeHeight = StyleData.LayerHeight };
-            layerBg.LayoutParam.WidthResizePolicy = ResizePolicyTypes.FillToParent;
-            layerBg.LayoutParam.HeightResizePolicy = ResizePolicyTypes.UseUnitSize;
-            parentLayout.Add(layerBg);
-
-            baseList = new FSNList(bridge, LoopMode.Normal)
+            base.CreateLayerView();
+            layerBg = new Layout() { Name = "layerBg" };
+            layerBg.LayoutParam.WidthResizePolicy = ResizePolicyTypes.FILL_TO_PARENT;
+            layerBg.LayoutParam.HeightResizePolicy = ResizePolicyTypes.FIT_TO_CHILDREN;
+            baseList = new FSNList(bridge, StyleData.FixedFocus ? LoopMode.Clamp : LoopMode.Normal)
             {
                 Name = LogTag + ".list",
                 UnitSizeHeight = StyleData.LayerHeight,
                 GroupUnitGap = StyleData.GroupGap,
                 ColumnUnitGap = StyleData.ItemGap,
+                IsItemForFastScroll = true,
             };
             baseList.ItemFocusScaleValue = StyleData.FocusedScale;
-            baseList.ItemEditModeSelectedScale = StyleData.SelectedScale;
-            baseList.LayoutParam.WidthResizePolicy = ResizePolicyTypes.FillToParent;
+            baseList.LayoutParam.WidthResizePolicy = ResizePolicyTypes.FILL_TO_PARENT;
             baseList.ItemClickEvent += OnItemClickEvent;
             baseList.ListEvent += OnListEvent;
             baseList.KeyEvent += OnKeyEvent;
             layerBg.Add(baseList);
+            parentLayout.Add(layerBg);
             baseList.CreateListVisibilityTracker();
         }
 

@@ -156,6 +156,16 @@ namespace Tizen.TV.Service.CoBA.Core
         /// <summary>Makes the children from the ids the cache gives: a child whose id stays is kept and moved to its new
         /// place, the others leave, each new one is made and inserted after its previous sibling. With a presentation, its
         /// stored children are then synced to these (none left: the children are cleared).</summary>
+        /// <summary>A child made outside the cache (a package's category in the program's category), run and told to this one.</summary>
+        internal void AddChild(Component child)
+        {
+            children.Add(child);
+            child.OnPrepare();
+            child.Run();
+            OnChildEvent(ChildEvent.AddCh, child);
+        }
+
+        /// <summary>Makes the children again from the ids the cache gives.</summary>
         public void ReloadChild()
         {
             string[] items = null;
