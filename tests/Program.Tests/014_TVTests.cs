@@ -129,6 +129,7 @@ namespace Program.Tests
         public void AFactoryResetClearsTheHomesDataAndLaunchesTheDbProgramsOnTheSidebarsUpdateAll()
         {
             string folder = Path.GetDirectoryName(ProgramRun.Output("014_TV", "com.quavilor.tv.csfs")) + "/";
+            Directory.CreateDirectory(folder + "data");
             File.WriteAllText(folder + "data/kept", "");
             try
             {
