@@ -131,6 +131,9 @@ namespace Program.Tests
             string folder = Path.GetDirectoryName(ProgramRun.Output("014_TV", "com.quavilor.tv.csfs")) + "/";
             Directory.CreateDirectory(folder + "data");
             File.WriteAllText(folder + "data/kept", "");
+            // The counters an earlier start saved: none was reset then.
+            Directory.CreateDirectory(folder + "shared/trusted");
+            File.WriteAllLines(folder + "shared/trusted/.resetflag", new[] { "0", "0" });
             try
             {
                 var run = Shell("wait 1\nipc DGP_STUB UpdateAll UID=1 @com.quavilor.tv.home.sidebar\nwait 2\n", new Dictionary<string, string> { ["BASE_FACTORY_RESET"] = "1" });
