@@ -134,6 +134,8 @@ namespace Program.Tests
             ["rtc/db/comss/gpmurl/apps"] = store.Url,
             ["package/org.example.game/version"] = "1.0",
             ["package/org.example.game/title"] = "Space Game",
+            // The store package, whose shared/res holds the store's texts.
+            ["package/com.quavilor.tv.store/version"] = "1.0",
         };
 
         private static ProgramRun Run(string input, Dictionary<string, string> settings, bool hook = false)

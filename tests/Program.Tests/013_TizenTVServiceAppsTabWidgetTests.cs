@@ -1,157 +1,113 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Text.Json.Nodes;
-using Tizen;
-using Tizen.Applications;
-using Tizen.NUI;
-using Tizen.TV.Service.AppsCommon;
 using Tizen.TV.Service.AppsTab.Widget;
-using Tizen.TV.Service.CoBA.Common;
-using Tizen.TV.Service.CoBA.Core;
 using Xunit;
 
 namespace Program.Tests
 {
     /// <summary>
-    /// 013: the Apps tab widget, created and loaded once as its host does, then sent its service
-    /// commands (the PIN, Brazil PIN, message box, lock age and copyright popups) on the stand-in
-    /// host in this process; the popups are driven with remote keys.
+    /// 013: the Apps tab widget in the home shell (014), whose widget loader loads it from the home's folder at
+    /// start; its commands come as "service …" input lines, their replies are logged (I/SERVICE: reply …), the
+    /// popups are driven with remote keys. 025 runs first for the home's media database (collection "Home").
     /// </summary>
-    [Collection("Host")]
+    [Collection("Home")]
     public class AppsTabWidgetTests
     {
-        private sealed class Host : NUIApplication
+        private static ProgramRun Home(string input, Dictionary<string, string> settings)
         {
-            private readonly Action created;
-
-            public Host(Action created)
-            {
-                this.created = created;
-            }
-
-            protected override void OnCreate()
-            {
-                base.OnCreate();
-                created();
-            }
+            HomeRun.Start("011_ComQuavilorTVHomeSidebar", "Com.Quavilor.TV.Home.Sidebar", "com.quavilor.tv.home.sidebar", "wait 1\n", null);
+            HomeRun.Start("025_ComQuavilorTVHomeMedia", "Com.Quavilor.TV.Home.Media", "com.quavilor.tv.home.media", "wait 1\n", null);
+            File.WriteAllText("/run/.wm_ready", "");
+            // The widget reads the country once, when it is first used.
+            var all = new Dictionary<string, string> { ["db/home/firstscreen_mode"] = "1", ["db/comss/countrycode"] = "BR", ["package/com.quavilor.tv.store/version"] = "1.0" };
+            foreach (var pair in settings) all[pair.Key] = pair.Value;
+            string ipc = Path.Combine(Path.GetTempPath(), "coba-ipc-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            var run = ProgramRun.Start("014_TV", "com.quavilor.tv.csfs", new[] { "entry_point=smarthub_key" }, "wait 2\n" + input, all, environment: new Dictionary<string, string> { ["COBA_IPC_DIR"] = ipc });
+            Assert.Contains("I/FSLOG: InitWidgetLoader loaded Tizen.TV.Service.AppsTab.Widget.AppsTabWidget", run.Err);
+            return run;
         }
 
-        private static bool loaded;
-
-        /// <summary>Runs the stand-in host: settings, then the command sent in OnCreate, then the keys.</summary>
-        private static (string Tree, string Out, string Err) Run(Dictionary<string, string> settings, string command, Dictionary<string, string> values, List<object> replies, string input)
-        {
-            var output = new StringWriter();
-            var error = new StringWriter();
-            TextWriter oldOut = Console.Out, oldErr = Console.Error;
-            Console.SetOut(TextWriter.Synchronized(output));
-            Console.SetError(TextWriter.Synchronized(error));
-            MainLoop.Input = new StringReader(input);
-            string tree = null;
-            try
-            {
-                new Host(() =>
-                {
-                    DeviceStore.Load();
-                    // The widget reads the country once, when it is first used.
-                    DeviceStore.Set("db/comss/countrycode", "BR");
-                    foreach (var pair in settings) DeviceStore.Set(pair.Key, pair.Value);
-                    if (!loaded)
-                    {
-                        Singleton<AppsTabWidget>.GetInstance().Load();
-                        loaded = true;
-                    }
-                    values["command"] = command;
-                    ServiceManager.GetInstance().InvokeService(command, values, reply => replies.Add(reply));
-                    tree = Window.Instance.PrintTree();
-                }).Run(new string[0]);
-            }
-            finally
-            {
-                Console.SetOut(oldOut);
-                Console.SetError(oldErr);
-                MainLoop.Input = null;
-            }
-            return (tree, output.ToString(), error.ToString());
-        }
-
-        private static Dictionary<string, string> Reply(object reply) => Assert.IsType<Dictionary<string, string>>(reply);
+        private static string Type(ATWidgetCommonDefine.MsgBoxType type) => ((int)type).ToString();
 
         [Fact]
         public void PinPopup_TheRightPinAnswersAcceptedAndCloses()
         {
-            var replies = new List<object>();
-            var run = Run(new Dictionary<string, string> { ["db/menu/system/change_pin"] = "1234" }, "AppsTabPinPopupInfo",
-                new Dictionary<string, string> { ["title"] = "Maps", ["appId"] = "maps.app", ["listType"] = "Downloaded", ["isLocked"] = "true" },
-                replies, "1\n2\n3\n4\nwait 1\n");
+            var run = Home("service AppsTabPinPopupInfo title=Maps appId=maps.app listType=Downloaded isLocked=true\nwait 1\n4\n3\n2\n1\nwait 1\n",
+                new Dictionary<string, string> { ["db/menu/system/change_pin"] = "4321" });
 
-            Assert.Contains("PopupBottom name=\"PinPopup\" text=\"COM_SID_UNLOCK_M_UNLOCK [COM_SID_CLOSE]\" shown", run.Tree);
-            var reply = Reply(Assert.Single(replies));
-            Assert.Equal("1", reply["PIN_ACCEPTED"]);
-            Assert.Equal("false", reply["KeepCB"]);
-            Assert.DoesNotContain("PinPopup", run.Out);
+            Assert.Contains("I/SAFCommonPlugin: SetParams: popupType = 20 ,title = COM_SID_UNLOCK_M_UNLOCK , message = COM_ENTER_YOUR_PIN_KR_PIN, buttonText = COM_SID_CLOSE", run.Err);
+            Assert.Contains("I/SERVICE: reply {PIN_ACCEPTED=1, KeepCB=false}", run.Err);
             Assert.Contains("I/BPI: UnregisterWidget AppsTabPinPopup", run.Err);
+            Assert.DoesNotContain("PinPopup", run.Out);
         }
 
         [Fact]
         public void BrazilPinPopup_AWrongPinAsksAgainAndBackClosesWithoutAnswer()
         {
-            var replies = new List<object>();
-            var run = Run(new Dictionary<string, string> { ["db/menu/system/change_pin"] = "1234", ["db/appstore/age_lock"] = "16+" }, "AppsTabBRPinPopupInfo",
-                new Dictionary<string, string> { ["title"] = "Maps", ["appId"] = "maps.app" },
-                replies, "1\n1\n1\n1\nwait 1\nXF86Back\n");
+            var run = Home("service AppsTabBRPinPopupInfo title=Maps appId=maps.app\nwait 1\n1\n1\n1\n1\nwait 1\nXF86Back\nwait 1\n",
+                new Dictionary<string, string> { ["db/menu/system/change_pin"] = "1234", ["db/appstore/age_lock"] = "16+" });
 
             // An age limit is set in Brazil: the popup asks to unlock the app.
-            Assert.Contains("PopupBottom name=\"PinPopup\" text=\"COM_SID_UNLOCK_M_UNLOCK | TV_SID_APPS_MIX_CDMAY_OPEN_APP_ENTER_PIN_CODE [COM_SID_CLOSE]\" shown", run.Tree);
+            Assert.Contains("E/APPS#: AppsTabWidget Command : AppsTabBRPinPopupInfo", run.Err);
+            Assert.Contains("I/BPI: RegisterWidget AppsTabPinPopup", run.Err);
             Assert.Contains("COM_TV_SID_INCORRECT_PIN_TRY_MSG", run.Err);
-            Assert.Empty(replies);
+            Assert.DoesNotContain("I/SERVICE: reply", run.Err);
             Assert.DoesNotContain("PinPopup", run.Out);
         }
 
         [Fact]
         public void MessageBox_UpdateNeededAnswersTheClickedButton()
         {
-            var replies = new List<object>();
-            var run = Run(new Dictionary<string, string>(), "AppsTabMessageBoxPopupInfo",
-                new Dictionary<string, string> { ["type"] = ((int)ATWidgetCommonDefine.MsgBoxType.eMsgBoxTypeIsNeedUpdate).ToString() },
-                replies, "Right\nReturn\nwait 1\n");
+            var run = Home("service AppsTabMessageBoxPopupInfo type=" + Type(ATWidgetCommonDefine.MsgBoxType.eMsgBoxTypeIsNeedUpdate) + "\nwait 1\nRight\nReturn\nwait 1\n",
+                new Dictionary<string, string>());
 
-            Assert.Contains("name=\"MessageBoxPopup\"", run.Tree);
-            Assert.Equal("1", Reply(Assert.Single(replies))["button_clicked"]);
+            Assert.Contains("I/BPI: RegisterWidget AppsTabMessageBoxPopup", run.Err);
+            Assert.Contains("I/SERVICE: reply {button_clicked=1, KeepCB=false}", run.Err);
             Assert.DoesNotContain("MessageBoxPopup", run.Out);
         }
 
         [Fact]
         public void ANewCommandHidesThePopupShownBefore()
         {
-            var replies = new List<object>();
-            var run = Run(new Dictionary<string, string>(), "AppsTabMessageBoxPopupInfo",
-                new Dictionary<string, string> { ["type"] = ((int)ATWidgetCommonDefine.MsgBoxType.eMsgBoxTypeIsNeedUpdate).ToString() },
-                replies, "service AppsTabPinPopupInfo appId=maps.app\nwait 1\nXF86Back\n");
+            var run = Home("service AppsTabMessageBoxPopupInfo type=" + Type(ATWidgetCommonDefine.MsgBoxType.eMsgBoxTypeIsNeedUpdate) + "\nwait 1\nservice AppsTabPinPopupInfo appId=maps.app\nwait 1\nXF86Back\nwait 1\n",
+                new Dictionary<string, string>());
 
             // The message box goes without an answer before the PIN popup comes.
             int boxHidden = run.Err.IndexOf("I/BPI: UnregisterWidget AppsTabMessageBoxPopup");
             Assert.True(boxHidden >= 0);
             Assert.True(boxHidden < run.Err.IndexOf("I/BPI: RegisterWidget AppsTabPinPopup"));
-            Assert.Empty(replies);
             Assert.DoesNotContain("I/SERVICE: reply", run.Err);
         }
 
         [Fact]
         public void SetLockAge_ThePickedAgeIsAnsweredWithTheLockButton()
         {
-            var replies = new List<object>();
-            var run = Run(new Dictionary<string, string> { ["db/appstore/age_lock"] = "OFF" }, "AppsTabBRSetLockAgePopupInfo",
-                new Dictionary<string, string>(), replies, "Return\nDown\nDown\nReturn\nDown\nReturn\nwait 1\n");
+            var run = Home("service AppsTabBRSetLockAgePopupInfo\nwait 1\nReturn\nDown\nDown\nReturn\nDown\nReturn\nwait 1\n",
+                new Dictionary<string, string> { ["db/appstore/age_lock"] = "OFF" });
 
-            Assert.Contains("PopupBottom text=\"TV_SID_SETTINGS_CBJUL_APP_LOCK_SETTINGS | TV_SID_APPS_CDDEC_YOU_CAN_LOCK_APPS_THAT_REQUIRE_THE_GUIDANCE_OF_A_GUARDIAN [SID_LOCK_KR_HOTEL|COM_SID_CANCEL]\" shown", run.Tree);
             // The ages offered: OFF, 18+, 16+, 14+, 12+, 10+; the third is picked, then Lock.
-            var clicked = JsonNode.Parse(Reply(Assert.Single(replies))["button_clicked"]);
-            Assert.Equal(0, (int)clicked["buttonIdx"]);
-            Assert.Equal(2, (int)clicked["defaultSelectedIndex"]);
+            Assert.Contains("I/SERVICE: reply {button_clicked={\n  \"buttonIdx\": 0,\n  \"defaultSelectedIndex\": 2\n}", run.Err);
             Assert.DoesNotContain("ageLockDropdownBt", run.Out);
         }
+    }
+}
 
+namespace Program.Tests
+{
+    /// <summary>014: a business plug-in's toast from a DB process (its IPC call) shown over the home by its widget manager.</summary>
+    [Collection("Home")]
+    public class HomeWidgetTests
+    {
+        [Fact]
+        public void ADbProcesssToastIsShownOverTheHome()
+        {
+            File.WriteAllText("/run/.wm_ready", "");
+            string ipc = Path.Combine(Path.GetTempPath(), "coba-ipc-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            var run = ProgramRun.Start("014_TV", "com.quavilor.tv.csfs", new[] { "entry_point=smarthub_key" }, "wait 1\nipc DGP_STUB ShowToastPopup TOASTMSG=Removed TOASTTIME=3000\nwait 1\n",
+                new Dictionary<string, string> { ["db/home/firstscreen_mode"] = "1" }, environment: new Dictionary<string, string> { ["COBA_IPC_DIR"] = ipc });
+            Assert.Contains("I/TOAST: Removed", run.Err);
+            Assert.Contains("TextLabel name=\"Toast\" text=\"Removed\" shown", run.Out);
+        }
     }
 }

@@ -26,7 +26,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
         /// </summary>
         protected override void RegisterFunction()
         {
-            foreach (string name in new[] { "DBChanged", "RequestLoadPage", "RequestMove", "RequestMenu", "SetFocus", "UpdateAll", "OnSelectedDone", "DBReset", "ShowMessageBox", "ResetAndTerminate", "Pause" })
+            foreach (string name in new[] { "DBChanged", "RequestLoadPage", "RequestMove", "RequestMenu", "SetFocus", "UpdateAll", "OnSelectedDone", "DBReset", "ShowMessageBox", "ShowToastPopup", "ResetAndTerminate", "Pause" })
             {
                 functionList[name] = bundle =>
                 {

@@ -1406,8 +1406,8 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI {
         }
 
         /// <summary>
-        /// Only "Pause" is handled; it hides as a self hide, and does nothing while SelfHide is not
-        /// yet set.
+        /// "Pause" hides as a self hide, and does nothing while SelfHide is not yet set; a DB process's
+        /// message box and toast are shown by the widget manager.
         /// </summary>
         public void Received(string process, string funcName, Bundle data) {
             switch (funcName)
@@ -1418,6 +1418,9 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI {
                     break;
                 case "ShowMessageBox":
                     Singleton.Resolve<WidgetManager>()?.ShowMessageBox(process, data);
+                    break;
+                case "ShowToastPopup":
+                    Singleton.Resolve<WidgetManager>()?.ShowToastPopup(process, data);
                     break;
             }
         }

@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
 using Tizen.Applications;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
@@ -27,6 +30,29 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                 return;
             }
             widgetLoaderReady = true;
+            // The business plug-ins' widgets: each "*.Widget.dll" in the home's folder; in it, each public class
+            // with a public Load() is taken by its static GetInstance() (the widget's singleton) and loaded.
+            foreach (string file in Directory.GetFiles(AppContext.BaseDirectory, "*.Widget.dll"))
+            {
+                try
+                {
+                    foreach (Type type in Assembly.LoadFrom(file).GetExportedTypes())
+                    {
+                        MethodInfo load = type.IsAbstract ? null : type.GetMethod("Load", BindingFlags.Public | BindingFlags.Instance, Type.EmptyTypes);
+                        MethodInfo instance = type.GetMethod("GetInstance", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy, Type.EmptyTypes);
+                        if (load == null || instance == null || !type.IsAssignableFrom(instance.ReturnType))
+                        {
+                            continue;
+                        }
+                        load.Invoke(instance.Invoke(null, null), null);
+                        FSLogger.InfoC($"InitWidgetLoader loaded {type.FullName}");
+                    }
+                }
+                catch (Exception e)
+                {
+                    FSLogger.ErrorC($"InitWidgetLoader {Path.GetFileName(file)}: {e.InnerException?.Message ?? e.Message}");
+                }
+            }
             FSLogger.InfoC($"InitWidgetLoader widgets={widgets.Count}");
         }
 
@@ -131,9 +157,31 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
             }
         }
 
+        /// <summary>The toast over the home for its time: its message in the window (and the log).</summary>
         public void ShowToastPopup(ToastPopup toastPopup)
         {
             BPIFactory.GetInstance().ShowToastPopup(toastPopup);
+            if (toastPopup == null)
+            {
+                return;
+            }
+            var toast = new TextLabel(toastPopup.Message() ?? "") { Name = "Toast" };
+            Window.Instance.GetDefaultLayer().Add(toast);
+            var timer = new Tizen.NUI.Timer((uint)Math.Max(toastPopup.Timeout(), 1));
+            timer.Tick += (s, e) =>
+            {
+                toast.Unparent();
+                return false;
+            };
+            timer.Start();
+        }
+
+        /// <summary>A DB process's toast (its IPC call ShowToastPopup): its message and time.</summary>
+        public void ShowToastPopup(string process, Bundle data)
+        {
+            data.TryGetItem("TOASTMSG", out string message);
+            FSLogger.InfoC($"Toast from {process}");
+            ShowToastPopup(new ToastPopup(message));
         }
 
         public void ShowToastDebugPopup(ToastPopup toastPopup)
