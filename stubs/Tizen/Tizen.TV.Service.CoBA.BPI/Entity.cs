@@ -22,7 +22,12 @@ namespace Tizen.TV.Service.CoBA.BPI
         }
 
         public virtual void OnSelected(Element element) { }
-        public virtual void OnMenuSelected(int menuIndex) { }
+        /// <summary>The view chose the current element's menu item at that index: the item is selected.</summary>
+        public virtual void OnMenuSelected(int menuIndex)
+        {
+            var menu = CurrentElement?.Menu;
+            if (menu != null && menuIndex >= 0 && menuIndex < menu.Count) menu[menuIndex].OnSelected();
+        }
         public virtual void OnMove(int from, int to) { }
         public virtual void OnShow() { }
         public virtual void OnHide() { }
