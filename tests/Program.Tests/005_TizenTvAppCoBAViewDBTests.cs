@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace Program.Tests
@@ -62,6 +63,22 @@ namespace Program.Tests
             Assert.DoesNotContain("Delete DB Files", home.Run.Err);
             Assert.Contains("s/cniot", home.Children("s/firstscreen"));
             Assert.Contains(home.Entities(), e => e.entityID == "d/cnqart.category");
+        }
+
+        [Fact]
+        public void AMenuSelectionFromTheHomeReachesTheMenuItemOfTheEntityOfThatRow()
+        {
+            // 026's multi-control card (row 13, after the sidebar's 12 tiles) has one menu item, its settings.
+            var settings = new Dictionary<string, string>(Home)
+            {
+                ["systeminfo/com.quavilor/featureconf/multi_control.support"] = "true", ["sso/login_status"] = "1",
+                ["db/wifi/enabled"] = "1", ["wifi/connection_state"] = "Connected",
+            };
+            var home = HomeRun.Start("011_ComQuavilorTVHomeSidebar", "Com.Quavilor.TV.Home.Sidebar", "com.quavilor.tv.home.sidebar",
+                "wait 1\nwait 1\nipc DGB_STUB OnMenuSelected KEY_FIRST_PARAM=13 menuIndex=0\nwait 1\n", settings);
+            Assert.Equal("s/setting.layer.multicontrol", home.Entities().First(e => e.UID == 13).entityID);
+            Assert.Contains("I/MENU: selected COM_SID_MC_CDNOV_MULTI_CONTROL_SETTINGS", home.Run.Err);
+            Assert.Contains("I/APPCONTROL: launch app=com.quavilor.tv.MultiControlApp", home.Run.Err);
         }
 
         [Fact]
