@@ -318,5 +318,24 @@ namespace Program.Tests
                 Assert.DoesNotContain("remove package/org.example.news/version", run.Err);
             }
         }
+
+        [Fact]
+        public void AnAgeLockedDetailAsksTheTvPinAgainWhenTheStoreComesBack()
+        {
+            string adult = "{\"type\": \"app\", \"domain\": [\"app\"], \"app_info\": {\"id\": \"org.example.adult\", \"title\": \"Night Game\", \"fileSize\": \"1048576\", \"fileExtension\": \"wgt\", \"limitAge\": \"18\"}}";
+            using (var server = SearchServerHost.Start(adult))
+            {
+                var device = new Dictionary<string, string> { ["db/comss/countrycode"] = "BR", ["db/age/lock"] = "18", ["db/menu/system/change_pin"] = "1234" };
+                string[] args = { Detail, "widget_id=org.example.adult", "caller=org.example.caller" };
+                string reopen = "wait 2\nwait 1\n1\n2\n3\n4\nwait 1\npause\nlaunch caller=org.tizen.voice-client launcherType=voice\nwait 1\n";
+                var wrong = ProgramRun.Start(Part, Assembly, args, reopen + "4\n3\n2\n1\nwait 1\n", Settings(server, device));
+                Assert.Contains("TextBox name=\"DetailView.Title\" text=\"Night Game\" shown", wrong.Out);
+                Assert.Contains("Pin1Line name=\"PinPopupView.Pin\" text=\"COM_ENTER_YOUR_PIN_KR_PIN [----]\" shown", wrong.Out);
+
+                var right = ProgramRun.Start(Part, Assembly, args, reopen + "1\n2\n3\n4\nwait 1\n", Settings(server, device));
+                Assert.Contains("TextBox name=\"DetailView.Title\" text=\"Night Game\" shown", right.Out);
+                Assert.DoesNotContain("PinPopupView", right.Out);
+            }
+        }
     }
 }

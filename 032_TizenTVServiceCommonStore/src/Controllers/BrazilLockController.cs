@@ -11,8 +11,6 @@ namespace Tizen.TV.Service.CommonStore
         /// <summary>True while a detail page opened by a deep link has not been unlocked.</summary>
         public bool BR_DeepLink_Detail { get; set; } = false;
 
-        private bool needShowLockView = false;
-
         public bool IsAgeLockSupport()
         {
             return DeviceInfo.Instance.Countrycode == "BR";
@@ -33,15 +31,17 @@ namespace Tizen.TV.Service.CommonStore
             return age >= limit;
         }
 
+        /// <summary>Whether the page shown is the detail of an app locked by the age limit.</summary>
         public bool bNeedShowBrazilLockView()
         {
-            return needShowLockView;
+            DetailView detail = Tizen.TV.Service.Flux.SAF.Router.GetInstance().GetCurrentView() as DetailView;
+            DetailViewModel viewModel = detail == null ? null : ViewModelContainer.GetViewModel("DetailView", null, detail.AppId) as DetailViewModel;
+            return IsNeedShowLockImage(viewModel?.model?.limitAge);
         }
 
         /// <summary>Asks for the PIN before the page is shown.</summary>
         public void NavigateBrazilLockView(string from, string appId)
         {
-            needShowLockView = false;
             LitJson.JsonData param = new LitJson.JsonData();
             param["appId"] = "ShowBrazilLockView";
             param["from"] = from ?? "";
