@@ -3,9 +3,11 @@
 // filtered by the request's values: "/search?keyword=" the results whose titles hold a word of the
 // keyword, "/autocomplete?keyword=" the title words that start with it, "/recommend?group=" the
 // recommendation items (those with a "group") by group, "/domains" the result types, and the store's
-// "…/detail/<app id>" and "…/categories/<category>/apps" (or "…/dynamic/<category>/apps") the app of
+// "…/detail/<app id>" (its "…/iap": the app's in-app items) and "…/categories/<category>/apps" (or "…/dynamic/<category>/apps") the app of
 // that id or the apps of that category (the "page" of "perpage" apps, with the category's totalCount), "…/categories/home" the rows of the items with a "store_row",
-// then the apps by category; "…/digitalcopyright" the item's "copyright" notice; a catalogue file ("file_path") its
+// then the apps by category; "…/closed/beta/detail?activationcode=" and "…/closed/beta/review/<app id>" the app whose
+// "beta" has that code or target group tag, "…/beta/terms" the item's "betaTerms", "…/supported/apps?appids=" the released
+// versions; "…/digitalcopyright" the item's "copyright" notice; a catalogue file ("file_path") its
 // "file_content". Other paths: 404.
 // It keeps each request line it got.
 using System;
@@ -181,6 +183,49 @@ namespace SearchServer
             {
                 JsonObject app = Apps().FirstOrDefault(a => Text(a, "id") == segments[segments.Length - 1]);
                 return app == null ? null : Store("app", app.DeepClone());
+            }
+            if (segments.Length >= 3 && segments[segments.Length - 3] == "detail" && segments[segments.Length - 1] == "iap")
+            {
+                // The store's in-app items of an app: the catalogue app's "IapProductDetails".
+                JsonObject app = Apps().FirstOrDefault(a => Text(a, "id") == segments[segments.Length - 2]);
+                if (app?["IapProductDetails"] is not JsonArray products) return null;
+                JsonObject answer = Store("IapProductDetails", products.DeepClone());
+                answer["rsp"]["IapTotalCount"] = products.Count.ToString();
+                return answer;
+            }
+            // Beta tests: an app's "beta" member holds its activation code, target group tag, guide, review URL and token.
+            if (path.EndsWith("/closed/beta/detail", StringComparison.Ordinal) || segments.Length >= 2 && segments[segments.Length - 2] == "review" && path.Contains("/closed/beta/"))
+            {
+                bool review = !path.EndsWith("/detail", StringComparison.Ordinal);
+                JsonObject app = Apps().FirstOrDefault(a => a["beta"] is JsonObject beta && (review
+                    ? Text(a, "id") == segments[segments.Length - 1] && Text(beta, "betaTargetGroupTag") == query.GetValueOrDefault("betatargetgrouptag")
+                    : Text(beta, "activationcode") == query.GetValueOrDefault("activationcode")));
+                if (app == null) return new JsonObject { ["rsp"] = new JsonObject { ["stat"] = "fail", ["err"] = new JsonObject { ["code"] = "400" } } };
+                JsonObject beta = app["beta"].AsObject();
+                if (review)
+                {
+                    JsonObject answer = Store("appReviewURL", Text(beta, "appReviewURL"));
+                    answer["rsp"]["tkn"] = Text(beta, "tkn");
+                    return answer;
+                }
+                return Store("app", new JsonObject { ["id"] = Text(app, "id"), ["version"] = Text(app, "version"), ["betaTargetGroupTag"] = Text(beta, "betaTargetGroupTag"),
+                    ["betaAppGuide"] = Text(beta, "betaAppGuide"), ["builtinApp"] = Text(beta, "builtinApp") == "" ? "N" : Text(beta, "builtinApp") });
+            }
+            if (path.EndsWith("/beta/terms", StringComparison.Ordinal))
+            {
+                JsonObject terms = items.Select(i => i["betaTerms"] as JsonObject).FirstOrDefault(t => t != null);
+                return terms == null ? null : Store("betaTerms", terms.DeepClone());
+            }
+            if (path.EndsWith("/supported/apps", StringComparison.Ordinal))
+            {
+                // The released version of each app asked for ("appids"), where the catalogue has it.
+                string[] ids = query.GetValueOrDefault("appids", "").Split(',');
+                return Store("apps", new JsonArray(ids.Select(id => (JsonNode)new JsonObject
+                {
+                    ["id"] = id,
+                    ["support"] = Apps().Any(a => Text(a, "id") == id && Text(a, "version") != "") ? "true" : "false",
+                    ["version"] = Text(Apps().FirstOrDefault(a => Text(a, "id") == id), "version"),
+                }).ToArray()));
             }
             if (path.EndsWith("/digitalcopyright", StringComparison.Ordinal))
             {
