@@ -337,5 +337,28 @@ namespace Program.Tests
                 Assert.DoesNotContain("PinPopupView", right.Out);
             }
         }
+
+        [Fact]
+        public void ABetaAppsReviewOptionShowsItsReviewAddressUntilCloseClosesIt()
+        {
+            string quiz = "{\"type\":\"app\",\"app_info\":{\"id\":\"org.example.quiz\",\"title\":\"Quiz\",\"version\":\"3.0\",\"fileSize\":\"4096\",\"fileExtension\":\"wgt\","
+                + "\"beta\":{\"betaTargetGroupTag\":\"Q7\",\"appReviewURL\":\"http://127.0.0.1:1/quiz\",\"tkn\":\"k2\"}}}";
+            using (var server = SearchServerHost.Start(quiz))
+            {
+                var device = new Dictionary<string, string>
+                {
+                    ["package/org.example.quiz/version"] = "3.1", ["package/org.example.quiz/title"] = "Quiz",
+                    ["package/org.example.quiz/target_group_tag"] = "Q7", ["package/org.example.quiz/target_group_type"] = "CB", ["db/was/btgid"] = "Q7",
+                };
+                string review = "wait 2\nwait 1\nDown\nDown\nDown\nDown\nDown\nReturn\nwait 2\n";
+                var run = ProgramRun.Start(Part, Assembly, new[] { "Sub_Menu=setting" }, review, Settings(server, device));
+                Assert.Contains("PopupBottom name=\"QrCodePopupView\" text=\"DREAM_SAPPS_BUTTON_REVIEWS_7 [COM_SID_CLOSE]\" shown", run.Out);
+                Assert.Contains("TextBox name=\"QrCodePopupView.Url\" text=\"http://127.0.0.1:1/quiz?tkn=k2\" shown", run.Out);
+
+                var closed = ProgramRun.Start(Part, Assembly, new[] { "Sub_Menu=setting" }, review + "Return\nwait 1\n", Settings(server, device));
+                Assert.DoesNotContain("QrCodePopupView", closed.Out);
+                Assert.Contains("ListOption name=\"SettingView.OptionList\" shown", closed.Out);
+            }
+        }
     }
 }
