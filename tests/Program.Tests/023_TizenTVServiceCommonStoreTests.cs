@@ -360,5 +360,23 @@ namespace Program.Tests
                 Assert.Contains("ListOption name=\"SettingView.OptionList\" shown", closed.Out);
             }
         }
+
+        [Fact]
+        public void VoiceSearchInTheStoreShowsTheSearchPlugInsResultsUntilBackReturnsToTheMainPage()
+        {
+            using (var server = StoreServer())
+            {
+                var online = new Dictionary<string, string> { ["db/smarthub/terms_and_conditions"] = "1", ["memory/dnet/status"] = "1", ["memory/wasdb/sync_state"] = "2" };
+                string search = "wait 2\nbixby DeepLink Sub_Menu=search keyword=garden\nwait 2\nwait 1\nwait 1\n";
+                var run = ProgramRun.Start(Part, Assembly, new string[0], search, Settings(server, online));
+                Assert.Contains(server.Requests, r => r.StartsWith("GET /search?keyword=garden&method=text"));
+                Assert.Contains("RootLayout name=\"SearchAllView\" shown", run.Out);
+                Assert.Contains("AppsThumbView name=\"Garden Planner\" text=\"Garden Planner\"", run.Out);
+
+                var back = ProgramRun.Start(Part, Assembly, new string[0], search + "XF86Back\nwait 1\nXF86Back\nwait 1\n", Settings(server, online));
+                Assert.DoesNotContain("SearchAllView", back.Out);
+                Assert.Contains("Header name=\"MainView.Header\" text=\"COM_SID_HOME_CEFEB_APPS\" shown", back.Out);
+            }
+        }
     }
 }
