@@ -378,5 +378,17 @@ namespace Program.Tests
                 Assert.Contains("Header name=\"MainView.Header\" text=\"COM_SID_HOME_CEFEB_APPS\" shown", back.Out);
             }
         }
+
+        [Fact]
+        public void TroubleshootOnTheInstallsNetworkErrorOpensTheConnectionTestAndTheDetailStays()
+        {
+            using (var server = StoreServer())
+            {
+                var run = ProgramRun.Start(Part, Assembly, new[] { Detail, "widget_id=org.example.game" }, "wait 2\nset network/default_gateway=false\nReturn\nwait 1\nReturn\nwait 1\n", Settings(server));
+                Assert.Contains("I/APPCONTROL: launch app=org.tizen.smarthub-connection-test", run.Err);
+                Assert.DoesNotContain("Main function exception", run.Err);
+                Assert.Contains("TextBox name=\"DetailView.Title\" text=\"Space Game\" shown", run.Out);
+            }
+        }
     }
 }

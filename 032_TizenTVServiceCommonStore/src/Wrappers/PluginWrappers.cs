@@ -220,8 +220,10 @@ namespace Tizen.TV.Service.CommonStore
             {
                 msgBoxType = shownType,
                 buttonIndex = (int)result["FocusButtonIndex"],
-                param = shownParam,
+                param = shownParam ?? new JsonData(),
             };
+            // Which popup the plug-in showed (the Wi-Fi connect one or the troubleshoot one) is its userParam.
+            msgBoxEvent.param[CommonDefines.USER_PARAM] = result["userParam"]?.ToString() ?? "";
             netErrorPopupPlugIn?.Hide();
             EventMediator.Trigger(EventManager.MSG_POPUP_BUTTON_CLICKED, msgBoxEvent);
         }
