@@ -376,5 +376,77 @@ namespace Program.Tests
                 Assert.DoesNotContain("remove package/org.example.news/version", run.Err);
             }
         }
+
+        [Fact]
+        public void AnAgeLockedDetailAsksTheTvPinAgainWhenTheStoreComesBack()
+        {
+            string adult = "{\"type\": \"app\", \"domain\": [\"app\"], \"app_info\": {\"id\": \"org.example.adult\", \"title\": \"Night Game\", \"fileSize\": \"1048576\", \"fileExtension\": \"wgt\", \"limitAge\": \"18\"}}";
+            using (var server = SearchServerHost.Start(adult))
+            {
+                var device = new Dictionary<string, string> { ["db/comss/countrycode"] = "BR", ["db/age/lock"] = "18", ["db/menu/system/change_pin"] = "1234" };
+                string[] args = { Detail, "widget_id=org.example.adult", "caller=org.example.caller" };
+                string reopen = "wait 2\nwait 1\n1\n2\n3\n4\nwait 1\npause\nlaunch caller=org.tizen.voice-client launcherType=voice\nwait 1\n";
+                var wrong = ProgramRun.Start(Part, Assembly, args, reopen + "4\n3\n2\n1\nwait 1\n", Settings(server, device));
+                Assert.Contains("TextBox name=\"DetailView.Title\" text=\"Night Game\" shown", wrong.Out);
+                Assert.Contains("Pin1Line name=\"PinPopupView.Pin\" text=\"COM_ENTER_YOUR_PIN_KR_PIN [----]\" shown", wrong.Out);
+
+                var right = ProgramRun.Start(Part, Assembly, args, reopen + "1\n2\n3\n4\nwait 1\n", Settings(server, device));
+                Assert.Contains("TextBox name=\"DetailView.Title\" text=\"Night Game\" shown", right.Out);
+                Assert.DoesNotContain("PinPopupView", right.Out);
+            }
+        }
+
+        [Fact]
+        public void ABetaAppsReviewOptionShowsItsReviewAddressUntilCloseClosesIt()
+        {
+            string quiz = "{\"type\":\"app\",\"app_info\":{\"id\":\"org.example.quiz\",\"title\":\"Quiz\",\"version\":\"3.0\",\"fileSize\":\"4096\",\"fileExtension\":\"wgt\","
+                + "\"beta\":{\"betaTargetGroupTag\":\"Q7\",\"appReviewURL\":\"http://127.0.0.1:1/quiz\",\"tkn\":\"k2\"}}}";
+            using (var server = SearchServerHost.Start(quiz))
+            {
+                var device = new Dictionary<string, string>
+                {
+                    ["package/org.example.quiz/version"] = "3.1", ["package/org.example.quiz/title"] = "Quiz",
+                    ["package/org.example.quiz/target_group_tag"] = "Q7", ["package/org.example.quiz/target_group_type"] = "CB", ["db/was/btgid"] = "Q7",
+                };
+                string review = "wait 2\nwait 1\nDown\nDown\nDown\nDown\nDown\nReturn\nwait 2\n";
+                var run = ProgramRun.Start(Part, Assembly, new[] { "Sub_Menu=setting" }, review, Settings(server, device));
+                Assert.Contains("PopupBottom name=\"QrCodePopupView\" text=\"DREAM_SAPPS_BUTTON_REVIEWS_7 [COM_SID_CLOSE]\" shown", run.Out);
+                Assert.Contains("TextBox name=\"QrCodePopupView.Url\" text=\"http://127.0.0.1:1/quiz?tkn=k2\" shown", run.Out);
+
+                var closed = ProgramRun.Start(Part, Assembly, new[] { "Sub_Menu=setting" }, review + "Return\nwait 1\n", Settings(server, device));
+                Assert.DoesNotContain("QrCodePopupView", closed.Out);
+                Assert.Contains("ListOption name=\"SettingView.OptionList\" shown", closed.Out);
+            }
+        }
+
+        [Fact]
+        public void VoiceSearchInTheStoreShowsTheSearchPlugInsResultsUntilBackReturnsToTheMainPage()
+        {
+            using (var server = StoreServer())
+            {
+                var online = new Dictionary<string, string> { ["db/smarthub/terms_and_conditions"] = "1", ["memory/dnet/status"] = "1", ["memory/wasdb/sync_state"] = "2" };
+                string search = "wait 2\nbixby DeepLink Sub_Menu=search keyword=garden\nwait 2\nwait 1\nwait 1\n";
+                var run = ProgramRun.Start(Part, Assembly, new string[0], search, Settings(server, online));
+                Assert.Contains(server.Requests, r => r.StartsWith("GET /search?keyword=garden&method=text"));
+                Assert.Contains("RootLayout name=\"SearchAllView\" shown", run.Out);
+                Assert.Contains("AppsThumbView name=\"Garden Planner\" text=\"Garden Planner\"", run.Out);
+
+                var back = ProgramRun.Start(Part, Assembly, new string[0], search + "XF86Back\nwait 1\nXF86Back\nwait 1\n", Settings(server, online));
+                Assert.DoesNotContain("SearchAllView", back.Out);
+                Assert.Contains("Header name=\"MainView.Header\" text=\"COM_SID_HOME_CEFEB_APPS\" shown", back.Out);
+            }
+        }
+
+        [Fact]
+        public void TroubleshootOnTheInstallsNetworkErrorOpensTheConnectionTestAndTheDetailStays()
+        {
+            using (var server = StoreServer())
+            {
+                var run = ProgramRun.Start(Part, Assembly, new[] { Detail, "widget_id=org.example.game" }, "wait 2\nset network/default_gateway=false\nReturn\nwait 1\nReturn\nwait 1\n", Settings(server));
+                Assert.Contains("I/APPCONTROL: launch app=org.tizen.smarthub-connection-test", run.Err);
+                Assert.DoesNotContain("Main function exception", run.Err);
+                Assert.Contains("TextBox name=\"DetailView.Title\" text=\"Space Game\" shown", run.Out);
+            }
+        }
     }
 }
