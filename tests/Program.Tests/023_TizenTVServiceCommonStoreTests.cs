@@ -339,5 +339,90 @@ namespace Program.Tests
                 Assert.Contains(server.Requests, r => r.StartsWith("GET /store/marketplace/v2/detail/org.example.q19?"));
             }
         }
+
+        [Fact]
+        public void StartClearsTheCachesAfterASmartHubResetOrACountryChangeOnly()
+        {
+            using (var server = StoreServer())
+            {
+                var saved = new Dictionary<string, string>
+                {
+                    ["db/smarthub/reset"] = "1", ["db/comss/countrycode"] = "FR",
+                    ["preference/StoreLocalStorage"] = "countryCode", ["preference/StoreLocalStorage.countryCode"] = "IT",
+                };
+                var moved = ProgramRun.Start(Part, Assembly, new string[0], "wait 2\n", Settings(server, saved));
+                Assert.Contains("I/DEVICE: set preference/StoreLocalStorage.countryCode=\n", moved.Err);
+                Assert.Contains("I/DEVICE: set db/appstore/app/cache=\n", moved.Err);
+                Assert.Contains("I/DEVICE: set preference/StoreLocalStorage.countryCode=FR\n", moved.Err);
+
+                saved["preference/StoreLocalStorage.countryCode"] = "FR";
+                var same = ProgramRun.Start(Part, Assembly, new string[0], "wait 2\n", Settings(server, saved));
+                Assert.DoesNotContain("set db/appstore/app/cache=", same.Err);
+                Assert.Contains("MainView.AppList0", same.Out);
+
+                saved["db/smarthub/reset"] = "0";
+                var reset = ProgramRun.Start(Part, Assembly, new string[0], "wait 2\n", Settings(server, saved));
+                Assert.Contains("I/DEVICE: set preference/StoreLocalStorage.countryCode=\n", reset.Err);
+                Assert.Contains("I/DEVICE: set db/smarthub/reset=1", reset.Err);
+            }
+        }
+
+        [Fact]
+        public void HeldReturnOnABetaAppInMyAppsOffersReinstallDetailsAndLeave()
+        {
+            using (var server = StoreServerWithMyApps())
+            {
+                var device = Installed("org.example.game");
+                device["package/org.example.game/target_group_tag"] = "G2";
+                device["package/org.example.game/target_group_type"] = "CB";
+                device["db/was/btgid"] = "G2";
+                string menu = "wait 2\nwait 1\nwait 1\nwait 1\nhold Return 2\nwait 1\nDown\nDown\n";
+                var reinstall = ProgramRun.Start(Part, Assembly, new string[0], menu + "Return\nwait 2\n", Settings(server, device));
+                Assert.Contains("TextTileSingleLine name=\"Option4\" text=\"COM_SID_BCW_CCOCT_LEAVE\"", reinstall.Out);
+                Assert.Contains("WAS: install app= operation= extra={id=org.example.game, reinstall=true}", reinstall.Err);
+
+                var details = ProgramRun.Start(Part, Assembly, new string[0], menu + "Down\nReturn\nwait 2\n", Settings(server, device));
+                Assert.Contains("TextBox name=\"DetailView.Title\" text=\"Space Game\" shown", details.Out);
+
+                var leave = ProgramRun.Start(Part, Assembly, new string[0], menu + "Down\nDown\nReturn\nwait 2\n", Settings(server, device));
+                Assert.Contains("WAS: uninstall app= operation= extra={id=org.example.game}", leave.Err);
+                Assert.Contains("I/DEVICE: set db/was/btgid=\n", leave.Err);
+            }
+        }
+
+        [Fact]
+        public void OnResumeTheStoreFollowsTheInstallStillRunningAtOnceOrAfterTwoSecondsWithUpdateNotices()
+        {
+            using (var server = StoreServer())
+            {
+                var synced = new Dictionary<string, string> { ["was/sync_status"] = "InSync" };
+                string input = "wait 2\nReturn\nwait 1\npause\nresume\nwait 1\nwait 1\nwait 1\nwait 1\nwait 1\n";
+                var run = ProgramRun.Start(Part, Assembly, new[] { Detail, "widget_id=org.example.game" }, input, Settings(server, synced));
+                string resumed = run.Err.Substring(run.Err.IndexOf("state Stat_Pause -> Stat_Active"));
+                Assert.Contains("org.example.game is installing.", resumed);
+                Assert.Contains("ButtonBasicText name=\"DetailView.Install\" text=\"COM_SID_OPEN\"", run.Out);
+
+                synced["db/comss/countrycode"] = "FR";
+                var notices = ProgramRun.Start(Part, Assembly, new[] { Detail, "widget_id=org.example.game" }, input, Settings(server, synced));
+                resumed = notices.Err.Substring(notices.Err.IndexOf("state Stat_Pause -> Stat_Active"));
+                Assert.Contains("milliSec = 2000", resumed);
+                Assert.Contains("GetInstallingApps IN.", resumed.Substring(resumed.IndexOf("milliSec = 2000")));
+            }
+        }
+
+        [Fact]
+        public void MyAppsRowIsRedrawnWithTheAppsOfAUsbDriveWhenItIsConnected()
+        {
+            using (var server = StoreServerWithMyApps())
+            {
+                var device = Installed("org.example.game");
+                device["was/sync_status"] = "SCHEDULED";
+                string usb = "set package/org.example.paint/version=2.0\nset package/org.example.paint/title=Paint\nset memory/usb/connected=true\nset memory/was/app/change=1\nwait 1\n";
+                var run = ProgramRun.Start(Part, Assembly, new string[0], "wait 2\nwait 1\nwait 1\nwait 1\n" + usb, Settings(server, device));
+                int paint = run.Out.IndexOf("MainDownloadListItemView url=\"/opt/share/webappservice/apps_icon/all/org.example.paint/icon.png\" shown");
+                Assert.True(paint > 0);
+                Assert.True(run.Out.IndexOf("apps_icon/all/org.example.game/icon.png") > paint);
+            }
+        }
     }
 }
