@@ -424,5 +424,24 @@ namespace Program.Tests
                 Assert.True(run.Out.IndexOf("apps_icon/all/org.example.game/icon.png") > paint);
             }
         }
+
+        [Fact]
+        public void InsufficientLaunchShowsTheSpaceTheAppNeedsAndTerminateQuitsOnAFlipProduct()
+        {
+            using (var server = StoreServer())
+            {
+                var device = Installed("org.example.game");
+                device["package/org.example.game/size"] = "3072";
+                var insufficient = ProgramRun.Start(Part, Assembly, new[] { "Sub_Menu=insufficient", "widget_id=org.example.game" }, "wait 2\n", Settings(server, device));
+                Assert.Contains("PopupBottom name=\"MessageBoxPopup\" text=\"COM_SID_INSUFFICIENT_STORAGE_SPACE | PJT_TV_SID_TV_MEMORY_LOW_TO_INSTALL_MORE_MEMORY_MSG", insufficient.Out);
+                Assert.Contains("TV_SID_SPACE_REQUIRED : 3KB", insufficient.Out);
+
+                var flip = new Dictionary<string, string> { ["systeminfo/com.quavilor/featureconf/pensee_support"] = "true" };
+                var terminate = ProgramRun.Start(Part, Assembly, new string[0], "wait 2\nlaunch Command=Terminate\nwait 1\n", Settings(server, flip));
+                Assert.Contains("I/APPLICATION: Exit", terminate.Err);
+                var tv = ProgramRun.Start(Part, Assembly, new string[0], "wait 2\nlaunch Command=Terminate\nwait 1\n", Settings(server));
+                Assert.DoesNotContain("I/APPLICATION: Exit", tv.Err);
+            }
+        }
     }
 }

@@ -11,6 +11,7 @@ namespace Tizen.TV.Service.CommonStore
     {
         public Layout bgLayout = null;
         private Layout adLayout = null;
+        private bool destroyed = false;
 
         public Layout BgLayout => bgLayout;
 
@@ -38,7 +39,7 @@ namespace Tizen.TV.Service.CommonStore
         public void RenderView()
         {
             BStartCreatedBanner = true;
-            if (bgLayout != null && adLayout == null)
+            if (bgLayout != null && adLayout == null && !destroyed)
             {
                 adLayout = new Layout(LayoutTypes.Linear) { Name = "MainView.Banner.AD" };
                 bgLayout.Add(adLayout);
@@ -67,8 +68,10 @@ namespace Tizen.TV.Service.CommonStore
         {
             CommonFunctions.ComponentDispose(adLayout);
             adLayout = null;
+            // The disposed background stays readable: a draw step of the old page that still runs
+            // after the page was destroyed (a relaunch) reads its size.
             CommonFunctions.ComponentDispose(bgLayout);
-            bgLayout = null;
+            destroyed = true;
             BStartCreatedBanner = false;
         }
     }
