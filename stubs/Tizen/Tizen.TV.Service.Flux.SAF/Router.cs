@@ -50,15 +50,15 @@ namespace Tizen.TV.Service.Flux.SAF
             }
         }
 
-        /// <summary>Destroys every view but the current one (or all of them).</summary>
-        public void ClearHistory(bool keepCurrent)
+        /// <summary>Forgets every view of the history; destroys them too when destroy is true (a view left is
+        /// only hidden by its program: the store's main page holds the window's root layout).</summary>
+        public void ClearHistory(bool destroy)
         {
-            int keep = keepCurrent && stack.Count > 0 ? 1 : 0;
-            while (stack.Count > keep)
+            while (stack.Count > 0)
             {
-                var view = stack[stack.Count - 1 - keep];
-                stack.RemoveAt(stack.Count - 1 - keep);
-                view.Value.DestroyView();
+                var view = stack[stack.Count - 1];
+                stack.RemoveAt(stack.Count - 1);
+                if (destroy) view.Value.DestroyView();
             }
         }
 
