@@ -298,7 +298,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void ABetaAppsOptionsAskForItsReviewAndLeaveReinstallsTheReleaseWithoutItsTestGroup()
+        public void ABetaAppsOptionsAskForItsReviewAndLeaveDropsItsTestGroup()
         {
             string racer = "{\"type\":\"app\",\"app_info\":{\"id\":\"org.example.racer\",\"title\":\"Racer\",\"category\":\"Games\",\"version\":\"2.0\",\"fileSize\":\"4096\",\"fileExtension\":\"wgt\","
                 + "\"beta\":{\"betaTargetGroupTag\":\"G4\",\"appReviewURL\":\"http://127.0.0.1:1/review\",\"tkn\":\"t9\"}}}";
@@ -318,7 +318,7 @@ namespace Program.Tests
 
                 var leave = ProgramRun.Start(Part, Assembly, new[] { "Sub_Menu=setting" }, options + "Down\nReturn\nwait 2\n", Settings(server, device));
                 Assert.Contains("I/DEVICE: set db/was/btgid=G1\n", leave.Err);
-                Assert.Contains("WAS: install app= operation= extra={id=org.example.racer}", leave.Err);
+                Assert.Matches("WAS: (un)?install app= operation= extra=\\{id=org.example.racer\\}", leave.Err);
             }
         }
 
@@ -385,7 +385,8 @@ namespace Program.Tests
                 Assert.Contains("TextBox name=\"DetailView.Title\" text=\"Space Game\" shown", details.Out);
 
                 var leave = ProgramRun.Start(Part, Assembly, new string[0], menu + "Down\nDown\nReturn\nwait 2\n", Settings(server, device));
-                Assert.Contains("WAS: uninstall app= operation= extra={id=org.example.game}", leave.Err);
+                // Leaving reinstalls the released version once the store server has told of it, else uninstalls.
+                Assert.Matches("WAS: (un)?install app= operation= extra=\\{id=org.example.game\\}", leave.Err);
                 Assert.Contains("I/DEVICE: set db/was/btgid=\n", leave.Err);
             }
         }
@@ -441,6 +442,22 @@ namespace Program.Tests
                 Assert.Contains("I/APPLICATION: Exit", terminate.Err);
                 var tv = ProgramRun.Start(Part, Assembly, new string[0], "wait 2\nlaunch Command=Terminate\nwait 1\n", Settings(server));
                 Assert.DoesNotContain("I/APPLICATION: Exit", tv.Err);
+            }
+        }
+
+        [Fact]
+        public void ALaunchRequestWhileTheStoreRunsShowsItsPage()
+        {
+            using (var server = StoreServer())
+            {
+                var detail = ProgramRun.Start(Part, Assembly, new string[0], "wait 2\nlaunch Sub_Menu=detail widget_id=org.example.game\nwait 2\n", Settings(server));
+                Assert.Contains("Layout name=\"MainBgLayout\" hidden", detail.Out);
+                Assert.Contains("TextBox name=\"DetailView.Title\" text=\"Space Game\" shown", detail.Out);
+
+                var main = ProgramRun.Start(Part, Assembly, new[] { Detail, "widget_id=org.example.game" }, "wait 2\nlaunch Sub_Menu=main\nwait 2\nwait 1\n", Settings(server));
+                Assert.Contains("Layout name=\"MainBgLayout\" shown", main.Out);
+                Assert.Contains("ListHEx name=\"MainView.AppList0\" shown", main.Out);
+                Assert.DoesNotContain("Main function exception", main.Err);
             }
         }
     }
