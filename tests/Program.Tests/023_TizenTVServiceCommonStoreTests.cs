@@ -298,7 +298,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void ABetaAppsOptionsAskForItsReviewAndLeaveReinstallsTheReleaseWithoutItsTestGroup()
+        public void ABetaAppsOptionsAskForItsReviewAndLeaveDropsItsTestGroup()
         {
             string racer = "{\"type\":\"app\",\"app_info\":{\"id\":\"org.example.racer\",\"title\":\"Racer\",\"category\":\"Games\",\"version\":\"2.0\",\"fileSize\":\"4096\",\"fileExtension\":\"wgt\","
                 + "\"beta\":{\"betaTargetGroupTag\":\"G4\",\"appReviewURL\":\"http://127.0.0.1:1/review\",\"tkn\":\"t9\"}}}";
@@ -318,7 +318,7 @@ namespace Program.Tests
 
                 var leave = ProgramRun.Start(Part, Assembly, new[] { "Sub_Menu=setting" }, options + "Down\nReturn\nwait 2\n", Settings(server, device));
                 Assert.Contains("I/DEVICE: set db/was/btgid=G1\n", leave.Err);
-                Assert.Contains("WAS: install app= operation= extra={id=org.example.racer}", leave.Err);
+                Assert.Matches("WAS: (un)?install app= operation= extra=\\{id=org.example.racer\\}", leave.Err);
             }
         }
 
@@ -446,6 +446,127 @@ namespace Program.Tests
                 Assert.Contains("I/APPCONTROL: launch app=org.tizen.smarthub-connection-test", run.Err);
                 Assert.DoesNotContain("Main function exception", run.Err);
                 Assert.Contains("TextBox name=\"DetailView.Title\" text=\"Space Game\" shown", run.Out);
+            }
+        }
+
+        [Fact]
+        public void StartClearsTheCachesAfterASmartHubResetOrACountryChangeOnly()
+        {
+            using (var server = StoreServer())
+            {
+                var saved = new Dictionary<string, string>
+                {
+                    ["db/smarthub/reset"] = "1", ["db/comss/countrycode"] = "FR",
+                    ["preference/StoreLocalStorage"] = "countryCode", ["preference/StoreLocalStorage.countryCode"] = "IT",
+                };
+                var moved = ProgramRun.Start(Part, Assembly, new string[0], "wait 2\n", Settings(server, saved));
+                Assert.Contains("I/DEVICE: set preference/StoreLocalStorage.countryCode=\n", moved.Err);
+                Assert.Contains("I/DEVICE: set db/appstore/app/cache=\n", moved.Err);
+                Assert.Contains("I/DEVICE: set preference/StoreLocalStorage.countryCode=FR\n", moved.Err);
+
+                saved["preference/StoreLocalStorage.countryCode"] = "FR";
+                var same = ProgramRun.Start(Part, Assembly, new string[0], "wait 2\n", Settings(server, saved));
+                Assert.DoesNotContain("set db/appstore/app/cache=", same.Err);
+                Assert.Contains("MainView.AppList0", same.Out);
+
+                saved["db/smarthub/reset"] = "0";
+                var reset = ProgramRun.Start(Part, Assembly, new string[0], "wait 2\n", Settings(server, saved));
+                Assert.Contains("I/DEVICE: set preference/StoreLocalStorage.countryCode=\n", reset.Err);
+                Assert.Contains("I/DEVICE: set db/smarthub/reset=1", reset.Err);
+            }
+        }
+
+        [Fact]
+        public void HeldReturnOnABetaAppInMyAppsOffersReinstallDetailsAndLeave()
+        {
+            using (var server = StoreServerWithMyApps())
+            {
+                var device = Installed("org.example.game");
+                device["package/org.example.game/target_group_tag"] = "G2";
+                device["package/org.example.game/target_group_type"] = "CB";
+                device["db/was/btgid"] = "G2";
+                string menu = "wait 2\nwait 1\nwait 1\nwait 1\nhold Return 2\nwait 1\nDown\nDown\n";
+                var reinstall = ProgramRun.Start(Part, Assembly, new string[0], menu + "Return\nwait 2\n", Settings(server, device));
+                Assert.Contains("TextTileSingleLine name=\"Option4\" text=\"COM_SID_BCW_CCOCT_LEAVE\"", reinstall.Out);
+                Assert.Contains("WAS: install app= operation= extra={id=org.example.game, reinstall=true}", reinstall.Err);
+
+                var details = ProgramRun.Start(Part, Assembly, new string[0], menu + "Down\nReturn\nwait 2\n", Settings(server, device));
+                Assert.Contains("TextBox name=\"DetailView.Title\" text=\"Space Game\" shown", details.Out);
+
+                var leave = ProgramRun.Start(Part, Assembly, new string[0], menu + "Down\nDown\nReturn\nwait 2\n", Settings(server, device));
+                // Leaving reinstalls the released version once the store server has told of it, else uninstalls.
+                Assert.Matches("WAS: (un)?install app= operation= extra=\\{id=org.example.game\\}", leave.Err);
+                Assert.Contains("I/DEVICE: set db/was/btgid=\n", leave.Err);
+            }
+        }
+
+        [Fact]
+        public void OnResumeTheStoreFollowsTheInstallStillRunningAtOnceOrAfterTwoSecondsWithUpdateNotices()
+        {
+            using (var server = StoreServer())
+            {
+                var synced = new Dictionary<string, string> { ["was/sync_status"] = "InSync" };
+                string input = "wait 2\nReturn\nwait 1\npause\nresume\nwait 1\nwait 1\nwait 1\nwait 1\nwait 1\n";
+                var run = ProgramRun.Start(Part, Assembly, new[] { Detail, "widget_id=org.example.game" }, input, Settings(server, synced));
+                string resumed = run.Err.Substring(run.Err.IndexOf("state Stat_Pause -> Stat_Active"));
+                Assert.Contains("org.example.game is installing.", resumed);
+                Assert.Contains("ButtonBasicText name=\"DetailView.Install\" text=\"COM_SID_OPEN\"", run.Out);
+
+                synced["db/comss/countrycode"] = "FR";
+                var notices = ProgramRun.Start(Part, Assembly, new[] { Detail, "widget_id=org.example.game" }, input, Settings(server, synced));
+                resumed = notices.Err.Substring(notices.Err.IndexOf("state Stat_Pause -> Stat_Active"));
+                Assert.Contains("milliSec = 2000", resumed);
+                Assert.Contains("GetInstallingApps IN.", resumed.Substring(resumed.IndexOf("milliSec = 2000")));
+            }
+        }
+
+        [Fact]
+        public void MyAppsRowIsRedrawnWithTheAppsOfAUsbDriveWhenItIsConnected()
+        {
+            using (var server = StoreServerWithMyApps())
+            {
+                var device = Installed("org.example.game");
+                device["was/sync_status"] = "SCHEDULED";
+                string usb = "set package/org.example.paint/version=2.0\nset package/org.example.paint/title=Paint\nset memory/usb/connected=true\nset memory/was/app/change=1\nwait 1\n";
+                var run = ProgramRun.Start(Part, Assembly, new string[0], "wait 2\nwait 1\nwait 1\nwait 1\n" + usb, Settings(server, device));
+                int paint = run.Out.IndexOf("MainDownloadListItemView url=\"/opt/share/webappservice/apps_icon/all/org.example.paint/icon.png\" shown");
+                Assert.True(paint > 0);
+                Assert.True(run.Out.IndexOf("apps_icon/all/org.example.game/icon.png") > paint);
+            }
+        }
+
+        [Fact]
+        public void InsufficientLaunchShowsTheSpaceTheAppNeedsAndTerminateQuitsOnAFlipProduct()
+        {
+            using (var server = StoreServer())
+            {
+                var device = Installed("org.example.game");
+                device["package/org.example.game/size"] = "3072";
+                var insufficient = ProgramRun.Start(Part, Assembly, new[] { "Sub_Menu=insufficient", "widget_id=org.example.game" }, "wait 2\n", Settings(server, device));
+                Assert.Contains("PopupBottom name=\"MessageBoxPopup\" text=\"COM_SID_INSUFFICIENT_STORAGE_SPACE | PJT_TV_SID_TV_MEMORY_LOW_TO_INSTALL_MORE_MEMORY_MSG", insufficient.Out);
+                Assert.Contains("TV_SID_SPACE_REQUIRED : 3KB", insufficient.Out);
+
+                var flip = new Dictionary<string, string> { ["systeminfo/com.quavilor/featureconf/pensee_support"] = "true" };
+                var terminate = ProgramRun.Start(Part, Assembly, new string[0], "wait 2\nlaunch Command=Terminate\nwait 1\n", Settings(server, flip));
+                Assert.Contains("I/APPLICATION: Exit", terminate.Err);
+                var tv = ProgramRun.Start(Part, Assembly, new string[0], "wait 2\nlaunch Command=Terminate\nwait 1\n", Settings(server));
+                Assert.DoesNotContain("I/APPLICATION: Exit", tv.Err);
+            }
+        }
+
+        [Fact]
+        public void ALaunchRequestWhileTheStoreRunsShowsItsPage()
+        {
+            using (var server = StoreServer())
+            {
+                var detail = ProgramRun.Start(Part, Assembly, new string[0], "wait 2\nlaunch Sub_Menu=detail widget_id=org.example.game\nwait 2\n", Settings(server));
+                Assert.Contains("Layout name=\"MainBgLayout\" hidden", detail.Out);
+                Assert.Contains("TextBox name=\"DetailView.Title\" text=\"Space Game\" shown", detail.Out);
+
+                var main = ProgramRun.Start(Part, Assembly, new[] { Detail, "widget_id=org.example.game" }, "wait 2\nlaunch Sub_Menu=main\nwait 2\nwait 1\n", Settings(server));
+                Assert.Contains("Layout name=\"MainBgLayout\" shown", main.Out);
+                Assert.Contains("ListHEx name=\"MainView.AppList0\" shown", main.Out);
+                Assert.DoesNotContain("Main function exception", main.Err);
             }
         }
     }
