@@ -50,6 +50,18 @@ namespace Tizen.TV.FLUX.Component
 
         internal override string TreeText => text;
 
+        /// <summary>The field's parts: "Label" (the text above the entry), made when first asked for.</summary>
+        public override ComponentBase GetElement(string name)
+        {
+            ComponentBase element = base.GetElement(name);
+            if (element == null && name == "Label")
+            {
+                element = new TextBox { Name = name, Text = LabelText };
+                Add(element);
+            }
+            return element;
+        }
+
         public void ShowInputPanel()
         {
             if (InputPanelShown) return;
