@@ -194,9 +194,9 @@ namespace com.quavilor.tv.CSBilling.Core
                 // Replaces the server status with a generic error, so the view shows a retry
                 // message instead of partial data.
                 JsonObject parseErrorRsp = JsonNode.Parse("{" +
-                    "'status':'1160003', " +
-                    "'resultTitle':'COM_SID_ERROR_KR_ERROR', " +
-                    "'result':'COM_TV_SID_TRY_AGAIN_LATER'" +
+                    "\"status\":\"1160003\", " +
+                    "\"resultTitle\":\"COM_SID_ERROR_KR_ERROR\", " +
+                    "\"result\":\"COM_TV_SID_TRY_AGAIN_LATER\"" +
                     "}").AsObject();
                 ParseBase(parseErrorRsp);
             }

@@ -14,9 +14,9 @@ namespace com.quavilor.tv.CSBilling.Core
         ITEM_NO_SUBSCRIPTION_ITEM = SURSCRIPTION_NO_ITEM,
         ITEM_NO_PURCHASE_ITEM = PURCHASE_NO_ITEM,
         NO_ITEM_PURCHASE_HISTORY = PURCHASE_NO_ITEM,
-        NO_ITEM = 5,
-        REFUND = 6,
-        UNSUBSCRIPTION = 7,
+        NO_ITEM = SURSCRIPTION_NO_ITEM,
+        REFUND = PURCHASE_ITEM,
+        UNSUBSCRIPTION = SURSCRIPTION_ITEM,
     }
 
     public enum PaymentState
@@ -24,7 +24,10 @@ namespace com.quavilor.tv.CSBilling.Core
         eSuccess = 0,
         eFail,
         eCancel,
-        None = 3,
+        // No payment pending (none, idle, or a payment done) is the success state: the pause and the
+        // system events leave it, and the reply is the success code. A payment still pending when the
+        // window goes (WinExit) is cancelled.
+        None = eSuccess,
         NONE = None,
         eIdle = None,
         eUnknown = None,
@@ -34,17 +37,17 @@ namespace com.quavilor.tv.CSBilling.Core
         ePayStateSuccess = eSuccess,
         Complete = eSuccess,
         PaymentCompleted = eSuccess,
+        CardAdded = eSuccess,
         Cancel = eCancel,
         Cancelled = eCancel,
         CLIENT_CACNEL = eCancel,
         ePayStateCancel = eCancel,
         PaymentUserCancel = eCancel,
+        WinExit = eCancel,
         ePayStateFail = eFail,
         PAYMENT_STATE_FAIL_TIMEOUT = eFail,
-        eFailVerifyLater = 4,
-        CardAdded = 5,
-        CardAddFailed = 6,
-        WinExit = eCancel,
+        eFailVerifyLater = eFail,
+        CardAddFailed = eFail,
     }
 
     public enum PROMOTION_ITEM_TYPE

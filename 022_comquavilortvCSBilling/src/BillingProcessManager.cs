@@ -30,13 +30,14 @@ namespace com.quavilor.tv.CSBilling
         /// </summary>
         private string historyReqType = "2"; // default is complete list
         /// <summary>
-        /// Resets per-launch state. Pay state starts as success and the exit type as eExitNull, so
-        /// terminating before any boot type is handled replies with the 0xA3 code.
+        /// Resets per-launch state. Pay state starts as cancel (a purchase is pending until a payment
+        /// is done) and the exit type as eExitNull, so terminating before any boot type is handled
+        /// replies with the 0xA3 code.
         /// </summary>
         public void Init(string appID, string caller)
         {
             RequestManager.Instance.AppID = appID;
-            PaymentManager.Instance.PayState = PaymentState.ePayStateSuccess;
+            PaymentManager.Instance.PayState = PaymentState.ePayStateCancel;
             exitType = ExitType.eExitNull;
         }
 

@@ -1,12 +1,13 @@
 /* Stand-in for the native billing service library (libbilling_api_internal.so): answers each request_api call through
    the registered callback, computed from the request. Invoices come from initPayment's product detail; pay methods,
    coupons and history are empty unless the run's settings file (STUB_SETTINGS) lists them (billing/paymethods,
-   billing/coupons, billing/history, billing/subscriptions: JSON arrays); billing/server=offline|maintenance makes every request fail so.
+   billing/coupons, billing/history, billing/subscriptions: JSON arrays; a refund, cancel, card delete or ZIP change is done for an entry they list); billing/server=offline|maintenance makes every request fail so.
    Every pay request (dummy, card, PayPal, QR) answers unpaid unless the run's data sets billing/pay_status. */
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
 #include <dlfcn.h>
+#include <time.h>
 
 typedef void (*billing_cb)(void *user_data, const char *result);
 static billing_cb callback;
@@ -292,6 +293,49 @@ static char *answer(const char *name, const char *info, const char *optional)
         snprintf(out, 65536, "{\"status\":\"%s\",\"resultTitle\":\"\",\"result\":\"Card registration failed\","
             "\"creditCardInfo\":{\"cardId\":\"N%d\",\"zipCode\":\"%s\"}}", status[0] ? status : "1160301", ++cards, zip);
         free(status);
+    }
+    else if (starts(name, "checkZipCodeValidation"))
+    {
+        /* A US ZIP code has five digits. */
+        char zip[32];
+        size_t k;
+        field(info, "zipcode", zip, sizeof zip);
+        for (k = 0; zip[k] >= '0' && zip[k] <= '9'; k++) ;
+        snprintf(out, 65536, "{\"status\":\"%s\",\"resultTitle\":\"\",\"result\":\"\"}", k == 5 && !zip[k] ? "100000" : "1160003");
+    }
+    else if (starts(name, "getSubscriptionListRelatedWithCreditCard"))
+    {
+        /* The titles of the user's subscriptions paid with the card asked for. */
+        char *subscriptions = listed("billing/subscriptions"), *of_card, names[4096] = "", one[256];
+        const char *p;
+        int n;
+        field(info, "cardId", id, sizeof id);
+        of_card = filtered(subscriptions, "cardId", id[0] ? id : "-", &n);
+        for (p = of_card; (p = strstr(p, "\"productTitle\"")) && strlen(names) + sizeof one < sizeof names; p++)
+        {
+            field(p, "productTitle", one, sizeof one);
+            snprintf(names + strlen(names), sizeof names - strlen(names), "%s\"%s\"", names[0] ? "," : "", one);
+        }
+        snprintf(out, 65536, "{\"status\":\"100000\",\"subscriptionNameList\":[%s]}", names);
+        free(subscriptions);
+        free(of_card);
+    }
+    else if (starts(name, "refundPay") || starts(name, "cancelSubscription") || starts(name, "deletePaymethod")
+        || starts(name, "changeUpdateZipCode"))
+    {
+        /* A change to the user's own purchase, subscription or card: done when the run's data lists it. */
+        int sub = starts(name, "cancelSubscription"), refund = starts(name, "refundPay");
+        char probe[256], end[64] = "", now[32];
+        char *list = listed(sub ? "billing/subscriptions" : refund ? "billing/history" : "billing/paymethods"), *p;
+        time_t t = time(NULL);
+        strftime(now, sizeof now, "%Y%m%d%H%M%S", gmtime(&t));
+        field(info, sub ? "cancelSubscriptionId" : refund ? "invoiceId" : "cardId", id, sizeof id);
+        snprintf(probe, sizeof probe, "\"%s\":\"%s\"", sub ? "subscriptionId" : refund ? "invoiceId" : "cardId", id);
+        p = id[0] ? strstr(list, probe) : NULL;
+        if (p && sub) field(p, "nextPaymentTime", end, sizeof end);
+        snprintf(out, 65536, "{\"status\":\"%s\",\"resultTitle\":\"\",\"result\":\"%s\",\"cancelTime\":\"%s\",\"joinEndTime\":\"%s\"}",
+            p ? "100000" : "1160003", p ? "" : "Not found", now, end);
+        free(list);
     }
     else if (starts(name, "requestPay") || starts(name, "requestDummyPay"))
     {

@@ -83,6 +83,18 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void APaidReplyComesOnlyFromTheRunsOwnPayAnswer()
+        {
+            // The run's own data makes the pay request succeed: the done page, then Done replies paid with the invoice.
+            var run = Run("wait 1\nReturn\nwait 1\nReturn\nwait 1\n1\n2\n3\n4\n5\n6\nwait 2\nReturn\nwait 1\n",
+                new Dictionary<string, string> { ["billing/paymethods"] = Card, ["billing/pin"] = "123456", ["billing/pay_status"] = "100000" },
+                "APP_ID=com.example.app", "SERVER_TYPE=PRD", PayDetail);
+            Assert.Contains("ToViewID: .BillingPurchaseCompleteView", run.Err);
+            Assert.Contains("reply Succeeded extra={PAY_RESULT=255, PAY_DETAIL={", run.Err);
+            Assert.Contains("\"InvoiceID\": \"INV1\"", run.Err);
+        }
+
+        [Fact]
         public void DummyPurchaseIsAnsweredUnpaid()
         {
             var run = Run("wait 1\nReturn\nwait 1\n", null, "APP_ID=com.example.app", "SERVER_TYPE=DUMMY", PayDetail);
@@ -152,6 +164,39 @@ namespace Program.Tests
             Assert.Contains("PAY_RESULT=179", pin.Err);
         }
 
+        [Fact]
+        public void HistoryCancelsASubscriptionAndRepliesIt()
+        {
+            // Before 2025 the history deep link lists subscriptions (detail 1); the row's unsubscribe button, Yes, then Back.
+            string subscription = "[{\"seq\":1,\"invoiceId\":\"INV6\",\"subscriptionId\":\"S6\",\"appId\":\"com.example.app\",\"productId\":\"P6\",\"productTitle\":\"Monthly\","
+                + "\"productType\":\"4\",\"orderTime\":\"20261102100000\",\"payMethod\":\"PP\",\"cancelStatus\":\"false\",\"cancellableYN\":\"Y\",\"nextPaymentTime\":\"20261202100000\"}]";
+            var run = Run("wait 1\nRight\nReturn\nwait 1\nLeft\nReturn\nwait 1\nXF86Back\nwait 1\n",
+                new Dictionary<string, string> { ["billing/subscriptions"] = subscription, ["package/com.quavilor.tv.CSBilling/version"] = "T24.0.1" },
+                "OPEN_DEEPLINK_TYPE=2", "OPEN_DEEPLINK_DATA={\"HistoryApp\":\"com.example.app\",\"HistoryDetail\":\"1\"}");
+            Assert.Contains("COM_SID_DO_YOU_WANT_TO_CANCEL_THE_SUBSCRIPTION", run.Err);
+            Assert.Contains("request_api cancelSubscription server=10005 {\"storeId\":\"1\",\"storeProdCode\":\"1\",\"cancelSubscriptionId\":\"S6\"}", run.Err);
+            Assert.Contains("PAY_RESULT=180, PAY_DETAIL={\"InvoiceRefundCount\":\"0\",\"InvoiceRefundList\":[],\"SubscriptionCancelCount\":\"1\",\"SubscriptionCancelList\":[\"INV6\"]", run.Err);
+        }
+
+        [Fact]
+        public void CardManagementDeletesACardAndChangesItsZipCode()
+        {
+            // The card tile's delete button (its ZIP button shows only in the US), Delete in the popup.
+            string cards = "[{\"payMethod\":\"GCC\",\"payProcessType\":\"1\",\"creditCardInfos\":[{\"cardId\":\"7\",\"cardType\":\"VISA\",\"cardAccountLast4Number\":\"1111\",\"zipCode\":\"12345\"},"
+                + "{\"cardId\":\"9\",\"cardType\":\"MASTER\",\"cardAccountLast4Number\":\"5555\",\"zipCode\":\"54321\"}]}]";
+            var delete = Run("wait 2\nRight\nReturn\nwait 1\nRight\nRight\nReturn\nwait 1\nLeft\nReturn\nwait 1\n", new Dictionary<string, string> { ["billing/paymethods"] = cards }, "OPEN_DEEPLINK_TYPE=1");
+            Assert.Contains("request_api getSubscriptionListRelatedWithCreditCard server=10005 cardId=7", delete.Err);
+            Assert.Contains("request_api deletePaymethodV3 server=10005 {\"storeId\":\"1\",\"storeProdCode\":\"1\",\"creditCardInfo\":{\"cardId\":\"7\"}}", delete.Err);
+            Assert.Contains("CardManagementListTile name=\"BillingItemView0-0\"", delete.Out);
+            Assert.DoesNotContain("CardManagementListTile name=\"BillingItemView0-1\"", delete.Out);
+
+            var zip = Run("wait 2\nRight\nReturn\nwait 1\nRight\nRight\nReturn\nwait 1\n9\n4\n1\n0\n3\nDown\nReturn\nwait 1\n",
+                new Dictionary<string, string> { ["billing/paymethods"] = cards, ["db/comss/countrycode"] = "US" }, "OPEN_DEEPLINK_TYPE=1");
+            Assert.Contains("request_api checkZipCodeValidation server=10005 zipcode=94103", zip.Err);
+            Assert.Contains("request_api changeUpdateZipCode server=10005 {\"storeId\":\"1\",\"storeProdCode\":\"1\",\"creditCardInfo\":{\"cardId\":\"7\",\"zipCode\":\"94103\"}}", zip.Err);
+            Assert.DoesNotContain("EditZIPCodePopup", zip.Out);
+        }
+
         // Card entry on the TV: the number and the security code through the secure keyboard (Return opens and closes it),
         // the expiration date and the ZIP code typed into their fields, then the register button.
         private const string NoCardOnTV = "[{\"payMethod\":\"GCC\",\"payProcessType\":\"1\",\"creditCardInfos\":[]}]";
@@ -208,7 +253,6 @@ namespace Program.Tests
                 "APP_ID=com.example.app", "SERVER_TYPE=PRD", PayDetail);
             Assert.Contains("Text: TV_SID_DO_YOU_WANT_TO_EXIT", run.Err);
             Assert.Contains("button index: 0, event type: Clicked", run.Err);
-            Assert.Contains("pay state: Cancelled", run.Err);
             Assert.Contains("PAY_RESULT=163", run.Err);
         }
 

@@ -197,13 +197,13 @@ namespace com.quavilor.tv.CSBilling.FluxView
                     // RenderFrame.
                     if (e.ButtonIndex == 0)
                     {
-                        BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EVENT_RESET_CODE);
+                        BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV070);
 
                         PINPopupEvent?.Invoke(this, new PINPopupEventArgs(PINPopupEventType.NavigateToQRSetupPINPage, ""));
                     }
                     else if (e.ButtonIndex == 1)
                     {
-                        BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EVENT_CANCEL_RESET_CODE);
+                        BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV071);
                         PINPopupEvent?.Invoke(this, new PINPopupEventArgs(PINPopupEventType.Hide, ""));
                     }
                 }

@@ -439,7 +439,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
 				// names are used for the comparison.
 				if (obj as string == item.ZIPCODE_BUTTON_NAME)
 				{
-					BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EDIT_ZIPCODE_ITEM);
+					BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV151);
 					cardIdChangingZipCode = item.CardId;
 
 					editZipCodePopup = new EditZIPCodePopup(cardIdChangingZipCode);
@@ -454,7 +454,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
 				}
 				else if (obj as string == item.DELETE_BUTTON_NAME)
 				{
-					BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_DELETE_CARD);
+					BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV152);
 					PlayLoading();
 					// The delete flow first asks for the card's subscriptions. The answer arrives
 					// in OnShowSubscriptionNameListPopupReady.

@@ -670,7 +670,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             // Tiles are matched by reference to the view models created in InitButtons.
             if (listBridge.GetData(e.ItemIndex) == resetPinViewModel)
             {
-                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_BL_PPMS_MENU_PAYMENT_PIN_SETTING_SHOW);
+                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_EV073);
                 NavigateFromManagement(".BillingQRForSetupPINView");
             }
             else if (listBridge.GetData(e.ItemIndex) == paypalSignOutViewModel)
@@ -694,7 +694,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             }
             else if (listBridge.GetData(e.ItemIndex) == cardManagementViewModel)
             {
-                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_BL_PPMS_MENU_CARD_MANAGEMENT_SHOW);
+                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_EV155);
                 NavigateFromManagement(".BillingCardManagementView");
             }
             else
@@ -721,7 +721,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
                 }
                 else if (itemViewModel == historyViewModel)
                 {
-                    com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_BL_PPMS_MENU_PURCHASE_HISTORY_SHOW);
+                    com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_EV077);
                 }
                 else if (itemViewModel == subscriptionViewModel)
                 {
@@ -729,11 +729,11 @@ namespace com.quavilor.tv.CSBilling.FluxView
                 }
                 else if (itemViewModel == promotionalCodeViewModel)
                 {
-                    com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_BL_PPMS_MENU_PROMO_CODE_SHOW);
+                    com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_EV116);
                 }
                 else if (itemViewModel == addCardViewModel)
                 {
-                    com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_BL_PPMS_MENU_ADD_CARD_SHOW);
+                    com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_EV154);
                 }
 
                 // Uses the target and parameter that PrepareGridVData set on this tile.
@@ -995,7 +995,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             HidePopup();
             if (e.BackType == PopupBackEventType.Button1Click)
             {
-                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_BL_PPMS_POPUP_PAYPAL_SIGNOUT_YES);
+                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_EV078);
                 // Sign-out and card deletion use the same ready event name. Each ready handler
                 // removes itself as soon as it runs.
                 com.quavilor.tv.CSBilling.Core.EventMediator.OnlyOn(com.quavilor.tv.CSBilling.Core.BillingEvent.GetUniqueEventName("EVENT_DELETE_PAYMETHOD_DATA_READY", viewID), OnSignOutDataReady);
@@ -1005,7 +1005,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             }
             else
             {
-                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_BL_PPMS_POPUP_PAYPAL_SIGNOUT_NO);
+                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_EV079);
                 Tizen.NUI.FocusManager.Instance.SetCurrentFocusView(gridView);
             }
         }
@@ -1017,7 +1017,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
                 OnSignOutDataReady);
             if ("100000" == viewModel.Status)
             {
-                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_BL_PPMS_SAVEDPP_SIGN_OUT_SUCCESS);
+                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_EV080);
                 // These two fields make SetListFocusItemIndex treat the refetch as a PayPal change
                 // and focus the PayPal tile.
                 this.fromViewID = ".BillingPaypalLogoutView";
@@ -1026,7 +1026,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             }
             else
             {
-                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_BL_PPMS_SAVEDPP_SIGN_OUT_FAIL);
+                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_EV081);
                 StopLoading();
                 this.lastFocusObj = gridView;
                 // The server may refuse the sign-out because of subscriptions. In that case the
@@ -1057,7 +1057,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             HidePopup();
             if (e.BackType == PopupBackEventType.Button1Click)
             {
-                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_BL_PPMS_SAVEDKCC_DELETE_CARD_DELETE_YES);
+                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_EV082);
                 // The handler is registered before the request is sent, so the response is not
                 // missed.
                 com.quavilor.tv.CSBilling.Core.EventMediator.OnlyOn(com.quavilor.tv.CSBilling.Core.BillingEvent.GetUniqueEventName("EVENT_DELETE_PAYMETHOD_DATA_READY", viewID),
@@ -1068,7 +1068,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             }
             else
             {
-                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_BL_PPMS_SAVEDKCC_DELETE_CARD_DELETE_NO);
+                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_EV083);
                 Tizen.NUI.FocusManager.Instance.SetCurrentFocusView(gridView);
             }
         }

@@ -170,7 +170,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
         private void DoneButton_OnClickEvent(object sender, System.EventArgs e)
         {
             BillingLogger.Start();
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_BL_ED_E_CP_DONE_CL);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV065);
             // The done event is logged after BillingExit has returned.
             BillingProcessManager.Instance.BillingExit();
             BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_BL_PTN_E_BL_DONE);
@@ -179,7 +179,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
         private void ChgEmailButton_OnClickEvent(object sender, System.EventArgs e)
         {
             BillingLogger.Start();
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_BL_ED_E_CP_CHG_EMAIL_CL);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV066);
             // Remembered so that SelectCancel can return focus here.
             lastFocusObj = chgEmailButton;
 
@@ -193,7 +193,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
         private void SelectDone(object obj, SelectDoneBtnEventArgs e)
         {
             BillingLogger.Info("Select done: " + e.InputString);
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_BL_PTN_E_EM_IME_DONE);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV092);
             // Close the entry before loading starts, then wait for the CHANGE_EMAIL_READY event.
             imeView.Dispose();
             imeView = null;
@@ -206,7 +206,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
         private void SelectCancel(object obj, SelectCancelAndPressReturnKeyEventArgs e)
         {
             BillingLogger.Start();
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_BL_PTN_E_EM_IME_CANCEL);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV093);
             imeView.Dispose();
             imeView = null;
             FocusManager.Instance.SetCurrentFocusView(lastFocusObj);

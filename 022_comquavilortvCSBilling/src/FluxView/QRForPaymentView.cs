@@ -217,7 +217,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             BillingLogger.Info(" ");
             var msgTxt = CommonReosurce.GetTextResource("TV_SID_BILLING_CDJUL_PAYMENT_IS_IN_PROGRESS_IF_YOU_GET_A_NEW_CODE_THE_CURRENT_PAYMENT_WILL_BE_CANCELED_EVEN_IF_YOU_COMPL");
             BillingKPILog.Instance.SetQRPopupMsg(msgTxt);
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_Popup_S_Get_new_code_warning);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV180);
             ShowPopup(CommonReosurce.GetTextResource("COM_DID_MAIN_NOTICE_KR_POPUP"), msgTxt,
                     CommonReosurce.GetTextResource("COM_SID_YES"), CommonReosurce.GetTextResource("COM_SID_NO"), 1, "Y");  // Yes, No
             popup.PopupBackEvent += GetNewCodePopup_OnButtonClickEvent;
@@ -230,7 +230,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             popup.PopupBackEvent -= GetNewCodePopup_OnButtonClickEvent;
             if (e.BackType == PopupBackEventType.Button1Click)
             {
-                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_Popup_P_Get_new_code_warning_Yes);
+                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV181);
                 // Loading stays on until the cancel result arrives. checkStatusType is kept so
                 // OnCancelQRPaymentReady knows to fetch a new code.
                 HidePopup(false);
@@ -240,7 +240,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             }
             else
             {
-                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_Popup_P_Get_new_code_warning_No);
+                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV182);
                 HidePopup(true);
                 checkStatusType = CheckStatusType.eNone;
             }
@@ -249,7 +249,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
         private void SuccessExit()
         {
             BillingLogger.Info();
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_Popup_P_Popup_when_payment_completed);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV173);
             // Pay state and invoice id must be set before BillingExit, because they go into the
             // returned data.
             PaymentManager.Instance.PayState = PaymentState.PAYMENT_STATE_SUCCESS;
@@ -277,7 +277,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             }
             if (e.BackType == PopupBackEventType.Button1Click)
             {
-                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_Popup_P_Payment_in_progress_Exit_this_page_Exit);
+                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV178);
                 HidePopup(false);
                 PlayLoading();
                 // checkStatusType is left as the leaving action, which decides the navigation once
@@ -286,7 +286,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             }
             else
             {
-                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_Popup_P_Payment_in_progress_Exit_this_page_Cancel);
+                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV179);
                 HidePopup(true);
                 checkStatusType = CheckStatusType.eNone;
             }
@@ -422,7 +422,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             }
             else
             {
-                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EventButtonTapFromQRPaymentPage_ButtonContinue);
+                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV168);
                 checkStatusType = CheckStatusType.ePressContinue;
                 PlayLoading();
                 viewModel.GetPayAuthStatus(authenticationCode.Text);
@@ -442,7 +442,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             }
             else
             {
-                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EventButtonTapFromQRPaymentPage_ButtonGetNewCode);
+                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV169);
                 checkStatusType = CheckStatusType.ePressGetNewCode;
                 PlayLoading();
                 viewModel.GetPayAuthStatus(authenticationCode.Text);
@@ -462,7 +462,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             }
             else
             {
-                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EventButtonTapFromQRPaymentPage_ButtonPaymethod);
+                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV170);
                 checkStatusType = CheckStatusType.ePayMethod;
                 PlayLoading();
                 viewModel.GetPayAuthStatus(authenticationCode.Text);

@@ -301,12 +301,12 @@ namespace com.quavilor.tv.CSBilling.FluxView
                 {
                     if (e.ButtonIndex == 0)
                     {
-                        BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_SubscriptionListGoToSubscriptions);
+                        BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV158);
                         PopupBackEvent?.Invoke(this, new SubscriptionListPopupBackEventArgs(SubscriptionListPopupBackEventType.GotoSubscriptions));
                     }
                     else
                     {
-                        BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_SubscriptionListOK);
+                        BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV159);
                         PopupBackEvent?.Invoke(this, new SubscriptionListPopupBackEventArgs(SubscriptionListPopupBackEventType.Ok));
                     }
                     return;
