@@ -364,15 +364,16 @@ static char *answer(const char *name, const char *info, const char *optional)
         char *pin = setting("billing/pin");
         codes++;
         snprintf(out, 65536, "{\"status\":\"100000\",\"authCode\":\"A%04d\",\"checkoutDomain\":\"127.0.0.1\","
-            "\"qrCode\":\"http://127.0.0.1/billing/A%04d\",\"deeplinkUrl\":\"\",\"webBillingClientPayUrl\":\"http://127.0.0.1/billing/pay\","
+            "\"qrCode\":\"http://127.0.0.1/billing/A%04d\",\"deeplinkUrl\":\"http://127.0.0.1/billing/A%04d\",\"webBillingClientPayUrl\":\"http://127.0.0.1/billing/pay\","
             "\"webBillingClientPinUrl\":\"http://127.0.0.1/billing/pin\",\"timeout\":\"300\",\"maxRetryCount\":\"5\",\"isPinExist\":%s}",
-            codes, codes, pin[0] ? "true" : "false");
+            codes, codes, codes, pin[0] ? "true" : "false");
         free(pin);
     }
     else if (strstr(name, "AuthStatus"))
     {
         /* Nothing done yet on the phone: not paid, no PIN set. */
         status = setting("billing/auth_status");
+        if (!invoices) invoices++; /* a QR payment is its own invoice */
         snprintf(out, 65536, "{\"status\":\"100000\",\"paymentStatus\":\"%s\",\"pinStatus\":\"%s\",\"invoiceId\":\"INV%d\"}",
             status[0] ? status : "WAITING", status[0] ? status : "WAITING", invoices);
         free(status);

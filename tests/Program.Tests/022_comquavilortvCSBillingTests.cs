@@ -35,7 +35,10 @@ namespace Program.Tests
         [Fact]
         public void LaunchWithoutDataGrabsKeysThenExits()
         {
-            var run = Run("", null);
+            var run = Run("", new Dictionary<string, string> { ["systemsettings/LocaleCountry"] = "de_DE" });
+            Assert.Contains("KPI AppVersion==============T25.0.1", run.Err);
+            Assert.Contains("Dotnet locale: de-DE", run.Err);
+            Assert.Contains("I/SETTINGS: disabled by com.quavilor.tv.CSBilling: picturesize", run.Err);
             Assert.Contains("I/TVWINDOW: grab XF86Home Shared", run.Err);
             Assert.Contains("Appcontrol ExtraDataCollection Count is zero!", run.Err);
             Assert.Contains("I/APPLICATION: Exit", run.Err);
@@ -121,8 +124,42 @@ namespace Program.Tests
             Assert.Contains("BillingTextBox name=\"authCode\" text=\"A0001\"", run.Out);
             Assert.Contains("request_api checkGCCTokenV3 server=10005 authcode=A0001", run.Err);
             Assert.Contains("TV_SID_BILLING_CBJUL_ADD_PAYMENT_METHOD_VISITING_MSG", run.Out);
-            Assert.Contains("I/KPI: payment  SUCCESS_ADD_CREDIT_CARD", run.Err);
+            Assert.Contains("I/KPI: payment SCNCNTN EV026 {du=", run.Err);
             Assert.Contains("PAY_RESULT=163", run.Err);
+        }
+
+        [Fact]
+        public void QRForPaymentPollsAndRepliesPaidOnlyFromTheRunsData()
+        {
+            // Two methods, none usable: the QR for payment, polled for the phone's answer.
+            var methods = new Dictionary<string, string>
+            {
+                ["billing/paymethods"] = "[{\"payMethod\":\"GCC\",\"payProcessType\":\"2\",\"creditCardInfos\":[]},{\"payMethod\":\"PP\",\"payProcessType\":\"2\"}]",
+                ["billing/pin"] = "123456",
+            };
+            var waiting = Run("wait 2\nwait 15\n", methods, "APP_ID=com.example.app", "SERVER_TYPE=PRD", PayDetail);
+            Assert.Contains("ToViewID: .BillingQRForPaymentView", waiting.Err);
+            Assert.Contains("I/BARCODE: qr http://127.0.0.1/billing/A0001", waiting.Err);
+            Assert.Contains("request_api getQRForPaymentAuthStatus server=10005 authcode=A0001", waiting.Err);
+            Assert.Contains("PAY_RESULT=163", waiting.Err);
+
+            methods["billing/auth_status"] = "SUCCESS";
+            var paid = Run("wait 2\nwait 15\n", methods, "APP_ID=com.example.app", "SERVER_TYPE=PRD", PayDetail);
+            Assert.Contains("reply Succeeded extra={PAY_RESULT=255, PAY_DETAIL={", paid.Err);
+            Assert.Contains("\"InvoiceID\": \"INV1\"", paid.Err);
+        }
+
+        [Fact]
+        public void AddCardDeepLinkRepliesDoneOnlyWhenTheWebsiteAddedTheCard()
+        {
+            // Back on the website QR checks the card: still being added by default, added when the run's data says so.
+            var adding = Run("wait 2\nXF86Back\nwait 1\n", null, "OPEN_DEEPLINK_TYPE=4");
+            Assert.Contains("ToViewID: .BillingAddCardOnWebsiteView", adding.Err);
+            Assert.Contains("request_api checkGCCTokenV3 server=10005 authcode=A0001", adding.Err);
+            Assert.Contains("PAY_RESULT=179", adding.Err);
+
+            var added = Run("wait 2\nXF86Back\nwait 1\n", new Dictionary<string, string> { ["billing/token_status"] = "003" }, "OPEN_DEEPLINK_TYPE=4");
+            Assert.Contains("PAY_RESULT=180", added.Err);
         }
 
         [Fact]
@@ -253,6 +290,7 @@ namespace Program.Tests
                 "APP_ID=com.example.app", "SERVER_TYPE=PRD", PayDetail);
             Assert.Contains("Text: TV_SID_DO_YOU_WANT_TO_EXIT", run.Err);
             Assert.Contains("button index: 0, event type: Clicked", run.Err);
+            Assert.Contains("I/KPI: payment BCEXITYES EV114 {itemid=1;sid=", run.Err);
             Assert.Contains("PAY_RESULT=163", run.Err);
         }
 

@@ -269,7 +269,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             }
             else
             {
-                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_KPI_ADD_PM_MOVE_TO_QR);
+                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV192);
 
                 NavigateInfo info = new NavigateInfo();
                 info.FromViewID = ".BillingPaymentMethodView";
