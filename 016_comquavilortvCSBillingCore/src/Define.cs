@@ -237,9 +237,6 @@ namespace com.quavilor.tv.CSBilling.Core
         /// includes NULL. New events go just above it, which raises it by one.
         /// </summary>
         BL_KPI_EV_MAX                                                   ,///< Max
-        BL_KPI_ADDCARD_KR_AGREENSEND,
-        BL_KPI_ADDCARD_KR_IME_SHOW,
-        BL_KPI_ADDCARD_KR_RECEIVESMS,
         BL_KPI_ADDCARD_KR_TERM_BUTTON,
         BL_KPI_BLCardReg,
         BL_KPI_BLCardRegExit,
@@ -248,14 +245,9 @@ namespace com.quavilor.tv.CSBilling.Core
         BL_KPI_BLPaymentChangeMethod,
         BL_KPI_BLQRContinuePopup,
         BL_KPI_EVENT_CATEGORY_PURCHASE_VIEW_DONT_SHOW_POPUP,
-        BL_KPI_BL_PPMS_MENU_EDITKCC_SHOW,
         BL_KPI_BL_PPMS_POPUP_PAYPAL_SIGNOUT_YES_SHOW,
         BL_KPI_BL_PPMS_POPUP_SIGNOUT_SHOW,
-        BL_KPI_BL_PPMS_SAVEDKCC_DELETE_CARD_SHOW,
-        BL_KPI_BL_PPMS_SAVEDKCC_SIGN_OUT_SUCCESS,
         BL_KPI_BL_PTN_E_BL_DONE,
-        BL_KPI_BUTTON_CONTINUE,
-        BL_KPI_BUTTON_GET_NEW_CODE,
         BL_KPI_BuyAfterAuthPopup,
         BL_KPI_CHANGE_PAY_METHOD_BUTTON,
         BL_KPI_COUPON_ENTERED,
@@ -273,9 +265,6 @@ namespace com.quavilor.tv.CSBilling.Core
         BL_KPI_KPI_UI_SELECT,
         BL_KPI_KpiEventPaymentRequestTimedOut,
         BL_KPI_LIST_OF_SUBSCRIPTIONS_CARD,
-        BL_KPI_MGMT_ADDCARD_KR_PHONENUM_AGREENSEND,
-        BL_KPI_MGMT_ADDCARD_KR_PHONENUM_IME_SHOW,
-        BL_KPI_MGMT_ADDCARD_KR_PHONENUM_RECEIVESMS,
         BL_KPI_MGMT_ADDCARD_KR_REPLACE_AGREENSEND,
         BL_KPI_MGMT_ADDCARD_KR_REPLACE_IME_SHOW,
         BL_KPI_MGMT_ADDCARD_KR_REPLACE_RECEIVESMS,
@@ -289,15 +278,6 @@ namespace com.quavilor.tv.CSBilling.Core
         BL_KPI_SettingsInProgress,
         BL_KPI_VIEW_BINDING_CREDIT,
         BL_KPI_VIEW_BINDING_EXIT,
-        BL_KPI_eEventQuavilorPayConnectionErrorCancel,
-        BL_KPI_eEventQuavilorPayConnectionErrorDone,
-        BL_KPI_eEventQuavilorPayConnectionErrorRequestAgain,
-        BL_KPI_eEventQuavilorPayItemNotAvailableCancel,
-        BL_KPI_eEventQuavilorPayItemNotAvailableDone,
-        BL_KPI_eEventQuavilorPayItemNotAvailableRequestAgain,
-        BL_KPI_eEventQuavilorPayUnknownErrorCancel,
-        BL_KPI_eEventQuavilorPayUnknownErrorDone,
-        BL_KPI_eEventQuavilorPayUnknownErrorRequestAgain,
     };
     
     /// <summary>

@@ -23,13 +23,13 @@ namespace com.quavilor.tv.CSBilling
             switch (model.PopupStatus)
             {
                 case BillingPayWithQuavilorPayPopupModel.PopupStatusType.eQuavilorPayStatusItemNotAvailable:
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_eEventQuavilorPayItemNotAvailableDone);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV141);
                     break;
                 case BillingPayWithQuavilorPayPopupModel.PopupStatusType.eQuavilorPayStatusConnectionErr:
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_eEventQuavilorPayConnectionErrorDone);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV144);
                     break;
                 case BillingPayWithQuavilorPayPopupModel.PopupStatusType.eQuavilorPayStatusUnknownErr:
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_eEventQuavilorPayUnknownErrorDone);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV147);
                     break;
             }
         }
@@ -40,13 +40,13 @@ namespace com.quavilor.tv.CSBilling
             switch (model.PopupStatus)
             {
                 case BillingPayWithQuavilorPayPopupModel.PopupStatusType.eQuavilorPayStatusItemNotAvailable:
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_eEventQuavilorPayItemNotAvailableRequestAgain);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV142);
                     break;
                 case BillingPayWithQuavilorPayPopupModel.PopupStatusType.eQuavilorPayStatusConnectionErr:
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_eEventQuavilorPayConnectionErrorRequestAgain);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV145);
                     break;
                 case BillingPayWithQuavilorPayPopupModel.PopupStatusType.eQuavilorPayStatusUnknownErr:
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_eEventQuavilorPayUnknownErrorRequestAgain);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV148);
                     break;
             }
         }
@@ -57,13 +57,13 @@ namespace com.quavilor.tv.CSBilling
             switch (model.PopupStatus)
             {
                 case BillingPayWithQuavilorPayPopupModel.PopupStatusType.eQuavilorPayStatusItemNotAvailable:
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_eEventQuavilorPayItemNotAvailableCancel);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV143);
                     break;
                 case BillingPayWithQuavilorPayPopupModel.PopupStatusType.eQuavilorPayStatusConnectionErr:
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_eEventQuavilorPayConnectionErrorCancel);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV146);
                     break;
                 case BillingPayWithQuavilorPayPopupModel.PopupStatusType.eQuavilorPayStatusUnknownErr:
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_eEventQuavilorPayUnknownErrorCancel);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV149);
                     break;
             }
         }

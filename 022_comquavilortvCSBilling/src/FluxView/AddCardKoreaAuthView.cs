@@ -354,7 +354,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             this.authCodeClickType = CommonDefines.AuthCodeClickType.CONTINUE;
             PlayLoading();
             viewModel.CheckIfTokenCreate(bgwTid);
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_BUTTON_CONTINUE);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV023);
         }
 
         private void GetNewCodeButton_OnClickEvent(object sender, EventArgs e)
@@ -365,7 +365,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
 
             PlayLoading();
             viewModel.CheckIfTokenCreate(bgwTid);
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_BUTTON_GET_NEW_CODE);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV022);
         }
         protected override bool OnKeyEvent(object source, View.KeyEventArgs e)
         {

@@ -171,12 +171,12 @@ namespace com.quavilor.tv.CSBilling.FluxView
                 }
                 else
                 {
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_MGMT_ADDCARD_KR_PHONENUM_IME_SHOW);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV105);
                 }
             }
             else
             {
-                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_ADDCARD_KR_IME_SHOW);
+                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV101);
             }
         }
 
@@ -200,12 +200,12 @@ namespace com.quavilor.tv.CSBilling.FluxView
                 }
                 else
                 {
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_MGMT_ADDCARD_KR_PHONENUM_AGREENSEND);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV107);
                 }
             }
             else
             {
-                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_ADDCARD_KR_AGREENSEND);
+                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV103);
             }
         }
 
@@ -226,12 +226,12 @@ namespace com.quavilor.tv.CSBilling.FluxView
                     }
                     else
                     {
-                        BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_MGMT_ADDCARD_KR_PHONENUM_RECEIVESMS);
+                        BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV108);
                     }
                 }
                 else
                 {
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_ADDCARD_KR_RECEIVESMS);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV104);
                 }
 
                 // KPI: aiAuthCode, aiBgwTid, ai_CB_to_RecipNum

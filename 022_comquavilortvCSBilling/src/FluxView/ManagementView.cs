@@ -690,7 +690,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
                      "Y");
                 popup.PopupBackEvent += this.DeleteCCPopup_OnButtonClickEvent;
 
-                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_BL_PPMS_SAVEDKCC_DELETE_CARD_SHOW);
+                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_EV076);
             }
             else if (listBridge.GetData(e.ItemIndex) == cardManagementViewModel)
             {
@@ -712,12 +712,12 @@ namespace com.quavilor.tv.CSBilling.FluxView
                 {
                     if ((bool)itemViewModel.NavigateParameter)
                     {
-                        com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_BL_PPMS_MENU_EDITKCC_SHOW);
+                        com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_EV075);
                     }
                 }
                 else if (itemViewModel == editCardViewModel)
                 {
-                    com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_BL_PPMS_MENU_EDITKCC_SHOW);
+                    com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_EV075);
                 }
                 else if (itemViewModel == historyViewModel)
                 {
@@ -1080,7 +1080,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
                 OnDeleteCCDataReady);
             if ("100000" == viewModel.Status)
             {
-                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_BL_PPMS_SAVEDKCC_SIGN_OUT_SUCCESS);
+                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_EV085);
                 // These two fields make SetListFocusItemIndex flag the card change, show the
                 // deleted toast and focus the card tile.
                 this.fromViewID = ".DeleteCardView";
