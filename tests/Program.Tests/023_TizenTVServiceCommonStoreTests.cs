@@ -175,7 +175,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void BackOnTheMainPageAsksToExitAndExitEndsTheProgram()
+        public void BackOnTheMainPageAsksToExitAndExitEndsTheProgramCancelStays()
         {
             using (var server = StoreServer())
             {
@@ -183,6 +183,10 @@ namespace Program.Tests
                 Assert.Contains("\"message\": \"TV_SID_DO_YOU_WANT_TO_EXIT\"", run.Err);
                 Assert.Contains("I/APPLICATION: Exit", run.Err);
                 Assert.Equal(0, run.ExitCode);
+
+                var cancel = ProgramRun.Start(Part, Assembly, new string[0], "wait 2\nwait 1\nwait 1\nwait 1\nXF86Back\nwait 1\nRight\nReturn\nwait 1\n", Settings(server));
+                Assert.DoesNotContain("I/APPLICATION: Exit", cancel.Err);
+                Assert.Contains("Layout name=\"MainBgLayout\" shown", cancel.Out);
             }
         }
 
