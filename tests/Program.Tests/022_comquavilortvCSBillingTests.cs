@@ -184,6 +184,11 @@ namespace Program.Tests
             Assert.Contains("BillingTextTileTripleLine name=\"TextTile\" text=\"Film\"", run.Out);
             Assert.DoesNotContain("Other", run.Out);
             Assert.Contains("PAY_RESULT=179", run.Err);
+
+            // An answer the history cannot read shows the retry popup.
+            var unreadable = Run("wait 1\n", new Dictionary<string, string> { ["billing/history"] = history.Replace("\"seq\":1,", "\"seq\":1,\"cancelStatus\":\"N\",") },
+                "OPEN_DEEPLINK_TYPE=2", "OPEN_DEEPLINK_DATA={\"HistoryApp\":\"com.example.app\",\"HistoryDetail\":\"2\"}");
+            Assert.Contains("BillingPopup text=\"COM_SID_ERROR_KR_ERROR | COM_TV_SID_TRY_AGAIN_LATER [COM_TV_SID_OK]\" shown", unreadable.Out);
         }
 
         [Fact]
