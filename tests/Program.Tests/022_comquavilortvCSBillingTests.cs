@@ -300,6 +300,16 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void ALanguageChangeEndsThePurchaseCancelled()
+        {
+            // The program ends at the change: the Back after it opens no exit popup.
+            var run = Run("wait 2\nset db/menu_widget/language=de_DE.UTF-8\nwait 1\nXF86Back\nwait 1\n", new Dictionary<string, string> { ["billing/paymethods"] = Card },
+                "APP_ID=com.example.app", "SERVER_TYPE=PRD", PayDetail);
+            Assert.DoesNotContain("TV_SID_DO_YOU_WANT_TO_EXIT", run.Err);
+            Assert.Contains("reply Succeeded extra={PAY_RESULT=163, PAY_DETAIL={\"OrderItemID\":\"1\"", run.Err);
+        }
+
+        [Fact]
         public void ServerStatesShowTheirErrorPopups()
         {
             var maintenance = Run("wait 1\n", new Dictionary<string, string> { ["billing/server"] = "maintenance" }, "APP_ID=com.example.app", "SERVER_TYPE=PRD", PayDetail);
