@@ -184,6 +184,11 @@ namespace Program.Tests
             Assert.Contains("BillingTextTileTripleLine name=\"TextTile\" text=\"Film\"", run.Out);
             Assert.DoesNotContain("Other", run.Out);
             Assert.Contains("PAY_RESULT=179", run.Err);
+
+            // An answer the history cannot read shows the retry popup.
+            var unreadable = Run("wait 1\n", new Dictionary<string, string> { ["billing/history"] = history.Replace("\"seq\":1,", "\"seq\":1,\"cancelStatus\":\"N\",") },
+                "OPEN_DEEPLINK_TYPE=2", "OPEN_DEEPLINK_DATA={\"HistoryApp\":\"com.example.app\",\"HistoryDetail\":\"2\"}");
+            Assert.Contains("BillingPopup text=\"COM_SID_ERROR_KR_ERROR | COM_TV_SID_TRY_AGAIN_LATER [COM_TV_SID_OK]\" shown", unreadable.Out);
         }
 
         [Fact]
@@ -292,6 +297,16 @@ namespace Program.Tests
             Assert.Contains("button index: 0, event type: Clicked", run.Err);
             Assert.Contains("I/KPI: payment BCEXITYES EV114 {itemid=1;sid=", run.Err);
             Assert.Contains("PAY_RESULT=163", run.Err);
+        }
+
+        [Fact]
+        public void ALanguageChangeEndsThePurchaseCancelled()
+        {
+            // The program ends at the change: the Back after it opens no exit popup.
+            var run = Run("wait 2\nset db/menu_widget/language=de_DE.UTF-8\nwait 1\nXF86Back\nwait 1\n", new Dictionary<string, string> { ["billing/paymethods"] = Card },
+                "APP_ID=com.example.app", "SERVER_TYPE=PRD", PayDetail);
+            Assert.DoesNotContain("TV_SID_DO_YOU_WANT_TO_EXIT", run.Err);
+            Assert.Contains("reply Succeeded extra={PAY_RESULT=163, PAY_DETAIL={\"OrderItemID\":\"1\"", run.Err);
         }
 
         [Fact]
