@@ -101,6 +101,17 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void SourceKeyAtColdBootPutsTheFocusByTheCategorysPriority()
+        {
+            // A cold boot: no first screen shown since the device started, auto start on.
+            File.Delete("/tmp/firstscreen_done");
+            var run = Shell("wait 1\n", new Dictionary<string, string> { ["db/menu/smart_hub/ontvsetting/auto_start"] = "1" }, "entry_point=source_key");
+            int focus = run.Err.IndexOf("I/FSLOG: onResumeFromCreate=T, needResume=F");
+            Assert.True(focus > run.Err.IndexOf("D/FSLOG: entry_point=source_key"), run.Err);
+            Assert.Contains("I/FSLOG: SendViewEvent SetInitialPosition True", run.Err.Substring(focus));
+        }
+
+        [Fact]
         public void TheBootSoundPlaysOnceTheHomeIsInFullScreenAndTheAudioIsReady()
         {
             File.WriteAllText("/run/.volume_init_ready", "");
