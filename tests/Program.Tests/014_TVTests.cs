@@ -19,7 +19,10 @@ namespace Program.Tests
         private static string Sent;
 
         /// <summary>011 and 025 run first (each from an emptied folder), then the home shell on its own IPC folder.</summary>
-        private static ProgramRun Shell(string input, Dictionary<string, string> settings = null, params string[] args)
+        private static ProgramRun Shell(string input, Dictionary<string, string> settings = null, params string[] args) => Shell(null, input, settings, args);
+
+        /// <param name="before">Run just before the home shell starts (device files it reads at start).</param>
+        private static ProgramRun Shell(Action before, string input, Dictionary<string, string> settings, params string[] args)
         {
             HomeRun.Start("011_ComQuavilorTVHomeSidebar", "Com.Quavilor.TV.Home.Sidebar", "com.quavilor.tv.home.sidebar", "wait 1\n", null);
             HomeRun.Start("025_ComQuavilorTVHomeMedia", "Com.Quavilor.TV.Home.Media", "com.quavilor.tv.home.media", "wait 1\n", null);
@@ -43,6 +46,7 @@ namespace Program.Tests
                 }
                 catch (Exception) { }
             }) { IsBackground = true }.Start();
+            before?.Invoke();
             var run = ProgramRun.Start("014_TV", "com.quavilor.tv.csfs", args, input, all, environment: new Dictionary<string, string> { ["COBA_IPC_DIR"] = ipc });
             Thread.Sleep(300);
             lock (sent) Sent = string.Join("\n", sent);
@@ -104,8 +108,7 @@ namespace Program.Tests
         public void SourceKeyAtColdBootPutsTheFocusByTheCategorysPriority()
         {
             // A cold boot: no first screen shown since the device started, auto start on.
-            File.Delete("/tmp/firstscreen_done");
-            var run = Shell("wait 1\n", new Dictionary<string, string> { ["db/menu/smart_hub/ontvsetting/auto_start"] = "1" }, "entry_point=source_key");
+            var run = Shell(() => File.Delete("/tmp/firstscreen_done"), "wait 1\n", new Dictionary<string, string> { ["db/menu/smart_hub/ontvsetting/auto_start"] = "1" }, "entry_point=source_key");
             int focus = run.Err.IndexOf("I/FSLOG: onResumeFromCreate=T, needResume=F");
             Assert.True(focus > run.Err.IndexOf("D/FSLOG: entry_point=source_key"), run.Err);
             Assert.Contains("I/FSLOG: SendViewEvent SetInitialPosition True", run.Err.Substring(focus));
