@@ -191,6 +191,41 @@ namespace Program.Tests
             Assert.Contains("I/APPCONTROL: launch app=com.quavilor.tv.store operation= extra={Sub_Menu=setting", run.Err);
         }
 
+        /// <summary>
+        /// The tab's rows from the store, then these input lines. The widget (013) is loaded in this program by the hook:
+        /// the stand-in service manager serves a command in the process that registered it, while the home shell (014),
+        /// which loads the widget, is another process. The popups' keys reach only an NUI program's window, so they are
+        /// shown here, not answered.
+        /// </summary>
+        private static ProgramRun Tab(string input, Dictionary<string, string> extra = null)
+        {
+            using var store = Store();
+            var settings = Online(store);
+            foreach (var pair in extra ?? new Dictionary<string, string>()) settings[pair.Key] = pair.Value;
+            return Run("widgets load\nwait 1\nsleep 2\nwait 1\nsleep 1\nwait 1\n" + input + "\nwait 1\nsleep 1\nwait 1\nwait 1\nsleep 1\nwait 1\n", settings, hook: true);
+        }
+
+        [Fact]
+        public void SelectingADownloadedAppLaunchesIt()
+        {
+            var run = Tab("coba select DOWNLOADED-0-org.example.game");
+            Assert.Contains("I/APPCONTROL: launch app=org.example.game", run.Err);
+        }
+
+        [Fact]
+        public void TheDeleteMenuAsksForConfirmation()
+        {
+            var run = Tab("coba menu DOWNLOADED-0-org.example.game ATLauncherMenuDelete");
+            Assert.Contains("I/SAFCommonPlugin: SetParams: popupType = 4 ,title = COM_SID_DELETE ,message = COM_TV_SID_MIX_WANT_TO_DLELTE_KR_ITEM,buttonNum = 2", run.Err);
+        }
+
+        [Fact]
+        public void TheLockMenuAsksForThePin()
+        {
+            var run = Tab("coba menu DOWNLOADED-0-org.example.game ATLauncherMenuLock", new Dictionary<string, string> { ["db/setting/parental/lock"] = "1" });
+            Assert.Contains("E/APPS#: AppsTabWidget Command : AppsTabPinPopupInfo", run.Err);
+        }
+
         [Fact]
         public void AfterTheRefreshIntervalTheNextVisitToTheTabFetchesTheHomeDataAgain()
         {
