@@ -123,7 +123,7 @@ namespace Tizen.TV.Service.CommonStore
             string cache = StoreLocalStorage.Instance.GetItem(CACHE_KEY) as string;
             if (!string.IsNullOrEmpty(cache))
             {
-                EditorChoiceCacheDataCollection = ListItemCollection.FromJson(DetailViewModel.Find(JsonMapper.ToObject(cache), "apps"));
+                EditorChoiceCacheDataCollection = ListItemCollection.FromJson(Items(JsonMapper.ToObject(cache)));
             }
         }
 
@@ -137,6 +137,13 @@ namespace Tizen.TV.Service.CommonStore
             ServerAPI.GetInstance().GetEditorChoiceData("EDITORCHOICE", 1, count);
         }
 
+        /// <summary>The list's apps: the items of its first page ("apps": [{"page", "items"}]).</summary>
+        private static JsonData Items(JsonData response)
+        {
+            JsonData pages = DetailViewModel.Find(response, "apps");
+            return pages != null && pages.IsArray && pages.Count > 0 && pages[0].IsObject && pages[0].ContainsKey("items") ? pages[0]["items"] : pages;
+        }
+
         private void OnDataReady(object obj)
         {
             JsonData response = obj as JsonData;
@@ -144,7 +151,7 @@ namespace Tizen.TV.Service.CommonStore
             {
                 return;
             }
-            EditorChoiceCacheDataCollection = ListItemCollection.FromJson(DetailViewModel.Find(response, "apps"));
+            EditorChoiceCacheDataCollection = ListItemCollection.FromJson(Items(response));
             StoreLocalStorage.Instance.SetItem(CACHE_KEY, response.ToJson());
         }
     }
