@@ -4,7 +4,7 @@
 // elements; each component is shown in the window's view tree as a TextLabel named by its id,
 // holding its current element's JSON. When the host has loaded a presentation library (005), nothing is
 // drawn here: the component is its entity, added, updated and removed through the library. A reload keeps
-// the children whose id stays (moved to their new place), and inserts the new ones after their previous sibling.
+// the children whose id stays (moved to their new place, their own children reloaded), and inserts the new ones after their previous sibling.
 using System.Collections.Generic;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
@@ -153,8 +153,8 @@ namespace Tizen.TV.Service.CoBA.Core
         {
         }
 
-        /// <summary>Makes the children from the ids the cache gives: a child whose id stays is kept and moved to its new
-        /// place, the others leave, each new one is made and inserted after its previous sibling. With a presentation, its
+        /// <summary>Makes the children from the ids the cache gives: a child whose id stays is kept, moved to its new
+        /// place and reloads its own children; the others leave, each new one is made and inserted after its previous sibling. With a presentation, its
         /// stored children are then synced to these (none left: the children are cleared).</summary>
         public void ReloadChild()
         {
@@ -182,10 +182,13 @@ namespace Tizen.TV.Service.CoBA.Core
                 Component child = next[i];
                 if (child != null)
                 {
-                    if (children.IndexOf(child) == i) continue;
-                    children.Remove(child);
-                    children.Insert(i, child);
-                    if (node != null) BPIFactory.Presentation?.MoveItem(node, previous?.node, child.node);
+                    if (children.IndexOf(child) != i)
+                    {
+                        children.Remove(child);
+                        children.Insert(i, child);
+                        if (node != null) BPIFactory.Presentation?.MoveItem(node, previous?.node, child.node);
+                    }
+                    child.ReloadChild();
                     continue;
                 }
                 child = Singleton<ComponentManager>.GetInstance().Create(this, items[i]);
