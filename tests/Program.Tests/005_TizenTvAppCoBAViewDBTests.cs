@@ -82,6 +82,29 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void AMoveFromTheHomeReachesTheAppsTabRowWhoseTilesAreStoredInTheNewOrder()
+        {
+            // Home Media's apps tab (009): the Downloaded row (row 7) of the store's home holds the two installed apps.
+            File.Delete("/home/owner/share/AppsTab/dataCache/DataCache.dat");
+            string empty = "{\"rsp\":{\"stat\":\"ok\",\"err\":null,\"apps\":[{\"items\":[]}],\"categories\":[]}}";
+            using var store = SearchServer.SearchServerHost.Start(new[] { "{\"store_row\":{\"id\":\"DOWNLOADED\",\"title\":\"My Apps\"}}" }
+                .Concat(new[] { "/store/firstscreen/v2/accelerator/APPS", "/apps/marketplace/v2/dynamic/EDITORSCHOICE/apps", "/apps/marketplace/v1/categories/apps" }
+                .Select(path => new System.Text.Json.Nodes.JsonObject { ["file_path"] = path, ["file_content"] = empty }.ToJsonString())).ToArray());
+            var settings = new Dictionary<string, string>
+            {
+                ["Feature_CSFSLaunchID"] = "com.example.csfs", ["disclaimer/agreed"] = "true", ["db/eden/category/list"] = "{\"categories\":[]}",
+                ["network/connected"] = "true", ["network/default_gateway"] = "true", ["rtc/db/comss/gpmurl/apps"] = store.Url,
+                ["package/org.example.game/version"] = "1.0", ["package/org.example.chess/version"] = "1.0",
+            };
+            var home = HomeRun.Start("025_ComQuavilorTVHomeMedia", "Com.Quavilor.TV.Home.Media", "com.quavilor.tv.home.media",
+                "wait 1\nsleep 2\nwait 1\nipc DGB_STUB OnMove KEY_FIRST_PARAM=0 KEY_SECOND_PARAM=1 UID=7\nwait 1\nsleep 1\nwait 1\nsleep 1\nwait 1\n", settings);
+            Assert.Equal("DOWNLOADED-0", home.Entities().First(e => e.UID == 7).entityID);
+            Assert.Contains("OnMove from:0 , to:1", home.Run.Err);
+            Assert.Matches(@"\[MoveItem END\] Entity\(UID\[\d+\], ID\[DOWNLOADED-0-org.example.chess\]\)", home.Run.Err);
+            Assert.Equal(new[] { "DOWNLOADED-0-org.example.chess", "DOWNLOADED-0-org.example.game" }, home.Children("DOWNLOADED-0").Take(2));
+        }
+
+        [Fact]
         public void AMoveOrMenuWithABadIndexIsDroppedAndTheRunGoesOn()
         {
             var home = Start("wait 1\nipc DGB_STUB OnMenuSelected KEY_FIRST_PARAM=4 menuIndex=x\nipc DGB_STUB OnMove KEY_FIRST_PARAM=a KEY_SECOND_PARAM=1 UID=4\n"
