@@ -43,6 +43,15 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void TheWatchdogIsNotifiedAtCreateOnEachTilesFirstViewAndAtTheEnd()
+        {
+            // 011 starts no watchdog timer of its own (its WatchDog's timer is never made): 1 + 11 tiles + 1.
+            var run = Run("wait 1\n");
+            Assert.Equal(13, run.Err.Split('\n').Count(l => l == "D/WATCHDOG: notify"));
+            Assert.EndsWith("D/WATCHDOG: notify", run.Err.TrimEnd());
+        }
+
+        [Fact]
         public void AndroidTvWritesItsOwnTilesAndNoSearch()
         {
             var home = Start("", new Dictionary<string, string>(Home) { ["systeminfo/android_tv"] = "true" });

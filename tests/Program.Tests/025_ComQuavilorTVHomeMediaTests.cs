@@ -37,13 +37,15 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void StoreAppIsAddedToMediaWhenTheHomeReportsThePageReady()
+        public void StoreAppAndSourceAreAddedToMediaWhenTheHomeReportsThePageReady()
         {
-            var home = Start("wait 1\nipc DGB_STUB OnBPIEvent KEY_FIRST_PARAM=READY\nwait 1\n", null, "appId=org.example.app");
-            Assert.Single(home.CallsOf("RequestLoadPage"));
+            var home = Start("wait 1\nipc DGB_STUB OnBPIEvent KEY_FIRST_PARAM=READY\nwait 1\n", null, "appId=org.example.app",
+                "addToHomeType=source", "addToHomeId=HDMI1", "addToHomeSourceType=1");
+            Assert.Equal(2, home.CallsOf("RequestLoadPage").Count);
             int ready = home.Run.Err.IndexOf("I/IPC: call DGB_STUB OnBPIEvent from input {KEY_FIRST_PARAM=READY}");
             int add = home.Run.Err.IndexOf("I/CATEGORY: add app org.example.app to media");
-            Assert.True(ready >= 0 && add > ready, home.Run.Err);
+            int source = home.Run.Err.IndexOf("I/CATEGORY: add source s/source.hdmi#HDMI1 to media launcher from LauncherApi");
+            Assert.True(ready >= 0 && add > ready && source > ready, home.Run.Err);
         }
 
         [Fact]
