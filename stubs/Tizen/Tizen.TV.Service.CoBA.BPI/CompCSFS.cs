@@ -1,6 +1,11 @@
 // Stand-in for the CoBA home's component entity: an entity made from the presentation data of a view
-// database row, whose elements it takes on each update.
+// database row, whose elements it takes on each update. Chosen on the home, it sends the selection to its
+// process (the one whose view database it was read from) on that process's stub port DGB_STUB.
+using System;
 using System.Collections.Generic;
+using Tizen.Applications;
+using Tizen.TV.Service.CoBA.Common.CustomIPC;
+using Tizen.TV.Service.CoBA.Common.CustomIPC.Proxy;
 
 namespace Tizen.TV.Service.CoBA.BPI
 {
@@ -15,6 +20,31 @@ namespace Tizen.TV.Service.CoBA.BPI
             Parent = parent;
             ClassID = classId;
             ID = string.IsNullOrEmpty(instanceId) ? classId : classId + "@" + instanceId;
+            // The view database being read: /home/owner/apps_rw/<process>/shared/trusted/sqlite.db.
+            string[] path = Common.CCDB.PATH.Split('/');
+            int at = Array.IndexOf(path, "apps_rw");
+            BPID = at >= 0 && at + 1 < path.Length ? path[at + 1] : null;
+        }
+
+        /// <summary>The selection goes to the entity's process: its UID, class, element index, the remote and its parent.</summary>
+        public override void OnSelected(Element element)
+        {
+            if (string.IsNullOrEmpty(BPID))
+            {
+                return;
+            }
+            var proxy = new Proxy(BPID, "DGB_STUB");
+            proxy.Connected += (s, e) =>
+            {
+                var bundle = new Bundle();
+                bundle.AddItem(CommonKey.KEY_FIRST_PARAM, UID.ToString());
+                bundle.AddItem(CommonKey.KEY_SECOND_PARAM, ClassID);
+                bundle.AddItem(CommonKey.KEY_THIRD_PARAM, Math.Max(0, Array.IndexOf(Elements, element)).ToString());
+                bundle.AddItem("RemoteType", ((int)RemoteType.Remote).ToString());
+                bundle.AddItem("ParentID", (Parent as CompCSFS)?.ClassID ?? "");
+                proxy.SendAsync("OnSelected", bundle);
+            };
+            proxy.Connect();
         }
 
         /// <summary>The component leaves the page: nothing to release here.</summary>

@@ -120,8 +120,10 @@ namespace Tizen.TV.Service.ViewPlugin
             Focused = false;
         }
 
+        /// <summary>The tile is chosen: the selection goes to its entity (its business process) with its current element.</summary>
         public virtual void OnSelected()
         {
+            MyEntity?.OnSelected(MyEntity.CurrentElement);
         }
 
         public virtual void OnHovered(object source, View.HoverEventArgs e)
