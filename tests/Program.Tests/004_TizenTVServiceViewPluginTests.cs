@@ -241,3 +241,25 @@ namespace Program.Tests
         }
     }
 }
+
+namespace Program.Tests
+{
+    /// <summary>004's tiles from the home shell's start (014, with 004 in its folder) on the apps tab's entities that Home Media writes.</summary>
+    [Collection("Home")]
+    public class AppsTabTilesFromHomeTests
+    {
+        [Fact]
+        public void TheHomeDrawsTheInstalledAppsTileAndChoosingItLaunchesTheApp()
+        {
+            HomeTiles home;
+            using (var store = HomeTiles.Store())
+            {
+                home = HomeTiles.Start(store, new Dictionary<string, string> { ["package/org.example.game/version"] = "1.0", ["package/org.example.game/title"] = "Space Game" },
+                    "DOWNLOADED-0-org.example.game", "wait 1\nReturn\nwait 1\nwait 1\n");
+            }
+            System.IO.File.WriteAllText("/tmp/i1213/t.out", home.Shell.Out + "\n======\n" + home.Shell.Err + "\n=====\n" + home.Media.Err);
+            Assert.Contains("ViewPluginWrapper name=\"ViewPluginWrapper_DOWNLOADED-0-org.example.game\" shown\n", home.Shell.Out);
+            Assert.Contains("launch app=org.example.game", home.Media.Err);
+        }
+    }
+}
