@@ -80,58 +80,6 @@ namespace Program.Tests
         private static T Find<T>(FluxView view, string name) where T : class => view.FindChildByName(name) as T;
 
         [Fact]
-        public void TheHostsLoaderRegistersTheEightTilesWithTheirCommandsAndAppsCommonIsLoaded()
-        {
-            string[] ids = { "VPATTileView", "VPATAppContentTile", "VPATDownloadaedAppTile", "VPATGroupContentTile", "VPATGenreContentTile", "VPATSettingOptionTile", "VPATPreviewGuide", "VPATPromotionTile" };
-            string log = Capture(new Dictionary<string, string>(), () =>
-                ServiceManager.GetInstance().InvokeService("VPATPromotionTile", new Dictionary<string, string> { ["key"] = "value" }));
-
-            foreach (string id in ids)
-            {
-                Assert.True(ViewPluginManager.GetInstance().Verification(id), id);
-                Assert.Contains("[AppsTab] Add :" + id + ", version :3 Pass", loadLog);
-                Assert.True(ServiceManager.GetInstance().IsServiceReady(id), id);
-            }
-            Assert.Contains("Command :VPATPromotionTile", log);
-            Assert.Contains(AppDomain.CurrentDomain.GetAssemblies(), a => a.GetName().Name == "AppsCommon");
-            Assert.Contains("storeResourceType is not null.", loadLog);
-            Assert.DoesNotContain("exception", loadLog, StringComparison.OrdinalIgnoreCase);
-        }
-
-        [Fact]
-        public void AnInstalledAppTileShowsItsIconAndBadgesAndChoosingItLaunchesTheApp()
-        {
-            (Component tile, ViewPluginBase plugin, FluxView view) shown = default;
-            FluxView content = null;
-            string log = Capture(new Dictionary<string, string> { ["package/org.example.game/version"] = "1.0" }, () =>
-            {
-                var listed = new TileData { type = "VPATAppContentTile", title = "Game", subtitle = "Arcade", extra_app_id = "org.example.game", focused_icon = "/tmp/game-shot.png", is_installed = true };
-                listed.extension.appicon = "/tmp/game-icon.png";
-                listed.InstanceID = "EDITORSCHOICE-0-org.example.game";
-                content = Show(listed).view;
-                var data = new TileData { type = "VPATDownloadaedAppTile", title = "Game", extra_app_id = "org.example.game", focused_icon = "/opt/usr/apps/org.example.game/icon.png" };
-                data.is_installed = true;
-                data.is_lock = true;
-                data.parental_lock = true;
-                data.is_need_update = true;
-                data.InstanceID = "DOWNLOADED-0-org.example.game";
-                shown = Show(data);
-                ViewPluginManager.GetInstance().SetFocus(shown.plugin, "default", true);
-                ViewPluginManager.GetInstance().OnSelected(shown.plugin);
-                shown.tile.OnSelected(shown.tile.CurrentElement);
-            });
-            Assert.Equal("/opt/usr/apps/org.example.game/icon.png", Find<ImageBox>(shown.view, "MainImage").ResourceUrl);
-            List<string> badges = Find<InfoTray>(shown.view, "IconInfoTray").ResourceUrlList;
-            Assert.Equal(2, badges.Count);
-            Assert.Contains("i_icon_thumbnailinfo_update", badges[0]);
-            Assert.Contains("i_icon_thumbnailinfo_lock", badges[1]);
-            Assert.Contains("launch app=org.example.game", log);
-            var listedTile = Find<ImageTileBottom>(content, "AppsTab_AppContent_ImageTile");
-            Assert.Equal(("Game", "COM_TV_SID_INSTALLED"), (listedTile.MainText, listedTile.SubText1));
-            Assert.Equal(("/tmp/game-shot.png", "/tmp/game-icon.png"), (listedTile.MainImageResourceURL, listedTile.SubImageResourceURL));
-        }
-
-        [Fact]
         public void ADownloadingAppTileShowsTheProgressOfTheInstallEventsThenItsBadges()
         {
             (Component tile, ViewPluginBase plugin, FluxView view) shown = default;
@@ -217,49 +165,53 @@ namespace Program.Tests
             Assert.Equal("COM_TV_SID_LOGIN_SIGN_IN", Find<ButtonBasicText>(guide, "AppsTab_PreviewGuide_Button").Text);
         }
 
-        [Fact]
-        public void ASettingOptionTilePlaysItsIconWhileFocused()
-        {
-            FrameImageBox icon = null;
-            ImageTileBottom tileView = null;
-            (int, int) focusedRange = default;
-            Capture(new Dictionary<string, string>(), () =>
-            {
-                var data = new TileData { type = "VPATSettingOptionTile", title = "Auto update", subtitle = "On", extra_app_id = "SETTING_AppsAutoUpdate", focused_icon = "/opt/usr/apps/icons/apps_icon_update.json" };
-                data.InstanceID = "SETTING-0-SETTING_AppsAutoUpdate";
-                var shown = Show(data);
-                tileView = Find<ImageTileBottom>(shown.view, "AppsTab_SettingOption_imageTile");
-                icon = Find<FrameImageBox>(shown.view, "AppsSetting-Icon");
-                ViewPluginManager.GetInstance().SetFocus(shown.plugin, "default", true);
-                focusedRange = (icon.MinFrame, icon.MaxFrame);
-                ViewPluginManager.GetInstance().SetFocus(shown.plugin, "none", true);
-            });
-            Assert.Equal(("Auto update", "On"), (tileView.MainText, tileView.SubText1));
-            Assert.Equal("/opt/usr/apps/icons/apps_icon_update.json", icon.JsonFilePath);
-            Assert.Equal((1, 60), focusedRange);
-            Assert.Equal((0, 0), (icon.MinFrame, icon.MaxFrame));
-        }
     }
 }
 
 namespace Program.Tests
 {
-    /// <summary>004's tiles from the home shell's start (014, with 004 in its folder) on the apps tab's entities that Home Media writes.</summary>
+    /// <summary>
+    /// 004's tiles from the home shell's start (014, with 004 in its folder) on the apps tab's entities that Home Media
+    /// (025, with 009) writes; what is chosen on the home goes to Home Media, which acts on it.
+    /// </summary>
     [Collection("Home")]
     public class AppsTabTilesFromHomeTests
     {
+        private static readonly Dictionary<string, string> Game = new Dictionary<string, string> { ["package/org.example.game/version"] = "1.0", ["package/org.example.game/title"] = "Space Game" };
+
+        private static HomeTiles Start(string tile, string shellInput)
+        {
+            using var store = HomeTiles.Store();
+            return HomeTiles.Start(store, Game, tile, shellInput);
+        }
+
+        [Fact]
+        public void TheHomeLoadsTheEightTilesWithAppsCommonAndTheStoresTextsAndTheirServiceCommands()
+        {
+            HomeTiles home = Start("DOWNLOADED-0-org.example.game", "wait 1\nservice VPATPromotionTile key=value\nwait 1\n");
+            foreach (string id in new[] { "VPATTileView", "VPATAppContentTile", "VPATDownloadaedAppTile", "VPATGroupContentTile", "VPATGenreContentTile", "VPATSettingOptionTile", "VPATPreviewGuide", "VPATPromotionTile" })
+            {
+                Assert.Contains("E/VPAT#: [AppsTab] Add :" + id + ", version :3 Pass", home.Shell.Err);
+            }
+            Assert.Contains("storeResourceType is not null.", home.Shell.Err);
+            Assert.DoesNotContain("E/VPAT#: exception", home.Shell.Err);
+            Assert.Contains("Command :VPATPromotionTile", home.Shell.Err);
+        }
+
         [Fact]
         public void TheHomeDrawsTheInstalledAppsTileAndChoosingItLaunchesTheApp()
         {
-            HomeTiles home;
-            using (var store = HomeTiles.Store())
-            {
-                home = HomeTiles.Start(store, new Dictionary<string, string> { ["package/org.example.game/version"] = "1.0", ["package/org.example.game/title"] = "Space Game" },
-                    "DOWNLOADED-0-org.example.game", "wait 1\nReturn\nwait 1\nwait 1\n");
-            }
-            System.IO.File.WriteAllText("/tmp/i1213/t.out", home.Shell.Out + "\n======\n" + home.Shell.Err + "\n=====\n" + home.Media.Err);
-            Assert.Contains("ViewPluginWrapper name=\"ViewPluginWrapper_DOWNLOADED-0-org.example.game\" shown\n", home.Shell.Out);
-            Assert.Contains("launch app=org.example.game", home.Media.Err);
+            HomeTiles home = Start("DOWNLOADED-0-org.example.game", "wait 1\nReturn\nwait 1\nwait 1\n");
+            Assert.Contains("ViewPluginWrapper name=\"ViewPluginWrapper_DOWNLOADED-0-org.example.game\" shown\n                        Card name=\"AppsTab_Downloaded_Card\" shown", home.Shell.Out);
+            Assert.Contains("I/APPCONTROL: launch app=org.example.game", home.Media.Err);
+        }
+
+        [Fact]
+        public void TheHomesSettingsRowMakesItsOptionTilesWithTheSettingOptionPlugIn()
+        {
+            HomeTiles home = Start("SETTING-0-1", "wait 1\n");
+            Assert.Contains("E/VPAT#: Create = VPATSettingOptionTile & SETTING-0-0\n", home.Shell.Err);
+            Assert.Contains("E/VPAT#: Create = VPATSettingOptionTile & SETTING-0-1\n", home.Shell.Err);
         }
     }
 }

@@ -27,7 +27,8 @@ namespace Program.Tests
             .Select(path => new JsonObject { ["file_path"] = path, ["file_content"] = "{\"rsp\":{\"stat\":\"ok\",\"err\":null,\"apps\":[{\"items\":[]}],\"categories\":[]}}" }.ToJsonString()))
             .ToArray());
 
-        /// <param name="settings">Device values of both runs (added to the terms agreed, online, the store at the server).</param>
+        /// <param name="store">The store the apps tab reads (online); null: offline.</param>
+        /// <param name="settings">Device values of both runs (added to the terms agreed and the store's texts in English).</param>
         /// <param name="tile">The media program's tile entity the shell starts after.</param>
         public static HomeTiles Start(SearchServerHost store, Dictionary<string, string> settings, string tile, string shellInput)
         {
@@ -35,15 +36,18 @@ namespace Program.Tests
             {
                 ["disclaimer/agreed"] = "true",
                 ["db/eden/category/list"] = "{\"categories\":[]}",
-                ["network/connected"] = "true",
-                ["network/default_gateway"] = "true",
-                ["rtc/db/comss/gpmurl/apps"] = store.Url,
                 ["package/com.quavilor.tv.store/version"] = "1.0",
                 ["systemsettings/LocaleLanguage"] = "en_US.UTF-8",
                 ["db/home/firstscreen_mode"] = "1",
             };
             foreach (string line in HomeRun.ShellSettings.Split('\n')) all[line.Split('=')[0]] = line.Split('=')[1];
             foreach (var pair in settings) all[pair.Key] = pair.Value;
+            if (store != null)
+            {
+                all["network/connected"] = "true";
+                all["network/default_gateway"] = "true";
+                all["rtc/db/comss/gpmurl/apps"] = store.Url;
+            }
             HomeRun.Start("011_ComQuavilorTVHomeSidebar", "Com.Quavilor.TV.Home.Sidebar", "com.quavilor.tv.home.sidebar", "wait 1\n", null);
             string media = HomeRun.Folder("com.quavilor.tv.home.media");
             if (Directory.Exists(media)) Directory.Delete(media, true);
