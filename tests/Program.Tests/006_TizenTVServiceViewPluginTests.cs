@@ -195,14 +195,29 @@ namespace Program.Tests
         [Fact]
         public void VirtualScreenAndBannerVideoTilesShowTheirScreenAndMedia()
         {
-            Capture(new Dictionary<string, string> { ["systeminfo/tizen_year"] = "9" }, () =>
+            MediaComponent media = null;
+            VirtualScreenComponent screen = null;
+            bool screenShown = false;
+            string log = Capture(new Dictionary<string, string> { ["systeminfo/tizen_year"] = "9" }, () =>
             {
                 Register();
-                Layout screen = ShowRow(("VirtualScreenView", "{\"title\":\"Recent app\"}"));
-                Layout banner = ShowRow(("TopBannerImmersiveView", "{\"title\":\"Movie\",\"focused_icon\":\"/tmp/b.png\"}"));
-                Assert.IsType<VirtualScreenComponent>(Find(screen, "EdenVSComponent"));
-                Assert.IsType<MediaComponent>(Find(banner, "mediaComponent"));
+                CurrentState.ShownWithRecentApp = RecentAppSupportType.Support;
+                Layout screenRow = ShowRow(("VirtualScreenView", "{\"title\":\"Recent app\"}"));
+                FocusLastTile(screenRow);
+                MainLoop.Wait(3000);
+                screen = Assert.IsType<VirtualScreenComponent>(Find(screenRow, "EdenVSComponent"));
+                screenShown = screen.Visibility;
+                Layout banner = ShowRow(("TopBannerImmersiveView", "{\"title\":\"Movie\",\"unfocused_icon\":\"/tmp/b.png\",\"extension\":{\"videoUrl\":\"file:///tmp/movie.mp4\"}}"));
+                FocusLastTile(banner);
+                MainLoop.Wait(3000);
+                media = Assert.IsType<MediaComponent>(Find(banner, "mediaComponent"));
+                CurrentState.ShownWithRecentApp = RecentAppSupportType.None;
             });
+            // With no recent app running, the focused screen tile keeps its thumbnail over the (hidden) virtual screen;
+            // the banner's media shows its still.
+            Assert.False(screenShown);
+            Assert.Contains("Alloc virtual screen id ", log);
+            Assert.Equal("/tmp/b.png", media.AlternativeResourceURL);
         }
 
         [Fact]
