@@ -2,7 +2,8 @@
    the registered callback, computed from the request. Invoices come from initPayment's product detail; pay methods,
    coupons and history are empty unless the run's settings file (STUB_SETTINGS) lists them (billing/paymethods,
    billing/coupons, billing/history, billing/subscriptions: JSON arrays; a refund, cancel, card delete or ZIP change is done for an entry they list); billing/server=offline|maintenance makes every request fail so.
-   Every pay request (dummy, card, PayPal, QR) answers unpaid unless the run's data sets billing/pay_status. */
+   Every pay request (dummy, card, PayPal, QR) answers unpaid unless the run's data sets billing/pay_status; billing/pay_auth is the
+   account's pay authentication in the calculation (PIN_PBP: verified on the phone). */
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
@@ -241,6 +242,7 @@ static char *answer(const char *name, const char *info, const char *optional)
     else if (starts(name, "requestCalc"))
     {
         char *coupons = listed("billing/coupons");
+        char *auth = setting("billing/pay_auth"); /* the account's pay authentication (PIN_PBP: verified on the phone); none by default */
         double saving, total;
         field(info, "couponid", id, sizeof id);
         saving = coupon_amount(coupons, id);
@@ -252,8 +254,9 @@ static char *answer(const char *name, const char *info, const char *optional)
             "\"payAuthenticationType\":\"%s\",\"benefitType\":\"\",\"couponCount\":%d,\"markingCouponId\":\"%s\","
             "\"couponDetails\":%s,\"giftCardCount\":0,\"registeredGiftCards\":[]}",
             saving, saving, total, total, saving, saving,
-            "", count(coupons), id, coupons);
+            auth, count(coupons), id, coupons);
         free(coupons);
+        free(auth);
     }
     else if (starts(name, "getUserPaymethodInfo"))
     {
@@ -371,11 +374,11 @@ static char *answer(const char *name, const char *info, const char *optional)
     }
     else if (strstr(name, "AuthStatus"))
     {
-        /* Nothing done yet on the phone: not paid, no PIN set. */
+        /* Nothing done yet on the phone (ONGOING): not paid, no PIN set. */
         status = setting("billing/auth_status");
         if (!invoices) invoices++; /* a QR payment is its own invoice */
         snprintf(out, 65536, "{\"status\":\"100000\",\"paymentStatus\":\"%s\",\"pinStatus\":\"%s\",\"invoiceId\":\"INV%d\"}",
-            status[0] ? status : "WAITING", status[0] ? status : "WAITING", invoices);
+            status[0] ? status : "ONGOING", status[0] ? status : "ONGOING", invoices);
         free(status);
     }
     else if (strcmp(name, "getPINCodePublicKey") == 0)
