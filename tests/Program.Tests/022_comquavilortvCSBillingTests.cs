@@ -192,6 +192,71 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void SubscriptionsDeepLinkListsTheAppsSubscriptions()
+        {
+            // Deep link 5 before 2025: the subscription list (HistoryDetail 1) through the pre-launch's method check; Back replies.
+            string subscription = "[{\"seq\":1,\"invoiceId\":\"INV5\",\"subscriptionId\":\"S5\",\"appId\":\"com.example.app\",\"productId\":\"P5\",\"productTitle\":\"Weekly\","
+                + "\"productType\":\"4\",\"orderTime\":\"20261102100000\",\"payMethod\":\"GCC\",\"cancelStatus\":\"false\",\"cancellableYN\":\"Y\",\"nextPaymentTime\":\"20261202100000\"}]";
+            string data = "OPEN_DEEPLINK_DATA={\"HistoryApp\":\"com.example.app\",\"HistoryDetail\":\"1\"}";
+            var run = Run("wait 2\nXF86Back\nwait 1\n", new Dictionary<string, string> { ["billing/subscriptions"] = subscription, ["package/com.quavilor.tv.CSBilling/version"] = "T24.0.1" },
+                "OPEN_DEEPLINK_TYPE=5", data);
+            Assert.Contains("boot type: eWinBootSubscriptions", run.Err);
+            Assert.Contains("FromViewID: , ToViewID: .BillingHistoryView", run.Err);
+            Assert.Contains("request_api getPurchaseHistory server=10005 pagesize=48&startidx=1&reqtype=1&appid=com.example.app", run.Err);
+            Assert.Contains("BillingTextTileTripleLine name=\"TextTile\" text=\"Weekly\"", run.Out);
+            Assert.Contains("PAY_RESULT=180, PAY_DETAIL={\"InvoiceRefundCount\":\"0\"", run.Err);
+
+            // From 2025 only HistoryDetail 2 is served: the parameter error, and its OK replies cancelled.
+            var refused = Run("wait 2\nReturn\nwait 1\n", null, "OPEN_DEEPLINK_TYPE=5", data);
+            Assert.Contains("BillingPopup text=\"COM_SID_ERROR_KR_ERROR | history type not support [COM_TV_SID_OK]\" shown", refused.Out);
+            Assert.DoesNotContain("request_api getPurchaseHistory", refused.Err);
+            Assert.Contains("reply Succeeded extra={PAY_RESULT=179, PAY_DETAIL= }", refused.Err);
+        }
+
+        [Fact]
+        public void PurchaseHistoryDeepLinkOpensTheHistoryAndRepliesOnBack()
+        {
+            string history = "[{\"seq\":1,\"invoiceId\":\"INV3\",\"appId\":\"com.example.app\",\"productId\":\"P3\",\"productTitle\":\"Album\",\"productType\":\"2\",\"orderTime\":\"20261110120000\",\"productPrice\":\"9.99\",\"payMethod\":\"PP\"}]";
+            var run = Run("wait 2\nXF86Back\nwait 1\n", new Dictionary<string, string> { ["billing/history"] = history },
+                "OPEN_DEEPLINK_TYPE=6", "OPEN_DEEPLINK_DATA={\"HistoryApp\":\"com.example.app\",\"HistoryDetail\":\"2\"}");
+            Assert.Contains("boot type: eWinBootPaymentHistoryWithoutSubscriptions", run.Err);
+            Assert.Contains("BillingTextBox name=\"Title\" text=\"COM_SID_PURCHASE_HISTORY\"", run.Out);
+            Assert.Contains("BillingTextTileTripleLine name=\"TextTile\" text=\"Album\"", run.Out);
+            Assert.Contains("PAY_RESULT=180, PAY_DETAIL={\"InvoiceRefundCount\":\"0\"", run.Err);
+        }
+
+        [Fact]
+        public void PaypalSignInTileOpensTheLoginQR()
+        {
+            // PayPal (process type 5) not signed in: the management's sign-in tile; Continue before the phone signed in gives the notice.
+            var run = Run("wait 2\nRight\nReturn\nwait 1\nReturn\nwait 1\n",
+                new Dictionary<string, string> { ["billing/paymethods"] = "[{\"payMethod\":\"PP\",\"payProcessType\":\"5\"},{\"payMethod\":\"GCC\",\"payProcessType\":\"2\",\"creditCardInfos\":[]}]" },
+                "OPEN_DEEPLINK_TYPE=1");
+            Assert.Contains("BillingImageTileBottom text=\"COM_SID_PAYPAL_SIGN_IN\"", run.Out);
+            Assert.Contains("FromViewID: .BillingManagementView, ToViewID: .BillingPaypalLoginView", run.Err);
+            Assert.Contains("RootLayout name=\".BillingPaypalLoginViewRootLayout\" shown", run.Out);
+            Assert.Contains("request_api checkPPToken server=10005 authcode=A0001", run.Err);
+            Assert.Contains("TV_SID_BILLING_CBMAR_SELELCT_DONE_AFTER_FINISHED_WEB [COM_TV_SID_OK]\" shown", run.Out);
+            Assert.Contains("PAY_RESULT=179", run.Err);
+        }
+
+        [Fact]
+        public void AnAccountThatVerifiesOnThePhoneGetsTheVerificationQR()
+        {
+            // The calculation asks for verification on the phone (PIN_PBP): after the PIN no pay request, the QR instead;
+            // Continue while the phone has not paid shows the notice, and the purchase ends unpaid.
+            var run = Run("wait 1\nReturn\nwait 1\nReturn\nwait 1\n1\n2\n3\n4\n5\n6\nwait 2\nReturn\nwait 1\n",
+                new Dictionary<string, string> { ["billing/paymethods"] = Card, ["billing/pin"] = "123456", ["billing/pay_auth"] = "PIN_PBP" },
+                "APP_ID=com.example.app", "SERVER_TYPE=PRD", PayDetail);
+            Assert.Contains("FromViewID: .BillingPurchaseView, ToViewID: .BillingPaymentVerificationView", run.Err);
+            Assert.Contains("request_api getPaymentAuthCode server=10005 {\"payMethod\":\"GCC\",\"invoiceId\":\"INV1\"", run.Err);
+            Assert.DoesNotContain("request_api requestPay", run.Err);
+            Assert.Contains("request_api getPaymentAuthStatus server=10005 authcode=A0001", run.Err);
+            Assert.Contains("TV_SID_BILLING_CAOCT_PAYMENT_NOT_COMPLETED [COM_TV_SID_OK]\" shown", run.Out);
+            Assert.Contains("PAY_RESULT=163", run.Err);
+        }
+
+        [Fact]
         public void ManagementOpensTheCardsAndThePinSetupQRThatPolls()
         {
             var cards = Run("wait 2\nRight\nReturn\nwait 1\n", new Dictionary<string, string> { ["billing/paymethods"] = Card }, "OPEN_DEEPLINK_TYPE=1");
@@ -202,7 +267,7 @@ namespace Program.Tests
             var pin = Run("wait 2\nReturn\nwait 1\nwait 20\n", null, "OPEN_DEEPLINK_TYPE=1");
             Assert.Contains("ToViewID: .BillingQRForSetupPINView", pin.Err);
             Assert.Contains("request_api getQRForSetupPINAuthStatus server=10005 authcode=A0001", pin.Err);
-            Assert.Contains("PaymentStatus: WAITING", pin.Err);
+            Assert.Contains("PaymentStatus: ONGOING", pin.Err);
             Assert.Contains("PAY_RESULT=179", pin.Err);
         }
 
