@@ -354,14 +354,17 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void BackAtTheRootAsksBeforeExiting()
+        public void BackPopsTheScreensAndAsksBeforeExitingAtTheRoot()
         {
-            var run = Run("wait 2\nXF86Back\nwait 1\nLeft\nReturn\n", new Dictionary<string, string> { ["billing/paymethods"] = Card },
-                "APP_ID=com.example.app", "SERVER_TYPE=PRD", PayDetail);
+            // The purchase's payment info button opens the management screen on top; Back pops it, the next Back asks, Exit replies.
+            var run = Run("wait 1\nReturn\nwait 1\nDown\nDown\nReturn\nwait 1\nXF86Back\nwait 1\nXF86Back\nwait 1\nLeft\nReturn\n",
+                new Dictionary<string, string> { ["billing/paymethods"] = Card }, "APP_ID=com.example.app", "SERVER_TYPE=PRD", PayDetail);
+            Assert.Contains("StackLevel: 1, ClearLevel: 0, FromViewID: .BillingPurchaseView, ToViewID: .BillingManagementView", run.Err);
+            Assert.Contains("Back viewID : .BillingPurchaseView", run.Err);
             Assert.Contains("Text: TV_SID_DO_YOU_WANT_TO_EXIT", run.Err);
             Assert.Contains("button index: 0, event type: Clicked", run.Err);
             Assert.Contains("I/KPI: payment BCEXITYES EV114 {itemid=1;sid=", run.Err);
-            Assert.Contains("PAY_RESULT=163", run.Err);
+            Assert.Contains("reply Succeeded extra={PAY_RESULT=163, PAY_DETAIL={\"OrderItemID\":\"1\"", run.Err);
         }
 
         [Fact]
