@@ -1,5 +1,5 @@
 // Stand-in for NUI's FocusManager: keeps the focused view and moves focus on arrow keys between the
-// shown, focusable views of the window, in tree order.
+// shown, focusable views of the window, in tree order, or to the neighbour the focused view names for that direction.
 using System;
 using System.Collections.Generic;
 using Tizen.NUI.BaseComponents;
@@ -74,6 +74,11 @@ namespace Tizen.NUI
         {
             var candidates = new List<View>();
             Window.Instance.CollectFocusable(candidates);
+            // A neighbour the focused view names for this direction is taken first, when it is shown and focusable.
+            View from = GetCurrentFocusView();
+            View named = direction == Direction.Left ? from?.LeftFocusableView : direction == Direction.Right ? from?.RightFocusableView
+                : direction == Direction.Up ? from?.UpFocusableView : direction == Direction.Down ? from?.DownFocusableView : null;
+            if (named != null && candidates.Contains(named) && SetCurrentFocusView(named)) return true;
             // A focusable view's focusable parts are inside it: moves go between views, not into the focused one.
             View focused = GetCurrentFocusView();
             if (focused != null) candidates.RemoveAll(v => v != focused && (Contains(focused, v) || Contains(v, focused)));

@@ -1,4 +1,4 @@
-// Stand-in for the TV UI framework's scroll view: Up/Down move its content by GetScrollAmount.
+// Stand-in for the TV UI framework's scroll view: Up/Down move its content by GetScrollAmount; focus given to it goes into its content's focusable parts.
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 
@@ -15,6 +15,15 @@ namespace Tizen.TV.FLUX.Component
         {
             Direction = direction;
             Focusable = true;
+            FocusGained += (sender, e) => MoveFocusIntoContent();
+        }
+
+        /// <summary>Focus given to a scroll view whose content has focusable parts (lists, buttons) moves to the first of them.</summary>
+        private void MoveFocusIntoContent()
+        {
+            var parts = new global::System.Collections.Generic.List<View>();
+            CollectFocusable(parts, Visibility);
+            if (parts.Count > 0) FocusManager.Instance.SetCurrentFocusView(parts[0]);
         }
 
         public string Direction { get; }
