@@ -573,5 +573,24 @@ namespace Program.Tests
                 Assert.DoesNotContain("Main function exception", main.Err);
             }
         }
+
+        [Fact]
+        public void ARelatedAppChosenOnTheDetailOpensItsDetailAndBackReturnsToTheFirst()
+        {
+            string other = "{\"type\":\"app\",\"domain\":[\"app\"],\"app_info\":{\"id\":\"org.example.other\",\"title\":\"Other Game\",\"fileSize\":\"2048\",\"fileExtension\":\"wgt\",\"description\":\"Another game.\"}}";
+            using (var server = SearchServerHost.Start(other))
+            {
+                // Down: Install to More, into the screenshots, to the related apps.
+                string keys = "wait 2\nDown\nDown\nDown\nReturn\nwait 2\n";
+                var run = ProgramRun.Start(Part, Assembly, new[] { Detail, "widget_id=org.example.game" }, keys, Settings(server));
+                Assert.Contains(server.Requests, r => r.StartsWith("GET /store/marketplace/v2/detail/org.example.other?"));
+                Assert.Contains("TextBox name=\"DetailView.Title\" text=\"Other Game\" shown", run.Out);
+                Assert.Contains("TextBox name=\"DetailView.Title\" text=\"Space Game\" hidden", run.Out);
+
+                var back = ProgramRun.Start(Part, Assembly, new[] { Detail, "widget_id=org.example.game" }, keys + "XF86Back\nwait 1\n", Settings(server));
+                Assert.Contains("TextBox name=\"DetailView.Title\" text=\"Space Game\" shown", back.Out);
+                Assert.DoesNotContain("Other Game", back.Out);
+            }
+        }
     }
 }

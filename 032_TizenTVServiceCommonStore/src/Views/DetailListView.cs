@@ -12,6 +12,7 @@ namespace Tizen.TV.Service.CommonStore
         public ScrollView ScrollView { get; private set; }
         public ListHEx ScreenshotList { get; private set; }
         public ListHEx DetailList { get; private set; }
+        private string shownAppId;
 
         public DetailListView()
         {
@@ -38,7 +39,9 @@ namespace Tizen.TV.Service.CommonStore
             }
             AppsLogger.Log("related app = " + app.id);
             var viewInfo = new Tizen.TV.Service.Flux.SAF.ViewInfo();
-            viewInfo.currentViewInfo.Parameter = new AppsViewInfo { FocusWidget = DetailList, FocusWidgetGroupIndex = e.GroupIndex, FocusWidgetItemIndex = e.ItemIndex };
+            viewInfo.currentViewInfo.Parameter = new AppsViewInfo { AppID = shownAppId, FocusWidget = DetailList, FocusWidgetGroupIndex = e.GroupIndex, FocusWidgetItemIndex = e.ItemIndex };
+            viewInfo.currentViewInfo.focusWidgetID = DetailList.Name;
+            viewInfo.navigateViewInfo.ParentView = CommonFunctions.GetRootParent();
             viewInfo.navigateViewInfo.Parameter = new AppsViewInfo { AppID = app.id };
             viewInfo.navigateViewInfo.ViewID = "DetailView";
             Tizen.TV.Service.Flux.SAF.Router.GetInstance().Navigate("DetailView", viewInfo);
@@ -47,6 +50,7 @@ namespace Tizen.TV.Service.CommonStore
         /// <summary>Fills the lists from the app's detail data.</summary>
         public void ShowView(string appId)
         {
+            shownAppId = appId;
             var detailViewModel = ViewModelContainer.GetViewModel("DetailView", null, appId) as DetailViewModel;
             DetailModel model = detailViewModel?.model;
             var screenshots = new List<object>();
