@@ -382,7 +382,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void AnAgeLockedDetailAsksTheTvPinAgainWhenTheStoreComesBack()
+        public void AnAgeLockedDetailRefusesAWrongTvPinWhenOpenedAndWhenTheStoreComesBack()
         {
             string adult = "{\"type\": \"app\", \"domain\": [\"app\"], \"app_info\": {\"id\": \"org.example.adult\", \"title\": \"Night Game\", \"fileSize\": \"1048576\", \"fileExtension\": \"wgt\", \"limitAge\": \"18\"}}";
             using (var server = SearchServerHost.Start(adult))
@@ -393,6 +393,12 @@ namespace Program.Tests
                 var wrong = ProgramRun.Start(Part, Assembly, args, reopen + "4\n3\n2\n1\nwait 1\n", Settings(server, device));
                 Assert.Contains("TextBox name=\"DetailView.Title\" text=\"Night Game\" shown", wrong.Out);
                 Assert.Contains("Pin1Line name=\"PinPopupView.Pin\" text=\"COM_ENTER_YOUR_PIN_KR_PIN [----]\" shown", wrong.Out);
+
+                var first = ProgramRun.Start(Part, Assembly, args, "wait 2\nwait 1\n4\n3\n2\n1\nwait 1\n", Settings(server, device));
+                // A wrong PIN where the deep link first opens the page: refused, the page stays locked.
+                Assert.Contains("PopupBottom name=\"PinPopup\" text=\"COM_SID_UNLOCK_M_UNLOCK [COM_SID_CLOSE]\" shown", first.Out);
+                Assert.Contains("event_pin_popup_pins_incorrect_try_again", first.Err);
+                Assert.DoesNotContain("Night Game", first.Out);
 
                 var right = ProgramRun.Start(Part, Assembly, args, reopen + "1\n2\n3\n4\nwait 1\n", Settings(server, device));
                 Assert.Contains("TextBox name=\"DetailView.Title\" text=\"Night Game\" shown", right.Out);
