@@ -88,7 +88,7 @@ namespace Program.Tests
             using (var server = StoreServer())
             {
                 var run = ProgramRun.Start(Part, Assembly, new[] { "Sub_Menu=detail", "widget_id=org.example.game" }, "wait 2\nset network/default_gateway=false\nReturn\n", Settings(server));
-                Assert.Contains("PopupBottom name=\"NetErrorPopup\" text=\"COM_SID_ERROR_KR_ERROR | PJT_SID_PRINCIPLE_NETWORK_NOT_CONNECTED_GUIDE_MSG", run.Out);
+                Assert.Contains("PopupBottom name=\"NetErrorPopup\" text=\"TV_SID_FRAMETV_NETWORK_ERROR | TV_SID_CBJAN_UNABLE_CONNECT_NW_TROUBLESHOOT_CONNECTION", run.Out);
                 Assert.DoesNotContain("WAS: install", run.Err);
             }
         }
@@ -100,11 +100,29 @@ namespace Program.Tests
             {
                 var offline = new Dictionary<string, string> { ["network/default_gateway"] = "false" };
                 var run = ProgramRun.Start(Part, Assembly, new[] { "Sub_Menu=detail", "widget_id=org.example.game" }, "wait 2\nwait 1\n", Settings(server, offline));
-                Assert.Contains("PopupBottom name=\"NetErrorPopup\" text=\"COM_SID_ERROR_KR_ERROR | PJT_SID_PRINCIPLE_NETWORK_NOT_CONNECTED_GUIDE_MSG [COM_TV_SID_TROUBLESHOOT|COM_SID_CANCEL]\" shown", run.Out);
+                Assert.Contains("PopupBottom name=\"NetErrorPopup\" text=\"TV_SID_FRAMETV_NETWORK_ERROR | TV_SID_CBJAN_UNABLE_CONNECT_NW_TROUBLESHOOT_CONNECTION [COM_TV_SID_TROUBLESHOOT|COM_SID_CANCEL]\" shown", run.Out);
                 Assert.DoesNotContain(server.Requests, r => r.Contains("/detail/"));
 
                 var troubleshoot = ProgramRun.Start(Part, Assembly, new[] { "Sub_Menu=detail", "widget_id=org.example.game" }, "wait 2\nwait 1\nReturn\nwait 1\n", Settings(server, offline));
                 Assert.Contains("I/APPCONTROL: launch app=org.tizen.smarthub-connection-test", troubleshoot.Err);
+            }
+        }
+
+        [Fact]
+        public void OnAWirelessTvWithWiFiOffTheInstallsNetworkErrorOffersConnectWhichOpensTheWiFiSettingsAndTheConnectionTest()
+        {
+            using (var server = StoreServer())
+            {
+                var wireless = new Dictionary<string, string> { ["db/menu/network/network_type"] = "Wireless", ["db/wifi/enabled"] = "0" };
+                string[] args = { Detail, "widget_id=org.example.game" };
+                string offline = "wait 2\nset network/default_gateway=false\nReturn\nwait 1\n";
+                var popup = ProgramRun.Start(Part, Assembly, args, offline, Settings(server, wireless));
+                Assert.Contains("PopupBottom name=\"NetErrorPopup\" text=\"TV_SID_CBJAN_NO_WIFI_CONNECTION | COM_SID_TV_CONNECT_WIFI_CONNECTION_CONNECT_WIFI_NETWORK_KR_PRINCIPLE [TV_SID_CONNECT|COM_SID_CANCEL]\" shown", popup.Out);
+
+                var connect = ProgramRun.Start(Part, Assembly, args, offline + "Return\nwait 1\n", Settings(server, wireless));
+                Assert.Contains("I/APPCONTROL: launch app=org.tizen.NetworkSetting-Tizen operation= extra={page=wifi}", connect.Err);
+                Assert.Contains("I/APPCONTROL: launch app=org.tizen.smarthub-connection-test", connect.Err);
+                Assert.Contains("TextBox name=\"DetailView.Title\" text=\"Space Game\" shown", connect.Out);
             }
         }
 

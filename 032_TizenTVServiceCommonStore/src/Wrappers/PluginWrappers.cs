@@ -199,7 +199,9 @@ namespace Tizen.TV.Service.CommonStore
             shownType = type;
             shownParam = param;
             netErrorPopupPlugIn.Init(CommonFunctions.GetPopupParent(), "com.quavilor.tv.store", OnPlugInEvent);
-            netErrorPopupPlugIn.Show(MsgBoxInfoProvider.Instance.GetMsgBoxInfo(type, param)?.ToJson());
+            // Shown without data, the plug-in picks its popup from the TV's network settings: Wi-Fi
+            // connect (userParam "wifi_connect_error", which the popup controller asks for) or troubleshoot.
+            netErrorPopupPlugIn.Show();
         }
 
         private CommonDefines.MsgBoxType shownType;
