@@ -88,7 +88,7 @@ namespace Program.Tests
             using (var server = StoreServer())
             {
                 var run = ProgramRun.Start(Part, Assembly, new[] { "Sub_Menu=detail", "widget_id=org.example.game" }, "wait 2\nset network/default_gateway=false\nReturn\n", Settings(server));
-                Assert.Contains("PopupBottom name=\"NetErrorPopup\" text=\"COM_SID_ERROR_KR_ERROR | PJT_SID_PRINCIPLE_NETWORK_NOT_CONNECTED_GUIDE_MSG", run.Out);
+                Assert.Contains("PopupBottom name=\"NetErrorPopup\" text=\"TV_SID_FRAMETV_NETWORK_ERROR | TV_SID_CBJAN_UNABLE_CONNECT_NW_TROUBLESHOOT_CONNECTION", run.Out);
                 Assert.DoesNotContain("WAS: install", run.Err);
             }
         }
@@ -100,11 +100,29 @@ namespace Program.Tests
             {
                 var offline = new Dictionary<string, string> { ["network/default_gateway"] = "false" };
                 var run = ProgramRun.Start(Part, Assembly, new[] { "Sub_Menu=detail", "widget_id=org.example.game" }, "wait 2\nwait 1\n", Settings(server, offline));
-                Assert.Contains("PopupBottom name=\"NetErrorPopup\" text=\"COM_SID_ERROR_KR_ERROR | PJT_SID_PRINCIPLE_NETWORK_NOT_CONNECTED_GUIDE_MSG [COM_TV_SID_TROUBLESHOOT|COM_SID_CANCEL]\" shown", run.Out);
+                Assert.Contains("PopupBottom name=\"NetErrorPopup\" text=\"TV_SID_FRAMETV_NETWORK_ERROR | TV_SID_CBJAN_UNABLE_CONNECT_NW_TROUBLESHOOT_CONNECTION [COM_TV_SID_TROUBLESHOOT|COM_SID_CANCEL]\" shown", run.Out);
                 Assert.DoesNotContain(server.Requests, r => r.Contains("/detail/"));
 
                 var troubleshoot = ProgramRun.Start(Part, Assembly, new[] { "Sub_Menu=detail", "widget_id=org.example.game" }, "wait 2\nwait 1\nReturn\nwait 1\n", Settings(server, offline));
                 Assert.Contains("I/APPCONTROL: launch app=org.tizen.smarthub-connection-test", troubleshoot.Err);
+            }
+        }
+
+        [Fact]
+        public void OnAWirelessTvWithWiFiOffTheInstallsNetworkErrorOffersConnectWhichOpensTheWiFiSettingsAndTheConnectionTest()
+        {
+            using (var server = StoreServer())
+            {
+                var wireless = new Dictionary<string, string> { ["db/menu/network/network_type"] = "Wireless", ["db/wifi/enabled"] = "0" };
+                string[] args = { Detail, "widget_id=org.example.game" };
+                string offline = "wait 2\nset network/default_gateway=false\nReturn\nwait 1\n";
+                var popup = ProgramRun.Start(Part, Assembly, args, offline, Settings(server, wireless));
+                Assert.Contains("PopupBottom name=\"NetErrorPopup\" text=\"TV_SID_CBJAN_NO_WIFI_CONNECTION | COM_SID_TV_CONNECT_WIFI_CONNECTION_CONNECT_WIFI_NETWORK_KR_PRINCIPLE [TV_SID_CONNECT|COM_SID_CANCEL]\" shown", popup.Out);
+
+                var connect = ProgramRun.Start(Part, Assembly, args, offline + "Return\nwait 1\n", Settings(server, wireless));
+                Assert.Contains("I/APPCONTROL: launch app=org.tizen.NetworkSetting-Tizen operation= extra={page=wifi}", connect.Err);
+                Assert.Contains("I/APPCONTROL: launch app=org.tizen.smarthub-connection-test", connect.Err);
+                Assert.Contains("TextBox name=\"DetailView.Title\" text=\"Space Game\" shown", connect.Out);
             }
         }
 
@@ -382,7 +400,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void AnAgeLockedDetailAsksTheTvPinAgainWhenTheStoreComesBack()
+        public void AnAgeLockedDetailRefusesAWrongTvPinWhenOpenedAndWhenTheStoreComesBack()
         {
             string adult = "{\"type\": \"app\", \"domain\": [\"app\"], \"app_info\": {\"id\": \"org.example.adult\", \"title\": \"Night Game\", \"fileSize\": \"1048576\", \"fileExtension\": \"wgt\", \"limitAge\": \"18\"}}";
             using (var server = SearchServerHost.Start(adult))
@@ -393,6 +411,12 @@ namespace Program.Tests
                 var wrong = ProgramRun.Start(Part, Assembly, args, reopen + "4\n3\n2\n1\nwait 1\n", Settings(server, device));
                 Assert.Contains("TextBox name=\"DetailView.Title\" text=\"Night Game\" shown", wrong.Out);
                 Assert.Contains("Pin1Line name=\"PinPopupView.Pin\" text=\"COM_ENTER_YOUR_PIN_KR_PIN [----]\" shown", wrong.Out);
+
+                var first = ProgramRun.Start(Part, Assembly, args, "wait 2\nwait 1\n4\n3\n2\n1\nwait 1\n", Settings(server, device));
+                // A wrong PIN where the deep link first opens the page: refused, the page stays locked.
+                Assert.Contains("PopupBottom name=\"PinPopup\" text=\"COM_SID_UNLOCK_M_UNLOCK [COM_SID_CLOSE]\" shown", first.Out);
+                Assert.Contains("event_pin_popup_pins_incorrect_try_again", first.Err);
+                Assert.DoesNotContain("Night Game", first.Out);
 
                 var right = ProgramRun.Start(Part, Assembly, args, reopen + "1\n2\n3\n4\nwait 1\n", Settings(server, device));
                 Assert.Contains("TextBox name=\"DetailView.Title\" text=\"Night Game\" shown", right.Out);
@@ -571,6 +595,25 @@ namespace Program.Tests
                 Assert.Contains("Layout name=\"MainBgLayout\" shown", main.Out);
                 Assert.Contains("ListHEx name=\"MainView.AppList0\" shown", main.Out);
                 Assert.DoesNotContain("Main function exception", main.Err);
+            }
+        }
+
+        [Fact]
+        public void ARelatedAppChosenOnTheDetailOpensItsDetailAndBackReturnsToTheFirst()
+        {
+            string other = "{\"type\":\"app\",\"domain\":[\"app\"],\"app_info\":{\"id\":\"org.example.other\",\"title\":\"Other Game\",\"fileSize\":\"2048\",\"fileExtension\":\"wgt\",\"description\":\"Another game.\"}}";
+            using (var server = SearchServerHost.Start(other))
+            {
+                // Down: Install to More, into the screenshots, to the related apps.
+                string keys = "wait 2\nDown\nDown\nDown\nReturn\nwait 2\n";
+                var run = ProgramRun.Start(Part, Assembly, new[] { Detail, "widget_id=org.example.game" }, keys, Settings(server));
+                Assert.Contains(server.Requests, r => r.StartsWith("GET /store/marketplace/v2/detail/org.example.other?"));
+                Assert.Contains("TextBox name=\"DetailView.Title\" text=\"Other Game\" shown", run.Out);
+                Assert.Contains("TextBox name=\"DetailView.Title\" text=\"Space Game\" hidden", run.Out);
+
+                var back = ProgramRun.Start(Part, Assembly, new[] { Detail, "widget_id=org.example.game" }, keys + "XF86Back\nwait 1\n", Settings(server));
+                Assert.Contains("TextBox name=\"DetailView.Title\" text=\"Space Game\" shown", back.Out);
+                Assert.DoesNotContain("Other Game", back.Out);
             }
         }
     }
