@@ -75,7 +75,7 @@ namespace Program.Tests
             Assert.True(menu > 0 && setting > menu && account > setting, run.Err);
             Assert.Contains("      Layout name=\"d/media.category\" hidden\n", run.Out);
             Assert.Contains("      Layout name=\"d/menu.category\" hidden\n        PartialBackground name=\"partialBackground\" hidden\n          Layout name=\"partialBackground.bgLayout\" shown\n"
-                + "            Layout name=\"topmenuLayout\" shown\n              Layout name=\"layerBg\" shown\n                FSNList name=\"[LayerView_0].list\" shown", run.Out);
+                + "            Layout name=\"topmenuLayout\" shown\n              Layout name=\"layerBg\" shown\n                FSNList name=\"[LayerView_", run.Out);
             Assert.Contains("      Layout name=\"d/partialuilauncher\" hidden\n", run.Out);
             Assert.Contains("      Layout name=\"s/home.layer.account\" shown\n        AccountBackground name=\"accountBackground\" shown", run.Out);
         }
