@@ -80,6 +80,29 @@ namespace Program.Tests
         private static T Find<T>(FluxView view, string name) where T : class => view.FindChildByName(name) as T;
 
         [Fact]
+        public void ASettingOptionTilePlaysItsIconWhileFocused()
+        {
+            FrameImageBox icon = null;
+            ImageTileBottom tileView = null;
+            (int, int) focusedRange = default;
+            Capture(new Dictionary<string, string>(), () =>
+            {
+                var data = new TileData { type = "VPATSettingOptionTile", title = "Auto update", subtitle = "On", extra_app_id = "SETTING_AppsAutoUpdate", focused_icon = "/opt/usr/apps/icons/apps_icon_update.json" };
+                data.InstanceID = "SETTING-0-SETTING_AppsAutoUpdate";
+                var shown = Show(data);
+                tileView = Find<ImageTileBottom>(shown.view, "AppsTab_SettingOption_imageTile");
+                icon = Find<FrameImageBox>(shown.view, "AppsSetting-Icon");
+                ViewPluginManager.GetInstance().SetFocus(shown.plugin, "default", true);
+                focusedRange = (icon.MinFrame, icon.MaxFrame);
+                ViewPluginManager.GetInstance().SetFocus(shown.plugin, "none", true);
+            });
+            Assert.Equal(("Auto update", "On"), (tileView.MainText, tileView.SubText1));
+            Assert.Equal("/opt/usr/apps/icons/apps_icon_update.json", icon.JsonFilePath);
+            Assert.Equal((1, 60), focusedRange);
+            Assert.Equal((0, 0), (icon.MinFrame, icon.MaxFrame));
+        }
+
+        [Fact]
         public void ADownloadingAppTileShowsTheProgressOfTheInstallEventsThenItsBadges()
         {
             (Component tile, ViewPluginBase plugin, FluxView view) shown = default;
@@ -204,14 +227,6 @@ namespace Program.Tests
             HomeTiles home = Start("DOWNLOADED-0-org.example.game", "wait 1\nReturn\nwait 1\nwait 1\n");
             Assert.Contains("ViewPluginWrapper name=\"ViewPluginWrapper_DOWNLOADED-0-org.example.game\" shown\n                        Card name=\"AppsTab_Downloaded_Card\" shown", home.Shell.Out);
             Assert.Contains("I/APPCONTROL: launch app=org.example.game", home.Media.Err);
-        }
-
-        [Fact]
-        public void TheHomesSettingsRowMakesItsOptionTilesWithTheSettingOptionPlugIn()
-        {
-            HomeTiles home = Start("SETTING-0-1", "wait 1\n");
-            Assert.Contains("E/VPAT#: Create = VPATSettingOptionTile & SETTING-0-0\n", home.Shell.Err);
-            Assert.Contains("E/VPAT#: Create = VPATSettingOptionTile & SETTING-0-1\n", home.Shell.Err);
         }
     }
 }

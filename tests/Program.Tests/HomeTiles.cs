@@ -19,13 +19,11 @@ namespace Program.Tests
         public ProgramRun Media { get; private set; }
         public ProgramRun Shell { get; private set; }
 
-        /// <summary>The store's home: the Downloaded row first; the tab's other lists empty.</summary>
+        /// <summary>The store's home: the Downloaded row first; the tab's other lists from the server's catalogue.</summary>
         public static SearchServerHost Store(params string[] items) => SearchServerHost.Start(items.Concat(new[]
             {
                 "{\"store_row\":{\"id\":\"DOWNLOADED\",\"title\":\"My Apps\"}}",
-            }).Concat(new[] { "/store/firstscreen/v2/accelerator/APPS", "/apps/marketplace/v2/dynamic/EDITORSCHOICE/apps", "/apps/marketplace/v1/categories/apps" }
-            .Select(path => new JsonObject { ["file_path"] = path, ["file_content"] = "{\"rsp\":{\"stat\":\"ok\",\"err\":null,\"apps\":[{\"items\":[]}],\"categories\":[]}}" }.ToJsonString()))
-            .ToArray());
+            }).ToArray());
 
         /// <param name="store">The store the apps tab reads (online); null: offline.</param>
         /// <param name="settings">Device values of both runs (added to the terms agreed and the store's texts in English).</param>
