@@ -107,7 +107,11 @@ namespace Tizen.TV.Service.SAFRestPlugin
                     handler?.Invoke(this, result);
                 }
             };
-            if (fromWorker) global::System.Threading.Tasks.Task.Run(() => { Thread.Sleep(20); send(); });
+            if (fromWorker)
+            {
+                MainLoop.BeginWork();
+                global::System.Threading.Tasks.Task.Run(() => { try { Thread.Sleep(20); send(); } finally { MainLoop.EndWork(); } });
+            }
             else send();
             return id;
         }

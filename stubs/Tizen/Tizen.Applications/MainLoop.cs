@@ -35,6 +35,7 @@ namespace Tizen.Applications
         private static readonly List<Func<bool>> idlers = new List<Func<bool>>();
         private static readonly Dictionary<string, Action<string>> commands = new Dictionary<string, Action<string>>();
         private static bool inputEnded;
+        private static int inFlight;
         private static bool quit;
         private static long order;
         private static Thread loopThread;
@@ -68,6 +69,17 @@ namespace Tizen.Applications
             }
         }
 
+        /// <summary>A stand-in's request on another thread whose answer is posted back (a server's answer): "wait" lets it come back.</summary>
+        public static void BeginWork()
+        {
+            lock (sync) { inFlight++; }
+        }
+
+        public static void EndWork()
+        {
+            lock (sync) { inFlight--; Monitor.PulseAll(sync); }
+        }
+
         /// <summary>Runs the callback while it returns true, whenever the loop has nothing else to do.</summary>
         public static void AddIdle(Func<bool> callback)
         {
@@ -97,7 +109,7 @@ namespace Tizen.Applications
             lock (sync)
             {
                 work.Clear(); input.Clear(); timers.Clear(); idlers.Clear();
-                inputEnded = false; quit = false; Now = 0;
+                inputEnded = false; quit = false; Now = 0; inFlight = 0;
             }
             loopThread = Thread.CurrentThread;
             SynchronizationContext.SetSynchronizationContext(new LoopContext());
@@ -194,9 +206,29 @@ namespace Tizen.Applications
                 FireDueTimers(Now);
             }
             if (!quit) Now = end;
-            // Work in flight on other threads (a server's answer) gets up to half a second to come back.
-            lock (sync) { if (work.Count == 0) Monitor.Wait(sync, 500); }
+            // Work in flight on other threads (a server's answer) gets up to half a second to come back;
+            // the stand-ins' own requests (BeginWork) and a program's work on the thread pool are waited for, however loaded the machine is.
+            lock (sync) { if (work.Count == 0 && inFlight == 0) Monitor.Wait(sync, 500); }
             RunPending();
+            long limit = Environment.TickCount64 + 10000;
+            while (!quit && Environment.TickCount64 < limit)
+            {
+                lock (sync)
+                {
+                    if (work.Count == 0 && inFlight == 0 && !PoolBusy()) break;
+                    if (work.Count == 0) Monitor.Wait(sync, 20);
+                }
+                RunPending();
+            }
+        }
+
+        /// <summary>Work queued to or running on the thread pool of a program that reads its input (not a test host's own pool).</summary>
+        private static bool PoolBusy()
+        {
+            if (Input != null || loopThread == null) return false;
+            ThreadPool.GetAvailableThreads(out int available, out int io);
+            ThreadPool.GetMaxThreads(out int max, out io);
+            return ThreadPool.PendingWorkItemCount > 0 || available < max;
         }
 
         private static void RunPending()

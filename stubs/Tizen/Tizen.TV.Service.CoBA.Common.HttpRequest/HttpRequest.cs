@@ -31,11 +31,19 @@ namespace Tizen.TV.Service.CoBA.Common.HttpRequest
             if (string.IsNullOrEmpty(server)) throw new HttpRequestException("no server");
             string query = data?.Parameter == null ? "" : "?" + string.Join("&", data.Parameter.Select(p => Uri.EscapeDataString(p.Key) + "=" + Uri.EscapeDataString(p.Value ?? "")));
             string url = server.TrimEnd('/') + path + query;
-            using (var request = new HttpRequestMessage(method == RequestMethodType.Post ? HttpMethod.Post : HttpMethod.Get, url))
-            using (HttpResponseMessage response = await client.SendAsync(request))
+            Tizen.Applications.MainLoop.BeginWork();
+            try
             {
-                response.EnsureSuccessStatusCode();
-                return await response.Content.ReadAsStringAsync();
+                using (var request = new HttpRequestMessage(method == RequestMethodType.Post ? HttpMethod.Post : HttpMethod.Get, url))
+                using (HttpResponseMessage response = await client.SendAsync(request))
+                {
+                    response.EnsureSuccessStatusCode();
+                    return await response.Content.ReadAsStringAsync();
+                }
+            }
+            finally
+            {
+                Tizen.Applications.MainLoop.EndWork();
             }
         }
     }

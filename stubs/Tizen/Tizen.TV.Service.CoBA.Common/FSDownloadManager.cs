@@ -67,6 +67,7 @@ namespace Tizen.TV.Service.CoBA.Common
 
         public void RequestDownloadImage(FSUrl url, IFSDownloadManagerListener listener, string fileName)
         {
+            MainLoop.BeginWork();
             Task.Run(async () =>
             {
                 bool done = false;
@@ -87,6 +88,7 @@ namespace Tizen.TV.Service.CoBA.Common
                     Log.Write("E", "FSDM", "download failed: " + url.url + " " + e.Message);
                 }
                 MainLoop.Post(() => listener?.OnDownloadComplete(done, url));
+                MainLoop.EndWork();
             });
         }
 
