@@ -561,6 +561,12 @@ namespace com.quavilor.tv.CSBilling.Core
         /// </summary>
         public void SendEventLog(BLKPIEventCategory eEvent)
         {
+            // A name added after BL_KPI_EV_MAX for an entry of the table is sent as that EV entry.
+            if (eEvent > BLKPIEventCategory.BL_KPI_EV_NAMED)
+            {
+                SendEventLog(eEvent - (int)BLKPIEventCategory.BL_KPI_EV_NAMED);
+                return;
+            }
             BillingLogger.Info("");
 
             SendLogSync(ref eEvent);

@@ -24,9 +24,10 @@ namespace com.quavilor.tv.CSBilling.Core
         eSuccess = 0,
         eFail,
         eCancel,
-        // No payment pending (none, idle, or a payment done) is the success state: the pause and the
-        // system events leave it, and the reply is the success code. A payment still pending when the
-        // window goes (WinExit) is cancelled.
+        // None: nothing pending (idle, a payment or a deep link done); the pause leaves it and
+        // OnTerminate answers it as ePayStateSuccess. A launch starts as ePayStateSuccess, a value of
+        // its own that is not idle, so the pause marks it WinExit (cancelled) unless a payment or a
+        // deep link's OK made it idle.
         None = eSuccess,
         NONE = None,
         eIdle = None,
@@ -34,7 +35,7 @@ namespace com.quavilor.tv.CSBilling.Core
         PaymentNoAction = None,
         Success = eSuccess,
         PAYMENT_STATE_SUCCESS = eSuccess,
-        ePayStateSuccess = eSuccess,
+        ePayStateSuccess = eCancel + 1,
         Complete = eSuccess,
         PaymentCompleted = eSuccess,
         CardAdded = eSuccess,

@@ -30,14 +30,13 @@ namespace com.quavilor.tv.CSBilling
         /// </summary>
         private string historyReqType = "2"; // default is complete list
         /// <summary>
-        /// Resets per-launch state. Pay state starts as cancel (a purchase is pending until a payment
-        /// is done) and the exit type as eExitNull, so terminating before any boot type is handled
-        /// replies with the 0xA3 code.
+        /// Resets per-launch state. Pay state starts as success and the exit type as eExitNull, so
+        /// terminating before any boot type is handled replies with the 0xA3 code.
         /// </summary>
         public void Init(string appID, string caller)
         {
             RequestManager.Instance.AppID = appID;
-            PaymentManager.Instance.PayState = PaymentState.ePayStateCancel;
+            PaymentManager.Instance.PayState = PaymentState.ePayStateSuccess;
             exitType = ExitType.eExitNull;
         }
 
@@ -327,6 +326,11 @@ namespace com.quavilor.tv.CSBilling
         public void OnTerminate()
         { 
             BillingLogger.Info($"Exit type: {exitType}, pay state: {PaymentManager.Instance.PayState}");
+            // Idle (None: nothing pending, a payment or a deep link done) is answered as success.
+            if (PaymentManager.Instance.PayState == PaymentState.None)
+            {
+                PaymentManager.Instance.PayState = PaymentState.ePayStateSuccess;
+            }
             if (exitType == ExitType.eExitPurchase)
             {
                 if (PaymentManager.Instance.PayState == PaymentState.ePayStateFail)

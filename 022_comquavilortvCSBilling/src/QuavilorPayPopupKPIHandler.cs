@@ -23,13 +23,13 @@ namespace com.quavilor.tv.CSBilling
             switch (model.PopupStatus)
             {
                 case BillingPayWithQuavilorPayPopupModel.PopupStatusType.eQuavilorPayStatusItemNotAvailable:
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV141);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.eEventQuavilorPayItemNotAvailableDone);
                     break;
                 case BillingPayWithQuavilorPayPopupModel.PopupStatusType.eQuavilorPayStatusConnectionErr:
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV144);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.eEventQuavilorPayConnectionErrorDone);
                     break;
                 case BillingPayWithQuavilorPayPopupModel.PopupStatusType.eQuavilorPayStatusUnknownErr:
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV147);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.eEventQuavilorPayUnknownErrorDone);
                     break;
             }
         }
@@ -40,13 +40,13 @@ namespace com.quavilor.tv.CSBilling
             switch (model.PopupStatus)
             {
                 case BillingPayWithQuavilorPayPopupModel.PopupStatusType.eQuavilorPayStatusItemNotAvailable:
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV142);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.eEventQuavilorPayItemNotAvailableRequestAgain);
                     break;
                 case BillingPayWithQuavilorPayPopupModel.PopupStatusType.eQuavilorPayStatusConnectionErr:
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV145);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.eEventQuavilorPayConnectionErrorRequestAgain);
                     break;
                 case BillingPayWithQuavilorPayPopupModel.PopupStatusType.eQuavilorPayStatusUnknownErr:
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV148);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.eEventQuavilorPayUnknownErrorRequestAgain);
                     break;
             }
         }
@@ -57,13 +57,13 @@ namespace com.quavilor.tv.CSBilling
             switch (model.PopupStatus)
             {
                 case BillingPayWithQuavilorPayPopupModel.PopupStatusType.eQuavilorPayStatusItemNotAvailable:
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV143);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.eEventQuavilorPayItemNotAvailableCancel);
                     break;
                 case BillingPayWithQuavilorPayPopupModel.PopupStatusType.eQuavilorPayStatusConnectionErr:
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV146);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.eEventQuavilorPayConnectionErrorCancel);
                     break;
                 case BillingPayWithQuavilorPayPopupModel.PopupStatusType.eQuavilorPayStatusUnknownErr:
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV149);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.eEventQuavilorPayUnknownErrorCancel);
                     break;
             }
         }

@@ -99,7 +99,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
                 if ("001" == viewModel.TokenStatus)
                 {
                     StopLoading();
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_VIEW_BINDING_CREDIT);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.VIEW_BINDING_CREDIT);
 
                     // Inside a circle flow the stack is cleared to the current level. Otherwise it
                     // is cleared to level 1 before purchase.
@@ -121,7 +121,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
                         navigateInfo.Parameter1 = PaymentManager.Instance.KorCreditCard?.PaymethodID;
 
                         Router.Instance.Navigate(navigateInfo);
-                        BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_VIEW_BINDING_CREDIT);
+                        BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.VIEW_BINDING_CREDIT);
                     }
                 }
                 else if ("002" == viewModel.TokenStatus
@@ -354,7 +354,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             this.authCodeClickType = CommonDefines.AuthCodeClickType.CONTINUE;
             PlayLoading();
             viewModel.CheckIfTokenCreate(bgwTid);
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV023);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BUTTON_CONTINUE);
         }
 
         private void GetNewCodeButton_OnClickEvent(object sender, EventArgs e)
@@ -365,7 +365,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
 
             PlayLoading();
             viewModel.CheckIfTokenCreate(bgwTid);
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV022);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BUTTON_GET_NEW_CODE);
         }
         protected override bool OnKeyEvent(object source, View.KeyEventArgs e)
         {
@@ -387,7 +387,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
                         EventMediator.Remove(BillingEvent.GetUniqueEventName(BillingEvent.EVENT_CHECK_IF_ADDED_CARD_READY, viewID), OnCheckIfTokenCreateReady);
                         EventMediator.On(BillingEvent.GetUniqueEventName(BillingEvent.EVENT_CHECK_IF_ADDED_CARD_READY, viewID), OnCheckIfTokenCreateReadyOnDeepLinkExit);
                         viewModel.CheckIfTokenCreate(bgwTid);
-                        BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_VIEW_BINDING_EXIT);
+                        BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.VIEW_BINDING_EXIT);
                     }
                     else
                     {

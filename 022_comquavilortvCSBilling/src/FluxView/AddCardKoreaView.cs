@@ -140,7 +140,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
 
             // KPI send
             BillingKPILog.Instance.SetFieldPopulated(!string.IsNullOrEmpty(phoneNumberInputfield.Text));
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_FIELD_INPUT_DONE);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.FIELD_INPUT_DONE);
 
             if ("" != phoneNumberInputfield.Text)
             {
@@ -167,16 +167,16 @@ namespace com.quavilor.tv.CSBilling.FluxView
             {
                 if (isReplaceCard)
                 {
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_MGMT_ADDCARD_KR_REPLACE_IME_SHOW);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.MGMT_ADDCARD_KR_REPLACE_IME_SHOW);
                 }
                 else
                 {
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV105);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.MGMT_ADDCARD_KR_PHONENUM_IME_SHOW);
                 }
             }
             else
             {
-                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV101);
+                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.ADDCARD_KR_IME_SHOW);
             }
         }
 
@@ -196,16 +196,16 @@ namespace com.quavilor.tv.CSBilling.FluxView
             {
                 if (isReplaceCard)
                 {
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_MGMT_ADDCARD_KR_REPLACE_AGREENSEND);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.MGMT_ADDCARD_KR_REPLACE_AGREENSEND);
                 }
                 else
                 {
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV107);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.MGMT_ADDCARD_KR_PHONENUM_AGREENSEND);
                 }
             }
             else
             {
-                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV103);
+                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.ADDCARD_KR_AGREENSEND);
             }
         }
 
@@ -222,16 +222,16 @@ namespace com.quavilor.tv.CSBilling.FluxView
                 {
                     if (isReplaceCard)
                     {
-                        BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_MGMT_ADDCARD_KR_REPLACE_RECEIVESMS);
+                        BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.MGMT_ADDCARD_KR_REPLACE_RECEIVESMS);
                     }
                     else
                     {
-                        BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV108);
+                        BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.MGMT_ADDCARD_KR_PHONENUM_RECEIVESMS);
                     }
                 }
                 else
                 {
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV104);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.ADDCARD_KR_RECEIVESMS);
                 }
 
                 // KPI: aiAuthCode, aiBgwTid, ai_CB_to_RecipNum
@@ -280,7 +280,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             Router.Instance.Navigate(navigateInfo);
 
             // KPI Log
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_CHANGE_PAY_METHOD_BUTTON);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.CHANGE_PAY_METHOD_BUTTON);
         }
 
         private void PaymentInfoButton_OnClickEvent(object sender, EventArgs e)
@@ -295,7 +295,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             Router.Instance.Navigate(navigateInfo);
 
             // KPI Log
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_PAYMENT_INFO_BUTTON);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.PAYMENT_INFO_BUTTON);
         }
 
         private void TermButton_OnClickEvent(object sender, EventArgs e)
@@ -307,7 +307,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             FocusManager.Instance.ClearFocus();
 
             // KPI Log
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_ADDCARD_KR_TERM_BUTTON);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.ADDCARD_KR_TERM_BUTTON);
             
             BillingTermsPopup termsPopup = new BillingTermsPopup();
             // When the terms popup cannot be shown, a generic try-again error popup is shown

@@ -41,7 +41,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
                     {
                         BillingToastPopup.Instance.ShowView(CommonReosurce.GetTextResource("TV_SID_BILLING_CBAPR_PAYMENT_CARD_REGISTERED"), true, "P_PopupToast_01");
                     }
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV028);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.COMPLTETE_ADD_CREDIT_CARD_VIA_WEBSITE);
                     if (Router.Instance.IsInCircle())
                     {
                         var ninfo = new NavigateInfo();
@@ -129,7 +129,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             PlayLoading();
             viewModel.CheckIfTokenCreate(authenticationCode.Text);
             // Sent when the button is pressed, before the check result is known.
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV026);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.SUCCESS_ADD_CREDIT_CARD);
         }
 
         protected override void GetNewCodeButton_OnClickEvent(object sender, EventArgs e)
@@ -141,7 +141,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             this.checkStatusType = CheckStatusType.ePressGetNewCode;
             PlayLoading();
             viewModel.CheckIfTokenCreate(authenticationCode.Text);
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV025);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.SELECT_NEW_TEM_CODE_AT_ADD_NEW_CARD);
         }
 
         protected override void ChangePaymentMethod_OnClickEvent(object sender, EventArgs e)

@@ -177,7 +177,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             TtsWrapper.Instance.Play(ttsText);
 
             BillingKPILog.Instance.SetQRPopupMsg(pinMessageText.Text);
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EVENT_QR_CODE_AUTHENTICATE);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.EVENT_QR_CODE_AUTHENTICATE);
         }
 
         private void PaymentPINPopup_ButtonClickEvent(object sender, PopupBase.ButtonEventArgs e)
@@ -197,13 +197,13 @@ namespace com.quavilor.tv.CSBilling.FluxView
                     // RenderFrame.
                     if (e.ButtonIndex == 0)
                     {
-                        BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV070);
+                        BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.EVENT_RESET_CODE);
 
                         PINPopupEvent?.Invoke(this, new PINPopupEventArgs(PINPopupEventType.NavigateToQRSetupPINPage, ""));
                     }
                     else if (e.ButtonIndex == 1)
                     {
-                        BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV071);
+                        BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.EVENT_CANCEL_RESET_CODE);
                         PINPopupEvent?.Invoke(this, new PINPopupEventArgs(PINPopupEventType.Hide, ""));
                     }
                 }

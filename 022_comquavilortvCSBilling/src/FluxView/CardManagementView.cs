@@ -439,7 +439,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
 				// names are used for the comparison.
 				if (obj as string == item.ZIPCODE_BUTTON_NAME)
 				{
-					BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV151);
+					BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.EDIT_ZIPCODE_ITEM);
 					cardIdChangingZipCode = item.CardId;
 
 					editZipCodePopup = new EditZIPCodePopup(cardIdChangingZipCode);
@@ -454,7 +454,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
 				}
 				else if (obj as string == item.DELETE_BUTTON_NAME)
 				{
-					BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV152);
+					BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.DELETE_CARD);
 					PlayLoading();
 					// The delete flow first asks for the card's subscriptions. The answer arrives
 					// in OnShowSubscriptionNameListPopupReady.
@@ -644,7 +644,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
 			if (e.BackType == SubscriptionListPopupBackEventType.GotoSubscriptions)
 			{
 				lastFocusObj = listView;
-				BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_LIST_OF_SUBSCRIPTIONS_CARD);
+				BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.LIST_OF_SUBSCRIPTIONS_CARD);
 				NavigateInfo navigateInfo = new NavigateInfo();
 				navigateInfo.StackLevel = 12;
 				navigateInfo.FromViewID = ".BillingCardManagementView";

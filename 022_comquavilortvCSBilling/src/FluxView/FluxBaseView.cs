@@ -428,7 +428,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
                 // No focus restore, because billing exits next.
                 HidePopup(false);
                 //Experience('EE') : Exit Popup 내 Exit 버튼 클릭 시 발송
-                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV114);
+                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.ExitPopupExit);
                 // A completed payment keeps its state. Anything else is recorded as a user cancel
                 // before exit.
                 if (PaymentManager.Instance.PayState != PaymentState.PaymentCompleted)
@@ -441,7 +441,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             {
                 HidePopup(true);
                 //Experience('EF') : Exit Popup 내 Cancel 버튼 클릭 시 발송
-                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV115);
+                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.ExitPopupCancel);
             }
         }
 

@@ -508,7 +508,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
         void OnChangePaymentCardButton_ClickedEvent(object source, EventArgs e)
         {
             BillingLogger.Info("Change Payment Card Button Click");
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_ENDS_PUBLISH_CRI);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.ENDS_PUBLISH_CRI);
             isKeepTileWhenFocusLost = true;
             changePaymentCardButton.KillFocus();
             lastFocusObj = changePaymentCardButton;
@@ -584,7 +584,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             BillingLogger.Start();
             if (changePaymentCardButton.Visibility || cancelButton.Visibility)
             {
-                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_ENDS_CREATE_SYSTEM_PROC);
+                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.ENDS_CREATE_SYSTEM_PROC);
                 textTile.KillFocus();
                 if (changePaymentCardButton.Visibility)
                 {

@@ -225,11 +225,11 @@ namespace com.quavilor.tv.CSBilling.FluxView
 
                         if (viewModel.ItemType == ITEM_TYPE.UNSUBSCRIPTION)
                         {
-                            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV090);
+                            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EVENT_CATEGORY_SUBSCRIPTION_UNSUBSCRIBE);
                         }
                         else if (viewModel.ItemType == ITEM_TYPE.REFUND)
                         {
-                            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV091);
+                            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EVENT_CATEGORY_PAYMENT_REFUND);
                         }
                     }
                 }
@@ -593,12 +593,12 @@ namespace com.quavilor.tv.CSBilling.FluxView
             {
                 if (itemViewModel.ItemType == ITEM_TYPE.UNSUBSCRIPTION)
                 {
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV086);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EVENT_CATEGORY_SUBSCRIPTION_UNSUBSCRIBE_FROM_UX);
                     ShowPopup(CommonReosurce.GetTextResource("TV_SID_PAYMENT_UNSUBSCRIBE_KR_WEBPORTAL"), CommonReosurce.GetTextResource("COM_SID_DO_YOU_WANT_TO_CANCEL_THE_SUBSCRIPTION"), CommonReosurce.GetTextResource("COM_SID_YES"), CommonReosurce.GetTextResource("COM_SID_NO"), 1, "N");
                 }
                 else if (itemViewModel.ItemType == ITEM_TYPE.REFUND)
                 {
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV087);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EVENT_CATEGORY_PAYMENT_REFUND_FROM_UX);
                     ShowPopup(CommonReosurce.GetTextResource("TV_SID_BILLING_REFUND"), CommonReosurce.GetTextResource("COM_SID_REQUEST_A_REFUND_FOR_THIS_PURCHASE"), CommonReosurce.GetTextResource("TV_SID_REQUEST_SUPPORT_REQUEST"), CommonReosurce.GetTextResource("COM_SID_CANCEL"), 1, "N");
                 }
                 popup.PopupBackEvent += CancelPopup_OnButtonClickEvent;

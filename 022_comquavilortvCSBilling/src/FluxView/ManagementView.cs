@@ -611,7 +611,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             if (e.BackType == SubscriptionListPopupBackEventType.GotoSubscriptions)
             {
                 lastFocusObj = gridView;
-                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_BL_PPMS_POPUP_PAYPAL_SIGNOUT_YES_SHOW);
+                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_PPMS_POPUP_PAYPAL_SIGNOUT_YES_SHOW);
                 NavigateFromManagement(".BillingHistoryView", "1");
             }
             else
@@ -646,7 +646,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
                      "N");
                     popup.PopupBackEvent += this.SignOutPopup_OnButtonClickEvent;
 
-                    com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_BL_PPMS_POPUP_SIGNOUT_SHOW);
+                    com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_PPMS_POPUP_SIGNOUT_SHOW);
                 }
             }
             else
@@ -670,7 +670,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             // Tiles are matched by reference to the view models created in InitButtons.
             if (listBridge.GetData(e.ItemIndex) == resetPinViewModel)
             {
-                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_EV073);
+                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_PPMS_MENU_PAYMENT_PIN_SETTING_SHOW);
                 NavigateFromManagement(".BillingQRForSetupPINView");
             }
             else if (listBridge.GetData(e.ItemIndex) == paypalSignOutViewModel)
@@ -690,11 +690,11 @@ namespace com.quavilor.tv.CSBilling.FluxView
                      "Y");
                 popup.PopupBackEvent += this.DeleteCCPopup_OnButtonClickEvent;
 
-                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_EV076);
+                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_PPMS_SAVEDKCC_DELETE_CARD_SHOW);
             }
             else if (listBridge.GetData(e.ItemIndex) == cardManagementViewModel)
             {
-                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_EV155);
+                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_PPMS_MENU_CARD_MANAGEMENT_SHOW);
                 NavigateFromManagement(".BillingCardManagementView");
             }
             else
@@ -712,28 +712,28 @@ namespace com.quavilor.tv.CSBilling.FluxView
                 {
                     if ((bool)itemViewModel.NavigateParameter)
                     {
-                        com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_EV075);
+                        com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_PPMS_MENU_EDITKCC_SHOW);
                     }
                 }
                 else if (itemViewModel == editCardViewModel)
                 {
-                    com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_EV075);
+                    com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_PPMS_MENU_EDITKCC_SHOW);
                 }
                 else if (itemViewModel == historyViewModel)
                 {
-                    com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_EV077);
+                    com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_PPMS_MENU_PURCHASE_HISTORY_SHOW);
                 }
                 else if (itemViewModel == subscriptionViewModel)
                 {
-                    com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_BL_PPMS_POPUP_PAYPAL_SIGNOUT_YES_SHOW);
+                    com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_PPMS_POPUP_PAYPAL_SIGNOUT_YES_SHOW);
                 }
                 else if (itemViewModel == promotionalCodeViewModel)
                 {
-                    com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_EV116);
+                    com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_PPMS_MENU_PROMO_CODE_SHOW);
                 }
                 else if (itemViewModel == addCardViewModel)
                 {
-                    com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_EV154);
+                    com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_PPMS_MENU_ADD_CARD_SHOW);
                 }
 
                 // Uses the target and parameter that PrepareGridVData set on this tile.
@@ -995,7 +995,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             HidePopup();
             if (e.BackType == PopupBackEventType.Button1Click)
             {
-                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_EV078);
+                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_PPMS_POPUP_PAYPAL_SIGNOUT_YES);
                 // Sign-out and card deletion use the same ready event name. Each ready handler
                 // removes itself as soon as it runs.
                 com.quavilor.tv.CSBilling.Core.EventMediator.OnlyOn(com.quavilor.tv.CSBilling.Core.BillingEvent.GetUniqueEventName("EVENT_DELETE_PAYMETHOD_DATA_READY", viewID), OnSignOutDataReady);
@@ -1005,7 +1005,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             }
             else
             {
-                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_EV079);
+                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_PPMS_POPUP_PAYPAL_SIGNOUT_NO);
                 Tizen.NUI.FocusManager.Instance.SetCurrentFocusView(gridView);
             }
         }
@@ -1017,7 +1017,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
                 OnSignOutDataReady);
             if ("100000" == viewModel.Status)
             {
-                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_EV080);
+                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_PPMS_SAVEDPP_SIGN_OUT_SUCCESS);
                 // These two fields make SetListFocusItemIndex treat the refetch as a PayPal change
                 // and focus the PayPal tile.
                 this.fromViewID = ".BillingPaypalLogoutView";
@@ -1026,7 +1026,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             }
             else
             {
-                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_EV081);
+                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_PPMS_SAVEDPP_SIGN_OUT_FAIL);
                 StopLoading();
                 this.lastFocusObj = gridView;
                 // The server may refuse the sign-out because of subscriptions. In that case the
@@ -1057,7 +1057,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             HidePopup();
             if (e.BackType == PopupBackEventType.Button1Click)
             {
-                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_EV082);
+                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_PPMS_SAVEDKCC_DELETE_CARD_DELETE_YES);
                 // The handler is registered before the request is sent, so the response is not
                 // missed.
                 com.quavilor.tv.CSBilling.Core.EventMediator.OnlyOn(com.quavilor.tv.CSBilling.Core.BillingEvent.GetUniqueEventName("EVENT_DELETE_PAYMETHOD_DATA_READY", viewID),
@@ -1068,7 +1068,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             }
             else
             {
-                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_EV083);
+                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_PPMS_SAVEDKCC_DELETE_CARD_DELETE_NO);
                 Tizen.NUI.FocusManager.Instance.SetCurrentFocusView(gridView);
             }
         }
@@ -1080,7 +1080,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
                 OnDeleteCCDataReady);
             if ("100000" == viewModel.Status)
             {
-                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_KPI_EV085);
+                com.quavilor.tv.CSBilling.Core.BillingKPILog.Instance.SendEventLog(com.quavilor.tv.CSBilling.Core.BLKPIEventCategory.BL_PPMS_SAVEDKCC_SIGN_OUT_SUCCESS);
                 // These two fields make SetListFocusItemIndex flag the card change, show the
                 // deleted toast and focus the card tile.
                 this.fromViewID = ".DeleteCardView";

@@ -384,7 +384,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
 
             // add for 2024 KPI popup appear
             BillingKPILog.Instance.SetQRPopupMsg(descritpion);
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_QRCODE_POPUP);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.QRCODE_POPUP);
 
             ShowPopup(title, descritpion, BillingTextResources.TextResources.Resources.COM_SID_RESET_PAYMENT_PIN, BillingTextResources.TextResources.Resources.COM_SID_CANCEL);
             popup.PopupBackEvent += ShowResetPinPopup_OnButtonClickEvent;

@@ -304,7 +304,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             }
 
             // KPI log
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_KpiEventPaymentRequestTimedOut);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.KpiEventPaymentRequestTimedOut);
             this.popup.PopupBackEvent -= this.QuavilorPayTimeoutFeedPopup_OnButtonClickEvent;
 
             // hide the popup firstly

@@ -266,7 +266,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
                 // ShowPopup keeps any popup already open, so this subscribes to whichever popup is
                 // currently held.
                 popup.PopupBackEvent += FeedPopup_OnButtonClickEvent;
-                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV050);
+                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.CBKP_TMPAYERROR_VID);
             }
         }
 

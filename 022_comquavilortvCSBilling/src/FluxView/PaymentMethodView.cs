@@ -236,7 +236,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
                             BillingKPILog.Instance.SetFieldPopulated(true);
                         }
 
-                        BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_KPI_CLOSE_POPUP);
+                        BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.KPI_CLOSE_POPUP);
                     };
                     return;
                 }
@@ -269,7 +269,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             }
             else
             {
-                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV192);
+                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.KPI_ADD_PM_MOVE_TO_QR);
 
                 NavigateInfo info = new NavigateInfo();
                 info.FromViewID = ".BillingPaymentMethodView";

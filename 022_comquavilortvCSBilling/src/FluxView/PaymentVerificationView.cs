@@ -40,7 +40,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
                 // Puts the payment state back to idle before leaving this screen.
                 PaymentManager.Instance.PayState = PaymentState.eIdle;
 
-                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_BuyAfterAuthPopup);                  
+                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BuyAfterAuthPopup);                  
 
                 // Invoice and coupon IDs must be stored in the return data before navigating,
                 // because this view is left right after.
@@ -135,7 +135,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
         {
             BillingLogger.Info("");
             lastFocusObj = continueButton;
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_CheckTransaction);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.CheckTransaction);
             checkStatusType = CheckStatusType.ePressContinue;
             PlayLoading();
             viewModel.GetPayAuthStatus(authenticationCode.Text);
@@ -145,7 +145,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
         {
             BillingLogger.Info("");
             lastFocusObj = getNewCodeButton;
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_GetNewCode);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.GetNewCode);
             checkStatusType = CheckStatusType.ePressGetNewCode;
             PlayLoading();
             // Get New Code checks status first, and OnCheckPayStatusReady requests the code only

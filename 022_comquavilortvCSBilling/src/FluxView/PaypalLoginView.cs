@@ -48,7 +48,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
                         navi.Parameter1 = PaymentManager.Instance.PayPal?.PaymethodID;
                         Router.Instance.Navigate(navi);
 
-                        BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_SettingsCompleted);
+                        BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.SettingsCompleted);
                     }
                 }
                 else if (AppDefine.TokenCheckStatus.ONGOING == viewModel.TokenStatus || AppDefine.TokenCheckStatus.BEFORE == viewModel.TokenStatus)
@@ -110,7 +110,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
         {
             BillingLogger.Info("");
             lastFocusObj = continueButton;
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_SettingsInProgress);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.SettingsInProgress);
             checkStatusType = CheckStatusType.ePressContinue;
             PlayLoading();
             viewModel.CheckIfTokenCreate(authenticationCode.Text);
@@ -120,7 +120,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
         {
             BillingLogger.Info("");
             lastFocusObj = getNewCodeButton;
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_GetNewCodeFromSettings);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.GetNewCodeFromSettings);
             checkStatusType = CheckStatusType.ePressGetNewCode;
             PlayLoading();
             viewModel.CheckIfTokenCreate(authenticationCode.Text);

@@ -197,7 +197,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
         private void FocusFromTextTileToApplyButton()
         {
             BillingLogger.Start();
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_KPI_UI_SELECT);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.KPI_UI_SELECT);
             textTile.KillFocus();                     
             applyButton.SetFocus();
             lastFocusObj = applyButton;                       

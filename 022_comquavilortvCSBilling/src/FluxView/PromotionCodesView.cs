@@ -208,7 +208,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
         private void AddButton_OnClickEvent(object sender, EventArgs e)
         {
             BillingLogger.Start("");
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV121);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.PromotionRedeemClick);
             // A null or empty code sends no request and returns focus to the field.
             if (inputField.Text != null && inputField.Text != "")
             {
@@ -238,7 +238,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
                 if (viewModel.BenefitType == "C")
                 {
                     BillingKPILog.Instance.SetNewCode(coupon);
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV124);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.PromotionRegisterCouponSuccess);
                     lastFocusObj = inputField;
                     ShowPopup(CommonReosurce.GetTextResource("TV_SID_PYMENT_WEBPORTAL_42704_STRING_77", null), CommonReosurce.GetTextResource("TV_SID_BILLING_COUPON_REDEEMED_SUCCESS", null), CommonReosurce.GetTextResource("COM_TV_SID_OK", null), 1, true, "Y");
                     popup.PopupBackEvent += RegisterSuccessPopup_OnButtonClickEvent;
@@ -249,7 +249,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
                 return;
             }
             BillingKPILog.Instance.SetPromoMsg(viewModel.Result);
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV126);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.PromotionRegisterFail);
             lastFocusObj = inputField;
             ShowPopup(viewModel.ResultTitle, viewModel.Result, CommonReosurce.GetTextResource("COM_TV_SID_OK", null), 1, true, viewModel.PopUpTitleYN);
             popup.PopupBackEvent += CommonPopup_OnButtonClickEvent;
@@ -276,7 +276,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
                 return;
             }
             BillingKPILog.Instance.SetPromoMsg(viewModel.Result);
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV131);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.PromotionApplyFail);
             // After a failed apply, closing the popup returns focus to the list.
             lastFocusObj = listView;
             ShowPopup(viewModel.ResultTitle, viewModel.Result, CommonReosurce.GetTextResource("COM_TV_SID_OK", null), 1, true, viewModel.PopUpTitleYN);
@@ -304,7 +304,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
         private void ApplyErrPopup_OnButtonClickEvent(object o, PopupBackEventArgs e)
         {
             BillingLogger.Start("");
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV132);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.PromotionApplyFailOk);
             popup.PopupBackEvent -= ApplyErrPopup_OnButtonClickEvent;
             HidePopup(true);
             FocusManager.Instance.SetCurrentFocusView(lastFocusObj);
@@ -318,7 +318,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             // logged as a cancel.
             if (e.BackType == PopupBackEventType.Button1Click)
             {
-                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV129);
+                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.PromotionApplyYes);
                 // The coupon to apply is read from the list's focused index when Yes is pressed,
                 // not from the tile that raised the event. Mouse clicks move list focus first, so
                 // both paths agree.
@@ -336,7 +336,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
                 return;
             }
             HidePopup(true);
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV130);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.PromotionApplyCancel);
         }
 
         private void Inputfield_OnInputDoneEvent(object o, OnInputFinishEventArgs e)
@@ -347,13 +347,13 @@ namespace com.quavilor.tv.CSBilling.FluxView
             inputField.Text = inputField.Text.ToUpperInvariant();
             FocusManager.Instance.SetCurrentFocusView(redeemButton);
             BillingKPILog.Instance.SetNewCode(inputField.Text);
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV122);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.PromotionInputDone);
         }
 
         private void Inputfield_OnInputCancelEvent(object o, OnInputFinishEventArgs e)
         {
             BillingLogger.Start("");
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV123);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.PromotionInputCancel);
             inputField.Text = inputField.Text.ToUpperInvariant();
         }
 
@@ -535,15 +535,15 @@ namespace com.quavilor.tv.CSBilling.FluxView
             BillingKPILog.Instance.SetSelectedApp(data.Content);
             BillingKPILog.Instance.SetSelectedCouponName(data.Title);
             BillingKPILog.Instance.SetPayInfoSelectedCouponCode(data.BenefitId);
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV127);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.PromotionSelectCoupon);
             BillingKPILog.Instance.SetPromoMsg(CommonReosurce.GetTextResource("TV_SID_PAYMENT_USE_THIS_COUPON_IMMEDIATELY_MSG", null));
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV128);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.PromotionApplyPopupShow);
         }
 
         private void OnOkButtonClickEvent(object source, EventArgs e)
         {
             BillingLogger.Start("");
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV134);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.PromotionOkClick);
             if (BillingReturnDataManager.Instance.IsDeepLink && Router.Instance.GetStackCount() == 1)
             {
                 BillingReturnDataManager.Instance.DeepLinkReturnData = viewModel.MakeDeepLinkReturnData(applyCouponResultList, registeredBenefitList);

@@ -520,7 +520,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             BillingLogger.Start();
 
             lastFocusObj = this.redeemButton;
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV046);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.EVENT_CATEGORY_CHANGE_VOUCHERBUTTON_S);
 
             String message = CommonReosurce.GetTextResource("TV_SID_BILLING_ENTER_COUPON_CODE", null);
             imeView = new BillingEntryView(BillingImeType.eImeNormalCoupon);
@@ -532,7 +532,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
         protected void TermButton_OnClickEvent(object sender, EventArgs e)
         {
             BillingLogger.Start();
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV109);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.EVENT_CATEGORY_TERMS_BUTTON_NOTIFICATION);
 
             lastFocusObj = this.termButton;
             FocusManager.Instance.ClearFocus();
@@ -558,7 +558,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
 
             Router.Instance.Navigate(navigateInfo);
 
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV052);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.EVENT_CATEGORY_PAYMENT_INFORMATION_BUTTON_CLICKED);
         }
 
         protected void ChgMethodButton_OnClickEvent(object sender, EventArgs e)
@@ -573,7 +573,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
 
             Router.Instance.Navigate(navigateInfo);
 
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV051);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.EVENT_CATEGORY_CHANGE_PAYMENT_METHOD_BUTTON_S);
         }
 
         protected void CouponDropdown_OnItemSelectedEvent(object source, Tizen.TV.FLUX.Component.ListBase.ItemClickEventArgs e)
@@ -592,7 +592,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
                 userInputBenefitId = viewModel.GetCouponId(index);
             }
 
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV047);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.EVENT_CATEGORY_DISCOUNT_BENEFIT_SELECT_BOX_S);
 
             lastFocusObj = (View)couponDropdown;
             // BenefitType "C" is set for every dropdown choice, including no coupon.
@@ -726,7 +726,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
                 BillingKPILog.Instance.SetChangeFlag(true);
             }
 
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV048);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.EVENT_CATEGORY_PURCHASE_BUTTON_1_NOTIFICATION);
         }
 
         /// <summary>
@@ -825,8 +825,8 @@ namespace com.quavilor.tv.CSBilling.FluxView
         }
 
         /// <summary>
-        /// PayState is set to no payment pending (the payment is done) before leaving, so the exit
-        /// replies success.
+        /// PayState is reset before leaving, so a later purchase does not start from this payment's
+        /// state.
         /// </summary>
         private void OnPaymentSuccessEvent(object sender, EventArgs e)
         {
@@ -834,7 +834,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
 
             DisposePaymentGatewayView();
             PaymentManager.Instance.PayState = PaymentState.eUnknown;
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV049);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.EVENT_CATEGORY_PURCHASE_COMPLETE_S);
             MoveToPurchaseDonePage();
         }
 
@@ -885,7 +885,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             DisposeIME();
 
             BillingKPILog.Instance.SetFieldPopulated(string.IsNullOrEmpty(userInputBenefitId) ? false : true);
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV053);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.EVENT_CATEGORY_VOUCHER_CODE_PANEL_DONE_BUTTON_S);
 
             // An empty entry calls no API and just returns focus where it was.
             if (string.IsNullOrEmpty(userInputBenefitId))
@@ -907,7 +907,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             // The flag reflects the last accepted code, since a cancel does not change
             // userInputBenefitId.
             BillingKPILog.Instance.SetFieldPopulated(string.IsNullOrEmpty(userInputBenefitId) ? false : true);
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV054);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.EVENT_CATEGORY_VOUCHER_CODE_PANEL_CANCEL_BUTTON_S);
 
             FocusManager.Instance.SetCurrentFocusView(lastFocusObj);
         }

@@ -170,16 +170,16 @@ namespace com.quavilor.tv.CSBilling.FluxView
         private void DoneButton_OnClickEvent(object sender, System.EventArgs e)
         {
             BillingLogger.Start();
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV065);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_ED_E_CP_DONE_CL);
             // The done event is logged after BillingExit has returned.
             BillingProcessManager.Instance.BillingExit();
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_BL_PTN_E_BL_DONE);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_PTN_E_BL_DONE);
         }
 
         private void ChgEmailButton_OnClickEvent(object sender, System.EventArgs e)
         {
             BillingLogger.Start();
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV066);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_ED_E_CP_CHG_EMAIL_CL);
             // Remembered so that SelectCancel can return focus here.
             lastFocusObj = chgEmailButton;
 
@@ -193,7 +193,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
         private void SelectDone(object obj, SelectDoneBtnEventArgs e)
         {
             BillingLogger.Info("Select done: " + e.InputString);
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV092);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_PTN_E_EM_IME_DONE);
             // Close the entry before loading starts, then wait for the CHANGE_EMAIL_READY event.
             imeView.Dispose();
             imeView = null;
@@ -206,7 +206,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
         private void SelectCancel(object obj, SelectCancelAndPressReturnKeyEventArgs e)
         {
             BillingLogger.Start();
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV093);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_PTN_E_EM_IME_CANCEL);
             imeView.Dispose();
             imeView = null;
             FocusManager.Instance.SetCurrentFocusView(lastFocusObj);

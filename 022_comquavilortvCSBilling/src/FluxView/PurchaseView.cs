@@ -72,7 +72,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
                 {
                     // Focus returns here once the new calculation result is applied.
                     lastFocusObj = couponDropdown;
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV056);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.REGISTER_COUPON_SUCCESS);
                     BillingToastPopup.Instance.ShowView(CommonReosurce.GetTextResource("TV_SID_BILLING_COUPON_REDEEMED_SUCCESS", null), true, "P_PopupToast_01");
                     PrepareCalculate(viewModel.MarkingCouponId, viewModel.MarkingGiftCardCode);
                 }
@@ -84,7 +84,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
                 string message = viewModel.Result;
                 BillingLogger.Info("status is not ok Register Benefit failed !!! title = " + title + ", message = " + message);
                 BillingKPILog.Instance.SetPromoMsg(message);
-                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV055);
+                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.REGISTER_COUPON_FAIL);
                 ShowPopup(
                     title,
                     message,
@@ -328,7 +328,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
                 BillingKPILog.Instance.SetFieldPopulated(true);
             }
 
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_COUPON_ENTERED);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.COUPON_ENTERED);
             HidePopup(true);
         }
 
@@ -523,7 +523,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             // Marks that the minimum-price popup is showing. Closing it leads to MinPriceLimited.
             showMinpriceLimitedPopup = true;
 
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV120);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.ERROR_COULD_NOT_ENTER_GV_OR_COUPON_AMOUNT_GREATER_THAN_MIN_PAYMENT);
 
             // "{0}" in the resource text is replaced by the formatted minimum price.
             string detailText = CommonReosurce.GetTextResource("TV_SID_BILLING_MIX_COUPON_NOT_APPLIED_PURCHASE", null).Replace("{0}", viewModel.MinPrice());

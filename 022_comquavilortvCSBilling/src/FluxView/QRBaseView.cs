@@ -297,7 +297,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
                     {
                         string popupMsg = CommonReosurce.GetTextResource("TV_SID_BILLING_CDJUN_YOU_LL_NEED_A_NEW_PIN_CODE_TO_MAKE_A_PAYMENT_ON_YOUR_MOBILE_OR_PC_YOUR_EXISTING_PIN_IS_NO_LONGER");
                         BillingKPILog.Instance.SetQRPopupMsg(popupMsg);
-                        BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_BLQRContinuePopup);
+                        BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BLQRContinuePopup);
                         ShowPopup(popupMsg, CommonReosurce.GetTextResource("COM_TV_SID_OK"));
                         popup.PopupBackEvent += PINRequired_PopupBackEvent;
                         return;
@@ -482,7 +482,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             BillingLogger.Start("");
             if (e.BackType == PopupBackEventType.Button1Click && fromViewID == ".BillingAddCardOnWebsiteView")
             {
-                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_BLCardRegExit);
+                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BLCardRegExit);
             }
             popup.PopupBackEvent -= ContinuePopup_OnButtonClickEvent;
             HidePopup(true);
@@ -651,7 +651,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
                         EventMediator.Remove(BillingEvent.GetUniqueEventName(BillingEvent.EVENT_CHECK_IF_ADDED_CARD_READY, viewID), OnCheckIfTokenCreateReady);
                         EventMediator.On(BillingEvent.GetUniqueEventName(BillingEvent.EVENT_CHECK_IF_ADDED_CARD_READY, viewID), OnCheckIfTokenCreateReadyOnDeepLinkExit);
 
-                        BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_BLCardReg);
+                        BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BLCardReg);
                     }
                     PlayLoading();
                     viewModel.CheckIfTokenCreate(authenticationCode.Text);
@@ -663,7 +663,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
                 }
                 else if (fromViewID == ".BillingQRForPaymentView")
                 {
-                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_BLPayViaQRDone);
+                    BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BLPayViaQRDone);
                     PlayLoading();
                     viewModel.GetPayAuthStatus(authenticationCode.Text);
                 }
@@ -849,7 +849,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
                 navigateInfo.Parameter1 = true;
             }
             Router.Instance.Navigate(navigateInfo);
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_BLPaymentChangeMethod);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BLPaymentChangeMethod);
         }
 
         protected void NavigateToManagementPage()
@@ -862,7 +862,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             navigateInfo.ToViewID = ".BillingManagementView";
 
             Router.Instance.Navigate(navigateInfo);
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_BLManageAccount);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BLManageAccount);
         }
     }
 }

@@ -162,7 +162,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             }
             else if (checkStatusType == CheckStatusType.ePressGetNewCode)
             {
-                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_Popup_S_New_QRcode_new_found);
+                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.Popup_S_New_QRcode_new_found);
                 ShowPopup(CommonReosurce.GetTextResource("COM_DID_MAIN_NOTICE_KR_POPUP"),
                                 CommonReosurce.GetTextResource("TV_SID_BILLING_CBAPR_PAYMENT_CARD_COMPLETED_WEBSITE"),
                                 CommonReosurce.GetTextResource("COM_TV_SID_OK"),
@@ -189,7 +189,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             BillingLogger.Info(" ");
             var msgTxt = CommonReosurce.GetTextResource("TV_SID_BILLING_CDJUN_YOUR_PAYMENT_IS_IN_PROGRESS_ON_THE_WEB_PLEASE_COMPLETE_THE_PAYMENT_AND_PRESS_THE_BUTTON_AGAIN");
             BillingKPILog.Instance.SetQRPopupMsg(msgTxt);
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_Popup_S_Your_payment_is_in_progress_press_button_again);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.Popup_S_Your_payment_is_in_progress_press_button_again);
             ShowPopup(CommonReosurce.GetTextResource("COM_DID_MAIN_NOTICE_KR_POPUP"), msgTxt,
                       CommonReosurce.GetTextResource("COM_TV_SID_OK"), 1, true, "Y");
             popup.PopupBackEvent += ContinuePopup_OnButtonClickEvent;
@@ -200,7 +200,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             BillingLogger.Info();
             var msgTxt = CommonReosurce.GetTextResource("TV_SID_BILLING_CDJUL_CANT_GET_NEW_CODE_MAXIMUM_ATTEMPTS_EXCEEDED_TO_GET_A_CODE_PLEASE_ACCESS_PAGE");
             BillingKPILog.Instance.SetQRPopupMsg(msgTxt);
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_Popup_S_Maximum_attempts_exceeded);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.Popup_S_Maximum_attempts_exceeded);
             ShowPopup(msgTxt, CommonReosurce.GetTextResource("COM_TV_SID_OK"));
             popup.PopupBackEvent += ExceedMaximumNumber_PopupBackEvent;
         }
@@ -217,7 +217,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             BillingLogger.Info(" ");
             var msgTxt = CommonReosurce.GetTextResource("TV_SID_BILLING_CDJUL_PAYMENT_IS_IN_PROGRESS_IF_YOU_GET_A_NEW_CODE_THE_CURRENT_PAYMENT_WILL_BE_CANCELED_EVEN_IF_YOU_COMPL");
             BillingKPILog.Instance.SetQRPopupMsg(msgTxt);
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV180);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.Popup_S_Get_new_code_warning);
             ShowPopup(CommonReosurce.GetTextResource("COM_DID_MAIN_NOTICE_KR_POPUP"), msgTxt,
                     CommonReosurce.GetTextResource("COM_SID_YES"), CommonReosurce.GetTextResource("COM_SID_NO"), 1, "Y");  // Yes, No
             popup.PopupBackEvent += GetNewCodePopup_OnButtonClickEvent;
@@ -230,7 +230,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             popup.PopupBackEvent -= GetNewCodePopup_OnButtonClickEvent;
             if (e.BackType == PopupBackEventType.Button1Click)
             {
-                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV181);
+                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.Popup_P_Get_new_code_warning_Yes);
                 // Loading stays on until the cancel result arrives. checkStatusType is kept so
                 // OnCancelQRPaymentReady knows to fetch a new code.
                 HidePopup(false);
@@ -240,7 +240,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             }
             else
             {
-                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV182);
+                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.Popup_P_Get_new_code_warning_No);
                 HidePopup(true);
                 checkStatusType = CheckStatusType.eNone;
             }
@@ -249,7 +249,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
         private void SuccessExit()
         {
             BillingLogger.Info();
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV173);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.Popup_P_Popup_when_payment_completed);
             // Pay state and invoice id must be set before BillingExit, because they go into the
             // returned data.
             PaymentManager.Instance.PayState = PaymentState.PAYMENT_STATE_SUCCESS;
@@ -262,7 +262,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             BillingLogger.Info();
             var msgTxt = CommonReosurce.GetTextResource("TV_SID_BILLING_CDJUN_YOUR_PAYMENT_IS_IN_PROGRESS_IF_YOU_LEAVE_THE_SCREEN_THE_PAYMENT_WILL_FAIL_EVEN_IF_YOU_COMPLETE_T");
             BillingKPILog.Instance.SetQRPopupMsg(msgTxt);
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_Popup_S_Payment_in_progress_Exit_this_page);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.Popup_S_Payment_in_progress_Exit_this_page);
             ShowPopup(CommonReosurce.GetTextResource("COM_SID_EXIT"), msgTxt,
                     CommonReosurce.GetTextResource("COM_SID_EXIT"), CommonReosurce.GetTextResource("COM_SID_CANCEL"), 1, "Y");  // Exit, Cancel
             popup.PopupBackEvent += ExitQRPayment_PopupBackEvent;
@@ -277,7 +277,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             }
             if (e.BackType == PopupBackEventType.Button1Click)
             {
-                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV178);
+                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.Popup_P_Payment_in_progress_Exit_this_page_Exit);
                 HidePopup(false);
                 PlayLoading();
                 // checkStatusType is left as the leaving action, which decides the navigation once
@@ -286,7 +286,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             }
             else
             {
-                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV179);
+                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.Popup_P_Payment_in_progress_Exit_this_page_Cancel);
                 HidePopup(true);
                 checkStatusType = CheckStatusType.eNone;
             }
@@ -422,7 +422,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             }
             else
             {
-                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV168);
+                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.EventButtonTapFromQRPaymentPage_ButtonContinue);
                 checkStatusType = CheckStatusType.ePressContinue;
                 PlayLoading();
                 viewModel.GetPayAuthStatus(authenticationCode.Text);
@@ -442,7 +442,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             }
             else
             {
-                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV169);
+                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.EventButtonTapFromQRPaymentPage_ButtonGetNewCode);
                 checkStatusType = CheckStatusType.ePressGetNewCode;
                 PlayLoading();
                 viewModel.GetPayAuthStatus(authenticationCode.Text);
@@ -462,7 +462,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             }
             else
             {
-                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV170);
+                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.EventButtonTapFromQRPaymentPage_ButtonPaymethod);
                 checkStatusType = CheckStatusType.ePayMethod;
                 PlayLoading();
                 viewModel.GetPayAuthStatus(authenticationCode.Text);
@@ -482,7 +482,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             }
             else
             {
-                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EventButtonTapFromQRPaymentPage_ButtonManagement);
+                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.EventButtonTapFromQRPaymentPage_ButtonManagement);
                 checkStatusType = CheckStatusType.eManagement;
                 PlayLoading();
                 viewModel.GetPayAuthStatus(authenticationCode.Text);

@@ -145,7 +145,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             }
             else
             {
-                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_Enter_Continuecancel);
+                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.Enter_Continuecancel);
                 Router.Instance.Back();
             }
         }
@@ -166,7 +166,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             }
             else
             {
-                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_Enter_Pincard_Getnewcode);
+                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.Enter_Pincard_Getnewcode);
                 // Marks the pending request as Get New Code; OnCheckPayStatusReady resets it to
                 // eNone.
                 checkStatusType = CheckStatusType.ePressGetNewCode;

@@ -301,12 +301,12 @@ namespace com.quavilor.tv.CSBilling.FluxView
                 {
                     if (e.ButtonIndex == 0)
                     {
-                        BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV158);
+                        BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.SubscriptionListGoToSubscriptions);
                         PopupBackEvent?.Invoke(this, new SubscriptionListPopupBackEventArgs(SubscriptionListPopupBackEventType.GotoSubscriptions));
                     }
                     else
                     {
-                        BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_EV159);
+                        BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.SubscriptionListOK);
                         PopupBackEvent?.Invoke(this, new SubscriptionListPopupBackEventArgs(SubscriptionListPopupBackEventType.Ok));
                     }
                     return;
