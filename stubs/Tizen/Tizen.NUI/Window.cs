@@ -212,7 +212,7 @@ namespace Tizen.NUI
         public void Destroy() => Dispose();
         public event EventHandler<ResizedEventArgs> Resized;
 
-        public Size Size => new Size(WindowSize.Width, WindowSize.Height);
+        public Size2D Size => new Size2D(WindowSize.Width, WindowSize.Height);
 
         public class KeyEventArgs : EventArgs
         {
