@@ -64,7 +64,7 @@ namespace com.quavilor.tv.CSBilling.Core
         {
             get
             {
-                if (bootType == CommonDefines.WinBootType.eWinBootNone ||
+                if (bootType == CommonDefines.WinBootType.eWinBootDefault ||
                      bootType == CommonDefines.WinBootType.eWinBootPurchase ||
                      bootType == CommonDefines.WinBootType.eWinBootDummy)
                 {

@@ -37,7 +37,7 @@ namespace com.quavilor.tv.CSBilling.Core
         public BillingSecureIMEViewModel(EncryptionType type)
         {
 
-            if (type == EncryptionType.eEncryptPP)
+            if (type == EncryptionType.eEncryptPassword)
             {
                 certFilePath = CommonReosurce.GetLocalCertResourceURL(CERTIFICATEPPPATH);
 

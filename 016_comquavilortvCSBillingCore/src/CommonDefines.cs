@@ -243,6 +243,7 @@ namespace com.quavilor.tv.CSBilling.Core
       eWinBootSubscriptions = 7,
       eWinBootPaymentHistoryWithoutSubscriptions = 8,
       Invalid = eWinBootNone,
+      eWinBootDefault = eWinBootNone,
       app_payment = eWinBootDummy,
       app_preloading_payment = eWinBootPurchase,
       AppControl_PurchaseOnly = app_payment,

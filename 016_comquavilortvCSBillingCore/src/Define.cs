@@ -238,9 +238,9 @@ namespace com.quavilor.tv.CSBilling.Core
         /// </summary>
         BL_KPI_EV_MAX                                                   ,///< Max
         /// <summary>
-        /// Names the views send that have no entry in the logger's table.
+        /// Names the views send that have no entry in the logger's table: no entry matches their action,
+        /// or one name stands for several entries (QRBaseView's are sent from every QR screen).
         /// </summary>
-        ADDCARD_KR_TERM_BUTTON,
         BLCardReg,
         BLCardRegExit,
         BLManageAccount,
@@ -252,15 +252,11 @@ namespace com.quavilor.tv.CSBilling.Core
         BL_PPMS_POPUP_SIGNOUT_SHOW,
         BL_PTN_E_BL_DONE,
         BuyAfterAuthPopup,
-        CHANGE_PAY_METHOD_BUTTON,
         COUPON_ENTERED,
         CheckTransaction,
         ENDS_CREATE_SYSTEM_PROC,
         ENDS_PUBLISH_CRI,
         EVENT_QR_CODE_AUTHENTICATE,
-        Enter_Continuecancel,
-        Enter_Pincard_Getnewcode,
-        EventButtonTapFromQRPaymentPage_ButtonManagement,
         FIELD_INPUT_DONE,
         GetNewCode,
         GetNewCodeFromSettings,
@@ -271,7 +267,6 @@ namespace com.quavilor.tv.CSBilling.Core
         MGMT_ADDCARD_KR_REPLACE_AGREENSEND,
         MGMT_ADDCARD_KR_REPLACE_IME_SHOW,
         MGMT_ADDCARD_KR_REPLACE_RECEIVESMS,
-        PAYMENT_INFO_BUTTON,
         Popup_S_Maximum_attempts_exceeded,
         Popup_S_New_QRcode_new_found,
         Popup_S_Payment_in_progress_Exit_this_page,
@@ -297,7 +292,9 @@ namespace com.quavilor.tv.CSBilling.Core
         EVENT_CATEGORY_PURCHASE_COMPLETE_S = BL_KPI_EV_NAMED + BL_KPI_EV049,
         CBKP_TMPAYERROR_VID = BL_KPI_EV_NAMED + BL_KPI_EV050,
         EVENT_CATEGORY_CHANGE_PAYMENT_METHOD_BUTTON_S = BL_KPI_EV_NAMED + BL_KPI_EV051,
+        CHANGE_PAY_METHOD_BUTTON = BL_KPI_EV_NAMED + BL_KPI_EV051,
         EVENT_CATEGORY_PAYMENT_INFORMATION_BUTTON_CLICKED = BL_KPI_EV_NAMED + BL_KPI_EV052,
+        PAYMENT_INFO_BUTTON = BL_KPI_EV_NAMED + BL_KPI_EV052,
         EVENT_CATEGORY_VOUCHER_CODE_PANEL_DONE_BUTTON_S = BL_KPI_EV_NAMED + BL_KPI_EV053,
         EVENT_CATEGORY_VOUCHER_CODE_PANEL_CANCEL_BUTTON_S = BL_KPI_EV_NAMED + BL_KPI_EV054,
         REGISTER_COUPON_FAIL = BL_KPI_EV_NAMED + BL_KPI_EV055,
@@ -330,6 +327,7 @@ namespace com.quavilor.tv.CSBilling.Core
         MGMT_ADDCARD_KR_PHONENUM_AGREENSEND = BL_KPI_EV_NAMED + BL_KPI_EV107,
         MGMT_ADDCARD_KR_PHONENUM_RECEIVESMS = BL_KPI_EV_NAMED + BL_KPI_EV108,
         EVENT_CATEGORY_TERMS_BUTTON_NOTIFICATION = BL_KPI_EV_NAMED + BL_KPI_EV109,
+        ADDCARD_KR_TERM_BUTTON = BL_KPI_EV_NAMED + BL_KPI_EV109,
         ExitPopupExit = BL_KPI_EV_NAMED + BL_KPI_EV114,
         ExitPopupCancel = BL_KPI_EV_NAMED + BL_KPI_EV115,
         BL_PPMS_MENU_PROMO_CODE_SHOW = BL_KPI_EV_NAMED + BL_KPI_EV116,
@@ -364,12 +362,15 @@ namespace com.quavilor.tv.CSBilling.Core
         EventButtonTapFromQRPaymentPage_ButtonContinue = BL_KPI_EV_NAMED + BL_KPI_EV168,
         EventButtonTapFromQRPaymentPage_ButtonGetNewCode = BL_KPI_EV_NAMED + BL_KPI_EV169,
         EventButtonTapFromQRPaymentPage_ButtonPaymethod = BL_KPI_EV_NAMED + BL_KPI_EV170,
+        EventButtonTapFromQRPaymentPage_ButtonManagement = BL_KPI_EV_NAMED + BL_KPI_EV171,
         Popup_P_Popup_when_payment_completed = BL_KPI_EV_NAMED + BL_KPI_EV173,
         Popup_P_Payment_in_progress_Exit_this_page_Exit = BL_KPI_EV_NAMED + BL_KPI_EV178,
         Popup_P_Payment_in_progress_Exit_this_page_Cancel = BL_KPI_EV_NAMED + BL_KPI_EV179,
         Popup_S_Get_new_code_warning = BL_KPI_EV_NAMED + BL_KPI_EV180,
         Popup_P_Get_new_code_warning_Yes = BL_KPI_EV_NAMED + BL_KPI_EV181,
         Popup_P_Get_new_code_warning_No = BL_KPI_EV_NAMED + BL_KPI_EV182,
+        Enter_Continuecancel = BL_KPI_EV_NAMED + BL_KPI_EV184,
+        Enter_Pincard_Getnewcode = BL_KPI_EV_NAMED + BL_KPI_EV185,
         KPI_ADD_PM_MOVE_TO_QR = BL_KPI_EV_NAMED + BL_KPI_EV192,
     };
     

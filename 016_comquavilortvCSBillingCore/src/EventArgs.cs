@@ -10,6 +10,7 @@ namespace com.quavilor.tv.CSBilling.Core
         eEncryptCCNumber = 1,       /* Encrypt Credit Card Number */
         eEncryptCCSecurityCode = 2, /* Encrypt Credit Card Security Code */
         eEncryptCCCPFCode = 3,
+        eEncryptPassword = eEncryptPP,
     }
 
     public enum CARD_LIST_ITEM_TYPE : int

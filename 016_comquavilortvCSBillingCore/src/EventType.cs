@@ -80,6 +80,7 @@ namespace com.quavilor.tv.CSBilling.Core
         eKSP = 0x10,
         eWSP = 0x20,
         None = eNull,
+        eNone = eNull,
         CREDIT_CARD = eGCC,
         Card = eGCC,
         CreditCard = eGCC,

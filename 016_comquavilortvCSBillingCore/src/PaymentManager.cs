@@ -195,7 +195,7 @@ namespace com.quavilor.tv.CSBilling.Core
         {
             get
             {
-                return (paymethodManager.SupportPayMethodType != PaymethodType.eNull);
+                return (paymethodManager.SupportPayMethodType != PaymethodType.eNone);
             }
         }
 
@@ -289,7 +289,7 @@ namespace com.quavilor.tv.CSBilling.Core
         {
             get
             {
-                bool bPayMethod = (paymethodManager.LastPayMethodType != PaymethodType.eNull);
+                bool bPayMethod = (paymethodManager.LastPayMethodType != PaymethodType.eNone);
                 // The eNone test is separate from the mask test, so an unset last method is never
                 // reported as supported.
                 bool bSupportPayMethod = ((paymethodManager.LastPayMethodType & paymethodManager.SupportPayMethodType) == paymethodManager.LastPayMethodType);

@@ -1106,7 +1106,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
         private void ChangeListOptionDirection()
         {
             BillingLogger.Start();
-            int screen_height = (int)(Tizen.NUI.Window.Instance.Size?.Height ?? 1080) / 8;
+            int screen_height = (Tizen.NUI.Window.Instance.Size?.Height ?? 1080) / 8;
             int dropdownPostionY = (int)changePaymentCardButton.ScreenPosition.Y / 8;
             BillingLogger.Info($"screen_height= {screen_height}, dropdownPostionY={dropdownPostionY}");
             // The window height and the dropdown's screen Y are both divided by 8 before
