@@ -130,7 +130,7 @@ namespace Tizen.Applications
             public IEnumerable<string> GetKeys() => items.Select(p => p.Key).ToList();
             public bool Exists(string key) => TryGetObject(key, out _);
             public bool IsCollection(string key) => TryGetObject(key, out object v) && !(v is string);
-            public int Count => items.Count;
+            public int Count() => items.Count;
 
             public bool Remove(string key)
             {
