@@ -14,7 +14,7 @@ namespace com.quavilor.tv.CSBilling
         /// </summary>
         public void LaunchBillingClient(AppControl.ExtraDataCollection dataCollection)
         {
-            if (dataCollection.Count == 0)
+            if (dataCollection.Count() == 0)
             {
                 throw new Exception("Appcontrol ExtraDataCollection Count is zero!");
             }
