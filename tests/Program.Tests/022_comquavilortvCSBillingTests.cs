@@ -80,6 +80,9 @@ namespace Program.Tests
             Assert.Contains("isPINValid: False, maxRetryCnt: 5, retryCnt: 1", run.Err);
             Assert.Contains("isPINValid: True", run.Err);
             Assert.Contains("request_api requestPayV3", run.Err);
+            // The views' own event names are sent as their EV entries.
+            Assert.Contains("I/KPI: payment PAYNOW EV048 {cf=N;itemid=1;", run.Err);
+            Assert.Contains("I/KPI: payment PAYERR EV050 {itemid=1;", run.Err);
             Assert.Contains("BillingPopup text=\" | Payment failed [COM_TV_SID_OK]\" shown", run.Out);
             Assert.Contains("PAY_RESULT=163, PAY_DETAIL={\"OrderItemID\":\"1\"", run.Err);
             Assert.DoesNotContain("PAY_RESULT=255", run.Err);
