@@ -508,7 +508,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
         void OnChangePaymentCardButton_ClickedEvent(object source, EventArgs e)
         {
             BillingLogger.Info("Change Payment Card Button Click");
-            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_ENDS_PUBLISH_CRI);
+            BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.ENDS_PUBLISH_CRI);
             isKeepTileWhenFocusLost = true;
             changePaymentCardButton.KillFocus();
             lastFocusObj = changePaymentCardButton;
@@ -584,7 +584,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
             BillingLogger.Start();
             if (changePaymentCardButton.Visibility || cancelButton.Visibility)
             {
-                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.BL_KPI_ENDS_CREATE_SYSTEM_PROC);
+                BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.ENDS_CREATE_SYSTEM_PROC);
                 textTile.KillFocus();
                 if (changePaymentCardButton.Visibility)
                 {
@@ -1106,7 +1106,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
         private void ChangeListOptionDirection()
         {
             BillingLogger.Start();
-            int screen_height = (int)(Tizen.NUI.Window.Instance.Size?.Height ?? 1080) / 8;
+            int screen_height = (Tizen.NUI.Window.Instance.Size?.Height ?? 1080) / 8;
             int dropdownPostionY = (int)changePaymentCardButton.ScreenPosition.Y / 8;
             BillingLogger.Info($"screen_height= {screen_height}, dropdownPostionY={dropdownPostionY}");
             // The window height and the dropdown's screen Y are both divided by 8 before
