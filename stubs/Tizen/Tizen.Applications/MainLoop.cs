@@ -191,6 +191,7 @@ namespace Tizen.Applications
         /// <summary>Lets the given milliseconds of timers run, with the posted work they cause.</summary>
         public static void Wait(long milliseconds)
         {
+            int busyBefore = PoolThreadsBusy();
             long end = Now + milliseconds;
             while (!quit)
             {
@@ -215,20 +216,27 @@ namespace Tizen.Applications
             {
                 lock (sync)
                 {
-                    if (work.Count == 0 && inFlight == 0 && !PoolBusy()) break;
+                    if (work.Count == 0 && inFlight == 0 && !PoolBusy(busyBefore)) break;
                     if (work.Count == 0) Monitor.Wait(sync, 20);
                 }
                 RunPending();
             }
         }
 
-        /// <summary>Work queued to or running on the thread pool of a program that reads its input (not a test host's own pool).</summary>
-        private static bool PoolBusy()
+        /// <summary>Thread-pool threads running work now.</summary>
+        private static int PoolThreadsBusy()
         {
-            if (Input != null || loopThread == null) return false;
             ThreadPool.GetAvailableThreads(out int available, out int io);
             ThreadPool.GetMaxThreads(out int max, out io);
-            return ThreadPool.PendingWorkItemCount > 0 || available < max;
+            return max - available;
+        }
+
+        /// <summary>Work queued to the thread pool, or running on more threads than when the wait began, in a program that
+        /// reads its input (not a test host's own pool).</summary>
+        private static bool PoolBusy(int busyBefore)
+        {
+            if (Input != null || loopThread == null) return false;
+            return ThreadPool.PendingWorkItemCount > 0 || PoolThreadsBusy() > busyBefore;
         }
 
         private static void RunPending()
