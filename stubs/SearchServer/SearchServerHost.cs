@@ -7,8 +7,8 @@
 // of "perpage" apps, with the category's totalCount); the store's lists from the apps' "lists" (and "countries", matched
 // against the request's countrycode): "…/dynamic/<list>/apps" one page {page, items} of that list or category,
 // "…/accelerator/<list>" that list, "…/v1/categories/apps" the apps by category ("applimit", "sort=popularity");
-// "…/categories/home" the rows of the items with a "store_row",
-// then the apps by category (as "apps" and "items"); "…/digitalcopyright" the item's "copyright" notice; a catalogue file ("file_path") its
+// "…/categories/home" the rows of the items with a "store_row" (a GENRE row with no items: the apps' categories, a GROUPCONTENT
+// row the recommendation groups), then the apps by category (as "apps" and "items"); "…/digitalcopyright" the item's "copyright" notice; a catalogue file ("file_path") its
 // "…/detail/<app id>" (its "…/iap": the app's in-app items) and "…/categories/<category>/apps" (or "…/dynamic/<category>/apps") the app of
 // that id or the apps of that category (the "page" of "perpage" apps, with the category's totalCount), "…/categories/home" the rows of the items with a "store_row",
 // then the apps by category; "…/closed/beta/detail?activationcode=" and "…/closed/beta/review/<app id>" the app whose
@@ -262,7 +262,22 @@ namespace SearchServer
                     ["items"] = Copies(g),
                 });
                 // Rows of other kinds (the downloaded apps' row "EMPTY", promoted apps…) come first, as the catalogue gives them.
-                var rows = items.Where(i => i["store_row"] is JsonObject).Select(i => i["store_row"].DeepClone());
+                var rows = items.Where(i => i["store_row"] is JsonObject).Select(i => i["store_row"].DeepClone()).ToList();
+                foreach (JsonObject row in rows)
+                {
+                    // A genre row given with no items lists the apps' categories (the image: the catalogue's file "/genre/<category>.png");
+                    // a group content row the recommendation groups (the image: the group's first poster).
+                    if (row["items"] != null) continue;
+                    if (Text(row, "id") == "GENRE") row["items"] = new JsonArray(Apps().Select(a => Text(a, "category")).Distinct().Select(c => (JsonNode)new JsonObject
+                    {
+                        ["categoryId"] = c, ["title"] = c, ["subtitle"] = Apps().Count(a => Text(a, "category") == c) + " apps", ["thumbnail"] = Url + "/genre/" + c.ToLowerInvariant() + ".png",
+                    }).ToArray());
+                    if (Text(row, "id") == "GROUPCONTENT") row["items"] = new JsonArray(items.Where(i => i["group"] != null).GroupBy(i => Text(i, "group")).Select(g => (JsonNode)new JsonObject
+                    {
+                        ["categoryId"] = Text(g.First(), "group_tag"), ["title"] = g.Key, ["subtitle"] = g.Count() + " " + Text(g.First(), "type"),
+                        ["thumbnail"] = g.First()["poster"]?["images"]?["url"]?.DeepClone(),
+                    }).ToArray());
+                }
                 return Store("categories", new JsonArray(rows.Concat(categories).ToArray()));
             }
             if (segments.Length >= 2 && segments[segments.Length - 2] == "accelerator")
