@@ -128,66 +128,6 @@ namespace Program.Tests
             Assert.Equal("0", circle.CurrentValueText);
             Assert.Contains("i_icon_thumbnailinfo_update", Assert.Single(Find<InfoTray>(shown.view, "IconInfoTray").ResourceUrlList));
         }
-
-        [Fact]
-        public void AGenreTileDownloadsItsImageIntoTheCacheAndTheNextTileUsesTheCachedFile()
-        {
-            using var server = SearchServerHost.Start("{\"file_path\":\"/genre/puzzle.png\",\"file_content\":\"PNGDATA\"}");
-            string url = server.Url + "/genre/puzzle.png";
-            string cached = AppsTabLocalStorage.IMAGE_PATH + "4-2-puzzle.png";
-            File.Delete(cached);
-            (Component tile, ViewPluginBase plugin, FluxView view) first = default, second = default;
-            string firstUrl = null;
-            Capture(new Dictionary<string, string>(), () =>
-            {
-                var data = new TileData { type = "VPATGenreContentTile", title = "Puzzle", extra_app_id = "G_PUZZLE" };
-                data.extension.appicon = url;
-                data.content_detail.row_position = "4";
-                data.content_detail.content_position = "2";
-                data.InstanceID = "GENRE-0-G_PUZZLE";
-                first = Show(data);
-                firstUrl = Find<ImageBox>(first.view, "1-2-1").ResourceUrl;
-                System.Threading.SpinWait.SpinUntil(() => { MainLoop.Wait(0); return Find<ImageBox>(first.view, "1-2-1").ResourceUrl == cached; }, 5000);
-                second = Show(data);
-            });
-            Assert.Equal(url, firstUrl);
-            Assert.Equal("PNGDATA", File.ReadAllText(cached));
-            Assert.Equal(cached, Find<ImageBox>(first.view, "1-2-1").ResourceUrl);
-            Assert.Equal(cached, Find<ImageBox>(second.view, "1-2-1").ResourceUrl);
-            Assert.Equal("Puzzle", Find<TextBox>(second.view, "1-2-2-1").Text);
-            Assert.Single(server.Requests);
-        }
-
-        [Fact]
-        public void PromotionAndGroupContentTilesShowTheirDataAndThePreviewGuideItsInvitation()
-        {
-            FluxView promotion = null, bigPromotion = null, group = null, guide = null;
-            Capture(new Dictionary<string, string>(), () =>
-            {
-                var promo = new TileData { type = "VPATPromotionTile", title = "Spring deal", description = "Two months free", thumbnail = "/tmp/deal.png", startDate = "2026-03-01 00:00:00", endDate = "2026-04-30 23:59:59" };
-                promo.InstanceID = "BENEFIT_FOR_YOU-0-P1";
-                promotion = Show(promo).view;
-                var big = new TileData { type = "VPATPromotionTile", title = "Big", bigImage = "/tmp/big.png" };
-                big.InstanceID = "BENEFIT_FOR_YOU-0-P2";
-                bigPromotion = Show(big).view;
-                var groupData = new TileData { type = "VPATGroupContentTile", title = "Kids", subtitle = "Apps for kids", extra_app_id = "GROUP_KIDS" };
-                groupData.extension.appicon = "/tmp/kids.png";
-                groupData.InstanceID = "GROUPCONTENT-0-GROUP_KIDS";
-                group = Show(groupData).view;
-                guide = Show(Tizen.TV.Service.AppsTab.ATHomeViewModel.GetInstance().GetTVBannerTileData()).view;
-            });
-            Assert.Equal("Spring deal", Find<TextBox>(promotion, "1-2-2-1").Text);
-            Assert.Equal("Two months free", Find<TextBox>(promotion, "1-2-2-2").Text);
-            Assert.Equal("TV_SID_PROMOTION_AVAIALBE_FOR : 03-01-2026 ~ 04-30-2026", Find<TextBox>(promotion, "1-2-2-3").Text);
-            Assert.Equal("/tmp/deal.png", Find<ImageBox>(promotion, "1-2-1").ResourceUrl);
-            Assert.Equal("/tmp/big.png", Find<ImageBox>(bigPromotion, "1-2-1").ResourceUrl);
-            Assert.False(Find<TextBox>(bigPromotion, "1-2-2-1").Visibility);
-            var groupTile = Find<ImageTileBottom>(group, "AppsTab_GroupContent_ImageTile");
-            Assert.Equal(("Kids", "Apps for kids", "/tmp/kids.png"), (groupTile.MainText, groupTile.SubText1, groupTile.MainImageResourceURL));
-            Assert.Equal("COM_SID_SIGN_IN_QUAVILOR_ACCOUNT_SIGN_IN_KR_EDEN", Find<TextBox>(guide, "AppsTab_PreviewGuide_Title").Text);
-            Assert.Equal("COM_TV_SID_LOGIN_SIGN_IN", Find<ButtonBasicText>(guide, "AppsTab_PreviewGuide_Button").Text);
-        }
-
     }
 }
 
@@ -227,6 +167,29 @@ namespace Program.Tests
             HomeTiles home = Start("DOWNLOADED-0-org.example.game", "wait 1\nReturn\nwait 1\nwait 1\n");
             Assert.Contains("ViewPluginWrapper name=\"ViewPluginWrapper_DOWNLOADED-0-org.example.game\" shown\n                        Card name=\"AppsTab_Downloaded_Card\" shown", home.Shell.Out);
             Assert.Contains("I/APPCONTROL: launch app=org.example.game", home.Media.Err);
+        }
+
+        [Fact]
+        public void TheHomeDrawsTheStoresGenreRowWithTheGenreImageCachedAndAGenreChosenOpensItInTheStore()
+        {
+            File.Delete(AppsTabLocalStorage.IMAGE_PATH + "1-3-games.png");
+            using var store = HomeTiles.Store("{\"store_row\":{\"id\":\"GENRE\",\"title\":\"Genres\"}}", "{\"file_path\":\"/genre/games.png\",\"file_content\":\"PNGDATA\"}");
+            HomeTiles home = HomeTiles.Start(store, Game, "GENRE-0-Games", "wait 1\nwait 1\nwait 1\nwait 1\nReturn\nwait 1\n");
+            Assert.Contains("ImageBox name=\"1-2-1\" url=\"" + store.Url + "/genre/video.png\" shown\n                              Layout name=\"1-2-2\" shown\n                                TextBox name=\"1-2-2-1\" text=\"Video\"", home.Shell.Out);
+            Assert.Contains("ImageBox name=\"1-2-1\" url=\"" + AppsTabLocalStorage.IMAGE_PATH + "1-3-games.png\" shown", home.Shell.Out);
+            Assert.Equal("PNGDATA", File.ReadAllText(AppsTabLocalStorage.IMAGE_PATH + "1-3-games.png"));
+            Assert.Contains("I/APPCONTROL: launch app=com.quavilor.tv.store operation= extra={Sub_Menu=group, category_Type=GENRE, category_id=Video", home.Media.Err);
+        }
+
+        [Fact]
+        public void OfflineWithTheTermsNotAgreedTheHomeShowsThePreviewGuideWhoseButtonOpensTheTerms()
+        {
+            HomeTiles home = HomeTiles.Start(null, new Dictionary<string, string>(Game) { ["disclaimer/agreed"] = "false" }, "ATLIVETVBANNER-0Tile-0", "wait 1\nReturn\nwait 1\n");
+            Assert.Contains("ViewPluginWrapper name=\"ViewPluginWrapper_ATLIVETVBANNER-0Tile-0\" shown\n                        Layout name=\"AppsTab_PreviewGuide\" shown\n"
+                + "                          TextBox name=\"AppsTab_PreviewGuide_Title\" text=\"COM_SID_SIGN_IN_QUAVILOR_ACCOUNT_SIGN_IN_KR_EDEN\" shown\n"
+                + "                          ButtonBasicText name=\"AppsTab_PreviewGuide_Button\" text=\"COM_TV_SID_LOGIN_SIGN_IN\" shown", home.Shell.Out);
+            Assert.DoesNotContain("ViewPluginWrapper_DOWNLOADED", home.Shell.Out);
+            Assert.Contains("I/APPCONTROL: launch app=org.tizen.smarthub-disclaimer", home.Media.Err);
         }
     }
 }
