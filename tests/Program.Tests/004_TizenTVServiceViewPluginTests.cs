@@ -182,6 +182,16 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void TheHomeDrawsTheStoresGroupContentRowAndAGroupChosenOpensItInTheStore()
+        {
+            using var store = HomeTiles.Store("{\"store_row\":{\"id\":\"GROUPCONTENT\",\"title\":\"Collections\"}}");
+            HomeTiles home = HomeTiles.Start(store, Game, "GROUPCONTENT-0-trend", "wait 1\nwait 1\nReturn\nwait 1\n");
+            Assert.Contains("ViewPluginWrapper name=\"ViewPluginWrapper_GROUPCONTENT-0-trend\" shown\n"
+                + "                        ImageTileBottom name=\"AppsTab_GroupContent_ImageTile\" text=\"Trending\" url=\"http://127.0.0.1:1/sky.png\" shown", home.Shell.Out);
+            Assert.Contains("I/APPCONTROL: launch app=com.quavilor.tv.store operation= extra={Sub_Menu=group, category_Type=CATEGORY, category_id=trend", home.Media.Err);
+        }
+
+        [Fact]
         public void OfflineWithTheTermsNotAgreedTheHomeShowsThePreviewGuideWhoseButtonOpensTheTerms()
         {
             HomeTiles home = HomeTiles.Start(null, new Dictionary<string, string>(Game) { ["disclaimer/agreed"] = "false" }, "ATLIVETVBANNER-0Tile-0", "wait 1\nReturn\nwait 1\n");
