@@ -56,7 +56,7 @@ namespace Program.Tests
             // The media program's main loop sleeps (the tests' startup hook) while the shell runs; what the shell sends it
             // is handled after.
             Task<ProgramRun> running = Task.Run(() => ProgramRun.Start("025_ComQuavilorTVHomeMedia", "Com.Quavilor.TV.Home.Media", new string[0],
-                "wait 1\nsleep 2\nwait 1\nsleep 10\nwait 1\n", all, environment: new Dictionary<string, string>(environment) { ["DOTNET_STARTUP_HOOKS"] = typeof(StartupHook).Assembly.Location }));
+                "wait 1\nsleep 2\nwait 1\nsleep 10\nwait 1\nsleep 5\nwait 1\n", all, environment: new Dictionary<string, string>(environment) { ["DOTNET_STARTUP_HOOKS"] = typeof(StartupHook).Assembly.Location }));
             // The shell starts once the media program has written the tile.
             SpinWait.SpinUntil(() => Written(media + "shared/trusted/sqlite.db", tile), 15000);
             File.WriteAllText("/run/.wm_ready", "");
