@@ -1,6 +1,8 @@
 // Stand-in for the CoBA core's service command registry: a command arrives as a standard input line
 // "service COMMAND key=value ..."; the registered handler gets it. A reply (text or key/value pairs)
-// to a command from the input line is logged.
+// to a command from the input line is logged. In a program whose host loaded a presentation library (a DB
+// process: 011, 025), a command it has no handler for is the home shell's: asked and sent through that library's
+// extension (005: IPC to the home's DGP_STUB, params with a "callbackId" that the reply brings back).
 using System.Collections.Generic;
 using Tizen.Applications;
 
@@ -43,7 +45,8 @@ namespace Tizen.TV.Service.CoBA.Core
         /// <summary>True when a handler is registered for the command.</summary>
         public bool IsServiceReady(string command)
         {
-            lock (commands) { return commands.ContainsKey(command); }
+            lock (commands) { if (commands.ContainsKey(command)) return true; }
+            return BPI.BPIFactory.Presentation != null && BPI.BPIFactory.GetExtInstance().IsServiceReady(command);
         }
 
         /// <summary>Hands the command to its registered handler; without one it is only logged.</summary>
@@ -51,12 +54,45 @@ namespace Tizen.TV.Service.CoBA.Core
         {
             IHandleService handler;
             lock (commands) { commands.TryGetValue(command, out handler); }
+            if (handler == null && BPI.BPIFactory.Presentation != null)
+            {
+                InvokeRemote(command, values, callback ?? LogReply);
+                return;
+            }
             if (handler == null)
             {
                 Log.Write("W", "SERVICE", "no handler for " + command);
                 return;
             }
             handler.OnCommand(command, values ?? new Dictionary<string, string>(), callback ?? LogReply);
+        }
+
+        private readonly Dictionary<string, ReplyCallback> remoteCallbacks = new Dictionary<string, ReplyCallback>();
+        private int lastCallbackId;
+
+        /// <summary>The home's command: sent with a new callbackId; its replies come back by that id (kept while KeepCB is "true").</summary>
+        private void InvokeRemote(string command, Dictionary<string, string> values, ReplyCallback callback)
+        {
+            string id;
+            lock (remoteCallbacks)
+            {
+                if (lastCallbackId == 0) BPI.BPIFactory.GetExtInstance().SetReplyCallback(OnRemoteReply);
+                id = (++lastCallbackId).ToString();
+                remoteCallbacks[id] = callback;
+            }
+            var sent = new Dictionary<string, string>(values ?? new Dictionary<string, string>()) { ["callbackId"] = id };
+            if (!BPI.BPIFactory.GetExtInstance().InvokeService(command, sent)) lock (remoteCallbacks) { remoteCallbacks.Remove(id); }
+        }
+
+        private void OnRemoteReply(string callbackId, Dictionary<string, string> values)
+        {
+            ReplyCallback callback;
+            lock (remoteCallbacks)
+            {
+                if (callbackId == null || !remoteCallbacks.TryGetValue(callbackId, out callback)) return;
+                if (!(values.TryGetValue("KeepCB", out string keep) && keep == "true")) remoteCallbacks.Remove(callbackId);
+            }
+            callback(values);
         }
 
         private static void LogReply(object reply)
