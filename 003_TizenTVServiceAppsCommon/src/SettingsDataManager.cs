@@ -20,6 +20,9 @@ namespace Tizen.TV.Service.AppsCommon
 
         public JsonData CopyrightData { get; private set; }
 
+        /// <summary>Raised with each copyright answer kept (the apps tab widget waits for it in its own process).</summary>
+        public event Action CopyrightDataReady;
+
         private SettingsDataManager()
         {
             EventMediator.On("EVENT_COPYRIGHT_DATA_READY", OnCopyrightDataReady);
@@ -38,6 +41,7 @@ namespace Tizen.TV.Service.AppsCommon
             JsonData data = answer != null && answer.ContainsKey("data") ? answer["data"] : null;
             CopyrightData = data != null && data.IsObject && data.ContainsKey("rsp") ? data["rsp"] : null;
             EventMediator.Trigger("EVENT_PARSE_COPYRIGHT_DATA_COMPLETE", null);
+            CopyrightDataReady?.Invoke();
         }
 
         /// <summary>

@@ -7,8 +7,8 @@ namespace Tizen.TV.Service.AppsTab.Widget
 {
     /// <summary>
     /// The copyright notice (US): the shared message box shows it as an information box titled
-    /// TV_SID_COPYRIGHT, its title and contentText taken from the copyright data the Apps home
-    /// loaded from the store server.
+    /// TV_SID_COPYRIGHT, its title and contentText taken from the copyright data loaded from the store
+    /// server (in the home shell's process, where the widget lives: asked for when it is first shown).
     /// </summary>
     public class AppsTabCopyrightPopupInfo : AppsTabWidgetInfo
     {
@@ -28,8 +28,18 @@ namespace Tizen.TV.Service.AppsTab.Widget
             OnHide += AppsTabMessageBoxPopup.Instance.OnHide;
         }
 
+        private bool fetching = false;
+
         private void Show(Dictionary<string, string> param, ServiceManager.ReplyCallback callback = null)
         {
+            if (SettingsDataManager.Instance.CopyrightData == null && !fetching)
+            {
+                fetching = true;
+                SettingsDataManager.Instance.CopyrightDataReady += () => { if (fetching) { fetching = false; Show(param, callback); } };
+                SettingsDataManager.Instance.PrepareCopyrightData();
+                return;
+            }
+            fetching = false;
             JsonObject extraParams = null;
             if (SettingsDataManager.Instance.CopyrightData != null && SettingsDataManager.Instance.CopyrightData.IsObject)
             {

@@ -16,104 +16,6 @@ using Xunit;
 namespace Program.Tests
 {
     /// <summary>
-    /// 009: the apps tab's components, made as the component host makes them (by their Alloc), in
-    /// this process on the stand-in host. Rows and tiles read the preview data that the tab's data
-    /// side writes.
-    /// </summary>
-    [Collection("Host")]
-    public class AppsTabTests
-    {
-        private static string Capture(Dictionary<string, string> settings, Action act)
-        {
-            var log = new StringWriter();
-            TextWriter stderr = Console.Error;
-            Console.SetError(TextWriter.Synchronized(log));
-            try
-            {
-                DeviceStore.Load();
-                foreach (var pair in settings) DeviceStore.Set(pair.Key, pair.Value);
-                act();
-            }
-            finally
-            {
-                Console.SetError(stderr);
-            }
-            return log.ToString();
-        }
-
-        private static readonly Dictionary<string, string> Agreed = new Dictionary<string, string> { ["disclaimer/agreed"] = "true" };
-
-        private static Component Tile(string instanceId, string json)
-        {
-            PreviewManager.GetInstance().Set(instanceId, json, false);
-            Component tile = CompATCategoryTile.Alloc(null, instanceId);
-            tile.Run();
-            return tile;
-        }
-
-        [Fact]
-        public void RowMakesATileForEachEntryThePreviewListsUnderIt()
-        {
-            Component row = null;
-            Capture(Agreed, () =>
-            {
-                Singleton<ComponentManager>.GetInstance().AddComponent(CompATCategoryTile.CLASS_ID, CompATCategoryTile.Alloc);
-                PreviewManager pm = PreviewManager.GetInstance();
-                pm.Set("GENRE-0", "{\"title\":\"Genres\"}", false);
-                pm.SetChilds("GENRE-0", new List<string> { "GENRE-0-games", "GENRE-0-music" }, false);
-                pm.Set("GENRE-0-games", "{\"type\":\"VPATGenreContentTile\",\"title\":\"Games\"}", false);
-                pm.Set("GENRE-0-music", "{\"type\":\"VPATGenreContentTile\",\"title\":\"Music\"}", false);
-                row = CompATCategoryLayer.Alloc(null, "GENRE-0");
-                row.Run();
-            });
-            List<Component> tiles = row.ChildAll();
-            Assert.Equal(new[] { "GENRE-0-games", "GENRE-0-music" }, tiles.Select(t => t.InstanceID));
-            Assert.Contains("\"title\":\"Music\"", tiles[1].CurrentElement.UIJson);
-            Assert.Contains("\"title\":\"Genres\"", row.CurrentElement.UIJson);
-        }
-
-        [Fact]
-        public void SelectingAnAppTileOpensItsStoreDetailPage()
-        {
-            string log = Capture(Agreed, () =>
-            {
-                Component tile = Tile("EDITORSCHOICE-0-app1", "{\"type\":\"VPATAppContentTile\",\"extra_app_id\":\"app1\",\"title\":\"App One\"}");
-                tile.OnSelected(tile.CurrentElement);
-            });
-            Assert.Contains("I/APPCONTROL: launch app=com.quavilor.tv.store", log);
-            Assert.Contains("Sub_Menu=detail, widget_id=app1", log);
-        }
-
-        [Fact]
-        public void SelectingAGenreTileOpensTheStoresGenrePage()
-        {
-            string log = Capture(Agreed, () =>
-            {
-                Component tile = Tile("GENRE-0-games", "{\"type\":\"VPATGenreContentTile\",\"extra_app_id\":\"games\",\"title\":\"Games\"}");
-                tile.OnSelected(tile.CurrentElement);
-            });
-            Assert.Contains("Sub_Menu=group, category_Type=GENRE, category_id=games", log);
-        }
-
-        [Fact]
-        public void AShownNudgePopupStopsTheSelection()
-        {
-            var settings = new Dictionary<string, string>(Agreed) { ["message/AppsStoreNudgePopup"] = "true" };
-            string log = Capture(settings, () =>
-            {
-                Component tile = Tile("EDITORSCHOICE-0-app1", "{\"type\":\"VPATAppContentTile\",\"extra_app_id\":\"app1\"}");
-                tile.OnSelected(tile.CurrentElement);
-            });
-            Assert.Contains("I/MESSAGE: show AppsStoreNudgePopup", log);
-            Assert.DoesNotContain("I/APPCONTROL: launch", log);
-        }
-    
-    }
-}
-
-namespace Program.Tests
-{
-    /// <summary>
     /// 009 from a program's start: Home Media (025) lists the apps tab package in its loading order and
     /// the CoBA host loads it from the program's folder; the view's reports come as "coba …" input lines.
     /// </summary>
@@ -138,12 +40,21 @@ namespace Program.Tests
             ["package/com.quavilor.tv.store/version"] = "1.0",
         };
 
+        /// <summary>The tab's last entity written: its rows are built.</summary>
+        private const string Built = "s/terra.bottom@d/apps.tab) is created";
+
+        /// <summary>Home Media with these input lines; with the hook, "BUILT" in them waits until the tab's rows are built.</summary>
         private static ProgramRun Run(string input, Dictionary<string, string> settings, bool hook = false)
         {
-            // The tab's data cache from an earlier run would stand in for the store's answer.
+            // The tab's data cache and the view database from an earlier run would stand in for the store's answer.
             System.IO.File.Delete("/home/owner/share/AppsTab/dataCache/DataCache.dat");
+            if (Directory.Exists(HomeRun.Folder("com.quavilor.tv.home.media"))) Directory.Delete(HomeRun.Folder("com.quavilor.tv.home.media"), true);
             var environment = hook ? new Dictionary<string, string> { ["DOTNET_STARTUP_HOOKS"] = typeof(StartupHook).Assembly.Location } : null;
-            return ProgramRun.Start("025_ComQuavilorTVHomeMedia", "Com.Quavilor.TV.Home.Media", new string[0], input, settings, environment: environment);
+            string built = Path.Combine(Path.GetTempPath(), "apps-built-" + Guid.NewGuid().ToString("N"));
+            var run = ProgramRun.Start("025_ComQuavilorTVHomeMedia", "Com.Quavilor.TV.Home.Media", new string[0], input.Replace("BUILT", "wait 1\nuntil " + built + "\nwait 1"),
+                settings, environment: environment, onLog: line => { if (line.Contains(Built)) File.WriteAllText(built, ""); });
+            File.Delete(built);
+            return run;
         }
 
         [Fact]
@@ -152,7 +63,7 @@ namespace Program.Tests
             ProgramRun run;
             using (var store = Store())
             {
-                run = Run("wait 1\nsleep 2\nwait 1\n", Online(store), hook: true);
+                run = Run("BUILT\n", Online(store), hook: true);
             }
             Assert.Contains("I/COBA: package com.quavilor.tv.coba.apps loaded: d/apps.tab, d/apps.tab.content, d/apps.tab.content.layer, d/apps.tab.content.layer.tile", run.Err);
             Assert.Contains("I/COBA: package com.quavilor.tv.coba.newhome not installed", run.Err);
@@ -167,17 +78,37 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void InTheUsTheCopyrightTileShowsTheNoticeTheStoreSent()
+        public void InTheUsTheCopyrightTileShowsTheNoticeTheStoreSentOnTheHome()
+        {
+            var (_, shell) = WithShell("coba select SETTING-0-4", "SetParams: popupType", "Return", new Dictionary<string, string> { ["db/comss/countrycode"] = "US" },
+                "{\"copyright\":{\"contentText\":\"Apps are the work of their makers.\"}}");
+            Assert.Contains("I/SAFCommonPlugin: SetParams: popupType = 6 ,title = TV_SID_COPYRIGHT ,message = Apps are the work of their makers.,buttonNum = 1", shell.Err);
+        }
+
+        [Fact]
+        public void SelectingAStoreAppOpensItsDetailAndAGenreItsGroupPage()
         {
             ProgramRun run;
-            using (var store = Store("{\"copyright\":{\"contentText\":\"Apps are the work of their makers.\"}}"))
+            using (var store = Store("{\"store_row\":{\"id\":\"GENRE\",\"title\":\"Genres\",\"items\":[{\"categoryId\":\"puzzle\",\"title\":\"Puzzle\",\"subtitle\":\"\",\"thumbnail\":\"http://127.0.0.1:1/p.png\"}]}}"))
+            {
+                run = Run("BUILT\ncoba select Video-0-org.example.app2\ncoba select GENRE-0-puzzle\nwait 1\n", Online(store), hook: true);
+            }
+            Assert.Contains("I/APPCONTROL: launch app=com.quavilor.tv.store operation= extra={Sub_Menu=detail, widget_id=org.example.app2", run.Err);
+            Assert.Contains("Sub_Menu=group, category_Type=GENRE, category_id=puzzle", run.Err);
+        }
+
+        [Fact]
+        public void AShownNudgePopupStopsTheSelection()
+        {
+            ProgramRun run;
+            using (var store = Store())
             {
                 var settings = Online(store);
-                settings["db/comss/countrycode"] = "US";
-                run = Run("widgets load\nwait 1\nsleep 2\nwait 1\ncoba select SETTING-0-4\nsleep 1\nwait 1\n", settings, hook: true);
+                settings["message/AppsStoreNudgePopup"] = "true";
+                run = Run("BUILT\ncoba select Video-0-org.example.app2\nwait 1\n", settings, hook: true);
             }
-            Assert.Matches(@"DB Entity\(\d+:SETTING-0-4\) is created", run.Err);
-            Assert.Contains("I/SAFCommonPlugin: SetParams: popupType = 6 ,title = TV_SID_COPYRIGHT ,message = Apps are the work of their makers.,buttonNum = 1", run.Err);
+            Assert.Contains("I/MESSAGE: show AppsStoreNudgePopup", run.Err);
+            Assert.DoesNotContain("I/APPCONTROL: launch app=com.quavilor.tv.store", run.Err);
         }
 
         [Fact]
@@ -186,44 +117,145 @@ namespace Program.Tests
             ProgramRun run;
             using (var store = Store())
             {
-                run = Run("wait 1\nsleep 2\ncoba select SETTING-0-0\nwait 1\n", Online(store), hook: true);
+                run = Run("BUILT\ncoba select SETTING-0-0\nwait 1\n", Online(store), hook: true);
             }
             Assert.Contains("I/APPCONTROL: launch app=com.quavilor.tv.store operation= extra={Sub_Menu=setting", run.Err);
-        }
-
-        /// <summary>
-        /// The tab's rows from the store, then these input lines. The widget (013) is loaded in this program by the hook:
-        /// the stand-in service manager serves a command in the process that registered it, while the home shell (014),
-        /// which loads the widget, is another process. The popups' keys reach only an NUI program's window, so they are
-        /// shown here, not answered.
-        /// </summary>
-        private static ProgramRun Tab(string input, Dictionary<string, string> extra = null)
-        {
-            using var store = Store();
-            var settings = Online(store);
-            foreach (var pair in extra ?? new Dictionary<string, string>()) settings[pair.Key] = pair.Value;
-            return Run("widgets load\nwait 1\nsleep 2\nwait 1\nsleep 1\nwait 1\n" + input + "\nwait 1\nsleep 1\nwait 1\nwait 1\nsleep 1\nwait 1\n", settings, hook: true);
         }
 
         [Fact]
         public void SelectingADownloadedAppLaunchesIt()
         {
-            var run = Tab("coba select DOWNLOADED-0-org.example.game");
+            ProgramRun run;
+            using (var store = Store())
+            {
+                run = Run("BUILT\ncoba select DOWNLOADED-0-org.example.game\nwait 1\n", Online(store), hook: true);
+            }
             Assert.Contains("I/APPCONTROL: launch app=org.example.game", run.Err);
         }
 
-        [Fact]
-        public void TheDeleteMenuAsksForConfirmation()
+        /// <summary>
+        /// Home Media with the apps tab beside the home shell (014) on one IPC folder: the media program's input
+        /// (after its rows are built), then the shell's keys once its log shows <paramref name="shown"/> (the widget's
+        /// popup asked for by the tab); the media program then handles what the shell sent back.
+        /// </summary>
+        private static (ProgramRun media, ProgramRun shell) WithShell(string mediaInput, string shown, string shellInput, Dictionary<string, string> extra = null, params string[] items)
         {
-            var run = Tab("coba menu DOWNLOADED-0-org.example.game ATLauncherMenuDelete");
-            Assert.Contains("I/SAFCommonPlugin: SetParams: popupType = 4 ,title = COM_SID_DELETE ,message = COM_TV_SID_MIX_WANT_TO_DLELTE_KR_ITEM,buttonNum = 2", run.Err);
+            using var store = Store(items);
+            var settings = Online(store);
+            settings["db/home/firstscreen_mode"] = "1";
+            foreach (string line in HomeRun.ShellSettings.Split('\n')) settings[line.Split('=')[0]] = line.Split('=')[1];
+            foreach (var pair in extra ?? new Dictionary<string, string>()) settings[pair.Key] = pair.Value;
+            HomeRun.Start("011_ComQuavilorTVHomeSidebar", "Com.Quavilor.TV.Home.Sidebar", "com.quavilor.tv.home.sidebar", "wait 1\n", null);
+            string media = HomeRun.Folder("com.quavilor.tv.home.media");
+            if (Directory.Exists(media)) Directory.Delete(media, true);
+            File.Delete("/home/owner/share/AppsTab/dataCache/DataCache.dat");
+            string ipc = Path.Combine(Path.GetTempPath(), "coba-ipc-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            string done = Path.Combine(ipc, "shell-done"), ready = Path.Combine(ipc, "shell-ready"), popup = Path.Combine(ipc, "popup");
+            Directory.CreateDirectory(ipc);
+            var environment = new Dictionary<string, string> { ["COBA_IPC_DIR"] = ipc, ["DOTNET_STARTUP_HOOKS"] = typeof(StartupHook).Assembly.Location };
+            var running = System.Threading.Tasks.Task.Run(() => ProgramRun.Start("025_ComQuavilorTVHomeMedia", "Com.Quavilor.TV.Home.Media", new string[0],
+                "wait 1\nsleep 2\nwait 1\nsleep 1\nwait 1\nuntil " + ready + "\n" + mediaInput + "\nuntil " + done + "\nwait 1\nwait 1\nsleep 1\nwait 2\nwait 1\n", settings, environment: environment));
+            System.Threading.SpinWait.SpinUntil(() => Written(media + "shared/trusted/sqlite.db", "s/terra.bottom@d/apps.tab"), 30000);
+            File.WriteAllText("/run/.wm_ready", "");
+            // The media program asks once the shell has drawn its page with what the media program wrote; the shell's keys
+            // come once the popup is shown.
+            ProgramRun shell = ProgramRun.Start("014_TV", "com.quavilor.tv.csfs", new string[0], "wait 2\nwait 2\nwait 1\nset test/shell_ready=1\nuntil " + popup + "\nwait 1\n"
+                + shellInput + "\nwait 1\nwait 1\n", settings, environment: environment, onLog: line =>
+            {
+                if (line.Contains("I/DEVICE: set test/shell_ready=1")) File.WriteAllText(ready, "");
+                if (line.Contains(shown)) File.WriteAllText(popup, "");
+            });
+            File.WriteAllText(done, "");
+            ProgramRun run = running.Result;
+            Directory.Delete(ipc, true);
+            return (run, shell);
+        }
+
+        private static bool Written(string db, string entity)
+        {
+            try
+            {
+                using var connection = new SQLite.SQLiteConnection(db, SQLite.SQLiteOpenFlags.ReadOnly);
+                return connection.Table<TableEntity>().Any(e => e.entityID == entity);
+            }
+            catch (Exception)
+            {
+                return false;
+            }
         }
 
         [Fact]
-        public void TheLockMenuAsksForThePin()
+        public void TheDeleteConfirmedOnTheHomeUninstallsTheApp()
         {
-            var run = Tab("coba menu DOWNLOADED-0-org.example.game ATLauncherMenuLock", new Dictionary<string, string> { ["db/setting/parental/lock"] = "1" });
-            Assert.Contains("E/APPS#: AppsTabWidget Command : AppsTabPinPopupInfo", run.Err);
+            var (media, shell) = WithShell("coba menu DOWNLOADED-0-org.example.game ATLauncherMenuDelete", "RegisterWidget AppsTabMessageBoxPopup", "wait 1\nLeft\nReturn");
+            Assert.Contains("I/SAFCommonPlugin: SetParams: popupType = 4 ,title = COM_SID_DELETE ,message = COM_TV_SID_MIX_WANT_TO_DLELTE_KR_ITEM,buttonNum = 2", shell.Err);
+            Assert.Contains("WAS: uninstall org.example.game", media.Err);
+        }
+
+        [Fact]
+        public void TheLockMenuLocksTheAppOnceTheHomeTakesTheRightPin()
+        {
+            var (media, shell) = WithShell("coba menu DOWNLOADED-0-org.example.game ATLauncherMenuLock", "RegisterWidget AppsTabPinPopup", "2\n5\n8\n0",
+                new Dictionary<string, string> { ["db/setting/parental/lock"] = "1", ["db/menu/system/change_pin"] = "2580" });
+            Assert.Contains("I/BPI: UnregisterWidget AppsTabPinPopup", shell.Err);
+            Assert.Contains("I/DEVICE: set package/org.example.game/is_lock=true", media.Err);
+            Assert.Contains("I/DEVICE: set memory/appstore/app_icon={\"From\":\"AppsTab\",\"LockApp\":[{\"appLock\":true,\"appId\":\"org.example.game\"}]}", media.Err);
+        }
+
+        [Fact]
+        public void AnInstalledAppThatNeedsAnUpdateIsUpdatedFromThePopupsFirstButton()
+        {
+            var (media, _) = WithShell("coba select DOWNLOADED-0-org.example.game", "RegisterWidget AppsTabMessageBoxPopup", "Return",
+                new Dictionary<string, string> { ["package/org.example.game/is_need_update"] = "true" });
+            Assert.Contains("WAS: update org.example.game", media.Err);
+            Assert.DoesNotContain("I/APPCONTROL: launch app=org.example.game", media.Err);
+        }
+
+        private const string Horror = "{\"type\": \"app\", \"domain\": [\"app\"], \"app_info\": {\"id\": \"org.example.horror\", \"title\": \"Night Fright\", \"category\": \"Games\", "
+            + "\"app_id\": \"org.example.horror\", \"icon\": \"http://127.0.0.1:1/h.png\", \"icon_r\": \"http://127.0.0.1:1/h.png\", \"screenshot\": \"http://127.0.0.1:1/h.png\", \"limitAge\": \"18\", \"adminApp\": \"false\"}}";
+
+        [Fact]
+        public void InBrazilAnAgeRatedAppOpensItsDetailOnlyAfterThePin()
+        {
+            var brazil = new Dictionary<string, string> { ["db/comss/countrycode"] = "BR", ["db/appstore/age_lock"] = "16+", ["db/smarthub/reset"] = "1", ["db/menu/system/change_pin"] = "1357" };
+            var (media, shell) = WithShell("coba select Games-0-org.example.horror", "RegisterWidget AppsTabPinPopup", "1\n3\n5\n7", brazil,
+                Horror);
+            Assert.Contains("E/APPS#: AppsTabWidget Command : AppsTabPinPopupInfo", shell.Err);
+            Assert.Contains("Sub_Menu=detail, widget_id=org.example.horror", media.Err);
+            var (wrong, _) = WithShell("coba select Games-0-org.example.horror", "RegisterWidget AppsTabPinPopup", "1\n1\n1\n1\nXF86Back", brazil,
+                Horror);
+            Assert.DoesNotContain("widget_id=org.example.horror", wrong.Err);
+        }
+
+        [Fact]
+        public void TheTabResumesOnceAfterItWasHidden()
+        {
+            ProgramRun run;
+            using (var store = Store())
+            {
+                var settings = Online(store);
+                settings["memory/first_screen/state"] = "1";
+                settings["memory/eden/show_status"] = "full";
+                settings["memory/eden/current_page"] = "d/media.category";
+                run = Run("BUILT\nset memory/eden/current_tab=d/apps.tab\nwait 1\ncoba event Hide\ncoba event Resume\ncoba event Resume\nwait 1\n", settings, hook: true);
+            }
+            // Hidden, then resumed: the tab's data manager resumes once; a second Resume while resumed does nothing.
+            int hidden = run.Err.IndexOf("---- BPIEvent.Hide");
+            Assert.True(hidden >= 0);
+            Assert.Single(run.Err.Substring(hidden).Split('\n'), l => l == "E/APPS#: OnResume");
+        }
+
+        [Fact]
+        public void AddToHomeFromTheMenuAsksTheTvsAddToHomeApp()
+        {
+            ProgramRun run;
+            using (var store = Store())
+            {
+                var settings = Online(store);
+                settings["db/addtohome/type"] = "org.example.launcher";
+                run = Run("BUILT\ncoba menu DOWNLOADED-0-org.example.game ATLauncherMenuAddToHome\nwait 1\n", settings, hook: true);
+            }
+            Assert.Contains("I/APPCONTROL: launch app=org.example.launcher operation= extra={--root=/usr/apps/org.example.launcher/, type=web_app, appId=org.example.game, title=Space Game", run.Err);
         }
 
         [Fact]
@@ -243,15 +275,19 @@ namespace Program.Tests
 }
 
 /// <summary>
-/// Loaded into a program that hosts the apps tab (DOTNET_STARTUP_HOOKS, through StartupHook): "widgets load"
-/// is the home shell's widget loader loading the apps tab widget (013), "apps-refresh MS" sets the tab's
-/// 2-hour data refresh to MS milliseconds.
+/// Loaded into a program that hosts the apps tab, or the home shell beside it (DOTNET_STARTUP_HOOKS, through StartupHook):
+/// "until PATH" (see below), "apps-refresh MS" sets the tab's 2-hour data refresh to MS milliseconds.
 /// </summary>
 internal static class AppsTabHook
 {
     public static void Initialize()
     {
-        MainLoop.AddCommand("widgets", _ => Singleton<Tizen.TV.Service.AppsTab.Widget.AppsTabWidget>.GetInstance().Load());
+        // "until PATH": the loop runs the work posted to it (no timers) until the test has made that file (up to a minute).
+        MainLoop.AddCommand("until", path =>
+        {
+            var waited = System.Diagnostics.Stopwatch.StartNew();
+            while (!File.Exists(path) && waited.Elapsed.TotalSeconds < 60) MainLoop.Wait(0);
+        });
         MainLoop.AddCommand("apps-refresh", ms =>
         {
             var timer = (System.Timers.Timer)typeof(AppsTabDataManager).GetField("timer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)

@@ -2,7 +2,9 @@ using System.Collections.Generic;
 using Tizen.Applications;
 using Tizen.TV.Service.CoBA.Common;
 using Tizen.TV.Service.CoBA.Common.CustomIPC;
+using Tizen.TV.Service.CoBA.Common.CustomIPC.Proxy;
 using Tizen.TV.Service.CoBA.Common.CustomIPC.Stub;
+using System.Linq;
 using Tizen.TV.Service.CoBA.Core;
 using Tizen.TV.Service.ViewPlugin;
 
@@ -41,6 +43,47 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                 reply.AddItem(CommonKey.KEY_RETURN_VALUE, ServiceManager.GetInstance().IsServiceReady(command) ? "1" : "0");
                 return reply;
             };
+            functionList["InvokeService"] = bundle =>
+            {
+                InvokeService(Sender, bundle);
+                return null;
+            };
+        }
+
+        /// <summary>
+        /// A DB process's service command (005's InvokeService: SERVICE_COMMAND and its values): run by the handler the
+        /// home's service manager has for it (a widget); each reply goes back to that process's stub (DGB_STUB) as
+        /// InvokeReplyCB with the call's callbackId.
+        /// </summary>
+        private static void InvokeService(string process, Bundle bundle)
+        {
+            var values = new Dictionary<string, string>();
+            foreach (string key in bundle.Keys)
+            {
+                bundle.TryGetItem(key, out string value);
+                values[key] = value;
+            }
+            values.Remove("SERVICE_COMMAND", out string command);
+            values.TryGetValue("callbackId", out string callbackId);
+            ServiceManager.GetInstance().InvokeService(command, values, reply =>
+            {
+                var data = new Bundle();
+                foreach (var pair in reply as IDictionary<string, string> ?? new Dictionary<string, string> { ["reply"] = reply?.ToString() })
+                {
+                    data.AddItem(pair.Key, pair.Value);
+                }
+                if (!data.Keys.Contains("callbackId") && callbackId != null)
+                {
+                    data.AddItem("callbackId", callbackId);
+                }
+                var proxy = new Proxy(process, "DGB_STUB");
+                proxy.Connected += (s, e) =>
+                {
+                    proxy.SendAsync("InvokeReplyCB", data);
+                    proxy.Dispose();
+                };
+                proxy.Connect();
+            });
         }
 
         private Stub stub = null;
