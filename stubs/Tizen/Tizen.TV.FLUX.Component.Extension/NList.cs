@@ -1,4 +1,4 @@
-// Stand-in for the TV UI framework's NList: a list whose items the bridge creates and binds; Return on an item is a click.
+// Stand-in for the TV UI framework's NList: a list whose items the bridge creates and binds; Return on an item that no key handler consumed is a click.
 using System;
 using System.Collections.Generic;
 using Tizen.NUI;
@@ -15,9 +15,11 @@ namespace Tizen.TV.FLUX.Component.Extension
             ColumnLineChanged, DataReceived, EnterKey, FocusMove, MovedIn, MovedOut,
             FOCUS_SELECTED,
             HIDE_INFO,
-            EDIT_MODE_EXITED, ExposedAreaChanged, FOCUS_CHANGED, FocusMovedIn, FocusMovedOut, ItemAdded,
-            ItemContainerMoved, ItemRemoved, ItemsReordered, ItemsReordering, KEY_FOCUS_EXIST, LOSE_KEY_FOCUS,
+            EDIT_MODE_EXITED, ExposedAreaChanged, FocusMovedIn, FocusMovedOut, ItemAdded,
+            ItemContainerMoved, ItemRemoved, ItemsReordered, ItemsReordering,
             ListUpdated, ScrollStarted, TOUCHED, UIFocusCompleted, UIFocusGained,
+            // The key focus coming onto the list, moving between its items and leaving it: the same events.
+            KEY_FOCUS_EXIST = FocusGained, FOCUS_CHANGED = Focused, LOSE_KEY_FOCUS = FocusLost,
         }
 
         public class ListEventArgs : EventArgs
@@ -273,9 +275,11 @@ namespace Tizen.TV.FLUX.Component.Extension
         /// focus leaving FocusLost; param is { previous group, previous item, current group,
         /// current item } (-1 where focus is not on an item) and data { previous view, current view }.
         /// </summary>
+        private bool focusInside;
+
         private void OnFocusChanged(object sender, FocusManager.FocusChangedEventArgs e)
         {
-            if (disposed || ListEvent == null) return;
+            if (disposed) return;
             var previous = ItemOf(e.Previous);
             var current = ItemOf(e.Current);
             if (previous == null && current == null) return;
@@ -286,6 +290,16 @@ namespace Tizen.TV.FLUX.Component.Extension
             if (current != null && previous == null) Raise(ListEventType.FocusGained);
             if (current != null) Raise(ListEventType.Focused);
             if (current == null) Raise(ListEventType.FocusLost);
+            if (!(this is NScrollView)) return;
+            // A scroll view also tells the focus moving in and out, and the focus put on a row itself
+            // (param and data { group, item } and { row }), which the row then takes into its content.
+            if (current != null && !focusInside) Raise(ListEventType.FocusMovedIn);
+            focusInside = current != null;
+            if (current != null && e.Current == current.Value.view)
+            {
+                ListEvent?.Invoke(this, new ListEventArgs { EventType = ListEventType.UIFocusCompleted, GroupIndex = param[2], ItemIndex = param[3], param = new[] { param[2], param[3], -1, -1 }, data = new object[] { e.Current, null } });
+            }
+            if (current == null) Raise(ListEventType.FocusMovedOut);
         }
 
         private void Clear()
@@ -361,7 +375,6 @@ namespace Tizen.TV.FLUX.Component.Extension
                 bridge.OnBindItemView(c, g, i);
                 view = c;
             }
-            view.KeyEvent += (s, e) => OnItemKey(view, e);
             return view;
         }
 
@@ -374,13 +387,13 @@ namespace Tizen.TV.FLUX.Component.Extension
             return false;
         }
 
-        private bool OnItemKey(ComponentBase view, View.KeyEventArgs e)
+        /// <summary>Return on an item that neither the item nor the list's key handlers consumed executes the item.</summary>
+        internal override bool OnKeyNotConsumed(Key key)
         {
-            if (e.Key.State != Key.StateType.Down || e.Key.KeyPressedName != "Return") return false;
-            var entry = items.Find(x => x.view == view);
-            if (entry.view == null) return false;
-            ItemClickEvent?.Invoke(this, new ItemClickEventArgs { Type = "Execute", GroupIndex = entry.group, ItemIndex = entry.item });
-            return ItemClickEvent != null;
+            var entry = key.State == Key.StateType.Down && key.KeyPressedName == "Return" ? ItemOf(FocusManager.Instance.GetCurrentFocusView()) : null;
+            if (entry == null || ItemClickEvent == null) return base.OnKeyNotConsumed(key);
+            ItemClickEvent.Invoke(this, new ItemClickEventArgs { Type = "Execute", GroupIndex = entry.Value.group, ItemIndex = entry.Value.item });
+            return true;
         }
     }
 }

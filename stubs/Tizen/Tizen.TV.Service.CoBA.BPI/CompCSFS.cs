@@ -1,6 +1,7 @@
 // Stand-in for the CoBA home's component entity: an entity made from the presentation data of a view
 // database row, whose elements it takes on each update. Chosen on the home, it sends the selection to its
-// process (the one whose view database it was read from) on that process's stub port DGB_STUB.
+// process (the one whose view database it was read from) on that process's stub port DGB_STUB, as do a menu
+// item chosen and a child moved.
 using System;
 using System.Collections.Generic;
 using Tizen.Applications;
@@ -27,7 +28,33 @@ namespace Tizen.TV.Service.CoBA.BPI
         }
 
         /// <summary>The selection goes to the entity's process: its UID, class, element index, the remote and its parent.</summary>
-        public override void OnSelected(Element element)
+        public override void OnSelected(Element element) => Send("OnSelected", bundle =>
+        {
+            bundle.AddItem(CommonKey.KEY_FIRST_PARAM, UID.ToString());
+            bundle.AddItem(CommonKey.KEY_SECOND_PARAM, ClassID);
+            bundle.AddItem(CommonKey.KEY_THIRD_PARAM, Math.Max(0, Array.IndexOf(Elements, element)).ToString());
+            bundle.AddItem("RemoteType", ((int)RemoteType.Remote).ToString());
+            bundle.AddItem("ParentID", (Parent as CompCSFS)?.ClassID ?? "");
+        });
+
+        /// <summary>A menu item of the current element chosen: the entity's UID, the item's index and its class.</summary>
+        public override void OnMenuSelected(int menuIndex) => Send("OnMenuSelected", bundle =>
+        {
+            bundle.AddItem(CommonKey.KEY_FIRST_PARAM, UID.ToString());
+            bundle.AddItem("menuIndex", menuIndex.ToString());
+            bundle.AddItem(CommonKey.KEY_SECOND_PARAM, ClassID);
+        });
+
+        /// <summary>A child of this entity moved from one place to another.</summary>
+        public override void OnMove(int from, int to) => Send("OnMove", bundle =>
+        {
+            bundle.AddItem(CommonKey.KEY_FIRST_PARAM, from.ToString());
+            bundle.AddItem(CommonKey.KEY_SECOND_PARAM, to.ToString());
+            bundle.AddItem("UID", UID.ToString());
+        });
+
+        /// <summary>Sends the call to the entity's process on its stub port DGB_STUB.</summary>
+        private void Send(string function, Action<Bundle> fill)
         {
             if (string.IsNullOrEmpty(BPID))
             {
@@ -37,12 +64,8 @@ namespace Tizen.TV.Service.CoBA.BPI
             proxy.Connected += (s, e) =>
             {
                 var bundle = new Bundle();
-                bundle.AddItem(CommonKey.KEY_FIRST_PARAM, UID.ToString());
-                bundle.AddItem(CommonKey.KEY_SECOND_PARAM, ClassID);
-                bundle.AddItem(CommonKey.KEY_THIRD_PARAM, Math.Max(0, Array.IndexOf(Elements, element)).ToString());
-                bundle.AddItem("RemoteType", ((int)RemoteType.Remote).ToString());
-                bundle.AddItem("ParentID", (Parent as CompCSFS)?.ClassID ?? "");
-                proxy.SendAsync("OnSelected", bundle);
+                fill(bundle);
+                proxy.SendAsync(function, bundle);
             };
             proxy.Connect();
         }

@@ -95,9 +95,10 @@ namespace Tizen.TV.Service.CoBA.BusinessData
         public List<TableMenuItem> GetMenuItemListOfElement(ControlDBHandler handler, int entityUID, int elementUID) =>
             Db.Table<TableMenuItem>().Where(m => m.entityUID == entityUID && m.elementUID == elementUID).ToList();
 
+        /// <summary>Element UID 0: the entity's first element, held in its own row.</summary>
         public List<TableMenuItem> GetSortedChildMenuItemList(ControlDBHandler handler, TableEntity entity, int elementUID)
         {
-            var element = Db.Find<TableElement>(elementUID);
+            var element = elementUID == 0 && entity != null ? new TableElement { childMenuItemList = entity.childMenuItemList } : Db.Find<TableElement>(elementUID);
             if (element == null) return null;
             return Order(element.childMenuItemList).Select(uid => Db.Find<TableMenuItem>(uid)).Where(m => m != null).ToList();
         }
@@ -118,12 +119,14 @@ namespace Tizen.TV.Service.CoBA.BusinessData
             return row;
         }
 
-        /// <summary>The entity's row holds its first element's id, UI JSON and focusability too (as the home shell reads them).</summary>
+        /// <summary>The entity's row holds its first element's id, UI JSON, focusability and menu items too (as the home shell reads them).</summary>
         private void CopyFirstElement(TableEntity entity, TableElement element)
         {
             entity.elementID = element.elementID;
             entity.UIJson = element.UIJson;
             entity.elementFocusable = element.elementFocusable;
+            entity.menuItemCount = element.menuItemCount;
+            entity.childMenuItemList = element.childMenuItemList;
             Db.Update(entity);
         }
 

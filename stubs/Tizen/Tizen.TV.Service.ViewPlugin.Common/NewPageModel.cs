@@ -181,7 +181,7 @@ namespace Tizen.TV.Service.ViewPlugin.Common
             list.Remove(tile);
             int to = previous == null ? 0 : list.IndexOf(previous) + 1;
             list.Insert(to, tile);
-            tile.ViewPluginEntity?.OnMove(from, to);
+            parent.ViewPluginEntity?.OnMove(from, to);
             Notify(PageEventArgs.PageEventType.ModelChanged, parent, tile);
         }
 

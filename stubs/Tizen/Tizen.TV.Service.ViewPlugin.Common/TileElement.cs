@@ -1,4 +1,5 @@
-// Stand-in for the view-plug-in framework's element of a tile: the texts, menu and extension data the views read.
+// Stand-in for the view-plug-in framework's element of a tile: the texts, menu and extension data the views read;
+// a menu item chosen goes to the tile's entity.
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
@@ -14,6 +15,13 @@ namespace Tizen.TV.Service.ViewPlugin.Common
             Element = element;
             UIJson = element?.UIJson;
             TileFocusable = element?.Focusable ?? true;
+            // The element's menu items: choosing one tells the tile's entity its index.
+            MenuData = element?.Menu?.ConvertAll(m => new MenuItemData { Title = m.Title ?? m.ID });
+            for (int i = 0; i < (MenuData?.Count ?? 0); i++)
+            {
+                int index = i;
+                MenuData[i].Selected = () => tile?.ViewPluginEntity?.OnMenuSelected(index);
+            }
             JObject json = null;
             try
             {
