@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// The menus on the home's tiles, from the home shell's start (014) beside Home Media (025, with the apps tab 009 and
+    /// 004's tiles): the menu item chosen on the home reaches Home Media's view database (005) over IPC.
+    /// </summary>
+    [Collection("Home")]
+    public class HomeTileMenuTests
+    {
+        private static readonly Dictionary<string, string> Game = new Dictionary<string, string> { ["package/org.example.game/version"] = "1.0", ["package/org.example.game/title"] = "Space Game" };
+
+        [Fact]
+        public void ReturnHeldOnAnInstalledAppOpensItsLauncherMenuAndTheChosenItemReachesHomeMedia()
+        {
+            using var store = HomeTiles.Store();
+            // The shell starts once the Downloaded row's last entry is written (the app's tile and its menu before it).
+            HomeTiles home = HomeTiles.Start(store, Game, "DOWNLOADED-0-DownloadedOption", "wait 1\nhold Return 2\nwait 1\nDown\nReturn\nwait 1\nwait 1\n");
+            Assert.Contains("Card name=\"AppsTab_Downloaded_Card\" shown", home.Shell.Out);
+            Assert.Contains("ListOption name=\"bListOptionNOMENU\" shown\n                          TextTileSingleLine name=\"Option0\" text=\"ATLauncherMenuAddToHome\" shown\n"
+                + "                          TextTileSingleLine name=\"Option1\" text=\"ATLauncherMenuDelete\" shown", home.Shell.Out);
+            int menu = home.Media.Err.IndexOf("I/IPC: call DGB_STUB OnMenuSelected from com.quavilor.tv.csfs {KEY_FIRST_PARAM=");
+            Assert.True(menu > 0, home.Media.Err);
+            Assert.Contains("menuIndex=0, KEY_SECOND_PARAM=DOWNLOADED-0-org.example.game}", home.Media.Err.Substring(menu));
+            Assert.Contains("E/APPS#: AddToHome, appId: org.example.game", home.Media.Err.Substring(menu));
+        }
+    }
+}
