@@ -16,11 +16,16 @@ namespace Program.Tests
         public void ReturnHeldOnAnInstalledAppOpensItsLauncherMenuAndTheChosenItemReachesHomeMedia()
         {
             using var store = HomeTiles.Store();
-            // The shell starts once the Downloaded row's last entry is written (the app's tile and its menu before it).
-            HomeTiles home = HomeTiles.Start(store, Game, "DOWNLOADED-0-DownloadedOption", "wait 1\nhold Return 2\nwait 1\nDown\nReturn\nwait 1\nwait 1\n");
+            // The shell's input starts once it has taken what Home Media told it before it listened (its database read
+            // again, then each row's change, the last for the Settings row, UID 23); Up and Left then bring the focus to
+            // the first row's first tile, the installed app.
+            HomeTiles home = HomeTiles.Start(store, Game, "DOWNLOADED-0-DownloadedOption",
+                "wait 1\nUp\nUp\nUp\nUp\nUp\nUp\nLeft\nLeft\nLeft\nhold Return 2\nwait 1\nDown\nReturn\nwait 1\nwait 1\n",
+                "I/IPC: call DGP_STUB DBChanged from com.quavilor.tv.home.media {UID=23,");
             Assert.Contains("Card name=\"AppsTab_Downloaded_Card\" shown", home.Shell.Out);
-            Assert.Contains("ListOption name=\"bListOptionNOMENU\" shown\n                          TextTileSingleLine name=\"Option0\" text=\"ATLauncherMenuAddToHome\" shown\n"
-                + "                          TextTileSingleLine name=\"Option1\" text=\"ATLauncherMenuDelete\" shown", home.Shell.Out);
+            int press = home.Shell.Err.IndexOf("I/FSLOG: Tick in longPressTimer (Return key)");
+            Assert.True(press > 0, home.Shell.Err);
+            Assert.Contains("I/FSLOG: LauncherMenu.ShowMenu\nI/FSLOG: listCount : 5", home.Shell.Err.Substring(press));
             int menu = home.Media.Err.IndexOf("I/IPC: call DGB_STUB OnMenuSelected from com.quavilor.tv.csfs {KEY_FIRST_PARAM=");
             Assert.True(menu > 0, home.Media.Err);
             Assert.Contains("menuIndex=0, KEY_SECOND_PARAM=DOWNLOADED-0-org.example.game}", home.Media.Err.Substring(menu));

@@ -27,7 +27,8 @@ namespace Program.Tests
         /// <param name="store">The store the apps tab reads (online); null: offline.</param>
         /// <param name="settings">Device values of both runs (added to the terms agreed and the store's texts in English).</param>
         /// <param name="tile">The media program's tile entity the shell starts after.</param>
-        public static HomeTiles Start(SearchServerHost store, Dictionary<string, string> settings, string tile, string shellInput)
+        /// <param name="shellInputAfter">The shell's input is written once its log shows this (default: its media page shown).</param>
+        public static HomeTiles Start(SearchServerHost store, Dictionary<string, string> settings, string tile, string shellInput, string shellInputAfter = null)
         {
             var all = new Dictionary<string, string>
             {
@@ -60,7 +61,7 @@ namespace Program.Tests
             // The shell starts once the media program has written the tile.
             SpinWait.SpinUntil(() => Written(media + "shared/trusted/sqlite.db", tile), 15000);
             File.WriteAllText("/run/.wm_ready", "");
-            home.Shell = ProgramRun.Start("014_TV", "com.quavilor.tv.csfs", new string[0], shellInput, all, "SwitchPage d/media.category", environment);
+            home.Shell = ProgramRun.Start("014_TV", "com.quavilor.tv.csfs", new string[0], shellInput, all, shellInputAfter ?? "SwitchPage d/media.category", environment);
             home.Media = running.Result;
             Directory.Delete(ipc, true);
             return home;
