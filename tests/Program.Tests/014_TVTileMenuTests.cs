@@ -16,12 +16,12 @@ namespace Program.Tests
         public void ReturnHeldOnAnInstalledAppOpensItsLauncherMenuAndTheChosenItemReachesHomeMedia()
         {
             using var store = HomeTiles.Store();
-            // The shell's input starts once it has taken what Home Media told it before it listened (its database read
-            // again, then each row's change, the last for the Settings row, UID 23); Up and Left then bring the focus to
-            // the first row's first tile, the installed app.
+            // The shell's input starts once Home Media's calls sent before it listened come in (its database read again,
+            // then each row's change, taken in the waits); Up and Left then bring the focus to the first row's first tile,
+            // the installed app.
             HomeTiles home = HomeTiles.Start(store, Game, "DOWNLOADED-0-DownloadedOption",
-                "wait 1\nUp\nUp\nUp\nUp\nUp\nUp\nLeft\nLeft\nLeft\nhold Return 2\nwait 1\nDown\nReturn\nwait 1\nwait 1\n",
-                "I/IPC: call DGP_STUB DBChanged from com.quavilor.tv.home.media {UID=23,");
+                "wait 1\nwait 1\nwait 1\nUp\nUp\nUp\nUp\nUp\nUp\nLeft\nLeft\nLeft\nhold Return 2\nwait 1\nDown\nReturn\nwait 1\nwait 1\n",
+                "E/FSLOG: DBReset: com.quavilor.tv.home.media");
             Assert.Contains("Card name=\"AppsTab_Downloaded_Card\" shown", home.Shell.Out);
             int press = home.Shell.Err.IndexOf("I/FSLOG: Tick in longPressTimer (Return key)");
             Assert.True(press > 0, home.Shell.Err);
