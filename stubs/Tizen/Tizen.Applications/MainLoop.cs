@@ -36,6 +36,7 @@ namespace Tizen.Applications
         private static readonly Dictionary<string, Action<string>> commands = new Dictionary<string, Action<string>>();
         private static bool inputEnded;
         private static int inFlight;
+        private static int poolBusyWhenQuiet;
         private static bool quit;
         private static long order;
         private static Thread loopThread;
@@ -109,7 +110,7 @@ namespace Tizen.Applications
             lock (sync)
             {
                 work.Clear(); input.Clear(); timers.Clear(); idlers.Clear();
-                inputEnded = false; quit = false; Now = 0; inFlight = 0;
+                inputEnded = false; quit = false; Now = 0; inFlight = 0; poolBusyWhenQuiet = 0;
             }
             loopThread = Thread.CurrentThread;
             SynchronizationContext.SetSynchronizationContext(new LoopContext());
@@ -191,7 +192,6 @@ namespace Tizen.Applications
         /// <summary>Lets the given milliseconds of timers run, with the posted work they cause.</summary>
         public static void Wait(long milliseconds)
         {
-            int busyBefore = PoolThreadsBusy();
             long end = Now + milliseconds;
             while (!quit)
             {
@@ -216,11 +216,12 @@ namespace Tizen.Applications
             {
                 lock (sync)
                 {
-                    if (work.Count == 0 && inFlight == 0 && !PoolBusy(busyBefore)) break;
+                    if (work.Count == 0 && inFlight == 0 && !PoolBusy()) break;
                     if (work.Count == 0) Monitor.Wait(sync, 20);
                 }
                 RunPending();
             }
+            poolBusyWhenQuiet = PoolThreadsBusy();
         }
 
         /// <summary>Thread-pool threads running work now.</summary>
@@ -231,12 +232,12 @@ namespace Tizen.Applications
             return max - available;
         }
 
-        /// <summary>Work queued to the thread pool, or running on more threads than when the wait began, in a program that
-        /// reads its input (not a test host's own pool).</summary>
-        private static bool PoolBusy(int busyBefore)
+        /// <summary>Work queued to the thread pool, or running on more threads than when the last wait ended, in a program
+        /// that reads its input (not a test host's own pool).</summary>
+        private static bool PoolBusy()
         {
             if (Input != null || loopThread == null) return false;
-            return ThreadPool.PendingWorkItemCount > 0 || PoolThreadsBusy() > busyBefore;
+            return ThreadPool.PendingWorkItemCount > 0 || PoolThreadsBusy() > poolBusyWhenQuiet;
         }
 
         private static void RunPending()
