@@ -40,10 +40,7 @@ namespace Tizen.NUI.BaseComponents
         public Rotation Orientation { get; set; }
         public Vector4 CornerRadius { get; set; }
         public bool LeaveRequired { get; set; }
-        public HorizontalAlignmentType CellHorizontalAlignment { get; set; }
-        public VerticalAlignmentType CellVerticalAlignment { get; set; }
         public DrawModeType DrawMode { get; set; }
-        public Extents Margin { get; set; }
         public class VisibilityChangedEventArgs : EventArgs
         {
             public View View { get; set; }

@@ -31,6 +31,5 @@ namespace Tizen.NUI
         public DragType DragType { get; set; }
         public string MimeType { get; set; }
         public string Data { get; set; }
-        public Position Position { get; set; }
     }
 }

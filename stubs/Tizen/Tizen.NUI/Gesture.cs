@@ -59,7 +59,6 @@ namespace Tizen.NUI
         public Vector2 ScreenDisplacement { get; set; } = new Vector2(0, 0);
         public Vector2 Displacement { get; set; } = new Vector2(0, 0);
         public Vector2 ScreenPosition { get; set; } = new Vector2(0, 0);
-        public Vector2 Position { get; set; } = new Vector2(0, 0);
         public Vector2 ScreenVelocity { get; set; } = new Vector2(0, 0);
     }
 }

@@ -10,8 +10,6 @@ namespace Tizen.NUI
             this.states = states;
         }
 
-        public uint GetPointCount() => (uint)states.Length;
-
         public PointStateType GetState(uint point) => point < states.Length ? states[point] : PointStateType.Finished;
 
         public Vector2 GetScreenPosition(uint point) => new Vector2(0, 0);

@@ -27,8 +27,6 @@ namespace Tizen.NUI
 
         public void Raise() => window?.Move(this, true);
 
-        public Window GetWindow() => window;
         public void RaiseToTop() => window?.Move(this, true);
-        public void LowerToBottom() => window?.Move(this, false);
     }
 }

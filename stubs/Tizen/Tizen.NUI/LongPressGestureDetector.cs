@@ -7,7 +7,6 @@ namespace Tizen.NUI
     {
         public class DetectedEventArgs : EventArgs
         {
-            public Tizen.NUI.BaseComponents.View View { get; set; }
             public LongPressGesture LongPressGesture { get; set; }
         }
 

@@ -45,8 +45,6 @@ namespace Tizen.NUI
 
         public void Attach(View view) => attached.Add(view);
 
-        public void Detach(View view) => attached.Remove(view);
-
         public void DetachAll() => attached.Clear();
     }
 }

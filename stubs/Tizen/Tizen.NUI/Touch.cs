@@ -23,8 +23,6 @@ namespace Tizen.NUI
             this.states = states;
         }
 
-        public uint GetPointCount() => (uint)states.Length;
-
         public MouseButton GetMouseButton(uint point) => MouseButton.Primary;
 
         public Vector2 GetScreenPosition(uint point) => new Vector2(0, 0);

@@ -263,8 +263,6 @@ namespace Tizen.NUI
             return true;
         }
 
-        public string GetAuxiliaryHintValue(uint id) => auxiliaryHints.TryGetValue(id, out var value) ? value : "";
-
         public void SetNotificationLevel(NotificationLevel level) => NotificationLevel = level;
 
         public void Activate()
@@ -272,10 +270,6 @@ namespace Tizen.NUI
         }
 
         public Layer GetDefaultLayer() => layers[0];
-
-        public uint LayerCount => (uint)layers.Count;
-
-        public Layer GetLayer(uint depth) => depth < layers.Count ? layers[(int)depth] : null;
 
         public void Add(View view) => GetDefaultLayer().Add(view);
 

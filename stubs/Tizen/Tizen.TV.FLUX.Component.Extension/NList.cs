@@ -168,11 +168,6 @@ namespace Tizen.TV.FLUX.Component.Extension
         public VerticalAlignmentType CellVerticalAlignment { get; set; }
         public HorizontalAlignmentType CellHorizontalAlignment { get; set; }
         public ClippingArea ExpandingClippingArea { get; set; } = new ClippingArea();
-        public bool BounceBackEnabled { get; set; }
-        public bool ClippingEnabled { get; set; }
-        public bool PressFeedbackEnabled { get; set; }
-        public string SubtitleMotionType { get; set; }
-        public int TitleGap { get; set; }
         public Extents Padding { get; set; }
 
         /// <summary>Nothing is drawn: scrolling moves no view.</summary>
@@ -363,15 +358,6 @@ namespace Tizen.TV.FLUX.Component.Extension
             }
             view.KeyEvent += (s, e) => OnItemKey(view, e);
             return view;
-        }
-
-        private bool ContainsFocus()
-        {
-            for (View v = FocusManager.Instance.GetCurrentFocusView(); v != null; v = v.Parent)
-            {
-                if (v == this) return true;
-            }
-            return false;
         }
 
         private bool OnItemKey(ComponentBase view, View.KeyEventArgs e)

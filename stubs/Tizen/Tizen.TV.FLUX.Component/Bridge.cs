@@ -80,11 +80,6 @@ namespace Tizen.TV.FLUX.Component
         }
 
 
-        protected void ClearData(bool notify)
-        {
-            if (notify) list?.Rebuild();
-        }
-
         public virtual UnitSize ExpectedItemUnitSize(int groupIndex, int itemIndex) => new UnitSize(0, 0);
 
         public virtual int GetExpectedWidth(int groupIndex, int itemIndex) => 0;

@@ -18,13 +18,6 @@ namespace Tizen.TV.FLUX.Component
             Adaptive,
         }
 
-        /// <summary>The tooltip becomes a hidden part of the button.</summary>
-        public void AttachTooltip(Tooltip tooltip, Tooltip.ArrowImagePosition position)
-        {
-            tooltip.Hide();
-            Add(tooltip);
-        }
-
         public ButtonBase(string preset = "C_ButtonBasicText_01", string name = null, CapsuleTypes capsuleType = CapsuleTypes.Common)
         {
             Preset = preset;

@@ -95,7 +95,6 @@ namespace Tizen.TV.FLUX.Component
     public static class OverflowType
     {
         public const int None = 0;
-        public const int Ellipsis = 1;
         public const int Marquee = 3;
     }
 }

@@ -9,8 +9,6 @@ namespace Tizen.TV.FLUX.Component
     public class ComponentBase : FluxView
     {
 
-        public PointingBehaviorMode PointingBehavior { get; set; }
-
         /// <summary>Raised when the component is laid out again (UpdateLayout).</summary>
         public event global::System.EventHandler Relayout;
 
@@ -101,11 +99,6 @@ namespace Tizen.TV.FLUX.Component
         {
             BackgroundImage = null;
             ThemeBackgroundColorChip = null;
-        }
-
-        /// <summary>Per-state values (scale…): kept, nothing animates.</summary>
-        public void UpdateStateProperty(string state, string property, object value)
-        {
         }
 
         public void SetColorMode(ColorMode mode)

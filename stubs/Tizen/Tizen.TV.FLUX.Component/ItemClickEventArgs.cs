@@ -10,6 +10,5 @@ namespace Tizen.TV.FLUX.Component
         public int ItemIndex { get; set; }
             /// <summary>"Execute" for a Return on the item.</summary>
         public string Type { get; set; } = "Execute";
-        public Tizen.NUI.Key Key { get; set; }
 }
 }

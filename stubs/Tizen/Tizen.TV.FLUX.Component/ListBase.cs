@@ -20,7 +20,6 @@ namespace Tizen.TV.FLUX.Component
         {
             public int Left { get; set; }
             public int Right { get; set; }
-            public int Top { get; set; }
             public int Bottom { get; set; }
             public string ExpandingType { get; set; }
             public Extents ClippingUnitArea { get; set; }
@@ -125,11 +124,9 @@ namespace Tizen.TV.FLUX.Component
         public int TitleGap { get; set; }
         public bool ClippingEnabled { get; set; }
         public bool PressFeedbackEnabled { get; set; }
-        public bool BounceBackWithFocusMovementEnabled { get; set; }
         public int ItemDividerGap { get; set; }
         public float ScrollbarGap { get; set; }
         public bool ScrollBarEnable { get; set; }
-        public ClippingArea ExpandingClippingArea { get; set; }
 
         /// <summary>The item view made for that item (null where there is none).</summary>
         public Component GetLoadedItemView(int groupIndex, int itemIndex) => GetItemView(groupIndex, itemIndex);

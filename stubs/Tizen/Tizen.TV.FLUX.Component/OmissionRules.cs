@@ -10,8 +10,6 @@ namespace Tizen.TV.FLUX.Component
 
     public class Margin
     {
-        public int LeftMargin { get; set; }
-        public int RightMargin { get; set; }
         public int TopMargin { get; set; }
         public int BottomMargin { get; set; }
     }

@@ -26,7 +26,5 @@ namespace Tizen.TV.FLUX.Component
         public string CurrentState { get; set; } = StateUtility.Normal;
 
         public void ChangeStatePropertyValue(string state, string property, object value) => values[state + "/" + property] = value;
-
-        public object GetStatePropertyValue(string state, string property) => values.TryGetValue(state + "/" + property, out var v) ? v : null;
     }
 }

@@ -65,13 +65,11 @@ namespace Tizen.TV.FLUX.Component
         public static class TextBoxOverflowOption
         {
             public const int Clipping = 0;
-            public const int Ellipsis = 1;
         }
 
         /// <summary>The values OverflowOption takes.</summary>
         public static class OverflowOptions
         {
-            public const int Clip = 0;
             public const int Ellipsis = 1;
             public const int ClipDynamically = 2;
             public const int Marquee = OverflowOptionType.Marquee;

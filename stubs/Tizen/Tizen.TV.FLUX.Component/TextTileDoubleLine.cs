@@ -16,7 +16,6 @@ namespace Tizen.TV.FLUX.Component
         }
 
         public string MainText { get; set; } = "";
-        public string SubText { get; set; } = "";
         public string SubText1 { get; set; } = "";
         public bool CheckBoxVisibility { get; set; }
         public bool ProgressBarVisibility { get; set; }

@@ -8,7 +8,5 @@ namespace Tizen.TV.FLUX
         public int UnitToPixel(int unit) => unit * 8;
 
         public int PixelToUnit(int pixel) => pixel / 8;
-
-        public int PixelToUnit(float pixel) => (int)(pixel / 8);
     }
 }

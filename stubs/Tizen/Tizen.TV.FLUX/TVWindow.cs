@@ -45,8 +45,6 @@ namespace Tizen.TV.FLUX
             return new UnitSize(DisplayMetrics.Instance.PixelToUnit(window.WindowSize.Width), DisplayMetrics.Instance.PixelToUnit(window.WindowSize.Height));
         }
 
-        public static bool UnGrabKey(Window window, string keyName) => UngrabKey(window, keyName);
-
         public static bool UngrabKey(Window window, string keyName)
         {
             Log.Write("I", "TVWINDOW", "ungrab " + keyName);

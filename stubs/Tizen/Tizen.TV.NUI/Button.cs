@@ -38,7 +38,6 @@ namespace Tizen.TV.NUI
         }
 
         public event EventHandler<ClickEventArgs> ClickedEvent;
-        public event EventHandler<StatesChangeEventArgs> StateChangedEvent;
 
         public bool StateEnable { get; set; } = true;
         public ControlState CurrentState { get; set; }
