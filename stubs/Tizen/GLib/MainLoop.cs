@@ -17,7 +17,5 @@ namespace GLib
             Thread.CurrentThread.IsBackground = true;
             quit.Wait();
         }
-
-        public void Quit() => quit.Set();
     }
 }

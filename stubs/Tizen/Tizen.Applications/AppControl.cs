@@ -22,7 +22,6 @@ namespace Tizen.Applications
 
         public string ApplicationId { get; set; }
         public string Operation { get; set; }
-        public string Mime { get; set; }
         public string Uri { get; set; }
         public string Category { get; set; }
         public AppControlLaunchMode LaunchMode { get; set; }
@@ -120,16 +119,7 @@ namespace Tizen.Applications
                 return found && value != null;
             }
 
-            public bool TryGet(string key, out IEnumerable<string> value)
-            {
-                bool found = TryGetObject(key, out object v);
-                value = v as IEnumerable<string>;
-                return found && !(v is string) && value != null;
-            }
-
             public IEnumerable<string> GetKeys() => items.Select(p => p.Key).ToList();
-            public bool Exists(string key) => TryGetObject(key, out _);
-            public bool IsCollection(string key) => TryGetObject(key, out object v) && !(v is string);
             public int Count() => items.Count;
 
             public bool Remove(string key)

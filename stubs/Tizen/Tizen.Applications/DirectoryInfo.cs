@@ -12,11 +12,6 @@ namespace Tizen.Applications
         }
 
         public string Resource => Folder("res");
-        public string Data => Folder("data");
         public string Cache => Folder("cache");
-        public string SharedResource => Folder(Path.Combine("shared", "res"));
-        public string SharedData => Folder(Path.Combine("shared", "data"));
-        public string SharedTrusted => Folder(Path.Combine("shared", "trusted"));
-        public string ExpansionPackageResource => Folder("res");
     }
 }

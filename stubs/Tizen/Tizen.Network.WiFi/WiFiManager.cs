@@ -101,8 +101,5 @@ namespace Tizen.Network.WiFi
     {
         public DeviceStateChangedEventArgs(WiFiDeviceState state) { State = state; }
         public WiFiDeviceState State { get; }
-        public static event EventHandler ConnectionStateChanged;
-
-        public static event EventHandler DeviceStateChanged;
     }
 }

@@ -12,8 +12,6 @@ namespace Tizen.TV.Service.CoBA.Common
             set => path = value;
         }
 
-        public static string Path => PATH;
-
         /// <summary>True once init has run.</summary>
         public static bool RawInitCompleted { get; private set; }
 

@@ -40,16 +40,5 @@ namespace Tizen.TV.Service.CoBA.Core.Manager
         public void SubscribeForNoDelayedNotification(SignalType signal, ITvsSignalListener listener) => Subscribe(signal, listener);
 
         public void UnsubscribeForNoDelayedNotification(SignalType signal, ITvsSignalListener listener) => Unsubscribe(signal, listener);
-
-        public void Notify(SignalType signal)
-        {
-            if (listeners.TryGetValue(signal, out var list))
-            {
-                foreach (var listener in list.ToArray())
-                {
-                    listener.OnTvsSignalReceived(signal);
-                }
-            }
-        }
     }
 }

@@ -21,7 +21,6 @@ namespace Tizen.TV.Service.CoBA.Core
         public static class NotifyType
         {
             public const uint Run = 1;
-            public const uint ReloadView = 2;
         }
     }
 

@@ -10,16 +10,12 @@ namespace Tizen.TV.Service.Flux.SAF
         public class NavigateViewInfo
         {
             public string ViewID { get; set; }
-            public string AppID { get; set; }
             public object Parameter { get; set; }
             public View ParentView { get; set; }
             public ViewType ViewType { get; set; }
             public bool IsDestroyView { get; set; }
             public string focusWidgetID { get; set; }
-            public string FocusWidgetID { get; set; }
             public FluxView FocusWidget { get; set; }
-            public int FocusWidgetGroupIndex { get; set; }
-            public int FocusWidgetItemIndex { get; set; }
         }
 
         public NavigateViewInfo navigateViewInfo { get; set; } = new NavigateViewInfo();

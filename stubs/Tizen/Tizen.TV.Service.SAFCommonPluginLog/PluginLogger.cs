@@ -9,6 +9,5 @@ namespace Tizen.TV.Service.SAFCommonPluginLog
 
         public static void I(string message = "", [CallerMemberName] string func = "", [CallerLineNumber] int line = 0) => global::Tizen.Log.Write("I", TAG, func + ": " + message);
         public static void E(string message = "", [CallerMemberName] string func = "", [CallerLineNumber] int line = 0) => global::Tizen.Log.Write("E", TAG, func + ": " + message);
-        public static void Log(string message = "", [CallerMemberName] string func = "", [CallerLineNumber] int line = 0) => global::Tizen.Log.Write("D", TAG, func + ": " + message);
     }
 }

@@ -45,12 +45,6 @@ namespace Tizen.TV.Service.Settings
 
         private static readonly Dictionary<string, List<string>> disabled = new Dictionary<string, List<string>>();
 
-        /// <summary>The menu items an app disabled while it shows (written to the log too).</summary>
-        public static IReadOnlyList<string> GetDisabledItems(string appName)
-        {
-            lock (disabled) { return disabled.TryGetValue(appName, out var list) ? list.ToArray() : new string[0]; }
-        }
-
         public static int DisableItemsByList(string[] items, int count, string appName)
         {
             lock (disabled)

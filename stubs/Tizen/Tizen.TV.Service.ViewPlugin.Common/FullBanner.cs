@@ -35,8 +35,6 @@ namespace Tizen.TV.Service.ViewPlugin.Common
             }
         }
 
-        public int ItemCount => bannerItems.Count;
-
         public void InsertItem(int index, View item)
         {
             if (item == null) return;

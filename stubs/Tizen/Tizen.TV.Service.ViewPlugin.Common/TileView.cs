@@ -30,7 +30,6 @@ namespace Tizen.TV.Service.ViewPlugin.Common
         public virtual bool OnHovered(object source, HoverEventArgs e) => false;
         public virtual void EntirelyVisibilityChanged(bool visiblity) { }
         public virtual void DisposeItem() { }
-        public virtual bool GetFocusable() => Focusable;
 
         /// <summary>True while the view shows placeholders instead of its images.</summary>
         public virtual void UpdateDummyResource(bool dummyResource)

@@ -47,20 +47,6 @@ namespace Tizen.TV.Service.ViewPlugin
 
         private readonly Dictionary<string, View> elementTree = new Dictionary<string, View>();
 
-        /// <summary>
-        /// Puts a view into the plug-in's element tree at a path of indexes ("1-2-1"): it goes into the
-        /// view at the parent path ("1-2"), or into the plug-in's view when there is none; a name names it.
-        /// </summary>
-        public void AddToElementTree(string path, View view, string name = null)
-        {
-            if (path == null || view == null) return;
-            if (name != null) view.Name = name;
-            int cut = path.LastIndexOf('-');
-            View parent = cut > 0 && elementTree.TryGetValue(path.Substring(0, cut), out var p) ? p : MyFluxView;
-            elementTree[path] = view;
-            parent?.Add(view);
-        }
-
         /// <summary>The view of the element tree with the name, or null.</summary>
         public View GetElementByName(string name)
         {
@@ -150,9 +136,6 @@ namespace Tizen.TV.Service.ViewPlugin
 
         /// <summary>Tells the tile view that the plug-in's size changed.</summary>
         protected void NotifySizeChanged() => SizeChangedEvent?.Invoke();
-
-        /// <summary>Asks the page to act (JSON request).</summary>
-        protected void DoAction(JObject obj) => DoActionEvent?.Invoke(obj);
 
         /// <summary>Sends an event of the plug-in to the page.</summary>
         protected void SendViewPluginEvent(string sendData) => OnViewPluginEvent?.Invoke(sendData);

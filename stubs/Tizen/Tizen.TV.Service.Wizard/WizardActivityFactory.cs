@@ -39,8 +39,6 @@ namespace Tizen.TV.Service.Wizard
         }
 
         public WizardActivityAgent Get(string activityId) => agents.TryGetValue(activityId, out WizardActivityAgent agent) ? agent : null;
-
-        public IEnumerable<string> ActivityIds => agents.Keys;
     }
 
     public static class WizardActivityLoader

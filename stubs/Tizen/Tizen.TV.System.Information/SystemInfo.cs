@@ -3,8 +3,6 @@ namespace Tizen.TV.System.Information
 {
     public static class SystemInfo
     {
-        public static bool TryGetValue(string key, out string value) { value = DeviceStore.GetString("systeminfo/" + key); return DeviceStore.Contains("systeminfo/" + key); }
         public static bool TryGetValue(string key, out int value) { value = DeviceStore.GetInt("systeminfo/" + key); return DeviceStore.Contains("systeminfo/" + key); }
-        public static bool TryGetValue(string key, out bool value) { value = DeviceStore.GetBool("systeminfo/" + key); return DeviceStore.Contains("systeminfo/" + key); }
     }
 }

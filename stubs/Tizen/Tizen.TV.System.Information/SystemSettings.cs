@@ -50,19 +50,7 @@ namespace Tizen.TV.System.Information
             return true;
         }
 
-        public static bool GetValueBool(SystemSettingsKey key, out bool value)
-        {
-            value = DeviceStore.GetBool(StoreKey(key));
-            return true;
-        }
-
         public static bool SetValueInt(SystemSettingsKey key, int value)
-        {
-            DeviceStore.Set(StoreKey(key), value);
-            return true;
-        }
-
-        public static bool SetValueString(SystemSettingsKey key, string value)
         {
             DeviceStore.Set(StoreKey(key), value);
             return true;

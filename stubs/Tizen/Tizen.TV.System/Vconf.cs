@@ -38,12 +38,6 @@ namespace Tizen.TV.System
         public static int SetString(string key, string value) { DeviceStore.Set(key, value); return 0; }
         public static int SetDouble(string key, double value) { DeviceStore.Set(key, value); return 0; }
 
-        /// <summary>The key of the node that a change callback gets.</summary>
-        public static string GetKeyName(IntPtr node)
-        {
-            lock (nodes) { return nodes.TryGetValue(node, out string key) ? key : ""; }
-        }
-
         /// <summary>A node in unmanaged memory (a VconfKeyNode naming the key and holding its int value
         /// now), one per key for the run.</summary>
         private static IntPtr NodeOf(string key)
