@@ -122,14 +122,6 @@ namespace Tizen.Applications
             public IEnumerable<string> GetKeys() => items.Select(p => p.Key).ToList();
             public int Count() => items.Count;
 
-            public bool Remove(string key)
-            {
-                int index = items.FindIndex(p => p.Key == key);
-                if (index < 0) return false;
-                items.RemoveAt(index);
-                return true;
-            }
-
             public IEnumerator<KeyValuePair<string, object>> GetEnumerator() => items.GetEnumerator();
             IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 

@@ -38,8 +38,5 @@ namespace Tizen.NUI
             bool found = data.TryGetValue(mimeType, out string value);
             callback(found, new ClipEvent { MimeType = mimeType, Data = value });
         }
-
-        /// <summary>What the platform does when the user selects clipboard data.</summary>
-        public void Select(string mimeType) => DataSelected?.Invoke(this, new ClipboardDataSelectedEventArgs { MimeType = mimeType });
     }
 }

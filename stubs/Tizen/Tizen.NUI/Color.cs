@@ -29,6 +29,5 @@ namespace Tizen.NUI
         public static readonly Color White = new Color(1, 1, 1, 1);
         public static readonly Color Red = new Color(1, 0, 0, 1);
         public static readonly Color Green = new Color(0, 1, 0, 1);
-        public static readonly Color Blue = new Color(0, 0, 1, 1);
     }
 }

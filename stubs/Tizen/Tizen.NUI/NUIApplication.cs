@@ -34,8 +34,6 @@ namespace Tizen.NUI
         public event EventHandler Resumed;
         public event EventHandler Paused;
 
-        public Window Window => Window.Instance;
-
         public static Window GetDefaultWindow() => Window.Instance;
 
         public override void Run(string[] args)

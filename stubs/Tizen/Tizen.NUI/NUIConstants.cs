@@ -15,13 +15,6 @@ namespace Tizen.NUI
         Overlay2D,
     }
 
-    public enum DeviceClassType
-    {
-        None,
-        Keyboard,
-        Mouse,
-    }
-
     public enum DeviceSubClassType
     {
         None,

@@ -47,13 +47,6 @@ namespace Tizen.Sensor
             DeviceStore.Watch(RotationKey, OnStore);
         }
 
-        public void Stop()
-        {
-            if (!IsSensing) return;
-            IsSensing = false;
-            DeviceStore.Unwatch(RotationKey, OnStore);
-        }
-
         private void OnStore(string key)
         {
             DataUpdated?.Invoke(this, new AutoRotationSensorDataUpdatedEventArgs { Rotation = Rotation, Accuracy = SensorDataAccuracy.Good });

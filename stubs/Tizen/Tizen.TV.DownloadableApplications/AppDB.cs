@@ -42,7 +42,6 @@ namespace Tizen.TV.DownloadableApplications
         public string AppId { get; set; }
         public string Version { get; set; }
         public string StoreId => AppId;
-        public string Id => AppId;
         public string Title => Get("title");
         public string InstalledPath => Get("installed_path");
         public string IconPath => Get("icon");

@@ -18,9 +18,6 @@ namespace Tizen.TV.FLUX.Component
         /// <summary>How far items may be drawn outside the list (kept).</summary>
         public class ClippingArea
         {
-            public int Left { get; set; }
-            public int Right { get; set; }
-            public int Bottom { get; set; }
             public string ExpandingType { get; set; }
             public Extents ClippingUnitArea { get; set; }
         }

@@ -15,7 +15,6 @@ namespace Tizen.TV.FLUX.Component
         public const string StateAll = "StateAll";
         public const string Focused = "Focused";
         public const string Selected = "Selected";
-        public const string Disabled = "Disabled";
     }
 
     /// <summary>The values a component takes in each state: kept, nothing animates them.</summary>

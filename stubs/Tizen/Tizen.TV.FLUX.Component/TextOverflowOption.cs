@@ -3,7 +3,6 @@ namespace Tizen.TV.FLUX.Component
 {
     public static class TextOverflowOption
     {
-        public const int None = 0;
         public const int Line = 1;
         public const int Ellipsis = 2;
         public const int AutoScroll = 4;

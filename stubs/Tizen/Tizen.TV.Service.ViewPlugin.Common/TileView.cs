@@ -20,22 +20,14 @@ namespace Tizen.TV.Service.ViewPlugin.Common
         /// <summary>The view type of the tile it shows.</summary>
         public string TileType { get; set; }
         public bool DefaultSelectMotionEnabled { get; set; } = true;
-        public bool DummyResource { get; private set; }
 
         public virtual void BindData(TileViewModel tile) { }
         public virtual void OnFocused(TileViewModel tile, string tts = null) { }
         public virtual void OnUnfocused(TileViewModel tile = null, bool selected = false) { }
         public virtual bool OnSelected(TileViewModel tile) => false;
         public virtual void OnRelayout(TileViewModel tile) { }
-        public virtual bool OnHovered(object source, HoverEventArgs e) => false;
         public virtual void EntirelyVisibilityChanged(bool visiblity) { }
         public virtual void DisposeItem() { }
-
-        /// <summary>True while the view shows placeholders instead of its images.</summary>
-        public virtual void UpdateDummyResource(bool dummyResource)
-        {
-            DummyResource = dummyResource;
-        }
 
         protected virtual void ShowIndicator(bool withAni) { }
         protected virtual void HideIndicator(bool withAni) { }

@@ -45,21 +45,6 @@ namespace Tizen.TV.Service.ViewPlugin
         /// <summary>The list draws no focus or select effect of its own for the plug-in.</summary>
         public bool NoListEffect { get; set; }
 
-        private readonly Dictionary<string, View> elementTree = new Dictionary<string, View>();
-
-        /// <summary>The view of the element tree with the name, or null.</summary>
-        public View GetElementByName(string name)
-        {
-            foreach (var view in elementTree.Values)
-            {
-                if (view.Name == name) return view;
-            }
-            return null;
-        }
-
-        /// <summary>The element tree's image named MainImage.</summary>
-        public ImageBox MainImage => GetElementByName("MainImage") as ImageBox;
-
         public event Action SizeChangedEvent;
         public event Action<JObject> DoActionEvent;
         public event Action<string> OnViewPluginEvent;

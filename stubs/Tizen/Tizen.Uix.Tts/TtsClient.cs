@@ -90,11 +90,6 @@ namespace Tizen.Uix.Tts
             if (CurrentState == State.Playing || CurrentState == State.Paused) Move(State.Ready);
         }
 
-        public void Pause()
-        {
-            if (CurrentState == State.Playing) Move(State.Paused);
-        }
-
         public void Dispose()
         {
         }
