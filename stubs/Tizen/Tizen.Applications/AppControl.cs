@@ -81,7 +81,6 @@ namespace Tizen.Applications
             private readonly List<KeyValuePair<string, object>> items = new List<KeyValuePair<string, object>>();
 
             public void Add(string key, string value) => Put(key, value);
-            public void Add(string key, IEnumerable<string> value) => Put(key, value.ToList());
 
             private void Put(string key, object value)
             {
