@@ -42,6 +42,7 @@ namespace Tizen.TV.DownloadableApplications
         public string AppId { get; set; }
         public string Version { get; set; }
         public string StoreId => AppId;
+        public string Id => AppId;
         public string Title => Get("title");
         public string InstalledPath => Get("installed_path");
         public string IconPath => Get("icon");
@@ -62,6 +63,7 @@ namespace Tizen.TV.DownloadableApplications
         public AppsType AppType => (AppsType)DeviceStore.GetInt(Key("app_type"));
         public AppsPremiumGame IsPremiumGame => (AppsPremiumGame)DeviceStore.GetInt(Key("premium_game"));
         public bool IsHidden => DeviceStore.GetBool(Key("is_hidden"));
+        public bool IsHiddenInstall => DeviceStore.GetBool(Key("is_hidden_install"));
         public bool IsSupportVoice => DeviceStore.GetBool(Key("is_support_voice"));
         public bool IsSupportGesture => DeviceStore.GetBool(Key("is_support_gesture"));
         public bool IsNetwork => DeviceStore.GetBool(Key("is_network"));
