@@ -22,7 +22,6 @@ namespace Tizen.Applications
 
         public string ApplicationId { get; set; }
         public string Operation { get; set; }
-        public string Mime { get; set; }
         public string Uri { get; set; }
         public string Category { get; set; }
         public AppControlLaunchMode LaunchMode { get; set; }
@@ -82,7 +81,6 @@ namespace Tizen.Applications
             private readonly List<KeyValuePair<string, object>> items = new List<KeyValuePair<string, object>>();
 
             public void Add(string key, string value) => Put(key, value);
-            public void Add(string key, IEnumerable<string> value) => Put(key, value.ToList());
 
             private void Put(string key, object value)
             {
@@ -120,25 +118,8 @@ namespace Tizen.Applications
                 return found && value != null;
             }
 
-            public bool TryGet(string key, out IEnumerable<string> value)
-            {
-                bool found = TryGetObject(key, out object v);
-                value = v as IEnumerable<string>;
-                return found && !(v is string) && value != null;
-            }
-
             public IEnumerable<string> GetKeys() => items.Select(p => p.Key).ToList();
-            public bool Exists(string key) => TryGetObject(key, out _);
-            public bool IsCollection(string key) => TryGetObject(key, out object v) && !(v is string);
             public int Count() => items.Count;
-
-            public bool Remove(string key)
-            {
-                int index = items.FindIndex(p => p.Key == key);
-                if (index < 0) return false;
-                items.RemoveAt(index);
-                return true;
-            }
 
             public IEnumerator<KeyValuePair<string, object>> GetEnumerator() => items.GetEnumerator();
             IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

@@ -15,7 +15,6 @@ namespace Tizen.TV.FLUX.Component
         public const string StateAll = "StateAll";
         public const string Focused = "Focused";
         public const string Selected = "Selected";
-        public const string Disabled = "Disabled";
     }
 
     /// <summary>The values a component takes in each state: kept, nothing animates them.</summary>
@@ -26,7 +25,5 @@ namespace Tizen.TV.FLUX.Component
         public string CurrentState { get; set; } = StateUtility.Normal;
 
         public void ChangeStatePropertyValue(string state, string property, object value) => values[state + "/" + property] = value;
-
-        public object GetStatePropertyValue(string state, string property) => values.TryGetValue(state + "/" + property, out var v) ? v : null;
     }
 }
