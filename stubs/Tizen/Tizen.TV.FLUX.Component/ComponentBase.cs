@@ -110,7 +110,7 @@ namespace Tizen.TV.FLUX.Component
         public virtual void UpdateLayout()
         {
             RaiseRelayout();
-            global::System.Threading.SynchronizationContext.Current?.Post(_ => LayOutChildren(this), null);
+            global::Tizen.Applications.MainLoop.Post(() => LayOutChildren(this));
         }
 
         private static void LayOutChildren(View view)
