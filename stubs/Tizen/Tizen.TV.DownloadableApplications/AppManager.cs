@@ -2,7 +2,8 @@
 // request is written to standard error. An install or update it accepts runs on the loop's clock:
 // start, download progress, download and install done (a second a step), then the package is put in the device store
 // ("package/<id>/version", from "was/catalog/<id>/version" or "1.0"), then complete; a cancel ends it
-// with the cancel event; an uninstall takes the package out a second later, then complete. Nothing is downloaded.
+// with the cancel event; an uninstall starts, takes the package out a second later, then complete. Each event goes to the
+// request's handler and to every handler monitoring the app (MonitorInstall), before or during the install. Nothing is downloaded.
 using System;
 using System.Collections.Generic;
 
@@ -32,24 +33,8 @@ namespace Tizen.TV.DownloadableApplications
             UninstallStartEventType,
             UninstallCompleteEventType,
             UninstallFailedEventType,
-            WAS_EVENT_DOWNLOAD_PROGRESS,
-            WAS_EVENT_DOWNLOAD_FAILED,
-            WAS_EVENT_DOWNLOAD_SUCCESS,
-            WAS_EVENT_DOWNLOAD_CANCELED,
             WAS_EVENT_INSTALL_START,
-            WAS_EVENT_INSTALL_PROGRESS,
-            WAS_EVENT_INSTALL_SUCCESS,
-            WAS_EVENT_INSTALL_FALIED,
-            EventDownloadStart,
-            EventDownloadProgress,
-            EventDownloadFailed,
             EventInstallStart,
-            EventInstallProgress,
-            EventInstallComplete,
-            EventInstallFailed,
-            EventUninstallStart,
-            EventUninstallComplete,
-            EventUninstallFaild,
             EventUpdateStart,
             EventUpdateProgress,
             EventUpdateComplete,
@@ -58,6 +43,24 @@ namespace Tizen.TV.DownloadableApplications
             EventWgtUpdateComplete,
             EventUnknownError,
             EventNetworkError,
+
+            // The same events under the names each caller's generation of the service reads.
+            EventDownloadStart = InvokeEventType,
+            EventDownloadProgress = DownloadProgressEventType,
+            WAS_EVENT_DOWNLOAD_PROGRESS = DownloadProgressEventType,
+            EventDownloadFailed = DownloadFailedEventType,
+            WAS_EVENT_DOWNLOAD_FAILED = DownloadFailedEventType,
+            WAS_EVENT_DOWNLOAD_SUCCESS = DownloadCompleteEventType,
+            WAS_EVENT_DOWNLOAD_CANCELED = DownloadCancelEventType,
+            EventInstallProgress = InstallProgressEventType,
+            WAS_EVENT_INSTALL_PROGRESS = InstallProgressEventType,
+            EventInstallComplete = InstallCompleteEventType,
+            WAS_EVENT_INSTALL_SUCCESS = InstallCompleteEventType,
+            EventInstallFailed = InstallFailedEventType,
+            WAS_EVENT_INSTALL_FALIED = InstallFailedEventType,
+            EventUninstallStart = UninstallStartEventType,
+            EventUninstallComplete = UninstallCompleteEventType,
+            EventUninstallFaild = UninstallFailedEventType,
         }
 
         public enum ErrorCodeEnum
@@ -184,10 +187,17 @@ namespace Tizen.TV.DownloadableApplications
 
         private static readonly Dictionary<string, Running> running = new Dictionary<string, Running>();
 
-        private static void Raise(Running run, CallBackEventType type, int progress)
+        /// <summary>Listeners that monitor an app, kept from their call on, for each later install or uninstall of it.</summary>
+        private static readonly Dictionary<string, List<InstallEventHandler>> monitors = new Dictionary<string, List<InstallEventHandler>>();
+
+        private static void Raise(string id, IEnumerable<InstallEventHandler> own, CallBackEventType type, int progress)
         {
-            foreach (var handler in run.Handlers.ToArray()) handler?.Invoke(run.Id, type, progress, ErrorCodeEnum.None, IntPtr.Zero);
+            var all = new List<InstallEventHandler>(own);
+            lock (monitors) if (monitors.TryGetValue(id, out var more)) foreach (var h in more) if (!all.Contains(h)) all.Add(h);
+            foreach (var handler in all) handler?.Invoke(id, type, progress, ErrorCodeEnum.None, IntPtr.Zero);
         }
+
+        private static void Raise(Running run, CallBackEventType type, int progress) => Raise(run.Id, run.Handlers.ToArray(), type, progress);
 
         private static void Start(string id, string title, InstallEventHandler handler)
         {
@@ -248,14 +258,17 @@ namespace Tizen.TV.DownloadableApplications
             Start(installControl?.Id, null, handler);
         }
 
-        /// <summary>An installed app leaves the device store a second later, then the handler gets complete (failed for an app not installed).</summary>
+        /// <summary>An installed app gets start, leaves the device store a second later, then complete (failed for an app not installed).</summary>
         private static void Remove(string id, InstallEventHandler handler)
         {
+            if (id == null) return;
+            var own = new[] { handler };
+            if (DeviceStore.Contains("package/" + id + "/version")) Raise(id, own, CallBackEventType.UninstallStartEventType, 0);
             Tizen.Applications.MainLoop.AddTimer(1000, () =>
             {
                 bool installed = DeviceStore.Contains("package/" + id + "/version");
                 if (installed) DeviceStore.Remove("package/" + id + "/version");
-                handler?.Invoke(id, installed ? CallBackEventType.UninstallCompleteEventType : CallBackEventType.UninstallFailedEventType, 100, ErrorCodeEnum.None, IntPtr.Zero);
+                Raise(id, own, installed ? CallBackEventType.UninstallCompleteEventType : CallBackEventType.UninstallFailedEventType, 100);
             });
         }
 
@@ -283,15 +296,22 @@ namespace Tizen.TV.DownloadableApplications
             Raise(run, CallBackEventType.DownloadCancelEventType, 0);
         }
 
-        /// <summary>The handler also gets the events of the app's install that is running.</summary>
+        /// <summary>The handler also gets the events of the app's installs and uninstalls, running or later.</summary>
         public void MonitorInstall(InstallControl installControl, InstallEventHandler handler)
         {
-            if (installControl?.Id != null && running.TryGetValue(installControl.Id, out Running run) && !run.Handlers.Contains(handler)) run.Handlers.Add(handler);
+            if (installControl?.Id == null || handler == null) return;
+            lock (monitors)
+            {
+                if (!monitors.TryGetValue(installControl.Id, out var list)) monitors[installControl.Id] = list = new List<InstallEventHandler>();
+                if (!list.Contains(handler)) list.Add(handler);
+            }
         }
 
         public void CancelMonitorInstall(InstallControl installControl)
         {
-            if (installControl?.Id != null && running.TryGetValue(installControl.Id, out Running run)) run.Handlers.Clear();
+            if (installControl?.Id == null) return;
+            lock (monitors) monitors.Remove(installControl.Id);
+            if (running.TryGetValue(installControl.Id, out Running run)) run.Handlers.Clear();
         }
 
         public void MultiUninstall(string[] storeIds, int count, InstallEventHandler handler, IntPtr userData)
