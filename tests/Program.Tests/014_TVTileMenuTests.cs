@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Xunit;
 
 namespace Program.Tests
@@ -11,6 +12,25 @@ namespace Program.Tests
     public class HomeTileMenuTests
     {
         private static readonly Dictionary<string, string> Game = new Dictionary<string, string> { ["package/org.example.game/version"] = "1.0", ["package/org.example.game/title"] = "Space Game" };
+
+        [Fact]
+        public void ReinstallChosenOnADownloadedAppsTileShowsTheInstallsProgressOnTheTileThenEndsIt()
+        {
+            using var store = HomeTiles.Store();
+            // The menu's fourth item (Reinstall); the shell then stays up (60 waits, half a second or more each) while Home
+            // Media runs the install on its loop's clock and writes the tile's progress.
+            HomeTiles home = HomeTiles.Start(store, Game, "DOWNLOADED-0-DownloadedOption",
+                "wait 1\nwait 1\nwait 1\nUp\nUp\nUp\nUp\nUp\nUp\nLeft\nLeft\nLeft\nhold Return 2\nwait 1\nDown\nDown\nDown\nDown\nReturn\n" + string.Concat(Enumerable.Repeat("wait 1\n", 60)),
+                "E/FSLOG: DBReset: com.quavilor.tv.home.media", "wait 1\nwait 8\nwait 1\n");
+            Assert.Contains("menuIndex=3, KEY_SECOND_PARAM=DOWNLOADED-0-org.example.game}", home.Media.Err);
+            Assert.Contains("WAS: install app= operation= extra={id=org.example.game, reinstall=true}", home.Media.Err);
+            // 003's monitor takes the service's events; the tile's progress, then its end once installed.
+            int progress = home.Media.Err.IndexOf("UpdateTileProperty InstanceID = DOWNLOADED-0-org.example.game, install_progress = 50");
+            Assert.True(progress > 0, home.Media.Err);
+            Assert.Contains("UpdateTileProperty InstanceID = DOWNLOADED-0-org.example.game, install_progress = -1", home.Media.Err.Substring(progress));
+            // 004's tile on the home draws the progress circle at a value between start and end.
+            Assert.Matches(@"I/VPAT#: progressV :[1-9]\d?\nE/VPAT#: CreateProgress", home.Shell.Err);
+        }
 
         [Fact]
         public void ReturnHeldOnAnInstalledAppOpensItsLauncherMenuAndTheChosenItemReachesHomeMedia()

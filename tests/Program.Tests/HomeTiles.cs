@@ -28,7 +28,7 @@ namespace Program.Tests
         /// <param name="settings">Device values of both runs (added to the terms agreed and the store's texts in English).</param>
         /// <param name="tile">The media program's tile entity the shell starts after.</param>
         /// <param name="shellInputAfter">The shell's input is written once its log shows this (default: its media page shown).</param>
-        public static HomeTiles Start(SearchServerHost store, Dictionary<string, string> settings, string tile, string shellInput, string shellInputAfter = null)
+        public static HomeTiles Start(SearchServerHost store, Dictionary<string, string> settings, string tile, string shellInput, string shellInputAfter = null, string mediaInput = "")
         {
             var all = new Dictionary<string, string>
             {
@@ -57,7 +57,7 @@ namespace Program.Tests
             // The media program's main loop sleeps (the tests' startup hook) while the shell runs; what the shell sends it
             // is handled after.
             Task<ProgramRun> running = Task.Run(() => ProgramRun.Start("025_ComQuavilorTVHomeMedia", "Com.Quavilor.TV.Home.Media", new string[0],
-                "wait 1\nsleep 2\nwait 1\nsleep 10\nwait 1\nsleep 5\nwait 1\n", all, environment: new Dictionary<string, string>(environment) { ["DOTNET_STARTUP_HOOKS"] = typeof(StartupHook).Assembly.Location }));
+                "wait 1\nsleep 2\nwait 1\nsleep 10\nwait 1\nsleep 5\nwait 1\n" + mediaInput, all, environment: new Dictionary<string, string>(environment) { ["DOTNET_STARTUP_HOOKS"] = typeof(StartupHook).Assembly.Location }));
             // The shell starts once the media program has written the tile.
             SpinWait.SpinUntil(() => Written(media + "shared/trusted/sqlite.db", tile), 15000);
             File.WriteAllText("/run/.wm_ready", "");
