@@ -36,7 +36,6 @@ namespace Tizen.Applications
         private static readonly Dictionary<string, Action<string>> commands = new Dictionary<string, Action<string>>();
         private static bool inputEnded;
         private static int inFlight;
-        private static int poolBusyWhenQuiet;
         private static bool quit;
         private static long order;
         private static Thread loopThread;
@@ -110,7 +109,7 @@ namespace Tizen.Applications
             lock (sync)
             {
                 work.Clear(); input.Clear(); timers.Clear(); idlers.Clear();
-                inputEnded = false; quit = false; Now = 0; inFlight = 0; poolBusyWhenQuiet = 0;
+                inputEnded = false; quit = false; Now = 0; inFlight = 0;
             }
             loopThread = Thread.CurrentThread;
             SynchronizationContext.SetSynchronizationContext(new LoopContext());
@@ -208,7 +207,7 @@ namespace Tizen.Applications
             }
             if (!quit) Now = end;
             // Work in flight on other threads (a server's answer) gets up to half a second to come back;
-            // the stand-ins' own requests (BeginWork) and a program's work on the thread pool are waited for, however loaded the machine is.
+            // the stand-ins' own requests (BeginWork) and work a program queued to the thread pool are waited for, however loaded the machine is.
             lock (sync) { if (work.Count == 0 && inFlight == 0) Monitor.Wait(sync, 500); }
             RunPending();
             long limit = Environment.TickCount64 + 10000;
@@ -221,23 +220,13 @@ namespace Tizen.Applications
                 }
                 RunPending();
             }
-            poolBusyWhenQuiet = PoolThreadsBusy();
         }
 
-        /// <summary>Thread-pool threads running work now.</summary>
-        private static int PoolThreadsBusy()
-        {
-            ThreadPool.GetAvailableThreads(out int available, out int io);
-            ThreadPool.GetMaxThreads(out int max, out io);
-            return max - available;
-        }
-
-        /// <summary>Work queued to the thread pool, or running on more threads than when the last wait ended, in a program
-        /// that reads its input (not a test host's own pool).</summary>
+        /// <summary>Work queued to the thread pool and not yet started, in a program that reads its input (not a test host's own pool).</summary>
         private static bool PoolBusy()
         {
             if (Input != null || loopThread == null) return false;
-            return ThreadPool.PendingWorkItemCount > 0 || PoolThreadsBusy() > poolBusyWhenQuiet;
+            return ThreadPool.PendingWorkItemCount > 0;
         }
 
         private static void RunPending()
