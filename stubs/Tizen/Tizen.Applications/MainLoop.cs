@@ -207,7 +207,7 @@ namespace Tizen.Applications
             }
             if (!quit) Now = end;
             // Work in flight on other threads (a server's answer) gets up to half a second to come back;
-            // the stand-ins' own requests (BeginWork) and work a program queued to the thread pool are waited for, however loaded the machine is.
+            // the stand-ins' own requests (BeginWork) and work a program queued to the thread pool are waited for, up to 10 s.
             lock (sync) { if (work.Count == 0 && inFlight == 0) Monitor.Wait(sync, 500); }
             RunPending();
             long limit = Environment.TickCount64 + 10000;
