@@ -13,7 +13,7 @@ namespace Program.Tests
     /// pages (001) and tiles (004, 006) from its folder.
     /// </summary>
     [Collection("Home")]
-    public class HomeShellTests
+    public partial class HomeShellTests
     {
         /// <summary>The calls the last run sent to its sender's stub.</summary>
         private static string Sent;
