@@ -43,3 +43,22 @@ namespace Program.Tests
         }
     }
 }
+
+namespace Program.Tests
+{
+    /// <summary>014 home shell beside Home Media (025 with the apps tab): 021's texts in what the pages speak.</summary>
+    [Collection("Home")]
+    public class HomeTextTests
+    {
+        [Fact]
+        public void WithTheScreenReaderOnAFocusedTileWithAMenuSpeaksTheMenuKeyTextOf021()
+        {
+            using var store = HomeTiles.Store();
+            var settings = new Dictionary<string, string> { ["package/org.example.game/version"] = "1.0", ["package/org.example.game/title"] = "Space Game", ["db/setting/accessibility/tts"] = "true" };
+            // Up and Left bring the focus to the first row's first tile, the installed app, which has a menu.
+            HomeTiles home = HomeTiles.Start(store, settings, "DOWNLOADED-0-DownloadedOption", "wait 1\nwait 1\nwait 1\nUp\nUp\nUp\nUp\nUp\nUp\nLeft\nLeft\nLeft\nwait 1\n",
+                "E/FSLOG: DBReset: com.quavilor.tv.home.media");
+            Assert.Matches(@"D/FSLOG: make tts : [^\n]*Space Game[^\n]*, TV_SID_HOME_TTS_CONTENT_MENU_KEY", home.Shell.Err);
+        }
+    }
+}
