@@ -1,4 +1,8 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace Program.Tests
@@ -46,10 +50,39 @@ namespace Program.Tests
 
 namespace Program.Tests
 {
-    /// <summary>014 home shell beside Home Media (025 with the apps tab): 021's texts in what the pages speak.</summary>
+    /// <summary>014 home shell beside a DB program (011, or 025 with the apps tab) on one IPC folder.</summary>
     [Collection("Home")]
-    public class HomeTextTests
+    public class HomeBesideDbProgramTests
     {
+        [Fact]
+        public void ASidebarSettingsToastIsShownOverTheHome()
+        {
+            // Multi Control in the sidebar's settings, chosen while not signed in: its component asks for a toast.
+            var settings = new Dictionary<string, string> { ["systeminfo/com.quavilor/featureconf/multi_control.support"] = "true", ["db/home/firstscreen_mode"] = "1" };
+            foreach (string line in HomeRun.ShellSettings.Split('\n')) settings[line.Split('=')[0]] = line.Split('=')[1];
+            HomeRun.Start("011_ComQuavilorTVHomeSidebar", "Com.Quavilor.TV.Home.Sidebar", "com.quavilor.tv.home.sidebar", "wait 1\n", settings);
+            HomeRun.Start("025_ComQuavilorTVHomeMedia", "Com.Quavilor.TV.Home.Media", "com.quavilor.tv.home.media", "wait 1\n", null);
+            File.WriteAllText("/run/.wm_ready", "");
+            string ipc = Path.Combine(Path.GetTempPath(), "coba-ipc-" + Guid.NewGuid().ToString("N").Substring(0, 8)), done = Path.Combine(ipc, "done");
+            Directory.CreateDirectory(ipc);
+            var environment = new Dictionary<string, string> { ["COBA_IPC_DIR"] = ipc, ["DOTNET_STARTUP_HOOKS"] = typeof(StartupHook).Assembly.Location };
+            var shown = new ManualResetEventSlim();
+            // The shell runs until the sidebar's run has ended; the sidebar starts once the shell shows its page.
+            Task<ProgramRun> shell = Task.Run(() => ProgramRun.Start("014_TV", "com.quavilor.tv.csfs", new[] { "entry_point=smarthub_key" }, "wait 1\nuntil " + done + "\nwait 1\n", settings,
+                environment: environment, onLog: line => { if (line.Contains("SwitchPage d/media.category")) shown.Set(); }));
+            Assert.True(shown.Wait(60000));
+            ProgramRun sidebar = ProgramRun.Start("011_ComQuavilorTVHomeSidebar", "Com.Quavilor.TV.Home.Sidebar", new string[0], "wait 1\ncoba select s/setting.layer.multicontrol\nwait 1\n", settings, environment: environment);
+            File.WriteAllText(done, "");
+            ProgramRun home = shell.Result;
+            Directory.Delete(ipc, true);
+            const string text = "COM_SID_MC_CDNOV_THIS_FEATURE_NEEDS_TO_BE_REGISTERED_WITH_YOUR_QUAVILOR_ACCOUNT";
+            Assert.Contains("I/TOAST: " + text, sidebar.Err);
+            int call = home.Err.IndexOf("I/IPC: call DGP_STUB ShowToastPopup from com.quavilor.tv.home.sidebar {TOASTMSG=" + text);
+            Assert.True(call > 0, home.Err);
+            Assert.Contains("I/TOAST: " + text, home.Err.Substring(call));
+            Assert.Contains("TextLabel name=\"Toast\" text=\"" + text + "\" shown", home.Out);
+        }
+
         [Fact]
         public void WithTheScreenReaderOnAFocusedTileWithAMenuSpeaksTheMenuKeyTextOf021()
         {
