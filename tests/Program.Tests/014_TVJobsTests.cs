@@ -11,6 +11,18 @@ namespace Program.Tests
     public partial class HomeShellTests
     {
         [Fact]
+        public void AnAutoStartBoostsStartsTheServicesLoadsThePlugInsAndShowsTheDefaultCategorysPage()
+        {
+            var run = Shell("wait 1\n", new Dictionary<string, string> { ["db/menu/smart_hub/ontvsetting/auto_start"] = "1" });
+            int boost = run.Err.IndexOf("I/BOOST: boost pid");
+            int services = run.Err.IndexOf("D/SERVICE: Start");
+            int plugIns = run.Err.IndexOf("E/FSLOG: Add :WebAppLauncher, version :101 Pass");
+            int active = run.Err.IndexOf("E/FSLOG: auto_start = 1\nI/FSLOG: SendViewEvent WindowActive d/media.category");
+            Assert.True(boost > 0 && services > boost && plugIns > 0 && active > plugIns && run.Err.IndexOf("I/FSLOG: SwitchPage d/media.category MultiMediaLayer") > active, run.Err);
+            Assert.Contains("    View name=\"Home\" shown\n      Layout name=\"d/media.category\" shown", run.Out);
+        }
+
+        [Fact]
         public void SmartHubKeyShowsTheHomePartlyOverARecentAppTheModelsPolicySupports()
         {
             // The app in full screen, installed and running, and Home Media running; the home was paused by that app.
