@@ -223,6 +223,12 @@ namespace Tizen.TV.FLUX.Component.Extension
         {
             View view = GetLoadedItemView(groupIndex, itemIndex);
             if (view == null) return false;
+            // A list in a scroll view's row, while the key focus is on another row, only takes the item as its focused one.
+            if (InOtherRow())
+            {
+                focusedItem = view as ComponentBase;
+                return true;
+            }
             if (view.Focusable) return FocusManager.Instance.SetCurrentFocusView(view);
             View inner = FirstFocusable(view);
             return inner != null ? FocusManager.Instance.SetCurrentFocusView(inner) : FocusManager.Instance.Focus(view);
@@ -233,6 +239,29 @@ namespace Tizen.TV.FLUX.Component.Extension
         public void KillFocus()
         {
             if (focusedItem != null && FocusManager.Instance.GetCurrentFocusView() == focusedItem) FocusManager.Instance.ClearFocus();
+        }
+
+        private bool InOtherRow()
+        {
+            View focus = FocusManager.Instance.GetCurrentFocusView();
+            for (View v = Parent; v != null; v = v.Parent)
+            {
+                if (v is NScrollView scrollView)
+                {
+                    NList outer = scrollView;
+                    var row = outer.ItemOf(focus);
+                    return row != null && row.Value.view != outer.ItemOf(this)?.view;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>The loaded item view step items after (or before) the one that holds the view, or null.</summary>
+        protected View ItemAfter(View view, int step)
+        {
+            var entry = ItemOf(view);
+            int at = entry == null ? -1 : items.IndexOf(entry.Value) + step;
+            return at >= 0 && at < items.Count ? items[at].view : null;
         }
 
         private static View FirstFocusable(View view)
@@ -361,6 +390,8 @@ namespace Tizen.TV.FLUX.Component.Extension
             {
                 view = sb.OnCreateItem(type);
                 if (view == null) return null;
+                // The row is in the list when it is bound (its lists see the focus on another row).
+                Add(view);
                 sb.OnBindItem(view, g, i);
             }
             else
