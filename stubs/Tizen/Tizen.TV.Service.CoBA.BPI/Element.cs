@@ -31,7 +31,8 @@ namespace Tizen.TV.Service.CoBA.BPI
     public class MenuItem
     {
         public string ID { get; set; }
-        public bool Enable { get; set; }
+        /// <summary>An item is enabled unless its component switches it off.</summary>
+        public bool Enable { get; set; } = true;
         public string Title { get; set; }
         public bool Visible { get; set; } = true;
 
