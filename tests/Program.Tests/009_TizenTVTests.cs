@@ -78,6 +78,23 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void OfflineTheRefreshAsksTheStoreAgainFiveSecondsLater()
+        {
+            // The 2-hour refresh shortened by the hook; the visit to the tab finds the TV offline with the tab's rows cached.
+            ProgramRun run;
+            using (var store = Store())
+            {
+                run = Run("BUILT\nset network/connected=false\napps-refresh 200\nsleep 1\nset memory/eden/current_tab=d/apps.tab\nwait 1\nsleep 7\nwait 1\n", Online(store), hook: true);
+            }
+            string visit = run.Err.Substring(run.Err.IndexOf("I/DEVICE: set memory/eden/current_tab=d/apps.tab"));
+            int retry = visit.IndexOf("RetryGetMainData after 30 second.");
+            Assert.True(retry > 0);
+            Assert.Contains("No Network,  request data after 30 second.", visit.Substring(0, retry));
+            Assert.DoesNotContain("/apps/marketplace/v3/categories/home?", visit.Substring(0, retry));
+            Assert.Contains("/apps/marketplace/v3/categories/home?", visit.Substring(retry));
+        }
+
+        [Fact]
         public void InTheUsTheCopyrightTileShowsTheNoticeTheStoreSentOnTheHome()
         {
             var (_, shell) = WithShell("coba select SETTING-0-4", "SetParams: popupType", "Return", new Dictionary<string, string> { ["db/comss/countrycode"] = "US" },
@@ -109,6 +126,18 @@ namespace Program.Tests
             }
             Assert.Contains("I/MESSAGE: show AppsStoreNudgePopup", run.Err);
             Assert.DoesNotContain("I/APPCONTROL: launch app=com.quavilor.tv.store", run.Err);
+        }
+
+        [Fact]
+        public void WithTheTermsWithdrawnAStoreAppSelectedOpensNothing()
+        {
+            ProgramRun run;
+            using (var store = Store())
+            {
+                run = Run("BUILT\nset disclaimer/agreed=false\nwait 1\ncoba select Video-0-org.example.app2\nwait 1\n", Online(store), hook: true);
+            }
+            Assert.Contains("User has not agreed the terms.", run.Err);
+            Assert.DoesNotContain("I/APPCONTROL: launch", run.Err);
         }
 
         [Fact]
@@ -190,6 +219,8 @@ namespace Program.Tests
             var (media, shell) = WithShell("coba menu DOWNLOADED-0-org.example.game ATLauncherMenuDelete", "RegisterWidget AppsTabMessageBoxPopup", "wait 1\nLeft\nReturn");
             Assert.Contains("I/SAFCommonPlugin: SetParams: popupType = 4 ,title = COM_SID_DELETE ,message = COM_TV_SID_MIX_WANT_TO_DLELTE_KR_ITEM,buttonNum = 2", shell.Err);
             Assert.Contains("WAS: uninstall org.example.game", media.Err);
+            // 003's toast when the uninstall starts, shown over the home.
+            Assert.Contains("I/TOAST: COM_TV_SID_DELETED_SUCCESSFULLY", shell.Err);
         }
 
         [Fact]
@@ -256,6 +287,42 @@ namespace Program.Tests
                 run = Run("BUILT\ncoba menu DOWNLOADED-0-org.example.game ATLauncherMenuAddToHome\nwait 1\n", settings, hook: true);
             }
             Assert.Contains("I/APPCONTROL: launch app=org.example.launcher operation= extra={--root=/usr/apps/org.example.launcher/, type=web_app, appId=org.example.game, title=Space Game", run.Err);
+        }
+
+        [Fact]
+        public void CancelChosenOnAnInstallingAppStopsTheInstall()
+        {
+            ProgramRun run;
+            using (var store = Store())
+            {
+                run = Run("BUILT\ncoba menu DOWNLOADED-0-org.example.game ATLauncherMenuReinstall\nwait 1\ncoba menu DOWNLOADED-0-org.example.game ATLauncherMenuCancel\nsleep 2\nwait 1\nwait 5\n", Online(store), hook: true);
+            }
+            // The service stops the install and tells 003's monitor; the install never completes.
+            Assert.Contains("WAS: cancel org.example.game", run.Err);
+            Assert.Contains("storeId = org.example.game, type = WAS_EVENT_DOWNLOAD_CANCELED", run.Err);
+            Assert.Contains("WAS: install app= operation= extra={id=org.example.game, reinstall=true}", run.Err);
+            Assert.DoesNotContain("DOWNLOADED-0-org.example.game, install_progress = 100", run.Err);
+        }
+
+        [Fact]
+        public void ARowMoveOfTheDownloadedAppsIsSavedAndTheNextStartShowsThatOrder()
+        {
+            ProgramRun moved, next;
+            using (var store = Store())
+            {
+                var settings = Online(store);
+                settings["package/org.example.maps/version"] = "1.0";
+                moved = Run("BUILT\ncoba move DOWNLOADED-0 0 1\nwait 1\n", settings, hook: true);
+                // The order saved on the TV (kept across starts unless the Smart Hub is reset) is read at the next start.
+                settings["db/smarthub/reset"] = "1";
+                settings["db/appstore/app/cache"] = System.Text.RegularExpressions.Regex.Match(moved.Err, "I/DEVICE: set db/appstore/app/cache=(.+)").Groups[1].Value;
+                next = Run("BUILT\n", settings, hook: true);
+            }
+            Assert.Matches(@"DOWNLOADED-0-org.example.maps\) is created[\s\S]*DOWNLOADED-0-org.example.game\) is created", moved.Err);
+            // The view database puts the moved tile first.
+            Assert.Matches(@"MoveItem END\] Entity\(UID\[\d+\], ID\[DOWNLOADED-0-org.example.game\]\) is moved after Previous\(UID\[-1\]", moved.Err);
+            Assert.Contains("I/DEVICE: set db/appstore/app/cache=DownloadedOption,com.quavilor.tv.store,org.example.maps,org.example.game", moved.Err);
+            Assert.Matches(@"DOWNLOADED-0-org.example.game\) is created[\s\S]*DOWNLOADED-0-org.example.maps\) is created", next.Err);
         }
 
         [Fact]

@@ -90,6 +90,17 @@ namespace Program.Tests
             Assert.Contains("I/SERVICE: reply {button_clicked={\n  \"buttonIdx\": 0,\n  \"defaultSelectedIndex\": 2\n}", run.Err);
             Assert.DoesNotContain("ageLockDropdownBt", run.Out);
         }
+
+        [Fact]
+        public void SetLockAge_LeftAMinuteWithoutAKeyClosesWithoutAnswer()
+        {
+            var run = Home("service AppsTabBRSetLockAgePopupInfo\nwait 1\nReturn\nwait 30\nwait 31\n",
+                new Dictionary<string, string> { ["db/appstore/age_lock"] = "OFF" });
+            Assert.Contains("TimerTick !!!", run.Err);
+            Assert.Contains("I/BPI: UnregisterWidget AppsTabBRSetLockAgePopup", run.Err);
+            Assert.DoesNotContain("I/SERVICE: reply", run.Err);
+            Assert.DoesNotContain("ageLockDropdownBt", run.Out);
+        }
     }
 }
 
