@@ -115,6 +115,20 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void AnOfferOfTheStoresBenefitRowOpensThePromotionAppOnIt()
+        {
+            ProgramRun run;
+            using (var store = Store("{\"store_row\":{\"id\":\"BENEFIT_FOR_YOU\",\"title\":\"Offers\",\"items\":[{\"appId\":\"org.example.app2\",\"promId\":\"P7\",\"title\":\"Half price\",\"description\":\"\",\"thumbnail\":\"http://127.0.0.1:1/o.png\",\"bigImage\":\"http://127.0.0.1:1/o.png\","
+                + "\"limitAge\":\"0\",\"startDate\":\"2026-01-01 00:00:00\",\"endDate\":\"2099-12-31 23:59:59\"}]}}"))
+            {
+                var settings = Online(store);
+                settings["package/com.quavilor.tv.promotion/version"] = "1.0";
+                run = Run("BUILT\ncoba select BENEFIT_FOR_YOU-0-P7\nwait 1\n", settings, hook: true);
+            }
+            Assert.Contains("I/APPCONTROL: launch app=yL49PNFmjW.PromotionApp operation= extra={CallerId=com.quavilor.tv.store, PayLoad={\"promotionId\":\"P7\"}", run.Err);
+        }
+
+        [Fact]
         public void AShownNudgePopupStopsTheSelection()
         {
             ProgramRun run;
