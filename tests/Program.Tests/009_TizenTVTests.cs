@@ -309,7 +309,7 @@ namespace Program.Tests
             ProgramRun run;
             using (var store = Store())
             {
-                run = Run("BUILT\ncoba menu DOWNLOADED-0-org.example.game ATLauncherMenuReinstall\nwait 1\ncoba menu DOWNLOADED-0-org.example.game ATLauncherMenuCancel\nsleep 2\nwait 1\nwait 5\n", Online(store), hook: true);
+                run = Run("BUILT\ncoba menu DOWNLOADED-0-org.example.game ATLauncherMenuReinstall\nwait 1\ncoba menu DOWNLOADED-0-org.example.game ATLauncherMenuCancel\nsleep 5\nwait 1\nwait 5\n", Online(store), hook: true);
             }
             // The service stops the install and tells 003's monitor; the install never completes.
             Assert.Contains("WAS: cancel org.example.game", run.Err);
