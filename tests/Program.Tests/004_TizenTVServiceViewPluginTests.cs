@@ -1,135 +1,8 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using SearchServer;
-using Tizen;
-using Tizen.Applications;
-using Tizen.NUI;
-using Tizen.TV.FLUX;
-using Tizen.TV.FLUX.Component;
 using Tizen.TV.Service.AppsCommon;
-using Tizen.TV.Service.CoBA.Core;
-using Tizen.TV.Service.ViewPlugin;
-using Tizen.TV.Service.ViewPlugin.Common;
-using Tizen.Tv.App.CoBA.Components;
 using Xunit;
-using Component = Tizen.TV.Service.CoBA.Core.Component;
-
-namespace Program.Tests
-{
-    /// <summary>
-    /// 004: the apps tab's tile view plug-ins. The view-plug-in host's loader loads the plug-in DLL from the
-    /// program's folder and calls its factory; each tile is the plug-in the host makes for an apps tab (009) tile
-    /// entity, whose data is the tile data the apps tab's data side (003) builds.
-    /// </summary>
-    [Collection("Host")]
-    public class AppsTabViewPluginTests
-    {
-        private static string loadLog;
-
-        private static string Capture(Dictionary<string, string> settings, Action act)
-        {
-            var log = new StringWriter();
-            TextWriter stderr = Console.Error;
-            Console.SetError(TextWriter.Synchronized(log));
-            try
-            {
-                DeviceStore.Load();
-                DeviceStore.Set("disclaimer/agreed", "true");
-                foreach (var pair in settings) DeviceStore.Set(pair.Key, pair.Value);
-                if (loadLog == null)
-                {
-                    // The store is installed (its texts are in its shared/res) and the menu language is English.
-                    DeviceStore.Set("package/com.quavilor.tv.store/version", "1.0");
-                    DeviceStore.Set("systemsettings/LocaleLanguage", "en_US.UTF-8");
-                    var loading = new StringWriter();
-                    Console.SetError(TextWriter.Synchronized(loading));
-                    Tizen.TV.Service.ViewPlugin.Common.ViewPlugin.Initialize("com.quavilor.tv.csfs", null, true);
-                    loadLog = loading.ToString();
-                    Console.SetError(TextWriter.Synchronized(log));
-                }
-                act();
-            }
-            finally
-            {
-                Console.SetError(stderr);
-            }
-            return log.ToString();
-        }
-
-        /// <summary>The apps tab's tile for the data, and the plug-in the host draws it with.</summary>
-        private static (Component tile, ViewPluginBase plugin, FluxView view) Show(TileData data)
-        {
-            PreviewManager.GetInstance().Set(data.InstanceID, data.getUIJson(), false);
-            Component tile = CompATCategoryTile.Alloc(null, data.InstanceID);
-            tile.Run();
-            var view = new FluxView();
-            Window.Instance.GetDefaultLayer().Add(view);
-            ViewPluginBase plugin = ViewPluginManager.GetInstance().Create(null, tile, view, 38, false);
-            return (tile, plugin, view);
-        }
-
-        private static void Refresh((Component tile, ViewPluginBase plugin, FluxView view) shown, TileData data)
-        {
-            PreviewManager.GetInstance().Set(data.InstanceID, data.getUIJson(), false);
-            shown.tile.Run();
-            ViewPluginManager.GetInstance().Update(null, shown.plugin, shown.tile, false);
-        }
-
-        private static T Find<T>(FluxView view, string name) where T : class => view.FindChildByName(name) as T;
-
-        [Fact]
-        public void ASettingOptionTilePlaysItsIconWhileFocused()
-        {
-            FrameImageBox icon = null;
-            ImageTileBottom tileView = null;
-            (int, int) focusedRange = default;
-            Capture(new Dictionary<string, string>(), () =>
-            {
-                var data = new TileData { type = "VPATSettingOptionTile", title = "Auto update", subtitle = "On", extra_app_id = "SETTING_AppsAutoUpdate", focused_icon = "/opt/usr/apps/icons/apps_icon_update.json" };
-                data.InstanceID = "SETTING-0-SETTING_AppsAutoUpdate";
-                var shown = Show(data);
-                tileView = Find<ImageTileBottom>(shown.view, "AppsTab_SettingOption_imageTile");
-                icon = Find<FrameImageBox>(shown.view, "AppsSetting-Icon");
-                ViewPluginManager.GetInstance().SetFocus(shown.plugin, "default", true);
-                focusedRange = (icon.MinFrame, icon.MaxFrame);
-                ViewPluginManager.GetInstance().SetFocus(shown.plugin, "none", true);
-            });
-            Assert.Equal(("Auto update", "On"), (tileView.MainText, tileView.SubText1));
-            Assert.Equal("/opt/usr/apps/icons/apps_icon_update.json", icon.JsonFilePath);
-            Assert.Equal((1, 60), focusedRange);
-            Assert.Equal((0, 0), (icon.MinFrame, icon.MaxFrame));
-        }
-
-        [Fact]
-        public void ADownloadingAppTileShowsTheProgressOfTheInstallEventsThenItsBadges()
-        {
-            (Component tile, ViewPluginBase plugin, FluxView view) shown = default;
-            ProgressCircle circle = null;
-            int shownValue = -2;
-            Capture(new Dictionary<string, string>(), () =>
-            {
-                var data = new TileData { type = "VPATDownloadaedAppTile", title = "Music", extra_app_id = "org.example.music", focused_icon = "/tmp/music.png" };
-                data.InstanceID = "RECOMMENDED-0-org.example.music";
-                shown = Show(data);
-                InstallingAppManager.Instance.AddInstallingApp("org.example.music");
-                AppTileDataManager.Instance.UpdateTileProperty("org.example.music", AppTileDataManager.PropertyType.install_progress, "", false, 45);
-                Refresh(shown, data);
-                circle = Find<ProgressCircle>(shown.view, "AdditionalInfo2")?.Children.OfType<ProgressCircle>().FirstOrDefault()
-                         ?? shown.view.FindChildByName("AdditionalInfo2")?.Children.OfType<ProgressCircle>().FirstOrDefault();
-                shownValue = (int)circle.CurrentValue;
-                InstallingAppManager.Instance.RemoveInstallingApp("org.example.music");
-                AppTileDataManager.Instance.UpdateTileProperty("org.example.music", AppTileDataManager.PropertyType.is_installed, "", true);
-                AppTileDataManager.Instance.UpdateTileProperty("org.example.music", AppTileDataManager.PropertyType.is_need_update, "", true);
-                Refresh(shown, data);
-            });
-            Assert.Equal(45, shownValue);
-            Assert.Equal("0", circle.CurrentValueText);
-            Assert.Contains("i_icon_thumbnailinfo_update", Assert.Single(Find<InfoTray>(shown.view, "IconInfoTray").ResourceUrlList));
-        }
-    }
-}
 
 namespace Program.Tests
 {
@@ -189,6 +62,45 @@ namespace Program.Tests
             Assert.Contains("ViewPluginWrapper name=\"ViewPluginWrapper_GROUPCONTENT-0-trend\" shown\n"
                 + "                        ImageTileBottom name=\"AppsTab_GroupContent_ImageTile\" text=\"Trending\" url=\"http://127.0.0.1:1/sky.png\" shown", home.Shell.Out);
             Assert.Contains("I/APPCONTROL: launch app=com.quavilor.tv.store operation= extra={Sub_Menu=group, category_Type=CATEGORY, category_id=trend", home.Media.Err);
+        }
+
+        [Fact]
+        public void DownThroughTheRowsReachesTheSettingsRowWhoseOptionTilePlaysItsIconWhileFocused()
+        {
+            using var store = HomeTiles.Store();
+            // Below the installed apps, the store's three category rows, then the settings row.
+            HomeTiles home = HomeTiles.Start(store, Game, "SETTING-0-0", "wait 1\nDown\nDown\nDown\nDown\nwait 1\n", shellBefore: true);
+            Assert.Contains("ViewPluginWrapper name=\"ViewPluginWrapper_SETTING-0-0\" shown\n"
+                + "                        ImageTileBottom name=\"AppsTab_SettingOption_imageTile\" text=\"TV_SID_APPS_CDSEP_APP_SETTINGS\"", home.Shell.Out);
+            Assert.Contains("FrameImageBox name=\"AppsSetting-Icon\" url=\"/opt/usr/apps/com.quavilor.tv.store/shared/images/1080/apps_icon_appsettings.json\" shown", home.Shell.Out);
+            int settings = home.Shell.Err.IndexOf("I/FSLOG: layer count = 6, layerIndex=4");
+            Assert.True(settings > 0, home.Shell.Err);
+            Assert.Contains("E/VPAT#: OnFocused VPATSettingOptionTile - SETTING-0-0\nE/VPAT#: OnFocused - TotalFrameCount", home.Shell.Err.Substring(settings));
+        }
+
+        [Fact]
+        public void AnInstalledAppWithAnUpdateOutShowsTheUpdateBadgeAndALockedAppTheLockBadgeWithTheParentalLockOn()
+        {
+            using var store = HomeTiles.Store();
+            var settings = new Dictionary<string, string>(Game)
+            {
+                ["package/org.example.game/is_need_update"] = "true", ["package/com.quavilor.tv.store/is_lock"] = "true", ["db/setting/parental/lock"] = "true",
+            };
+            HomeTiles home = HomeTiles.Start(store, settings, "SETTING-0-0", "wait 1\n", shellBefore: true);
+            Assert.Matches("ViewPluginWrapper_DOWNLOADED-0-org.example.game\" shown\n(.*\n){5}.*InfoTray name=\"IconInfoTray\" url=\"[^\"]*/i_icon_thumbnailinfo_update.png\" shown", home.Shell.Out);
+            Assert.Matches("ViewPluginWrapper_DOWNLOADED-0-com.quavilor.tv.store\" shown\n(.*\n){5}.*InfoTray name=\"IconInfoTray\" url=\"[^\"]*/i_icon_thumbnailinfo_lock.png\" shown", home.Shell.Out);
+        }
+
+        [Fact]
+        public void TheStoresBenefitRowShowsItsPromotionTileAndChosenItOpensThePromotionAppInTheStore()
+        {
+            using var store = HomeTiles.Store("{\"store_row\":{\"id\":\"BENEFIT_FOR_YOU\",\"title\":\"Benefits\",\"items\":[{\"appId\":\"org.example.game\",\"promId\":\"P1\",\"title\":\"Half price\","
+                + "\"thumbnail\":\"http://127.0.0.1:1/p1.png\",\"bigImage\":\"http://127.0.0.1:1/p1big.png\",\"description\":\"Half price on the game\",\"limitAge\":\"0\",\"startDate\":\"2026-01-01 00:00:00\",\"endDate\":\"2099-12-31 23:59:59\"}]}}");
+            HomeTiles home = HomeTiles.Start(store, Game, "SETTING-0-0", "wait 1\nReturn\nwait 1\n", shellBefore: true);
+            Assert.Contains("ViewPluginWrapper name=\"ViewPluginWrapper_BENEFIT_FOR_YOU-0-P1\" shown\n                        RoundedCard name=\"AppsTab_Promotion_Card\" shown\n"
+                + "                          HorizontalCardPreset shown\n                            Layout name=\"1-2\" shown\n                              ImageBox name=\"1-2-1\" url=\"http://127.0.0.1:1/p1big.png\" shown", home.Shell.Out);
+            // The promotion app is not installed: its page in the store.
+            Assert.Contains("I/APPCONTROL: launch app=com.quavilor.tv.store operation= extra={Sub_Menu=detail, widget_id=com.quavilor.tv.promotion", home.Media.Err);
         }
 
         [Fact]
