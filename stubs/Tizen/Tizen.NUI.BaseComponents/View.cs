@@ -64,6 +64,9 @@ namespace Tizen.NUI.BaseComponents
 
         public string Name { get; set; } = "";
         public bool Focusable { get; set; }
+
+        /// <summary>The key focus handed to the view: a focusable view takes it (a list puts it on its focused item).</summary>
+        internal virtual bool TakeKeyFocus() => Focusable && FocusManager.Instance.Focus(this);
         public Color BackgroundColor { get; set; }
         public ClippingModeType ClippingMode { get; set; }
         public float Opacity { get; set; } = 1;

@@ -37,7 +37,7 @@ namespace Tizen.NUI
             return current;
         }
 
-        public bool SetCurrentFocusView(View view) => view != null && view.Focusable && Focus(view);
+        public bool SetCurrentFocusView(View view) => view != null && view.TakeKeyFocus();
 
         /// <summary>Focuses a list's item, which the list itself makes focusable (its Focusable may be false).</summary>
         internal bool Focus(View view)

@@ -219,10 +219,46 @@ namespace Tizen.TV.FLUX.Component.Extension
             }
         }
 
+        /// <summary>
+        /// The item becomes the list's focused item and takes the key focus, unless another list's item holds it (this
+        /// list does not, nor a view holding this list): the list then takes the key focus when it is handed it.
+        /// </summary>
         public bool SetFocusTo(int groupIndex, int itemIndex, bool a = false)
         {
             View view = GetLoadedItemView(groupIndex, itemIndex);
             if (view == null) return false;
+            View holder = FocusManager.Instance.GetCurrentFocusView();
+            if (holder != null && !ContainsFocus() && !IsInside(holder) && InList(holder))
+            {
+                focusedItem = view as ComponentBase;
+                return true;
+            }
+            return TakeItemFocus(view);
+        }
+
+        private static bool InList(View view)
+        {
+            for (View v = view?.Parent; v != null; v = v.Parent)
+            {
+                if (v is NList) return true;
+            }
+            return false;
+        }
+
+        private bool IsInside(View outer)
+        {
+            for (View v = Parent; v != null; v = v.Parent)
+            {
+                if (v == outer) return true;
+            }
+            return false;
+        }
+
+        /// <summary>The key focus handed to the list goes onto its focused item.</summary>
+        internal override bool TakeKeyFocus() => focusedItem != null && items.Exists(e => e.view == focusedItem) ? TakeItemFocus(focusedItem) : base.TakeKeyFocus();
+
+        private bool TakeItemFocus(View view)
+        {
             if (view.Focusable) return FocusManager.Instance.SetCurrentFocusView(view);
             View inner = FirstFocusable(view);
             return inner != null ? FocusManager.Instance.SetCurrentFocusView(inner) : FocusManager.Instance.Focus(view);
