@@ -20,7 +20,7 @@ namespace Program.Tests
             // The menu's fourth item (Reinstall); the shell then stays up (60 waits, half a second or more each) while Home
             // Media runs the install on its loop's clock and writes the tile's progress.
             HomeTiles home = HomeTiles.Start(store, Game, "DOWNLOADED-0-DownloadedOption",
-                "wait 1\nwait 1\nwait 1\nUp\nUp\nUp\nUp\nUp\nUp\nLeft\nLeft\nLeft\nhold Return 2\nwait 1\nDown\nDown\nDown\nDown\nReturn\n" + string.Concat(Enumerable.Repeat("wait 1\n", 60)),
+                "wait 1\nwait 1\nwait 1\nhold Return 2\nwait 1\nDown\nDown\nDown\nDown\nReturn\n" + string.Concat(Enumerable.Repeat("wait 1\n", 60)),
                 "E/FSLOG: DBReset: com.quavilor.tv.home.media", "wait 1\nwait 8\nwait 1\n");
             Assert.Contains("menuIndex=3, KEY_SECOND_PARAM=DOWNLOADED-0-org.example.game}", home.Media.Err);
             Assert.Contains("WAS: install app= operation= extra={id=org.example.game, reinstall=true}", home.Media.Err);
@@ -33,14 +33,28 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void HomeMediasChangesAfterTheHomeIsShownAreRedrawnWithTheFocusKeptOnItsTile()
+        {
+            using var store = HomeTiles.Store();
+            // Home Media makes its database anew once the home is shown (DBReset) and sends each row's change; the rows are
+            // drawn again on the shown page, and Return then goes to the tile the focus was on: the first row's first tile.
+            HomeTiles home = HomeTiles.Start(store, Game, "DOWNLOADED-0-org.example.game", "wait 1\nwait 1\nwait 1\nReturn\nwait 1\n", "E/FSLOG: DBReset: com.quavilor.tv.home.media");
+            int change = home.Shell.Err.IndexOf("I/IPC: call DGP_STUB DBChanged from com.quavilor.tv.home.media");
+            Assert.True(change > 0, home.Shell.Err);
+            int redrawn = home.Shell.Err.IndexOf("I/FSLOG: CategoryID_Content_DOWNLOADED.ResetViews done", change);
+            Assert.True(redrawn > 0, home.Shell.Err);
+            Assert.Contains("E/VPAT#: OnSelected VPATDownloadaedAppTile - DOWNLOADED-0-org.example.game", home.Shell.Err.Substring(redrawn));
+        }
+
+        [Fact]
         public void ReturnHeldOnAnInstalledAppOpensItsLauncherMenuAndTheChosenItemReachesHomeMedia()
         {
             using var store = HomeTiles.Store();
             // The shell's input starts once Home Media's calls sent before it listened come in (its database read again,
-            // then each row's change, taken in the waits); Up and Left then bring the focus to the first row's first tile,
-            // the installed app.
+            // then each row's change, taken in the waits); the focus stays on the first row's first tile, the installed
+            // app, across the rows drawn again.
             HomeTiles home = HomeTiles.Start(store, Game, "DOWNLOADED-0-DownloadedOption",
-                "wait 1\nwait 1\nwait 1\nUp\nUp\nUp\nUp\nUp\nUp\nLeft\nLeft\nLeft\nhold Return 2\nwait 1\nDown\nReturn\nwait 1\nwait 1\n",
+                "wait 1\nwait 1\nwait 1\nhold Return 2\nwait 1\nDown\nReturn\nwait 1\nwait 1\n",
                 "E/FSLOG: DBReset: com.quavilor.tv.home.media");
             Assert.Contains("Card name=\"AppsTab_Downloaded_Card\" shown", home.Shell.Out);
             int press = home.Shell.Err.IndexOf("I/FSLOG: Tick in longPressTimer (Return key)");

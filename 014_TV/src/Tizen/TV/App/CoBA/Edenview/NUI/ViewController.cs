@@ -115,6 +115,8 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                     {
                         SwitchPage(Singleton<ViewPluginDataController>.GetInstance().GetSidebarDefaultFocus());
                     }
+                    // The page's rows take the focus as theirs (001's layers keep it across a rebuild).
+                    CurrentState.SetFocused(FocusTypeOf(currentPage));
                     currentPage?.OnFocused();
                     break;
             }
@@ -145,6 +147,14 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                 return "SysSingleLayer";
             }
             return DataDef.CATEGORY_TAB_MODE ? "TabMediaLayer" : "MultiMediaLayer";
+        }
+
+        /// <summary>
+        /// The kind of focus a page's rows hold: the system menu's jump, the settings' partial, the others' sidebar.
+        /// </summary>
+        private static FocusType FocusTypeOf(ViewPluginPageBase page)
+        {
+            return page?.ClassID == "SysMultiLayer" ? FocusType.jump : page?.ClassID == "SysSingleLayer" ? FocusType.partial : FocusType.sidebar;
         }
 
         /// <summary>
@@ -196,6 +206,16 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                     shownFrame.Hide();
                 }
                 currentPage = page;
+                // The category's database (once its process made it) is read again, so that its changes are drawn here.
+                var data = Singleton<ViewPluginDataController>.GetInstance();
+                if (data.CheckDBValidity(data.GetAppID(tile)))
+                {
+                    data.DBChanged(data.GetAppID(tile), data.GetRootID(tile));
+                }
+                if (CurrentState.FocusedViewType() != FocusType.NONE)
+                {
+                    CurrentState.SetFocused(FocusTypeOf(page));
+                }
                 frames[page].Show();
                 CurrentStateManager.SelectedPageTile = tile;
                 page.Start();
