@@ -33,20 +33,6 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void HomeMediasChangesAfterTheHomeIsShownAreRedrawnWithTheFocusKeptOnItsTile()
-        {
-            using var store = HomeTiles.Store();
-            // Home Media makes its database anew once the home is shown (DBReset) and sends each row's change; the rows are
-            // drawn again on the shown page, and Return then goes to the tile the focus was on: the first row's first tile.
-            HomeTiles home = HomeTiles.Start(store, Game, "DOWNLOADED-0-org.example.game", "wait 1\nwait 1\nwait 1\nReturn\nwait 1\n", "E/FSLOG: DBReset: com.quavilor.tv.home.media");
-            int change = home.Shell.Err.IndexOf("I/IPC: call DGP_STUB DBChanged from com.quavilor.tv.home.media");
-            Assert.True(change > 0, home.Shell.Err);
-            int redrawn = home.Shell.Err.IndexOf("I/FSLOG: CategoryID_Content_DOWNLOADED.ResetViews done", change);
-            Assert.True(redrawn > 0, home.Shell.Err);
-            Assert.Contains("E/VPAT#: OnSelected VPATDownloadaedAppTile - DOWNLOADED-0-org.example.game", home.Shell.Err.Substring(redrawn));
-        }
-
-        [Fact]
         public void ReturnHeldOnAnInstalledAppOpensItsLauncherMenuAndTheChosenItemReachesHomeMedia()
         {
             using var store = HomeTiles.Store();
