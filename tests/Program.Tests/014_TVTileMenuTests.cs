@@ -21,7 +21,7 @@ namespace Program.Tests
             // Media runs the install on its loop's clock and writes the tile's progress.
             HomeTiles home = HomeTiles.Start(store, Game, "DOWNLOADED-0-DownloadedOption",
                 "wait 1\nwait 1\nwait 1\nhold Return 2\nwait 1\nDown\nDown\nDown\nDown\nReturn\n" + string.Concat(Enumerable.Repeat("wait 1\n", 60)),
-                "E/FSLOG: DBReset: com.quavilor.tv.home.media", "wait 1\nwait 8\nwait 1\n");
+                "E/FSLOG: DBReset: com.quavilor.tv.home.media", "wait 1\nwait 8\nwait 8\nwait 1\n");
             Assert.Contains("menuIndex=3, KEY_SECOND_PARAM=DOWNLOADED-0-org.example.game}", home.Media.Err);
             Assert.Contains("WAS: install app= operation= extra={id=org.example.game, reinstall=true}", home.Media.Err);
             // 003's monitor takes the service's events; the tile's progress, then its end once installed.
