@@ -220,8 +220,9 @@ namespace Tizen.TV.FLUX.Component.Extension
         }
 
         /// <summary>
-        /// The item becomes the list's focused item and takes the key focus, unless another list's item holds it (this
-        /// list does not, nor a view holding this list): the list then takes the key focus when it is handed it.
+        /// The item becomes the list's focused item and takes the key focus, unless the key focus is on another row of
+        /// the list's scroll view, or on a list's item whose row was taken out of the window (rows bound again): the list
+        /// then takes the key focus when it is handed it.
         /// </summary>
         public bool SetFocusTo(int groupIndex, int itemIndex, bool a = false)
         {
@@ -229,7 +230,7 @@ namespace Tizen.TV.FLUX.Component.Extension
             if (view == null) return false;
             // A list in a scroll view's row, while the key focus is on another row, only takes the item as its focused one.
             View holder = FocusManager.Instance.GetCurrentFocusView();
-            if (InOtherRow() || (holder != null && !ContainsFocus() && !IsInside(holder) && InList(holder)))
+            if (InOtherRow() || (holder != null && !holder.IsOnWindow && InList(holder)))
             {
                 focusedItem = view as ComponentBase;
                 return true;
@@ -242,15 +243,6 @@ namespace Tizen.TV.FLUX.Component.Extension
             for (View v = view?.Parent; v != null; v = v.Parent)
             {
                 if (v is NList) return true;
-            }
-            return false;
-        }
-
-        private bool IsInside(View outer)
-        {
-            for (View v = Parent; v != null; v = v.Parent)
-            {
-                if (v == outer) return true;
             }
             return false;
         }
