@@ -15,6 +15,10 @@ namespace Program.Tests
     {
         private static readonly Dictionary<string, string> Game = new Dictionary<string, string> { ["package/org.example.game/version"] = "1.0", ["package/org.example.game/title"] = "Space Game" };
 
+        /// <summary>From a plain start, the shell's input comes once Home Media's changes queued before it listened (the
+        /// settings row's the last) are drawn.</summary>
+        private const string Settled = "I/FSLOG: Update [SETTING-0][ChildCount-";
+
         private static HomeTiles Start(string tile, string shellInput)
         {
             using var store = HomeTiles.Store();
@@ -69,7 +73,7 @@ namespace Program.Tests
         {
             using var store = HomeTiles.Store();
             // Below the installed apps, the store's three category rows, then the settings row.
-            HomeTiles home = HomeTiles.Start(store, Game, "SETTING-0-0", "wait 1\nDown\nDown\nDown\nDown\nwait 1\n", shellBefore: true);
+            HomeTiles home = HomeTiles.Start(store, Game, "SETTING-0-0", "wait 1\nDown\nDown\nDown\nDown\nwait 1\n", Settled);
             Assert.Contains("ViewPluginWrapper name=\"ViewPluginWrapper_SETTING-0-0\" shown\n"
                 + "                        ImageTileBottom name=\"AppsTab_SettingOption_imageTile\" text=\"TV_SID_APPS_CDSEP_APP_SETTINGS\"", home.Shell.Out);
             Assert.Contains("FrameImageBox name=\"AppsSetting-Icon\" url=\"/opt/usr/apps/com.quavilor.tv.store/shared/images/1080/apps_icon_appsettings.json\" shown", home.Shell.Out);
@@ -86,7 +90,7 @@ namespace Program.Tests
             {
                 ["package/org.example.game/is_need_update"] = "true", ["package/com.quavilor.tv.store/is_lock"] = "true", ["db/setting/parental/lock"] = "true",
             };
-            HomeTiles home = HomeTiles.Start(store, settings, "SETTING-0-0", "wait 1\n", shellBefore: true);
+            HomeTiles home = HomeTiles.Start(store, settings, "SETTING-0-0", "wait 1\n", Settled);
             Assert.Matches("ViewPluginWrapper_DOWNLOADED-0-org.example.game\" shown\n(.*\n){5}.*InfoTray name=\"IconInfoTray\" url=\"[^\"]*/i_icon_thumbnailinfo_update.png\" shown", home.Shell.Out);
             Assert.Matches("ViewPluginWrapper_DOWNLOADED-0-com.quavilor.tv.store\" shown\n(.*\n){5}.*InfoTray name=\"IconInfoTray\" url=\"[^\"]*/i_icon_thumbnailinfo_lock.png\" shown", home.Shell.Out);
         }
@@ -96,7 +100,7 @@ namespace Program.Tests
         {
             using var store = HomeTiles.Store("{\"store_row\":{\"id\":\"BENEFIT_FOR_YOU\",\"title\":\"Benefits\",\"items\":[{\"appId\":\"org.example.game\",\"promId\":\"P1\",\"title\":\"Half price\","
                 + "\"thumbnail\":\"http://127.0.0.1:1/p1.png\",\"bigImage\":\"http://127.0.0.1:1/p1big.png\",\"description\":\"Half price on the game\",\"limitAge\":\"0\",\"startDate\":\"2026-01-01 00:00:00\",\"endDate\":\"2099-12-31 23:59:59\"}]}}");
-            HomeTiles home = HomeTiles.Start(store, Game, "SETTING-0-0", "wait 1\nReturn\nwait 1\n", shellBefore: true);
+            HomeTiles home = HomeTiles.Start(store, Game, "SETTING-0-0", "wait 1\nReturn\nwait 1\n", Settled);
             Assert.Contains("ViewPluginWrapper name=\"ViewPluginWrapper_BENEFIT_FOR_YOU-0-P1\" shown\n                        RoundedCard name=\"AppsTab_Promotion_Card\" shown\n"
                 + "                          HorizontalCardPreset shown\n                            Layout name=\"1-2\" shown\n                              ImageBox name=\"1-2-1\" url=\"http://127.0.0.1:1/p1big.png\" shown", home.Shell.Out);
             // The promotion app is not installed: its page in the store.

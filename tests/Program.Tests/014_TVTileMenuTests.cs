@@ -33,6 +33,21 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void HomeMediasRowMoveAfterTheHomeIsShownIsRedrawnWithTheFocusKeptOnItsTile()
+        {
+            using var store = HomeTiles.Store();
+            // From a plain start (Home Media's changes queued before the shell listened come in first), Home Media moves
+            // the row's second tile (the store) behind its option tile once the shell is up: the row is drawn again in
+            // that order, and Return then goes to the tile the focus was on, the first row's first tile.
+            HomeTiles home = HomeTiles.Start(store, Game, "DOWNLOADED-0-org.example.game", "wait 1\nReturn\nwait 1\n",
+                "ResetViews data=[[DOWNLOADED-0-org.example.game, DOWNLOADED-0-DownloadedOption, DOWNLOADED-0-com.quavilor.tv.store]]", "coba move DOWNLOADED-0 1 2\nwait 1\nwait 1\nwait 1\nwait 1\n");
+            Assert.Matches("ViewPluginWrapper_DOWNLOADED-0-org.example.game\" shown\n(.*\n){7}.*EmptyTileView shown\n.*ViewPluginWrapper_DOWNLOADED-0-com.quavilor.tv.store\" shown", home.Shell.Out);
+            int redrawn = home.Shell.Err.IndexOf("ResetViews data=[[DOWNLOADED-0-org.example.game, DOWNLOADED-0-DownloadedOption");
+            Assert.True(redrawn > 0, home.Shell.Err);
+            Assert.Contains("E/VPAT#: OnSelected VPATDownloadaedAppTile - DOWNLOADED-0-org.example.game", home.Shell.Err.Substring(redrawn));
+        }
+
+        [Fact]
         public void ReturnHeldOnAnInstalledAppOpensItsLauncherMenuAndTheChosenItemReachesHomeMedia()
         {
             using var store = HomeTiles.Store();

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Sockets;
-using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
 using SearchServer;
@@ -30,9 +28,7 @@ namespace Program.Tests
         /// <param name="settings">Device values of both runs (added to the terms agreed and the store's texts in English).</param>
         /// <param name="tile">The media program's tile entity the shell starts after.</param>
         /// <param name="shellInputAfter">The shell's input is written once its log shows this (default: its media page shown).</param>
-        /// <param name="shellBefore">The media program's changes until the tile is written go to the test's own listener on the
-        /// shell's port (a shell that ran before), so the shell starts on the whole database with none of them to take.</param>
-        public static HomeTiles Start(SearchServerHost store, Dictionary<string, string> settings, string tile, string shellInput, string shellInputAfter = null, string mediaInput = "", bool shellBefore = false)
+        public static HomeTiles Start(SearchServerHost store, Dictionary<string, string> settings, string tile, string shellInput, string shellInputAfter = null, string mediaInput = "")
         {
             var all = new Dictionary<string, string>
             {
@@ -58,60 +54,17 @@ namespace Program.Tests
             Directory.CreateDirectory(ipc);
             var environment = new Dictionary<string, string> { ["COBA_IPC_DIR"] = ipc };
             var home = new HomeTiles();
-            using Socket before = shellBefore ? Listen(Path.Combine(ipc, "com.quavilor.tv.csfs", "DGP_STUB")) : null;
             // The media program's main loop sleeps (the tests' startup hook) while the shell runs; what the shell sends it
             // is handled after.
             Task<ProgramRun> running = Task.Run(() => ProgramRun.Start("025_ComQuavilorTVHomeMedia", "Com.Quavilor.TV.Home.Media", new string[0],
                 "wait 1\nsleep 2\nwait 1\nsleep 10\nwait 1\nsleep 5\nwait 1\n" + mediaInput, all, environment: new Dictionary<string, string>(environment) { ["DOTNET_STARTUP_HOOKS"] = typeof(StartupHook).Assembly.Location }));
             // The shell starts once the media program has written the tile.
             SpinWait.SpinUntil(() => Written(media + "shared/trusted/sqlite.db", tile), 15000);
-            before?.Close();
             File.WriteAllText("/run/.wm_ready", "");
             home.Shell = ProgramRun.Start("014_TV", "com.quavilor.tv.csfs", new string[0], shellInput, all, shellInputAfter ?? "SwitchPage d/media.category", environment);
             home.Media = running.Result;
             Directory.Delete(ipc, true);
             return home;
-        }
-
-        /// <summary>Takes the calls that come to the port (a synchronous one answered with an empty bundle) until closed.</summary>
-        private static Socket Listen(string port)
-        {
-            Directory.CreateDirectory(Path.GetDirectoryName(port));
-            var socket = new Socket(AddressFamily.Unix, SocketType.Stream, ProtocolType.Unspecified);
-            socket.Bind(new UnixDomainSocketEndPoint(port));
-            socket.Listen(4);
-            var clients = new List<Socket>();
-            new Thread(() =>
-            {
-                try
-                {
-                    while (true)
-                    {
-                        Socket client = socket.Accept();
-                        lock (clients) clients.Add(client);
-                        new Thread(() =>
-                        {
-                            try
-                            {
-                                using var reader = new StreamReader(new NetworkStream(client, true));
-                                var writer = new StreamWriter(new NetworkStream(client, false)) { AutoFlush = true };
-                                for (string line; (line = reader.ReadLine()) != null;)
-                                {
-                                    JsonElement call = JsonDocument.Parse(line).RootElement;
-                                    if (call.GetProperty("sync").GetBoolean()) writer.WriteLine("{\"reply\":" + call.GetProperty("id").GetInt64() + ",\"bundle\":{}}");
-                                }
-                            }
-                            catch (Exception) { }
-                        }) { IsBackground = true }.Start();
-                    }
-                }
-                catch (Exception)
-                {
-                    // Closed: so are the connections it took.
-                    lock (clients) clients.ForEach(c => c.Close());
-                }
-            }) { IsBackground = true }.Start();
-            return socket;
         }
 
         private static bool Written(string db, string entity)

@@ -2173,9 +2173,11 @@ namespace Tizen.TV.Service.ViewPlugin.Data
             }
             if (funcName == "DBReset")
             {
-                // The DB process made its database anew: it is read again, and its categories with it.
+                // The DB process made its database anew: it is read again, and its categories with it (the default
+                // category's view model, built at start from the old one, is built again too).
                 FSLogger.ErrorC("DBReset: {0}", process);
                 businessDB.Remove(GetDBPath(process));
+                skipDefaultCategoryVM = false;
                 CheckDBPath(process);
                 if (process == DataDef.SIDEBAR_PROCESS)
                 {
