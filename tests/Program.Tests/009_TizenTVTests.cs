@@ -304,6 +304,20 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void AddToHomeOfAnAppTheHomeAddedAfterTheMenuWasMadeShowsAlreadyAddedOnTheHome()
+        {
+            // A work app on a model without the work category: the check reads the media launcher list, while the tile
+            // watches the work one, so the menu keeps Add to Home once the home lists the app.
+            var work = new Dictionary<string, string> { ["package/org.example.game/widget_category"] = "d/work.category", ["package/org.example.game/category"] = "d/work.category" };
+            var (media, shell) = WithShell("set db/eden/launcher/list={\"app_layer\":{\"list\":[{\"id\":\"org.example.game\",\"exclusive\":\"T\"}]}}\nwait 1\n"
+                + "coba menu DOWNLOADED-0-org.example.game ATLauncherMenuAddToHome", "RegisterWidget AppsTabMessageBoxPopup", "Return", work);
+            Assert.Contains("It has already added to home,failed to add to home.", media.Err);
+            Assert.Contains("I/SAFCommonPlugin: SetParams: popupType = 9 ,title = COM_SID_SHOME_MIX_CCOCT_ADD_TO_CATEGORY_NOUN_SINGULAR ,message = COM_TV_SID_THIS_APP_ALREADEY_ADD_HOME_SCREEN,buttonNum = 1", shell.Err);
+            Assert.Contains("I/BPI: UnregisterWidget AppsTabMessageBoxPopup", shell.Err);
+            Assert.DoesNotContain("type=web_app, appId=org.example.game", media.Err);
+        }
+
+        [Fact]
         public void CancelChosenOnAnInstallingAppStopsTheInstall()
         {
             ProgramRun run;
