@@ -105,5 +105,19 @@ namespace Program.Tests
                 "E/FSLOG: DBReset: com.quavilor.tv.home.media");
             Assert.Matches(@"D/FSLOG: make tts : [^\n]*Space Game[^\n]*, TV_SID_HOME_TTS_CONTENT_MENU_KEY", home.Shell.Err);
         }
+
+        [Fact]
+        public void TheMyAppsRowsEditTileWhoseTypeNoPlugInAddsIsDrawnAsTheEmptyTile()
+        {
+            // An installed app gives the My Apps row its edit tile (003's TileData, type "ContentPreview"), which no view
+            // plug-in adds: 001's list draws it as the empty tile, after the apps' tiles.
+            using var store = HomeTiles.Store();
+            HomeTiles home = HomeTiles.Start(store, new Dictionary<string, string> { ["package/org.example.maps/version"] = "2.0" },
+                "DOWNLOADED-0-DownloadedOption", "wait 1\nwait 1\n", "E/FSLOG: DBReset: com.quavilor.tv.home.media");
+            Assert.Contains("D/FSLOG: BindData DOWNLOADED-0-DownloadedOption", home.Shell.Err);
+            int app = home.Shell.Out.IndexOf("ViewPluginWrapper name=\"ViewPluginWrapper_DOWNLOADED-0-org.example.maps\" shown");
+            Assert.True(app > 0, home.Shell.Out);
+            Assert.Contains("EmptyTileView shown", home.Shell.Out.Substring(app));
+        }
     }
 }
