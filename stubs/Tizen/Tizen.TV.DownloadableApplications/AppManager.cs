@@ -4,6 +4,8 @@
 // ("package/<id>/version", from "was/catalog/<id>/version" or "1.0"), then complete; a cancel ends it
 // with the cancel event; an uninstall starts, takes the package out a second later, then complete. Each event goes to the
 // request's handler and to every handler monitoring the app (MonitorInstall), before or during the install. Nothing is downloaded.
+// A package larger ("was/catalog/<id>/size", bytes) than the device's free space ("was/free_space", bytes; unset: no limit)
+// fails at its first download step with the download failed event (error InsufficientStorage).
 using System;
 using System.Collections.Generic;
 
@@ -66,6 +68,7 @@ namespace Tizen.TV.DownloadableApplications
         public enum ErrorCodeEnum
         {
             None,
+            InsufficientStorage,
         }
 
         public enum AppSyncStatus
@@ -190,14 +193,18 @@ namespace Tizen.TV.DownloadableApplications
         /// <summary>Listeners that monitor an app, kept from their call on, for each later install or uninstall of it.</summary>
         private static readonly Dictionary<string, List<InstallEventHandler>> monitors = new Dictionary<string, List<InstallEventHandler>>();
 
-        private static void Raise(string id, IEnumerable<InstallEventHandler> own, CallBackEventType type, int progress)
+        private static void Raise(string id, IEnumerable<InstallEventHandler> own, CallBackEventType type, int progress, ErrorCodeEnum error = ErrorCodeEnum.None)
         {
             var all = new List<InstallEventHandler>(own);
             lock (monitors) if (monitors.TryGetValue(id, out var more)) foreach (var h in more) if (!all.Contains(h)) all.Add(h);
-            foreach (var handler in all) handler?.Invoke(id, type, progress, ErrorCodeEnum.None, IntPtr.Zero);
+            foreach (var handler in all) handler?.Invoke(id, type, progress, error, IntPtr.Zero);
         }
 
-        private static void Raise(Running run, CallBackEventType type, int progress) => Raise(run.Id, run.Handlers.ToArray(), type, progress);
+        private static void Raise(Running run, CallBackEventType type, int progress, ErrorCodeEnum error = ErrorCodeEnum.None) => Raise(run.Id, run.Handlers.ToArray(), type, progress, error);
+
+        /// <summary>Whether the package's size is over the device's free space.</summary>
+        private static bool NoRoom(string id) =>
+            long.TryParse(DeviceStore.GetString("was/catalog/" + id + "/size"), out long size) && long.TryParse(DeviceStore.GetString("was/free_space"), out long free) && size > free;
 
         private static void Start(string id, string title, InstallEventHandler handler)
         {
@@ -220,6 +227,12 @@ namespace Tizen.TV.DownloadableApplications
             {
                 if (!running.ContainsKey(run.Id)) return;
                 step++;
+                if (step == 1 && NoRoom(run.Id))
+                {
+                    running.Remove(run.Id);
+                    Raise(run, CallBackEventType.DownloadFailedEventType, 0, ErrorCodeEnum.InsufficientStorage);
+                    return;
+                }
                 if (step < 4) Raise(run, CallBackEventType.DownloadProgressEventType, step * 25);
                 else if (step == 4) Raise(run, CallBackEventType.DownloadCompleteEventType, 100);
                 else if (step == 5) Raise(run, CallBackEventType.InstallProgressEventType, 100);
