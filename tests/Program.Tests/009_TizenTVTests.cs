@@ -44,11 +44,11 @@ namespace Program.Tests
         private const string Built = "s/terra.bottom@d/apps.tab) is created";
 
         /// <summary>Home Media with these input lines; with the hook, "BUILT" in them waits until the tab's rows are built.</summary>
-        private static ProgramRun Run(string input, Dictionary<string, string> settings, bool hook = false)
+        private static ProgramRun Run(string input, Dictionary<string, string> settings, bool hook = false, bool keep = false)
         {
             // The tab's data cache and the view database from an earlier run would stand in for the store's answer.
-            System.IO.File.Delete("/home/owner/share/AppsTab/dataCache/DataCache.dat");
-            if (Directory.Exists(HomeRun.Folder("com.quavilor.tv.home.media"))) Directory.Delete(HomeRun.Folder("com.quavilor.tv.home.media"), true);
+            if (!keep) System.IO.File.Delete("/home/owner/share/AppsTab/dataCache/DataCache.dat");
+            if (!keep && Directory.Exists(HomeRun.Folder("com.quavilor.tv.home.media"))) Directory.Delete(HomeRun.Folder("com.quavilor.tv.home.media"), true);
             var environment = hook ? new Dictionary<string, string> { ["DOTNET_STARTUP_HOOKS"] = typeof(StartupHook).Assembly.Location } : null;
             string built = Path.Combine(Path.GetTempPath(), "apps-built-" + Guid.NewGuid().ToString("N"));
             var run = ProgramRun.Start("025_ComQuavilorTVHomeMedia", "Com.Quavilor.TV.Home.Media", new string[0], input.Replace("BUILT", "wait 1\nuntil " + built + "\nwait 1"),
@@ -75,6 +75,31 @@ namespace Program.Tests
             // A row of the store's home: the catalogue's apps of a category.
             Assert.Matches(@"DB Entity\(\d+:Video-0-org.example.app2\) is created: Parent\(\d+:Video-0-", run.Err);
             Assert.Contains("appid = org.example.game, InstanceID = DOWNLOADED-0-org.example.game, title = Space Game", run.Err);
+        }
+
+        [Fact]
+        public void OfflineTheNextStartBuildsTheRowsFromTheTileCache()
+        {
+            ProgramRun offline;
+            Dictionary<string, string> settings;
+            using (var store = Store())
+            {
+                settings = Online(store);
+                // No Smart Hub reset at start, which would empty the program's data.
+                settings["memory/eden/smarthub_reset_media"] = "1";
+                Run("BUILT\n", settings, hook: true);
+            }
+            // The store gone, the TV offline: the next start shows the rows the earlier run left (its view database gone,
+            // which would stand in for them).
+            File.Delete(HomeRun.Folder("com.quavilor.tv.home.media") + "shared/trusted/sqlite.db");
+            settings["network/connected"] = "false";
+            settings["network/default_gateway"] = "false";
+            offline = Run("BUILT\n", settings, hook: true, keep: true);
+            Assert.Contains("E/SAFREST: request failed: network not connected", offline.Err);
+            // The installed app's tile with its data, and a row of the store's home.
+            Assert.Matches(@"DB Entity\(\d+:DOWNLOADED-0-org.example.game\) is created", offline.Err);
+            Assert.Contains("element.UIJson: {\"type\":\"VPATDownloadaedAppTile\",\"title\":\"Space Game\"", offline.Err);
+            Assert.Matches(@"DB Entity\(\d+:Video-0-org.example.app2\) is created", offline.Err);
         }
 
         [Fact]
@@ -235,6 +260,30 @@ namespace Program.Tests
             Assert.Contains("WAS: uninstall org.example.game", media.Err);
             // 003's toast when the uninstall starts, shown over the home.
             Assert.Contains("I/TOAST: COM_TV_SID_DELETED_SUCCESSFULLY", shell.Err);
+        }
+
+        [Fact]
+        public void AReinstallTheServiceCannotDoShowsTheInstallFailedBoxOnTheHome()
+        {
+            // The tab shown; the package larger than the TV's free space.
+            var (media, shell) = WithShell("coba menu DOWNLOADED-0-org.example.game ATLauncherMenuReinstall\nwait 1\nwait 2", "RegisterWidget AppsTabMessageBoxPopup", "Return",
+                new Dictionary<string, string>
+                {
+                    ["memory/first_screen/state"] = "1", ["memory/eden/show_status"] = "full", ["memory/eden/current_page"] = "d/media.category",
+                    ["memory/eden/current_tab"] = "d/apps.tab", ["was/catalog/org.example.game/size"] = "900000000", ["was/free_space"] = "500000000",
+                });
+            Assert.Contains("Failed to install app,  hide progress and remove from Downloaded list. appId = org.example.game", media.Err);
+            Assert.Contains("I/SAFCommonPlugin: SetParams: popupType = 14 ,title = COM_SID_ERROR_KR_ERROR ,message = TV_SID_UNABLE_INSTALL_PLZ_AGAIN_LATER InsufficientStorage,buttonNum = 1", shell.Err);
+        }
+
+        [Fact]
+        public void InHotelModeAddToHomeShowsTheNotSupportedBoxOnTheHome()
+        {
+            // Hotel mode (the B2B option): the app is not added.
+            var (media, shell) = WithShell("coba menu DOWNLOADED-0-org.example.game ATLauncherMenuAddToHome", "RegisterWidget AppsTabMessageBoxPopup", "Return",
+                new Dictionary<string, string> { ["systeminfo/com.quavilor/featureconf/product.b2b_option_support"] = "true", ["db/addtohome/type"] = "org.example.launcher" });
+            Assert.Contains("I/SAFCommonPlugin: SetParams: popupType = 43 ,title = COM_TV_SID_ADD_TO_HOME ,message = COM_SID_MODE_NOTSUPPORT,buttonNum = 1", shell.Err);
+            Assert.DoesNotContain("I/APPCONTROL: launch app=org.example.launcher", media.Err);
         }
 
         [Fact]
