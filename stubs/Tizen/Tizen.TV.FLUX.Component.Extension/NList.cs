@@ -219,16 +219,39 @@ namespace Tizen.TV.FLUX.Component.Extension
             }
         }
 
+        /// <summary>
+        /// The item becomes the list's focused item and takes the key focus, unless the key focus is on another row of
+        /// the list's scroll view, or on a list's item whose row was taken out of the window (rows bound again): the list
+        /// then takes the key focus when it is handed it.
+        /// </summary>
         public bool SetFocusTo(int groupIndex, int itemIndex, bool a = false)
         {
             View view = GetLoadedItemView(groupIndex, itemIndex);
             if (view == null) return false;
             // A list in a scroll view's row, while the key focus is on another row, only takes the item as its focused one.
-            if (InOtherRow())
+            View holder = FocusManager.Instance.GetCurrentFocusView();
+            if (InOtherRow() || (holder != null && !holder.IsOnWindow && InList(holder)))
             {
                 focusedItem = view as ComponentBase;
                 return true;
             }
+            return TakeItemFocus(view);
+        }
+
+        private static bool InList(View view)
+        {
+            for (View v = view?.Parent; v != null; v = v.Parent)
+            {
+                if (v is NList) return true;
+            }
+            return false;
+        }
+
+        /// <summary>The key focus handed to the list goes onto its focused item.</summary>
+        internal override bool TakeKeyFocus() => focusedItem != null && items.Exists(e => e.view == focusedItem) ? TakeItemFocus(focusedItem) : base.TakeKeyFocus();
+
+        private bool TakeItemFocus(View view)
+        {
             if (view.Focusable) return FocusManager.Instance.SetCurrentFocusView(view);
             View inner = FirstFocusable(view);
             return inner != null ? FocusManager.Instance.SetCurrentFocusView(inner) : FocusManager.Instance.Focus(view);
