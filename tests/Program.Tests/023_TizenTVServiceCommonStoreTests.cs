@@ -155,7 +155,9 @@ namespace Program.Tests
         private static Dictionary<string, string> Installed(string id) => new Dictionary<string, string> { ["package/" + id + "/version"] = "1.2", ["package/" + id + "/title"] = "Space Game" };
 
         /// <summary>The home data with the downloaded apps' row first.</summary>
-        private static SearchServerHost StoreServerWithMyApps() => SearchServerHost.Start("{\"store_row\":{\"id\":\"MYAPPS\",\"type\":\"EMPTY\",\"title\":\"My Apps\"}}");
+        // The promoted row first, as the main view takes its first row for it (hidden with no recommended apps), then My Apps.
+        private static SearchServerHost StoreServerWithMyApps() => SearchServerHost.Start("{\"store_row\":{\"id\":\"PROMOTED\",\"type\":\"PROMOTEDAPPS\",\"title\":\"Promoted\"}}",
+            "{\"store_row\":{\"id\":\"MYAPPS\",\"type\":\"EMPTY\",\"title\":\"My Apps\"}}");
 
         [Fact]
         public void InstallRunsToCompleteOrIsCancelledWithItsProgress()
