@@ -115,7 +115,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                     {
                         SwitchPage(Singleton<ViewPluginDataController>.GetInstance().GetSidebarDefaultFocus());
                     }
-                    // The page's rows take the focus as theirs (001's layers keep it across a rebuild).
+                    // The page's rows take the focus as theirs (001's layers read it, with the window's focus, to keep the focused tile across a rebuild).
                     CurrentState.SetFocused(FocusTypeOf(currentPage));
                     currentPage?.OnFocused();
                     break;
