@@ -2,6 +2,8 @@
    the registered callback, computed from the request. Invoices come from initPayment's product detail; pay methods,
    coupons and history are empty unless the run's settings file (STUB_SETTINGS) lists them (billing/paymethods,
    billing/coupons, billing/history, billing/subscriptions: JSON arrays; a refund, cancel, card delete or ZIP change is done for an entry they list); billing/server=offline|maintenance makes every request fail so.
+   A promotion code registers the coupon that billing/benefits lists under it (benefitId), a coupon applies when the user's
+   coupons hold it; other codes are refused. billing/tv_pay=true: the account pays on the TV (else by QR).
    Every pay request (dummy, card, PayPal, QR) answers unpaid unless the run's data sets billing/pay_status; billing/pay_auth is the
    account's pay authentication in the calculation (PIN_PBP: verified on the phone). */
 #include <stdio.h>
@@ -15,6 +17,7 @@ static billing_cb callback;
 static void *callback_data;
 static int invoices;
 static char price[64] = "0", currency[16] = "", title[256] = "", product[128] = "", app[128] = "";
+static char registered[8192]; /* the coupons registered by code in this run, comma-separated */
 
 /* The value of key in the run's settings file, or "" (the caller frees). */
 static char *setting(const char *key)
@@ -91,10 +94,18 @@ static void field(const char *text, const char *key, char *out, size_t size)
    with no card registered. */
 static char *listed(const char *key)
 {
-    char *list = setting(key);
-    if (list[0] == '[') return list;
+    char *list = setting(key), *all;
+    if (list[0] != '[')
+    {
+        free(list);
+        list = strdup(strcmp(key, "billing/paymethods") == 0 ? "[{\"payMethod\":\"GCC\",\"payProcessType\":\"2\",\"creditCardInfos\":[]}]" : "[]");
+    }
+    if (strcmp(key, "billing/coupons") != 0 || !registered[0] || !strrchr(list, ']')) return list;
+    /* the user's coupons and those registered by code in this run */
+    all = malloc(strlen(list) + strlen(registered) + 3);
+    sprintf(all, "%.*s%s%s]", (int)(strrchr(list, ']') - list), list, strchr(list, '{') ? "," : "", registered);
     free(list);
-    return strdup(strcmp(key, "billing/paymethods") == 0 ? "[{\"payMethod\":\"GCC\",\"payProcessType\":\"2\",\"creditCardInfos\":[]}]" : "[]");
+    return all;
 }
 
 /* The entries of a JSON array whose key equals value (all entries when value is empty); n gets their count. */
@@ -304,7 +315,7 @@ static char *answer(const char *name, const char *info, const char *optional)
         size_t k;
         field(info, "zipcode", zip, sizeof zip);
         for (k = 0; zip[k] >= '0' && zip[k] <= '9'; k++) ;
-        snprintf(out, 65536, "{\"status\":\"%s\",\"resultTitle\":\"\",\"result\":\"\"}", k == 5 && !zip[k] ? "100000" : "1160003");
+        snprintf(out, 65536, "{\"status\":\"%s\",\"resultTitle\":\"\",\"result\":\"\"}", k == 5 && !zip[k] ? "100000" : "SB_0009");
     }
     else if (starts(name, "getSubscriptionListRelatedWithCreditCard"))
     {
@@ -357,8 +368,37 @@ static char *answer(const char *name, const char *info, const char *optional)
     }
     else if (strcmp(name, "getTVPayYN") == 0)
     {
+        status = setting("billing/tv_pay");
         field(optional, "lastPaymethod", id, sizeof id);
-        snprintf(out, 65536, "{\"status\":\"100000\",\"isTvPay\":true,\"lastPaymethod\":\"%s\"}", id);
+        snprintf(out, 65536, "{\"status\":\"100000\",\"isTvPay\":%s,\"lastPaymethod\":\"%s\"}", strcmp(status, "true") == 0 ? "true" : "false", id);
+        free(status);
+    }
+    else if (starts(name, "registerBenefit") || starts(name, "applySubscriptionCoupon"))
+    {
+        /* A code registers the coupon billing/benefits lists under it, once; a coupon applies when the user's coupons hold it. */
+        int apply = starts(name, "apply"), n = 0;
+        char *coupons = listed("billing/coupons"), *codes = apply ? NULL : listed("billing/benefits"), *found, coupon[128], date[32], probe[192];
+        field(info, apply ? "couponId" : "benefitId", id, sizeof id);
+        found = filtered(apply ? coupons : codes, apply ? "couponId" : "benefitId", id, &n);
+        field(found, "couponId", coupon, sizeof coupon);
+        field(found, "actualPaymentDate", date, sizeof date);
+        snprintf(probe, sizeof probe, "\"couponId\":\"%s\"", coupon);
+        if (!id[0] || !n || (!apply && strstr(coupons, probe)))
+            snprintf(out, 65536, "{\"status\":\"1160301\",\"resultTitle\":\"\",\"result\":\"Code not valid\"}");
+        else if (apply)
+            snprintf(out, 65536, "{\"status\":\"100000\",\"invoiceId\":\"INV%d\",\"actualPaymentDate\":\"%s\"}", ++invoices, date);
+        else
+        {
+            snprintf(registered + strlen(registered), sizeof registered - strlen(registered), "%s%.*s", registered[0] ? "," : "",
+                (int)(strrchr(found, ']') - found - 1), found + 1);
+            free(coupons);
+            coupons = listed("billing/coupons");
+            snprintf(out, 65536, "{\"status\":\"100000\",\"benefitType\":\"C\",\"couponCount\":%d,\"markingCouponId\":\"%s\","
+                "\"couponDetails\":%s,\"giftCardCount\":0,\"registeredGiftCards\":[]}", count(coupons), coupon, coupons);
+        }
+        free(coupons);
+        free(codes);
+        free(found);
     }
     else if (strstr(name, "AuthCode"))
     {

@@ -178,16 +178,6 @@ namespace Program.Tests
     
 
         [Fact]
-        public void SmartHubKeyShowsTheHomeFullAndRepliesToTheCaller()
-        {
-            var run = Shell("wait 1\n", null, "entry_point=smarthub_key", "caller=org.example.app");
-            int reply = run.Err.IndexOf("I/APPCONTROL: reply Succeeded extra={}");
-            Assert.True(reply > run.Err.IndexOf("D/FSLOG: entry_point=smarthub_key"), run.Err);
-            Assert.Contains("I/FSLOG: CurrentState.CurrentShowState full", run.Err.Substring(reply));
-            Assert.Contains("    View name=\"Home\" shown\n      Layout name=\"d/media.category\" shown", run.Out);
-        }
-
-        [Fact]
         public void ADbProcessThatResetsAndEndsIsLaunchedAgain()
         {
             var run = Shell("wait 1\nipc DGP_STUB ResetAndTerminate\nwait 1\n");

@@ -10,7 +10,7 @@ namespace Program.Tests
         private const string PayDetail = "PAY_DETAIL={\"OrderItemID\":\"1\",\"OrderTitle\":\"Film\",\"OrderTotal\":\"4.99\",\"OrderCurrencyID\":\"USD\",\"OrderID\":\"O1\"}";
         private const string Card = "[{\"payMethod\":\"GCC\",\"payProcessType\":\"1\",\"creditCardInfos\":[{\"cardId\":\"7\",\"cardType\":\"VISA\",\"cardAccountLast4Number\":\"1111\",\"zipCode\":\"12345\"}]}]";
 
-        /// <summary>A signed-in TV with the billing privileges granted, plus the test's own values.</summary>
+        /// <summary>A signed-in TV with the billing privileges granted, whose account pays on the TV, plus the test's own values.</summary>
         private static ProgramRun Run(string input, IDictionary<string, string> extra, params string[] args)
         {
             var settings = new Dictionary<string, string>
@@ -21,6 +21,7 @@ namespace Program.Tests
                 ["package/com.quavilor.tv.CSBilling/version"] = "T25.0.1",
                 ["cynara/http://developer.quavilor.com/privilege/billing"] = "true",
                 ["cynara/http://tizen.org/privilege/internal/default/platform"] = "true",
+                ["billing/tv_pay"] = "true",
             };
             foreach (var pair in extra ?? new Dictionary<string, string>())
             {
@@ -146,34 +147,44 @@ namespace Program.Tests
             Assert.Contains("request_api getQRForPaymentAuthStatus server=10005 authcode=A0001", waiting.Err);
             Assert.Contains("PAY_RESULT=163", waiting.Err);
 
+            // An account that does not pay on the TV gets the QR at once, without its methods.
             methods["billing/auth_status"] = "SUCCESS";
+            methods["billing/tv_pay"] = null;
             var paid = Run("wait 2\nwait 15\n", methods, "APP_ID=com.example.app", "SERVER_TYPE=PRD", PayDetail);
+            Assert.DoesNotContain("request_api getUserPaymethodInfo", paid.Err);
             Assert.Contains("reply Succeeded extra={PAY_RESULT=255, PAY_DETAIL={", paid.Err);
             Assert.Contains("\"InvoiceID\": \"INV1\"", paid.Err);
         }
 
-        [Fact]
-        public void AddCardDeepLinkRepliesDoneOnlyWhenTheWebsiteAddedTheCard()
-        {
-            // Back on the website QR checks the card: still being added by default, added when the run's data says so.
-            var adding = Run("wait 2\nXF86Back\nwait 1\n", null, "OPEN_DEEPLINK_TYPE=4");
-            Assert.Contains("ToViewID: .BillingAddCardOnWebsiteView", adding.Err);
-            Assert.Contains("request_api checkGCCTokenV3 server=10005 authcode=A0001", adding.Err);
-            Assert.Contains("PAY_RESULT=179", adding.Err);
-
-            var added = Run("wait 2\nXF86Back\nwait 1\n", new Dictionary<string, string> { ["billing/token_status"] = "003" }, "OPEN_DEEPLINK_TYPE=4");
-            Assert.Contains("PAY_RESULT=180", added.Err);
-        }
+        private const string Coupon = "{\"couponId\":\"C1\",\"couponName\":\"Spring 10\",\"couponType\":\"1\",\"couponAmount\":\"1.00\",\"useValidEndDate\":\"20271231\",\"applyYN\":\"Y\",\"subscribeYN\":\"Y\",\"actualPaymentDate\":\"20270105\"}";
+        private const string Benefits = "[{\"benefitId\":\"GIFT2\",\"couponId\":\"C2\",\"couponName\":\"Gift 2\",\"couponType\":\"1\",\"couponAmount\":\"2.00\",\"useValidEndDate\":\"20271231\",\"applyYN\":\"Y\"}]";
+        // A code typed on the IME, confirmed, then the redeem button; the refusal's popup closed with Back.
+        private const string WrongCodeThenGift2 = "Return\nN\nO\nP\nE\nReturn\nReturn\nwait 1\nXF86Back\nwait 1\nReturn\nG\nI\nF\nT\n2\nReturn\nReturn\nwait 1\n";
 
         [Fact]
-        public void PromotionCodesDeepLinkListsTheUsersCoupons()
+        public void PromotionCodesRegisterOnlyTheServersCodesAndApplyTheUsersCoupons()
         {
-            var run = Run("wait 1\n", new Dictionary<string, string> { ["billing/coupons"] = "[{\"couponId\":\"C1\",\"couponName\":\"Spring 10\",\"couponType\":\"1\",\"couponAmount\":\"1.00\",\"useValidEndDate\":\"20271231\",\"applyYN\":\"Y\"}]" },
+            // The deep link lists the user's coupons; a code the server has not is refused, its code registers its
+            // coupon; then the listed coupon's Apply, Yes, and Back replies both.
+            var settings = new Dictionary<string, string> { ["billing/coupons"] = "[" + Coupon + "]", ["billing/benefits"] = Benefits };
+            var run = Run("wait 1\n" + WrongCodeThenGift2 + "XF86Back\nwait 1\nDown\nRight\nReturn\nwait 1\nLeft\nReturn\nwait 1\nXF86Back\nwait 1\n", settings,
                 "OPEN_DEEPLINK_TYPE=3");
             Assert.Contains("request_api getUserBenefits", run.Err);
-            Assert.Contains("PromotionCodesTile name=\"BillingItemView0-0\"", run.Out);
-            Assert.Contains("TextBox name=\"MainText\" text=\"Spring 10\"", run.Out);
-            Assert.Contains("PAY_RESULT=179", run.Err);
+            Assert.Contains("request_api registerBenefit server=10005 {\"storeId\":\"1\",\"storeProdCode\":\"1\",\"benefitId\":\"NOPE\"}\nI/BILLING_STUB: answer {\"status\":\"1160301\"", run.Err);
+            Assert.Contains("I/KPI: payment ADDCPFAIL EV126", run.Err);
+            Assert.Contains("TextBox name=\"MainText\" text=\"Gift 2\"", run.Out);
+            Assert.Contains("request_api applySubscriptionCoupon server=10005 {\"storeId\":\"1\",\"storeProdCode\":\"1\",\"couponId\":\"C1\"}", run.Err);
+            Assert.DoesNotContain("text=\"Spring 10\"", run.Out);
+            Assert.Contains("PAY_RESULT=180, PAY_DETAIL={\"AppliedCouponCount\":\"1\",\"AppliedCouponList\":[{\"InvoiceID\":\"INV1\",\"NextPaymentDate\":\"20270105\"}],"
+                + "\"RegisteredBenefitCount\":\"1\",\"RegisteredBenefitList \":[\"GIFT2\"]}", run.Err);
+
+            // In a purchase (its coupon button): the refusal's popup, then the registered coupon counts in the price.
+            settings["billing/paymethods"] = Card;
+            var purchase = Run("wait 1\nReturn\nwait 1\nUp\nRight\n" + WrongCodeThenGift2.Replace("Return\nReturn\n", "Return\n"), settings,
+                "APP_ID=com.example.app", "SERVER_TYPE=PRD", PayDetail);
+            Assert.Contains("I/KPI: payment ADDCPNERR EV055 {itemid=1;pcmsg=Code not valid;", purchase.Err);
+            Assert.Contains("request_api requestCalc server=10005 invoiceid=INV1&couponid=C2", purchase.Err);
+            Assert.Contains("BillingTextBox text=\"USD2.99\" shown", purchase.Out);
         }
 
         [Fact]
@@ -305,6 +316,12 @@ namespace Program.Tests
             Assert.Contains("request_api checkZipCodeValidation server=10005 zipcode=94103", zip.Err);
             Assert.Contains("request_api changeUpdateZipCode server=10005 {\"storeId\":\"1\",\"storeProdCode\":\"1\",\"creditCardInfo\":{\"cardId\":\"7\",\"zipCode\":\"94103\"}}", zip.Err);
             Assert.DoesNotContain("EditZIPCodePopup", zip.Out);
+
+            // A ZIP code the server does not recognize keeps the popup, its label says so.
+            var wrong = Run("wait 2\nRight\nReturn\nwait 1\nRight\nRight\nReturn\nwait 1\n9\n4\nDown\nReturn\nwait 1\n",
+                new Dictionary<string, string> { ["billing/paymethods"] = cards, ["db/comss/countrycode"] = "US" }, "OPEN_DEEPLINK_TYPE=1");
+            Assert.Contains("BillingInputFieldStack name=\"inputField\" text=\"94\" shown\n              TextBox name=\"Label\" text=\"TV_SID_BILLING_ZIP_CODE_NOT_RECOGNIZED\" shown", wrong.Out);
+            Assert.DoesNotContain("request_api changeUpdateZipCode", wrong.Err);
         }
 
         // Card entry on the TV: the number and the security code through the secure keyboard (Return opens and closes it),

@@ -2,7 +2,8 @@
 // keyboard: while the keyboard is shown, a one-character key name types that character, "space" a
 // space, "BackSpace" deletes one, and other keys go to InputPanelKey ("Return" as "Select",
 // "XF86Back" as "Cancel", which also hides the keyboard). While it has the focus, a one-character
-// key name (a digit from the number pad, for example) types that character.
+// key name (a digit from the number pad, for example) types that character. The keyboard's hidden state comes
+// back from the input method later, on the main loop.
 using System;
 using Tizen.NUI;
 
@@ -10,7 +11,7 @@ namespace Tizen.TV.FLUX.Component
 {
     public class InputFieldStack : Component
     {
-        private string text = "";
+        private string text = "", labelText = "";
 
         public InputFieldStack(string preset = "C_InputFieldS_01")
         {
@@ -38,7 +39,16 @@ namespace Tizen.TV.FLUX.Component
         }
 
         public string HintText { get; set; } = "";
-        public string LabelText { get; set; } = "";
+        /// <summary>The text above the entry; its "Label" element shows it once made.</summary>
+        public string LabelText
+        {
+            get => labelText;
+            set
+            {
+                labelText = value ?? "";
+                if (base.GetElement("Label") is TextBox label) label.Text = labelText;
+            }
+        }
         public bool StateLabelEnabled { get; set; }
         public bool StateEnableAutoInputPanel { get; set; }
         public bool EnableChangeStateFromFocusedToSelectedAutomatically { get; set; }
@@ -75,7 +85,7 @@ namespace Tizen.TV.FLUX.Component
             if (!InputPanelShown) return;
             InputPanelShown = false;
             Log.Write("I", "IME", "input panel hidden");
-            InputPanelVisibilityChanged?.Invoke(this, false);
+            Tizen.Applications.MainLoop.Post(() => InputPanelVisibilityChanged?.Invoke(this, false));
         }
 
         public void SendSpecificDataToInputPanel(string data)
