@@ -2,7 +2,8 @@
 // catalogue (per country: "configuration" per build year, "regions", and "lineups", each lineup with
 // the "zipcodes" it serves) as the request's path asks: /meta/v1/<country>/configuration/<year>,
 // /meta/v1/<country>/regions, /meta/v1/<country>/lineups (all) and /meta/v1/<country>/lineups/<zip>
-// (those serving that zip code). An unknown country, year or path is 404. It keeps each request line.
+// (those serving that zip code; none: 404 with the error envelope {"rsp":{"stat":"fail","err":{…,"msg":"Data not found"}}}).
+// An unknown country, year or path is 404. It keeps each request line.
 // As a program: dotnet ProviderMetaServer.dll [catalogue.json] [port] prints its address and serves.
 using System;
 using System.Collections.Generic;
@@ -65,8 +66,9 @@ namespace ProviderMetaServer
                     return country["lineups"] ?? new JsonArray();
                 case "lineups" when parts.Length == 5:
                     var lineups = (country["lineups"] as JsonArray ?? new JsonArray())
-                        .Where(l => (l["zipcodes"] as JsonArray)?.Any(z => z?.ToString() == parts[4]) == true);
-                    return new JsonArray(lineups.Select(l => l.DeepClone()).ToArray());
+                        .Where(l => (l["zipcodes"] as JsonArray)?.Any(z => z?.ToString() == parts[4]) == true).ToArray();
+                    return lineups.Length > 0 ? new JsonArray(lineups.Select(l => l.DeepClone()).ToArray())
+                        : JsonNode.Parse("{\"rsp\":{\"stat\":\"fail\",\"err\":{\"code\":\"404\",\"msg\":\"Data not found\"}}}");
             }
             return null;
         }
@@ -100,7 +102,7 @@ namespace ProviderMetaServer
             string path = parts.Length > 1 ? parts[1].Split('?')[0] : "";
             JsonNode found = parts[0] == "GET" ? Find(path) : null;
             byte[] body = Encoding.UTF8.GetBytes(found?.ToJsonString() ?? "{}");
-            byte[] head = Encoding.ASCII.GetBytes((found != null ? "HTTP/1.1 200 OK" : "HTTP/1.1 404 Not Found") + "\r\nContent-Type: application/json\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
+            byte[] head = Encoding.ASCII.GetBytes((found != null && !(found is JsonObject error && error.ContainsKey("rsp")) ? "HTTP/1.1 200 OK" : "HTTP/1.1 404 Not Found") + "\r\nContent-Type: application/json\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
             stream.Write(head, 0, head.Length);
             stream.Write(body, 0, body.Length);
             stream.Flush();

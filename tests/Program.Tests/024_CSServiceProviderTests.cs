@@ -73,6 +73,11 @@ namespace Program.Tests
                 + "          ProviderListTile text=\"Cable One Digital [ ]\" shown\n"
                 + "          ProviderListTile text=\"TV_SID_SERVICE_PROVIDER_NOT_LISTED [ ]\" shown\n"
                 + "          ProviderListTile text=\"TV_SID_DONOT_HAVE_SERVICE_PROVIDER [ ]\" shown", run.Out);
+
+            // A zip code no lineup serves: the server's error, and the page's own invalid zip code popup.
+            var unserved = Run(EnterZipCode.Replace("\n1\n0\n0\n0\n1\nset", "\n9\n0\n2\n1\n0\nset"), Settings(meta.Address));
+            Assert.Contains("GET /meta/v1/US/lineups/90210? HTTP/1.1", meta.Requests);
+            Assert.Contains("CSSPPopup text=\" | TV_SID_ZIP_CODE_INVALID_TRY_AGAIN [SID_OK]\" shown", unserved.Out);
         }
 
         [Fact]
