@@ -360,9 +360,11 @@ namespace Tizen.TV.FLUX.Component.Extension
             items.Clear();
         }
 
-        /// <summary>Makes the item views again from the bridge, in group and item order.</summary>
+        /// <summary>Makes the item views again from the bridge, in group and item order; the key focus on an item stays
+        /// with the list, on the item made again at that place.</summary>
         private void Rebuild()
         {
+            var focused = ItemOf(FocusManager.Instance.GetCurrentFocusView());
             Clear();
             if (bridge == null) return;
             int groups = bridge.GetGroupCount();
@@ -377,6 +379,8 @@ namespace Tizen.TV.FLUX.Component.Extension
                     Add(view);
                 }
             }
+            View again = focused == null ? null : GetLoadedItemView(focused.Value.group, focused.Value.item);
+            if (again != null) TakeItemFocus(again);
         }
 
         /// <summary>Makes the views of count items inserted at the place; the item views there already stay

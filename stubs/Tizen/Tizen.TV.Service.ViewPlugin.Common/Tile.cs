@@ -46,10 +46,14 @@ namespace Tizen.TV.Service.ViewPlugin.Common
             ViewPluginEntity?.OnShow();
         }
 
-        /// <summary>The tile got the focus: its entity is told.</summary>
+        /// <summary>A tile got the focus (the host keeps it as the page's focused tile).</summary>
+        public static event Action<Tile> FocusGained;
+
+        /// <summary>The tile got the focus: its entity is told, then the host.</summary>
         public void InvokeFocused()
         {
             ViewPluginEntity?.OnFocused();
+            FocusGained?.Invoke(this);
         }
 
         public void InvokeUnfocused()

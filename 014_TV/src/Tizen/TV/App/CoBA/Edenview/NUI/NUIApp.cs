@@ -258,6 +258,12 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI {
             base.OnCreate();
 
             using (new CheckTime($"CT:PostCreate", $"OnCreate", "NUIApp.cs", 183)) {
+                // The page state the view plug-ins read: the thread of this loop, the model's PIG auto play, the window's focus
+                // and the tile that got the focus.
+                CurrentState.MainThreadId = Thread.CurrentThread.ManagedThreadId;
+                CurrentState.PIGAutoplaySupport = system_info.GetCustomBoolean("com.quavilor/featureconf/eden.pig_autoplay_support");
+                Tizen.NUI.Window.Instance.FocusChanged += (sender, e) => CurrentState.WindowFocused = e.FocusGained;
+                Tile.FocusGained += tile => CurrentState.FocusedTile = tile;
                 windowHider = new WindowHider(Tizen.NUI.Window.Instance, this);
                 KeyRegistrant.GetInstance().Start(Tizen.NUI.Window.Instance);
                 TVWindow.IgnoreKeyEvent(Tizen.NUI.Window.Instance);
