@@ -824,6 +824,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
         private void ScrollTypeChagned(ScrollTypes status)
         {
             FSLogger.DebugC($"ScrollType - {FSLogger.GetEnumName(status)}");
+            CurrentState.CurrentScrollType = (int)status;
 
             // Normal scrolling shows the background fully. Magnify and any other type dim it to
             // 0.4.

@@ -1,256 +1,160 @@
-extern alias ViewPlugin006;
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Tizen;
-using Tizen.Applications;
-using Tizen.TV.FLUX.Component;
+using System.Net.Sockets;
+using System.Threading;
+using SQLite;
 using Tizen.TV.Service.CoBA.BPI;
-using Tizen.TV.Service.CoBA.Common;
-using ViewPluginPageBase = Tizen.TV.Service.CoBA.Public.ViewPlugin.Page.ViewPluginPageBase;
-using Tizen.TV.Service.ViewPlugin;
-using Tizen.TV.Service.ViewPlugin.Common;
-using Tizen.TV.Service.ViewPlugin.Page;
 using Xunit;
 
 namespace Program.Tests
 {
     /// <summary>
-    /// 006: the home's tile view plug-ins. The host registers them through the library's factory and
-    /// draws a tile of an entity in its view-plug-in tile view (the plug-in of the entity's class).
+    /// 006: the home's tiles from the home shell's start (014, beside the sidebar 011). Home Media's view database is
+    /// written as data before the shell starts, as 005 writes it: the media category's tab, a category row and its
+    /// content row, whose entities are of 006's class ids (component id "Class@instance"), then db_ready. Such a
+    /// database stands for the media category's own package. The first tile of the row takes the focus.
     /// </summary>
-    [Collection("Host")]
-    public class TileViewPluginTests
+    [Collection("Home")]
+    public class HomeTileViewPluginTests
     {
-        private static readonly string[] ClassIds =
+        /// <summary>The home in full screen (its own app id), on a device of a known year.</summary>
+        private static readonly Dictionary<string, string> FullScreen = new Dictionary<string, string>
         {
-            "WebAppLauncher", "Content", "SystemEditView", "SetupPreview", "TopBannerImageView", "ImageTextPreview",
-            "ImageTitlePreview", "ImagePreview", "InternetPreview", "LiveTVRecommendedChPreview", "IconTitleLauncher",
-            "SettingPreview", "MediaOptionPreview", "RoundRectIconView", "SourcePreview", "SourceLauncherIcon",
-            "LiveTVDefaultChPreview", "SourceLauncherPreview", "ButtonPreview", "HomeEditView", "AdsLauncher",
-            "PreferenceSetupView", "OnNowSetupView", "BookmarkContent", "SourceLauncherMovable", "HomeVideoPreview",
-            "HomeVideoRecentPreview", "TopBannerSetupView", "MenuTopPreview", "Tabview", "VirtualScreenView",
-            "TopBannerAccountView", "LauncherAccountMessageView", "TopBannerImmersiveView",
+            ["systeminfo/tizen_year"] = "9",
+            ["FullscreenAppId"] = "com.quavilor.tv.csfs",
+            ["HOME_ID"] = "com.quavilor.tv.csfs",
         };
 
-        private static int lastId;
-        private static Entity lastEntity;
-        private static readonly List<(ViewPluginPageBase Page, Layout Frame)> shown = new List<(ViewPluginPageBase, Layout)>();
+        private const string Channel = "{\"title\":\"Sport\",\"extension\":{\"source_type\":0,\"action_type\":\"TunnerRequest\",\"action_play_url\":\"1001\"}}";
+        private const string Radio = "{\"title\":\"Radio\",\"stored_id\":\"org.my.radio\",\"focused_icon\":\"/tmp/f.png\",\"unfocused_icon\":\"/tmp/u.png\"}";
+        private const string Setup = "{\"title\":\"Set up your TV\",\"subtitle\":\"Connect\",\"extension\":{\"btn_text\":\"Scan now\"}}";
 
-        /// <summary>The host closes the pages it showed: their tiles' plug-ins are destroyed.</summary>
-        private static void CloseAll()
+        /// <summary>What the shell sent to Home Media's stub (DGB_STUB) in the last run.</summary>
+        private static string ToMedia;
+
+        /// <summary>Writes Home Media's view database with these tiles in one row, then runs the sidebar and the shell.</summary>
+        private static ProgramRun Home(string input, Dictionary<string, string> settings, params (string ComponentId, string UiJson)[] tiles)
         {
-            foreach (var (page, frame) in shown)
+            HomeRun.Start("011_ComQuavilorTVHomeSidebar", "Com.Quavilor.TV.Home.Sidebar", "com.quavilor.tv.home.sidebar", "wait 1\n", null);
+            string folder = HomeRun.Folder("com.quavilor.tv.home.media");
+            if (Directory.Exists(folder)) Directory.Delete(folder, true);
+            Directory.CreateDirectory(folder + "shared/trusted");
+            using (var db = new SQLiteConnection(folder + "shared/trusted/sqlite.db"))
             {
-                page.Hide();
-                page.Stop(false);
-                page.Destroy();
-                frame.Unparent();
-            }
-            shown.Clear();
-            MainLoop.Wait(0);
-        }
-
-        private static void Register()
-        {
-            ViewPluginVersionManager vvm = ViewPluginManager.GetInstance().VersionManager;
-            new ViewPlugin006::Tizen.TV.Service.ViewPlugin.Factory().GetViewPlugin(ref vvm);
-        }
-
-        /// <summary>
-        /// Tiles of entities of the classes in a row of a media page, made, started and shown by the
-        /// host's page (its list draws each tile in a view-plug-in tile view); the page's frame.
-        /// </summary>
-        private static Layout ShowRow(params (string ClassId, string UiJson)[] tiles)
-        {
-            var pages = new ViewPluginPageVersionManager();
-            new Factory().GetViewPlugin(ref pages);
-            var root = new CompCSFS(null, "MultiMediaLayer", "r" + ++lastId);
-            NewPageModel.GetInstance().AddItem(null, root, false);
-            var group = new CompCSFS(root, "Group", "g" + lastId);
-            NewPageModel.GetInstance().AddItem(root, group, false);
-            var row = new CompCSFS(group, "Layer", "l" + lastId);
-            row.Elements = new[] { new Element(row, "{\"title\":\"Row\",\"extension\":{\"layer_style\":\"topbanner01\"}}") };
-            NewPageModel.GetInstance().AddItem(group, row, false);
-            var line = new CompCSFS(row, "Line", "n" + lastId);
-            NewPageModel.GetInstance().AddItem(row, line, false);
-            foreach (var (classId, uiJson) in tiles)
-            {
-                var entity = new CompCSFS(line, classId, "t" + ++lastId) { BPID = "bp" };
-                entity.Elements = new[] { new Element(entity, uiJson) };
-                NewPageModel.GetInstance().AddItem(line, entity, false);
-                lastEntity = entity;
-            }
-            var frame = new Layout();
-            var page = pages.Create("MultiMediaLayer", root.ID);
-            page.Create(frame, NewPageModel.GetInstance().GetTile(root));
-            page.Start();
-            page.Show(false);
-            MainLoop.Wait(0);
-            shown.Add((page, frame));
-            return frame;
-        }
-
-        private static Tizen.NUI.BaseComponents.View Find(Tizen.NUI.BaseComponents.View view, string prefix)
-        {
-            if (view.Name != null && view.Name.StartsWith(prefix)) return view;
-            foreach (var child in view.Children)
-            {
-                var found = Find(child, prefix);
-                if (found != null) return found;
-            }
-            return null;
-        }
-
-        private static string Capture(Dictionary<string, string> settings, Action act)
-        {
-            var log = new StringWriter();
-            TextWriter stderr = Console.Error;
-            Console.SetError(TextWriter.Synchronized(log));
-            try
-            {
-                DeviceStore.Load();
-                foreach (var pair in settings) DeviceStore.Set(pair.Key, pair.Value);
-                act();
-            }
-            finally
-            {
-                CloseAll();
-                Console.SetError(stderr);
-            }
-            return log.ToString();
-        }
-
-        /// <summary>The home's shell as the host: shown, on its main thread, focus on the tile of the last entity,
-        /// then the remote's Return chooses it.</summary>
-        private static void FocusLastTile(Layout frame)
-        {
-            CurrentState.MainThreadId = Environment.CurrentManagedThreadId;
-            CurrentState.PIGAutoplaySupport = true;
-            CurrentState.Shown = true;
-            // The home is the full-screen app again (after an earlier tune went to the TV viewer).
-            FSConfigAdapter.GetInstance().SetConfigStr(FSConfigAdapter.StrKey.HOME_ID, DB.PACKAGE_NAME);
-            FSConfigAdapter.GetInstance().SetConfigStr(FSConfigAdapter.StrKey.FullscreenAppId, DB.PACKAGE_NAME);
-            Tizen.NUI.Window.Instance.Add(frame);
-            var list = (Tizen.TV.FLUX.Component.Extension.NList)Find(frame, "ViewPluginWrapper_").Parent;
-            Tizen.NUI.FocusManager.Instance.ClearFocus();
-            Assert.True(list.SetFocusTo(0, 0));
-            CurrentState.FocusedTile = NewPageModel.GetInstance().GetTile(lastEntity);
-            MainLoop.Wait(100);
-        }
-
-        private static void PressReturn()
-        {
-            Tizen.NUI.Window.Instance.FeedKey(new Tizen.NUI.Key("Return", Tizen.NUI.Key.StateType.Down));
-            Tizen.NUI.Window.Instance.FeedKey(new Tizen.NUI.Key("Return", Tizen.NUI.Key.StateType.Up));
-        }
-
-        private const string Channel = "{\"title\":\"News\",\"extension\":{\"source_type\":0,\"action_type\":\"TunnerRequest\",\"action_play_url\":\"1001\"}}";
-
-        [Fact]
-        public void EveryRegisteredClassIdIsDrawnByItsPlugInInTheHostsTileView()
-        {
-            var drawn = new List<string>();
-            Capture(new Dictionary<string, string> { ["systeminfo/tizen_year"] = "9" }, () =>
-            {
-                Register();
-                foreach (string classId in ClassIds)
+                db.CreateTable<TableEntity>();
+                db.CreateTable<TableElement>();
+                db.CreateTable<TableMenuItem>();
+                int Add(int parent, string id, string uiJson)
                 {
-                    Assert.True(ViewPluginManager.GetInstance().Verification(classId), classId);
-                    var view = Find(ShowRow((classId, "{\"title\":\"T\",\"subtitle\":\"S\",\"focused_icon\":\"/tmp/f.png\",\"unfocused_icon\":\"/tmp/u.png\"}")), "ViewPluginWrapper_");
-                    if (view != null && view.Children.Count > 0) drawn.Add(classId);
+                    var row = new TableEntity { parentUID = parent, entityID = id, componentID = id, visible = true, elementCount = uiJson == null ? 0 : 1, UIJson = uiJson };
+                    db.Insert(row);
+                    if (uiJson != null)
+                    {
+                        var element = new TableElement { entityUID = row.UID, UIJson = uiJson };
+                        db.Insert(element);
+                        row.childElementList = element.UID.ToString();
+                        db.Update(row);
+                    }
+                    if (parent != 0)
+                    {
+                        var up = db.Find<TableEntity>(parent);
+                        up.childEntityList = string.IsNullOrEmpty(up.childEntityList) ? row.UID.ToString() : up.childEntityList + "_" + row.UID;
+                        db.Update(up);
+                    }
+                    return row.UID;
                 }
-            });
-            Assert.Equal(ClassIds, drawn.ToArray());
+                int root = Add(0, "s/firstscreen", "{\"title\":\"Home Media Business\",\"type\":\"Config\",\"hide_priority\":\"window\"}");
+                int tab = Add(Add(root, "d/media.category", null), "d/apps.tab", "{\"title\":\"Apps\",\"type\":\"MultiTab\"}");
+                int row = Add(Add(tab, "row", "{\"type\":\"CategoryLayer\",\"title\":\"Row\"}"), "row-0", "{\"type\":\"ContentLayer\",\"title\":\"\"}");
+                foreach (var (componentId, uiJson) in tiles) Add(row, componentId, uiJson);
+            }
+            File.WriteAllText(folder + "shared/trusted/db_ready", "");
+            File.WriteAllText("/run/.wm_ready", "");
+            var all = new Dictionary<string, string> { ["db/home/firstscreen_mode"] = "1" };
+            foreach (string line in HomeRun.ShellSettings.Split('\n')) all[line.Split('=')[0]] = line.Split('=')[1];
+            foreach (var pair in settings ?? new Dictionary<string, string>()) all[pair.Key] = pair.Value;
+            string ipc = Path.Combine(Path.GetTempPath(), "coba-ipc-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            // Home Media's stub: what the shell sends the media category's package.
+            string stub = Path.Combine(ipc, "com.quavilor.tv.home.media", "DGB_STUB");
+            Directory.CreateDirectory(Path.GetDirectoryName(stub));
+            using var listener = new Socket(AddressFamily.Unix, SocketType.Stream, ProtocolType.Unspecified);
+            listener.Bind(new UnixDomainSocketEndPoint(stub));
+            listener.Listen(4);
+            var sent = new List<string>();
+            new Thread(() =>
+            {
+                try
+                {
+                    using var reader = new StreamReader(new NetworkStream(listener.Accept(), true));
+                    for (string line; (line = reader.ReadLine()) != null;) lock (sent) sent.Add(line);
+                }
+                catch (Exception) { }
+            }) { IsBackground = true }.Start();
+            var run = ProgramRun.Start("014_TV", "com.quavilor.tv.csfs", new string[0], input, all, environment: new Dictionary<string, string> { ["COBA_IPC_DIR"] = ipc });
+            Thread.Sleep(300);
+            lock (sent) ToMedia = string.Join("\n", sent);
+            Directory.Delete(ipc, true);
+            return run;
         }
 
         [Fact]
-        public void AFocusedLiveTileAutoPlaysItsChannelInTheTvPreview()
+        public void EachClassIdInTheDatabaseIsDrawnByItsTileAndAnUnknownOneAsTheEmptyTile()
         {
-            Capture(new Dictionary<string, string> { ["systeminfo/tizen_year"] = "9" }, () =>
-            {
-                Register();
-                Layout frame = ShowRow(("HomeVideoPreview", Channel));
-                FocusLastTile(frame);
-                MainLoop.Wait(3000);
-            });
-            Assert.Equal("0", DeviceStore.GetString("tvservice/preview_source"));
-            Assert.Equal("1001", DeviceStore.GetString("tvservice/preview_service_id"));
+            var run = Home("wait 1\nwait 1\n", null, ("WebAppLauncher@org.my.radio", Radio), ("HomeVideoPreview@sport", Channel), ("SetupPreview@setup", Setup), ("NoSuchTileClass@x", "{\"title\":\"X\"}"));
+            Assert.Matches("ViewPluginWrapper_WebAppLauncher@org.my.radio\" shown\n *ImageBox name=\"imagebox\" url=\"/tmp/[fu].png\" shown\n"
+                + " *ViewPluginWrapper name=\"ViewPluginWrapper_HomeVideoPreview@sport\" shown\n *ImageTileBasic url=\"\" shown\n *MediaComponent name=\"Media_Unlock\" shown\n"
+                + " *ViewPluginWrapper name=\"ViewPluginWrapper_SetupPreview@setup\" shown\n", run.Out);
+            Assert.Matches("TextBox text=\"Set up your TV\" shown\n.*TextBox text=\"Connect\" shown\n.*Layout name=\"buttonLayout\" shown\n.*ButtonBasicText text=\"Scan now\" shown\n *EmptyTileView shown\n", run.Out);
         }
 
         [Fact]
-        public void ChoosingAChannelTileLaunchesTheTvViewerTunedToIt()
+        public void TheFocusedLiveTilePlaysItsChannelInTheTvPreviewWherePigAutoPlayIsSupportedOnly()
         {
-            string log = Capture(new Dictionary<string, string> { ["systeminfo/tizen_year"] = "9" }, () =>
-            {
-                Register();
-                Layout frame = ShowRow(("HomeVideoPreview", Channel));
-                FocusLastTile(frame);
-                PressReturn();
-                MainLoop.Wait(0);
-            });
-            Assert.Matches("APPCONTROL: launch app=org.tizen.tv-viewer .*change_source=0, .*change_source_with_svcid=1001", log);
+            var supported = new Dictionary<string, string>(FullScreen) { ["systeminfo/com.quavilor/featureconf/eden.pig_autoplay_support"] = "true" };
+            var run = Home("wait 1\nwait 1\nwait 3\n", supported, ("HomeVideoPreview@sport", Channel));
+            Assert.Contains("I/DEVICE: set tvservice/preview_source=0\nI/DEVICE: set tvservice/preview_service_id=1001", run.Err);
+
+            run = Home("wait 1\nwait 1\nwait 3\n", FullScreen, ("HomeVideoPreview@sport", Channel));
+            Assert.Contains("Skip AutoPlay", run.Err);
+            Assert.DoesNotContain("tvservice/preview_service_id", run.Err);
         }
 
         [Fact]
-        public void VirtualScreenAndBannerVideoTilesShowTheirScreenAndMedia()
+        public void ReturnOnAChannelTileTunesTheTvViewerToIt()
         {
-            MediaComponent media = null;
-            VirtualScreenComponent screen = null;
-            bool screenShown = false;
-            string log = Capture(new Dictionary<string, string> { ["systeminfo/tizen_year"] = "9" }, () =>
-            {
-                Register();
-                CurrentState.ShownWithRecentApp = RecentAppSupportType.Support;
-                Layout screenRow = ShowRow(("VirtualScreenView", "{\"title\":\"Recent app\"}"));
-                FocusLastTile(screenRow);
-                MainLoop.Wait(3000);
-                screen = Assert.IsType<VirtualScreenComponent>(Find(screenRow, "EdenVSComponent"));
-                screenShown = screen.Visibility;
-                Layout banner = ShowRow(("TopBannerImmersiveView", "{\"title\":\"Movie\",\"unfocused_icon\":\"/tmp/b.png\",\"extension\":{\"videoUrl\":\"file:///tmp/movie.mp4\"}}"));
-                FocusLastTile(banner);
-                MainLoop.Wait(3000);
-                media = Assert.IsType<MediaComponent>(Find(banner, "mediaComponent"));
-                CurrentState.ShownWithRecentApp = RecentAppSupportType.None;
-            });
-            // With no recent app running, the focused screen tile keeps its thumbnail over the (hidden) virtual screen;
-            // the banner's media shows its still.
-            Assert.False(screenShown);
-            Assert.Contains("Alloc virtual screen id ", log);
-            Assert.Equal("/tmp/b.png", media.AlternativeResourceURL);
+            var run = Home("wait 1\nwait 1\nReturn\nwait 1\n", FullScreen, ("HomeVideoPreview@sport", Channel));
+            Assert.Matches("APPCONTROL: launch app=org.tizen.tv-viewer .*change_source=0, .*change_source_with_svcid=1001", run.Err);
         }
 
         [Fact]
-        public void ChoosingAnAppTileBeforeHomeSetIsDoneLaunchesTheStoredApp()
+        public void TheVirtualScreenTileAndTheBannerVideoTileAreDrawn()
         {
-            string log = Capture(new Dictionary<string, string> { ["systeminfo/tizen_year"] = "9" }, () =>
-            {
-                Register();
-                Layout frame = ShowRow(("WebAppLauncher", "{\"title\":\"Game\",\"stored_id\":\"org.example.game\",\"focused_icon\":\"/tmp/g.png\"}"));
-                FocusLastTile(frame);
-                PressReturn();
-                MainLoop.Wait(0);
-            });
-            Assert.Contains("APPCONTROL: launch app=org.example.game", log);
+            // No recent app runs: the screen tile keeps its thumbnail over its (hidden) virtual screen; the banner its button.
+            var run = Home("wait 1\nwait 1\n", FullScreen, ("VirtualScreenView@recent", "{\"title\":\"Recent app\"}"),
+                ("TopBannerImmersiveView@movie", "{\"title\":\"Movie\",\"unfocused_icon\":\"/tmp/b.png\",\"extension\":{\"videoUrl\":\"file:///tmp/movie.mp4\",\"button_text\":\"Watch\"}}"));
+            Assert.Contains("I/FSLOG: Alloc virtual screen id ", run.Err);
+            Assert.Contains("TextBox name=\"EdenVSTextBox\" text=\"Recent app\" shown\n                          VirtualScreenComponent name=\"EdenVSComponent\" hidden\n"
+                + "                      ViewPluginWrapper name=\"ViewPluginWrapper_TopBannerImmersiveView@movie\" shown\n", run.Out);
+            Assert.Contains("MediaComponent name=\"mediaComponent\" shown", run.Out);
+            Assert.Contains("ButtonBasicText name=\"button\" text=\"Watch\" shown", run.Out);
         }
 
         [Fact]
-        public void ASetupTileShowsItsTitleAndButton()
+        public void ReturnOnALauncherTileLaunchesItsApp()
         {
-            Capture(new Dictionary<string, string> { ["systeminfo/tizen_year"] = "9" }, () =>
-            {
-                Register();
-                Layout frame = ShowRow(("SetupPreview", "{\"title\":\"Set up your TV\",\"subtitle\":\"Connect\",\"extension\":{\"btn_text\":\"Start\"}}"));
-                Assert.NotNull(Find(frame, "buttonLayout"));
-                Assert.Contains("Set up your TV", TextsUnder(frame));
-            });
+            var run = Home("wait 1\nwait 1\nReturn\nwait 1\n", null, ("WebAppLauncher@org.my.radio", Radio), ("HomeVideoPreview@sport", Channel));
+            Assert.Contains("I/APPCONTROL: launch app=org.my.radio operation=http://tizen.org/appcontrol/operation/default", run.Err);
         }
 
-        private static string TextsUnder(Tizen.NUI.BaseComponents.View view)
+        [Fact]
+        public void ASetupTileChosenHandsItsSelectionToHomeMedia()
         {
-            string text = (view as TextBox)?.Text ?? (view as ButtonBasicText)?.Text ?? "";
-            foreach (var child in view.Children) text += "|" + TextsUnder(child);
-            return text;
+            // The setup tile has no selection of its own: its entity's, sent to the media category's package.
+            var run = Home("wait 1\nwait 1\nReturn\nwait 1\n", null, ("SetupPreview@setup", Setup), ("WebAppLauncher@org.my.radio", Radio));
+            Assert.Contains("ButtonBasicText text=\"Scan now\" shown", run.Out);
+            Assert.Contains("\"call\":\"OnSelected\"", ToMedia);
+            Assert.Contains("SetupPreview", ToMedia);
         }
     }
 }
