@@ -13,8 +13,8 @@
 // that id or the apps of that category (the "page" of "perpage" apps, with the category's totalCount), "…/categories/home" the rows of the items with a "store_row",
 // then the apps by category; "…/closed/beta/detail?activationcode=" and "…/closed/beta/review/<app id>" the app whose
 // "beta" has that code or target group tag, "…/beta/terms" the item's "betaTerms", "…/supported/apps?appids=" the released
-// versions; "…/digitalcopyright" the item's "copyright" notice; a catalogue file ("file_path") its
-// "file_content". Other paths: 404.
+// versions; "…/digitalcopyright" the item's "copyright" notice; at a path with no computed answer, a catalogue image
+// ("file_path" ending .png/.jpg/.jpeg) its "file_content". Other paths: 404.
 // It keeps each request line it got.
 using System;
 using System.Collections.Generic;
@@ -96,8 +96,8 @@ namespace SearchServer
                 query[Uri.UnescapeDataString(eq < 0 ? pair : pair.Substring(0, eq))] = eq < 0 ? "" : Uri.UnescapeDataString(pair.Substring(eq + 1).Replace('+', ' '));
             }
             JsonNode answer = Compute(path, query);
-            // A file of the catalogue ({"file_path": …, "file_content": …}, an image a tile loads) is sent as it is.
-            JsonObject file = items.FirstOrDefault(i => Text(i, "file_path") == path);
+            // A file of the catalogue ({"file_path": …, "file_content": …}, an image a tile loads) is sent as it is, where no answer is computed.
+            JsonObject file = answer != null ? null : items.FirstOrDefault(i => Text(i, "file_path") == path && Path.GetExtension(path) is ".png" or ".jpg" or ".jpeg");
             if (file != null) answer = file["file_content"]?.DeepClone();
             byte[] body = Encoding.UTF8.GetBytes(answer == null ? "{}" : file != null ? Text(file, "file_content") : answer.ToJsonString());
             string status = answer == null ? "404 Not Found" : "200 OK";

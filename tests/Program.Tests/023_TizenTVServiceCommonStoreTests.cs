@@ -601,6 +601,20 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void ReturnOnAMainPageTileOpensItsDetailOnceAndBackReturnsToTheMainPage()
+        {
+            string tour = "{\"type\":\"app\",\"domain\":[\"app\"],\"app_info\":{\"id\":\"org.example.tour\",\"title\":\"City Tour\",\"category\":\"Video\",\"fileSize\":\"2048\",\"fileExtension\":\"wgt\"}}";
+            using (var server = SearchServerHost.Start(tour))
+            {
+                // The first row (Video) ends with the added app.
+                var run = ProgramRun.Start(Part, Assembly, new string[0], "wait 2\nwait 1\nwait 1\nwait 1\nRight\nRight\nReturn\nwait 2\nXF86Back\nwait 1\n", Settings(server));
+                Assert.Single(server.Requests, r => r.StartsWith("GET /store/marketplace/v2/detail/org.example.tour?"));
+                Assert.Contains("Layout name=\"MainBgLayout\" shown", run.Out);
+                Assert.DoesNotContain("City Tour", run.Out);
+            }
+        }
+
+        [Fact]
         public void ARelatedAppChosenOnTheDetailOpensItsDetailAndBackReturnsToTheFirst()
         {
             string other = "{\"type\":\"app\",\"domain\":[\"app\"],\"app_info\":{\"id\":\"org.example.other\",\"title\":\"Other Game\",\"fileSize\":\"2048\",\"fileExtension\":\"wgt\",\"description\":\"Another game.\"}}";

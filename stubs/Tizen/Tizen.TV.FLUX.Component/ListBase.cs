@@ -206,10 +206,10 @@ namespace Tizen.TV.FLUX.Component
             }
         }
 
-        /// <summary>The release of Return goes to the list after its key handlers, and only when none of them took it.</summary>
-        protected override bool OnKeyEvent(object sender, View.KeyEventArgs e) => (e.Key.KeyPressedName != "Return" || e.Key.State == Key.StateType.Down) && OnKey(e.Key);
+        /// <summary>Return (its press and its release) goes to the list after its key handlers, and only when none of them took it.</summary>
+        protected override bool OnKeyEvent(object sender, View.KeyEventArgs e) => e.Key.KeyPressedName != "Return" && OnKey(e.Key);
 
-        internal override bool OnKeyNotConsumed(Key key) => key.KeyPressedName == "Return" && key.State == Key.StateType.Up && OnKey(key);
+        internal override bool OnKeyNotConsumed(Key key) => key.KeyPressedName == "Return" && OnKey(key);
 
         /// <summary>A vertical list moves between its items on Up/Down instead of Left/Right.</summary>
         protected virtual bool Vertical => false;
