@@ -206,10 +206,10 @@ namespace Tizen.TV.FLUX.Component
             }
         }
 
-        /// <summary>Return (its press and its release) goes to the list after its key handlers, and only when none of them took it.</summary>
-        protected override bool OnKeyEvent(object sender, View.KeyEventArgs e) => e.Key.KeyPressedName != "Return" && OnKey(e.Key);
+        /// <summary>The release of Return goes to the list after its key handlers, and only when none of them took it.</summary>
+        protected override bool OnKeyEvent(object sender, View.KeyEventArgs e) => (e.Key.KeyPressedName != "Return" || e.Key.State == Key.StateType.Down) && OnKey(e.Key);
 
-        internal override bool OnKeyNotConsumed(Key key) => key.KeyPressedName == "Return" && OnKey(key);
+        internal override bool OnKeyNotConsumed(Key key) => key.KeyPressedName == "Return" && key.State == Key.StateType.Up && OnKey(key);
 
         /// <summary>A vertical list moves between its items on Up/Down instead of Left/Right.</summary>
         protected virtual bool Vertical => false;
@@ -248,6 +248,8 @@ namespace Tizen.TV.FLUX.Component
                     else if (returnPressed)
                     {
                         returnPressed = false;
+                        // A list hidden since the press (its page left by the press) clicks nothing.
+                        for (View v = this; v != null; v = v.GetParent()) if (!v.Visibility) return true;
                         string type = Tizen.Applications.MainLoop.Now - returnPressedAt >= 1000 ? "LongPressExecute" : "Execute";
                         ItemClickEvent?.Invoke(this, new ItemClickEventArgs { ItemView = items[index], GroupIndex = 0, ItemIndex = index, Type = type });
                     }
