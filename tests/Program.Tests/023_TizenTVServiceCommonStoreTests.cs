@@ -460,6 +460,7 @@ namespace Program.Tests
                 Assert.Contains(server.Requests, r => r.StartsWith("GET /search?keyword=garden&method=text"));
                 Assert.Contains("RootLayout name=\"SearchAllView\" shown", run.Out);
                 Assert.Contains("AppsThumbView name=\"Garden Planner\" text=\"Garden Planner\"", run.Out);
+                Assert.DoesNotContain("SearchTextResources.resources.dll", run.Err);
 
                 var back = ProgramRun.Start(Part, Assembly, new string[0], search + "XF86Back\nwait 1\nXF86Back\nwait 1\n", Settings(server, online));
                 Assert.DoesNotContain("SearchAllView", back.Out);
