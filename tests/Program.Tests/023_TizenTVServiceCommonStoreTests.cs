@@ -460,6 +460,7 @@ namespace Program.Tests
                 Assert.Contains(server.Requests, r => r.StartsWith("GET /search?keyword=garden&method=text"));
                 Assert.Contains("RootLayout name=\"SearchAllView\" shown", run.Out);
                 Assert.Contains("AppsThumbView name=\"Garden Planner\" text=\"Garden Planner\"", run.Out);
+                Assert.DoesNotContain("SearchTextResources.resources.dll", run.Err);
 
                 var back = ProgramRun.Start(Part, Assembly, new string[0], search + "XF86Back\nwait 1\nXF86Back\nwait 1\n", Settings(server, online));
                 Assert.DoesNotContain("SearchAllView", back.Out);
@@ -597,6 +598,20 @@ namespace Program.Tests
                 Assert.Contains("Layout name=\"MainBgLayout\" shown", main.Out);
                 Assert.Contains("ListHEx name=\"MainView.AppList0\" shown", main.Out);
                 Assert.DoesNotContain("Main function exception", main.Err);
+            }
+        }
+
+        [Fact]
+        public void ReturnOnAMainPageTileOpensItsDetailOnceAndBackReturnsToTheMainPage()
+        {
+            string tour = "{\"type\":\"app\",\"domain\":[\"app\"],\"app_info\":{\"id\":\"org.example.tour\",\"title\":\"City Tour\",\"category\":\"Video\",\"fileSize\":\"2048\",\"fileExtension\":\"wgt\"}}";
+            using (var server = SearchServerHost.Start(tour))
+            {
+                // The first row (Video) ends with the added app.
+                var run = ProgramRun.Start(Part, Assembly, new string[0], "wait 2\nwait 1\nwait 1\nwait 1\nRight\nRight\nReturn\nwait 2\nXF86Back\nwait 1\n", Settings(server));
+                Assert.Single(server.Requests, r => r.StartsWith("GET /store/marketplace/v2/detail/org.example.tour?"));
+                Assert.Contains("Layout name=\"MainBgLayout\" shown", run.Out);
+                Assert.DoesNotContain("City Tour", run.Out);
             }
         }
 

@@ -248,6 +248,8 @@ namespace Tizen.TV.FLUX.Component
                     else if (returnPressed)
                     {
                         returnPressed = false;
+                        // A list hidden since the press (its page left by the press) clicks nothing.
+                        for (View v = this; v != null; v = v.GetParent()) if (!v.Visibility) return true;
                         string type = Tizen.Applications.MainLoop.Now - returnPressedAt >= 1000 ? "LongPressExecute" : "Execute";
                         ItemClickEvent?.Invoke(this, new ItemClickEventArgs { ItemView = items[index], GroupIndex = 0, ItemIndex = index, Type = type });
                     }
