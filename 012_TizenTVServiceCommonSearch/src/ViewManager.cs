@@ -1946,11 +1946,11 @@ namespace Tizen.TV.Service.CommonSearch
             {
                 cleanOldRecentKeywords = (Boolean)para;
             }
-            // In the landing state landingPageView must exist. Otherwise searchResultView must
-            // exist.
+            // In the landing state the focus goes to landingPageView, which only the search-all caller has.
+            // Otherwise searchResultView must exist.
             if (StateMachine.SearchResultViewState.shownViewType == StateMachine.Shown_View_Type.INIT_LANDING_PAGE_VIEW_TYPE)
             {
-                landingPageView.SetFocus(cleanOldRecentKeywords);
+                landingPageView?.SetFocus(cleanOldRecentKeywords);
             }
             else
             {

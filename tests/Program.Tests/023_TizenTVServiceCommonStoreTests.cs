@@ -465,6 +465,13 @@ namespace Program.Tests
                 var back = ProgramRun.Start(Part, Assembly, new string[0], search + "XF86Back\nwait 1\nXF86Back\nwait 1\n", Settings(server, online));
                 Assert.DoesNotContain("SearchAllView", back.Out);
                 Assert.Contains("Header name=\"MainView.Header\" text=\"COM_SID_HOME_CEFEB_APPS\" shown", back.Out);
+
+                // Offline: the search's network error popup, hidden with the window's focus, leaves the store running.
+                var noNetwork = new Dictionary<string, string> { ["network/default_gateway"] = "false" };
+                var offline = ProgramRun.Start(Part, Assembly, new string[0], "wait 2\nbixby DeepLink Sub_Menu=search keyword=pumpkin\nwait 2\npause\nwait 1\n", Settings(server, noNetwork));
+                Assert.Contains("PopupManager.cs: CreatePopup(154) > popup Type = ask_check_network", offline.Err);
+                Assert.DoesNotContain("Main function exception", offline.Err);
+                Assert.Contains("RootLayout name=\"SearchAllView\"", offline.Out);
             }
         }
 
