@@ -46,9 +46,15 @@ namespace Program.Tests
         [Fact]
         public void CardShowsTheStoredState()
         {
-            var run = Run("wait 1\n", Ready(("db/multicontrol/enable", "1")));
-            Assert.Contains("E/HOME_SIDEBAR: IsMultiControlEnable ON", run.Err);
-            Assert.DoesNotContain("IsMultiControlEnable OFF", run.Err);
+            foreach (var (value, state) in new[] { ("1", "ON"), ("0", "OFF") })
+            {
+                var home = Start("wait 1\n", Ready(("db/multicontrol/enable", value)));
+                Assert.Contains("E/HOME_SIDEBAR: IsMultiControlEnable " + state, home.Run.Err);
+                // The home shell shows the element at the row's index; it reads the first from the entity row itself.
+                var card = home.Entities().First(e => e.entityID == Id);
+                string current = card.elementIndex == 0 ? card.UIJson : home.Elements(Id)[card.elementIndex];
+                Assert.Contains("\"subtitle\":\"COM_SID_SECURITY_" + state + "\"", current);
+            }
         }
 
         [Fact]

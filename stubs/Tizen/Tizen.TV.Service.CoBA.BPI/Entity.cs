@@ -14,11 +14,16 @@ namespace Tizen.TV.Service.CoBA.BPI
 
         private Element currentElement;
 
-        /// <summary>The element shown now: the one set, else the element at ElementIndex.</summary>
+        /// <summary>The element shown now: the one set (ElementIndex becomes its index among Elements), else the element at ElementIndex.</summary>
         public Element CurrentElement
         {
             get => currentElement ?? (ElementIndex >= 0 && ElementIndex < Elements.Length ? Elements[ElementIndex] : null);
-            set => currentElement = value;
+            set
+            {
+                currentElement = value;
+                int index = Elements == null ? -1 : global::System.Array.IndexOf(Elements, value);
+                if (index >= 0) ElementIndex = index;
+            }
         }
 
         public virtual void OnSelected(Element element) { }

@@ -155,7 +155,7 @@ namespace Tizen.TV.Service.CoBA.BusinessData
                 dbElement.elementFocusable = element.Focusable;
             }
             Db.Update(dbElement);
-            int first = Order(entity?.childElementList).DefaultIfEmpty(dbElement.UID).First();
+            int first = Order(entity?.childElementList).DefaultIfEmpty(entity == null ? dbElement.UID : GetElementListOfEntity(handler, entity).Min(e => e.UID)).First();
             if (entity != null && first == dbElement.UID) CopyFirstElement(entity, dbElement);
         }
 
