@@ -112,7 +112,7 @@ namespace Tizen.Tv.App.CoBA.ViewDB
         public void OnFocused(int UID, bool focused)
         {
             var entity = GetEntity(UID)?.entity;
-            if (focused) entity?.OnFocused();
+            if (focused) entity?.Focus();
             else entity?.OnUnfocused();
         }
 
@@ -124,7 +124,7 @@ namespace Tizen.Tv.App.CoBA.ViewDB
             Entity entity = Find(strUID);
             if (entity == null) return false;
             Element[] elements = entity.Elements;
-            entity.OnSelected(elements != null && elementIndex >= 0 && elementIndex < elements.Length ? elements[elementIndex] : null);
+            entity.Select(elements != null && elementIndex >= 0 && elementIndex < elements.Length ? elements[elementIndex] : null);
             return true;
         }
 

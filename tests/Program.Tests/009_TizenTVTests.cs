@@ -47,7 +47,7 @@ namespace Program.Tests
         private static ProgramRun Run(string input, Dictionary<string, string> settings, bool hook = false, bool keep = false)
         {
             // The tab's data cache and the view database from an earlier run would stand in for the store's answer.
-            if (!keep) System.IO.File.Delete("/home/owner/share/AppsTab/dataCache/DataCache.dat");
+            if (!keep && File.Exists("/home/owner/share/AppsTab/dataCache/DataCache.dat")) File.Delete("/home/owner/share/AppsTab/dataCache/DataCache.dat");
             if (!keep && Directory.Exists(HomeRun.Folder("com.quavilor.tv.home.media"))) Directory.Delete(HomeRun.Folder("com.quavilor.tv.home.media"), true);
             var environment = hook ? new Dictionary<string, string> { ["DOTNET_STARTUP_HOOKS"] = typeof(StartupHook).Assembly.Location } : null;
             string built = Path.Combine(Path.GetTempPath(), "apps-built-" + Guid.NewGuid().ToString("N"));
@@ -140,6 +140,21 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void AFocusAndASelectionFromTheHomeReachTheirRows()
+        {
+            // The home shell's focus on the installed game's tile (UID 11, My Apps), then its selection of the genre tile (UID 8, Genres):
+            // the genre row logs the focus moving in from the other row.
+            ProgramRun run;
+            using (var store = Store("{\"store_row\":{\"id\":\"GENRE\",\"title\":\"Genres\",\"items\":[{\"categoryId\":\"puzzle\",\"title\":\"Puzzle\",\"subtitle\":\"\",\"thumbnail\":\"http://127.0.0.1:1/p.png\"}]}}"))
+            {
+                run = Run("BUILT\nipc DGB_STUB OnCompEvents KEY_FIRST_PARAM=[{\"type\":\"OnFocused\",\"UID\":\"11\",\"layerIndex\":\"1\",\"ItemIndex\":\"0\"}]\n"
+                    + "sleep 1\nwait 1\nipc DGB_STUB OnSelected KEY_FIRST_PARAM=8 RemoteType=1\nwait 1\n", Online(store), hook: true);
+            }
+            Assert.Contains("E/APPS#: last title : My Apps,current title : Genres", run.Err);
+            Assert.Contains("eventName = CATEGORY_FOCUS", run.Err);
+        }
+
+        [Fact]
         public void AnOfferOfTheStoresBenefitRowOpensThePromotionAppOnIt()
         {
             ProgramRun run;
@@ -216,7 +231,7 @@ namespace Program.Tests
             HomeRun.Start("011_ComQuavilorTVHomeSidebar", "Com.Quavilor.TV.Home.Sidebar", "com.quavilor.tv.home.sidebar", "wait 1\n", null);
             string media = HomeRun.Folder("com.quavilor.tv.home.media");
             if (Directory.Exists(media)) Directory.Delete(media, true);
-            File.Delete("/home/owner/share/AppsTab/dataCache/DataCache.dat");
+            if (File.Exists("/home/owner/share/AppsTab/dataCache/DataCache.dat")) File.Delete("/home/owner/share/AppsTab/dataCache/DataCache.dat");
             string ipc = Path.Combine(Path.GetTempPath(), "coba-ipc-" + Guid.NewGuid().ToString("N").Substring(0, 8));
             string done = Path.Combine(ipc, "shell-done"), ready = Path.Combine(ipc, "shell-ready"), popup = Path.Combine(ipc, "popup");
             Directory.CreateDirectory(ipc);

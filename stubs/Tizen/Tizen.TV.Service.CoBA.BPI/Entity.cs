@@ -1,5 +1,5 @@
 // Stand-in for the CoBA business-plug-in interface's entity (a view item and its elements): the view database
-// calls its On… methods when the view reports a selection, a move, showing, hiding or focus.
+// calls its On… methods when the view reports a move, showing or hiding, and Select / Focus for a selection or focus.
 namespace Tizen.TV.Service.CoBA.BPI
 {
     public class Entity
@@ -27,6 +27,19 @@ namespace Tizen.TV.Service.CoBA.BPI
         }
 
         public virtual void OnSelected(Element element) { }
+        /// <summary>The view selected the entity with that element: its parent hears of it first (see Component), then the entity.</summary>
+        public void Select(Element element)
+        {
+            ToParent(false);
+            OnSelected(element);
+        }
+        /// <summary>The view focused the entity: its parent hears of it first (see Component), then the entity.</summary>
+        public void Focus()
+        {
+            ToParent(true);
+            OnFocused();
+        }
+        internal virtual void ToParent(bool focused) { }
         /// <summary>The view chose the current element's menu item at that index: the item is selected.</summary>
         public virtual void OnMenuSelected(int menuIndex)
         {

@@ -37,6 +37,7 @@ namespace Tizen.TV.Service.CoBA.Core
         private readonly List<Component> children = new List<Component>();
         private TextLabel view;
         private bool viewUpdated;
+        private Component focusedChild;
 
         private static readonly List<Component> live = new List<Component>();
 
@@ -120,6 +121,16 @@ namespace Tizen.TV.Service.CoBA.Core
 
         public virtual void OnChildEvent(ChildEvent type, Component comp)
         {
+        }
+
+        /// <summary>A component's selection (SelCh) or focus (FocusedCh, then FocusedChChanged when the parent's focused child changes) goes to its parent.</summary>
+        internal override void ToParent(bool focused)
+        {
+            if (Parent is not Component parent) return;
+            parent.OnChildEvent(focused ? ChildEvent.FocusedCh : ChildEvent.SelCh, this);
+            if (!focused || parent.focusedChild == this) return;
+            parent.focusedChild = this;
+            parent.OnChildEvent(ChildEvent.FocusedChChanged, this);
         }
 
         /// <summary>Called before the component first runs.</summary>

@@ -137,8 +137,7 @@ namespace Tizen.TV.Service.CoBA2.Core
             switch (words[0])
             {
                 case "select":
-                    (comp.Parent as Component)?.OnChildEvent(ChildEvent.SelCh, comp);
-                    comp.OnSelected(comp.CurrentElement);
+                    comp.Select(comp.CurrentElement);
                     break;
                 case "move" when words.Length > 3:
                     comp.OnMove(int.Parse(words[2]), int.Parse(words[3]));
