@@ -389,9 +389,10 @@ namespace Program.Tests
             {
                 run = Run("BUILT\ncoba menu DOWNLOADED-0-org.example.game ATLauncherMenuReinstall\nwait 1\ncoba menu DOWNLOADED-0-org.example.game ATLauncherMenuCancel\nsleep 5\nwait 1\nwait 5\n", Online(store), hook: true);
             }
-            // The service stops the install and tells 003's monitor; the install never completes.
+            // The service stops the install and tells 003's monitor, which hears of the install no more; it never completes.
             Assert.Contains("WAS: cancel org.example.game", run.Err);
             Assert.Contains("storeId = org.example.game, type = WAS_EVENT_DOWNLOAD_CANCELED", run.Err);
+            Assert.Equal(run.Err.IndexOf("storeId = org.example.game, type = WAS_EVENT_DOWNLOAD_CANCELED"), run.Err.LastIndexOf("storeId = org.example.game, type = "));
             Assert.Contains("WAS: install app= operation= extra={id=org.example.game, reinstall=true}", run.Err);
             Assert.DoesNotContain("DOWNLOADED-0-org.example.game, install_progress = 100", run.Err);
         }

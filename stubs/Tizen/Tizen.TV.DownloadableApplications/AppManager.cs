@@ -200,7 +200,12 @@ namespace Tizen.TV.DownloadableApplications
             foreach (var handler in all) handler?.Invoke(id, type, progress, error, IntPtr.Zero);
         }
 
-        private static void Raise(Running run, CallBackEventType type, int progress, ErrorCodeEnum error = ErrorCodeEnum.None) => Raise(run.Id, run.Handlers.ToArray(), type, progress, error);
+        private static void Raise(Running run, CallBackEventType type, int progress, ErrorCodeEnum error = ErrorCodeEnum.None)
+        {
+            InstallEventHandler[] own;
+            lock (running) own = run.Handlers.ToArray();
+            Raise(run.Id, own, type, progress, error);
+        }
 
         /// <summary>Whether the package's size is over the device's free space.</summary>
         private static bool NoRoom(string id) =>
@@ -209,23 +214,28 @@ namespace Tizen.TV.DownloadableApplications
         private static void Start(string id, string title, InstallEventHandler handler)
         {
             if (string.IsNullOrEmpty(id)) return;
-            if (running.TryGetValue(id, out Running busy))
-            {
-                if (!busy.Handlers.Contains(handler)) busy.Handlers.Add(handler);
-                return;
-            }
             var run = new Running { Id = id, Title = title ?? DeviceStore.GetString("was/catalog/" + id + "/title") };
-            run.Handlers.Add(handler);
-            running[id] = run;
+            lock (running)
+            {
+                if (running.TryGetValue(id, out Running busy))
+                {
+                    if (!busy.Handlers.Contains(handler)) busy.Handlers.Add(handler);
+                    return;
+                }
+                run.Handlers.Add(handler);
+                running[id] = run;
+            }
             Raise(run, CallBackEventType.InvokeEventType, 0);
             Step(run, 0);
         }
 
+        /// <summary>The install's next step a second later, raised under the lock that a cancel (from any thread) takes to end it: none after a cancel.</summary>
         private static void Step(Running run, int step)
         {
-            run.Timer = Tizen.Applications.MainLoop.AddTimer(1000, () =>
+            run.Timer = Tizen.Applications.MainLoop.AddTimer(1000, () => { lock (running) Next(); });
+            void Next()
             {
-                if (!running.ContainsKey(run.Id)) return;
+                if (running.GetValueOrDefault(run.Id) != run) return;
                 step++;
                 if (step == 1 && NoRoom(run.Id))
                 {
@@ -247,7 +257,7 @@ namespace Tizen.TV.DownloadableApplications
                     return;
                 }
                 Step(run, step);
-            });
+            }
         }
 
         public void Install(InstallControl installControl, InstallEventHandler handler)
@@ -302,10 +312,14 @@ namespace Tizen.TV.DownloadableApplications
         public void CancelDownload(InstallControl installControl, InstallEventHandler handler)
         {
             Request("cancel", installControl?.Id);
-            if (installControl?.Id == null || !running.TryGetValue(installControl.Id, out Running run)) return;
-            Tizen.Applications.MainLoop.RemoveTimer(run.Timer);
-            running.Remove(run.Id);
-            if (handler != null && !run.Handlers.Contains(handler)) run.Handlers.Add(handler);
+            Running run;
+            lock (running)
+            {
+                if (installControl?.Id == null || !running.TryGetValue(installControl.Id, out run)) return;
+                Tizen.Applications.MainLoop.RemoveTimer(run.Timer);
+                running.Remove(run.Id);
+                if (handler != null && !run.Handlers.Contains(handler)) run.Handlers.Add(handler);
+            }
             Raise(run, CallBackEventType.DownloadCancelEventType, 0);
         }
 
@@ -324,7 +338,7 @@ namespace Tizen.TV.DownloadableApplications
         {
             if (installControl?.Id == null) return;
             lock (monitors) monitors.Remove(installControl.Id);
-            if (running.TryGetValue(installControl.Id, out Running run)) run.Handlers.Clear();
+            lock (running) if (running.TryGetValue(installControl.Id, out Running run)) run.Handlers.Clear();
         }
 
         public void MultiUninstall(string[] storeIds, int count, InstallEventHandler handler, IntPtr userData)
@@ -341,7 +355,7 @@ namespace Tizen.TV.DownloadableApplications
         public List<InstallingApp> GetInstallingApps()
         {
             var apps = new List<InstallingApp>();
-            foreach (var run in running.Values) apps.Add(new InstallingApp { Id = run.Id, Title = run.Title });
+            lock (running) foreach (var run in running.Values) apps.Add(new InstallingApp { Id = run.Id, Title = run.Title });
             return apps;
         }
 
