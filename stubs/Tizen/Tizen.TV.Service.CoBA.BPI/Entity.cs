@@ -1,5 +1,5 @@
 // Stand-in for the CoBA business-plug-in interface's entity (a view item and its elements): the view database
-// calls its On… methods when the view reports a selection, a move, showing, hiding or focus.
+// calls its On… methods when the view reports a move, showing or hiding, and Select / Focus for a selection or focus.
 namespace Tizen.TV.Service.CoBA.BPI
 {
     public class Entity
@@ -14,14 +14,32 @@ namespace Tizen.TV.Service.CoBA.BPI
 
         private Element currentElement;
 
-        /// <summary>The element shown now: the one set, else the element at ElementIndex.</summary>
+        /// <summary>The element shown now: the one set (ElementIndex becomes its index among Elements), else the element at ElementIndex.</summary>
         public Element CurrentElement
         {
             get => currentElement ?? (ElementIndex >= 0 && ElementIndex < Elements.Length ? Elements[ElementIndex] : null);
-            set => currentElement = value;
+            set
+            {
+                currentElement = value;
+                int index = Elements == null ? -1 : global::System.Array.IndexOf(Elements, value);
+                if (index >= 0) ElementIndex = index;
+            }
         }
 
         public virtual void OnSelected(Element element) { }
+        /// <summary>The view selected the entity with that element: its parent hears of it first (see Component), then the entity.</summary>
+        public void Select(Element element)
+        {
+            ToParent(false);
+            OnSelected(element);
+        }
+        /// <summary>The view focused the entity: its parent hears of it first (see Component), then the entity.</summary>
+        public void Focus()
+        {
+            ToParent(true);
+            OnFocused();
+        }
+        internal virtual void ToParent(bool focused) { }
         /// <summary>The view chose the current element's menu item at that index: the item is selected.</summary>
         public virtual void OnMenuSelected(int menuIndex)
         {
