@@ -220,9 +220,11 @@ namespace Program.Tests
             Assert.Contains("BillingTextTileTripleLine name=\"TextTile\" text=\"Weekly\"", run.Out);
             Assert.Contains("PAY_RESULT=180, PAY_DETAIL={\"InvoiceRefundCount\":\"0\"", run.Err);
 
-            // From 2025 only HistoryDetail 2 is served: the parameter error, and its OK replies cancelled.
+            // From 2025 only HistoryDetail 2 is served: the parameter error, whose OK closes it and leaves, replying cancelled.
             var refused = Run("wait 2\nReturn\nwait 1\n", null, "OPEN_DEEPLINK_TYPE=5", data);
-            Assert.Contains("BillingPopup text=\"COM_SID_ERROR_KR_ERROR | history type not support [COM_TV_SID_OK]\" shown", refused.Out);
+            Assert.Contains("title: COM_SID_ERROR_KR_ERROR, description:history type not support, btnText:COM_TV_SID_OK", refused.Err);
+            Assert.Contains("Button back: Button1Click", refused.Err);
+            Assert.DoesNotContain("BillingPopup", refused.Out);
             Assert.DoesNotContain("request_api getPurchaseHistory", refused.Err);
             Assert.Contains("reply Succeeded extra={PAY_RESULT=179, PAY_DETAIL= }", refused.Err);
         }

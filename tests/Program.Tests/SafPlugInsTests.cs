@@ -242,7 +242,7 @@ namespace Program.Tests
                 plugin.Init(root, null, (s, d) => events.Add(EventType(d) + " " + (d as System.Text.Json.Nodes.JsonObject)?["FocusButtonIndex"]));
                 plugin.Show(MsgBoxJson);
                 Assert.Contains("PopupBottom name=\"MessageBoxPopup\" text=\"Delete | Delete the app? [Delete|Cancel]\" shown", Window.Instance.PrintTree());
-                Assert.Contains("ButtonBasicText name=\"Button1\" text=\"Cancel\" shown", Window.Instance.PrintTree());
+                Assert.Contains("ButtonBasicText name=\"Button2\" text=\"Cancel\" shown", Window.Instance.PrintTree());
             });
             Window.Instance.GetDefaultLayer().Remove(root);
             Assert.Equal(new List<string>
@@ -313,7 +313,7 @@ namespace Program.Tests
             });
             Window.Instance.GetDefaultLayer().Remove(root);
             Assert.Contains("PopupBottom name=\"NetErrorPopup\" text=\"TV_SID_CBJAN_NO_WIFI_CONNECTION | COM_SID_TV_CONNECT_WIFI_CONNECTION_CONNECT_WIFI_NETWORK_KR_PRINCIPLE [TV_SID_CONNECT|COM_SID_CANCEL]\" shown", tree);
-            Assert.Contains("ButtonBasicText name=\"Button0\" text=\"TV_SID_CONNECT\" shown", tree);
+            Assert.Contains("ButtonBasicText name=\"Button1\" text=\"TV_SID_CONNECT\" shown", tree);
             Assert.Equal("event_net_error_popup_shown wifi_connect_error  ", events[0]);
             Assert.Equal("event_net_error_popup_button_clicked wifi_connect_error 0 Wireless", events[1]);
 
@@ -329,7 +329,7 @@ namespace Program.Tests
             });
             Window.Instance.GetDefaultLayer().Remove(root);
             Assert.Contains("PopupBottom name=\"NetErrorPopup\" text=\"TV_SID_FRAMETV_NETWORK_ERROR | TV_SID_CBJAN_UNABLE_CONNECT_NW_TROUBLESHOOT_CONNECTION [COM_TV_SID_TROUBLESHOOT|COM_SID_CANCEL]\" shown", tree);
-            Assert.Contains("ButtonBasicText name=\"Button0\" text=\"COM_TV_SID_TROUBLESHOOT\" shown", tree);
+            Assert.Contains("ButtonBasicText name=\"Button1\" text=\"COM_TV_SID_TROUBLESHOOT\" shown", tree);
         }
 
         private static void WaitUntil(Func<bool> done)

@@ -85,7 +85,7 @@ namespace Tizen.TV.FLUX.Component
                 while (buttons.Count < value)
                 {
                     int index = buttons.Count;
-                    var button = new ButtonBasicText { Name = "Button" + index };
+                    var button = new ButtonBasicText { Name = "Button" + (index + 1) };
                     button.FocusGained += (s, e) => OnButtonFocused(index);
                     buttons.Add(button);
                     buttonArea.Add(button);
