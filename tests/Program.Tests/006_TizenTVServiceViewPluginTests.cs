@@ -13,7 +13,7 @@ namespace Program.Tests
     /// 006: the home's tiles from the home shell's start (014, beside the sidebar 011). Home Media's view database is
     /// written as data before the shell starts, as 005 writes it: the media category's tab, a category row and its
     /// content row, whose entities are of 006's class ids (component id "Class@instance"), then db_ready. Such a
-    /// database stands for the media category's own package. The first tile of the row takes the focus.
+    /// database stands for the media category's own package. The first tile of the row takes the focus; Right moves it on.
     /// </summary>
     [Collection("Home")]
     public class HomeTileViewPluginTests
@@ -112,10 +112,10 @@ namespace Program.Tests
         public void TheFocusedLiveTilePlaysItsChannelInTheTvPreviewWherePigAutoPlayIsSupportedOnly()
         {
             var supported = new Dictionary<string, string>(FullScreen) { ["systeminfo/com.quavilor/featureconf/eden.pig_autoplay_support"] = "true" };
-            var run = Home("wait 1\nwait 1\nwait 3\n", supported, ("HomeVideoPreview@sport", Channel));
+            var run = Home("wait 1\nwait 1\nRight\nwait 3\n", supported, ("WebAppLauncher@org.my.radio", Radio), ("HomeVideoPreview@sport", Channel));
             Assert.Contains("I/DEVICE: set tvservice/preview_source=0\nI/DEVICE: set tvservice/preview_service_id=1001", run.Err);
 
-            run = Home("wait 1\nwait 1\nwait 3\n", FullScreen, ("HomeVideoPreview@sport", Channel));
+            run = Home("wait 1\nwait 1\nRight\nwait 3\n", FullScreen, ("WebAppLauncher@org.my.radio", Radio), ("HomeVideoPreview@sport", Channel));
             Assert.Contains("Skip AutoPlay", run.Err);
             Assert.DoesNotContain("tvservice/preview_service_id", run.Err);
         }
@@ -123,27 +123,29 @@ namespace Program.Tests
         [Fact]
         public void ReturnOnAChannelTileTunesTheTvViewerToIt()
         {
-            var run = Home("wait 1\nwait 1\nReturn\nwait 1\n", FullScreen, ("HomeVideoPreview@sport", Channel));
+            var run = Home("wait 1\nwait 1\nRight\nReturn\nwait 1\n", FullScreen, ("WebAppLauncher@org.my.radio", Radio), ("HomeVideoPreview@sport", Channel));
             Assert.Matches("APPCONTROL: launch app=org.tizen.tv-viewer .*change_source=0, .*change_source_with_svcid=1001", run.Err);
         }
 
         [Fact]
-        public void TheVirtualScreenTileAndTheBannerVideoTileAreDrawn()
+        public void TheVirtualScreenTileIsDrawnAndTheBannerTileFocusedPlaysItsVideo()
         {
-            // No recent app runs: the screen tile keeps its thumbnail over its (hidden) virtual screen; the banner its button.
-            var run = Home("wait 1\nwait 1\n", FullScreen, ("VirtualScreenView@recent", "{\"title\":\"Recent app\"}"),
+            // No recent app runs: the screen tile keeps its thumbnail over its (hidden) virtual screen. Right focuses the
+            // banner, whose video plays in its media component, under its button.
+            var run = Home("wait 1\nwait 1\nRight\nwait 1\n", FullScreen, ("VirtualScreenView@recent", "{\"title\":\"Recent app\"}"),
                 ("TopBannerImmersiveView@movie", "{\"title\":\"Movie\",\"unfocused_icon\":\"/tmp/b.png\",\"extension\":{\"videoUrl\":\"file:///tmp/movie.mp4\",\"button_text\":\"Watch\"}}"));
             Assert.Contains("I/FSLOG: Alloc virtual screen id ", run.Err);
             Assert.Contains("TextBox name=\"EdenVSTextBox\" text=\"Recent app\" shown\n                          VirtualScreenComponent name=\"EdenVSComponent\" hidden\n"
                 + "                      ViewPluginWrapper name=\"ViewPluginWrapper_TopBannerImmersiveView@movie\" shown\n", run.Out);
-            Assert.Contains("MediaComponent name=\"mediaComponent\" shown", run.Out);
+            Assert.Contains("I/FSLOG: video state: Ready", run.Err);
+            Assert.Matches("MediaComponent name=\"mediaComponent\" shown\n *VideoCanvasView shown\n", run.Out);
             Assert.Contains("ButtonBasicText name=\"button\" text=\"Watch\" shown", run.Out);
         }
 
         [Fact]
         public void ReturnOnALauncherTileLaunchesItsApp()
         {
-            var run = Home("wait 1\nwait 1\nReturn\nwait 1\n", null, ("WebAppLauncher@org.my.radio", Radio), ("HomeVideoPreview@sport", Channel));
+            var run = Home("wait 1\nwait 1\nRight\nReturn\nwait 1\n", null, ("HomeVideoPreview@sport", Channel), ("WebAppLauncher@org.my.radio", Radio));
             Assert.Contains("I/APPCONTROL: launch app=org.my.radio operation=http://tizen.org/appcontrol/operation/default", run.Err);
         }
 
@@ -151,7 +153,7 @@ namespace Program.Tests
         public void ASetupTileChosenHandsItsSelectionToHomeMedia()
         {
             // The setup tile has no selection of its own: its entity's, sent to the media category's package.
-            var run = Home("wait 1\nwait 1\nReturn\nwait 1\n", null, ("SetupPreview@setup", Setup), ("WebAppLauncher@org.my.radio", Radio));
+            var run = Home("wait 1\nwait 1\nRight\nReturn\nwait 1\n", null, ("WebAppLauncher@org.my.radio", Radio), ("SetupPreview@setup", Setup));
             Assert.Contains("ButtonBasicText text=\"Scan now\" shown", run.Out);
             Assert.Contains("\"call\":\"OnSelected\"", ToMedia);
             Assert.Contains("SetupPreview", ToMedia);

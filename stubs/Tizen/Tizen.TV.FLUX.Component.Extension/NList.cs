@@ -334,6 +334,9 @@ namespace Tizen.TV.FLUX.Component.Extension
             int[] param = { previous?.group ?? -1, previous?.item ?? -1, current?.group ?? -1, current?.item ?? -1 };
             object[] data = { previous?.view, current?.view };
             void Raise(ListEventType type) => ListEvent?.Invoke(this, new ListEventArgs { EventType = type, GroupIndex = param[2], ItemIndex = param[3], param = param, data = data });
+            // The key focus coming onto an item's part is the item's own focus too, and leaving it the item's loss.
+            if (previous != null && previous.Value.view != current?.view && e.Previous != previous.Value.view) previous.Value.view.RaiseFocusLost();
+            if (current != null && current.Value.view != previous?.view && e.Current != current.Value.view) current.Value.view.RaiseFocusGained();
             if (current != null && previous == null) Raise(ListEventType.FocusGained);
             if (current != null) Raise(ListEventType.Focused);
             if (current == null) Raise(ListEventType.FocusLost);
@@ -440,9 +443,13 @@ namespace Tizen.TV.FLUX.Component.Extension
             return false;
         }
 
-        /// <summary>Return on an item that neither the item nor the list's key handlers consumed executes the item.</summary>
+        /// <summary>Return on an item that neither the item nor the list's key handlers consumed executes the item; Left and
+        /// Right put the key focus on the item before or after it (a scroll view's rows are not stepped so).</summary>
         internal override bool OnKeyNotConsumed(Key key)
         {
+            int step = key.State != Key.StateType.Down || this is NScrollView ? 0 : key.KeyPressedName == "Right" ? 1 : key.KeyPressedName == "Left" ? -1 : 0;
+            View next = step == 0 ? null : ItemAfter(FocusManager.Instance.GetCurrentFocusView(), step);
+            if (next != null) return TakeItemFocus(next);
             var entry = key.State == Key.StateType.Down && key.KeyPressedName == "Return" ? ItemOf(FocusManager.Instance.GetCurrentFocusView()) : null;
             if (entry == null || ItemClickEvent == null) return base.OnKeyNotConsumed(key);
             ItemClickEvent.Invoke(this, new ItemClickEventArgs { Type = "Execute", GroupIndex = entry.Value.group, ItemIndex = entry.Value.item });
