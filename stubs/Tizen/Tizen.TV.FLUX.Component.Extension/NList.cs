@@ -287,12 +287,13 @@ namespace Tizen.TV.FLUX.Component.Extension
             return at >= 0 && at < items.Count ? items[at].view : null;
         }
 
+        /// <summary>The item's first focusable part; a list in it that has a focused item takes the key focus onto that item.</summary>
         private static View FirstFocusable(View view)
         {
             foreach (View child in view.Children)
             {
                 if (!child.Visibility) continue;
-                if (child.Focusable) return child;
+                if (child.Focusable || (child is NList list && list.focusedItem != null && list.items.Exists(e => e.view == list.focusedItem))) return child;
                 View inner = FirstFocusable(child);
                 if (inner != null) return inner;
             }
