@@ -137,7 +137,8 @@ namespace Program.Tests
             Assert.Contains("I/FSLOG: Alloc virtual screen id ", run.Err);
             Assert.Contains("TextBox name=\"EdenVSTextBox\" text=\"Recent app\" shown\n                          VirtualScreenComponent name=\"EdenVSComponent\" hidden\n"
                 + "                      ViewPluginWrapper name=\"ViewPluginWrapper_TopBannerImmersiveView@movie\" shown\n", run.Out);
-            Assert.Contains("I/FSLOG: video state: Ready", run.Err);
+            Assert.Contains("I/FSLOG: video state: Ready", run.Err.Substring(run.Err.IndexOf("Key: Right")));
+            Assert.DoesNotContain("StartMediaContent", run.Err.Substring(0, run.Err.IndexOf("Key: Right")));
             Assert.Matches("MediaComponent name=\"mediaComponent\" shown\n *VideoCanvasView shown\n", run.Out);
             Assert.Contains("ButtonBasicText name=\"button\" text=\"Watch\" shown", run.Out);
         }
