@@ -49,7 +49,7 @@ namespace Program.Tests
         [Fact]
         public void TheHomeDrawsTheStoresGenreRowWithTheGenreImageCachedAndAGenreChosenOpensItInTheStore()
         {
-            File.Delete(AppsTabLocalStorage.IMAGE_PATH + "1-3-games.png");
+            if (File.Exists(AppsTabLocalStorage.IMAGE_PATH + "1-3-games.png")) File.Delete(AppsTabLocalStorage.IMAGE_PATH + "1-3-games.png");
             using var store = HomeTiles.Store("{\"store_row\":{\"id\":\"GENRE\",\"title\":\"Genres\"}}", "{\"file_path\":\"/genre/games.png\",\"file_content\":\"PNGDATA\"}");
             HomeTiles home = HomeTiles.Start(store, Game, "GENRE-0-Games", "wait 1\nReturn\nwait 1\nwait 1\nwait 1\n");
             Assert.Contains("ImageBox name=\"1-2-1\" url=\"" + store.Url + "/genre/video.png\" shown\n                              Layout name=\"1-2-2\" shown\n                                TextBox name=\"1-2-2-1\" text=\"Video\"", home.Shell.Out);

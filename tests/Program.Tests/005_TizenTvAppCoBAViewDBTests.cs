@@ -85,7 +85,7 @@ namespace Program.Tests
         public void AMoveFromTheHomeReachesTheAppsTabRowWhoseTilesAreStoredInTheNewOrder()
         {
             // Home Media's apps tab (009): the Downloaded row (row 7) of the store's home holds the two installed apps.
-            File.Delete("/home/owner/share/AppsTab/dataCache/DataCache.dat");
+            if (File.Exists("/home/owner/share/AppsTab/dataCache/DataCache.dat")) File.Delete("/home/owner/share/AppsTab/dataCache/DataCache.dat");
             string empty = "{\"rsp\":{\"stat\":\"ok\",\"err\":null,\"apps\":[{\"items\":[]}],\"categories\":[]}}";
             using var store = SearchServer.SearchServerHost.Start(new[] { "{\"store_row\":{\"id\":\"DOWNLOADED\",\"title\":\"My Apps\"}}" }
                 .Concat(new[] { "/store/firstscreen/v2/accelerator/APPS", "/apps/marketplace/v2/dynamic/EDITORSCHOICE/apps", "/apps/marketplace/v1/categories/apps" }

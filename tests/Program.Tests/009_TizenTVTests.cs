@@ -47,7 +47,7 @@ namespace Program.Tests
         private static ProgramRun Run(string input, Dictionary<string, string> settings, bool hook = false, bool keep = false)
         {
             // The tab's data cache and the view database from an earlier run would stand in for the store's answer.
-            if (!keep) System.IO.File.Delete("/home/owner/share/AppsTab/dataCache/DataCache.dat");
+            if (!keep && File.Exists("/home/owner/share/AppsTab/dataCache/DataCache.dat")) File.Delete("/home/owner/share/AppsTab/dataCache/DataCache.dat");
             if (!keep && Directory.Exists(HomeRun.Folder("com.quavilor.tv.home.media"))) Directory.Delete(HomeRun.Folder("com.quavilor.tv.home.media"), true);
             var environment = hook ? new Dictionary<string, string> { ["DOTNET_STARTUP_HOOKS"] = typeof(StartupHook).Assembly.Location } : null;
             string built = Path.Combine(Path.GetTempPath(), "apps-built-" + Guid.NewGuid().ToString("N"));
@@ -216,7 +216,7 @@ namespace Program.Tests
             HomeRun.Start("011_ComQuavilorTVHomeSidebar", "Com.Quavilor.TV.Home.Sidebar", "com.quavilor.tv.home.sidebar", "wait 1\n", null);
             string media = HomeRun.Folder("com.quavilor.tv.home.media");
             if (Directory.Exists(media)) Directory.Delete(media, true);
-            File.Delete("/home/owner/share/AppsTab/dataCache/DataCache.dat");
+            if (File.Exists("/home/owner/share/AppsTab/dataCache/DataCache.dat")) File.Delete("/home/owner/share/AppsTab/dataCache/DataCache.dat");
             string ipc = Path.Combine(Path.GetTempPath(), "coba-ipc-" + Guid.NewGuid().ToString("N").Substring(0, 8));
             string done = Path.Combine(ipc, "shell-done"), ready = Path.Combine(ipc, "shell-ready"), popup = Path.Combine(ipc, "popup");
             Directory.CreateDirectory(ipc);
@@ -419,7 +419,7 @@ namespace Program.Tests
 }
 
 /// <summary>
-/// Loaded into a program that hosts the apps tab, or the home shell beside it (DOTNET_STARTUP_HOOKS, through StartupHook):
+/// Loaded into a program that hosts the apps tab, the home shell beside it, or the store (DOTNET_STARTUP_HOOKS, through StartupHook):
 /// "until PATH" (see below), "apps-refresh MS" sets the tab's 2-hour data refresh to MS milliseconds.
 /// </summary>
 internal static class AppsTabHook

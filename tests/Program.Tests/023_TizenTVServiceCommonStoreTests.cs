@@ -537,7 +537,12 @@ namespace Program.Tests
             {
                 var synced = new Dictionary<string, string> { ["was/sync_status"] = "InSync" };
                 string input = "wait 2\nReturn\nwait 1\npause\nresume\nwait 1\nwait 1\nwait 1\nwait 1\nwait 1\n";
-                var run = ProgramRun.Start(Part, Assembly, new[] { Detail, "widget_id=org.example.game" }, input, Settings(server, synced));
+                // The install list is read on the thread pool at once: the loop's clock stands still until the log shows it.
+                string installing = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "store-installing-" + System.Guid.NewGuid().ToString("N"));
+                var run = ProgramRun.Start(Part, Assembly, new[] { Detail, "widget_id=org.example.game" }, input.Replace("resume\n", "resume\nuntil " + installing + "\n"),
+                    Settings(server, synced), environment: new Dictionary<string, string> { ["DOTNET_STARTUP_HOOKS"] = typeof(StartupHook).Assembly.Location },
+                    onLog: line => { if (line.Contains("org.example.game is installing.")) System.IO.File.WriteAllText(installing, ""); });
+                System.IO.File.Delete(installing);
                 string resumed = run.Err.Substring(run.Err.IndexOf("state Stat_Pause -> Stat_Active"));
                 Assert.Contains("org.example.game is installing.", resumed);
                 Assert.Contains("ButtonBasicText name=\"DetailView.Install\" text=\"COM_SID_OPEN\"", run.Out);

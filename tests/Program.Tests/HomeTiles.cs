@@ -49,7 +49,7 @@ namespace Program.Tests
             HomeRun.Start("011_ComQuavilorTVHomeSidebar", "Com.Quavilor.TV.Home.Sidebar", "com.quavilor.tv.home.sidebar", "wait 1\n", null);
             string media = HomeRun.Folder("com.quavilor.tv.home.media");
             if (Directory.Exists(media)) Directory.Delete(media, true);
-            File.Delete("/home/owner/share/AppsTab/dataCache/DataCache.dat");
+            if (File.Exists("/home/owner/share/AppsTab/dataCache/DataCache.dat")) File.Delete("/home/owner/share/AppsTab/dataCache/DataCache.dat");
             string ipc = Path.Combine(Path.GetTempPath(), "coba-ipc-" + Guid.NewGuid().ToString("N").Substring(0, 8));
             Directory.CreateDirectory(ipc);
             var environment = new Dictionary<string, string> { ["COBA_IPC_DIR"] = ipc };
