@@ -435,7 +435,7 @@ namespace Program.Tests
 }
 
 /// <summary>
-/// Loaded into a program that hosts the apps tab, or the home shell beside it (DOTNET_STARTUP_HOOKS, through StartupHook):
+/// Loaded into a program that hosts the apps tab, the home shell beside it, or the store (DOTNET_STARTUP_HOOKS, through StartupHook):
 /// "until PATH" (see below), "apps-refresh MS" sets the tab's 2-hour data refresh to MS milliseconds.
 /// </summary>
 internal static class AppsTabHook
