@@ -218,7 +218,8 @@ namespace Program.Tests
 
         /// <summary>
         /// Home Media with the apps tab beside the home shell (014) on one IPC folder: the media program's input
-        /// (after its rows are built), then the shell's keys once its log shows <paramref name="shown"/> (the widget's
+        /// (after its rows are built; "INSTALLING" in it waits until an install is asked of the web-app service, which a
+        /// worker thread does), then the shell's keys once its log shows <paramref name="shown"/> (the widget's
         /// popup asked for by the tab); the media program then handles what the shell sent back.
         /// </summary>
         private static (ProgramRun media, ProgramRun shell) WithShell(string mediaInput, string shown, string shellInput, Dictionary<string, string> extra = null, params string[] items)
@@ -233,11 +234,12 @@ namespace Program.Tests
             if (Directory.Exists(media)) Directory.Delete(media, true);
             if (File.Exists("/home/owner/share/AppsTab/dataCache/DataCache.dat")) File.Delete("/home/owner/share/AppsTab/dataCache/DataCache.dat");
             string ipc = Path.Combine(Path.GetTempPath(), "coba-ipc-" + Guid.NewGuid().ToString("N").Substring(0, 8));
-            string done = Path.Combine(ipc, "shell-done"), ready = Path.Combine(ipc, "shell-ready"), popup = Path.Combine(ipc, "popup");
+            string done = Path.Combine(ipc, "shell-done"), ready = Path.Combine(ipc, "shell-ready"), popup = Path.Combine(ipc, "popup"), installing = Path.Combine(ipc, "installing");
             Directory.CreateDirectory(ipc);
             var environment = new Dictionary<string, string> { ["COBA_IPC_DIR"] = ipc, ["DOTNET_STARTUP_HOOKS"] = typeof(StartupHook).Assembly.Location };
             var running = System.Threading.Tasks.Task.Run(() => ProgramRun.Start("025_ComQuavilorTVHomeMedia", "Com.Quavilor.TV.Home.Media", new string[0],
-                "wait 1\nsleep 2\nwait 1\nsleep 1\nwait 1\nuntil " + ready + "\n" + mediaInput + "\nuntil " + done + "\nwait 1\nwait 1\nsleep 1\nwait 2\nwait 1\n", settings, environment: environment));
+                "wait 1\nsleep 2\nwait 1\nsleep 1\nwait 1\nuntil " + ready + "\n" + mediaInput.Replace("INSTALLING", "until " + installing) + "\nuntil " + done + "\nwait 1\nwait 1\nsleep 1\nwait 2\nwait 1\n",
+                settings, environment: environment, onLog: line => { if (line.StartsWith("WAS: install ")) File.WriteAllText(installing, ""); }));
             System.Threading.SpinWait.SpinUntil(() => Written(media + "shared/trusted/sqlite.db", "s/terra.bottom@d/apps.tab"), 30000);
             File.WriteAllText("/run/.wm_ready", "");
             // The media program asks once the shell has drawn its page with what the media program wrote; the shell's keys
@@ -281,7 +283,7 @@ namespace Program.Tests
         public void AReinstallTheServiceCannotDoShowsTheInstallFailedBoxOnTheHome()
         {
             // The tab shown; the package larger than the TV's free space.
-            var (media, shell) = WithShell("coba menu DOWNLOADED-0-org.example.game ATLauncherMenuReinstall\nwait 1\nwait 2", "RegisterWidget AppsTabMessageBoxPopup", "Return",
+            var (media, shell) = WithShell("coba menu DOWNLOADED-0-org.example.game ATLauncherMenuReinstall\nINSTALLING\nwait 1\nwait 2", "RegisterWidget AppsTabMessageBoxPopup", "Return",
                 new Dictionary<string, string>
                 {
                     ["memory/first_screen/state"] = "1", ["memory/eden/show_status"] = "full", ["memory/eden/current_page"] = "d/media.category",
