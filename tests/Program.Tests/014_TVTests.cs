@@ -31,21 +31,8 @@ namespace Program.Tests
             foreach (var pair in settings ?? new Dictionary<string, string>()) all[pair.Key] = pair.Value;
             string ipc = Path.Combine(Path.GetTempPath(), "coba-ipc-" + Guid.NewGuid().ToString("N").Substring(0, 8));
             // The stub of the calls' sender ("input"): what the home sends back to it.
-            string stub = Path.Combine(ipc, "input", "DGB_STUB");
-            Directory.CreateDirectory(Path.GetDirectoryName(stub));
-            using var listener = new Socket(AddressFamily.Unix, SocketType.Stream, ProtocolType.Unspecified);
-            listener.Bind(new UnixDomainSocketEndPoint(stub));
-            listener.Listen(4);
             var sent = new List<string>();
-            new Thread(() =>
-            {
-                try
-                {
-                    using var reader = new StreamReader(new NetworkStream(listener.Accept(), true));
-                    for (string line; (line = reader.ReadLine()) != null;) lock (sent) sent.Add(line);
-                }
-                catch (Exception) { }
-            }) { IsBackground = true }.Start();
+            using var listener = HomeRun.Stub(Path.Combine(ipc, "input", "DGB_STUB"), sent);
             before?.Invoke();
             var run = ProgramRun.Start("014_TV", "com.quavilor.tv.csfs", args, input, all, environment: new Dictionary<string, string> { ["COBA_IPC_DIR"] = ipc });
             Thread.Sleep(300);

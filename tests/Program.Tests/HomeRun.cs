@@ -33,6 +33,26 @@ namespace Program.Tests
 
         public static string Folder(string package) => "/home/owner/apps_rw/" + package + "/";
 
+        /// <summary>A program's CoBA stub at that path, listened on in this process: each line the first caller sends is
+        /// added to sent.</summary>
+        public static Socket Stub(string path, List<string> sent)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            var listener = new Socket(AddressFamily.Unix, SocketType.Stream, ProtocolType.Unspecified);
+            listener.Bind(new UnixDomainSocketEndPoint(path));
+            listener.Listen(4);
+            new Thread(() =>
+            {
+                try
+                {
+                    using var reader = new StreamReader(new NetworkStream(listener.Accept(), true));
+                    for (string line; (line = reader.ReadLine()) != null;) lock (sent) sent.Add(line);
+                }
+                catch (Exception) { }
+            }) { IsBackground = true }.Start();
+            return listener;
+        }
+
         public static HomeRun Start(string part, string assembly, string package, string input, IDictionary<string, string> settings, bool keep = false, params string[] args)
         {
             var home = new HomeRun { Package = package };
