@@ -130,6 +130,12 @@ namespace Program.Tests
             Assert.Contains("TV_SID_BILLING_CBJUL_ADD_PAYMENT_METHOD_VISITING_MSG", run.Out);
             Assert.Contains("I/KPI: payment SCNCNTN EV026 {du=", run.Err);
             Assert.Contains("PAY_RESULT=163", run.Err);
+
+            // The add-card deep link (4): Back checks the card, which the website added (token status 003), and replies 180.
+            var added = Run("wait 2\nXF86Back\nwait 1\n", new Dictionary<string, string> { ["billing/token_status"] = "003" }, "OPEN_DEEPLINK_TYPE=4");
+            Assert.Contains("ToViewID: .BillingAddCardOnWebsiteView", added.Err);
+            Assert.Contains("request_api checkGCCTokenV3 server=10005 authcode=A0001", added.Err);
+            Assert.Contains("PAY_RESULT=180", added.Err);
         }
 
         [Fact]
