@@ -1,6 +1,3 @@
-using Tizen.TV.FLUX.Component;
-using Tizen.TV.Service.CoBA.BPI;
-using Tizen.TV.Service.ViewPlugin;
 using Tizen.TV.Service.ViewPlugin.Common;
 using Tizen.TV.Service.ViewPlugin.Page;
 using Xunit;
@@ -8,49 +5,12 @@ using Xunit;
 namespace Program.Tests
 {
     /// <summary>
-    /// 001: the view-plug-in pages. The host registers them through the library's factory and
-    /// makes a page by its class id; a layer of a page is drawn by the view its style names.
+    /// 001: the view-plug-in pages (made by class id from the home shell's start, 014's tests); a layer of a page
+    /// is drawn by the view its style names.
     /// </summary>
     [Collection("Host")]
     public class ViewPluginPageTests
     {
-        [Fact]
-        public void TheFactoryRegistersThePagesTheHostMakesByClassId()
-        {
-            var pages = new ViewPluginPageVersionManager();
-
-            Assert.True(new Factory().GetViewPlugin(ref pages));
-
-            foreach (string classId in new[] { "MultiMediaLayer", "SysSingleLayer", "SysMultiLayer", "TabMediaLayer", "FloatingPage" })
-            {
-                var page = pages.Create(classId, "page-1");
-                Assert.Equal(classId, page.ClassID);
-                Assert.Equal("page-1", page.InstanceID);
-            }
-            Assert.Null(pages.Create("NoSuchPage", "page-2"));
-        }
-
-        [Fact]
-        public void AMediaPageMadeForAPageTileIsBuiltInTheViewTheHostGivesAndShown()
-        {
-            var pages = new ViewPluginPageVersionManager();
-            new Factory().GetViewPlugin(ref pages);
-            Tile root = NewPageModel.GetInstance().AddItem(null, new Entity { ID = "d/media.test" }, false);
-            var frame = new Layout();
-
-            var page = pages.Create("MultiMediaLayer", "media-1");
-            page.Create(frame, root);
-            page.Start();
-            page.Show(false);
-
-            var background = frame.FindChildByName("backgroundView");
-            Assert.NotNull(background);
-            Assert.NotNull(background.FindChildByName("bgFrame"));
-            page.Hide();
-            page.Stop(false);
-            page.Destroy();
-        }
-
         [Fact]
         public void ALayerIsDrawnByTheViewOfItsStyleAndAnUnknownTypeByTheList()
         {

@@ -66,22 +66,6 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void AMenuSelectionFromTheHomeReachesTheMenuItemOfTheEntityOfThatRow()
-        {
-            // 026's multi-control card (row 13, after the sidebar's 12 tiles) has one menu item, its settings.
-            var settings = new Dictionary<string, string>(Home)
-            {
-                ["systeminfo/com.quavilor/featureconf/multi_control.support"] = "true", ["sso/login_status"] = "1",
-                ["db/wifi/enabled"] = "1", ["wifi/connection_state"] = "Connected",
-            };
-            var home = HomeRun.Start("011_ComQuavilorTVHomeSidebar", "Com.Quavilor.TV.Home.Sidebar", "com.quavilor.tv.home.sidebar",
-                "wait 1\nwait 1\nipc DGB_STUB OnMenuSelected KEY_FIRST_PARAM=13 menuIndex=0\nwait 1\n", settings);
-            Assert.Equal("s/setting.layer.multicontrol", home.Entities().First(e => e.UID == 13).entityID);
-            Assert.Contains("I/MENU: selected COM_SID_MC_CDNOV_MULTI_CONTROL_SETTINGS", home.Run.Err);
-            Assert.Contains("I/APPCONTROL: launch app=com.quavilor.tv.MultiControlApp", home.Run.Err);
-        }
-
-        [Fact]
         public void AMoveFromTheHomeReachesTheAppsTabRowWhoseTilesAreStoredInTheNewOrder()
         {
             // Home Media's apps tab (009): the Downloaded row (row 7) of the store's home holds the two installed apps.

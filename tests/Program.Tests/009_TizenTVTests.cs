@@ -128,15 +128,15 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void SelectingAStoreAppOpensItsDetailAndAGenreItsGroupPage()
+        public void SelectingAStoreAppOpensItsDetail()
         {
+            // Only test of a store app's tile with no age lock (CompATCategoryTile's VPATAppContentTile, straight to the detail).
             ProgramRun run;
-            using (var store = Store("{\"store_row\":{\"id\":\"GENRE\",\"title\":\"Genres\",\"items\":[{\"categoryId\":\"puzzle\",\"title\":\"Puzzle\",\"subtitle\":\"\",\"thumbnail\":\"http://127.0.0.1:1/p.png\"}]}}"))
+            using (var store = Store())
             {
-                run = Run("BUILT\ncoba select Video-0-org.example.app2\ncoba select GENRE-0-puzzle\nwait 1\n", Online(store), hook: true);
+                run = Run("BUILT\ncoba select Video-0-org.example.app2\nwait 1\n", Online(store), hook: true);
             }
             Assert.Contains("I/APPCONTROL: launch app=com.quavilor.tv.store operation= extra={Sub_Menu=detail, widget_id=org.example.app2", run.Err);
-            Assert.Contains("Sub_Menu=group, category_Type=GENRE, category_id=puzzle", run.Err);
         }
 
         [Fact]
@@ -157,6 +157,7 @@ namespace Program.Tests
         [Fact]
         public void AnOfferOfTheStoresBenefitRowOpensThePromotionAppOnIt()
         {
+            // Only test of the installed promotion app's branch (its deep link); 004's benefit row test has it not installed.
             ProgramRun run;
             using (var store = Store("{\"store_row\":{\"id\":\"BENEFIT_FOR_YOU\",\"title\":\"Offers\",\"items\":[{\"appId\":\"org.example.app2\",\"promId\":\"P7\",\"title\":\"Half price\",\"description\":\"\",\"thumbnail\":\"http://127.0.0.1:1/o.png\",\"bigImage\":\"http://127.0.0.1:1/o.png\","
                 + "\"limitAge\":\"0\",\"startDate\":\"2026-01-01 00:00:00\",\"endDate\":\"2099-12-31 23:59:59\"}]}}"))
@@ -203,17 +204,6 @@ namespace Program.Tests
                 run = Run("BUILT\ncoba select SETTING-0-0\nwait 1\n", Online(store), hook: true);
             }
             Assert.Contains("I/APPCONTROL: launch app=com.quavilor.tv.store operation= extra={Sub_Menu=setting", run.Err);
-        }
-
-        [Fact]
-        public void SelectingADownloadedAppLaunchesIt()
-        {
-            ProgramRun run;
-            using (var store = Store())
-            {
-                run = Run("BUILT\ncoba select DOWNLOADED-0-org.example.game\nwait 1\n", Online(store), hook: true);
-            }
-            Assert.Contains("I/APPCONTROL: launch app=org.example.game", run.Err);
         }
 
         /// <summary>

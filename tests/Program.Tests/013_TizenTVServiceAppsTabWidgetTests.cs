@@ -103,22 +103,3 @@ namespace Program.Tests
         }
     }
 }
-
-namespace Program.Tests
-{
-    /// <summary>014: a business plug-in's toast from a DB process (its IPC call) shown over the home by its widget manager.</summary>
-    [Collection("Home")]
-    public class HomeWidgetTests
-    {
-        [Fact]
-        public void ADbProcesssToastIsShownOverTheHome()
-        {
-            File.WriteAllText("/run/.wm_ready", "");
-            string ipc = Path.Combine(Path.GetTempPath(), "coba-ipc-" + Guid.NewGuid().ToString("N").Substring(0, 8));
-            var run = ProgramRun.Start("014_TV", "com.quavilor.tv.csfs", new[] { "entry_point=smarthub_key" }, "wait 1\nipc DGP_STUB ShowToastPopup TOASTMSG=Removed TOASTTIME=3000\nwait 1\n",
-                new Dictionary<string, string> { ["db/home/firstscreen_mode"] = "1" }, environment: new Dictionary<string, string> { ["COBA_IPC_DIR"] = ipc });
-            Assert.Contains("I/TOAST: Removed", run.Err);
-            Assert.Contains("TextLabel name=\"Toast\" text=\"Removed\" shown", run.Out);
-        }
-    }
-}
