@@ -214,6 +214,18 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void AFrameworkNotRunningAtStartIsInitializedByTheRetry()
+        {
+            var hook = new Dictionary<string, string> { ["DOTNET_STARTUP_HOOKS"] = typeof(StartupHook).Assembly.Location };
+            // The framework runs from a second into the run: the start's init fails, the retry 3 s later passes.
+            var run = ProgramRun.Start("020_MultiControlApp", "MultiControlApp", new string[0], "wait 2\nsleep 4\nwait 1\n",
+                Ready("db/multicontrol/enable=1", "mcf/up_after=1"), environment: hook);
+            int failed = run.Err.IndexOf("ex = IOError");
+            Assert.True(failed > 0, run.Err);
+            Assert.Contains("============= 1. Initialize MCF [PASS] =============", run.Err.Substring(failed));
+        }
+
+        [Fact]
         public void AnAcknowledgedAliveCheckKeepsTheConnection()
         {
             var hook = new Dictionary<string, string> { ["DOTNET_STARTUP_HOOKS"] = typeof(StartupHook).Assembly.Location };
