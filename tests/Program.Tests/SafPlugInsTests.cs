@@ -14,8 +14,8 @@ using Xunit;
 namespace Program.Tests
 {
     /// <summary>
-    /// The SAF plug-ins 002, 007, 019, 027, 029 and 030, each created through the factory call its
-    /// caller makes and driven in this process on the stand-in host.
+    /// The SAF plug-ins 002, 007, 019 and 030, each created through the factory call its caller makes and driven in
+    /// this process on the stand-in host: the branches their callers' tests from a start do not reach.
     /// </summary>
     [Collection("Host")]
     public class SafPlugInsTests
@@ -104,8 +104,9 @@ namespace Program.Tests
         };
 
         [Fact]
-        public void ParentLockFollowsTheUsRatingLocksAndReloadsThemOnChange()
+        public void ParentLockReloadsTheUsRatingLocksOnChange()
         {
+            // Only test of the locks read again on a change: SearchAll's locked and unrated channels (017) keep them.
             IUtilityPlugInBase plugin = null;
             object before = null;
             Run("wait 1\n", () =>
@@ -117,14 +118,12 @@ namespace Program.Tests
             });
             Assert.Equal(true, before);
             Assert.Equal(false, plugin.CallAPI("CheckAdultLock", "TV-MA"));
-            // An empty US rating maps to 18 and locks.
-            Assert.Equal(18, plugin.CallAPI("TransferRatingValue", ""));
-            Assert.Equal(true, plugin.CallAPI("CheckAdultLock", ""));
         }
 
         [Fact]
         public void ParentLockDvbCountriesCompareTheAgeWithTheMenuRating()
         {
+            // Only test of the DVB countries' branch: SearchAll's tests lock US ratings only.
             Log(new Dictionary<string, string> { ["db/comss/countrycode"] = "DE", ["db/menu/broadcasting/program-rating-lock-dvb"] = "9" }, () =>
             {
                 var plugin = UtilityPlugInFactory.Instance.CreateUtilityPlugIn("SAFParentLockPlugin");
@@ -138,6 +137,7 @@ namespace Program.Tests
         [Fact]
         public void ParentLockCanadaChecksEachRatingSystemOfTheSet()
         {
+            // Only test of Canada's rating set and its unreadable JSON: SearchAll's tests lock US ratings only.
             Log(new Dictionary<string, string>
             {
                 ["db/comss/countrycode"] = "CA",
@@ -174,19 +174,10 @@ namespace Program.Tests
         };
 
         [Fact]
-        public void TuneUtilListsChannelsAndTunesRfMbrIpAovAndTvPlus()
+        public void TuneUtilTunesMbrIpAovAndTvPlus()
         {
+            // Only test of the MBR, IP box, AOV and TV Plus tunes: SearchAll's channel tests (017) tune RF.
             var plugin = CreateTunePlugin();
-            string rf = Log(Channels, () =>
-            {
-                Assert.Equal(new List<string> { "7-1", "9-2" }, plugin.CallAPI("GetChannelNumberList", null));
-                Assert.Equal(new List<string> { "SRC7", "SRC9" }, plugin.CallAPI("GetSourceIdList", null));
-                Assert.Equal("9-2", plugin.CallAPI("GetChannelNumber", new string[] { "102" }));
-                plugin.CallAPI("SetTuneWithAOVChecking", new object[] { "9-2", "SRC9" });
-            });
-            Assert.Contains("set tvservice/service_id=102", rf);
-            Assert.Contains("launch app=org.tizen.tv-viewer", rf);
-
             string mbr = Log(new Dictionary<string, string>(Channels) { ["db/comss/mso_config"] = "mbr", ["db/menu/source/tv_source"] = "14" },
                 () => plugin.CallAPI("SetTuneWithAOVChecking", new object[] { "7-1", "" }));
             Assert.Contains("set mbr/source=14", mbr);
@@ -211,6 +202,8 @@ namespace Program.Tests
 
             string tvPlus = Log(new Dictionary<string, string>(), () =>
             {
+                Assert.Equal(false, plugin.CallAPI("SetTVPlusChannel", new object[] { null, "x", "5", "live", "p1", "News" }));
+                Assert.DoesNotContain("deep link", LogSoFar());
                 Assert.Equal(true, plugin.CallAPI("SetTVPlusChannel", new object[] { null, "3", "5", "live", "p1", "News" }));
                 Assert.Equal("12884901893", plugin.CallAPI("GetTVPLUSServiceID", new object[] { "5", "3" }).ToString());
             });
@@ -218,118 +211,23 @@ namespace Program.Tests
             Assert.Contains("\"TCServiceId\": \"12884901893\"", tvPlus);
         }
 
-        [Fact]
-        public void TuneUtilTvPlusWithoutValidIdsDoesNotTune()
-        {
-            var plugin = CreateTunePlugin();
-            string log = Log(new Dictionary<string, string>(), () =>
-                Assert.Equal(false, plugin.CallAPI("SetTVPlusChannel", new object[] { null, "x", "5", "live", "p1", "News" })));
-            Assert.DoesNotContain("deep link", log);
-        }
-
         private const string MsgBoxJson = "{\"popupType\":3,\"title\":\"Delete\",\"message\":\"Delete the app?\",\"buttonNum\":2,\"button0Text\":\"Delete\",\"button1Text\":\"Cancel\",\"defaultFocus\":0}";
 
         [Fact]
-        public void MessageBoxShowsItsButtonsReportsFocusAndClicksAndHidesOnBack()
+        public void AMessageBoxWithoutKeysHidesItselfAfterItsTimer()
         {
+            // Only test of the box's own 60 s timer: the apps tab's boxes (013, 009) are answered by keys.
             var events = new List<string>();
-            UIPlugIn plugin = null;
             Layout root = null;
-            var run = Run("Right\nReturn\nXF86Back\n", () =>
-            {
-                root = AddRoot("MsgBoxRoot");
-                plugin = UIPlugInFactory.Instance.CreateUIPlugIn("SAFMessageBoxPlugin");
-                plugin.Init(root, null, (s, d) => events.Add(EventType(d) + " " + (d as System.Text.Json.Nodes.JsonObject)?["FocusButtonIndex"]));
-                plugin.Show(MsgBoxJson);
-                Assert.Contains("PopupBottom name=\"MessageBoxPopup\" text=\"Delete | Delete the app? [Delete|Cancel]\" shown", Window.Instance.PrintTree());
-                Assert.Contains("ButtonBasicText name=\"Button2\" text=\"Cancel\" shown", Window.Instance.PrintTree());
-            });
-            Window.Instance.GetDefaultLayer().Remove(root);
-            Assert.Equal(new List<string>
-            {
-                "event_msgbox_shown ",
-                "event_msgbox_button_focus_changed 1",
-                "event_msgbox_button_clicked 1",
-                "event_msgbox_hidden ",
-            }, events);
-            Assert.DoesNotContain("MessageBoxPopup", run.Out);
-
-            // Without keys the popup hides itself after its timer (60 s).
-            events.Clear();
             Run("wait 59\nwait 2\n", () =>
             {
                 root = AddRoot("MsgBoxRoot");
+                UIPlugIn plugin = UIPlugInFactory.Instance.CreateUIPlugIn("SAFMessageBoxPlugin");
                 plugin.Init(root, null, (s, d) => events.Add(EventType(d) + " " + MainLoop.Now / 1000));
                 plugin.Show(MsgBoxJson);
             });
             Window.Instance.GetDefaultLayer().Remove(root);
             Assert.Equal(new List<string> { "event_msgbox_shown 0", "event_msgbox_hidden 60" }, events);
-        }
-
-        [Fact]
-        public void PinPopupComparesTheEnteredPinWithTheCallersAndHidesOnBack()
-        {
-            var events = new List<string>();
-            Layout root = null;
-            string tree = null;
-            Run("1\n2\n3\n5\nwait 1\n1\n2\n3\n4\nwait 1\nXF86Back\n", () =>
-            {
-                root = AddRoot("PinRoot");
-                UIPlugIn plugin = UIPlugInFactory.Instance.CreateUIPlugIn("SAFPinPopupPlugin");
-                plugin.Init(root, null, (s, d) => events.Add(EventType(d)));
-                plugin.Show("{\"popupType\":7,\"title\":\"Unlock\",\"message\":\"Enter your PIN\",\"buttonText\":\"Close\",\"pinCode\":\"1234\",\"timer\":60000}");
-                tree = Window.Instance.PrintTree();
-            });
-            Window.Instance.GetDefaultLayer().Remove(root);
-            Assert.Contains("PopupBottom name=\"PinPopup\" text=\"Unlock [Close]\" shown", tree);
-            Assert.Contains("Pin1Line text=\"Enter your PIN [----]\" shown", tree);
-            Assert.Equal(new List<string>
-            {
-                "event_pin_popup_shown",
-                "event_pin_popup_pins_incorrect_try_again",
-                "event_pin_popup_pins_correct",
-                "event_pin_popup_hidden",
-            }, events);
-        }
-
-        [Fact]
-        public void NetErrorPopupOffersWifiOrTroubleshootAndReportsTheClickWithTheNetworkType()
-        {
-            var events = new List<string>();
-            Layout root = null;
-            string tree = null;
-            Run("Return\n", () =>
-            {
-                DeviceStore.Set("db/menu/network/network_type", "Wireless");
-                root = AddRoot("NetRoot");
-                UIPlugIn plugin = UIPlugInFactory.Instance.CreateUIPlugIn("SAFNetErrorPopupPlugIn");
-                plugin.Init(root, "com.quavilor.tv.store", (s, d) =>
-                {
-                    var json = (System.Text.Json.Nodes.JsonObject)d;
-                    events.Add(json["eventType"] + " " + json["userParam"] + " " + json["FocusButtonIndex"] + " " + json["networkType"]);
-                });
-                plugin.Show();
-                tree = Window.Instance.PrintTree();
-            });
-            Window.Instance.GetDefaultLayer().Remove(root);
-            Assert.Contains("PopupBottom name=\"NetErrorPopup\" text=\"TV_SID_CBJAN_NO_WIFI_CONNECTION | COM_SID_TV_CONNECT_WIFI_CONNECTION_CONNECT_WIFI_NETWORK_KR_PRINCIPLE [TV_SID_CONNECT|COM_SID_CANCEL]\" shown", tree);
-            Assert.Contains("ButtonBasicText name=\"Button1\" text=\"TV_SID_CONNECT\" shown", tree);
-            Assert.Equal("event_net_error_popup_shown wifi_connect_error  ", events[0]);
-            Assert.Equal("event_net_error_popup_button_clicked wifi_connect_error 0 Wireless", events[1]);
-
-            Run("", () =>
-            {
-                DeviceStore.Set("db/menu/network/network_type", "Wired");
-                root = AddRoot("NetRoot");
-                UIPlugIn plugin = UIPlugInFactory.Instance.CreateUIPlugIn("SAFNetErrorPopupPlugIn");
-                plugin.Init(root, "com.quavilor.tv.store", null);
-                plugin.Show();
-                tree = Window.Instance.PrintTree();
-                plugin.Hide();
-            });
-            Window.Instance.GetDefaultLayer().Remove(root);
-            Assert.Contains("PopupBottom name=\"NetErrorPopup\" text=\"TV_SID_FRAMETV_NETWORK_ERROR | TV_SID_CBJAN_UNABLE_CONNECT_NW_TROUBLESHOOT_CONNECTION [COM_TV_SID_TROUBLESHOOT|COM_SID_CANCEL]\" shown", tree);
-            Assert.Contains("ButtonBasicText name=\"Button1\" text=\"COM_TV_SID_TROUBLESHOOT\" shown", tree);
         }
 
         private static void WaitUntil(Func<bool> done)
@@ -339,8 +237,9 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void ImageCacheAddsImagesKeepsTheirIndexAcrossInstancesAndClears()
+        public void ImageCacheAddsImagesAndKeepsTheirIndexAcrossInstances()
         {
+            // Only test of images cached and their index read back: no SearchAll test serves the images it shows.
             string dir = Path.Combine(Path.GetTempPath(), "saf-cache-" + Guid.NewGuid().ToString("N"));
             string images = dir + "-src";
             Directory.CreateDirectory(images);
@@ -372,10 +271,6 @@ namespace Program.Tests
                     var again = UtilityPlugInFactory.Instance.CreateUtilityPlugIn("SAFImageCachePlugin");
                     Assert.Equal(true, again.CallAPI("InitEnv", dir));
                     Assert.Equal(cached[1], again.CallAPI("GetCachedImagePath", urls[1]));
-
-                    again.CallAPI("ClearAll");
-                    WaitUntil(() => !File.Exists(cached[1]));
-                    Assert.Equal(urls[1], again.CallAPI("GetCachedImagePath", urls[1]));
                 });
             }
             finally
