@@ -1,8 +1,9 @@
 // Stand-in for the TV UI framework's popup base: title, message (the "Message" element), a custom
 // area and a row of buttons. Setting FocusedButtonIndex focuses that button; a button that gains
 // focus raises a Focused event. Left/Right move between the buttons, Down goes from the custom area
-// to them and Up back; Return on a button raises a Clicked event, then (the popup closing after the
-// click) a Hide event with the same button unless a handler disposed the popup. The tree shows the title, the
+// to the view the focused one names below it (DownFocusableView), else to the focused button, and Up
+// back; Return on a button raises a Clicked event, then (the popup closing after the click) a Hide
+// event with the same button unless a handler disposed the popup. The tree shows the title, the
 // message and the button texts on the popup's line.
 using System;
 using System.Collections.Generic;
@@ -159,7 +160,7 @@ namespace Tizen.TV.FLUX.Component
                     FocusedButtonIndex = index + (e.Key.KeyPressedName == "Right" ? 1 : -1);
                     return true;
                 case "Down":
-                    if (index < 0) FocusedButtonIndex = focusedButtonIndex;
+                    if (index < 0 && !FocusManager.Instance.SetCurrentFocusView(FocusManager.Instance.GetCurrentFocusView()?.DownFocusableView)) FocusedButtonIndex = focusedButtonIndex;
                     return true;
                 case "Up":
                     if (index < 0) return false;
