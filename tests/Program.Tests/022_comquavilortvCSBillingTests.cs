@@ -90,6 +90,23 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void PinPopupCancelResetAndBackCloseIt()
+        {
+            // The card, then Pay now, to the PIN popup: Down from the field goes to the Cancel it names, Left to Reset PIN.
+            const string toPin = "wait 1\nReturn\nwait 1\nReturn\nwait 1\n";
+            var extra = new Dictionary<string, string> { ["billing/paymethods"] = Card, ["billing/pin"] = "123456" };
+            var cancel = Run(toPin + "Down\nReturn\nwait 1\n", extra, "APP_ID=com.example.app", "SERVER_TYPE=PRD", PayDetail);
+            Assert.Contains("I/KPI: payment RESETNO EV071", cancel.Err);
+            Assert.Contains("reply Succeeded extra={PAY_RESULT=163, PAY_DETAIL={\"OrderItemID\":\"1\"", cancel.Err);
+
+            var reset = Run(toPin + "Down\nLeft\nReturn\nwait 1\n", extra, "APP_ID=com.example.app", "SERVER_TYPE=PRD", PayDetail);
+            Assert.Contains("FromViewID: .BillingPurchaseView, ToViewID: .BillingQRForSetupPINView", reset.Err);
+
+            var back = Run(toPin + "XF86Back\nwait 1\n", extra, "APP_ID=com.example.app", "SERVER_TYPE=PRD", PayDetail);
+            Assert.Contains("reply Succeeded extra={PAY_RESULT=163, PAY_DETAIL={\"OrderItemID\":\"1\"", back.Err);
+        }
+
+        [Fact]
         public void APaidReplyComesOnlyFromTheRunsOwnPayAnswer()
         {
             // The run's own data makes the pay request succeed: the done page, then Done replies paid with the invoice.

@@ -282,7 +282,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
         public void HidePinPopup()
         {
             BillingLogger.Info("Hide PinPopup");
-            rootLayout.Remove(this);
+            rootLayout?.Remove(this);
 
             Dispose();
         }
