@@ -8,7 +8,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
     {
         None,
         Support,
-        SupportedApp,
+        SupportedApp = Support,
         NotSupportedApp,
         LoadingApp,
         Video,

@@ -22,7 +22,7 @@ namespace Program.Tests
         private static readonly Dictionary<string, string> FullScreen = new Dictionary<string, string>
         {
             ["systeminfo/tizen_year"] = "9",
-            ["FullscreenAppId"] = "com.quavilor.tv.csfs",
+            ["memory/appfw/current_fullscreen_appid"] = "com.quavilor.tv.csfs",
             ["HOME_ID"] = "com.quavilor.tv.csfs",
         };
 
@@ -128,6 +128,19 @@ namespace Program.Tests
             Assert.DoesNotContain("StartMediaContent", run.Err.Substring(0, run.Err.IndexOf("Key: Right")));
             Assert.Matches("MediaComponent name=\"mediaComponent\" shown\n *VideoCanvasView shown\n", run.Out);
             Assert.Contains("ButtonBasicText name=\"button\" text=\"Watch\" shown", run.Out);
+
+            // The smart hub key over a recent app that the model's policy supports (the app before the home, installed,
+            // running): the screen tile plays it.
+            var recent = new Dictionary<string, string>(FullScreen)
+            {
+                ["memory/appfw/previous_fullscreen_appid"] = "org.example.app", ["systeminfo/com.quavilor/featureconf/home.recent_app_policy"] = "1",
+                ["package/org.example.app/version"] = "1.0", ["app/org.example.app/running"] = "true", ["app/org.example.app/pid"] = "4321",
+                ["app/com.quavilor.tv.home.media/running"] = "true",
+            };
+            run = Home("wait 1\npause\nwait 1\nlaunch entry_point=smarthub_key caller=org.example.app\nresume\nwait 1\n", recent,
+                ("VirtualScreenView@recent", "{\"title\":\"Recent app\",\"extension\":{\"app_id\":\"org.example.app\"}}"));
+            Assert.Contains("I/VIRTUALSCREEN: assign pid=4321 screen=", run.Err.Substring(run.Err.IndexOf("isSmartHubKey. focus to page")));
+            Assert.Contains("VirtualScreenComponent name=\"EdenVSComponent\" shown", run.Out);
         }
 
         [Fact]

@@ -102,6 +102,7 @@ namespace Tizen.TV.Service.CoBA.Common
         {
             StrKey.Language => "db/menu_widget/language",
             StrKey.LANGUAGE => "db/menu_widget/language",
+            StrKey.FullscreenAppId => "memory/appfw/current_fullscreen_appid",
             StrKey.FULL_SCREEN_APP_ID => StoreKey(StrKey.FullscreenAppId),
             StrKey.STRING_CBHM_I_HOME_CURRENT_FULLSCREEN_APPID => StoreKey(StrKey.FullscreenAppId),
             StrKey.STRING_CBHM_I_HOME_APPLICATION_ID => StoreKey(StrKey.HOME_ID),
