@@ -247,7 +247,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
                 {
                     // The LitJson data goes through its JSON text to become a System.Text.Json
                     // object for BuildDes.
-                    JsonObject options = (JsonObject)JsonNode.Parse(obj.ToString());
+                    JsonObject options = (JsonObject)JsonNode.Parse(obj.ToJson());
                     var d = BuildDes(options);
 
                     if (VconfWrapper.GetInt(ATWidgetCommonDefine.DB_SMARTHUB_TEARMS_AGREE) == 1 && AppsPPUtils.Instance.IsKpiServiceReady())
