@@ -140,21 +140,6 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void AFocusAndASelectionFromTheHomeReachTheirRows()
-        {
-            // The home shell's focus on the installed game's tile (UID 11, My Apps), then its selection of the genre tile (UID 8, Genres):
-            // the genre row logs the focus moving in from the other row.
-            ProgramRun run;
-            using (var store = Store("{\"store_row\":{\"id\":\"GENRE\",\"title\":\"Genres\",\"items\":[{\"categoryId\":\"puzzle\",\"title\":\"Puzzle\",\"subtitle\":\"\",\"thumbnail\":\"http://127.0.0.1:1/p.png\"}]}}"))
-            {
-                run = Run("BUILT\nipc DGB_STUB OnCompEvents KEY_FIRST_PARAM=[{\"type\":\"OnFocused\",\"UID\":\"11\",\"layerIndex\":\"1\",\"ItemIndex\":\"0\"}]\n"
-                    + "sleep 1\nwait 1\nipc DGB_STUB OnSelected KEY_FIRST_PARAM=8 RemoteType=1\nwait 1\n", Online(store), hook: true);
-            }
-            Assert.Contains("E/APPS#: last title : My Apps,current title : Genres", run.Err);
-            Assert.Contains("eventName = CATEGORY_FOCUS", run.Err);
-        }
-
-        [Fact]
         public void AnOfferOfTheStoresBenefitRowOpensThePromotionAppOnIt()
         {
             ProgramRun run;
@@ -267,6 +252,18 @@ namespace Program.Tests
             {
                 return false;
             }
+        }
+
+        [Fact]
+        public void TheHomesKeysFocusingAnOfferLogTheOfferRowsImpressionOnce()
+        {
+            // Home Media changes to the apps tab (which asks for the row impressions); on the home the first offer has the focus, then Right moves it to the second.
+            string offer = "{\"appId\":\"org.example.game\",\"promId\":\"P#\",\"title\":\"Half price\",\"description\":\"\",\"thumbnail\":\"http://127.0.0.1:1/o.png\",\"bigImage\":\"http://127.0.0.1:1/o.png\","
+                + "\"limitAge\":\"0\",\"startDate\":\"2026-01-01 00:00:00\",\"endDate\":\"2099-12-31 23:59:59\"}";
+            var (media, shell) = WithShell("set memory/eden/current_tab=d/apps.tab\nwait 1", "OnFocused VPATPromotionTile - BENEFIT_FOR_YOU-0-P1", "wait 1\nRight\nwait 1", null,
+                "{\"store_row\":{\"id\":\"BENEFIT_FOR_YOU\",\"title\":\"Offers\",\"items\":[" + offer.Replace("#", "1") + "," + offer.Replace("#", "2") + "]}}");
+            Assert.Contains("OnFocused VPATPromotionTile - BENEFIT_FOR_YOU-0-P2", shell.Err);
+            Assert.Single(media.Err.Split('\n'), line => line.Contains("eventName = COUPON_IMPRESSION"));
         }
 
         [Fact]

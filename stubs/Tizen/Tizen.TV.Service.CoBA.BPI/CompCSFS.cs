@@ -1,7 +1,8 @@
 // Stand-in for the CoBA home's component entity: an entity made from the presentation data of a view
 // database row, whose elements it takes on each update. Chosen on the home, it sends the selection to its
 // process (the one whose view database it was read from) on that process's stub port DGB_STUB, as do a menu
-// item chosen and a child moved.
+// item chosen, a child moved and the focus coming or leaving (component events); one connection a process
+// keeps the calls in the order sent.
 using System;
 using System.Collections.Generic;
 using Tizen.Applications;
@@ -53,21 +54,36 @@ namespace Tizen.TV.Service.CoBA.BPI
             bundle.AddItem("UID", UID.ToString());
         });
 
-        /// <summary>Sends the call to the entity's process on its stub port DGB_STUB.</summary>
+        /// <summary>The view focused the entity, or the focus left it: a component event of its UID (the view reports no position).</summary>
+        public override void OnFocused() => Send("OnCompEvents", bundle => bundle.AddItem(CommonKey.KEY_FIRST_PARAM, CompEvent("OnFocused")));
+        public override void OnUnfocused() => Send("OnCompEvents", bundle => bundle.AddItem(CommonKey.KEY_FIRST_PARAM, CompEvent("OnUnfocused")));
+        private string CompEvent(string type) => "[{\"type\":\"" + type + "\",\"UID\":\"" + UID + "\",\"layerIndex\":\"-1\",\"ItemIndex\":\"-1\"}]";
+
+        /// <summary>Each process's connection, and the calls made before it connected.</summary>
+        private static readonly Dictionary<string, (Proxy proxy, List<(string, Bundle)> waiting)> connections = new Dictionary<string, (Proxy, List<(string, Bundle)>)>();
+
+        /// <summary>Sends the call to the entity's process on its stub port DGB_STUB, after the calls sent before it.</summary>
         private void Send(string function, Action<Bundle> fill)
         {
             if (string.IsNullOrEmpty(BPID))
             {
                 return;
             }
-            var proxy = new Proxy(BPID, "DGB_STUB");
-            proxy.Connected += (s, e) =>
+            var bundle = new Bundle();
+            fill(bundle);
+            string process = BPID;
+            lock (connections)
             {
-                var bundle = new Bundle();
-                fill(bundle);
-                proxy.SendAsync(function, bundle);
-            };
-            proxy.Connect();
+                if (!connections.TryGetValue(process, out var connection))
+                {
+                    connections[process] = connection = (new Proxy(process, "DGB_STUB"), new List<(string, Bundle)>());
+                    connection.proxy.Connected += (s, e) => { lock (connections) { connection.waiting.ForEach(call => connection.proxy.SendAsync(call.Item1, call.Item2)); connection.waiting = null; connections[process] = connection; } };
+                    connection.proxy.Disconnected += (s, e) => { lock (connections) connections.Remove(process); };
+                    connection.proxy.Connect();
+                }
+                if (connection.waiting != null) connection.waiting.Add((function, bundle));
+                else connection.proxy.SendAsync(function, bundle);
+            }
         }
 
         /// <summary>The component leaves the page: nothing to release here.</summary>
