@@ -384,7 +384,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
                 // always works on curPageName, not on eventName.
                 LeavePageTemp();
 
-                var d = pageKPIInfo_Tab[eventName]["d"] != null ? BuildDes(JsonNode.Parse(pageKPIInfo_Tab[eventName]["d"].ToString()).AsObject()) : "";
+                var d = pageKPIInfo_Tab[eventName]["d"] != null ? BuildDes(JsonNode.Parse(pageKPIInfo_Tab[eventName]["d"].ToJson()).AsObject()) : "";
 
                 if (VconfWrapper.GetInt(ATWidgetCommonDefine.DB_SMARTHUB_TEARMS_AGREE) == 1 && AppsPPUtils.Instance.IsKpiServiceReady())
                 {
@@ -603,7 +603,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
 
             if (pageKPIInfo_Tab[pageName]["d"] != null)
             {
-                Dictionary<string, string> dict = LitJson.JsonMapper.ToObject<Dictionary<string, string>>(jsonObj != null ? jsonObj.ToString() : null);
+                Dictionary<string, string> dict = LitJson.JsonMapper.ToObject<Dictionary<string, string>>(jsonObj != null ? jsonObj.ToJson() : null);
 
                 if (dict != null)
                 {

@@ -337,14 +337,14 @@ namespace Program.Tests
                 settings["memory/eden/current_page"] = "d/media.category";
                 settings["db/smarthub/tearms/agree"] = "1";
                 settings["memory/data_service/ready"] = "1";
-                run = Run("BUILT\nset memory/eden/current_tab=d/apps.tab\nwait 1\ncoba event Hide\ncoba event Resume\ncoba event Resume\nwait 1\n", settings, hook: true);
+                run = Run("BUILT\nset memory/eden/current_tab=d/apps.tab\nwait 1\ncoba event Hide\ncoba event Resume\ncoba event Resume\nwait 1\nset memory/eden/current_tab=d/media.tab\nwait 1\n", settings, hook: true);
             }
             // Hidden, then resumed: the tab's data manager resumes once; a second Resume while resumed does nothing.
             int hidden = run.Err.IndexOf("---- BPIEvent.Hide");
             Assert.True(hidden >= 0);
             Assert.Single(run.Err.Substring(hidden).Split('\n'), l => l == "E/APPS#: OnResume");
-            // Each entry to the tab sends its page-entry KPI.
-            Assert.Matches(@"I/KPI: \S+ P01_MAIN_ENTER PG101 [^\n]*\n[\s\S]*---- BPIEvent.Hide[\s\S]*I/KPI: \S+ P01_MAIN_ENTER PG101 ", run.Err);
+            // Each entry to the tab sends its page-entry KPI; the change to another tab sends the page's KPI with its time.
+            Assert.Matches(@"I/KPI: \S+ P01_MAIN_ENTER PG101 [^\n]*\n[\s\S]*---- BPIEvent.Hide[\s\S]*I/KPI: \S+ P01_MAIN_ENTER PG101 [\s\S]*I/KPI: \S+ P01_MAIN PG001 \{[^\n]*du=\d", run.Err);
         }
 
         [Fact]
