@@ -40,6 +40,12 @@ namespace Program.Tests
                 Assert.Contains("Header name=\"MainView.Header\" text=\"COM_SID_HOME_CEFEB_APPS\" shown", run.Out);
                 Assert.Contains("ListHEx name=\"MainView.AppList0\"", run.Out);
                 Assert.Contains(server.Requests, r => r.StartsWith("GET /apps/marketplace/v3/categories/home?"));
+
+                // A server that does not answer: its error box, whose OK ends the store by its exit.
+                var unreachable = ProgramRun.Start(Part, Assembly, new string[0], "wait 2\nwait 1\nReturn\nwait 1\n", Settings(server, new Dictionary<string, string> { ["rtc/db/comss/gpmurl/apps"] = "http://127.0.0.1:1" }));
+                Assert.Contains("SetParams: popupType = 17 ,title = COM_SID_ERROR_KR_ERROR ,message = TV_SID_MIX_SERVER_IS_UNDER_MAINTENANCE", unreachable.Err);
+                Assert.Contains("I/APPLICATION: Exit", unreachable.Err);
+                Assert.DoesNotContain("Main function exception", unreachable.Err);
             }
         }
 

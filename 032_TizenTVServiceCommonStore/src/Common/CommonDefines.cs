@@ -234,11 +234,11 @@ namespace Tizen.TV.Service.CommonStore
 
         public enum PopupMessageBoxType
         {
-            ADDINSTALLEDAPPTOHOME,
-            ADDTOHOMEFAIL,
-            ADDTOHOMEREACHTOMAX,
-            GENERALSERVERERROR,
-            THISAPPNOTSUPPORT,
+            ADDINSTALLEDAPPTOHOME = (int)MsgBoxType.eMsgBoxTypeFunctionNotSupport,
+            ADDTOHOMEFAIL = (int)MsgBoxType.eMsgBoxTypeFailAddToHome,
+            ADDTOHOMEREACHTOMAX = (int)MsgBoxType.eMsgBoxTypeRechedMaxximumItemAllowed,
+            GENERALSERVERERROR = (int)MsgBoxType.eMsgBoxTypeServerErrorGuide,
+            THISAPPNOTSUPPORT = (int)MsgBoxType.eMsgBoxTypeAppNotSupport,
         }
 
         public enum PopupType
