@@ -620,7 +620,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void ReturnOnAMainPageTileOpensItsDetailOnceAndBackReturnsToTheMainPage()
+        public void ReturnOnAMainPageTileOfAnyRowOpensItsDetailOnceAndBackReturnsToTheMainPage()
         {
             string tour = "{\"type\":\"app\",\"domain\":[\"app\"],\"app_info\":{\"id\":\"org.example.tour\",\"title\":\"City Tour\",\"category\":\"Video\",\"fileSize\":\"2048\",\"fileExtension\":\"wgt\"}}";
             using (var server = SearchServerHost.Start(tour))
@@ -630,6 +630,10 @@ namespace Program.Tests
                 Assert.Single(server.Requests, r => r.StartsWith("GET /store/marketplace/v2/detail/org.example.tour?"));
                 Assert.Contains("Layout name=\"MainBgLayout\" shown", run.Out);
                 Assert.DoesNotContain("City Tour", run.Out);
+
+                // Down from the first row's tile: the second row's (Lifestyle) first tile.
+                ProgramRun.Start(Part, Assembly, new string[0], "wait 2\nwait 1\nwait 1\nwait 1\nDown\nReturn\nwait 2\n", Settings(server));
+                Assert.Single(server.Requests, r => r.StartsWith("GET /store/marketplace/v2/detail/org.example.garden?"));
             }
         }
 

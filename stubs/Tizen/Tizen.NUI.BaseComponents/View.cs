@@ -200,6 +200,8 @@ namespace Tizen.NUI.BaseComponents
         internal virtual bool OnKeyNotConsumed(Key key) => false;
         /// <summary>A view that takes keys before its handlers (an on-screen keyboard) returns true.</summary>
         internal virtual bool InterceptKey(Key key) => false;
+        /// <summary>A view whose items stand side by side (a horizontal list): Up and Down leave it for the row above or below.</summary>
+        internal virtual bool IsRow => false;
 
         internal bool RaiseKey(Key key)
         {

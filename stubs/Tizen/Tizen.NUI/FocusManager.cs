@@ -1,5 +1,6 @@
 // Stand-in for NUI's FocusManager: keeps the focused view and moves focus on arrow keys between the
-// shown, focusable views of the window, in tree order, or to the neighbour the focused view names for that direction.
+// shown, focusable views of the window, in tree order (Up/Down from a row's view: to the first view of the row above or below),
+// or to the neighbour the focused view names for that direction.
 using System;
 using System.Collections.Generic;
 using Tizen.NUI.BaseComponents;
@@ -68,6 +69,15 @@ namespace Tizen.NUI
             return false;
         }
 
+        private static View RowOf(View view)
+        {
+            for (View v = view?.GetParent(); v != null; v = v.GetParent())
+            {
+                if (v.IsRow) return v;
+            }
+            return null;
+        }
+
         public bool MoveFocus(View.FocusDirection direction) => MoveFocus((Direction)(int)direction);
 
         public bool MoveFocus(Direction direction)
@@ -82,12 +92,16 @@ namespace Tizen.NUI
             // A focusable view's focusable parts are inside it: moves go between views, not into the focused one.
             View focused = GetCurrentFocusView();
             if (focused != null) candidates.RemoveAll(v => v != focused && (Contains(focused, v) || Contains(v, focused)));
+            // Up and Down leave the focused view's row for the first view of the row above or below.
+            View row = direction == Direction.Up || direction == Direction.Down ? RowOf(focused) : null;
+            if (row != null) candidates.RemoveAll(v => v != focused && Contains(row, v));
             if (candidates.Count == 0) return false;
             int index = candidates.IndexOf(GetCurrentFocusView());
             int step = direction == Direction.Left || direction == Direction.Up || direction == Direction.PageUp ? -1 : 1;
             int next = index < 0 ? 0 : index + step;
             if (next < 0 || next >= candidates.Count) return false;
-            return SetCurrentFocusView(candidates[next]);
+            View nextRow = row != null ? RowOf(candidates[next]) : null;
+            return SetCurrentFocusView(nextRow != null ? candidates.Find(v => Contains(nextRow, v)) : candidates[next]);
         }
     }
 }

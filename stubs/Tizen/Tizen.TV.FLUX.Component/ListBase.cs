@@ -214,6 +214,8 @@ namespace Tizen.TV.FLUX.Component
         /// <summary>A vertical list moves between its items on Up/Down instead of Left/Right.</summary>
         protected virtual bool Vertical => false;
 
+        internal override bool IsRow => !Vertical;
+
         private bool returnPressed;
         private long returnPressedAt;
 

@@ -1,5 +1,5 @@
 // Stand-in for the SAF quick-key controller: keys a page does not use go to the TV's quick keys,
-// written to standard error; the key counts as used.
+// written to standard error, and count as used; keys that move the focus, select or go back are not quick keys.
 using System;
 using System.Collections.Generic;
 using Tizen.Applications;
@@ -16,8 +16,11 @@ namespace Tizen.TV.Service.Flux.SAF
         {
         }
 
+        private static readonly HashSet<string> NotQuickKeys = new HashSet<string> { "Up", "Down", "Left", "Right", "Return", "XF86Back" };
+
         public bool ProcessKey(string keyName, uint time)
         {
+            if (NotQuickKeys.Contains(keyName)) return false;
             global::System.Console.Error.WriteLine("QUICKKEY: " + keyName);
             return true;
         }
