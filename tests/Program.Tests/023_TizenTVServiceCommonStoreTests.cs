@@ -40,6 +40,12 @@ namespace Program.Tests
                 Assert.Contains("Header name=\"MainView.Header\" text=\"COM_SID_HOME_CEFEB_APPS\" shown", run.Out);
                 Assert.Contains("ListHEx name=\"MainView.AppList0\"", run.Out);
                 Assert.Contains(server.Requests, r => r.StartsWith("GET /apps/marketplace/v3/categories/home?"));
+
+                // A server that does not answer: its error box, whose OK ends the store by its exit.
+                var unreachable = ProgramRun.Start(Part, Assembly, new string[0], "wait 2\nwait 1\nReturn\nwait 1\n", Settings(server, new Dictionary<string, string> { ["rtc/db/comss/gpmurl/apps"] = "http://127.0.0.1:1" }));
+                Assert.Contains("SetParams: popupType = 17 ,title = COM_SID_ERROR_KR_ERROR ,message = TV_SID_MIX_SERVER_IS_UNDER_MAINTENANCE", unreachable.Err);
+                Assert.Contains("I/APPLICATION: Exit", unreachable.Err);
+                Assert.DoesNotContain("Main function exception", unreachable.Err);
             }
         }
 
@@ -614,7 +620,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void ReturnOnAMainPageTileOpensItsDetailOnceAndBackReturnsToTheMainPage()
+        public void ReturnOnAMainPageTileOfAnyRowOpensItsDetailOnceAndBackReturnsToTheMainPage()
         {
             string tour = "{\"type\":\"app\",\"domain\":[\"app\"],\"app_info\":{\"id\":\"org.example.tour\",\"title\":\"City Tour\",\"category\":\"Video\",\"fileSize\":\"2048\",\"fileExtension\":\"wgt\"}}";
             using (var server = SearchServerHost.Start(tour))
@@ -624,6 +630,11 @@ namespace Program.Tests
                 Assert.Single(server.Requests, r => r.StartsWith("GET /store/marketplace/v2/detail/org.example.tour?"));
                 Assert.Contains("Layout name=\"MainBgLayout\" shown", run.Out);
                 Assert.DoesNotContain("City Tour", run.Out);
+
+                // Down from the first row's tile: the second row's (Lifestyle) first tile.
+                run = ProgramRun.Start(Part, Assembly, new string[0], "wait 2\nwait 1\nwait 1\nwait 1\nDown\nReturn\nwait 2\n", Settings(server));
+                Assert.Single(server.Requests, r => r.StartsWith("GET /store/marketplace/v2/detail/org.example.garden?"));
+                Assert.Contains("TextBox name=\"DetailView.Title\" text=\"Garden Planner\" shown", run.Out);
             }
         }
 
