@@ -115,6 +115,11 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI
                     {
                         SwitchPage(Singleton<ViewPluginDataController>.GetInstance().GetSidebarDefaultFocus());
                     }
+                    // A show by resume gives the key focus (cleared by the pause) back to the shown page's focused tile.
+                    else if (callByResume)
+                    {
+                        currentPage.MainView?.SetFocus(false, CurrentState.FocusedTile, false);
+                    }
                     // The page's rows take the focus as theirs (001's layers read it, with the window's focus, to keep the focused tile across a rebuild).
                     CurrentState.SetFocused(FocusTypeOf(currentPage));
                     currentPage?.OnFocused();
