@@ -306,7 +306,9 @@ namespace Program.Tests
         [Fact]
         public void TheLockMenuLocksTheAppOnceTheHomeTakesTheRightPin()
         {
-            var (media, shell) = WithShell("coba menu DOWNLOADED-0-org.example.game ATLauncherMenuLock", "RegisterWidget AppsTabPinPopup", "2\n5\n8\n0",
+            // Home Media's database changes while the PIN popup is open (read again: the page's rows are made again); the PIN
+            // typed still reaches the popup.
+            var (media, shell) = WithShell("coba menu DOWNLOADED-0-org.example.game ATLauncherMenuLock", "RegisterWidget AppsTabPinPopup", "ipc DGP_STUB DBReset UID=1 @com.quavilor.tv.home.media\nwait 1\n2\n5\n8\n0",
                 new Dictionary<string, string> { ["db/setting/parental/lock"] = "1", ["db/menu/system/change_pin"] = "2580" });
             Assert.Contains("I/BPI: UnregisterWidget AppsTabPinPopup", shell.Err);
             Assert.Contains("I/DEVICE: set package/org.example.game/is_lock=true", media.Err);

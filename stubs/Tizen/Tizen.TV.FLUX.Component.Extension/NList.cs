@@ -221,8 +221,8 @@ namespace Tizen.TV.FLUX.Component.Extension
 
         /// <summary>
         /// The item becomes the list's focused item and takes the key focus, unless the key focus is on another row of
-        /// the list's scroll view, or on a list's item whose row was taken out of the window (rows bound again): the list
-        /// then takes the key focus when it is handed it.
+        /// the list's scroll view, on a view shown outside it while the list's row is being made, or on a list's item whose
+        /// row was taken out of the window (rows bound again): the list then takes the key focus when it is handed it.
         /// </summary>
         public bool SetFocusTo(int groupIndex, int itemIndex, bool a = false)
         {
@@ -273,10 +273,21 @@ namespace Tizen.TV.FLUX.Component.Extension
                 {
                     NList outer = scrollView;
                     var row = outer.ItemOf(focus);
+                    // A row being made (not yet the scroll view's item) leaves it on a view shown outside (a popup over the page).
+                    if (row == null && outer.ItemOf(this) == null) return ShownOutside(focus, outer);
                     return row != null && row.Value.view != outer.ItemOf(this)?.view;
                 }
             }
             return false;
+        }
+
+        private static bool ShownOutside(View view, View outer)
+        {
+            for (View v = view; v != null; v = v.Parent)
+            {
+                if (v == outer || !v.Visibility) return false;
+            }
+            return view != null;
         }
 
         /// <summary>The loaded item view step items after (or before) the one that holds the view, or null.</summary>
