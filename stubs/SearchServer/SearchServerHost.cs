@@ -14,7 +14,8 @@
 // then the apps by category; "…/closed/beta/detail?activationcode=" and "…/closed/beta/review/<app id>" the app whose
 // "beta" has that code or target group tag, "…/beta/terms" the item's "betaTerms", "…/supported/apps?appids=" the released
 // versions; "…/digitalcopyright" the item's "copyright" notice; at a path with no computed answer, a catalogue image
-// ("file_path" ending .png/.jpg/.jpeg) its "file_content". Other paths: 404.
+// ("file_path" ending .png/.jpg/.jpeg) its "file_content". Other paths: 404. A category's page holding an app marked
+// "unavailable" answers 503 with the store's error (code 503).
 // It keeps each request line it got.
 using System;
 using System.Collections.Generic;
@@ -33,6 +34,7 @@ namespace SearchServer
         private readonly TcpListener listener;
         private readonly List<JsonObject> items;
         private readonly List<string> requests = new List<string>();
+        private static readonly JsonObject Unavailable = new JsonObject { ["rsp"] = new JsonObject { ["stat"] = "fail", ["err"] = new JsonObject { ["code"] = "503" } } };
 
         private SearchServerHost(IEnumerable<string> added)
         {
@@ -100,7 +102,7 @@ namespace SearchServer
             JsonObject file = answer != null ? null : items.FirstOrDefault(i => Text(i, "file_path") == path && Path.GetExtension(path) is ".png" or ".jpg" or ".jpeg");
             if (file != null) answer = file["file_content"]?.DeepClone();
             byte[] body = Encoding.UTF8.GetBytes(answer == null ? "{}" : file != null ? Text(file, "file_content") : answer.ToJsonString());
-            string status = answer == null ? "404 Not Found" : "200 OK";
+            string status = answer == null ? "404 Not Found" : answer == Unavailable ? "503 Service Unavailable" : "200 OK";
             byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + "\r\nContent-Type: application/json; charset=utf-8\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
             stream.Write(head, 0, head.Length);
             stream.Write(body, 0, body.Length);
@@ -321,6 +323,7 @@ namespace SearchServer
                 int.TryParse(query.GetValueOrDefault("page"), out int page);
                 int.TryParse(query.GetValueOrDefault("perpage"), out int perPage);
                 var shown = perPage > 0 ? inCategory.Skip(Math.Max(page - 1, 0) * perPage).Take(perPage) : inCategory;
+                if (shown.Any(a => a["unavailable"] != null)) return Unavailable;
                 JsonObject answer = Store("apps", Copies(shown));
                 answer["rsp"]["category"] = new JsonObject { ["id"] = category, ["title"] = category, ["totalCount"] = inCategory.Count.ToString() };
                 return answer;

@@ -41,11 +41,14 @@ namespace Program.Tests
                 Assert.Contains("ListHEx name=\"MainView.AppList0\"", run.Out);
                 Assert.Contains(server.Requests, r => r.StartsWith("GET /apps/marketplace/v3/categories/home?"));
 
-                // A server that does not answer: its error box, whose OK ends the store by its exit.
-                var unreachable = ProgramRun.Start(Part, Assembly, new string[0], "wait 2\nwait 1\nReturn\nwait 1\n", Settings(server, new Dictionary<string, string> { ["rtc/db/comss/gpmurl/apps"] = "http://127.0.0.1:1" }));
-                Assert.Contains("SetParams: popupType = 17 ,title = COM_SID_ERROR_KR_ERROR ,message = TV_SID_MIX_SERVER_IS_UNDER_MAINTENANCE", unreachable.Err);
-                Assert.Contains("I/APPLICATION: Exit", unreachable.Err);
-                Assert.DoesNotContain("Main function exception", unreachable.Err);
+                // A server that does not answer: its error box, whose OK (or Back) ends the store by its exit.
+                foreach (string key in new[] { "Return", "XF86Back" })
+                {
+                    var unreachable = ProgramRun.Start(Part, Assembly, new string[0], "wait 2\nwait 1\n" + key + "\nwait 1\n", Settings(server, new Dictionary<string, string> { ["rtc/db/comss/gpmurl/apps"] = "http://127.0.0.1:1" }));
+                    Assert.Contains("SetParams: popupType = 17 ,title = COM_SID_ERROR_KR_ERROR ,message = TV_SID_MIX_SERVER_IS_UNDER_MAINTENANCE", unreachable.Err);
+                    Assert.Contains("I/APPLICATION: Exit", unreachable.Err);
+                    Assert.DoesNotContain("Main function exception", unreachable.Err);
+                }
             }
         }
 
@@ -367,6 +370,25 @@ namespace Program.Tests
                 Assert.Contains(server.Requests, r => r.StartsWith("GET /store/marketplace/v2/categories/Puzzle/apps?") && r.Contains("&page=2&"));
                 Assert.Single(run.Out.Split('\n'), l => l.Contains("GridAppItemView name=\"org.example.q102\""));
                 Assert.Contains(server.Requests, r => r.StartsWith("GET /store/marketplace/v2/detail/org.example.q19?"));
+            }
+        }
+
+        [Fact]
+        public void TheServerErrorOfACategorysNextPageKeepsThePageAfterOk()
+        {
+            var boards = new List<string>();
+            for (int i = 0; i < 100; i++)
+            {
+                // The 100th app, on page 2 (99 a page), is one the server cannot serve.
+                boards.Add("{\"type\":\"app\",\"app_info\":{\"id\":\"org.example.b" + i + "\",\"title\":\"B " + i + "\",\"category\":\"Board\"" + (i == 99 ? ",\"unavailable\":true" : "") + "}}");
+            }
+            using (var server = SearchServerHost.Start(boards.ToArray()))
+            {
+                var run = ProgramRun.Start(Part, Assembly, new[] { "Sub_Menu=group", "category_id=Board" }, "wait 2\nDown\nwait 1\nDown\nwait 2\nwait 1\nReturn\nwait 1\n", Settings(server));
+                Assert.Contains(server.Requests, r => r.StartsWith("GET /store/marketplace/v2/categories/Board/apps?") && r.Contains("&page=2&"));
+                Assert.Contains("SetParams: popupType = 17 ", run.Err);
+                Assert.DoesNotContain("I/APPLICATION: Exit", run.Err);
+                Assert.Contains("GridViewEx name=\"MainGroupView.GridList\" shown", run.Out);
             }
         }
 

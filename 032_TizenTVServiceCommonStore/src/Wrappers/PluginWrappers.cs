@@ -31,7 +31,8 @@ namespace Tizen.TV.Service.CommonStore
     /// <summary>
     /// Shows a message box through the message box plug-in: its texts and buttons come from
     /// MsgBoxInfoProvider; a pressed button comes back as EventManager.MSG_POPUP_BUTTON_CLICKED
-    /// with the box type, the button index and the box's parameters.
+    /// with the box type, the button index and the box's parameters. A box closed (a button or
+    /// Back) is reported hidden; closed with no button pressed, it comes back as index -1.
     /// </summary>
     public class MsgBoxPluginWrapper
     {
@@ -43,6 +44,7 @@ namespace Tizen.TV.Service.CommonStore
         private UIPlugIn plugIn = null;
         private CommonDefines.MsgBoxType shownType;
         private JsonData shownParam;
+        private bool answered;
 
         public void ShowMsgBox(CommonDefines.MsgBoxType type, FluxViewEx lastFocus, JsonData param, string caller)
         {
@@ -59,6 +61,7 @@ namespace Tizen.TV.Service.CommonStore
             plugIn.Init(CommonFunctions.GetPopupParent(), "com.quavilor.tv.store", OnPlugInEvent);
             shownType = type;
             shownParam = param;
+            answered = false;
             lastFocusWgtName = lastFocus?.FocusWidget?.Name ?? lastFocusWgtName;
             JsonData info = MsgBoxInfoProvider.Instance.GetMsgBoxInfo(type, param);
             plugIn.Show(info?.ToJson());
@@ -72,14 +75,20 @@ namespace Tizen.TV.Service.CommonStore
         private void OnPlugInEvent(object sender, object data)
         {
             JsonObject result = data as JsonObject;
-            if (result == null || result["eventType"]?.ToString() != "event_msgbox_button_clicked" || result["FocusButtonIndex"] == null)
+            bool hidden = result?["eventType"]?.ToString() == "event_msgbox_hidden";
+            if (hidden)
+            {
+                PopupController.NotifyPopupHide(CommonDefines.PopupType.MessageBox);
+            }
+            if (result == null || answered || !hidden && (result["eventType"]?.ToString() != "event_msgbox_button_clicked" || result["FocusButtonIndex"] == null))
             {
                 return;
             }
+            answered = true;
             var msgBoxEvent = new MsgBoxInfoProvider.MsgBoxEvent
             {
                 msgBoxType = shownType,
-                buttonIndex = (int)result["FocusButtonIndex"],
+                buttonIndex = hidden ? -1 : (int)result["FocusButtonIndex"],
                 param = shownParam,
             };
             plugIn?.Hide();
@@ -198,6 +207,7 @@ namespace Tizen.TV.Service.CommonStore
             }
             shownType = type;
             shownParam = param;
+            answered = false;
             netErrorPopupPlugIn.Init(CommonFunctions.GetPopupParent(), "com.quavilor.tv.store", OnPlugInEvent);
             // Shown without data, the plug-in picks its popup from the TV's network settings: Wi-Fi
             // connect (userParam "wifi_connect_error", which the popup controller asks for) or troubleshoot.
@@ -206,22 +216,30 @@ namespace Tizen.TV.Service.CommonStore
 
         private CommonDefines.MsgBoxType shownType;
         private JsonData shownParam;
+        private bool answered;
 
         /// <summary>
         /// A pressed button of the network error popup comes back as MSG_POPUP_BUTTON_CLICKED with
-        /// the popup's type, the button index and its parameters, as the message box's do.
+        /// the popup's type, the button index and its parameters, as the message box's do; its
+        /// hiding is reported as the box's, and closed with no button pressed it comes back as index -1.
         /// </summary>
         private void OnPlugInEvent(object sender, object data)
         {
             JsonObject result = data as JsonObject;
-            if (result == null || result["eventType"]?.ToString() != "event_net_error_popup_button_clicked" || result["FocusButtonIndex"] == null)
+            bool hidden = result?["eventType"]?.ToString() == "event_net_error_popup_hidden";
+            if (hidden)
+            {
+                PopupController.NotifyPopupHide(CommonDefines.PopupType.MessageBox);
+            }
+            if (result == null || answered || !hidden && (result["eventType"]?.ToString() != "event_net_error_popup_button_clicked" || result["FocusButtonIndex"] == null))
             {
                 return;
             }
+            answered = true;
             var msgBoxEvent = new MsgBoxInfoProvider.MsgBoxEvent
             {
                 msgBoxType = shownType,
-                buttonIndex = (int)result["FocusButtonIndex"],
+                buttonIndex = hidden ? -1 : (int)result["FocusButtonIndex"],
                 param = shownParam ?? new JsonData(),
             };
             // Which popup the plug-in showed (the Wi-Fi connect one or the troubleshoot one) is its userParam.
