@@ -33,6 +33,7 @@ namespace Program.Tests
         [Fact]
         public void PinPopup_TheRightPinAnswersAcceptedAndCloses()
         {
+            // Only test of a locked installed app's PIN (isLocked true: the Unlock title); 009's lock test locks an unlocked one.
             var run = Home("service AppsTabPinPopupInfo title=Maps appId=maps.app listType=Downloaded isLocked=true\nwait 1\n4\n3\n2\n1\nwait 1\n",
                 new Dictionary<string, string> { ["db/menu/system/change_pin"] = "4321" });
 
@@ -45,6 +46,7 @@ namespace Program.Tests
         [Fact]
         public void BrazilPinPopup_AWrongPinAsksAgainAndBackClosesWithoutAnswer()
         {
+            // Only test of the AppsTabBRPinPopupInfo command, which no 009 code sends.
             var run = Home("service AppsTabBRPinPopupInfo title=Maps appId=maps.app\nwait 1\n1\n1\n1\n1\nwait 1\nXF86Back\nwait 1\n",
                 new Dictionary<string, string> { ["db/menu/system/change_pin"] = "1234", ["db/appstore/age_lock"] = "16+" });
 
@@ -59,6 +61,7 @@ namespace Program.Tests
         [Fact]
         public void MessageBox_UpdateNeededAnswersTheClickedButton()
         {
+            // Only test of the update box's second button (Update later, button_clicked=1); 009's update test takes the first.
             var run = Home("service AppsTabMessageBoxPopupInfo type=" + Type(ATWidgetCommonDefine.MsgBoxType.eMsgBoxTypeIsNeedUpdate) + "\nwait 1\nRight\nReturn\nwait 1\n",
                 new Dictionary<string, string>());
 
@@ -70,6 +73,7 @@ namespace Program.Tests
         [Fact]
         public void ANewCommandHidesThePopupShownBefore()
         {
+            // Only test of a command coming while another popup is shown (009's runs ask for one popup each).
             var run = Home("service AppsTabMessageBoxPopupInfo type=" + Type(ATWidgetCommonDefine.MsgBoxType.eMsgBoxTypeIsNeedUpdate) + "\nwait 1\nservice AppsTabPinPopupInfo appId=maps.app\nwait 1\nXF86Back\nwait 1\n",
                 new Dictionary<string, string>());
 
@@ -83,6 +87,7 @@ namespace Program.Tests
         [Fact]
         public void SetLockAge_ThePickedAgeIsAnsweredWithTheLockButton()
         {
+            // Only test of the age-lock popup's Lock button: 009 asks for it after the PIN of its SETTING_AppsAppLock tile, which no 009 test selects.
             var run = Home("service AppsTabBRSetLockAgePopupInfo\nwait 1\nReturn\nDown\nDown\nReturn\nDown\nReturn\nwait 1\n",
                 new Dictionary<string, string> { ["db/appstore/age_lock"] = "OFF" });
 
@@ -94,6 +99,7 @@ namespace Program.Tests
         [Fact]
         public void SetLockAge_LeftAMinuteWithoutAKeyClosesWithoutAnswer()
         {
+            // Only test of the age-lock popup's one-minute timer, which closes it.
             var run = Home("service AppsTabBRSetLockAgePopupInfo\nwait 1\nReturn\nwait 30\nwait 31\n",
                 new Dictionary<string, string> { ["db/appstore/age_lock"] = "OFF" });
             Assert.Contains("TimerTick !!!", run.Err);

@@ -98,12 +98,17 @@ namespace Program.Tests
             var cancel = Run(toPin + "Down\nReturn\nwait 1\n", extra, "APP_ID=com.example.app", "SERVER_TYPE=PRD", PayDetail);
             Assert.Contains("I/KPI: payment RESETNO EV071", cancel.Err);
             Assert.Contains("reply Succeeded extra={PAY_RESULT=163, PAY_DETAIL={\"OrderItemID\":\"1\"", cancel.Err);
+            // The reply comes at the end whether the popup closed or not: it is gone, and Pay now has the focus again (its text for the screen reader).
+            Assert.DoesNotContain("BillingPaymentPINPopup", cancel.Out);
+            Assert.Contains("E/CSBilling: Text: TV_SID_PAY_NOW,COM_SID_ACCESSIBILITY_CAAPR_BTN", cancel.Err);
 
             var reset = Run(toPin + "Down\nLeft\nReturn\nwait 1\n", extra, "APP_ID=com.example.app", "SERVER_TYPE=PRD", PayDetail);
             Assert.Contains("FromViewID: .BillingPurchaseView, ToViewID: .BillingQRForSetupPINView", reset.Err);
 
             var back = Run(toPin + "XF86Back\nwait 1\n", extra, "APP_ID=com.example.app", "SERVER_TYPE=PRD", PayDetail);
             Assert.Contains("reply Succeeded extra={PAY_RESULT=163, PAY_DETAIL={\"OrderItemID\":\"1\"", back.Err);
+            Assert.DoesNotContain("BillingPaymentPINPopup", back.Out);
+            Assert.Contains("E/CSBilling: Text: TV_SID_PAY_NOW,COM_SID_ACCESSIBILITY_CAAPR_BTN", back.Err);
         }
 
         [Fact]
