@@ -329,6 +329,18 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void InBrazilTheAppLockTileSetsTheAgeLockPickedAfterThePin()
+        {
+            // The ages offered: OFF, 18+, 16+, 14+, 12+, 10+; after the PIN the third is picked, then Lock.
+            var (media, shell) = WithShell("coba select SETTING_AppsAppLock", "RegisterWidget AppsTabPinPopup", "1\n3\n5\n7\nwait 1\nwait 1\nReturn\nDown\nDown\nReturn\nDown\nReturn",
+                new Dictionary<string, string> { ["db/comss/countrycode"] = "BR", ["db/appstore/age_lock"] = "OFF", ["db/menu/system/change_pin"] = "1357" });
+            Assert.Contains("I/BPI: UnregisterWidget AppsTabBRSetLockAgePopup", shell.Err);
+            Assert.Contains("I/DEVICE: set db/appstore/age_lock=16+", media.Err);
+            // The tile shows the age locked.
+            Assert.Contains("UpdateTileProperty InstanceID = SETTING_AppsAppLock, subtitle = 16+", media.Err);
+        }
+
+        [Fact]
         public void TheTabResumesOnceAfterItWasHidden()
         {
             ProgramRun run;

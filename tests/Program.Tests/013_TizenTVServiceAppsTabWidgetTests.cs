@@ -85,18 +85,6 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void SetLockAge_ThePickedAgeIsAnsweredWithTheLockButton()
-        {
-            // Only test of the age-lock popup's Lock button: 009 asks for it after the PIN of its SETTING_AppsAppLock tile, which no 009 test selects.
-            var run = Home("service AppsTabBRSetLockAgePopupInfo\nwait 1\nReturn\nDown\nDown\nReturn\nDown\nReturn\nwait 1\n",
-                new Dictionary<string, string> { ["db/appstore/age_lock"] = "OFF" });
-
-            // The ages offered: OFF, 18+, 16+, 14+, 12+, 10+; the third is picked, then Lock.
-            Assert.Contains("I/SERVICE: reply {button_clicked={\n  \"buttonIdx\": 0,\n  \"defaultSelectedIndex\": 2\n}", run.Err);
-            Assert.DoesNotContain("ageLockDropdownBt", run.Out);
-        }
-
-        [Fact]
         public void SetLockAge_LeftAMinuteWithoutAKeyClosesWithoutAnswer()
         {
             // Only test of the age-lock popup's one-minute timer, which closes it.
