@@ -100,10 +100,13 @@ namespace Program.Tests
         {
             var supported = new Dictionary<string, string>(FullScreen) { ["systeminfo/com.quavilor/featureconf/eden.pig_autoplay_support"] = "true" };
             // Back on the home by the smart hub key, the tile plays again and takes the keys: Right (the row's end), then Left.
-            var run = Home("wait 1\nwait 1\nRight\nwait 3\npause\nlaunch entry_point=smarthub_key\nresume\nwait 1\nRight\nLeft\nwait 1\n", supported, ("WebAppLauncher@org.my.radio", Radio), ("HomeVideoPreview@sport", Channel));
+            // Then back by a plain resume (another app over the home, then gone): Right and Return tune the channel tile.
+            var run = Home("wait 1\nwait 1\nRight\nwait 3\npause\nlaunch entry_point=smarthub_key\nresume\nwait 1\nRight\nLeft\nwait 1\npause\nresume\nwait 1\nRight\nReturn\nwait 1\n", supported, ("WebAppLauncher@org.my.radio", Radio), ("HomeVideoPreview@sport", Channel));
             Assert.Contains("I/DEVICE: set tvservice/preview_source=0\nI/DEVICE: set tvservice/preview_service_id=1001", run.Err);
             string resumed = run.Err.Substring(run.Err.IndexOf("I/FSLOG: NUIApp.OnResume - START", run.Err.IndexOf("I/FSLOG: NUIApp.OnPause - START")));
             Assert.Matches("(?s)preview_service_id=1001\n.*Key: Right ,.*Key: Left ,.*Current Focus Tile change : HomeVideoPreview@sport -> WebAppLauncher@org.my.radio\n", resumed);
+            resumed = resumed.Substring(resumed.IndexOf("I/FSLOG: NUIApp.OnResume - START", resumed.IndexOf("I/FSLOG: NUIApp.OnPause - START")));
+            Assert.Matches("(?s)PausedWithShow\\[T\\].*Key: Right ,.*Key: Return ,.*APPCONTROL: launch app=org.tizen.tv-viewer .*change_source_with_svcid=1001", resumed);
 
             run = Home("wait 1\nwait 1\nRight\nwait 3\n", FullScreen, ("WebAppLauncher@org.my.radio", Radio), ("HomeVideoPreview@sport", Channel));
             Assert.Contains("Skip AutoPlay", run.Err);

@@ -1,6 +1,6 @@
 // Stand-in for NUI's NUIApplication: a UI program with one window; at the end of the run the
 // window's view tree is printed to standard output. "hold KEY SECONDS" holds a remote key; the
-// window gains the focus on resume and loses it on pause.
+// window gains the focus on resume (before OnResume when uncovered again after a pause) and loses it on pause.
 using System;
 using Tizen.Applications;
 
@@ -57,17 +57,25 @@ namespace Tizen.NUI
             Window.Instance.DeliverKey(words[0], Key.StateType.Up);
         }
 
-        /// <summary>The window has the focus while the program is resumed (start, "resume"), not while paused.</summary>
+        private bool paused;
+
+        /// <summary>The window has the focus while the program is resumed (start, "resume"), not while paused. A window
+        /// uncovered again (a resume after a pause, not raised by the program since) has it from the window manager
+        /// before OnResume; a window the program shows (the start, a launch request that raises it) gets it after.</summary>
         internal override void HostResume()
         {
+            bool uncovered = paused && !Window.Instance.Raised;
+            if (uncovered) Window.Instance.RaiseFocusChanged(true);
             base.HostResume();
-            Window.Instance.RaiseFocusChanged(true);
+            if (!uncovered) Window.Instance.RaiseFocusChanged(true);
         }
 
         internal override void HostPause()
         {
             Window.Instance.RaiseFocusChanged(false);
             base.HostPause();
+            paused = true;
+            Window.Instance.Raised = false;
         }
 
         protected override void OnResume()

@@ -301,9 +301,10 @@ namespace Tizen.NUI
 
         public void Hide() => Visible = false;
 
-        public void Raise()
-        {
-        }
+        /// <summary>The program raised the window since the last pause (NUIApplication: the focus at a resume).</summary>
+        internal bool Raised { get; set; }
+
+        public void Raise() => Raised = true;
 
         public void Lower()
         {
