@@ -292,6 +292,15 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void HomeMediasDbResetDrawsTheHomesRowsAgainWithTheFocusOnTheTileThatHadIt()
+        {
+            // No popup open: Right to the row's second tile, the rows made again, Return launches that tile's app.
+            var (media, _) = WithShell("", "SwitchPage d/media.category", "Right\nipc DGP_STUB DBReset UID=1 @com.quavilor.tv.home.media\nwait 1\nReturn",
+                new Dictionary<string, string> { ["package/org.example.chess/version"] = "1.0" });
+            Assert.Contains("I/APPCONTROL: launch app=org.example.chess ", media.Err);
+        }
+
+        [Fact]
         public void TheLockMenuLocksTheAppOnceTheHomeTakesTheRightPin()
         {
             // Home Media's database changes while the PIN popup is open (read again: the page's rows are made again); the PIN

@@ -368,18 +368,32 @@ namespace Tizen.TV.FLUX.Component.Extension
         {
             foreach (var entry in items)
             {
-                if (bridge is ScrollViewBridge sb) sb.OnDestroyItem(entry.view);
-                else bridge?.OnDestroyItemView(entry.view as Component);
+                Destroy(entry.view);
                 entry.view.Unparent();
             }
             items.Clear();
         }
 
-        /// <summary>Makes the item views again from the bridge, in group and item order; the key focus on an item stays
-        /// with the list, on the item made again at that place.</summary>
+        /// <summary>A scroll view's row views by their view type, for reuse.</summary>
+        private readonly Dictionary<ComponentBase, string> rowTypes = new Dictionary<ComponentBase, string>();
+        private readonly List<ComponentBase> unbound = new List<ComponentBase>();
+
+        /// <summary>Makes the item views again from the bridge, in group and item order (a scroll view's rows are unbound
+        /// and bound again, in order, to the rows of their view type); the key focus on an item stays with the list, on the
+        /// item made again at that place.</summary>
         private void Rebuild()
         {
             var focused = ItemOf(FocusManager.Instance.GetCurrentFocusView());
+            if (bridge is ScrollViewBridge rows)
+            {
+                foreach (var entry in items)
+                {
+                    rows.OnUnbindItem(rowTypes[entry.view], entry.view);
+                    entry.view.Unparent();
+                    unbound.Add(entry.view);
+                }
+                items.Clear();
+            }
             Clear();
             if (bridge == null) return;
             int groups = bridge.GetGroupCount();
@@ -394,8 +408,17 @@ namespace Tizen.TV.FLUX.Component.Extension
                     Add(view);
                 }
             }
+            foreach (var view in unbound) Destroy(view);
+            unbound.Clear();
             View again = focused == null ? null : GetLoadedItemView(focused.Value.group, focused.Value.item);
             if (again != null) TakeItemFocus(again);
+        }
+
+        private void Destroy(ComponentBase view)
+        {
+            rowTypes.Remove(view);
+            if (bridge is ScrollViewBridge sb) sb.OnDestroyItem(view);
+            else bridge?.OnDestroyItemView(view as Component);
         }
 
         /// <summary>Makes the views of count items inserted at the place; the item views there already stay
@@ -430,8 +453,11 @@ namespace Tizen.TV.FLUX.Component.Extension
             ComponentBase view;
             if (bridge is ScrollViewBridge sb)
             {
-                view = sb.OnCreateItem(type);
+                view = unbound.Find(v => rowTypes[v] == type);
+                unbound.Remove(view);
+                view ??= sb.OnCreateItem(type);
                 if (view == null) return null;
+                rowTypes[view] = type;
                 // The row is in the list when it is bound (its lists see the focus on another row).
                 Add(view);
                 sb.OnBindItem(view, g, i);

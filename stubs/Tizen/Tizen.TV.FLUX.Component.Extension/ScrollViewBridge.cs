@@ -94,7 +94,6 @@ namespace Tizen.TV.FLUX.Component.Extension
             itemStartUnitOffset = 0;
             itemEndUnitOffset = 0;
         }
-        public virtual void OnUnbindItem(string itemViewType, ComponentBase itemView) { }
         protected virtual void Tile_FocusGained(object sender, global::System.EventArgs e) { }
         protected virtual void Tile_FocusLost(object sender, global::System.EventArgs e) { }
     }

@@ -21,6 +21,10 @@ namespace Tizen.TV.FLUX.Component
         public virtual void OnDestroyItem(ComponentBase itemView)
         {
         }
+        /// <summary>Told that the list took the item view off its item, to bind it again (a recycled view).</summary>
+        public virtual void OnUnbindItem(string itemViewType, ComponentBase itemView)
+        {
+        }
         public virtual ScrollTypes GetScrollType(int groupIndex, int itemIndex) => ScrollTypes.Focus;
         public virtual int GetUnitOffset(int groupIndex, int itemIndex) => 0;
         public virtual bool IsItemUnbindable(int groupIndex, int itemIndex) => true;
