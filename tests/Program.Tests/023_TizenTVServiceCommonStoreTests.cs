@@ -635,6 +635,10 @@ namespace Program.Tests
                 run = ProgramRun.Start(Part, Assembly, new string[0], "wait 2\nwait 1\nwait 1\nwait 1\nDown\nReturn\nwait 2\n", Settings(server));
                 Assert.Single(server.Requests, r => r.StartsWith("GET /store/marketplace/v2/detail/org.example.garden?"));
                 Assert.Contains("TextBox name=\"DetailView.Title\" text=\"Garden Planner\" shown", run.Out);
+
+                // Down from the last row (Games) keeps the focus on its tile.
+                run = ProgramRun.Start(Part, Assembly, new string[0], "wait 2\nwait 1\nwait 1\nwait 1\nDown\nDown\nDown\nReturn\nwait 2\n", Settings(server));
+                Assert.Contains("TextBox name=\"DetailView.Title\" text=\"Space Game\" shown", run.Out);
             }
         }
 

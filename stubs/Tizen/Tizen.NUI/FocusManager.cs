@@ -1,6 +1,6 @@
 // Stand-in for NUI's FocusManager: keeps the focused view and moves focus on arrow keys between the
-// shown, focusable views of the window, in tree order (Up/Down from a row's view: to the first view of the row above or below),
-// or to the neighbour the focused view names for that direction.
+// shown, focusable views of the window, in tree order (Up/Down from a row's view: to the first view of the row above or below;
+// Left/Right from it: within the row), or to the neighbour the focused view names for that direction.
 using System;
 using System.Collections.Generic;
 using Tizen.NUI.BaseComponents;
@@ -92,15 +92,17 @@ namespace Tizen.NUI
             // A focusable view's focusable parts are inside it: moves go between views, not into the focused one.
             View focused = GetCurrentFocusView();
             if (focused != null) candidates.RemoveAll(v => v != focused && (Contains(focused, v) || Contains(v, focused)));
-            // Up and Down leave the focused view's row for the first view of the row above or below.
-            View row = direction == Direction.Up || direction == Direction.Down ? RowOf(focused) : null;
-            if (row != null) candidates.RemoveAll(v => v != focused && Contains(row, v));
+            // Up and Down leave the focused view's row for the first view of the row above or below; Left and Right stay in
+            // the row. From a row, a move with no view that way keeps the focus: it never goes to a layer's root layout.
+            bool across = direction == Direction.Left || direction == Direction.Right;
+            View row = across || direction == Direction.Up || direction == Direction.Down ? RowOf(focused) : null;
+            if (row != null) candidates.RemoveAll(v => v != focused && (Contains(row, v) != across || v.parent is Layer));
             if (candidates.Count == 0) return false;
             int index = candidates.IndexOf(GetCurrentFocusView());
             int step = direction == Direction.Left || direction == Direction.Up || direction == Direction.PageUp ? -1 : 1;
             int next = index < 0 ? 0 : index + step;
             if (next < 0 || next >= candidates.Count) return false;
-            View nextRow = row != null ? RowOf(candidates[next]) : null;
+            View nextRow = row != null && !across ? RowOf(candidates[next]) : null;
             return SetCurrentFocusView(nextRow != null ? candidates.Find(v => Contains(nextRow, v)) : candidates[next]);
         }
     }
