@@ -1,15 +1,27 @@
-// Stand-in for the CoBA service library's worker threads: a task runs the work on the thread pool.
+// Stand-in for the CoBA service library's worker thread: one thread a process runs the tasks one at a time, in the order they were queued.
 using System;
+using System.Collections.Concurrent;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace Tizen.TV.Service.CoBA.Common
 {
     public static class FSParallelThread
     {
+        private static readonly BlockingCollection<Task<object>> queue = StartWorker();
+
+        private static BlockingCollection<Task<object>> StartWorker()
+        {
+            var tasks = new BlockingCollection<Task<object>>();
+            new Thread(() => { foreach (var task in tasks.GetConsumingEnumerable()) task.RunSynchronously(); }) { IsBackground = true }.Start();
+            return tasks;
+        }
+
         [global::System.Runtime.CompilerServices.OverloadResolutionPriority(1)]
         public static Task<object> Task(Func<object, object> work, object param = null, bool wait = false, int timeout = -1)
         {
-            var task = global::System.Threading.Tasks.Task.Run(() => work(param));
+            var task = new Task<object>(() => work(param));
+            queue.Add(task);
             if (wait) task.Wait(timeout);
             return task;
         }
