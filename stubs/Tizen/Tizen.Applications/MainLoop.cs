@@ -222,11 +222,11 @@ namespace Tizen.Applications
             }
         }
 
-        /// <summary>Work queued to the thread pool and not yet started, in a program that reads its input (not a test host's own pool).</summary>
+        /// <summary>Work queued to the thread pool or the CoBA worker and not yet started, in a program that reads its input (not a test host's own pool).</summary>
         private static bool PoolBusy()
         {
             if (Input != null || loopThread == null) return false;
-            return ThreadPool.PendingWorkItemCount > 0;
+            return ThreadPool.PendingWorkItemCount > 0 || global::Tizen.TV.Service.CoBA.Common.FSParallelThread.Queued > 0;
         }
 
         private static void RunPending()

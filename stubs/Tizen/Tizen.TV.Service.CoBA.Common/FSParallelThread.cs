@@ -17,6 +17,9 @@ namespace Tizen.TV.Service.CoBA.Common
             return tasks;
         }
 
+        /// <summary>Tasks queued and not yet started (the host's "wait" waits for them, as for the thread pool's).</summary>
+        internal static int Queued => queue.Count;
+
         [global::System.Runtime.CompilerServices.OverloadResolutionPriority(1)]
         public static Task<object> Task(Func<object, object> work, object param = null, bool wait = false, int timeout = -1)
         {

@@ -82,8 +82,8 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI {
             serviceManager.PreInitialize();
             InternalLog.Info($"CSFS", $"serviceManager PreInitialize End", $"NUIApp.cs", $".ctor", 135);
 
-            // The two preloading tasks run in parallel with the rest of the constructor, one after
-            // the other, so no code here may rely on them having finished.
+            // The two preloading tasks run in parallel with the rest of the constructor and with
+            // each other, so no code here may rely on them having finished.
             VconfPreloading();
 
             InternalLog.Info($"CSFS", $"FontPreInitialize Start", $"NUIApp.cs", $".ctor", 137);
