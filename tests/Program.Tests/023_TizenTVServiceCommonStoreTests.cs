@@ -384,11 +384,12 @@ namespace Program.Tests
             }
             using (var server = SearchServerHost.Start(boards.ToArray()))
             {
-                var run = ProgramRun.Start(Part, Assembly, new[] { "Sub_Menu=group", "category_id=Board" }, "wait 2\nDown\nwait 1\nDown\nwait 2\nwait 1\nReturn\nwait 1\n", Settings(server));
+                var run = ProgramRun.Start(Part, Assembly, new[] { "Sub_Menu=group", "category_id=Board" }, "wait 2\nDown\nwait 1\nDown\nwait 2\nwait 1\nReturn\nwait 1\nReturn\nwait 2\n", Settings(server));
                 Assert.Contains(server.Requests, r => r.StartsWith("GET /store/marketplace/v2/categories/Board/apps?") && r.Contains("&page=2&"));
                 Assert.Contains("SetParams: popupType = 17 ", run.Err);
                 Assert.DoesNotContain("I/APPLICATION: Exit", run.Err);
-                Assert.Contains("GridViewEx name=\"MainGroupView.GridList\" shown", run.Out);
+                // The page keeps the keys: after OK the focus is back on the grid's app, whose Return opens its detail.
+                Assert.Contains(server.Requests, r => r.StartsWith("GET /store/marketplace/v2/detail/org.example.b12?"));
             }
         }
 

@@ -42,6 +42,7 @@ namespace Tizen.TV.Service.CommonStore
         public string lastFocusWgtName = "";
 
         private UIPlugIn plugIn = null;
+        private FluxViewEx lastFocusWgt = null;
         private CommonDefines.MsgBoxType shownType;
         private JsonData shownParam;
         private bool answered;
@@ -62,6 +63,7 @@ namespace Tizen.TV.Service.CommonStore
             shownType = type;
             shownParam = param;
             answered = false;
+            lastFocusWgt = lastFocus;
             lastFocusWgtName = lastFocus?.FocusWidget?.Name ?? lastFocusWgtName;
             JsonData info = MsgBoxInfoProvider.Instance.GetMsgBoxInfo(type, param);
             plugIn.Show(info?.ToJson());
@@ -93,6 +95,25 @@ namespace Tizen.TV.Service.CommonStore
             };
             plugIn?.Hide();
             EventMediator.Trigger(EventManager.MSG_POPUP_BUTTON_CLICKED, msgBoxEvent);
+            GiveFocusBack(lastFocusWgt?.FocusWidget, lastFocusWgtName);
+        }
+
+        /// <summary>
+        /// A closed box leaves no widget focused. Unless the button's handler has moved the focus (a new
+        /// page or popup) or ended the store, it goes back to the widget focused before the box, or to
+        /// the one of the name the box's texts set.
+        /// </summary>
+        internal static void GiveFocusBack(FluxView widget, string name)
+        {
+            if (StoreFocusController.GetFocus() != null || AppController.IsTerminate)
+            {
+                return;
+            }
+            if (name != "" && widget?.Name != name)
+            {
+                widget = CommonFunctions.GetRootParent()?.FindChildByName(name) as FluxView;
+            }
+            StoreFocusController.SetFocus(widget);
         }
     }
 
@@ -205,6 +226,7 @@ namespace Tizen.TV.Service.CommonStore
                 MsgBoxPluginWrapper.Instance.ShowMsgBox(type, lastFocus, param, caller);
                 return;
             }
+            lastFocusWgt = lastFocus;
             shownType = type;
             shownParam = param;
             answered = false;
@@ -214,6 +236,7 @@ namespace Tizen.TV.Service.CommonStore
             netErrorPopupPlugIn.Show();
         }
 
+        private FluxViewEx lastFocusWgt = null;
         private CommonDefines.MsgBoxType shownType;
         private JsonData shownParam;
         private bool answered;
@@ -221,7 +244,8 @@ namespace Tizen.TV.Service.CommonStore
         /// <summary>
         /// A pressed button of the network error popup comes back as MSG_POPUP_BUTTON_CLICKED with
         /// the popup's type, the button index and its parameters, as the message box's do; its
-        /// hiding is reported as the box's, and closed with no button pressed it comes back as index -1.
+        /// hiding is reported as the box's, and closed with no button pressed it comes back as index -1;
+        /// then the focus goes back as after the box's.
         /// </summary>
         private void OnPlugInEvent(object sender, object data)
         {
@@ -246,6 +270,7 @@ namespace Tizen.TV.Service.CommonStore
             msgBoxEvent.param[CommonDefines.USER_PARAM] = result["userParam"]?.ToString() ?? "";
             netErrorPopupPlugIn?.Hide();
             EventMediator.Trigger(EventManager.MSG_POPUP_BUTTON_CLICKED, msgBoxEvent);
+            MsgBoxPluginWrapper.GiveFocusBack(lastFocusWgt?.FocusWidget, "");
         }
     }
 
