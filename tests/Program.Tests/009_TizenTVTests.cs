@@ -247,13 +247,14 @@ namespace Program.Tests
         [Fact]
         public void TheHomesKeysFocusingAnOfferLogTheOfferRowsImpressionOnce()
         {
-            // Home Media changes to the apps tab (which asks for the row impressions); on the home the first offer has the focus, then Right moves it to the second.
+            // Home Media changes to the apps tab (which asks for the row impressions); on the home the first offer has the focus, then Right moves it to the second,
+            // the row's last: Right again keeps the focus there.
             string offer = "{\"appId\":\"org.example.game\",\"promId\":\"P#\",\"title\":\"Half price\",\"description\":\"\",\"thumbnail\":\"http://127.0.0.1:1/o.png\",\"bigImage\":\"http://127.0.0.1:1/o.png\","
                 + "\"limitAge\":\"0\",\"startDate\":\"2026-01-01 00:00:00\",\"endDate\":\"2099-12-31 23:59:59\"}";
-            var (media, shell) = WithShell("set memory/eden/current_tab=d/apps.tab\nwait 1", "OnFocused VPATPromotionTile - BENEFIT_FOR_YOU-0-P1", "wait 1\nRight\nwait 1",
+            var (media, shell) = WithShell("set memory/eden/current_tab=d/apps.tab\nwait 1", "OnFocused VPATPromotionTile - BENEFIT_FOR_YOU-0-P1", "wait 1\nRight\nwait 1\nRight\nwait 1",
                 new Dictionary<string, string> { ["db/smarthub/tearms/agree"] = "1", ["memory/data_service/ready"] = "1" },
                 "{\"store_row\":{\"id\":\"BENEFIT_FOR_YOU\",\"title\":\"Offers\",\"items\":[" + offer.Replace("#", "1") + "," + offer.Replace("#", "2") + "]}}");
-            Assert.Contains("OnFocused VPATPromotionTile - BENEFIT_FOR_YOU-0-P2", shell.Err);
+            Assert.EndsWith("OnFocused VPATPromotionTile - BENEFIT_FOR_YOU-0-P2", shell.Err.Split('\n').Last(line => line.Contains("OnFocused ")));
             Assert.Single(media.Err.Split('\n'), line => line.StartsWith("I/KPI: ") && line.Contains(" COUPON_IMPRESSION EV059 "));
         }
 

@@ -62,6 +62,9 @@ namespace Tizen.TV.FLUX.Component.Extension
 
         public LoopMode LoopMode { get; set; }
 
+        /// <summary>The list's items stand side by side (a scroll view's rows do not): the key focus's moves keep to it.</summary>
+        internal override bool IsRow => !(this is NScrollView);
+
         /// <summary>Edit mode: items of a group's range can be moved; Enter and Exit switch it.</summary>
         public bool EditModeEnabled { get; private set; }
         public bool AutoEditModeExitEnabled { get; set; } = true;
