@@ -103,6 +103,8 @@ namespace Program.Tests
             // Up and Left bring the focus to the first row's first tile, the installed app, which has a menu.
             HomeTiles home = HomeTiles.Start(store, settings, "DOWNLOADED-0-DownloadedOption", "wait 1\nwait 1\nwait 1\nUp\nUp\nUp\nUp\nUp\nUp\nLeft\nLeft\nLeft\nwait 1\n",
                 "E/FSLOG: DBReset: com.quavilor.tv.home.media");
+            // Up on the first row keeps the focus there: no tile of another row is focused after the Ups.
+            Assert.DoesNotMatch(@"Layer: d/apps.tab, Tile: (?!DOWNLOADED-0-org\.example\.game\[)", home.Shell.Err.Substring(home.Shell.Err.IndexOf("Key : Up")));
             Assert.Matches(@"D/FSLOG: make tts : [^\n]*Space Game[^\n]*, TV_SID_HOME_TTS_CONTENT_MENU_KEY", home.Shell.Err);
         }
 

@@ -237,13 +237,14 @@ namespace Tizen.NUI.BaseComponents
         /// <summary>The resource the tree shows for this view, where it has one.</summary>
         internal virtual string TreeUrl => null;
 
-        internal void CollectFocusable(List<View> into, bool shown)
+        /// <param name="focused">The focused view, taken at its place though not focusable (a list's item).</param>
+        internal void CollectFocusable(List<View> into, bool shown, View focused = null)
         {
             foreach (var child in children)
             {
                 bool childShown = shown && child.visible;
-                if (childShown && child.Focusable && !child.disposed) into.Add(child);
-                child.CollectFocusable(into, childShown);
+                if (childShown && (child.Focusable || child == focused) && !child.disposed) into.Add(child);
+                child.CollectFocusable(into, childShown, focused);
             }
         }
 

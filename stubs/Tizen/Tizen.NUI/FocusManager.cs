@@ -83,7 +83,8 @@ namespace Tizen.NUI
         public bool MoveFocus(Direction direction)
         {
             var candidates = new List<View>();
-            Window.Instance.CollectFocusable(candidates);
+            // The focused view is taken at its place in tree order, though not focusable itself (a list's item).
+            Window.Instance.CollectFocusable(candidates, GetCurrentFocusView());
             // A neighbour the focused view names for this direction is taken first, when it is shown and focusable.
             View from = GetCurrentFocusView();
             View named = direction == Direction.Left ? from?.LeftFocusableView : direction == Direction.Right ? from?.RightFocusableView

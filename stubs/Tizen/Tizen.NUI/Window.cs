@@ -316,7 +316,7 @@ namespace Tizen.NUI
 
         internal void RaiseFocusChanged(bool gained) => FocusChanged?.Invoke(this, new FocusChangedEventArgs { FocusGained = gained });
 
-        internal void CollectFocusable(List<View> into)
+        internal void CollectFocusable(List<View> into, View focused = null)
         {
             foreach (var layer in layers)
             {
@@ -324,8 +324,8 @@ namespace Tizen.NUI
                 foreach (var child in layer.children)
                 {
                     if (!child.Visibility) continue;
-                    if (child.Focusable && !child.Disposed) into.Add(child);
-                    child.CollectFocusable(into, true);
+                    if ((child.Focusable || child == focused) && !child.Disposed) into.Add(child);
+                    child.CollectFocusable(into, true, focused);
                 }
             }
         }
