@@ -39,6 +39,7 @@ namespace Tizen.Applications
         private static bool quit;
         private static long order;
         private static Thread loopThread;
+        private static int poolEndless;
 
         /// <summary>Milliseconds of the loop's clock since the run started; only "wait N" moves it.</summary>
         public static long Now { get; private set; }
@@ -109,7 +110,7 @@ namespace Tizen.Applications
             lock (sync)
             {
                 work.Clear(); input.Clear(); timers.Clear(); idlers.Clear();
-                inputEnded = false; quit = false; Now = 0; inFlight = 0;
+                inputEnded = false; quit = false; Now = 0; inFlight = 0; poolEndless = 0;
             }
             loopThread = Thread.CurrentThread;
             SynchronizationContext.SetSynchronizationContext(new LoopContext());
@@ -207,15 +208,25 @@ namespace Tizen.Applications
             }
             if (!quit) Now = end;
             // Work in flight on other threads (a server's answer) gets up to half a second to come back;
-            // the stand-ins' own requests (BeginWork) and work a program queued to the thread pool are waited for, up to 10 s.
+            // the stand-ins' own requests (BeginWork) and work a program queued to the thread pool or runs there are waited for, up to 10 s.
             lock (sync) { if (work.Count == 0 && inFlight == 0) Monitor.Wait(sync, 500); }
             RunPending();
             long limit = Environment.TickCount64 + 10000;
+            long lastChange = Environment.TickCount64;
+            long lastDone = ThreadPool.CompletedWorkItemCount;
+            int lastRunning = PoolRunning();
             while (!quit && Environment.TickCount64 < limit)
             {
+                int running = PoolRunning();
+                long done = ThreadPool.CompletedWorkItemCount;
+                if (running != lastRunning || done != lastDone) { lastRunning = running; lastDone = done; lastChange = Environment.TickCount64; }
+                // Pool threads that run on for a second with no work item ending are the program's own endless work:
+                // later waits no longer wait for that many running threads.
+                if (running > poolEndless && Environment.TickCount64 - lastChange > 1000) poolEndless = running;
+                if (running < poolEndless) poolEndless = running;
                 lock (sync)
                 {
-                    if (work.Count == 0 && inFlight == 0 && !PoolBusy()) break;
+                    if (work.Count == 0 && inFlight == 0 && !PoolBusy() && running <= poolEndless) break;
                     if (work.Count == 0) Monitor.Wait(sync, 20);
                 }
                 RunPending();
@@ -227,6 +238,15 @@ namespace Tizen.Applications
         {
             if (Input != null || loopThread == null) return false;
             return ThreadPool.PendingWorkItemCount > 0 || global::Tizen.TV.Service.CoBA.Common.FSParallelThread.Queued > 0;
+        }
+
+        /// <summary>Thread pool threads running work, in a program that reads its input (not a test host's own pool).</summary>
+        private static int PoolRunning()
+        {
+            if (Input != null || loopThread == null) return 0;
+            ThreadPool.GetMaxThreads(out int max, out _);
+            ThreadPool.GetAvailableThreads(out int available, out _);
+            return max - available;
         }
 
         private static void RunPending()
