@@ -4,6 +4,8 @@
 // {"id": <request id>, "status": "<HTTP status>", "stat": "ok" or "fail", "requrl": <url>,
 // "data": <the server's JSON>, null when nothing came back}.
 // "headers": {<response header name>: <value>, …; "ETag" always}, "data": <the server's JSON>}.
+// Answers to the main loop come as a network's do: in order, each once the program has handled the one before
+// (MainLoop.PostAnswer), though this stand-in answers the loop's requests at once.
 // With no address set, or while "network/default_gateway" is set false, no request is sent and the answer has status "0".
 using System;
 using System.Collections.Generic;
@@ -69,6 +71,7 @@ namespace Tizen.TV.Service.SAFRestPlugin
             // so the caller keeps the request id before its handler runs. Sent from a worker thread, it
             // is answered on another thread (as over the network) and the answer posted to the main loop.
             bool fromWorker = loop == null && MainLoop.LoopThreadId != -1;
+            bool onLoop = MainLoop.IsLoopThread;
             Action send = () =>
             {
                 var answer = new JsonObject { ["id"] = id, ["requrl"] = url, ["headers"] = new JsonObject { ["ETag"] = null } };
@@ -94,13 +97,13 @@ namespace Tizen.TV.Service.SAFRestPlugin
                     answer["data"] = null;
                 }
                 string result = answer.ToJsonString();
-                if (loop != null)
+                if (onLoop || fromWorker)
+                {
+                    MainLoop.PostAnswer(() => handler?.Invoke(this, result));
+                }
+                else if (loop != null)
                 {
                     loop.Post(__ => handler?.Invoke(this, result), null);
-                }
-                else if (fromWorker)
-                {
-                    MainLoop.Post(() => handler?.Invoke(this, result));
                 }
                 else
                 {

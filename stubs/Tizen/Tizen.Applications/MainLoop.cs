@@ -30,6 +30,7 @@ namespace Tizen.Applications
 
         private static readonly object sync = new object();
         private static readonly Queue<Action> work = new Queue<Action>();
+        private static readonly Queue<Action> answers = new Queue<Action>();
         private static readonly Queue<string> input = new Queue<string>();
         private static readonly List<TimerEntry> timers = new List<TimerEntry>();
         private static readonly List<Func<bool>> idlers = new List<Func<bool>>();
@@ -40,6 +41,9 @@ namespace Tizen.Applications
         private static long order;
         private static Thread loopThread;
         private static int poolEndless;
+        private static int poolLast;
+        private static long poolDone;
+        private static long poolChange;
 
         /// <summary>Milliseconds of the loop's clock since the run started; only "wait N" moves it.</summary>
         public static long Now { get; private set; }
@@ -66,6 +70,20 @@ namespace Tizen.Applications
             lock (sync)
             {
                 work.Enqueue(action);
+                Monitor.PulseAll(sync);
+            }
+        }
+
+        /// <summary>
+        /// A stand-in server's answer, run on the loop: answers run in the order they came, each only once the program's
+        /// handling of the one before is done (the work it queued to the thread pool or the CoBA worker, and what that posted
+        /// back; up to a second), as answers spread over a network come. "wait" waits for them.
+        /// </summary>
+        public static void PostAnswer(Action answer)
+        {
+            lock (sync)
+            {
+                answers.Enqueue(answer);
                 Monitor.PulseAll(sync);
             }
         }
@@ -109,7 +127,7 @@ namespace Tizen.Applications
         {
             lock (sync)
             {
-                work.Clear(); input.Clear(); timers.Clear(); idlers.Clear();
+                work.Clear(); answers.Clear(); input.Clear(); timers.Clear(); idlers.Clear();
                 inputEnded = false; quit = false; Now = 0; inFlight = 0; poolEndless = 0;
             }
             loopThread = Thread.CurrentThread;
@@ -145,7 +163,7 @@ namespace Tizen.Applications
                 string line = null;
                 lock (sync)
                 {
-                    if (work.Count > 0 || quit) continue;
+                    if (work.Count > 0 || answers.Count > 0 || quit) continue;
                     if (input.Count == 0 && !inputEnded)
                     {
                         Monitor.Wait(sync, 50);
@@ -167,8 +185,8 @@ namespace Tizen.Applications
         {
             lock (sync)
             {
-                if (work.Count == 0) Monitor.Wait(sync, 200);
-                return work.Count > 0;
+                if (work.Count == 0 && answers.Count == 0) Monitor.Wait(sync, 200);
+                return work.Count > 0 || answers.Count > 0;
             }
         }
 
@@ -209,28 +227,44 @@ namespace Tizen.Applications
             if (!quit) Now = end;
             // Work in flight on other threads (a server's answer) gets up to half a second to come back;
             // the stand-ins' own requests (BeginWork) and work a program queued to the thread pool or runs there are waited for, up to 10 s.
-            lock (sync) { if (work.Count == 0 && inFlight == 0) Monitor.Wait(sync, 500); }
+            lock (sync) { if (work.Count == 0 && answers.Count == 0 && inFlight == 0) Monitor.Wait(sync, 500); }
             RunPending();
             long limit = Environment.TickCount64 + 10000;
-            long lastChange = Environment.TickCount64;
-            long lastDone = ThreadPool.CompletedWorkItemCount;
-            int lastRunning = PoolRunning();
+            WatchPool();
             while (!quit && Environment.TickCount64 < limit)
             {
-                int running = PoolRunning();
-                long done = ThreadPool.CompletedWorkItemCount;
-                if (running != lastRunning || done != lastDone) { lastRunning = running; lastDone = done; lastChange = Environment.TickCount64; }
-                // Pool threads that run on for a second with no work item ending are the program's own endless work:
-                // later waits no longer wait for that many running threads.
-                if (running > poolEndless && Environment.TickCount64 - lastChange > 1000) poolEndless = running;
-                if (running < poolEndless) poolEndless = running;
+                bool settled = PoolSettled();
                 lock (sync)
                 {
-                    if (work.Count == 0 && inFlight == 0 && !PoolBusy() && running <= poolEndless) break;
+                    if (work.Count == 0 && answers.Count == 0 && inFlight == 0 && settled) break;
                     if (work.Count == 0) Monitor.Wait(sync, 20);
                 }
                 RunPending();
             }
+        }
+
+        /// <summary>Starts watching the thread pool's running threads afresh (see PoolSettled).</summary>
+        private static void WatchPool()
+        {
+            poolLast = PoolRunning();
+            poolDone = ThreadPool.CompletedWorkItemCount;
+            poolChange = Environment.TickCount64;
+        }
+
+        /// <summary>
+        /// No work queued to the thread pool or the CoBA worker, and no more pool threads running than the program's endless
+        /// ones: pool threads that run on for a second with no work item ending are its own endless work, and later waits no
+        /// longer wait for that many running threads.
+        /// </summary>
+        private static bool PoolSettled()
+        {
+            int running = PoolRunning();
+            long done = ThreadPool.CompletedWorkItemCount;
+            long now = Environment.TickCount64;
+            if (running != poolLast || done != poolDone) { poolLast = running; poolDone = done; poolChange = now; }
+            if (running > poolEndless && now - poolChange > 1000) poolEndless = running;
+            if (running < poolEndless) poolEndless = running;
+            return !PoolBusy() && running <= poolEndless;
         }
 
         /// <summary>Work queued to the thread pool or the CoBA worker and not yet started, in a program that reads its input (not a test host's own pool).</summary>
@@ -251,13 +285,26 @@ namespace Tizen.Applications
 
         private static void RunPending()
         {
+            long answerWait = -1;
             while (!quit)
             {
                 Action next;
                 lock (sync)
                 {
-                    if (work.Count == 0) return;
-                    next = work.Dequeue();
+                    if (work.Count > 0) next = work.Dequeue();
+                    else if (answers.Count == 0) return;
+                    else
+                    {
+                        // The next answer waits for the program's handling of the last one (its pool work and what that posts back).
+                        if (answerWait < 0) { answerWait = Environment.TickCount64; WatchPool(); }
+                        if (!PoolSettled() && Environment.TickCount64 - answerWait < 1000)
+                        {
+                            Monitor.Wait(sync, 5);
+                            continue;
+                        }
+                        answerWait = -1;
+                        next = answers.Dequeue();
+                    }
                 }
                 next();
             }
