@@ -176,7 +176,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
             var idx = vm.FindGroupIndex(focusTile);
             if (idx >= 0)
             {
-                currentPreviewListView?.SetFocus(false, default);
+                currentPreviewListView?.SetFocus(false, focusTile);
                 return true;
             }
             return false;
