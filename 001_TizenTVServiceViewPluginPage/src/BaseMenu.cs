@@ -1089,6 +1089,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
                                         }
                                     }
                                 );
+                                return true;
                             }
                             // Back is always consumed. For other focus types it only reports
                             // "none".
@@ -1190,7 +1191,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
             }
 
             // The spoken row must be inside the data. After HideMenu, focusIndex is -1.
-            if (dataList.Count <= focusIndex)
+            if (focusIndex < 0 || dataList.Count <= focusIndex)
             {
                 FSLogger.ErrorC("dataCount=%d1, focusIndex=%d2 is wrong!", dataList.Count, focusIndex);
                 return;
