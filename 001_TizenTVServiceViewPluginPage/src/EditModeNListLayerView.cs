@@ -65,6 +65,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
         private Tizen.NUI.Timer longPressTimer = new Tizen.NUI.Timer(1000);
 
         private bool returnKeyPressed = false;
+        private bool longPressFired = false;
         private bool useMoveTimeout = false;
 
         protected (int, int) editmodeCancelPosition = (-1, -1);
@@ -102,6 +103,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
                 if (returnKeyPressed)
                 {
                     returnKeyPressed = false;
+                    longPressFired = true;
 
                     // If the layer lost focus during the 1000 ms wait, neither the long-press
                     // action nor the click runs.
@@ -911,9 +913,9 @@ namespace Tizen.TV.Service.ViewPlugin.Page
             {
                 FSLogger.InfoC("keyname = %s", e.Key.KeyPressedName);
                 var keyName = e.Key.KeyPressedName;
-                // Every key-down cancels a pending Return long press first, so pressing any other
+                // Every key-down other than Return cancels a pending Return long press first, so pressing any other
                 // key while Return is held never turns into a long press or a click.
-                StopLongPressTimer(); // stop long_press_timer
+                if (keyName != Constant.Key.RETURN) StopLongPressTimer(); // stop long_press_timer
 
                 switch (keyName)
                 {
@@ -1086,6 +1088,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
                     switch (e.Key.KeyPressedName)
                     {
                         case Constant.Key.RETURN:
+                            longPressFired = false;
                             if(longPressTimer.IsRunning())
                             {
                                 StopLongPressTimer();
@@ -1103,6 +1106,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
         {
             longPressTimer.Stop();
             returnKeyPressed = false;
+            longPressFired = false;
         }
         #endregion
 
@@ -1165,7 +1169,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
                 // here. If key-up arrives while it still runs, CheckKeyUpEvent turns it into a
                 // plain click. If the timer fires first, LongPressAction runs, and OnItemClick is
                 // the fallback. Any other key-down clears it through StopLongPressTimer.
-                if (longPressTimer.IsRunning() == false)
+                if (longPressTimer.IsRunning() == false && longPressFired == false)
                 {
                     FSLogger.InfoC("Begin long press timer");
                     returnKeyPressed = true;
