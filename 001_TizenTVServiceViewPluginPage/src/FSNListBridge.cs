@@ -224,10 +224,11 @@ namespace Tizen.TV.Service.ViewPlugin.Page
             {
                 ListViewModel.Position postion = layerView.GetFocusedComponetIndex();
 
-                TileViewFocused(tileView, postion.Group, postion.Item, tvm, postion != null);
+                TileViewFocused(tileView, postion != null ? postion.Group : 0, postion != null ? postion.Item : 0, tvm, postion != null);
                 // lastFocusedTile must be set before the grab-key update below, because
                 // UpdateGrabKeyList reads it to decide whether to grab the playback keys.
                 lastFocusedTile = tvm;
+                lastFocusedTileForFocus = tvm;
                 // The tile two levels up from the focused tile is treated as the layer. It decides
                 // whether this is a system layer.
                 Tile layerTile = NewPageModel.GetInstance().GetParent(CurrentState.FocusedTile, 2);
