@@ -298,7 +298,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
                 case "bottom":
                     return ScrollTypes.Bottom;
                 case "fit":
-                    return ScrollTypes.Nearest;
+                    return ScrollTypes.Fit;
                 default:
                     if (!Singleton<FSInputDeviceManager>.GetInstance().CheckInputDeviceRemoteKey())
                     {
