@@ -158,7 +158,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
 
             // Only plugin-backed views receive attribute updates. An empty placeholder ignores
             // them.
-            if (tileViews[LastFocusItemIndex] is ViewPluginWrapper viewPlugin)
+            if (tileViews[currentViewIndex] is ViewPluginWrapper viewPlugin)
             {
                 viewPlugin.UpdateAttribute(attribute);
             }
@@ -254,11 +254,12 @@ namespace Tizen.TV.Service.ViewPlugin.Page
 
                 // If the data shrank, surplus entries at the end of tileViewList are dropped so
                 // the list count does not exceed the new data count.
-                if (tileViewList.Count > dataList[i].Count)
+                var dataCount = GetBannerDataListIndex(groupList.Count, 0);
+                if (tileViewList.Count > dataCount)
                 {
-                    tileViewList.RemoveRange(dataList[i].Count, (tileViewList.Count - dataList[i].Count));
+                    tileViewList.RemoveRange(dataCount, (tileViewList.Count - dataCount));
 
-                    FSLogger.DebugC("newData : %d1, tileViewList : %d2", dataList[i].Count, tileViewList.Count);
+                    FSLogger.DebugC("newData : %d1, tileViewList : %d2", dataCount, tileViewList.Count);
                 }
             }
 
@@ -333,8 +334,9 @@ namespace Tizen.TV.Service.ViewPlugin.Page
             if (groupIndex == LastFocusGroupIndex && itemIndex == LastFocusItemIndex)
                 ResetBannerView();
 
-            if (tileViewList.Count > itemIndex)
-                tileViewList.RemoveAt(itemIndex);
+            var bannerDataListIndex = GetBannerDataListIndex(groupIndex, itemIndex);
+            if (tileViewList.Count > bannerDataListIndex)
+                tileViewList.RemoveAt(bannerDataListIndex);
         }
 
         /// <summary>
@@ -346,10 +348,10 @@ namespace Tizen.TV.Service.ViewPlugin.Page
 
             TileView bannerView = null;
 
-            // Only the item at LastFocusItemIndex gets a live view, and the previous view in the
-            // slot is disposed first, so baseTileViewLayout holds at most one banner view from
-            // this path. Every other item is kept as data only.
-            if (LastFocusItemIndex == itemIndex)
+            // Only the item at LastFocusGroupIndex and LastFocusItemIndex gets a live view, and the
+            // previous view in the slot is disposed first, so baseTileViewLayout holds at most one
+            // banner view from this path. Every other item is kept as data only.
+            if (LastFocusGroupIndex == groupIndex && LastFocusItemIndex == itemIndex)
             {
                 DestroyBannerView(currentViewIndex);
                 bannerView = CreateBannerView(tile);
@@ -457,15 +459,16 @@ namespace Tizen.TV.Service.ViewPlugin.Page
             base.OnRelayout();
 
             // Re-applying the height and rebinding makes the current view pick up the new
-            // ContentHeight. This needs LastFocusItemIndex to be a valid index into tileViewList.
+            // ContentHeight. The focused item's data is looked up by its flattened index.
             tileViewAttribute.ViewHeight = StyleData.ContentHeight;
             baseTileViewLayout.UnitSizeHeight = StyleData.LayerHeight;
 
             var currentView = tileViews[currentViewIndex];
-            if (currentView != null)
+            var currentData = GetBannerTileViewData(LastFocusGroupIndex, LastFocusItemIndex);
+            if (currentView != null && currentData != null)
             {
                 currentView.Attribute = tileViewAttribute;
-                currentView.BindData(tileViewList[LastFocusItemIndex].TileViewModel);
+                currentView.BindData(currentData.TileViewModel);
             }
 
             baseTileViewLayout.UpdateLayout();
