@@ -363,7 +363,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
                 ContentHeight = layerDetail?.portrait_content_height >= 0 ? layerDetail.portrait_content_height : ContentHeight;
                 ListTopPadding = layerDetail?.portrait_list_top_padding >= 0 ? layerDetail.portrait_list_top_padding : ListTopPadding;
                 TitleData.Height = titleType == "none" ? 0 : (layerDetail?.portrait_title_height > 0 ? layerDetail.portrait_title_height : TitleData.Height);
-                TitleData.PointSize = VPGUIConfig.GetPointSize(layerDetail?.portrait_title_font_size > 0 ? layerDetail.portrait_title_font_size: TitleData.PointSize);
+                TitleData.PointSize = layerDetail?.portrait_title_font_size > 0 ? VPGUIConfig.GetPointSize(layerDetail.portrait_title_font_size) : TitleData.PointSize;
                 ItemGap = layerDetail?.portrait_item_gap >= 0 ? layerDetail.portrait_item_gap : ItemGap;
                 GroupGap = layerDetail?.portrait_group_gap >= 0 ? layerDetail.portrait_group_gap : GroupGap;
                 // The explicit null check is needed for the float scale, instead of a lifted
