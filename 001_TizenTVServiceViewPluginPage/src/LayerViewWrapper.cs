@@ -90,8 +90,8 @@ namespace Tizen.TV.Service.ViewPlugin.Page
             // data.
             currentRootData = data;
 
-            layerView.SwapIn();
-            layerView.Start();
+            layerView?.SwapIn();
+            layerView?.Start();
 
             // Sizing runs after Start, once the view can report its heights.
             UpdateUnitSize();
@@ -127,7 +127,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
                 if (layerView != null)
                 {
                     // The count goes up only when Create returns a view. The matching decrement is
-                    // in DestroyLayerView's deferred callback.
+                    // in DestroyLayerView.
                     CurrentState.ViewPluginLayerCount++;
 
                     layerView.CreateViews(bgLayout);
@@ -528,7 +528,8 @@ namespace Tizen.TV.Service.ViewPlugin.Page
         /// <summary>
         /// Only the stop runs now. The view's OnDestroy, the null assignment, the layer count
         /// decrement and clearing OnLastItemBindRequested run later inside the FSEventManager
-        /// callback. DisposeItem relies on that default.
+        /// callback. DisposeItem relies on that default. Without the event, all but the clearing
+        /// run at once, so a new view can be created right after.
         /// </summary>
         private void DestroyLayerView(bool usingEvent = true)
         {
@@ -547,6 +548,13 @@ namespace Tizen.TV.Service.ViewPlugin.Page
                         layerView = null;
                         OnLastItemBindRequested = null;
                     });
+                }
+                else
+                {
+                    CurrentState.ViewPluginLayerCount--;
+
+                    layerView.OnDestroy();
+                    layerView = null;
                 }
                 // These are cleared right away so the next BindData never sees the old data as
                 // current and never takes the UpdateLayerView path for it.

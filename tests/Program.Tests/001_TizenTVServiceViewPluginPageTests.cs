@@ -24,5 +24,21 @@ namespace Program.Tests
             Assert.Equal("list", types.GetLayerType(unknown));
             Assert.Null(types.Create("nosuchlist", null));
         }
+
+        [Fact]
+        public void ALayerBoundAgainToARootOfAnotherTypeIsDrawnByTheViewOfThatType()
+        {
+            var vm = new MultiLayerViewModel(NewPageModel.GetInstance());
+            Tile list = new Tile { ID = "layer-1" };
+            list.CurrentElement = new TileElement(list, null) { UiExtensionObject = "{\"layer_type\":\"list\"}" };
+            Tile banner = new Tile { ID = "layer-2" };
+            banner.CurrentElement = new TileElement(banner, null) { UiExtensionObject = "{\"layer_style\":\"topbanner01\"}" };
+            var wrapper = new LayerViewWrapper();
+
+            wrapper.BindData(new TileViewModel(list), vm, false, LastItemBindRequestedMode.None);
+            wrapper.BindData(new TileViewModel(banner), vm, false, LastItemBindRequestedMode.None);
+
+            Assert.Equal("topbanner", wrapper.GetLayerType());
+        }
     }
 }
