@@ -519,6 +519,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
             // Each call subscribes to FocusChanged and starts the retry timer. The timer keeps
             // retrying until a loaded layer reports focus, or until the focus or window focus
             // moves away.
+            CurrentState.FocusChanged -= this.FocusChanged;
             CurrentState.FocusChanged += this.FocusChanged;
             foundFocusTimer?.Start();
 
