@@ -571,13 +571,13 @@ namespace Tizen.TV.Service.ViewPlugin.Page
         }
 
         /// <summary>
-        /// In right-to-left layouts "Left" lowers the index. Otherwise it raises it. Any other
+        /// In right-to-left layouts "Left" raises the index. Otherwise it lowers it. Any other
         /// string moves the opposite way.
         /// </summary>
         internal int GetNextItemIndex(int itemIndex, string direction)
         {
             int result = itemIndex;
-            if (SystemProperty.Instance.UIDirection == UIDirection.UIDirectionRtl)
+            if (SystemProperty.Instance.UIDirection != UIDirection.UIDirectionRtl)
             {
                 result += ((direction == "Left") ? (-1) : 1);
             }
