@@ -555,7 +555,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
 
             }
 
-            FSLogger.InfoC("MaxGroup = {0}, CurrentGroupCount = {1}, visibleGroupCount = {2}", maxGroupCount, newGroups2.Count);
+            FSLogger.InfoC("MaxGroup = {0}, CurrentGroupCount = {1}, visibleGroupCount = {2}", maxGroupCount, newGroups2.Count, newGroups?.Count ?? 0);
 
             return (newGroups2, newItems);
         }
