@@ -38,7 +38,8 @@ namespace Tizen.TV.Service.ViewPlugin.Page
                 FSLogger.Error($"Group index (group={groupIndex} should be non-negative and less than groupCount={groupCnt}");
                 return;
             }
-            groupList[groupIndex].FirstFocus = firstFocus;
+            if (groupList != null)
+                groupList[groupIndex].FirstFocus = firstFocus;
         }
 
         protected bool GetFirstFocusOnGroup(int groupIndex)
@@ -49,7 +50,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
                 FSLogger.Error($"Group index (group={groupIndex} should be non-negative and less than groupCount={groupCnt}");
                 return false;
             }
-            return groupList[groupIndex].FirstFocus;
+            return groupList?[groupIndex].FirstFocus ?? true;
         }
 
         protected void ResetFirstFocusOnGroup()
@@ -67,7 +68,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
                 // D is a class, so an out-of-range index returns null.
                 return default(D);
             }
-            return groupList[groupIndex].Tile;
+            return groupList?[groupIndex].Tile;
         }
 
         #region DataSource Interface
@@ -99,7 +100,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
         /// </summary>
         public IReadOnlyList<IReadOnlyList<D>> GetObjects()
         {
-            return ConvertObjects(mDatas);
+            return mDatas != null ? ConvertObjects(mDatas) : new List<IReadOnlyList<D>>();
         }
 
         /// <summary>
@@ -285,7 +286,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
         {
             FSLogger.Debug($"TileId = {TileId}");
             gIndex = iIndex = -1;
-            foreach (var group in mDatas)
+            foreach (var group in mDatas ?? new List<List<object>>())
             {
                 ++gIndex;
                 iIndex = -1;
