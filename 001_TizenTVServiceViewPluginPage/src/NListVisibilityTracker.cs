@@ -51,7 +51,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
 
             list.ListEvent += OnList1Event;
 
-            // The tick handler returns false, so each Start yields exactly one check.
+            // The tick handler returns false unless a retry is pending, so each Start yields one check.
             updateTimer = new Timer(300);
             updateTimer.Tick += UpdateTimerOnTick;
         }
@@ -74,9 +74,9 @@ namespace Tizen.TV.Service.ViewPlugin.Page
         private bool UpdateTimerOnTick(object source, Timer.TickEventArgs tickEventArgs)
         {
             CheckVisibilityChange();
-            // Returning false stops the timer; CheckVisibilityChangeDelayed must start it again
-            // for the next pass.
-            return false;
+            // Returning false stops the timer; it keeps running only when the pass requested a
+            // retry, otherwise CheckVisibilityChangeDelayed must start it again for the next pass.
+            return updateTimer.IsRunning();
         }
 
         private void OnList1Event(object sender, NList.ListEventArgs e)
@@ -187,7 +187,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
             }
             else if (bridge.GetItemCount(currentGroupIndex) - 1 == curretnItemIndex)
             {
-                if (bridge.GetGroupCount() > currentGroupIndex && bridge.GetItemCount(currentGroupIndex + 1) > 0)
+                if (bridge.GetGroupCount() > currentGroupIndex + 1 && bridge.GetItemCount(currentGroupIndex + 1) > 0)
                 {
                     nextGroupIndex = currentGroupIndex + 1;
                     nextItemIndex = 0;
