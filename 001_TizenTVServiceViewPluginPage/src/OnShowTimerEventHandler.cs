@@ -463,7 +463,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
                     if (curTile.HasMenuItem() && baseList.GetLoadedItemView(groupIndex, itemIndex) is TileView tileView)
                     {
                         var list = curTile.CurrentElement?.MenuData;
-                        if (list == null || (list != null && list.Count <= 0))
+                        if (menu is null || list == null || (list != null && list.Count <= 0))
                         {
                             if (menu is null)
                             {
