@@ -213,7 +213,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
 
         protected override void OnInsertTile(int groupIndex, int itemIndex, TileViewModel tile, bool isPrecreation = false)
         {
-            base.OnInsertTile(groupIndex, itemIndex, tile);
+            base.OnInsertTile(groupIndex, itemIndex, tile, isPrecreation);
             // The list width depends on the tab count, so it is recomputed after every insert and
             // removal.
             UpdateListUnitWidth();
