@@ -440,10 +440,10 @@ namespace Tizen.TV.Service.ViewPlugin.Page
         }
 
         /// <summary>
-        /// Maps a group and item to a flat index in tileViewList: the item counts of the earlier
-        /// groups plus itemIndex. With groups of 4 and 3 items, group 1 item 2 maps to 4 + 2 = 6.
+        /// Maps a group and item to a flat index in tileViewList: the tile counts of the earlier
+        /// groups plus itemIndex. With groups of 4 and 3 tiles, group 1 item 2 maps to 4 + 2 = 6.
         /// The last group's count is never added. The result is right only while tileViewList holds
-        /// one entry per data item, in group order.
+        /// its tiles in group order.
         /// </summary>
         private int GetBannerListCount(int groupindex, int itemIndex)
         {
@@ -452,7 +452,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
             int itemCount = 0;
             for (int i = 0; i < groupindex && i < tileGroupList.Count - 1; i++)
             {
-                itemCount += curDataList[i].Count;
+                itemCount += tileViewList.FindAll(x => x != null && x.GroupIndex == i).Count;
             }
             itemCount += itemIndex;
             return itemCount;
@@ -787,8 +787,8 @@ namespace Tizen.TV.Service.ViewPlugin.Page
             view.UnitSize = childSize;
 
             BannerTileViewData target = new BannerTileViewData(groupIndex, itemIndex, view, tile);
-            // -1 means append, which is used for new tiles. A replacement passes the index freed
-            // by DestroyBannerTile.
+            // -1 means append, which ResetViews uses for new tiles. An insert passes its flat
+            // index, and a replacement the index freed by DestroyBannerTile.
             if(insertIndex != -1)
             {
                 FSLogger.DebugC("%s1.CreateBannerTile G: %d1 I: %d2 Add AT : %d3", tag, groupIndex, itemIndex, insertIndex);
@@ -860,7 +860,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
         {
             FSLogger.DebugC("%s1.OnInsertTile %d1, %d2", tag, groupIndex, itemIndex);
             base.OnInsertTile(groupIndex, itemIndex, tile);
-            CreateBannerTile(groupIndex, itemIndex, tile);
+            CreateBannerTile(groupIndex, itemIndex, tile, Math.Min(GetBannerListCount(groupIndex, itemIndex), tileViewList.Count));
             bannerRootLayout.UpdateLayout();
         }
 
@@ -997,6 +997,11 @@ namespace Tizen.TV.Service.ViewPlugin.Page
 
         public override Tile GetFocusedTile()
         {
+            if (LastFocusItemIndex >= 0 && LastFocusItemIndex < tileViewList.Count && tileViewList[LastFocusItemIndex] != null)
+            {
+                var focusedData = tileViewList[LastFocusItemIndex];
+                return vm.GetTileViewModel(focusedData.GroupIndex, focusedData.ItemIndex)?.Tile;
+            }
             return vm.GetTileViewModel(LastFocusGroupIndex, LastFocusItemIndex)?.Tile;
         }
 
