@@ -144,6 +144,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
 
                         // While hovered, scroll start hides the description and scroll end
                         // restores it through ProcessScroll.
+                        VPGUIConfig.ScrollStateChanged -= ProcessScroll;
                         VPGUIConfig.ScrollStateChanged += ProcessScroll;
 
                         if (!VPGUIConfig.BeingScrolled)
@@ -298,6 +299,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
             FSLogger.InfoC("ShowFloatingDescription: %s1", tvm?.Tile.ID);
             if(Singleton<FSInputDeviceManager>.GetInstance().CurrentInputDevice == CursorMgrUtilExtension.DevClass.DEV_CLASS_TOUCH)
             {
+                VPGUIConfig.ScrollStateChanged -= ProcessScroll;
                 VPGUIConfig.ScrollStateChanged += ProcessScroll;
             }
             // The "s/livetv.recent_pig@Recent" tile never gets a description. It returns after the
@@ -318,6 +320,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
             }
             // An intercept sees every window touch first, so a touch down anywhere closes the
             // description. It returns false, so the touch still reaches its target.
+            Window.Instance.InterceptTouchEvent -= WindowInstance_InterceptTouchEvent;
             Window.Instance.InterceptTouchEvent += WindowInstance_InterceptTouchEvent;
         }
 
