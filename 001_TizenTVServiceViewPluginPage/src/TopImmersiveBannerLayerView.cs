@@ -1273,7 +1273,8 @@ namespace Tizen.TV.Service.ViewPlugin.Page
                 }
                 tileView.Attribute = tileViewAttribute;
                 // The existing view is rebound in place with the new attribute, not recreated.
-                tileView.BindData(tileViewList[LastFocusItemIndex].TileViewModel);
+                if (IsValidItemIndex())
+                    tileView.BindData(tileViewList[LastFocusItemIndex].TileViewModel);
             }
 
             UpdatePagination();
