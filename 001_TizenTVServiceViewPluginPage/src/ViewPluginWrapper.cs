@@ -256,7 +256,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
                 {
                     // btnText changes only when this check passes. Otherwise it keeps the value
                     // from an earlier bind.
-                    if (map.GetValueInt(map.GetNode("btn_text")) > 0)
+                    if (!string.IsNullOrEmpty(map.GetValueStr(map.GetNode("btn_text"))))
                     {
                         btnText = map.GetValueStr(map.GetNode("btn_text"));
                     }
