@@ -88,7 +88,8 @@ namespace Tizen.TV.Service.AppsCommon
                                     info.LauncherVconf = value["LauncherVconf"]?.ToString();
                                     // The "MenuSID" field feeds TranslatedStr, which
                                     // GetTranslatedText returns as the label text.
-                                    info.TranslatedStr = value["MenuSID"]?.ToString();
+                                    info.MenuSID = value["MenuSID"]?.ToString();
+                                    info.TranslatedStr = string.IsNullOrEmpty(info.MenuSID) ? null : AppsLanguageResources.GetText(info.MenuSID);
 
                                     // Duplicate CategoryName values keep the last entry. A missing
                                     // CategoryName gives a null key, which throws here; the catch
