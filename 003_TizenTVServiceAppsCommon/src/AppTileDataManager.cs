@@ -307,7 +307,7 @@ namespace Tizen.TV.Service.AppsCommon
                     //usb installed app
                     bool is_usb = false;
                     // Apps whose install path contains "/opt/media" are flagged as USB installed.
-                    if ((_JD["app_installed_path"]?.ToString()).IndexOf("/opt/media") > -1)
+                    if ((_JD["app_installed_path"]?.ToString())?.IndexOf("/opt/media") > -1)
                     {
                         is_usb = true;
                     }
