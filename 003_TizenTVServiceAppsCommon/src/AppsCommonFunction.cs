@@ -106,8 +106,9 @@ namespace Tizen.TV.Service.AppsCommon
                         strCountry = strCountry.Substring(0, pos);
                     }
 
-                    strLang = strCountry;
                 }
+
+                strLang = strCountry;
             }
 
             AppsCommonLogger.Error("strLang: " + strLang);
@@ -941,6 +942,7 @@ namespace Tizen.TV.Service.AppsCommon
             popupRootLayout.Remove(dummyTextView);
             dummyTextView.Dispose();
             popupRootLayout.Dispose();
+            popupRootLayout = null;
             AppsCommonLogger.Error("textWidth :" + textWidth.ToString());
             return textWidth;
         }
@@ -968,6 +970,7 @@ namespace Tizen.TV.Service.AppsCommon
             popupRootLayout.Remove(dummyTextView);
             dummyTextView.Dispose();
             popupRootLayout.Dispose();
+            popupRootLayout = null;
             AppsCommonLogger.Error("textHeight :" + textHeight.ToString());
             return textHeight;
         }
