@@ -99,6 +99,10 @@ namespace Tizen.TV.Service.AppsCommon
             VconfWrapper.NotifyKeyChanged(AppsCommonDefine.DB_MENU_WIDGET_LANGUAGE, OnLanguageChange);
             VconfWrapper.NotifyKeyChanged(AppsCommonDefine.DB_COMSS_COUNTRYCODE, OnCountryCodeChange);
             VconfWrapper.NotifyKeyChanged(AppsCommonDefine.DB_SETTING_ACCESSIBILITY_TTS, OnTTSChange);
+            highContrast = Convert.ToBoolean(VconfWrapper.GetInt(AppsCommonDefine.DB_MENU_SYSTEM_ACCESSIBILITY_HIGHCONTRAST));
+            enlarge = Convert.ToBoolean(VconfWrapper.GetInt(AppsCommonDefine.DB_MENU_SYSTEM_ACCESSIBILITY_FOCUSZOOM));
+            VconfWrapper.NotifyKeyChanged(AppsCommonDefine.DB_MENU_SYSTEM_ACCESSIBILITY_HIGHCONTRAST, OnHighConstrastChange);
+            VconfWrapper.NotifyKeyChanged(AppsCommonDefine.DB_MENU_SYSTEM_ACCESSIBILITY_FOCUSZOOM, OnEnlargeChange);
 
             // Get reverse language osd support value for right layout alignment  
             IsReversed = IsOSDReversed();
