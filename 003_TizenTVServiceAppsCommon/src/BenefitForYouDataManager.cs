@@ -434,7 +434,7 @@ namespace Tizen.TV.Service.AppsCommon
                 }
                 //Read Cache
                 AppsCommonLogger.Error("Read File Start");
-                StreamReader reader = new StreamReader(File.Open(PROMOTION_PATH, FileMode.Open));
+                StreamReader reader = new StreamReader(File.Open(PROMOTION_PATH, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
                 // Only the first line is parsed, so the file is expected to hold the whole JSON on
                 // a single line.
                 string localJson = reader.ReadLine();
