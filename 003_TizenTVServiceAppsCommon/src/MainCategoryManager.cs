@@ -60,7 +60,7 @@ namespace Tizen.TV.Service.AppsCommon
 				}
 				AppsCommonLogger.Error("jsonObj" + jsonObj.ToString());
 				//Contract issue  
-				if (jsonObj["data"] == null || jsonObj["status"].ToString().Equals("503"))
+				if (jsonObj["data"] == null || (jsonObj.ContainsKey("status") && "503" == jsonObj["status"]?.ToString()))
 				{ //server  maintenance		
 					//jsonObj["status"] must check earlier  , or noti,  because can't get data when server maintanence 
 					AppsCommonLogger.Error("Service Unavailable: Back-end server is at capacity." + jsonObj["status"]?.ToString());
