@@ -61,7 +61,7 @@ namespace Tizen.TV.Service.AppsCommon
             {
                 AppsCommonLogger.Error("OnRecommendationRowDataReady start.");
                 // Cleared before any validation, so a rejected response leaves the row empty. On
-                // the failure paths, only the empty-apps case below signals completion.
+                // the failure paths, no completion is signalled.
                 PopularThisWeekCategory.sectionData0.Clear();
                 if (null == para)
                 {
@@ -102,14 +102,12 @@ namespace Tizen.TV.Service.AppsCommon
                             }
                             if (categoryItem["apps"] != null)
                             {
-                                // An empty apps array ends parsing of the whole response. Later
-                                // categories are dropped, nothing is saved, and completion is
-                                // signalled with sectionData0 just cleared.
+                                // A category with an empty apps array is skipped, and parsing
+                                // goes on with the next category.
                                 if (categoryItem["apps"].Count == 0)
                                 {
                                     AppsCommonLogger.Error("no apps data");
-                                    EventMediator.Trigger("EVENT_PARSE_RECOMMENDATION_ROW_DATA_COMPLETE", null);
-                                    return;
+                                    continue;
                                 }
                                 List<TileData> appsList = new List<TileData>();
                                 AppsCommonLogger.Error("banner_data Count = " + categoryItem["apps"].Count);
@@ -225,7 +223,7 @@ namespace Tizen.TV.Service.AppsCommon
                     ServerDataDictionary.TryGetValue(categoryItem.categoryTitle, out var tileList);
                     if (tileList == null)
                     {
-                        break;
+                        continue;
                     }
 
                      AppsCommonLogger.Error("appList.DataList.Count = " + tileList?.Count);
