@@ -221,6 +221,13 @@ namespace Tizen.TV.Service.AppsCommon
 
                                     AppsCommonLogger.Error(data + " is in cache, add to downloadedCategory.sectionData0");
                                     tileData.InstanceID = downloadedCategory.categoryId + "-0-" + data;
+                                    tileData.limitedAge = appData["app_age_limit"]?.ToString();
+                                    if (BrazilLockManager.Instance.IsNeedAgeLock(tileData.limitedAge))
+                                    {
+                                        tileData.is_agelock = true;
+                                    }
+                                    //Parents Lock
+                                    tileData.parental_lock = AppsDeviceInfo.Instance.bParentalLock;
                                     DownloadTileDataDictionary.Add(tileData.extra_app_id, tileData);
                                     downloadedCategory.sectionData0.Add(tileData);
                                 }
@@ -576,7 +583,7 @@ namespace Tizen.TV.Service.AppsCommon
             ntileData.is_removable = (jsonObj["is_removable"].ToString() == "0" || jsonObj["is_removable"].ToString() == "False") ? false : true;
             ntileData.is_hidden = (jsonObj["is_hidden"].ToString() == "0" || jsonObj["is_hidden"].ToString() == "False") ? false : true;
             // An installed path containing "/opt/media" sets is_usb_installed.
-            if ((jsonObj["app_installed_path"]?.ToString()).IndexOf("/opt/media") > -1) ntileData.is_usb_installed = true;
+            if ((jsonObj["app_installed_path"]?.ToString())?.IndexOf("/opt/media") > -1) ntileData.is_usb_installed = true;
             else ntileData.is_usb_installed = false;
 
             ntileData.is_reinstall = false;
