@@ -135,9 +135,9 @@ namespace Tizen.TV.Service.AppsCommon
 					data["is_need_uninstall"] = appInfo.IsNeedUninstall;
 					PrintfWholeStr("GetAppInfo = ", data?.ToString());
 				}
-				// If GetDownloadableApp returns null, this is an empty JsonData rather than null.
+				// If GetDownloadableApp returns null, the result is null rather than an empty JsonData.
 				// IsNormalAppExist and GetLockStatus test only for null.
-				return data;
+				return appInfo != null ? data : null;
 			}
 			catch (Exception ex)
 			{
