@@ -206,6 +206,7 @@ namespace Tizen.TV.Service.ViewPlugin
 
             imageURL = extension?.appicon;
             VPATLogger.Error("imageURL : " + imageURL);
+            mainImageResource = imageURL;
             try
             {
                 // A local copy, when present, is used before the web address, and no download is
@@ -219,8 +220,8 @@ namespace Tizen.TV.Service.ViewPlugin
                 }
                 else
                 {
-                    // If imageURL is null, the exception raised here is caught below and
-                    // mainImageResource keeps its previous value.
+                    // If imageURL is null, the exception raised here is caught below, and
+                    // mainImageResource stays set to imageURL as assigned above.
                     if (imageURL.StartsWith("http"))
                     {
                         VPATLogger.Error("Request DownloadImage = : " + imageURL);
