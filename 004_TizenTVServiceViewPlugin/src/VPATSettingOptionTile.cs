@@ -207,6 +207,10 @@ namespace Tizen.TV.Service.ViewPlugin
 
             // Sources containing ".json" get a square box of SETTING_CATEGORY_ICON_W on both
             // sides; any other source uses the unlock icon width and height.
+            if (iconImage == null)
+            {
+                return;
+            }
             if(focusedIconSrc.Contains(".json"))
             {
                 iconImage.UnitSize = new UnitSize(VPATCommonDefine.SETTING_CATEGORY_ICON_W, VPATCommonDefine.SETTING_CATEGORY_ICON_W);
