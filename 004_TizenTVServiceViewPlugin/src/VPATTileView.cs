@@ -57,10 +57,11 @@ namespace Tizen.TV.Service.ViewPlugin
 
             // Read before base.Create so currentAppId and appTileType are set when it runs; a
             // missing key leaves them null.
-            JsonObject uiJson = JsonNode.Parse(entity?.CurrentElement?.UIJson).AsObject();
-            currentAppId = uiJson["extra_app_id"]?.ToFullString();
+            string uiJsonText = entity?.CurrentElement?.UIJson;
+            JsonObject uiJson = uiJsonText != null ? JsonNode.Parse(uiJsonText)?.AsObject() : null;
+            currentAppId = uiJson?["extra_app_id"]?.ToFullString();
             VPATLogger.Error("TileView is Create, currentAppId = " + currentAppId);
-            appTileType = uiJson["type"]?.ToFullString();
+            appTileType = uiJson?["type"]?.ToFullString();
 
             base.Create(myView, entity);
         }
