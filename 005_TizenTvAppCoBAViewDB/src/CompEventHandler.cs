@@ -148,6 +148,7 @@ namespace Tizen.Tv.App.CoBA.ViewDB
                     // Copied under the lock so the events are sent without holding
                     // storedEventsLock.
                     events = new List<CompEvent>(storedEvents[UID]);
+                    storedEvents.Remove(UID);
                 }
             }
             if(events == null)
@@ -164,9 +165,14 @@ namespace Tizen.Tv.App.CoBA.ViewDB
                 }));
             }
 
+            bool storedMore;
             lock (storedEventsLock)
             {
-                storedEvents.Remove(UID);
+                storedMore = storedEvents.ContainsKey(UID);
+            }
+            if (storedMore)
+            {
+                CheckForAddEntity(UID);
             }
         }
 
