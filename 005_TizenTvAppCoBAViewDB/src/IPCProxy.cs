@@ -299,6 +299,14 @@ public class IPCProxy : Singleton<IPCProxy>
     public void Send(string command, Bundle bundle = null)
     {
         FSLogger.DebugC("command: " + command);
+        if (bundle == null)
+        {
+            using (Bundle emptyBundle = new Bundle())
+            {
+                Send(command, emptyBundle);
+            }
+            return;
+        }
         try
         {
             SendAppEvent(command, bundle);
