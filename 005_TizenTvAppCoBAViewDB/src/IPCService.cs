@@ -123,7 +123,7 @@ namespace Tizen.Tv.App.CoBA.ViewDB
                         using (var bundle2 = new global::Tizen.Applications.Bundle())
                         {
                             bundle2.AddItem("UID", param1.ToString());
-                            Singleton<IPCProxy>.GetInstance().Send("OnSelectedDone", bundle);
+                            Singleton<IPCProxy>.GetInstance().Send("OnSelectedDone", bundle2);
                         }
                     }
                 }

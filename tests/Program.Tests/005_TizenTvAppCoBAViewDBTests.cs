@@ -23,7 +23,7 @@ namespace Program.Tests
             var home = Start("wait 1\nipc DGB_STUB OnSelected KEY_FIRST_PARAM=999 RemoteType=1 KEY_SECOND_PARAM=d/art.category\n"
                 + "ipc DGB_STUB OnSelected KEY_FIRST_PARAM=4 RemoteType=2 KEY_SECOND_PARAM=d/art.category\nwait 1\n");
             var done = Assert.Single(home.CallsOf("OnSelectedDone"));
-            Assert.Equal("999", done.GetProperty("bundle").GetProperty("KEY_FIRST_PARAM").GetString());
+            Assert.Equal("999", done.GetProperty("bundle").GetProperty("UID").GetString());
             Assert.Contains("I/VDB: set SelectedBy=input", home.Run.Err);
         }
 
