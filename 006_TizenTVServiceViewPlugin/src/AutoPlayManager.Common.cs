@@ -12,6 +12,7 @@ namespace Tizen.TV.Service.ViewPlugin
     internal class DevicePowerUtil
     {
         private static FSPowerManager pmgr = null;      // power manager
+        private static readonly object pmgrLock = new object();
         /// <summary>
         /// Created lazily on first use and timed with CheckTime. A cold-boot GetPowerState never
         /// touches it.
@@ -20,15 +21,18 @@ namespace Tizen.TV.Service.ViewPlugin
         {
             get
             {
-                if (null == pmgr )
+                lock (pmgrLock)
                 {
-                    using (new CheckTime("Create PowerManager"))
+                    if (null == pmgr )
                     {
-                        pmgr = new FSPowerManager();
+                        using (new CheckTime("Create PowerManager"))
+                        {
+                            pmgr = new FSPowerManager();
+                        }
                     }
-                }
 
-                return pmgr;
+                    return pmgr;
+                }
             }
         }
 
