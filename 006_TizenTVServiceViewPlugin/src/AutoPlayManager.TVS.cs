@@ -172,7 +172,7 @@ namespace Tizen.TV.Service.ViewPlugin
                                     // The lambda captures curResolution, so the final log may
                                     // still print HD480P if the worker has not run yet.
                                     curResolution = HomeVideoUtil.GetResolutionState();
-                                    FSLogger.InfoC("GetResolutionState:%s1 (%s2)", curResolution.GetEnumName(), currentFocusedItem.TileName());
+                                    FSLogger.InfoC("GetResolutionState:%s1 (%s2)", curResolution.GetEnumName(), currentFocusedItem?.TileName());
                                     if (IsPIGFocusOut())
                                     {
                                         FSLogger.InfoC("skip. %s1", currentFocusedItem?.TileName());
