@@ -523,9 +523,11 @@ namespace Tizen.TV.Service.ViewPlugin
                 }
 
                 // Percentage of the time elapsed. Example: from 100, current 130, until 200 gives
-                // (30 / 100) * 100 = 30. A result above 100 hides the bar.
-                progress = (uint)(((displayCurrent - displayFrom) * 1.0d / (displayUntil - displayFrom)) * 100);
-                if (progress >= 0 && progress <= 100)
+                // (30 / 100) * 100 = 30. An empty range, or a current time outside the range,
+                // hides the bar.
+                bool inRange = displayUntil > displayFrom && displayCurrent >= displayFrom && displayCurrent <= displayUntil;
+                progress = inRange ? (uint)(((displayCurrent - displayFrom) * 1.0d / (displayUntil - displayFrom)) * 100) : 0;
+                if (inRange && progress >= 0 && progress <= 100)
                 {
                     showProgress = true;
 
