@@ -684,7 +684,7 @@ namespace Tizen.TV.Service.ViewPlugin
             txtData.Parse(sendData);
 
             // Set background color
-            string colorPreset = bgColor = txtData.GetValueStr(txtData.GetNode("bgColor"));
+            string colorPreset = bgColor = txtData.GetValueStr(txtData.GetNode("bg_color"));
             if (!string.IsNullOrEmpty(bgColor))
             {
                 FSLogger.DebugC("bg_color - %s1", bgColor);
