@@ -238,10 +238,7 @@ namespace Tizen.TV.Service.ViewPlugin
             // because viewSize can differ from the size seen at Create.
             smallIcon = viewSize.Height < 10;
             
-            if(IconResourceUrl != focusedImage)
-            {
-                IconResourceUrl = focusedImage;
-            }
+            IconResourceUrl = focusedImage;
 
             FSLogger.DebugC("viewSize = %d1x%d2", viewSize.Width, viewSize.Height);
 
