@@ -314,21 +314,25 @@ namespace Tizen.TV.Service.ViewPlugin
         {
             FSLogger.DebugC();
 
-            if (mediaVideoController != null)
-            {
-                // The completion handler is detached before Destroy is awaited, so a completion
-                // arriving during teardown is not reported.
-                mediaVideoController.OnPlaybackCompleted -= OnPlaybackCompleted;
-                await mediaVideoController.Destroy();
-                mediaVideoController = null;
-            }
+            var controller = mediaVideoController;
+            var canvasView = MMVideoCanvasView;
+            mediaVideoController = null;
+            MMVideoCanvasView = null;
 
             if (mediaComponent != null)
             {
                 mediaComponent.MainContentView = null;
             }
 
-            EraseUtil.DisposeAndErase(ref MMVideoCanvasView);
+            if (controller != null)
+            {
+                // The completion handler is detached before Destroy is awaited, so a completion
+                // arriving during teardown is not reported.
+                controller.OnPlaybackCompleted -= OnPlaybackCompleted;
+                await controller.Destroy();
+            }
+
+            EraseUtil.DisposeAndErase(ref canvasView);
         }
 
         public override void Destroy()
