@@ -265,7 +265,8 @@ namespace Tizen.TV.Service.ViewPlugin
             // kept.
             if (!string.IsNullOrEmpty(homeExtension?.launch_params?.ToString()))
             {
-                appLaunchParams = JsonSerializer.Deserialize<Dictionary<string, string>>(homeExtension.launch_params.ToString());
+                appLaunchParams = JsonSerializer.Deserialize<Dictionary<string, string>>(homeExtension.launch_params.ToString())
+                    ?? new Dictionary<string, string>();
 
                 if(appLaunchParams != null)
                 {
