@@ -206,8 +206,14 @@ namespace Quavilor.Tizen.Mcf
             // Callback errors become a faulted task through the same McfError mapping used for
             // synchronous failures. TaskCompletionSource throws if it is completed twice, so this
             // relies on the callback firing once.
+            GCHandle cbHandle = default(GCHandle);
             Interop.Mcf.Device.CheckApStatusCallback ckCallback = (device, result, state, userData) =>
             {
+                if (cbHandle.IsAllocated)
+                {
+                    cbHandle.Free();
+                }
+
                 if (result != (int)McfErrorCode.None)
                 {
                     tcs?.SetException(McfError.GetException(result));
@@ -219,9 +225,14 @@ namespace Quavilor.Tizen.Mcf
             };
 
             // A synchronous rejection throws here directly; no task is returned in that case.
+            cbHandle = GCHandle.Alloc(ckCallback);
             int ret = Interop.Mcf.Device.CheckApStatus(_handle, ckCallback, IntPtr.Zero);
             if (ret != (int)McfErrorCode.None)
             {
+                if (cbHandle.IsAllocated)
+                {
+                    cbHandle.Free();
+                }
                 McfLogger.Error("Interop.Mcf.Device.CheckApStatus. ret[" + ret + "]");
                 throw McfError.GetException(ret);
             }
@@ -252,8 +263,14 @@ namespace Quavilor.Tizen.Mcf
 
             // Follows the CheckApStatus pattern. Native errors fault the task, and success
             // delivers the three version values.
+            GCHandle cbHandle = default(GCHandle);
             Interop.Mcf.Device.CheckVersionCallback ckCallback = (device, result, appVersion, frameworkVersion, platformVersion, userData) =>
             {
+                if (cbHandle.IsAllocated)
+                {
+                    cbHandle.Free();
+                }
+
                 McfLogger.Info($"CheckVersion done. result[{result}]");
 
                 if (result != (int)McfErrorCode.None)
@@ -267,9 +284,14 @@ namespace Quavilor.Tizen.Mcf
                 tcs?.SetResult(new Version(appVersion, frameworkVersion, platformVersion));
             };
 
+            cbHandle = GCHandle.Alloc(ckCallback);
             int ret = Interop.Mcf.Device.CheckVersion(_handle, ckCallback, IntPtr.Zero);
             if (ret != (int)McfErrorCode.None)
             {
+                if (cbHandle.IsAllocated)
+                {
+                    cbHandle.Free();
+                }
                 McfLogger.Error("Interop.Mcf.Device.CheckVersion. ret[" + ret + "]");
                 throw McfError.GetException(ret);
             }
