@@ -103,6 +103,11 @@ namespace Quavilor.Tizen.Mcf
             // The handle is cleared only after the native close succeeds. A failed close leaves
             // the handle set, so Close can be retried.
             _handle = (IntPtr)0;
+            _statusChanged = null;
+            _peerStatusChanged = null;
+            _connectionRequestReceived = null;
+            _messageReceived = null;
+            _fileInfoReceived = null;
         }
 
         /// <summary>
@@ -527,7 +532,7 @@ namespace Quavilor.Tizen.Mcf
                     if (ret != (int)McfError.MCF_ERROR_NONE)
                     {
                         McfLogger.Error("Interop.Mcf.SessionPolicy.Clone. result[" + ret + "]");
-                        throw McfError.GetException(ret);
+                        return;
                     }
                     SessionPolicy sessionPolicy = new SessionPolicy(clone);//clone for element adding in callback
                     // The request is only raised for a non-zero callback handle. Policy cloning
@@ -573,6 +578,7 @@ namespace Quavilor.Tizen.Mcf
             // SendMessage call itself.
             var task = new TaskCompletionSource<bool>();
             IntPtr userData;
+            Interop.Mcf.Session.MessageSentCallback callback;
 
             lock (_callback_map)
             {
@@ -581,7 +587,7 @@ namespace Quavilor.Tizen.Mcf
                 userData = (IntPtr)(_requestId++);
                 // key is the user data the native side returns. The entry removes itself after
                 // completing, under the same lock used to add it.
-                _callback_map[userData] = (handle, msg, result, key) =>
+                _callback_map[userData] = callback = (handle, msg, result, key) =>
                 {
                     McfLogger.Info("SendMessage done. result[" + result + "]");
                     if (result != (int)McfError.MCF_ERROR_NONE)
@@ -603,7 +609,7 @@ namespace Quavilor.Tizen.Mcf
 
             // The delegate passed here is the one held in the map, so the map's reference keeps it
             // alive until the completion runs.
-            int ret = Interop.Mcf.Session.SendMessage(_handle, peerMac, message.GetHandle(), _callback_map[userData], userData);
+            int ret = Interop.Mcf.Session.SendMessage(_handle, peerMac, message.GetHandle(), callback, userData);
             if (ret != (int)McfError.MCF_ERROR_NONE)
             {
                 McfLogger.Error("Interop.Mcf.Session.SendMessage. ret[" + ret + "]");
@@ -726,7 +732,7 @@ namespace Quavilor.Tizen.Mcf
                 if (ret != (int)McfError.MCF_ERROR_NONE)
                 {
                     McfLogger.Error("Interop.Mcf.File.Clone. result[" + ret + "]");
-                    throw McfError.GetException(ret);
+                    return;
                 }
                 _fileInfoReceived?.Invoke(null, new FileInfoReceivedEventArgs(this, new File(clone, handle)));
             };
