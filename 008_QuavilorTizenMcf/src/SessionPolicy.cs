@@ -88,7 +88,7 @@ namespace Quavilor.Tizen.Mcf
                 if (ret != (int)McfErrorCode.None)
                 {
                     McfLogger.Error("Interop.Mcf.SessionPolicy.SetNetworkType. ret[" + ret + "]");
-                    this.NetworkType = NetworkType.NotSelected;
+                    Interop.Mcf.SessionPolicy.SetNetworkType(_handle, (int)NetworkType.NotSelected);
                 }
             }
         }
@@ -115,7 +115,7 @@ namespace Quavilor.Tizen.Mcf
                 if (ret != (int)McfErrorCode.None)
                 {
                     McfLogger.Error("Interop.Mcf.SessionPolicy.SetNetworkTopology. ret[" + ret + "]");
-                    this.NetworkTopology = Tizen.Mcf.NetworkTopology.NotSelected;
+                    Interop.Mcf.SessionPolicy.SetNetworkTopology(_handle, (int)Tizen.Mcf.NetworkTopology.NotSelected);
                 }
             }
         }
