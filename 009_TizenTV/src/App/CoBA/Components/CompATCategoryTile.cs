@@ -572,7 +572,7 @@ namespace Tizen.Tv.App.CoBA.Components
                             jsonLog["count_copyright"] = $"{AppsTabKPILogger.GetCopyrightClickCnt()}";
                             jsonLog["appver"] = AppsCommonDefine.AppsVersion;
                             AppsTabKPILogger.Instance.AddEventLog("SETTINGCOPYRIGHT", jsonLog);
-                            DisplayCopyrightPopup(AppsLockClickPinPopupCallback);
+                            DisplayCopyrightPopup((obj) => { AppsCommonLogger.Error("CopyrightPopupCallback"); });
                         }
                         break;
                     }
