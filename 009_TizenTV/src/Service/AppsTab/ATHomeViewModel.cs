@@ -76,7 +76,7 @@ namespace Tizen.TV.Service.AppsTab
                     categoryId = item.Key;
                     var categoryValue = item.Value;
 
-                    AppsCommonLogger.Error("categoryId = " + categoryId + ", categoryTitle = " + categoryValue.sectionTitle0);
+                    AppsCommonLogger.Error("categoryId = " + categoryId + ", categoryTitle = " + categoryValue?.sectionTitle0);
                     // Found that, after modify, there are empty category, skip null category.
                     if (categoryValue != null)
                     {
@@ -88,6 +88,10 @@ namespace Tizen.TV.Service.AppsTab
                             AppsCommonLogger.Error("categoryId = " + categoryId + " have no data,  just skip this category.");
                             continue;
                         }                       
+                    }
+                    else
+                    {
+                        continue;
                     }
 
                     // total count
