@@ -228,13 +228,13 @@ namespace Tizen.TV.Service.AppsTab
             AppsCommonLogger.Error("[LauncherMenuCancel], OnSelected");
             AppsCommonLogger.DALogger("LPCANCEL", "ST29", new KeyValuePair<string, string>("NULL", "NULL"));
 
-            // The cancel request is made only when enabled, but the usage events are logged either
-            // way.
-            if (Enable) {
+            // The cancel request is made only when enabled and the tile has an app id, but the usage
+            // events are logged either way.
+            if (Enable && appId != null) {
                 InstallManager.Instance.CancelInstallApp(appId);
             }
 
-            JsonObject kpiLogData = new JsonObject { ["appid"] = appId, ["appposition"] = uiJson["content_detail"]?["content_position"] is JsonNode position ? AppsJsonNode.ToFullString(position) : null };
+            JsonObject kpiLogData = new JsonObject { ["appid"] = appId, ["appposition"] = uiJson?["content_detail"]?["content_position"] is JsonNode position ? AppsJsonNode.ToFullString(position) : null };
             if (SSOWrapper.GetSSOLoginState() == (int)SSOWrapper.IDPLoginState.IDP_LOGIN_ERROR)
             {
                 (kpiLogData)["ssostatus"] = "n";
