@@ -49,7 +49,15 @@ namespace Tizen.TV.Service.AppsTab
             }
             AppsCommonLogger.Info("element.UIJson: " + element.UIJson?.ToString());
 
-            var uiJson = JsonNode.Parse(element?.UIJson).AsObject();
+            JsonObject uiJson = null;
+            try
+            {
+                uiJson = JsonNode.Parse(element?.UIJson ?? string.Empty) as JsonObject;
+            }
+            catch (global::System.Text.Json.JsonException e)
+            {
+                AppsCommonLogger.Error("invalid UIJson: " + e.Message);
+            }
 
             if (uiJson == null)
             {
@@ -404,7 +412,7 @@ namespace Tizen.TV.Service.AppsTab
             if ((uiJson != null) && (uiJson["extra_app_id"] != null))
             {
                 appId = uiJson["extra_app_id"].ToFullString();
-                appTitle = uiJson["title"].ToFullString();
+                appTitle = uiJson["title"]?.ToFullString();
                 // The age limit is looked up again on every read, so a lock change is picked up on
                 // the next Update.
                 appLimitAge = WasWrapper.GetAppLimitedAge(appId);
