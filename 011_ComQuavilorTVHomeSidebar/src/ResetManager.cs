@@ -62,8 +62,8 @@ namespace Com.Quavilor.TV.Home.Sidebar
                 {
                     try
                     {
-                        // If parsing fails, the result stays false and nothing is saved, so a
-                        // later call reads the same file again.
+                        // If parsing fails, the result stays false and the current counters are
+                        // saved over the unreadable file.
                         int cacheFactoryReset = Int32.Parse(reader.ReadLine(), NumberStyles.Any, CultureInfo.InvariantCulture);
                         int cacheServiceReset = Int32.Parse(reader.ReadLine(), NumberStyles.Any, CultureInfo.InvariantCulture);
 
@@ -74,6 +74,7 @@ namespace Com.Quavilor.TV.Home.Sidebar
                     catch (Exception e)
                     {
                         FSLogger.Error($"Exception: {e.Message}");
+                        isFirstBoot = true;
                     }
                 }
             else
