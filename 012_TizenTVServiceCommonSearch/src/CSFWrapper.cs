@@ -127,6 +127,7 @@ namespace Tizen.TV.Service.CommonSearch
 
             // Renew request information.
             this.reqID = new Random().Next(0, 99999999);
+            CSFCollection.Instance.ReqID = this.reqID;
             SearchLogger.Log("reqID = " + this.reqID);
             this.keyword = keyword;
             RequestDataByUSB(keyword, this.reqID);
