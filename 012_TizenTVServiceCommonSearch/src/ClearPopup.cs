@@ -127,8 +127,8 @@ namespace Tizen.TV.Service.CommonSearch
                 if (clearpopupData != "")
                 {
                     var saveJsondata = SafeJson.Parse(JsonHelper.ParseJson(clearpopupData));
-                    bool.TryParse((string)saveJsondata["clearApps"], out bAppschecked);
-                    bool.TryParse((string)saveJsondata["clearContents"], out bContentschecked);
+                    bool.TryParse(Convert.ToString(saveJsondata["clearApps"]), out bAppschecked);
+                    bool.TryParse(Convert.ToString(saveJsondata["clearContents"]), out bContentschecked);
                 }
             }
             catch (Exception e)
