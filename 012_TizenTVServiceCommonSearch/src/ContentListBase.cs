@@ -148,6 +148,7 @@ namespace Tizen.TV.Service.CommonSearch
                     var data = listBridge.GetData(itemIndex) as BaseModel;
                     ThumbInfoView.Instance.ShowInfoView(ThumbInfoView.InfoViewType.NORMAL, infoLayout, data);
                     infoLayout.Show();
+                    UpdateLayout();
                     break;
                 case NList.ListEventType.Destroy:
                     ThumbInfoToastView.Instance.HideInfo();
