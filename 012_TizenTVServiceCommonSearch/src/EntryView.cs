@@ -404,6 +404,10 @@ namespace Tizen.TV.Service.CommonSearch
                 }).ContinueWith(t =>
                 {
                     //falsh when use cached data, and use refreshed string(by request api) if they are difference
+                    if(inputfield == null)
+                    {
+                        return;
+                    }
                     inputfield.HintText = hint;
                     inputfield.UpdateLayout();
                 }, UITaskSchedulerService.Instance.GetUITaskScheduler());
