@@ -796,12 +796,15 @@ namespace Tizen.TV.Service.CommonSearch
         {
             int uglistCount = RecommendationRowsCollection.Instance.GetRecommendationRowsCount();
             int recentSearchSelectionCount = RecentSearchSelectionCollection.Instance.GetRecentSearchDataCount();
-            // The rows checked and the position total both add the recommendation row count to the
-            // recent-selection history count. For example, row 1 of 5 is reported as "2/5".
-            int rowCount = uglistCount + recentSearchSelectionCount;
+            // The position total counts each recommendation row and the recent-selection row once.
+            // Rows of other types are not numbered.
+            int rowCount = uglistCount + (recentSearchSelectionCount > 0 ? 1 : 0);
             SearchLogger.Log("----- row cnt : " + rowCount);
-            for (int row = 0; row < rowCount; row++)
+            int rowPos = 0;
+            for (int row = 0; row < pageData.Count; row++)
             {
+                if (pageData[row].Type == "UG" || pageData[row].Type == "RecentViewed")
+                    rowPos++;
 
                 var item = GetLoadedItemView(0, row);
                 UgList? ug = GetLoadedItemView(0, row) as UgList;
@@ -815,11 +818,11 @@ namespace Tizen.TV.Service.CommonSearch
                         rowData[ug.Name] = new Dictionary<KpiKey, string>(){
                             { KpiKey.group_title, ug.GetList()?.Name},
                             { KpiKey.group_tag, KpiConstants.uglistGroupTagPrefix + ug.GetList()?.Name},
-                            { KpiKey.group_pos, (row+1).ToString() +"/"+rowCount.ToString()}
+                            { KpiKey.group_pos, rowPos.ToString() +"/"+rowCount.ToString()}
                         };
 
                         ug.CheckContentImpression(ref contentData, ug.GetList()?.Name, KpiConstants.uglistGroupTagPrefix + ug.GetList()?.Name,
-                            (row + 1).ToString() + "/" + rowCount.ToString());
+                            rowPos.ToString() + "/" + rowCount.ToString());
                     }
                 }
                 else
@@ -833,11 +836,11 @@ namespace Tizen.TV.Service.CommonSearch
                             rowData[recentSearchSelection.Name] = new Dictionary<KpiKey, string>(){
                                 { KpiKey.group_title, recentSearchSelection.GetList()?.Name},
                                 { KpiKey.group_tag, KpiConstants.recentlyViewedGroupTagPrefix + recentSearchSelection.GetList()?.Name},
-                                { KpiKey.group_pos, (row+1).ToString() +"/"+rowCount.ToString()}
+                                { KpiKey.group_pos, rowPos.ToString() +"/"+rowCount.ToString()}
                             };
 
                             recentSearchSelection.CheckContentImpression(ref contentData, recentSearchSelection.GetList()?.Name, KpiConstants.recentlyViewedGroupTagPrefix + recentSearchSelection.GetList()?.Name,
-                                (row + 1).ToString() + "/" + rowCount.ToString());
+                                rowPos.ToString() + "/" + rowCount.ToString());
                         }
                     }
                 }
