@@ -110,7 +110,7 @@ namespace Tizen.TV.Service.CommonSearch
         public override UnitSize GetItemSize(int groupIndex, int itemIndex, string state)
         {
             HistoryItemBaseModel item = mDatas[groupIndex][itemIndex] as HistoryItemBaseModel;
-            if (item != null && item.viewType == "HintTextBuuton")
+            if ((item != null && item.viewType == "HintTextBuuton") || mDatas[groupIndex][itemIndex] is string)
             {
                 return new UnitSize(HintTextButtonBasicText.ITEM_W, HintTextButtonBasicText.ITEM_H);
             }
