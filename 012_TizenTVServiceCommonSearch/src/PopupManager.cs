@@ -303,6 +303,7 @@ namespace Tizen.TV.Service.CommonSearch
                     msgBoxData["popupType"] = "game_pinpopup";
                     GHPinpopupPluginWrapper.Instance.param = msgBoxData;
                     GHPinpopupPluginWrapper.Instance.ShowPinPopup(msgBoxData, popupBgLayout, new PopupBaseView.HidePopupcallback(PopupHideCallback));
+                    isPopupCreated = true;
                     return;
                 case "bix_debug_popup":
                     msgBoxData["type"] = "bix_debug_popup";
