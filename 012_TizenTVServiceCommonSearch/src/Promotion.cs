@@ -24,7 +24,7 @@ namespace Tizen.TV.Service.CommonSearch
         private static readonly int MESSAGE_H = 10;
         private static readonly int MESSAGE_W = 133;
 
-        public Promotion():base(LayoutTypes.LAYOUT_H)
+        public Promotion():base(LayoutTypes.VLayout)
         {
             SearchLogger.Log("---start---");
 
