@@ -47,7 +47,7 @@ internal class RecommendationCollection : DataCollectionBase
                     // More than one app in the providers summary yields a view type 9 model.
                     // Exactly one provider with a type goes to ParseOneTypeContent. All other
                     // items are skipped.
-                    if ( contentDetailJson["providers_summary"]["list_of_apps"].Count > 1 )
+                    if ( contentDetailJson["providers_summary"]?["list_of_apps"]?.Count > 1 )
                     {
                         // more tpye
                         ParseMoreTypeContent(contentDetailJson, groupTitle, groupTag, group_index);
