@@ -115,9 +115,9 @@ namespace Tizen.TV.Service.CommonSearch
 					(string)cacheData["vdlangcode"] != SystemSettingsWrapper.Instance.GetLanguage())
 				{
 					SearchLogger.Log("invalid cache data !!!");
-					SearchLogger.Log("Time : current:" + nowTime + ", cache : " + (string)cacheData["timestamp"]);
-					SearchLogger.Log("country : current : " + SystemSettingsWrapper.Instance.GetCountrycode() + ", cache : " + (string)cacheData["countrycode"]);
-					SearchLogger.Log("Language : current : " + SystemSettingsWrapper.Instance.GetLanguage() + ", cache : " + (string)cacheData["vdlangcode"]);
+					SearchLogger.Log("Time : current:" + nowTime + ", cache : " + (cacheData == null ? "" : (string)cacheData["timestamp"]));
+					SearchLogger.Log("country : current : " + SystemSettingsWrapper.Instance.GetCountrycode() + ", cache : " + (cacheData == null ? "" : (string)cacheData["countrycode"]));
+					SearchLogger.Log("Language : current : " + SystemSettingsWrapper.Instance.GetLanguage() + ", cache : " + (cacheData == null ? "" : (string)cacheData["vdlangcode"]));
 					return;
 				}
 				else
