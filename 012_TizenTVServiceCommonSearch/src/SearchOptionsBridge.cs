@@ -38,7 +38,8 @@ namespace Tizen.TV.Service.CommonSearch
             SearchLogger.Log("viewType = " + viewType);
             // Parses the string returned by GetItemViewType. Any type other than 30000 yields a
             // null view.
-            int viewTypeInt = int.Parse(viewType, CultureInfo.InvariantCulture);
+            int viewTypeInt;
+            int.TryParse(viewType, NumberStyles.Integer, CultureInfo.InvariantCulture, out viewTypeInt);
             Component itemView = null;
             if (viewTypeInt == 30000)//viewOption
             {
@@ -113,9 +114,9 @@ namespace Tizen.TV.Service.CommonSearch
 
         public void ResetData(List<object> datas)
         {
-            // Old lists are emptied in place, so the list object passed in earlier by the caller
-            // is emptied as well.
-            foreach (List<object> i in mDatas) i.Clear();
+            // Old lists other than the new one are emptied in place, so the list object passed in
+            // earlier by the caller is emptied as well.
+            foreach (List<object> i in mDatas) if (i != datas) i.Clear();
 
             mDatas.Clear();
             mDatas.Add(datas);
