@@ -372,8 +372,8 @@ namespace Tizen.TV.Service.CommonSearch
 
         /// <summary>
         /// On the first call, while the cache is null, this checks for an exact id in the list.
-        /// Once the cache is filled, it checks whether any id contains the name, so "tv" would
-        /// match an id "livetv". If loading fails the cache stays null and the list is read again
+        /// Once the cache is filled, it checks the cached ids for an exact match as well.
+        /// If loading fails the cache stays null and the list is read again
         /// on the next call.
         /// </summary>
         public bool IsCategorySupported(string cobaCategoryName) {
@@ -390,7 +390,7 @@ namespace Tizen.TV.Service.CommonSearch
             }
             else {
                 foreach (string id in EdenCategoryCache) {
-                    if (id.Contains(cobaCategoryName)) {
+                    if (id == cobaCategoryName) {
                         SearchLogger.Log("-----EdenCategoryCache:[" + id + "] Contains:[" + cobaCategoryName + "], return true.");
                         return true;
                     }
