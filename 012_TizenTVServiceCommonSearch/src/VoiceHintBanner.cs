@@ -112,6 +112,7 @@ namespace Tizen.TV.Service.CommonSearch
             // logo area and the banner are laid out again.
             trySayingText.Relayout += TrySayingText_Relayout;
             bixbyLogoArea.Add(trySayingText);
+            EventMediator.On(Event.COMMONSEARCH_CHANGE_LANGUAGE, OnLanguageChangeCB);
 
             // Laid out after both children are added, so the FitToChildren width includes them.
             FunctionProvider.Instance.UpdateLayout(bixbyLogoArea);
