@@ -171,7 +171,7 @@ namespace Tizen.TV.Service.CommonSearch
         private void List_ItemClickEvent(object sender, NList.ItemClickEventArgs e)
         {
             // The app state flag stays set until the timer below clears it, 5000 ms after the
-            // click.
+            // click, or until the pending timer is stopped on explicit disposal.
             VoiceInteractionMgr.Instance.SetAppStateFlag(true);
             SearchLogger.Log("focused item index = " + e.ItemIndex);
             var text = this.bridge.GetData(e.ItemIndex) as string;
@@ -231,6 +231,7 @@ namespace Tizen.TV.Service.CommonSearch
                     RecentKeywordCollection.Instance.GetKeywordsCount()+1, "on", "na");
                 if (voiceCmdWaitTimer != null)
                 {
+                    VoiceInteractionMgr.Instance.SetAppStateFlag(false);
                     voiceCmdWaitTimer.Stop();
                     voiceCmdWaitTimer.Dispose();
                     voiceCmdWaitTimer = null;
