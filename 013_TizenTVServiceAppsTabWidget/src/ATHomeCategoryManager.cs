@@ -135,6 +135,8 @@ namespace Tizen.TV.Service.AppsTab.Widget
 
     private void GetSupportedCategoryInCurrentModel()
     {
+      try
+      {
       JsonData jsonData1 = JsonMapper.ToObject(VconfWrapper.GetString(ATWidgetCommonDefine.DB_EDEN_CATEGORY_LIST, true));
       if (jsonData1 != null && jsonData1["categories"] != null)
       {
@@ -159,6 +161,11 @@ namespace Tizen.TV.Service.AppsTab.Widget
             }
           }
         }
+      }
+      }
+      catch (Exception ex)
+      {
+        ATWidgetLogger.Error("Exception = " + ex.Message, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetSupportedCategoryInCurrentModel),160);
       }
     }
 
