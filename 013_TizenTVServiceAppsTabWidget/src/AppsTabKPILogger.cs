@@ -284,7 +284,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
                     // empty name and returns without sending.
                     LeavePage(curPageName);
                 }
-                else if ((optionD != null) && (optionD.ContainsKey("appid")) && (pageKPIInfo_Tab[curPageName]["d"].ContainsKey("appid")) && (optionD["appid"].ToString() != pageKPIInfo_Tab[curPageName]["d"]["appid"].ToString()))
+                else if ((optionD != null) && (optionD.ContainsKey("appid")) && (pageKPIInfo_Tab[curPageName]?["d"]?.ContainsKey("appid") == true) && (optionD["appid"].ToString() != pageKPIInfo_Tab[curPageName]["d"]["appid"].ToString()))
                 {
                     LeavePage(curPageName);
                 }
@@ -312,6 +312,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
                     EnterPageTemp();
                     }
                 }
+                SetPageOptionD(eventName, optionD);
                
         }
 
@@ -334,14 +335,21 @@ namespace Tizen.TV.Service.AppsTab.Widget
                     date = date.ToUniversalTime();
                     // Ticks are 100 ns units, so dividing by 10,000,000 gives whole seconds since
                     // 0001-01-01 UTC; 250,000,000 ticks is 25 s. Without consent or a ready
-                    // service the start time stays 0.
+                    // service the start time is left unset.
                     timestamp = date.Ticks / 10000000;
                 }
 
                 
                 if (pageKPIInfo_Tab[eventName] != null)
                 {
-                    pageKPIInfo_Tab[eventName]["startTime"] = (long)timestamp;
+                    if (timestamp != 0)
+                    {
+                        pageKPIInfo_Tab[eventName]["startTime"] = (long)timestamp;
+                    }
+                    else
+                    {
+                        pageKPIInfo_Tab[eventName]["startTime"] = null;
+                    }
                     ATWidgetLogger.Error("EnterPage, startTime = " + pageKPIInfo_Tab[eventName]["startTime"]);
 
                     // endTime is cleared so the page reads as running again.
