@@ -58,6 +58,7 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI {
         /// </summary>
         private bool onResumeFromCreate = true;
         private bool isStandByMode = false;
+        private int audioFeedbackGeneration = 0;
 
         bool IsProjectorReady = false;
         bool IsAvocReady = false;
@@ -1537,14 +1538,29 @@ namespace Tizen.Tv.App.CoBA.Edenview.NUI {
 
         private void TryAudioFeedbackHomeOpen()
         {
+            int generation = Interlocked.Increment(ref audioFeedbackGeneration);
             Task.Run(() =>
             {
-                // The first loop ends only once IsFullscreenApp is true and then either the home
-                // is no longer shown or every readiness check has passed. Projector readiness is
-                // checked before AVOC, one per 300 ms tick.
+                // The first loop ends when a newer polling task has started, when the home is
+                // hidden after having been shown, or once IsFullscreenApp is true and every
+                // readiness check has passed. Projector readiness is checked before AVOC, one per
+                // 300 ms tick.
+                bool seenShown = false;
                 while (true)
                 {
                     Thread.Sleep(300);
+                    if (generation != Volatile.Read(ref audioFeedbackGeneration))
+                    {
+                        return;
+                    }
+                    if (CurrentState.Shown)
+                    {
+                        seenShown = true;
+                    }
+                    else if (seenShown)
+                    {
+                        break;
+                    }
                     if (IsFullscreenApp)
                     {
                         if (!CurrentState.Shown)
