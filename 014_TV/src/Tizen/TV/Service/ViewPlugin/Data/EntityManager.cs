@@ -186,7 +186,7 @@ namespace Tizen.TV.Service.ViewPlugin.Data
 
 		/// <summary>
 		/// This drains only the HIGH queue. A parent is notified when the next item belongs to a
-		/// different parent, so a run of siblings costs one notification.
+		/// different parent or the queue is drained, so a run of siblings costs one notification.
 		/// </summary>
 		public void SyncHighPriorityViewModel()
 		{
@@ -195,6 +195,7 @@ namespace Tizen.TV.Service.ViewPlugin.Data
 			{
 				if (!UnLoadedViewModelList(VMPrioirty.HIGH))
 				{
+					TryNotifyDataChanged(lastParent);
 					return;
 				}
 				if (!GetAddValue(VMPrioirty.HIGH, out var addItem))
@@ -355,6 +356,10 @@ namespace Tizen.TV.Service.ViewPlugin.Data
 						if (itemComp == null)
 						{
 							FSLogger.ErrorC("[CreateAllEntity Exception] Can't Create Entity:ParentUID(%d1)-UID(%d2)-childList(%s1)", parentUID, itemUID, 0, 0, 0, childList);
+							continue;
+						}
+						if (trashComp.ContainsKey(itemComp))
+						{
 							continue;
 						}
 						compCSFSList.Add(itemComp);
@@ -804,6 +809,7 @@ namespace Tizen.TV.Service.ViewPlugin.Data
 			if (childDataList == null || childDataList.Count == 0)
 			{
 				FSLogger.ErrorC("[UpdateEntityChild] No Child PresentationDataBase");
+				RemoveChildrenMap(CCDB.PATH, parentEntity);
 			}
 			else
 			{
