@@ -2043,7 +2043,7 @@ namespace Tizen.TV.Service.ViewPlugin.Data
                 using (CheckTime ct = new CheckTime($"Deserialize Notified Data, {process}'s Notified UID({UID})"))
                 {
                     var inStream = new MemoryStream(dataArray);
-                    IFormatter formatter = new BinaryFormatter();
+                    IFormatter formatter = new BinaryFormatter() { Binder = new EntityDataBinder() };
                     inStream.Seek(0, SeekOrigin.Begin);
                     entityDataList = (List<EntityData>)formatter.Deserialize(inStream);
                 }
@@ -2344,6 +2344,43 @@ namespace Tizen.TV.Service.ViewPlugin.Data
             public string FuncName { get; set; }
 
             public Bundle Data { get; set; }
+        }
+
+        private sealed class EntityDataBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName);
+                if (type == null || !IsAllowed(type))
+                {
+                    throw new SerializationException("Unexpected type: " + typeName);
+                }
+                return type;
+            }
+
+            private static bool IsAllowed(Type type)
+            {
+                if (type.IsArray)
+                {
+                    return IsAllowed(type.GetElementType());
+                }
+                if (type.IsGenericType)
+                {
+                    var def = type.GetGenericTypeDefinition();
+                    if (def != typeof(List<>) && def != typeof(Nullable<>))
+                    {
+                        return false;
+                    }
+                    return type.GetGenericArguments().All(IsAllowed);
+                }
+                if (type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal) || type == typeof(DateTime))
+                {
+                    return true;
+                }
+                return type.Assembly == typeof(EntityData).Assembly || type.Assembly == typeof(ElementData).Assembly
+                    || type.Assembly == typeof(TableEntity).Assembly || type.Assembly == typeof(TableElement).Assembly
+                    || type.Assembly == typeof(TableMenuItem).Assembly;
+            }
         }
 
     }
