@@ -35,7 +35,7 @@ namespace Tizen.TV.Service.AppLaunchPlugin
         private ComponentBase pinCustomerCmp = null;
 
         /// <summary>
-        /// Lock PIN digits, filled once in the constructor.
+        /// Lock PIN digits, filled in the constructor and read again each time the popup is created.
         /// </summary>
         private int[] pinPassword = { 0, 0, 0, 0 };
         private bool isInputtedPinsCorrect = false;
@@ -44,15 +44,15 @@ namespace Tizen.TV.Service.AppLaunchPlugin
         private Timer delayCheckT = null;
 
         /// <summary>
-        /// Static, so it outlives a single popup. CreatePinPopup detaches only the delegate it is
-        /// given.
+        /// Static, so it outlives a single popup. CreatePinPopup replaces any earlier delegate with
+        /// the one it is given.
         /// </summary>
         private static Action<string> popupCallback = null;
 
 
         /// <summary>
-        /// Runs once, when the static instance is created, so this instance does not see a PIN
-        /// later changed in settings.
+        /// Runs once, when the static instance is created. CreatePinPopup reads the PIN again, so a
+        /// PIN later changed in settings is used.
         /// </summary>
         public LaunchPluginPinPopup()
         {
@@ -80,14 +80,15 @@ namespace Tizen.TV.Service.AppLaunchPlugin
             }
             appId = param["appId"].ToString();
 
-            if (popupCallback != null)
+            string pinCode = "0000";
+            SystemSettings.GetValueString(SystemSettingsKey.ChannelLockPinNumber, out pinCode);
+            for (int i = 0; i < 4; i++)
             {
-                // Removing cb before adding it keeps the same delegate from being attached twice
-                // when the popup is shown again. A different delegate from an earlier call stays
-                // attached and is invoked too.
-                popupCallback = popupCallback - cb;
+                pinPassword[i] = Int32.Parse(pinCode[i].ToString(), global::System.Globalization.CultureInfo.InvariantCulture);
             }
-            popupCallback = popupCallback + cb;
+
+            // Any delegate from an earlier call is dropped, so only the current caller is invoked.
+            popupCallback = cb;
 
             // Order matters here. The background view must exist before the popup is added to it,
             // and the voice guide reads the popup's title and message.

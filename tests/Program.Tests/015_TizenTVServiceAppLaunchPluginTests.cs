@@ -44,6 +44,14 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void LockedAppTakesThePinChangedAfterAnEarlierPopup()
+        {
+            var run = OpenFromTheStore("XF86Back\nwait 1\nset systemsettings/ChannelLockPinNumber=5678\nReturn\nwait 1\n5\n6\n7\n8\nwait 1\n",
+                new Dictionary<string, string> { ["package/org.example.game/is_lock"] = "true" });
+            Assert.Contains("I/APPCONTROL: launch app=org.example.game", run.Err);
+        }
+
+        [Fact]
         public void AppThatNeedsAnAccountAsksForSignInFirstExceptInHotelMode()
         {
             var app = new Dictionary<string, string> { ["package/org.example.game/is_need_login"] = "true" };
