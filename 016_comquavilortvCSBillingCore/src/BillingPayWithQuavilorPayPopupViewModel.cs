@@ -596,7 +596,7 @@ namespace com.quavilor.tv.CSBilling.Core
         {
             BillingLogger.Start();
             QuavilorPayStatusChangedEventArgs statusChangedEventArgs = new QuavilorPayStatusChangedEventArgs(model.PopupStatus);
-            PopupStatusChanged(this, statusChangedEventArgs);
+            PopupStatusChanged?.Invoke(this, statusChangedEventArgs);
         }
     }
 }
