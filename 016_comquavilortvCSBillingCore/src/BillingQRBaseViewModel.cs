@@ -57,6 +57,7 @@ namespace com.quavilor.tv.CSBilling.Core
             // SetEventMediator builds the event names from it.
             this.viewID = viewID;
             this.serverAPIRequestManager = RequestManager.Instance;
+            paymentManager = PaymentManager.Instance;
             Init(CouponSeq, proDetail);
         }
 
@@ -65,6 +66,7 @@ namespace com.quavilor.tv.CSBilling.Core
             BillingLogger.Info("ID: " + viewID);
             this.viewID = viewID;
             this.serverAPIRequestManager = requestManager;
+            paymentManager = PaymentManager.Instance;
             Init(CouponSeq, proDetail);
         }
 
