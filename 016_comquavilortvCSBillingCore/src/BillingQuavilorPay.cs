@@ -20,7 +20,7 @@ namespace com.quavilor.tv.CSBilling.Core
         /// count as invalid here, so the purchase titles drop the nickname.
         /// </summary>
         public bool IsQuavilorPayDeviceListInvalid {
-            get { return !(this.quavilorPayDeviceList.Count < 2 && this.quavilorPayDeviceList.Count != 0 && this.quavilorPayDeviceList[0]?.DeviceNickName != "" && this.quavilorPayDeviceList[0] != null); }
+            get { return this.quavilorPayDeviceList == null || !(this.quavilorPayDeviceList.Count < 2 && this.quavilorPayDeviceList.Count != 0 && this.quavilorPayDeviceList[0]?.DeviceNickName != "" && this.quavilorPayDeviceList[0] != null); }
         }
 
         /// <summary>
@@ -29,7 +29,7 @@ namespace com.quavilor.tv.CSBilling.Core
         /// </summary>
         public bool IsDeviceListValidForQuavilorPayButton
         {
-            get { return this.quavilorPayDeviceList.Count != 0 && this.quavilorPayDeviceList[0]?.DeviceNickName != "" && this.quavilorPayDeviceList[0] != null; }
+            get { return this.quavilorPayDeviceList != null && this.quavilorPayDeviceList.Count != 0 && this.quavilorPayDeviceList[0]?.DeviceNickName != "" && this.quavilorPayDeviceList[0] != null; }
         }
 
         public bool IsQuavilorPayUser
@@ -191,7 +191,7 @@ namespace com.quavilor.tv.CSBilling.Core
             this.isQuavilorPayUser = "";
             this.asyncWaitingTime = "";
 
-            this.quavilorPayDeviceList.Clear();
+            this.quavilorPayDeviceList?.Clear();
             // The list is left null rather than empty, and NumberOfQuavilorPayDevice allows for
             // that.
             this.quavilorPayDeviceList = null;
