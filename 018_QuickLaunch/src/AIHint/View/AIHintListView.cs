@@ -251,6 +251,7 @@ namespace QuickLaunch.AIHint.View
             {
                 quicksettingTimer.Tick -= OnQuickSettingTImerTick;
                 quicksettingTimer.Dispose();
+                quicksettingTimer = null;
             }
         }
 
