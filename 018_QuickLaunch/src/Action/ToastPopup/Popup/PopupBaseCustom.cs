@@ -87,12 +87,12 @@ namespace QuickLaunch.Action.ToastPopup.Popup
         }
 
         /// <summary>
-        /// Passes false, so the views are never disposed from the finalizer. Only the handlers are
-        /// detached and the disposed flag is set.
+        /// Passes false, so the views are never disposed from the finalizer. Only the disposed flag
+        /// is set.
         /// </summary>
         ~PopupBaseCustom()
         {
-            Log.E($"[{rootLayout?.Name}] Destruct");
+            Log.E("Destruct");
             Dispose(false);
             popupBase = null;
         }
@@ -113,13 +113,13 @@ namespace QuickLaunch.Action.ToastPopup.Popup
         }
 
         /// <summary>
-        /// Handlers are detached on every call, including repeated ones. The views are disposed
-        /// only on the first call, and only when disposing is true.
+        /// Handlers are detached on every call with disposing true, including repeated ones. The
+        /// views are disposed only on the first call, and only when disposing is true.
         /// </summary>
         protected virtual void Dispose(bool disposing)
         {
-            Log.E($"[{rootLayout?.Name}] Dispose PopupView disposedValue : {disposedValue}, disposing : {disposing}");
-            if (popupBase != null)
+            Log.E($"[{(disposing ? rootLayout?.Name : string.Empty)}] Dispose PopupView disposedValue : {disposedValue}, disposing : {disposing}");
+            if (disposing && popupBase != null)
             {
                 popupBase.ButtonEvent -= btnEventCb;
                 popupBase.KeyEvent -= keyEventCb;
