@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using QuickLaunch.Apps.Model;
 using QuickLaunch.Apps.View.Item;
 using Tizen.NUI;
@@ -23,9 +24,9 @@ namespace QuickLaunch.Apps.View
 
         public void  UpdateData(List<AppsItem> itemList)
         {
-            // Only a null list or a change in item count triggers a rebuild; a list with the same
-            // count is ignored.
-            if (itemList == null  || (itemList.Count == this.itemList.Count))
+            // A null list is ignored, as is a list holding the same items in the same order;
+            // any other list triggers a rebuild.
+            if (itemList == null  || itemList.SequenceEqual(this.itemList))
             {
                 Log.E("skip to update data becuase it's empty or same list");
                 return;
