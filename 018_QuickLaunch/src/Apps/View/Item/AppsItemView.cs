@@ -202,7 +202,14 @@ namespace QuickLaunch.Apps.View.Item
         // Need for Keyboardfocus event.
         public override void OnFocusLost()
         {
-            SetUnFocusedUI();
+            if (itemData.Selected)
+            {
+                SetSelectedUI();
+            }
+            else
+            {
+                SetUnFocusedUI();
+            }
         }
 
         private string GetFocusedResourcePath()
