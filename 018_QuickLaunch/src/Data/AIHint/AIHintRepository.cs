@@ -368,7 +368,7 @@ namespace QuickLaunch.Data.AIHint
 
                         // STB hints are kept only when the MSO list gives the same name for that
                         // major number.
-                        if (stbSource && channelList[majorKey] != channelNumberTitle)
+                        if (stbSource && (!channelList.TryGetValue(majorKey, out var msoName) || msoName != channelNumberTitle))
                         {
                             Log.E("Invalid hint : {channelHint}, channel {major} name is {channelList[major]}");
                             continue;
