@@ -379,6 +379,24 @@ namespace QuickLaunch.Kpi
             return Math.Round(union > 0 ? (double)intersection / union : 0, 2);
         }
 
+        private static bool TryGetChild(JsonElement element, string name, out JsonElement child)
+        {
+            child = default;
+            if (element.ValueKind != JsonValueKind.Object)
+            {
+                return false;
+            }
+            foreach (var property in element.EnumerateObject())
+            {
+                if (string.Equals(property.Name, name, StringComparison.OrdinalIgnoreCase))
+                {
+                    child = property.Value;
+                    return child.ValueKind != JsonValueKind.Null;
+                }
+            }
+            return false;
+        }
+
         public void BixbyData(string value)
         {
             // A null timer means the voice key was not pressed in the last 10 s, or this window's
@@ -390,15 +408,15 @@ namespace QuickLaunch.Kpi
             }
 
             var options = new JsonSerializerOptions { PropertyNameCaseInsensitive = true };
-            dynamic data = JsonSerializer.Deserialize<dynamic>(value, options);
+            JsonElement data = JsonSerializer.Deserialize<JsonElement>(value, options);
 
             // 1. dictation 있는지 확인하고 path 따라가기
-            if (data.viv != null && data.viv.Asr2Response != null && data.viv.Asr2Response.TranscriptionResult != null && data.viv.Asr2Response.TranscriptionResult.transcriptionCompleted == true)
+            if (TryGetChild(data, "viv", out var viv) && TryGetChild(viv, "Asr2Response", out var asr2Response) && TryGetChild(asr2Response, "TranscriptionResult", out var transcriptionResult) && TryGetChild(transcriptionResult, "transcriptionCompleted", out var completed) && completed.ValueKind == JsonValueKind.True)
             {
-                dynamic transcription = data.viv.Asr2Response.TranscriptionResult;
-                if (transcription.formattedTranscription != null && transcription.formattedTranscription.forClientDisplay != null)
+                JsonElement transcription = transcriptionResult;
+                if (TryGetChild(transcription, "formattedTranscription", out var formatted) && TryGetChild(formatted, "forClientDisplay", out var display))
                 {
-                    string text = transcription.formattedTranscription.forClientDisplay.text;
+                    string text = TryGetChild(display, "text", out var textElement) && textElement.ValueKind == JsonValueKind.String ? textElement.GetString() : null;
 
                     Log.I(text ?? "");
                     // Empty or single-space text is not scored, but the window still closes below.
