@@ -174,7 +174,8 @@ namespace QuickLaunch.TTS
                         // client stays null, so the next call tries again.
                         if (WaitDbusReady(BusType.SystemBus, 10000) != 1)
                         {
-                            throw new Exception("SESSION_BUS is not ready");
+                            "SESSION_BUS is not ready".ErrorLog();
+                            return;
                         }
                     }
 
