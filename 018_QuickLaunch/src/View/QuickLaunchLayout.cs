@@ -109,8 +109,6 @@ namespace QuickLaunch.View
             aiHintLayout.OnAIHintShowEvent -= OnAIHintShowChanged;
             appsListLayout.OnAppsListFocusChanged -= OnAppsListFocusChanged;
 
-            appsListLayout.Terminate();
-
             SetCurrentFocus(CurrentFocus.Apps);
         }
 
