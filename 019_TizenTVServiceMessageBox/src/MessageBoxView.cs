@@ -68,7 +68,7 @@ namespace Tizen.TV.Service.MessageBox
             resObj["popupType"] = popupType;
             resObj["title"] = title;
             resObj["message"] = message;
-            resObj["buttonText"] = buttonList[defaultFocus];
+            resObj["buttonText"] = (defaultFocus >= 0 && defaultFocus < buttonList.Count) ? buttonList[defaultFocus] : "";
             resObj["eventType"] = CommonDefines.EVENT_MSGBOX_SHOWN;
             resObj["preset"] = preset;
             MsgBoxCallBack?.Invoke((object)null, resObj);
@@ -121,8 +121,8 @@ namespace Tizen.TV.Service.MessageBox
             // buttonText
             for(int i = 0; i<buttonNum;i++){
                 string buttonTextKey = "button" + i + "Text";
-                if(buttonList != null && msg[buttonTextKey] != null){
-                    buttonList.Add(msg[buttonTextKey].ToString());
+                if(buttonList != null){
+                    buttonList.Add(msg[buttonTextKey]?.ToString());
                 }
             }
             PluginLogger.I("popupType = " + popupType           + " ,title = " + title                  + " ,message = " + message 
@@ -156,6 +156,7 @@ namespace Tizen.TV.Service.MessageBox
                 bgView.Add(popup);
                 // A Back key press on the parent view closes the popup. Hide unsubscribes this
                 // handler.
+                bgView.KeyEvent -= BgViewKeyEventHandler;
                 bgView.KeyEvent += BgViewKeyEventHandler; 
                 bgView.UpdateLayout();
             }

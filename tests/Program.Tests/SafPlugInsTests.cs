@@ -230,6 +230,22 @@ namespace Program.Tests
             Assert.Equal(new List<string> { "event_msgbox_shown 0", "event_msgbox_hidden 60" }, events);
         }
 
+        [Fact]
+        public void AMessageBoxWithFewerButtonTextsThanButtonsIsShown()
+        {
+            var events = new List<string>();
+            Layout root = null;
+            Run("wait 1\n", () =>
+            {
+                root = AddRoot("MsgBoxRoot");
+                UIPlugIn plugin = UIPlugInFactory.Instance.CreateUIPlugIn("SAFMessageBoxPlugin");
+                plugin.Init(root, null, (s, d) => events.Add(EventType(d)));
+                plugin.Show(MsgBoxJson.Replace(",\"button1Text\":\"Cancel\"", ""));
+            });
+            Window.Instance.GetDefaultLayer().Remove(root);
+            Assert.Equal(new List<string> { "event_msgbox_shown" }, events);
+        }
+
         private static void WaitUntil(Func<bool> done)
         {
             for (int i = 0; i < 200 && !done(); i++) Thread.Sleep(50);
@@ -279,5 +295,6 @@ namespace Program.Tests
                 if (Directory.Exists(dir)) Directory.Delete(dir, true);
             }
         }
+
     }
 }
