@@ -28,6 +28,7 @@ namespace MultiControlApp.ExternEvent
         {
             IntPtr windowHandle = Tizen.TV.FLUX.TVWindow.GetWindowHandle(Tizen.NUI.Window.Instance);
             KeyGrabUtilVd.Instance.UnSetGrabKeyListAsync(windowHandle, keyGrabList);
+            Tizen.NUI.Window.Instance.KeyEvent -= Instance_KeyEvent;
         }
 
         protected override void Init()
