@@ -158,6 +158,12 @@ namespace MultiControlApp.Input.Cursor
         /// </summary>
         private void CursorMonitor_ReachEdge_(int x, int y, int direction)
         {
+            if (!isActivateEdgeCheck)
+            {
+                Logger.Info("edge check is paused");
+                return;
+            }
+
             // convert the cursor position
             // find whether crossArea is found or not
             List<CrossArea> crossAreaList = LayoutManager.Instance.GetCrossAreaList();
