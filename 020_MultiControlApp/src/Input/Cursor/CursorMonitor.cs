@@ -103,14 +103,14 @@ namespace MultiControlApp.Input.Cursor
             // true.
             areaDirection = AreaDirection.Right;
             // Edges are checked in the order Left, Top, Right, Bottom, so a corner reports the
-            // first match. Top needs y below 0, while the other three also accept the border pixel
+            // first match. All four edges also accept the border pixel
             // itself.
             if (x <= boundaryMinX)
             {
                 areaDirection = AreaDirection.Left;
                 return true;
             }
-            else if (y < boundaryMinY)
+            else if (y <= boundaryMinY)
             {
                 areaDirection = AreaDirection.Top;
                 return true;
