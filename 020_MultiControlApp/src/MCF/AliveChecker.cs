@@ -54,6 +54,8 @@ namespace MultiControlApp.MCF
             Logger.Info( "send alive check " + deviceId);
             // The timer is started before the message is sent, so a quick ACK still finds it
             // running.
+            aliveCheckTimer?.Stop();
+            aliveCheckTimer?.Dispose();
             aliveCheckTimer = new Timer(timeoutMilisec);
             aliveCheckTimer.Elapsed += new ElapsedEventHandler(AliveCheckerTimer_Elapsed);
             aliveCheckTimer.Start();
