@@ -312,17 +312,21 @@ namespace MultiControlApp.MCF
                 {
                     long now = System.DateTime.Now.Ticks;
                     Logger.Debug($"start timer {now}");
-                    scanTimer = new System.Threading.Timer((state) => {
+                    System.Threading.Timer timer = null;
+                    timer = new System.Threading.Timer((state) => {
                         // The callback takes scanLock so a timeout cannot interleave with
                         // StartScan or StopScan. It calls StopScan(false) because it already holds
                         // the lock.
                         lock (scanLock)
                         {
+                            if (timer != scanTimer)
+                                return;
                             Logger.Debug($"stop scanning of {state} by timeout");
                             scanTimer?.Dispose();
                             StopScan(false);
                         }
                     }, now, nsec * 1000L, Timeout.Infinite);
+                    scanTimer = timer;
                 }
                 Logger.Debug($"StartScan {scanBy} started {ScanStatus}");
             }
@@ -830,6 +834,8 @@ namespace MultiControlApp.MCF
         void realStopScan()
         {
             mcfAgent.StopDiscovery();
+            scanTimer?.Dispose();
+            scanTimer = null;
             // Reset whether or not discovery was running, so the next StartScan starts without the
             // checks for a running scan.
             ScanStatus = (false, ScanBy.Unknown);
