@@ -179,6 +179,16 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void AClipboardWithTwoFilesRequestsEachFileOnce()
+        {
+            var run = RunWithPeer(Ready("db/multicontrol/enable=1"),
+                "send {\"MSG\":\"CLIPBOARD_SYNC\",\"PARAM\":{\"TYPE\":\"Image\",\"CLIP\":\"<img>\",\"FILES\":[{\"NAME\":\"a\",\"PATH\":\"/x/a.png\",\"SIZE\":10},{\"NAME\":\"b\",\"PATH\":\"/x/b.png\",\"SIZE\":10}]},\"FROM\":\"2\"}");
+            string request = "I/MCF: peer received {\"MSG\":\"REQUEST_FILE\",\"PARAM\":{\"FILES\":[{\"IsCompleted\":false,\"IsFailed\":false,\"NAME\":\"";
+            Assert.Equal(2, run.Err.Split(request + "a\"").Length);
+            Assert.Equal(2, run.Err.Split(request + "b\"").Length);
+        }
+
+        [Fact]
         public void AnAliveCheckFromThePeerIsAcknowledged()
         {
             var run = RunWithPeer(Ready("db/multicontrol/enable=1"), "send {\"MSG\":\"MSG_ALIVE_CHECK\",\"PARAM\":{},\"FROM\":\"2\"}");

@@ -79,7 +79,7 @@ namespace MultiControlApp.Managers
                     {
                         MultiControlApp.Common.Logger.Info("Image file type copy and paste");
                         var FullyQualifiedFilePath = FileStatusUpdate.GetClipBoardDataPath();
-                        var fileUnit = new FileTransferUnit(FileTransferType.Clipboard, clipboardSyncData.FILES, null, FullyQualifiedFilePath, McfAgent.Instance.CopySourceDeviceID);
+                        var fileUnit = new FileTransferUnit(FileTransferType.Clipboard, new[] { file }.ToList(), null, FullyQualifiedFilePath, McfAgent.Instance.CopySourceDeviceID);
                         FileTransferManager.Instance.RequestFile(fileUnit);
                     }
                 }
