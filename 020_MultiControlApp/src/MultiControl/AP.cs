@@ -233,7 +233,7 @@ namespace MultiControl
             }
 
             path += ".png";
-            iconDir = "path";
+            iconDir = path;
 
             Logger.Error("Signal: " + signalStrength.ToString() + ", IconDir: " + iconDir);
         }
