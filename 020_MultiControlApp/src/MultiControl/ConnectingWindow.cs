@@ -975,8 +975,8 @@ namespace MultiControlApp.MultiControl
                     rippleAnimation.Dispose();
                     blinkAnimation.Dispose();
                     arrowAnimation.Dispose();
-                    messageModeAnimation.Dispose();
-                    iconModeAnimation.Dispose();
+                    messageModeAnimation?.Dispose();
+                    iconModeAnimation?.Dispose();
 
                     rippleAnimation = null;
                     blinkAnimation = null;
