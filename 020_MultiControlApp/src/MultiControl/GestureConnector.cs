@@ -71,6 +71,8 @@ namespace MultiControlApp.MultiControl
             // destroy gesture windows
             DestroyGestureWindow(GestureDirection.Left);
             DestroyGestureWindow(GestureDirection.Right);
+            DestroyGestureWindow(GestureDirection.Top);
+            DestroyGestureWindow(GestureDirection.Bottom);
             DisposeConnectingWindow();
         }
 
@@ -249,10 +251,9 @@ namespace MultiControlApp.MultiControl
         {
             try
             {
-                connectingWindow?.Hide(() =>
+                var temp = connectingWindow;
+                temp?.Hide(() =>
                 {
-                    var temp = connectingWindow;
-
                     Logger.Debug("Dispose");
                     temp?.Dispose();
                 });
