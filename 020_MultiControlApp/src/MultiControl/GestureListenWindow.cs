@@ -60,6 +60,7 @@ namespace MultiControlApp.MultiControl
 
             Logger.Info($"{Direction}");
 
+            curOrientation = EventNotifier.Instance.Proxy.GetOrientationDegree();
             windowInfo = GetWindowInfo(rotatePivot);
             // Needs windowInfo, so it must come after GetWindowInfo.
             InitializeWindow();
