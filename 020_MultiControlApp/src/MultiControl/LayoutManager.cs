@@ -1054,9 +1054,11 @@ namespace MultiControlApp.MultiControl
 			{
 				CrossArea crossArea = this.crossAreaList[j];
 				Logger.Info(crossArea.ToString() + "  is original crossection*******************************");
-				// Hashtable.Add throws on a repeated key. A device may appear in only one cross
-				// area here, and the exception is not caught in this method.
-				this.deviceidto_crossareastart.Add(this.crossAreaList[j].deviceID, array[(int)this.crossAreaList[j].direction]);
+				// Hashtable.Add throws on a repeated key, so a device with several cross areas
+				// keeps the start and panel length of its first one.
+				bool firstAreaOfDevice = !this.deviceidto_crossareastart.ContainsKey(this.crossAreaList[j].deviceID);
+				if (firstAreaOfDevice)
+					this.deviceidto_crossareastart.Add(this.crossAreaList[j].deviceID, array[(int)this.crossAreaList[j].direction]);
 				// Example: Right edges of 540 and 1080 with a usable height of 1000 give 333 and
 				// 666, starting at y 40 and 373. Truncation can leave a few pixels unused at the
 				// end.
@@ -1066,13 +1068,15 @@ namespace MultiControlApp.MultiControl
 				{
 					panelLength = (int)(propotionPanelLength * landScapeHeight2);
 					array[(int)this.crossAreaList[j].direction].Y = array[(int)this.crossAreaList[j].direction].Y + panelLength;
-					this.deviceidto_panellength.Add(this.crossAreaList[j].deviceID, panelLength);
+					if (firstAreaOfDevice)
+						this.deviceidto_panellength.Add(this.crossAreaList[j].deviceID, panelLength);
 				}
 				else
 				{
 					panelLength = (int)(propotionPanelLength * landScapeWidth2);
 					array[(int)this.crossAreaList[j].direction].X = array[(int)this.crossAreaList[j].direction].X + panelLength;
-					this.deviceidto_panellength.Add(this.crossAreaList[j].deviceID, panelLength);
+					if (firstAreaOfDevice)
+						this.deviceidto_panellength.Add(this.crossAreaList[j].deviceID, panelLength);
 				}
 				Logger.Info(string.Format("change is {0}******************************************************", panelLength));
 			}
@@ -4388,7 +4392,8 @@ namespace MultiControlApp.MultiControl
 		{
 			DeviceInformationList list = AppDataSerializer.ReadLayoutJsonFile(flag, "");
 			list = CheckHostOrientation(list);
-			Logger.Info(list.ToJson());
+			if (list != null)
+				Logger.Info(list.ToJson());
 			return list;
 		}
 
