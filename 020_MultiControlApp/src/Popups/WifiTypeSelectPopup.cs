@@ -98,9 +98,10 @@ namespace MultiControlApp.Popups
         {
             Logger.Start($"WifiTypeSelectPopup IsShowing : {MCPopupBase.popupIsShowing}");
             // Only one popup may be visible at a time. If another popup holds the shared flag,
-            // this call does nothing.
+            // this call only stops the countdown.
             if (MCPopupBase.popupIsShowing)
             {
+                timer.Stop();
                 return;
             }
 
@@ -159,15 +160,15 @@ namespace MultiControlApp.Popups
         private void OnTouchEvent(object sender, Window.TouchEventArgs e)
         {
             Logger.Info("Touch Event Outside Popup - Cancel Connecting");
-            // Every touch event on the window closes the popup, but only the Up state cancels the
+            // Only the Up state closes the popup and cancels the
             // connection. CancelConnecting must already be set through SetButtonAction, because it
             // is invoked without a null check.
             PointStateType state = e.Touch.GetState(0);
             if (state == PointStateType.Up)
             {
                 CancelConnecting.Invoke();
+                DeactivateWifiTypeSelectPopup();
             }
-            DeactivateWifiTypeSelectPopup();
         }
 
         private void OnButtonEvent(object sender, PopupBase.ButtonEventArgs e)
