@@ -65,7 +65,11 @@ namespace MultiControlApp.SYSTEM
                 if (McfAgentStatus.IsAdvertisementOn)
                 {
                     Logger.Info("Stop BT Chip Retry Timer.");
-                    BtChipReadyTimer.Stop();
+                    Timer stoppedTimer = (Timer)sender;
+                    stoppedTimer.Stop();
+                    stoppedTimer.Elapsed -= BtChipReadyTimer_Elapsed;
+                    stoppedTimer.Dispose();
+                    if (BtChipReadyTimer == stoppedTimer) BtChipReadyTimer = null;
                 }
                 else
                 {
