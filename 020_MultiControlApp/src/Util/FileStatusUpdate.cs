@@ -80,6 +80,7 @@ namespace MultiControlApp.Util
             string fileName = string.Empty;
             string mimeType = string.Empty;
             Parse(fileInfo, ref fileName, ref mimeType);
+            mimeType = mimeType ?? string.Empty;
 
             // On a monitor, image, video and document types need an installed viewer, and the user
             // is offered an install when it is missing. On a TV only image and video are accepted,
@@ -165,7 +166,7 @@ namespace MultiControlApp.Util
         }
 
         /// <summary>
-        /// Only download failure, download cancel and install success close the progress popup. The
+        /// Only download failure, download cancel, install success and install failure close the progress popup. The
         /// other events are only logged. Popup and toast work is sent to the main thread.
         /// </summary>
         private void InstallCallback(string storeId, Tizen.TV.DownloadableApplications.AppManager.CallBackEventType type, int progress, Tizen.TV.DownloadableApplications.AppManager.ErrorCodeEnum errorcode, IntPtr userData)
@@ -214,6 +215,12 @@ namespace MultiControlApp.Util
                     break;
                 case Tizen.TV.DownloadableApplications.AppManager.CallBackEventType.WAS_EVENT_INSTALL_FALIED:
                     Logger.Info("CallBackEventType.WAS_EVENT_INSTALL_FALIED");
+                    MainthreadInvoker.Instance?.Invoke(() =>
+                    {
+                        appDownload?.DeactivateAppDownloadProgressPopup();
+                        appDownload = null;
+                        ToastPopup.Instance.LaunchAlertSyspopup(Resources.TV_SID_NAGSAM_INSTALLATION_FAILED_TRY_AGAIN);
+                    });
                     break;
                 default:
                     break;
@@ -268,6 +275,7 @@ namespace MultiControlApp.Util
             // logged and not rethrown to the sender.
             MainthreadInvoker.Instance.Invoke(() =>
             {
+                bool unitPending = e.Status == FileStatus.Downloaded;
                 try
                 {
                     Logger.Info($"File status updated: status - {e.Status}  progress - {e.Progress}");
@@ -295,7 +303,7 @@ namespace MultiControlApp.Util
                         }
                         else
                         {
-                            if (DeviceProfile.Instance.MyDeviceType == DeviceType.DEVICE_TYPE_MONITOR)
+                            if (DeviceProfile.Instance.MyDeviceType == DeviceType.DEVICE_TYPE_MONITOR || !dragAndDropManager.isDraggedFile)
                             {
                                 fileExtention = FileMimeTypes.GetPolarishFileExtention(mimeType);
                             }
@@ -331,6 +339,7 @@ namespace MultiControlApp.Util
                         }
                         // Both Downloaded and Failed end with CompleteUnit so the transfer manager
                         // can move on to the next unit.
+                        unitPending = false;
                         FileTransferManager.Instance.CompleteUnit();
                     }
                     else if (e.Status == FileStatus.Failed)
@@ -366,6 +375,8 @@ namespace MultiControlApp.Util
                 catch (Exception ex)
                 {
                     Logger.Info("ex = " + ex.Message + " " + ex.StackTrace);
+                    if (unitPending)
+                        FileTransferManager.Instance.CompleteUnit();
                 }
             });
         }
