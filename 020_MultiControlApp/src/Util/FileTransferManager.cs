@@ -251,6 +251,7 @@ namespace MultiControlApp.Util
                                 anotherfileTransferUnits.Add(unit);
                                 file.IsCompleted = false;
                                 bAlreadyCompleted = false;
+                                break;
                             }
                             else if (string.IsNullOrEmpty(file.PATH)) // Empty folder has empty path.
                             {
