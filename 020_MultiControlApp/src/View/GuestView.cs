@@ -538,6 +538,7 @@ namespace MultiControlApp.View
                 DestroyView(ref buttonOk);
                 // Unregister Event Handlers
                 EventNotifier.Instance.ExternEventIncome -= Instance_ExternEventIncome;
+                if (DeviceProfile.Instance.IsHostModeActivated) McfProxy.Instance.ProxyEvent -= Instance_ProxyEvent;
                 ConfigurationHandler.Instance.MoveNext(StateTrigger.SetDone);
                 var cbSSO = new Sso.ShowCallback((IntPtr UserData, int success, int state) =>
                 {
@@ -590,6 +591,7 @@ namespace MultiControlApp.View
                         DestroyView(ref buttonOk);
                     // Unregister Event Handlers
                     EventNotifier.Instance.ExternEventIncome -= Instance_ExternEventIncome;
+                    if (DeviceProfile.Instance.IsHostModeActivated) McfProxy.Instance.ProxyEvent -= Instance_ProxyEvent;
                         ConfigurationHandler.Instance.MoveNext(StateTrigger.SetDone);
                         var cbSSO = new Sso.ShowCallback((IntPtr UserData, int success, int state) =>
                         {
