@@ -252,7 +252,7 @@ namespace MultiControlApp.View
                        else
                            return String.CompareOrdinal(x.d, y.d);
                    });
-            NotifyDataAdded(groupIndex, 1);
+            NotifyDataReset();
         }
 
         internal void AddData(int groupIndex, List<ItemData> datas)
