@@ -76,6 +76,11 @@ namespace com.quavilor.tv.CSBilling.FluxView
             set
             {
                 tooltipText = value;
+                if (tooltip != null)
+                {
+                    DettachTooltip(tooltip);
+                    tooltip.Dispose();
+                }
                 tooltip = new Tooltip("C_TooltipSingleLine_01", value);
                 SetToolTipArrowImagePosition();
             }
