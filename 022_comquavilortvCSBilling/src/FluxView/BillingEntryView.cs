@@ -407,11 +407,13 @@ namespace com.quavilor.tv.CSBilling.FluxView
             BillingLogger.Info("keyName = " + keyName);
             if (keyName == "Select" || keyName == "Return" || keyName == "KP_Enter")
             {
+                isIMEShow = false;
                 HideView();
                 SelectDoneBtnEvent?.Invoke(this, new SelectDoneBtnEventArgs(inputField.Text.Trim(), null));
             }
             else if (keyName == "Cancel" || keyName == "XF86Back")
             {
+                isIMEShow = false;
                 HideView();
                 SelectCancelAndPressReturnKeyEvent?.Invoke(this, new SelectCancelAndPressReturnKeyEventArgs(null));
             }
@@ -455,6 +457,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
                             inputField.ShowInputPanel();
                             return true;
                         }
+                        isIMEShow = false;
                         HideView();
                         SelectCancelAndPressReturnKeyEvent?.Invoke(this, new SelectCancelAndPressReturnKeyEventArgs(null));
                         // Every key handled here returns true so it goes no further.
