@@ -34,9 +34,12 @@ namespace com.quavilor.tv.CSBilling.FluxView
         {
             BillingLogger.Info();
 
-            // The timer handler reads this flag again, so the mode of the latest call decides how
-            // the popup on screen is retired.
-            isNeedEnqueue = needEnqueue;
+            // The timer handler reads this flag again, so the mode of the latest call that can show
+            // a popup decides how the popup on screen is retired.
+            if (needEnqueue || toastPopup == null)
+            {
+                isNeedEnqueue = needEnqueue;
+            }
             if (isNeedEnqueue)
             {
                 PopupToast tmpPopup = GetPopupToast(text, style);
@@ -52,6 +55,13 @@ namespace com.quavilor.tv.CSBilling.FluxView
                 if (myqueue?.Count == 1)
                 {
                     BillingLogger.Info();
+
+                    if (toastPopup != null)
+                    {
+                        RemovePopupFromLayer(toastPopup);
+                        toastPopup.Hide();
+                        toastPopup.Dispose();
+                    }
 
                     // Peek, not Dequeue: the visible popup stays at the head of the queue until
                     // its tick removes it.
@@ -222,6 +232,9 @@ namespace com.quavilor.tv.CSBilling.FluxView
 
                 // The queue is now empty, so the layer and root layout are removed.
                 RemovePopupFromLayer(toastPopup);
+                toastPopup.Hide();
+                toastPopup.Dispose();
+                toastPopup = null;
             }
             else
             {
