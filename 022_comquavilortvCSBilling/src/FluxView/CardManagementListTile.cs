@@ -97,6 +97,8 @@ internal class CardManagementListTile : BillingListTile<CardManagementItemModel>
         if (model.ItemType == CARD_LIST_ITEM_TYPE.NORESULT)
         {
             BindNoItemText();
+            contentLayout.Hide();
+            noItemLayout.Show();
             // The "no cards" row cannot take focus and has no separator.
             isNeedShowSeparateLine = false;
             Focusable = false;
@@ -104,6 +106,9 @@ internal class CardManagementListTile : BillingListTile<CardManagementItemModel>
         else
         {
             BindItemData();
+            noItemText.Text = string.Empty;
+            noItemLayout.Hide();
+            contentLayout.Show();
             // The separator is drawn only between cards, not under the last one.
             isNeedShowSeparateLine = isNotLastItem;
             Focusable = true;
@@ -216,7 +221,7 @@ internal class CardManagementListTile : BillingListTile<CardManagementItemModel>
     {
         BillingLogger.Start("");
 
-        textTile.KillFocus();
+        lastFocusObj.KillFocus();
         // The ZIP button is added above the delete button (see RenderContentButtonLayout), so
         // moving right lands on the topmost visible button.
         if (zipCodeButton.Visibility)
