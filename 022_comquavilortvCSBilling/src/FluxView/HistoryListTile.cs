@@ -457,6 +457,11 @@ namespace com.quavilor.tv.CSBilling.FluxView
                 {
                     subText.Hide();
                 }
+                Tizen.TV.FLUX.Component.TextBox priceText = textTile.GetElement("SubText1-2") as Tizen.TV.FLUX.Component.TextBox;
+                if (priceText != null)
+                {
+                    priceText.Show();
+                }
                 UnitSizeHeight = OSDDefines.HISTORY_ITEM_H;
                 contentButtonLayout.Hide();
             }
@@ -471,8 +476,10 @@ namespace com.quavilor.tv.CSBilling.FluxView
                 if (tb != null)
                 {
                     tb.EnableMarkup = true;
+                    tb.Show();
                 }
                 UnitSizeHeight = OSDDefines.SURSCRIPTION_ITEM_H;
+                contentButtonLayout.Show();
             }
             // This applies to both item types: the payment text is end-aligned and the title
             // accepts markup.
@@ -622,6 +629,10 @@ namespace com.quavilor.tv.CSBilling.FluxView
         private void FocusFromChangePaymentCardButtonToCancelButton()
         {
             BillingLogger.Start();
+            if (!cancelButton.Visibility)
+            {
+                return;
+            }
             changePaymentCardButton.KillFocus();
             cancelButton.SetFocus();
             lastFocusObj = cancelButton;
@@ -743,7 +754,8 @@ namespace com.quavilor.tv.CSBilling.FluxView
         #region Private Methods
         /// <summary>
         /// A visible cancel button means the row is already shown, so a second FocusGained does
-        /// nothing here. Cancelled items show no buttons at all. The change-card button also needs
+        /// nothing here. Cancelled items show no buttons at all, and the cancel button needs a
+        /// cancellable item. The change-card button also needs
         /// an active purchase, credit-card payment and platform support for credit cards.
         /// </summary>
         private void ShowButtonLayout()
@@ -755,7 +767,10 @@ namespace com.quavilor.tv.CSBilling.FluxView
             }
             if (!viewModel.IsCancelled)
             {
-                cancelButton.Show();
+                if (viewModel.IsCancellable)
+                {
+                    cancelButton.Show();
+                }
                 if (IsNeedShowChangePaymentCardButton())
                 {
                     ChangeListOptionDirection();
