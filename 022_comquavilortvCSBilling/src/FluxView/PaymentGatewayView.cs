@@ -265,6 +265,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
                 ShowPopup(data.NoticeTitle, data.ResultMsg, CommonReosurce.GetTextResource("COM_TV_SID_OK", null), mode, true, data.PopUpTitleYN);
                 // ShowPopup keeps any popup already open, so this subscribes to whichever popup is
                 // currently held.
+                popup.PopupBackEvent -= FeedPopup_OnButtonClickEvent;
                 popup.PopupBackEvent += FeedPopup_OnButtonClickEvent;
                 BillingKPILog.Instance.SendEventLog(BLKPIEventCategory.CBKP_TMPAYERROR_VID);
             }
