@@ -322,6 +322,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
                 string message = str.Replace("{0}", "0999999");
                 int type = 0;
                 ShowPopup(title, message, CommonReosurce.GetTextResource("COM_TV_SID_OK"), type, true, "Y");
+                popup.PopupBackEvent += Popup_OnBackEvent;
             }
         }
 
