@@ -33,7 +33,7 @@ namespace CSServiceProvider.Common
                 JsonSerializerOptions serializeOptions = new JsonSerializerOptions
                 {
                     DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-                    IgnoreNullValues = true
+                    IgnoreNullValues = false
                 };
                 return JsonSerializer.Serialize(obj, serializeOptions);
             }
