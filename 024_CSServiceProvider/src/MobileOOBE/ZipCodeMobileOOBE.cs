@@ -246,6 +246,10 @@ namespace CSServiceProvider.MobileOOBE
                     {
                         cachedSetting.bAllLocSelected = true;
                     }
+                    else
+                    {
+                        cachedSetting.bAllLocSelected = false;
+                    }
                     SPLog.Err("SetMSOCacheConfig");
                     SliveProvider.Instance.SetMsoConfig(cachedSetting);
                     CommonData.SetCacheMsoConfig(cachedSetting);
