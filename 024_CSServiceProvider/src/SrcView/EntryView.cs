@@ -91,7 +91,7 @@ namespace CSServiceProvider.SrcView
 
             // Equal width and height count as portrait.
             bool isLand = w > h;
-            string strIMEGeometry = VconfUtil.GetString(isLand ? "memory/isf/input_panel_port_geometry" : "memory/isf/input_panel_land_geometry");
+            string strIMEGeometry = VconfUtil.GetString(isLand ? "memory/isf/input_panel_land_geometry" : "memory/isf/input_panel_port_geometry");
             SPLog.Info(strIMEGeometry ?? "", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.CSSP-24.11181/com.quavilor.tv.CSSP/src/view/EntryView.cs", "OnAngleChangeEvent", 137);
             imeHeight = isLand ? IMEHEIGHT_LANDSCAPE : IMEHEIGHT_PORTRAIT;
             // If the geometry string is missing or has fewer than four fields, the fixed landscape
