@@ -276,6 +276,7 @@ namespace CSServiceProvider.SrcView
         /// </summary>
         internal void ResetData(List<IDATA> datas)
         {
+            mDatas?.RemoveAll(group => ReferenceEquals(group, datas));
             ClearData(false);
             if (mDatas == null)
             {
