@@ -189,7 +189,11 @@ namespace CSServiceProvider.SrcView
             // With no saved city, the guide names the region count and the focused region.
             // Otherwise it names the city count, the selected city and the selected state. "{0}"
             // in the guide text is replaced by the count.
-            if (cityListSelectedIdx == -1)
+            if (regionList == null)
+            {
+                SPLog.Err($"regionList is null.");
+            }
+            else if (cityListSelectedIdx == -1)
             {
                 tts = TtsUtil.Instance.ConcatTtsText(tts, TextResources.Resources.COM_SID_POPUP_WIDGET_SHOW_GUIDE);
                 tts = tts?.Replace("{0}", regionList.Count.ToString());
@@ -767,12 +771,12 @@ namespace CSServiceProvider.SrcView
                     SPLog.Info($"goto next page");
                     cityListSelectedIdx = e.ItemIndex;
                     SetCityListSelectedStatus(true);
-                    // The emitted city name is the region name, stored by
-                    // SetRegionListSelectedStatus(true), then a space, then the city tile text.
+                    // The emitted city name is the name of the selected region, then a space,
+                    // then the city tile text.
                     // For example, region "North" and city "Hill" give "North Hill".
                     // GetPreSelectedItemIndex later splits that value at the first space to find
                     // the region again.
-                    inputFieldData.cityname += " " + tmpSelCityName;
+                    inputFieldData.cityname = regionList[regionListSelectedIdx].name + " " + tmpSelCityName;
                     inputFieldData.type = InputFieldEventType.DoneEvent;
                     popupKeyEvent?.Invoke(this, inputFieldData);
                 }
