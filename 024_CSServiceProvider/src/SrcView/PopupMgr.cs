@@ -270,7 +270,7 @@ namespace CSServiceProvider.SrcView
                         ConfigurationResponse responseNto = ApiRequest.Instance.GetConfigurationResp();
                         // A null configuration response gives a null code, which string.Format
                         // renders as empty.
-                        string strMsg = string.Format(TextResources.Resources.TV_SID_IOTTHINGS_MIX_UNABLE_CONNECT_QUAVILOR_SERVER_CHECK, responseNto?.err.code);
+                        string strMsg = string.Format(TextResources.Resources.TV_SID_IOTTHINGS_MIX_UNABLE_CONNECT_QUAVILOR_SERVER_CHECK, responseNto?.err?.code);
                         OwnPopInfo = new PopupInfor(TextResources.Resources.SID_ERROR,
                                                     strMsg,
                                                     TextResources.Resources.COM_SID_RETURN,
