@@ -96,6 +96,16 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void ProviderNotListedIsStoredAndTheWizardMovesOn()
+        {
+            using var meta = ProviderMeta.Start(UsServerWithLineup("Y"));
+            var run = Run(EnterZipCode + "Down\nReturn\nwait 1\n", Settings(meta.Address));
+
+            Assert.Contains("I/DEVICE: set db/provider_setup/status=user_select_provider_not_listed", run.Err);
+            Assert.Contains("I/WIZARD: next out of CSPage-SP", run.Err);
+        }
+
+        [Fact]
         public void ProviderSetUpFromTheRecommendScreenEndsWithTheSummary()
         {
             using var meta = ProviderMeta.Start(UsServerWithLineup("Y"));

@@ -316,7 +316,8 @@ namespace CSServiceProvider.SrcView
                 }
             }
             CSSPKPILog.Instance.SendKpiPG014PageLog(eNextType, KpiData.Instance);
-            SwitchPage(NextStepType.NEXT_STEP_SUCESS);
+            // The two special choices match no case of SwitchPage, so they go forward as success.
+            SwitchPage(eNextType == NextStepType.NEXT_STEP_PROVIDER_NOT_LIST || eNextType == NextStepType.NEXT_STEP_HAVE_NO_PROVIDER ? NextStepType.NEXT_STEP_SUCESS : eNextType);
         }
         #endregion
 
@@ -955,7 +956,7 @@ namespace CSServiceProvider.SrcView
                     SettingViewInfo info = CommonData.curSettingViewInfo;
                     SettingViewInfo tmpInfo = CommonData.primarySettingViewInfo;
 
-                    info.strPopupMethod = tmpInfo.strPopupMethod;
+                    info.strPopupMethod = tmpInfo?.strPopupMethod ?? info.strPopupMethod;
                     selectedIdx = 0;
                     SliveProvider.Instance.SetFixedMsoData(ref info, selectedIdx);
                     //send kpi
