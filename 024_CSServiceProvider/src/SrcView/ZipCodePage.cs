@@ -99,6 +99,7 @@ namespace CSServiceProvider.SrcView
                     basicButton.KeyEvent -= OnButtonKeyEvent;
                 }
                 RemoveTemplateItem("BUTTONS", basicButton);
+                basicButton = null;
 
                 // The IME view is destroyed and the OSD marked hidden before disposal. The field
                 // is set to null so that the next RenderBodyPart creates a fresh one.
@@ -110,6 +111,7 @@ namespace CSServiceProvider.SrcView
                     csspInputFieldS = null;
                 }
                 allLocationbox?.Dispose();
+                allLocationbox = null;
                 Hide();
             }
             catch (Exception e)
@@ -1122,8 +1124,8 @@ namespace CSServiceProvider.SrcView
 
         #region Update view
         /// <summary>
-        /// The button is built and wired only once. Later calls change only its text and redo the
-        /// button area layout.
+        /// The button is built and wired once per entry, since OnHide drops it. Later calls change
+        /// only its text and redo the button area layout.
         /// </summary>
         private void CreateButton(string strBtnText)
         {
