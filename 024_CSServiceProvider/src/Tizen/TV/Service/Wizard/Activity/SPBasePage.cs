@@ -431,16 +431,16 @@ namespace Tizen.TV.Service.Wizard.Activity
             WizardPageControl.ControlObject(Components.NEXT_BUTTON, ComponentControls.DisableButton);
         }
         /// <summary>
-        /// Acts only when the wizard was entered in PNP_SETTING mode. It then sends EnableButton to
+        /// Acts only when the wizard was entered in PNP_SETTING mode. It then sends DisableButton to
         /// the indicator, skip button and left arrow; in other modes it changes nothing.
         /// </summary>
         protected void HideIndicatorAndArrow()
         {
             if (SettingActiveData.PNP_SETTING == CCommonUtil.wizardEntryMode)
             {
-                WizardPageControl.ControlObject(Components.INDICATOR_VIEW, ComponentControls.EnableButton);
-                WizardPageControl.ControlObject(Components.SKIP_BUTTON, ComponentControls.EnableButton);
-                WizardPageControl.ControlObject(Components.LEFT_ARROW, ComponentControls.EnableButton);
+                WizardPageControl.ControlObject(Components.INDICATOR_VIEW, ComponentControls.DisableButton);
+                WizardPageControl.ControlObject(Components.SKIP_BUTTON, ComponentControls.DisableButton);
+                WizardPageControl.ControlObject(Components.LEFT_ARROW, ComponentControls.DisableButton);
             }
         }
         /// <summary>
