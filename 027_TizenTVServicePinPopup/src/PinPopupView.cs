@@ -99,6 +99,7 @@ namespace Tizen.TV.Service.PinPopup
       if (bgView != null && popup != null)
       {
         bgView.Add(popup);
+        bgView.KeyEvent -= KeyEventHandler;
         bgView.KeyEvent += KeyEventHandler;
         bgView.UpdateLayout();
 
@@ -142,7 +143,7 @@ namespace Tizen.TV.Service.PinPopup
       InitParams();
 
       JsonObject buffer = JsonNode.Parse(mdata.ToString()).AsObject();
-      PluginLogger.I("data:" + buffer?.ToString());
+      PluginLogger.I("data received");
 
       popupType = (string)buffer["popupType"]?.ToString();
       if (buffer["preset"] != null && !string.IsNullOrEmpty(buffer["preset"].ToString()))
