@@ -71,7 +71,7 @@ namespace Tizen.TV.Service.NetErrorPopup
 
 		/// <summary>
 		/// Order matters: parameters, then the popup, then the timeout, then the Shown event.
-		/// Building the event needs buttonList to hold at least defaultFocus + 1 entries.
+		/// A defaultFocus past the button texts gives the event an empty buttonText.
 		/// </summary>
 		public void Show(object viewinfo = null)
 		{
@@ -92,7 +92,7 @@ namespace Tizen.TV.Service.NetErrorPopup
 			jsonData["eventType"] = EVENT_NET_ERROR_POPUP_SHOWN;
 			jsonData["title"] = title;
 			jsonData["message"] = message;
-			jsonData["buttonText"] = buttonList[defaultFocus];
+			jsonData["buttonText"] = (defaultFocus >= 0 && defaultFocus < buttonList.Count) ? buttonList[defaultFocus] : "";
 			NetErrorCallBack?.Invoke(null, jsonData);
 		}
 
@@ -216,16 +216,12 @@ namespace Tizen.TV.Service.NetErrorPopup
 								+ ",buttonNum = " + buttonNum
 								+ ",defaultFocus = " + defaultFocus
 								+ ", timer(ms) = " + mSeconds);
-			// Keys are read as button0Text, button1Text and so on. A missing key is skipped, not
-			// padded, so later texts move to lower indexes and the list can end up shorter than
-			// buttonNum.
+			// Keys are read as button0Text, button1Text and so on. A missing key adds null, so
+			// each text keeps its index and the list holds buttonNum entries.
 			for (int i = 0; i < buttonNum; i++)
 			{
 				string buttonTextKey = "button" + i + "Text";
-				if (jsonData[buttonTextKey] != null)
-				{
-					buttonList.Add(jsonData[buttonTextKey].ToString());
-				}
+				buttonList.Add(jsonData[buttonTextKey]?.ToString());
 			}
 		}
 
@@ -271,6 +267,7 @@ namespace Tizen.TV.Service.NetErrorPopup
 			if (bgView != null)
 			{
 				bgView.Add(popup);
+				bgView.KeyEvent -= BgViewKeyEventHandler;
 				bgView.KeyEvent += BgViewKeyEventHandler;
 				bgView.UpdateLayout();
 			}
