@@ -164,8 +164,10 @@ namespace Tizen.TV.Service.ImageCachePlugin
                         // Writing to a slot overwrites whatever image held it before.
                         string fileName = cacheDirPath + "/" + cacheInfo.currentCount.ToString() + IMAGE_POSTFIX;
                         PluginLogger.I("fileName = " + fileName);
+                        int oldSize = (File.Exists(fileName) && cacheInfo.hashDict.Values.Contains(cacheInfo.currentCount.ToString())) ? (int)(new FileInfo(fileName).Length / 1024) : 0;
                         imageBuffer = new ImageBuffer(url);
                         imageBuffer.SaveToFile(fileName);
+                        cacheInfo.currentTotalSize -= oldSize;
 
                         //check image file size
                         if (!CheckFileSize(fileName))
@@ -244,6 +246,11 @@ namespace Tizen.TV.Service.ImageCachePlugin
                                 {
                                     if (jProperty.Value == cacheInfo.currentCount.ToString())
                                     {
+                                        string oldFile = cacheDirPath + "/" + jProperty.Value + IMAGE_POSTFIX;
+                                        if (File.Exists(oldFile))
+                                        {
+                                            cacheInfo.currentTotalSize -= (int)(new FileInfo(oldFile).Length / 1024);
+                                        }
                                         PluginLogger.I("another file with same value, need to remove, cacheInfo.currentCount = " + cacheInfo.currentCount.ToString());
                                         cacheInfo.hashDict.Remove(jProperty.Key);
                                         break;
@@ -258,6 +265,10 @@ namespace Tizen.TV.Service.ImageCachePlugin
                                     imageBuffer = new ImageBuffer(url);
                                     imageBuffer.SaveToFile(fileName);
                                     PluginLogger.I("SaveToFile end");
+                                    if (CheckFileSize(fileName))
+                                    {
+                                        continue;
+                                    }
                                     cacheInfo.hashDict.Add(url, cacheInfo.currentCount.ToString());
                                     cacheInfo.currentCount++;
                                     PluginLogger.I("currentCount = " + cacheInfo.currentCount.ToString());
@@ -301,7 +312,10 @@ namespace Tizen.TV.Service.ImageCachePlugin
                     PluginLogger.I("addImageTaskCount = " + addImageTaskCount.ToString() + ", count = " + count.ToString());
                     count--;
                 }
-                SaveCacheInfoDirectly();
+                lock (threadLock)
+                {
+                    SaveCacheInfoDirectly();
+                }
                 PluginLogger.I();
             });
         }
@@ -356,6 +370,7 @@ namespace Tizen.TV.Service.ImageCachePlugin
                             }
                             cacheInfo.hashDict.Clear();
                             cacheInfo.currentCount = 0;
+                            cacheInfo.currentTotalSize = 0;
                         }
                         SaveCacheInfoDirectly();
                     }
@@ -478,7 +493,8 @@ namespace Tizen.TV.Service.ImageCachePlugin
         /// Frees about a fifth of the indexed entries, starting at currentCount: the slot written
         /// next is the oldest one still in the ring. For example, 12 entries give 12 / 5 = 2, and 3
         /// entries give 0, which is raised to 1. Only slots whose file exists count toward
-        /// deleteCount. Empty slots are stepped over, wrapping at fileCountLimit.
+        /// deleteCount. Empty slots are stepped over, wrapping at fileCountLimit, for one round at
+        /// most.
         /// </summary>
         private void DeleteOldImages()
         {
@@ -489,8 +505,10 @@ namespace Tizen.TV.Service.ImageCachePlugin
             PluginLogger.I("fileCount = " + fileCount.ToString() + ", deleteCount = " + deleteCount.ToString());
             int currentIndex = cacheInfo.currentCount;
             var deletedOriFileList = new List<string>();
-            while (deleteCount > 0)
+            int scannedCount = 0;
+            while (deleteCount > 0 && scannedCount < cacheInfo.fileCountLimit)
             {
+                scannedCount++;
                 PluginLogger.I("deleteCount = " + deleteCount.ToString() + ",currentCount = " + currentIndex.ToString());
                 string toDeleteFile = cacheDirPath + "/" + currentIndex.ToString() + IMAGE_POSTFIX;
                 if (File.Exists(toDeleteFile))
@@ -500,6 +518,7 @@ namespace Tizen.TV.Service.ImageCachePlugin
                     // Subtract the same whole-KB figure that CheckFileSize added, so
                     // currentTotalSize stays in step with the entries that remain.
                     cacheInfo.currentTotalSize -= (int)(fi.Length / 1024);
+                    File.Delete(toDeleteFile);
                     deletedOriFileList.Add(currentIndex.ToString());
                     deleteCount--;
                 }

@@ -296,5 +296,45 @@ namespace Program.Tests
             }
         }
 
+        [Fact]
+        public void ImageCacheKeepsAnImageAddedAfterClearAll()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "saf-cache-" + Guid.NewGuid().ToString("N"));
+            string images = dir + "-src", index = dir + "/CacheInfo.data";
+            Directory.CreateDirectory(images);
+            try
+            {
+                var urls = new List<string>();
+                for (int i = 0; i < 3; i++)
+                {
+                    string file = Path.Combine(images, "image" + i + ".jpg");
+                    File.WriteAllBytes(file, new byte[2048]);
+                    urls.Add("file://" + file);
+                }
+                Log(new Dictionary<string, string>(), () =>
+                {
+                    var cache = UtilityPlugInFactory.Instance.CreateUtilityPlugIn("SAFImageCachePlugin");
+                    // 2 KB images, 3 KB in all: the second add trims the first.
+                    Assert.Equal(true, cache.CallAPI("InitEnv", dir, 1024, 3, 50));
+                    // Each step saves the index last, so the steps run one after another.
+                    Action<Action> step = work =>
+                    {
+                        File.Delete(index);
+                        work();
+                        WaitUntil(() => File.Exists(index) && File.ReadAllText(index).EndsWith("SAFEEND"));
+                    };
+                    step(() => cache.CallAPI("AddImage", urls[0], true));
+                    step(() => cache.CallAPI("AddImage", urls[1], true));
+                    step(() => cache.CallAPI("ClearAll"));
+                    step(() => cache.CallAPI("AddImage", urls[2], true));
+                    Assert.Equal(dir + "/0.jpg", cache.CallAPI("GetCachedImagePath", urls[2]));
+                });
+            }
+            finally
+            {
+                Directory.Delete(images, true);
+                if (Directory.Exists(dir)) Directory.Delete(dir, true);
+            }
+        }
     }
 }
