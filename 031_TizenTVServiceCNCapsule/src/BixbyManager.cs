@@ -108,7 +108,7 @@ namespace Tizen.TV.Service.CNCapsule
                 Logger.Log("match begin");
                 // Matching runs only for text of at least two characters. A single character such
                 // as "a" leaves the result empty and the reply is FAILED.
-                if (asr.Length >= 2)
+                if (asr != null && asr.Length >= 2)
                 {
                     HomeUiData.Instance.FindMatchItem(asr, out retjsonstring, out type);
                 }
@@ -166,7 +166,7 @@ namespace Tizen.TV.Service.CNCapsule
                 string retjsonString = "";
                 string type = "";
                 Logger.Log("match begin");
-                if (asr.Length >= 2)
+                if (asr != null && asr.Length >= 2)
                 {
                     SearchUiData.Instance.FindMatchItem(asr, out retjsonString, out type);
                 }
@@ -211,7 +211,7 @@ namespace Tizen.TV.Service.CNCapsule
                 string retjsonstring = "";
                 string type = "";
                 Logger.Log("match begin");
-                if (asr.Length >= 2)
+                if (asr != null && asr.Length >= 2)
                 {
                     IOTUiData.Instance.FindMatchItem(asr, out retjsonstring, out type);
                 }

@@ -251,6 +251,13 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void VoiceTouchWithoutAsrIsAnsweredFailed()
+        {
+            var run = Run("bixby homeVoiceTouch.CNVoiceCheck sid=s1\n");
+            Assert.Contains("complete 1 {\"sid\":\"s1\",\"result_code\":\"FAILED\"}", run.Err);
+        }
+
+        [Fact]
         public void NoResultIsClassifiedByThePredictor()
         {
             var settings = new Dictionary<string, string>
