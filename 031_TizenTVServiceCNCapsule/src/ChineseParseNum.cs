@@ -89,7 +89,8 @@ namespace Tizen.TV.Service.CNCapsule
                 // moved into ans. Example: 三万五千 → 30000, then 5000 → "35000".
                 if (section == 1)
                 {
-                    part = (part + step) * value2;
+                    long pending = (i > 0 && chineseValue.ContainsKey(strNum[i - 1])) ? 0 : step;
+                    part = (part + pending) * value2;
                     ans += part;
                     part = 0;
                 }
