@@ -34,8 +34,11 @@ namespace Tizen.TV.Service.CNCapsule
         {
             Logger.Log("Reset List Data");
             // Empties the previous list in place before the swap, so any other holder of that list
-            // sees it cleared.
-            mDatas.Clear();
+            // sees it cleared; the same list passed again is kept.
+            if (!ReferenceEquals(mDatas, datas))
+            {
+                mDatas.Clear();
+            }
             mDatas = datas;
             NotifyDataReset();
         }
@@ -112,9 +115,9 @@ namespace Tizen.TV.Service.CNCapsule
         public override void OnDestroyItemView(Tizen.TV.FLUX.Component.Component tile)
         {
             Log.Fatal("TV.FLUX.Example", $"OnDestroyViewHolder... viewID: {tile?.ID}");
-            // The tile handed out by OnCreateItemView is the stored component itself, so disposing
-            // it here disposes the bridge's own item.
-            if (((BaseHandle)tile) != null)
+            // The tile handed out by OnCreateItemView is the stored component itself, so stored
+            // components are not disposed here.
+            if (((BaseHandle)tile) != null && !mDatas.Exists(group => group.Contains(tile)))
             {
                 ((BaseHandle)tile).Dispose();
             }
