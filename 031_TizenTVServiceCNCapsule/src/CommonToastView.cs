@@ -142,6 +142,13 @@ namespace Tizen.TV.Service.CNCapsule
 	    public void Dispose()
         {
             Logger.Log("Dispose");
+            if (ToastTimer != null)
+            {
+                ToastTimer.Stop();
+                ToastTimer.Tick -= ToastTimer_Tick;
+                ToastTimer.Dispose();
+                ToastTimer = null;
+            }
             if (toastPopup != null)
             {
                 Window.Instance.KeyEvent -= Instance_KeyEvent;
