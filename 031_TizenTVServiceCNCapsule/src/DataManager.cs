@@ -277,7 +277,7 @@ namespace Tizen.TV.Service.CNCapsule
                         CommonDefine.MessagePortEventType navigationViewType;
                         // Select and PageOperation replies return here, so their domain name, icon
                         // and no-result handling are never computed.
-                        if (IsNavigationData(out navigationViewType)) {
+                        if (JIflytekData != null && IsNavigationData(out navigationViewType)) {
                             return navigationViewType;
                         }
 

@@ -107,6 +107,13 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void AMessageWhoseParamsCarryNoIflytekIsShown()
+        {
+            var run = Run("send vivResponse={\"type\":\"65535\",\"viv\":{\"uitype\":\"message\",\"message\":\"你好，我在\",\"params\":" + Quote("{}") + "}}\n");
+            Assert.Contains("TextBox text=\"你好，我在\" shown", run.Out);
+        }
+
+        [Fact]
         public void CapsuleChooserShowsTheResetList()
         {
             string vivdata = "{\\\"items\\\":[{\\\"text\\\":\\\"恢复出厂设置\\\",\\\"index\\\":\\\"0\\\"},{\\\"text\\\":\\\"取消\\\",\\\"index\\\":\\\"1\\\"}]}";
