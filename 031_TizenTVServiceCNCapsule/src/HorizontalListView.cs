@@ -177,6 +177,12 @@ namespace Tizen.TV.Service.CNCapsule
                 contentView.Dispose();
                 contentView = null;
             }
+            if (bgView != null)
+            {
+                parentView?.Remove(bgView);
+                bgView.Dispose();
+                bgView = null;
+            }
             responseView?.Dispose();
             base.Dispose();
         }
