@@ -612,7 +612,7 @@ namespace Tizen.TV.Service.CNCapsule
         private ImageBox imageBox1;
         private TextBox textBox3;
         private TextBox textBox4;
-        public FluxWeatherWeekItemView() : base(LayoutTypes.Absolute)
+        public FluxWeatherWeekItemView() : base(LayoutTypes.Linear)
         {
             UnitSize = BASE_UNITSIZE;
             LayoutParam.ItemGap = 2;
