@@ -85,13 +85,13 @@ namespace Tizen.TV.Service.CNCapsule
             req.Headers["X-Vd-Caller"] = "com.quavilor.tv.cnvoice-assistant";
             req.Headers["Accept-Encoding"] = "gzip, deflate";
             _requestBodyBytes = Encoding.UTF8.GetBytes(GetBodyByEmptySting(ans , imageurl));
-            req.GetRequestStream().Write(_requestBodyBytes, 0, _requestBodyBytes.Length);
 
             try
             {
+                req.GetRequestStream().Write(_requestBodyBytes, 0, _requestBodyBytes.Length);
                 //发起请求，获取响应
                 WebResponse response = req.GetResponse();
-                Stream stream = response.GetResponseStream();
+                Stream stream = GetDecodedStream((HttpWebResponse)response);
                 StreamReader reader = new StreamReader(stream);
 
                 //返回请求的响应
@@ -117,14 +117,11 @@ namespace Tizen.TV.Service.CNCapsule
                     return ResponseType.ERROR;
                 }
                 //用StreamReader流读取内容
-                StreamReader readerResp = new StreamReader(
-                     new GZipStream(httpWebResponse.GetResponseStream(), CompressionMode.Decompress)
-                );
-                // The error body is read through a gzip decompressor, matching the Accept-Encoding
-                // header sent with the request.
-                string res = readerResp.ReadToEnd();
                 try
                 {
+                    StreamReader readerResp = new StreamReader(GetDecodedStream(httpWebResponse));
+                    // The error body is decoded according to the Content-Encoding of the reply.
+                    string res = readerResp.ReadToEnd();
                     JsonData respJson = JsonMapper.ToObject(res);
                     // This error code is checked before the HTTP status, so it yields ERROR even
                     // when the status is 400.
@@ -151,6 +148,17 @@ namespace Tizen.TV.Service.CNCapsule
 
             }
             return ResponseType.SUCCESS;
+        }
+
+        private static Stream GetDecodedStream(HttpWebResponse response)
+        {
+            Stream stream = response.GetResponseStream();
+            string encoding = response.ContentEncoding ?? "";
+            if (encoding.IndexOf("gzip", StringComparison.OrdinalIgnoreCase) >= 0)
+                return new GZipStream(stream, CompressionMode.Decompress);
+            if (encoding.IndexOf("deflate", StringComparison.OrdinalIgnoreCase) >= 0)
+                return new DeflateStream(stream, CompressionMode.Decompress);
+            return stream;
         }
 
         /// <summary>
