@@ -26,7 +26,7 @@ namespace Tizen.TV.Service.CNCapsule
         public override UnitSize GetItemSize(int groupIndex, int itemIndex,
             string state)
         {
-            return new UnitSize(60, 10);
+            return listType == CommonDefine.ListType.IOT ? new UnitSize(60, 16) : new UnitSize(60, 10);
         }
 
         public void AddData(object data)
@@ -128,6 +128,10 @@ namespace Tizen.TV.Service.CNCapsule
                             {
                                 ((Tizen.NUI.BaseComponents.View)textTileItemView1.TextView.GetElement("ComponentArea")).BackgroundImage = ResourceManager.CHECK_ICON;
                             }
+                        }
+                        else if (textTileItemView1.TextView.GetElement("ComponentArea") != null)
+                        {
+                            ((Tizen.NUI.BaseComponents.View)textTileItemView1.TextView.GetElement("ComponentArea")).BackgroundImage = "";
                         }
                         textTileItemView1.TextView.UpdateLayout();
                     }
