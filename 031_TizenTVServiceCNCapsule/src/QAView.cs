@@ -719,7 +719,7 @@ namespace Tizen.TV.Service.CNCapsule
         private void Button_Execute(object sender, Tizen.TV.FLUX.Component.Component.ExecuteEventArgs e)
         {
             Logger.Log("");
-            ButtonBasicText button = sender as ButtonBasicText;
+            ButtonBasicIcon button = sender as ButtonBasicIcon;
             if (button != null)
             {
                 ClickEvent(button);
