@@ -244,7 +244,15 @@ namespace Tizen.TV.Service.CNCapsule
 
         private bool HintClickTimer_Tick(object source, Timer.TickEventArgs e)
         {
-            AppLauncher.SendVoiceCommand(clickHintText);
+            if(clickHintText != null && clickHintText.Length > 0)
+            {
+                if(StopSendEndTTSEvent != null)//stop recognition and TTS when send hint text.
+                {
+                    StopSendEndTTSEvent();
+                }
+
+                AppLauncher.SendVoiceCommand(clickHintText);
+            }
 
             // Returning false stops the timer after this tick, so each Start sends the stored hint
             // exactly once.
@@ -312,7 +320,7 @@ namespace Tizen.TV.Service.CNCapsule
 
                 // A hint clicked less than 2000 ms after the last message is delayed until 2000 ms
                 // have passed. For example, a message 500 ms ago gives a timer interval of 1500
-                // ms. The timer tick only sends the command and does not call StopSendEndTTSEvent.
+                // ms. The timer tick stops speech and sends the command, as the immediate path does.
                 if(timeSpanMs < 2000)
                 {
                     // Overwrites the 1500 ms interval set in the constructor on every delayed
