@@ -108,12 +108,14 @@ namespace Tizen.TV.Service.CNCapsule
                     Logger.Log("");
                     return ResponseType.ERROR;
                 }
-                GZipStream gz = new GZipStream(errRes.GetResponseStream(), CompressionMode.Decompress);
-                StreamReader sRead = new StreamReader(gz);
-                string results = sRead.ReadToEnd();
+                GZipStream gz = null;
+                StreamReader sRead = null;
 
                 try
                 {
+                    gz = new GZipStream(errRes.GetResponseStream(), CompressionMode.Decompress);
+                    sRead = new StreamReader(gz);
+                    string results = sRead.ReadToEnd();
                     JsonData jd = JsonMapper.ToObject(results);
                     // The server error code check takes precedence over the HTTP status, so a 400
                     // carrying that code still gives ERROR, not BAD_REQUEST.
@@ -138,6 +140,17 @@ namespace Tizen.TV.Service.CNCapsule
                     Logger.Log(e1.ToString());
                     return ResponseType.ERROR;
                 }
+                finally
+                {
+                    sRead?.Dispose();
+                    gz?.Dispose();
+                    errRes.Dispose();
+                }
+            }
+            catch (Exception e)
+            {
+                Logger.Log(e.ToString());
+                return ResponseType.ERROR;
             }
 
             return ResponseType.SUCCESS;
