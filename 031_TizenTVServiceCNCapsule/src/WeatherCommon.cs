@@ -57,7 +57,7 @@ namespace Tizen.TV.Service.CNCapsule
                 UnitSize = new UnitSize(20, 12),
                 LayoutParam =
                 {
-                    Rearrange = RearrangeRules.Horizontal,
+                    Rearrange = RearrangeRules.Vertical,
                     Align = Aligns.VerticalCenter | Aligns.HorizontalCenter
                 }
             };
