@@ -401,7 +401,10 @@ namespace Tizen.TV.Service.CNCapsule
         public override void Dispose()
         {
             // Matches the subscription made in the constructor.
-            bgView.KeyEvent -= KeyEventHandlerForFull;
+            if (bgView != null)
+            {
+                bgView.KeyEvent -= KeyEventHandlerForFull;
+            }
             base.Dispose();
         }
     }//end of WeatherTodayView
