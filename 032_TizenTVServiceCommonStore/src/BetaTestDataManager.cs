@@ -295,12 +295,12 @@ namespace Tizen.TV.Service.CommonStore
                 {
                     // A tag found after position 0 is removed together with the comma in front of
                     // it, so "A,B,C" with tag "B" (idx 2) gives startIdx 1 and length 2, removing
-                    // ",B" and leaving "A,C". At position 0 only the tag's own characters are
-                    // removed.
+                    // ",B" and leaving "A,C". At position 0 the tag is removed together with the
+                    // comma after it, when other tags follow.
                     int startIdx = (idx == 0) ? 0 : idx - 1; 
                     // endIdx is the number of characters to take, passed as the length argument of
                     // Substring, not an end position.
-                    int endIdx = (idx == 0) ? curAppBTGID.Length : curAppBTGID.Length + 1;
+                    int endIdx = (idx == 0 && btgid.Length == curAppBTGID.Length) ? curAppBTGID.Length : curAppBTGID.Length + 1;
                     AppsLogger.Log("startIdx = " + startIdx, AppsLogger.LogLevel.LOG_ERROR);
                     string deleteStr = btgid.Substring(startIdx, endIdx);
                     AppsLogger.Log("deleteStr = " + deleteStr + ",length =" + deleteStr.Length, AppsLogger.LogLevel.LOG_ERROR);

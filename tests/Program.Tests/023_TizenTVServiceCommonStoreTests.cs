@@ -356,6 +356,23 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void LeavingTheFirstOfTwoTestGroupsKeepsTheOther()
+        {
+            string racer = "{\"type\":\"app\",\"app_info\":{\"id\":\"org.example.racer\",\"title\":\"Racer\",\"category\":\"Games\",\"version\":\"2.0\",\"fileSize\":\"4096\",\"fileExtension\":\"wgt\","
+                + "\"beta\":{\"betaTargetGroupTag\":\"G4\",\"appReviewURL\":\"http://127.0.0.1:1/review\",\"tkn\":\"t9\"}}}";
+            using (var server = SearchServerHost.Start(racer))
+            {
+                var device = new Dictionary<string, string>
+                {
+                    ["package/org.example.racer/version"] = "2.1", ["package/org.example.racer/title"] = "Racer",
+                    ["package/org.example.racer/target_group_tag"] = "G4", ["package/org.example.racer/target_group_type"] = "OB", ["db/was/btgid"] = "G4,G1",
+                };
+                var leave = ProgramRun.Start(Part, Assembly, new[] { "Sub_Menu=setting" }, "wait 2\nwait 1\nDown\nDown\nDown\nDown\nDown\nDown\nReturn\nwait 2\n", Settings(server, device));
+                Assert.Contains("I/DEVICE: set db/was/btgid=G1\n", leave.Err);
+            }
+        }
+
+        [Fact]
         public void TheCategoryGridAsksForItsNextPageWhenScrolledAndOpensTheChosenAppsDetail()
         {
             var puzzles = new List<string>();
