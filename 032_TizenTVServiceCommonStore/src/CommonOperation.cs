@@ -419,7 +419,7 @@ namespace Tizen.TV.Service.CommonStore
 
         /// <summary>
         /// Each option index has its own rules. Unlisted indices, 3 included, are always available.
-        /// A null model gives false.
+        /// A null model, or one whose id has no app model, gives false.
         /// </summary>
         public static bool CheckOptionAvailable(int optionIndex, ListItemModel model)
         {
@@ -429,6 +429,11 @@ namespace Tizen.TV.Service.CommonStore
             }
             bool bAvailable = true;
             AppModel appModel = AppModelContainer.GetAppModel(model.Id);
+            if (appModel == null)
+            {
+                AppsLogger.Log("appModel is null!", AppsLogger.LogLevel.LOG_ERROR);
+                return false;
+            }
 
             string appAgeLimit = "";
             // The age limit is read only where age lock is supported. Otherwise the empty string
