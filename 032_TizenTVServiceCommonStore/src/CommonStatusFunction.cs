@@ -479,9 +479,9 @@ namespace Tizen.TV.Service.CommonStore
             int nAutoUpdate = FMS.system_info.GetCustomInt("com.quavilor/featureconf/product.apps_auto_upgrade");
             AppsLogger.Log("ret =" +  nAutoUpdate);
 
-            // Only -1 returns false here. Every other value goes on to the update-notification
+            // Only 0 and -1 return false here. Every other value goes on to the update-notification
             // check.
-            if ((int)(nAutoUpdate) == -1)
+            if ((int)(nAutoUpdate) == -1 || (int)(nAutoUpdate) == 0)
                 return false;
 
             //For FR country,  it's Update notification case. So don't show UpdateAll and AutoUpdate buttons,  default is false.
