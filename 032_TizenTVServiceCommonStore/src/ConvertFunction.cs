@@ -383,7 +383,7 @@ namespace Tizen.TV.Service.CommonStore
             double nRating = 0;
             AppsLogger.Log("GetGradeAvg, model.gradeAvg: " + model.gradeAvg);
 
-            if (model.gradeAvg.ToString() != null)
+            if (model.gradeAvg != null)
             {
                 try
                 {
