@@ -306,7 +306,8 @@ namespace Tizen.TV.Service.CommonStore
         {
             AppsLogger.Log("");
             // Unlike RenderView and ShowView, this disposes and rebuilds the line at once, without
-            // the timer.
+            // the timer, and drops a pending one.
+            RemovePriceDelayTimer();
             DisposeLineView();
 
             RenderLineView();
@@ -406,6 +407,7 @@ namespace Tizen.TV.Service.CommonStore
         public void DestroyView(ViewInfo viewInfo = null)
         {
             AppsLogger.Log("[DetailDescriptionView] DestroyView");
+            RemovePriceDelayTimer();
             DisposeLineView();
 
             // All of this teardown, including removing the sync listeners, runs only while
