@@ -308,6 +308,10 @@ namespace Tizen.TV.Service.CommonStore
                 if (detailOpenViewLayout != null)
                 {
                     CommonFunctions.ComponentDispose(detailOpenViewLayout);
+                    if (detailParentLayout == detailOpenViewLayout)
+                    {
+                        detailParentLayout = null;
+                    }
                     detailOpenViewLayout = null;
                 }
                 if (detailOpenView != null)
@@ -320,6 +324,9 @@ namespace Tizen.TV.Service.CommonStore
                     CommonFunctions.ComponentDispose(detailParentLayout);
                     detailParentLayout = null;
                 }
+                InfoLayout = null;
+                buttonLayout = null;
+                descLayout = null;
                 // The root layout is disposed only in common-detail mode; in other modes it is
                 // left in place.
                 if (CommonStatusFunction.IsCommonDetail)
