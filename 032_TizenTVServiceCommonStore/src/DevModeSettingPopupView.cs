@@ -282,6 +282,9 @@ namespace Tizen.TV.Service.CommonStore
             inputFiledBg.LayoutParam.WidthResizePolicy = ResizePolicyTypes.MatchConstraintParent;
             contentView.Add(inputFiledBg);
 
+            inputFieldArray.Clear();
+            gapTextArray.Clear();
+
             for (int i = 0; i < 4; i++)
             {
                 InitInputBtn(i);
