@@ -140,7 +140,7 @@ namespace Tizen.TV.Service.CommonStore
         }
 
         /// <summary>
-        /// Treats entry 0 of listHViewList as the promoted row: shows it when the recommended
+        /// Finds the promoted row in listHViewList: shows it when the recommended
         /// collection has items and hides it otherwise. OnKeyEvent moves with it. It is removed
         /// from the first popular or app row when the promoted row is shown, and added back when it
         /// is hidden; only the first matching row changes.
@@ -153,9 +153,9 @@ namespace Tizen.TV.Service.CommonStore
                 if (RecommendedAppsCollection.Instance.GetDataList().Count > 0)
                 {
                     AppsLogger.Log("There is " + RecommendedAppsCollection.Instance.GetDataList().Count + " Recommended apps,  show Recommended list!");
-                    if (this.listHViewList.Count > 0 && this.listHViewList[0] != null)
+                    MainListBaseView promotedListView = this.listHViewList.FirstOrDefault(item => item is MainPromotedAppListView) as MainListBaseView;
+                    if (promotedListView != null)
                     {
-                        MainListBaseView promotedListView = this.listHViewList[0] as MainListBaseView;
                         this.mainViewModel.UpdatePromotedAppList();
                         promotedListView?.ListHView?.Show();
                         //call updatelayout to avoid listview refresh fail
@@ -184,9 +184,10 @@ namespace Tizen.TV.Service.CommonStore
                 {
                     AppsLogger.Log("There is no Recommended apps need be show,  hide the Recommended list.");
 
-                    if (this.listHViewList.Count > 0 && this.listHViewList[0] != null)
+                    MainListBaseView promotedListView = this.listHViewList.FirstOrDefault(item => item is MainPromotedAppListView) as MainListBaseView;
+                    if (promotedListView != null)
                     {
-                        (this.listHViewList[0] as MainListBaseView)?.ListHView?.Hide();
+                        promotedListView.ListHView?.Hide();
 
                         //call updatelayout to avoid listview refresh fail
                         CommonFunctions.UpdateLayout(BgLayout);
@@ -596,19 +597,19 @@ namespace Tizen.TV.Service.CommonStore
         }
 
         /// <summary>
-        /// Returning false stops the NUI timer after this single tick, and RemoveTimer then
-        /// detaches and disposes it.
+        /// Returning false stops the NUI timer after this single tick. RemoveTimer detaches and
+        /// disposes it first, so a render timer that the idle callback creates is kept.
         /// </summary>
         private bool TimerTick(object source, EventArgs e)
         {
             AppsLogger.Log("Add Idle callback in TimerTick.");
+            RemoveTimer();
             // As in RenderListViews, a null AppInstant queues nothing and calls nothing.
             if (AppController.AppInstant?.AddIdle(IdleEventDelegate) == false)
             {
                 AppsLogger.Log("Error Add Idle function,  call Idle callback directly!!");
                 IdleCallbackFunction();
             }
-            RemoveTimer();
             return false;
         }
 
