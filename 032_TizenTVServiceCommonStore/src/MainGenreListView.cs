@@ -34,6 +34,9 @@ namespace Tizen.TV.Service.CommonStore
 
             this.CreateDataList(collection);
 
+            // Item cards default to this preset name, so it must be registered before cards are
+            // built.
+            PresetManager.RegisterPreset("C_HorizontalCard_01", typeof(MainGenreListItemView.HorizontalCardPreset));
             AppsLogger.Log("set bridge");
             ListHBridge bridge = new ListHBridge(this.dataList, CommonDefines.LinearType.eLinearMainGenre, title, listIndex, this.ListName);
             this.listHView.SetBridge(bridge);
@@ -43,9 +46,6 @@ namespace Tizen.TV.Service.CommonStore
             this.ListHView.ItemClickEvent += this.OnListItemClickEvent;
             this.parentLayout.Add(this.listHView);
             this.listHView.UpdateLayout();
-            // Item cards default to this preset name, so it must be registered before cards are
-            // built.
-            PresetManager.RegisterPreset("C_HorizontalCard_01", typeof(MainGenreListItemView.HorizontalCardPreset));
             AppsLogger.Log("end");
         }
 
@@ -247,6 +247,7 @@ namespace Tizen.TV.Service.CommonStore
             {
                 var itemData = data as ListItemModel;
                 if (itemData == null) return;
+                this.ItemData = itemData;
                 AppsLogger.Log("itemData.id = " + itemData.Id);
                 AppsLogger.Log("itemData.MainText = " + itemData.MainText);
 
