@@ -212,7 +212,7 @@ namespace Tizen.TV.Service.CommonStore
 
                 // menu name
                 JsonData jsonCategory = new JsonData();
-                jsonCategory["categoryname"] = listTitleArray[listIndex];
+                jsonCategory["categoryname"] = (listIndex >= 0 && listIndex < listTitleArray.Length) ? listTitleArray[listIndex] : null;
                 // Both positions are one-based. For example, DisplayListIndex 0 of 5 lists gives
                 // "1/5", and itemIndexForKPI 2 with ListItemCount "8" gives "3/8".
                 jsonCategory["categoryposition"] = ((DisplayListIndex + 1).ToString() + "/" + AppsKPILogger.displayListCount.ToString());
@@ -412,7 +412,7 @@ namespace Tizen.TV.Service.CommonStore
             string appId = item.Id;
 
             string listTitleVoiceText = "";
-            if (listIndex >= 0)
+            if (listIndex >= 0 && listIndex < listTitleArray.Length)
             {
                 listTitleVoiceText = listTitleArray[listIndex];
             }
