@@ -93,6 +93,7 @@ namespace CSServiceProvider.SrcView
                 mouseSupport?.RemoveMouseEvent(basicButton2);
                 RemoveTemplateItem("BUTTONS", basicButton1);
                 RemoveTemplateItem("BUTTONS", basicButton2);
+                basicButton2 = null;
 
                 Hide();
             }
