@@ -264,7 +264,7 @@ namespace Tizen.TV.Service.AppsCommon
 
 				AppsCommonLogger.Error("restID:" + rspObj["id"].ToString());
 				AppsCommonLogger.Error("requrl:" + (rspObj["requrl"] != null ? rspObj["requrl"].ToString() : ""));
-				AppsCommonLogger.Error("status:" + (rspObj["status"] != null ? rspObj["status"].ToString() : ""));
+				AppsCommonLogger.Error("status:" + (rspObj.ContainsKey("status") && rspObj["status"] != null ? rspObj["status"].ToString() : ""));
 				AppsCommonLogger.Error("stat:" + (rspObj["stat"] != null ? rspObj["stat"].ToString() : ""));
 
 				// Check if the data is from server error
@@ -284,7 +284,7 @@ namespace Tizen.TV.Service.AppsCommon
 
 				// Two cases count as server errors: a non-200 transport status, or a 200 whose
 				// body carries data.rsp.err.
-				if (rspObj["status"] != null && rspObj["status"].ToString() != "200")
+				if (rspObj.ContainsKey("status") && rspObj["status"] != null && rspObj["status"].ToString() != "200")
 				{
 					bFromServer = true;
 					AppsCommonLogger.Error("mainRestID = " + mainRestID);
@@ -314,7 +314,7 @@ namespace Tizen.TV.Service.AppsCommon
 						AppsCommonLogger.Error("other api request error.");
 					}
 				}
-				else if (rspObj["status"] != null && rspObj["status"].ToString() == "200" && rspObj["data"] != null && rspObj["data"]["rsp"] != null && rspObj["data"]["rsp"]["err"] != null)
+				else if (rspObj.ContainsKey("status") && rspObj["status"] != null && rspObj["status"].ToString() == "200" && rspObj["data"] != null && rspObj["data"]["rsp"] != null && rspObj["data"]["rsp"]["err"] != null)
 				{
 					bFromServer = true;
 					if (rspObj["data"]["rsp"]["desc"] != null)
