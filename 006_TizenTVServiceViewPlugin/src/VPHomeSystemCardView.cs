@@ -189,10 +189,7 @@ namespace Tizen.TV.Service.ViewPlugin
             this.MyFluxView.UnitSize = this.viewSize;
             this.mainImageBox.UnitSize = this.viewSize;
 
-            if (IconResourceUrl != focusedBGURL)
-            {
-                IconResourceUrl = focusedBGURL;
-            }
+            IconResourceUrl = focusedBGURL;
             TitleText = uiData.title;
 
             // The inner layout is resized and laid out before mainImageBox, so the outer layout
