@@ -140,7 +140,10 @@ namespace Tizen.TV.Service.CommonStore
                 contentView = null;
             }
 
-            baseBgView.KeyEvent -= KeyEventHandler;
+            if (baseBgView != null)
+            {
+                baseBgView.KeyEvent -= KeyEventHandler;
+            }
             AppsLogger.Log("HideView End.", AppsLogger.LogLevel.LOG_ERROR);
 
             // Base teardown runs last, after this view's own components are released.

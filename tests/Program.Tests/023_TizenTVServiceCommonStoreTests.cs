@@ -293,6 +293,8 @@ namespace Program.Tests
                 Assert.Contains("DevModeSettingPopupView: ShowView", run.Err);
                 Assert.Contains("I/DEVICE: set db/sdk/developer/mode=1", run.Err);
                 Assert.Contains("I/DEVICE: set db/sdk/developer/ip=10.0.0.7", run.Err);
+                Assert.DoesNotContain("Main function exception", run.Err);
+                Assert.Contains("Header name=\"MainView.Header\" text=\"COM_SID_HOME_CEFEB_APPS\" shown", run.Out);
                 Assert.DoesNotContain("DevModeSettingPopupView", run.Out);
             }
         }
