@@ -44,7 +44,7 @@ namespace Tizen.TV.Service.AppsTab
             {
                 appId = uiJson["extra_app_id"].ToFullString();
                 bLocked = WasWrapper.GetLockStatus(appId);
-                appTitle = uiJson["title"].ToFullString();
+                appTitle = uiJson["title"]?.ToFullString();
             }
 
             AppsCommonLogger.Info("[LauncherMenuDelete] " + appId + ", bLocked : " + bLocked);
