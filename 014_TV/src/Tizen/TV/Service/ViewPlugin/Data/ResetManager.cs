@@ -34,6 +34,8 @@ namespace Tizen.TV.Service.ViewPlugin.Data
             catch (Exception e)
             {
                 FSLogger.Error($"Exception: {e.Message}");
+                // An unreadable flag is saved over with the current counters, so later resets are seen.
+                FinishReset();
                 return false;
             }
         }
