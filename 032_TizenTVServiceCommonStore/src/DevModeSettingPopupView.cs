@@ -140,7 +140,10 @@ namespace Tizen.TV.Service.CommonStore
                 contentView = null;
             }
 
-            baseBgView.KeyEvent -= KeyEventHandler;
+            if (baseBgView != null)
+            {
+                baseBgView.KeyEvent -= KeyEventHandler;
+            }
             AppsLogger.Log("HideView End.", AppsLogger.LogLevel.LOG_ERROR);
 
             // Base teardown runs last, after this view's own components are released.
@@ -281,6 +284,9 @@ namespace Tizen.TV.Service.CommonStore
             inputFiledBg.UnitSizeHeight = OSDDefines.DEVELOPER_PER_LINE_H;
             inputFiledBg.LayoutParam.WidthResizePolicy = ResizePolicyTypes.MatchConstraintParent;
             contentView.Add(inputFiledBg);
+
+            inputFieldArray.Clear();
+            gapTextArray.Clear();
 
             for (int i = 0; i < 4; i++)
             {

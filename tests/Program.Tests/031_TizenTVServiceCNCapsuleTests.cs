@@ -107,6 +107,13 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void AMessageWhoseParamsCarryNoIflytekIsShown()
+        {
+            var run = Run("send vivResponse={\"type\":\"65535\",\"viv\":{\"uitype\":\"message\",\"message\":\"你好，我在\",\"params\":" + Quote("{}") + "}}\n");
+            Assert.Contains("TextBox text=\"你好，我在\" shown", run.Out);
+        }
+
+        [Fact]
         public void CapsuleChooserShowsTheResetList()
         {
             string vivdata = "{\\\"items\\\":[{\\\"text\\\":\\\"恢复出厂设置\\\",\\\"index\\\":\\\"0\\\"},{\\\"text\\\":\\\"取消\\\",\\\"index\\\":\\\"1\\\"}]}";
@@ -248,6 +255,13 @@ namespace Program.Tests
             Assert.Contains("\"dataType\":\"Home\"}", run.Err);
             Assert.Contains("complete 2 {\"sid\":\"s2\",\"result_code\":\"FAILED\"}", run.Err);
             Assert.Contains("I/BIXBY: state Running", run.Err);
+        }
+
+        [Fact]
+        public void VoiceTouchWithoutAsrIsAnsweredFailed()
+        {
+            var run = Run("bixby homeVoiceTouch.CNVoiceCheck sid=s1\n");
+            Assert.Contains("complete 1 {\"sid\":\"s1\",\"result_code\":\"FAILED\"}", run.Err);
         }
 
         [Fact]

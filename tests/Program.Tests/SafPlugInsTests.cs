@@ -230,6 +230,22 @@ namespace Program.Tests
             Assert.Equal(new List<string> { "event_msgbox_shown 0", "event_msgbox_hidden 60" }, events);
         }
 
+        [Fact]
+        public void AMessageBoxWithFewerButtonTextsThanButtonsIsShown()
+        {
+            var events = new List<string>();
+            Layout root = null;
+            Run("wait 1\n", () =>
+            {
+                root = AddRoot("MsgBoxRoot");
+                UIPlugIn plugin = UIPlugInFactory.Instance.CreateUIPlugIn("SAFMessageBoxPlugin");
+                plugin.Init(root, null, (s, d) => events.Add(EventType(d)));
+                plugin.Show(MsgBoxJson.Replace(",\"button1Text\":\"Cancel\"", ""));
+            });
+            Window.Instance.GetDefaultLayer().Remove(root);
+            Assert.Equal(new List<string> { "event_msgbox_shown" }, events);
+        }
+
         private static void WaitUntil(Func<bool> done)
         {
             for (int i = 0; i < 200 && !done(); i++) Thread.Sleep(50);
@@ -271,6 +287,47 @@ namespace Program.Tests
                     var again = UtilityPlugInFactory.Instance.CreateUtilityPlugIn("SAFImageCachePlugin");
                     Assert.Equal(true, again.CallAPI("InitEnv", dir));
                     Assert.Equal(cached[1], again.CallAPI("GetCachedImagePath", urls[1]));
+                });
+            }
+            finally
+            {
+                Directory.Delete(images, true);
+                if (Directory.Exists(dir)) Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void ImageCacheKeepsAnImageAddedAfterClearAll()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "saf-cache-" + Guid.NewGuid().ToString("N"));
+            string images = dir + "-src", index = dir + "/CacheInfo.data";
+            Directory.CreateDirectory(images);
+            try
+            {
+                var urls = new List<string>();
+                for (int i = 0; i < 3; i++)
+                {
+                    string file = Path.Combine(images, "image" + i + ".jpg");
+                    File.WriteAllBytes(file, new byte[2048]);
+                    urls.Add("file://" + file);
+                }
+                Log(new Dictionary<string, string>(), () =>
+                {
+                    var cache = UtilityPlugInFactory.Instance.CreateUtilityPlugIn("SAFImageCachePlugin");
+                    // 2 KB images, 3 KB in all: the second add trims the first.
+                    Assert.Equal(true, cache.CallAPI("InitEnv", dir, 1024, 3, 50));
+                    // Each step saves the index last, so the steps run one after another.
+                    Action<Action> step = work =>
+                    {
+                        File.Delete(index);
+                        work();
+                        WaitUntil(() => File.Exists(index) && File.ReadAllText(index).EndsWith("SAFEEND"));
+                    };
+                    step(() => cache.CallAPI("AddImage", urls[0], true));
+                    step(() => cache.CallAPI("AddImage", urls[1], true));
+                    step(() => cache.CallAPI("ClearAll"));
+                    step(() => cache.CallAPI("AddImage", urls[2], true));
+                    Assert.Equal(dir + "/0.jpg", cache.CallAPI("GetCachedImagePath", urls[2]));
                 });
             }
             finally
