@@ -57,6 +57,11 @@ namespace Tizen.TV.Service.AppLaunchPlugin
         public LaunchPluginPinPopup()
         {
             LaunchPluginLogger.Log("");
+            ReadPinPassword();
+        }
+
+        private void ReadPinPassword()
+        {
             string pinCode = "0000";
             SystemSettings.GetValueString(SystemSettingsKey.ChannelLockPinNumber, out pinCode);
             for (int i = 0; i < 4; i++)
@@ -80,12 +85,7 @@ namespace Tizen.TV.Service.AppLaunchPlugin
             }
             appId = param["appId"].ToString();
 
-            string pinCode = "0000";
-            SystemSettings.GetValueString(SystemSettingsKey.ChannelLockPinNumber, out pinCode);
-            for (int i = 0; i < 4; i++)
-            {
-                pinPassword[i] = Int32.Parse(pinCode[i].ToString(), global::System.Globalization.CultureInfo.InvariantCulture);
-            }
+            ReadPinPassword();
 
             // Any delegate from an earlier call is dropped, so only the current caller is invoked.
             popupCallback = cb;
