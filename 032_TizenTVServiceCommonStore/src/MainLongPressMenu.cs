@@ -110,7 +110,8 @@ namespace Tizen.TV.Service.CommonStore
             {
                 PopupController.NotifyPopupShow(CommonDefines.PopupType.ContextMenu);
                 // ItemModel is set before subscribing because the install event name is built from
-                // its Id.
+                // its Id. The earlier model's subscription, kept while hidden, goes first.
+                EventMediator.Remove("EVENT_ID_" + ItemModel?.Id, OnInstallEvent);
                 ItemModel = model;
                 this.bgLayout.Show();
                 this.bgLayout.RaiseToTop();
@@ -143,6 +144,7 @@ namespace Tizen.TV.Service.CommonStore
                 this.ContextMenuList.KeyEvent -= this.OnKeyPressed;
                 this.ContextMenuList.ItemClickEvent -= this.OnContextMenuListItemPress;
                 this.ContextMenuList.ListEvent -= this.OnListEvent;
+                EventMediator.Remove("EVENT_ID_" + ItemModel?.Id, OnInstallEvent);
                 CommonFunctions.ComponentDispose(this.ContextMenuList);
                 this.ContextMenuList = null;
             }
@@ -311,7 +313,7 @@ namespace Tizen.TV.Service.CommonStore
             else
             {
                 AppsLogger.Log("App is installed.");
-                // On LFD models the shown list is first rebuilt from menuDataList, which also
+                // On every model the shown list is first rebuilt from menuDataList, which also
                 // replaces a Cancel-only list left over from an install.
                 if (CommonStatusFunction.IsLFDModel())
                 {
@@ -324,6 +326,10 @@ namespace Tizen.TV.Service.CommonStore
                 }
                 else
                 {
+                    var list = getDataBeforeReset();
+                    this.ContextMenuList.ResetData(list);
+                    this.ContextMenuList.UnitSizeHeight = OSDDefines.LONG_PRESS_POPUP_ITEM_HEIGHT * (list.Count) + OSDDefines.LONG_PRESS_POPUP_ITEM_OFFSET;
+                    this.ContextMenuList.UpdateLayout();
                     CheckAddToHomeItem();
                     CheckLeaveForBetaTest();
                 }
@@ -893,7 +899,7 @@ namespace Tizen.TV.Service.CommonStore
                     AppsLogger.Log("dim cancel when download success");
                     // Only this case disables the item at once. The other cases change the flag,
                     // which takes effect at the next UpdateItems.
-                    this.ContextMenuList.DisableItem(0, true);
+                    this.ContextMenuList?.DisableItem(0, true);
                     this.dimCancle = true;
                     break;
                 // Install progress means the download is done, so Cancel stays dimmed throughout

@@ -235,6 +235,22 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void TheHeldMenuShownDuringAReinstallOffersTheInstalledAppsItemsAgainOnceItEnds()
+        {
+            using (var server = StoreServerWithMyApps())
+            {
+                var device = Installed("org.example.game");
+                device["was/sync_status"] = "InSync";
+                string input = "wait 2\nwait 1\nwait 1\nwait 1\nhold Return 2\nwait 1\nDown\nDown\nReturn\nwait 1\nhold Return 2\nwait 1\nXF86Back\n"
+                    + "wait 1\nwait 1\nwait 1\nwait 1\nwait 1\nwait 1\nwait 1\nhold Return 2\nwait 1\n";
+                var run = ProgramRun.Start(Part, Assembly, new string[0], input, Settings(server, device));
+                Assert.Contains("App is installing.", run.Err);
+                Assert.Contains("TextTileSingleLine name=\"Option1\" text=\"COM_SID_DELETE\" shown", run.Out);
+                Assert.Contains("TextTileSingleLine name=\"Option3\" text=\"TV_SID_VIEW_DETAILS\" shown", run.Out);
+            }
+        }
+
+        [Fact]
         public void PauseAndResumeMoveTheWindowFocusAndTheActiveState()
         {
             using (var server = StoreServer())
