@@ -267,6 +267,12 @@ namespace Tizen.TV.Service.CommonStore
             AppsLogger.Log("");
 
             EventMediator.Remove("EVENT_MAIN_LIST_DRAWDONE", OnMainListDrawDone);
+            EventMediator.Remove("EVENT_MAIN_SET_FOCUS", OnSetInitialFocus);
+            EventMediator.Remove("EVENT_MAIN_SET_DEFAULT_FOCUS", SetDefaultFocus);
+            EventMediator.Remove("EVENT_SCROLL_LIST_ON_SCREEN", ScrollCurrentListOnScreen);
+            EventMediator.Remove("EVENT_HIDE_APP", OnHideToBackground);
+            EventMediator.Remove("EVENT_MAIN_UPDATE_LAYOUT", UpdateLayout);
+            RemoveEventListener();
 
             if (headerView != null)
             {
