@@ -257,6 +257,10 @@ namespace Tizen.TV.Service.CommonStore
             RemoveEventListener();
             EventMediator.Remove(EventDefines.EVENT_SETTING_LIST_FOCUS, OnSettingListFocus);
             EventMediator.Remove(EventDefines.EVENT_SETTING_CHECK_DATA_COUNT, CheckDataListCount);
+            if (itemModel != null)
+            {
+                EventMediator.Remove("EVENT_ID_" + itemModel.Id, OnEventHandler);
+            }
 
             if (null != optionList)
             {
@@ -265,6 +269,7 @@ namespace Tizen.TV.Service.CommonStore
                 optionList.ListEvent -= OnOptionListEvent;
 
                 CommonFunctions.ComponentDispose(optionList);
+                optionList = null;
             }
 
             if (null != optionBgLayout)
