@@ -1022,8 +1022,8 @@ namespace Tizen.TV.Service.CommonStore
 
         /// <summary>
         /// Built-in apps are checked against the installed native package named by
-        /// BetaTestDataManager; all other apps go through the WAS DB via GetAppInfo. A null result
-        /// or an exception gives false.
+        /// BetaTestDataManager; all other apps go through the WAS DB via GetAppInfo. A null or empty
+        /// result or an exception gives false.
         /// </summary>
         public static bool IsInstalledApp(string appID)
         {
@@ -1042,7 +1042,7 @@ namespace Tizen.TV.Service.CommonStore
 
                 AppsLogger.Log(appID + ": " + (appInfoData != null), AppsLogger.LogLevel.LOG_ERROR);
                 // Error ret
-                if (appInfoData == null)
+                if (appInfoData == null || !appInfoData.IsObject)
                 {
                     return false;
                 }
@@ -1294,7 +1294,7 @@ namespace Tizen.TV.Service.CommonStore
             JsonData wasPkgJson = GetAppInfo(appID);
             AppsLogger.Log("ret = " + (wasPkgJson != null), AppsLogger.LogLevel.LOG_ERROR);
 
-            if (wasPkgJson == null)
+            if (wasPkgJson == null || !wasPkgJson.IsObject)
             {
                 return false;
             }
