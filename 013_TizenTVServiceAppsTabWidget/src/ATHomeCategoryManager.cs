@@ -416,8 +416,8 @@ namespace Tizen.TV.Service.AppsTab.Widget
     }
 
     /// <summary>
-    /// True whenever GetAppInfo returns an object. Because an id missing from the DB still yields
-    /// an empty object, true does not prove a DB record exists.
+    /// True when GetAppInfo returns the app's record. An id missing from the DB yields an empty
+    /// object, which gives false.
     /// </summary>
     public bool IsInstalledApp(string appID)
     {
@@ -425,7 +425,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
       {
         JsonData appInfo = this.GetAppInfo(appID);
         ATWidgetLogger.Error(appID + ": " + ((object) appInfo != null).ToString(), "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (IsInstalledApp),432);
-        if (appInfo == null)
+        if (appInfo == null || !appInfo.IsObject)
           return false;
         return true;
       }
