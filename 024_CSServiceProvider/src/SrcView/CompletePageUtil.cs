@@ -196,11 +196,11 @@ namespace CSServiceProvider.SrcView
         {
             try
             {
-                bool val = ApplicationManager.IsRunning("org.tizen.menu");
-                string val2 = AppManagerExtension.GetOriginalCallerAppId("com.quavilor.tv.wizard");
-                SPLog.Err($"callerAppId : {val2}" + $",isMenuRunning : {val}");
+                bool isMenuRunning = ApplicationManager.IsRunning("org.tizen.menu");
+                string callerAppId = AppManagerExtension.GetOriginalCallerAppId("com.quavilor.tv.wizard");
+                SPLog.Err($"callerAppId : {callerAppId}" + $",isMenuRunning : {isMenuRunning}");
                 // A running menu is not relaunched, and a null caller id fails the comparison.
-                if (val2 == "org.tizen.menu" && !val)
+                if (callerAppId == "org.tizen.menu" && !isMenuRunning)
                 {
                     AppControl appControl = new AppControl();
                     appControl.ApplicationId = "org.tizen.menu";
