@@ -677,18 +677,18 @@ namespace com.quavilor.tv.CSBilling.Core
         private bool IsStackTopPopup()
         {
             BillingLogger.Info("");
-            bool flag = false;
+            bool isPopup = false;
             try
             {
                 if (!IsStackEmpty)
                 {
                     StBLState spStackTop = pageStack.Peek();
-                    flag = GetPGType(spStackTop.CurPage) == BLKPIPageType.POPUP_TYPE;
+                    isPopup = GetPGType(spStackTop.CurPage) == BLKPIPageType.POPUP_TYPE;
                 }
             }
             catch (Exception e) { BillingLogger.Err("e.Message = " + e.Message); }
 
-            return flag;
+            return isPopup;
         }
 
         private string AddAppVerKey()
