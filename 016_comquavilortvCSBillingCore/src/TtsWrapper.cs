@@ -166,7 +166,7 @@ namespace com.quavilor.tv.CSBilling.Core
             if (text.Length > maxTtsTextSize)
             {
                 BillingLogger.Info(string.Format("Text size exceed max: {0}, {1}", text.Length, maxTtsTextSize));
-                text = text.Substring(0, (int)Convert.ToInt32(maxTtsTextSize));
+                text = text.Substring(0, Convert.ToInt32(maxTtsTextSize));
             }
             return text;
         }
