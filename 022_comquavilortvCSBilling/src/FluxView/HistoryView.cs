@@ -289,7 +289,7 @@ namespace com.quavilor.tv.CSBilling.FluxView
 
                 // Pay-method errors always use the NONE feedback mode instead of the view model's
                 // mode.
-                ShowPopup(viewModel.ResultTitle, viewModel.Result, CommonReosurce.GetTextResource("COM_TV_SID_OK"), (int)FeedbackReturnMode.NONE, true, viewModel.PopUpTitleYN);
+                ShowPopup(viewModel.ResultTitle, viewModel.Result, CommonReosurce.GetTextResource("COM_TV_SID_OK"), FeedbackReturnMode.NONE, true, viewModel.PopUpTitleYN);
                 popup.PopupBackEvent += ErrorPopup_OnButtonClickEvent;
             }
         }
