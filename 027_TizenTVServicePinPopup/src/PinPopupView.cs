@@ -145,7 +145,7 @@ namespace Tizen.TV.Service.PinPopup
       JsonObject buffer = JsonNode.Parse(mdata.ToString()).AsObject();
       PluginLogger.I("data received");
 
-      popupType = (string)buffer["popupType"]?.ToString();
+      popupType = buffer["popupType"]?.ToString();
       if (buffer["preset"] != null && !string.IsNullOrEmpty(buffer["preset"].ToString()))
       {
         preset = buffer["preset"].ToString();
@@ -155,11 +155,11 @@ namespace Tizen.TV.Service.PinPopup
         preset = "P_PopupBasicBottom_01";
       }
 
-      title = (string)buffer["title"]?.ToString();
-      message = (string)buffer["message"]?.ToString();
-      messageText = (string)buffer["messageText"]?.ToString();
-      buttonText = (string)buffer["buttonText"]?.ToString();
-      ThemeCustomAreaColorChip = (string)buffer["ThemeCustomAreaColorChip"]?.ToString();
+      title = buffer["title"]?.ToString();
+      message = buffer["message"]?.ToString();
+      messageText = buffer["messageText"]?.ToString();
+      buttonText = buffer["buttonText"]?.ToString();
+      ThemeCustomAreaColorChip = buffer["ThemeCustomAreaColorChip"]?.ToString();
       if (buffer["pinCode"] != null)
       {
         pinCode = buffer["pinCode"].ToString();
