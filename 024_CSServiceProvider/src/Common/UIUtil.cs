@@ -107,8 +107,7 @@ namespace CSServiceProvider.Common
             textBox.LayoutParam.WidthResizePolicy = textBoxInfor.WidthResizePolicy;
             textBox.LayoutParam.HeightResizePolicy = textBoxInfor.HeightResizePolicy;
 
-            TextBox tb = textBox;
-            return tb;
+            return textBox;
         }
 
         public static void SetButtonText(ref ButtonBasicText btn, string text)
