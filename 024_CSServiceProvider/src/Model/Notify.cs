@@ -32,7 +32,7 @@ public class Notify
 
             Vconf.NotifyKeyChanged("db/wizard/pnp_source", OnPnpSourceChanged, IntPtr.Zero);
 
-            //add Notify OnDuid Changed. refer to SPRC.SPRC-3836 [LIVE] [CN5] TV_APP_SP v2.0.026 Freesia API Key.
+            //add Notify OnDuid Changed, for the Freesia API Key.
             Vconf.NotifyKeyChanged("db/comss/duid", OnDuidChanged, IntPtr.Zero);
         }
         catch (Exception e)
@@ -131,7 +131,7 @@ public class Notify
                 return;
             }
 
-            //SPSSP-24793 [LIVE] [UC3-F/W] The Message about 'History has been cleared' is displayed when selecting the same country in the wizard
+            //fix: the Message about 'History has been cleared' was displayed when selecting the same country in the wizard
             if (preCountryCode == countryCode && VconfUtil.CheckSupportSetting())
             {
                 SPLog.Err("same country and support zipcode.");

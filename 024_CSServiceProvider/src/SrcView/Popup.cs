@@ -319,17 +319,17 @@ namespace CSServiceProvider.SrcView
                 //show layout
                 layer.Add(rootLayout);
 
-                // fix TTSFW-775 ,"Back key can not work when popup show"
+                // fix "Back key can not work when popup show"
                 layer.RaiseToTop();
                 // Touch and hover are consumed by this layer so they do not reach layers beneath.
                 layer.SetTouchConsumed(true);
                 layer.SetHoverConsumed(true);
                 rootLayout.UpdateLayout();
 
-                //fix TTSFW-2209 exit popup cannot be focused when use TTS
+                //fix exit popup cannot be focused when use TTS
                 Focusable = false;
 
-                //fix TTSFW-2548 Focus change when popup focus is used
+                //fix Focus change when popup focus is used
                 FocusedButtonIndex = popupInfor.focusedBtnIdx;
 
                 // isShowing is set last, so if anything above throws the popup stays not-showing
