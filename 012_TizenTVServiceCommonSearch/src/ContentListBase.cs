@@ -66,8 +66,8 @@ namespace Tizen.TV.Service.CommonSearch
             infoLayout.LayoutParam.HeightResizePolicy = ResizePolicyTypes.AutoFitToItem;
             infoLayout.LayoutParam.ItemGap = 0;
             infoLayout.LayoutParam.Align = Aligns.TopCenter;
-            infoLayout.LayoutParam.Padding.Left = (int)CommonDefine.RESULT_INFO_UNIT_L_R_PADDING;
-            infoLayout.LayoutParam.Padding.Right = (int)CommonDefine.RESULT_INFO_UNIT_L_R_PADDING;
+            infoLayout.LayoutParam.Padding.Left = CommonDefine.RESULT_INFO_UNIT_L_R_PADDING;
+            infoLayout.LayoutParam.Padding.Right = CommonDefine.RESULT_INFO_UNIT_L_R_PADDING;
             // Hidden until remote-control focus rests on an item.
             infoLayout.Hide();
             rootLayout.Add(infoLayout);
