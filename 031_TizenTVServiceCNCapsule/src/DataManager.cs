@@ -330,8 +330,7 @@ namespace Tizen.TV.Service.CNCapsule
                 // that into Unknown.
                 string strAction = HttpUtility.ParseQueryString(jargument["uri"].ToString().Split('?')[1])["NavCommand"].ToString();
                 Logger.Log("NavCommand:  " + strAction);
-                string data = strAction;
-                EventMediator.TriggerEvent(Events.IOT_VOICE_NAVIGATION, (object)data);
+                EventMediator.TriggerEvent(Events.IOT_VOICE_NAVIGATION, strAction);
                 // Unknown keeps the view hidden; the navigation is carried out by whoever handles
                 // the event.
                 return CommonDefine.MessagePortEventType.Unknown;
@@ -343,8 +342,7 @@ namespace Tizen.TV.Service.CNCapsule
                 JsonData jargument = JsonMapper.ToObject(JData["viv"]["ClientFunctionCall"]["argumentsJson"].ToString());
                 string strOrdinalNumber = HttpUtility.ParseQueryString(jargument["uri"].ToString().Split('?')[1])["OrdinalNumber"].ToString();
                 Logger.Log("OrdinalNumber:  " + strOrdinalNumber);
-                string data = strOrdinalNumber;
-                EventMediator.TriggerEvent(Events.IOT_VOICE_SELECTION, (object)data);
+                EventMediator.TriggerEvent(Events.IOT_VOICE_SELECTION, strOrdinalNumber);
                 return CommonDefine.MessagePortEventType.Unknown;
             }
 
