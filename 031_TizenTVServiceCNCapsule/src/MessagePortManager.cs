@@ -131,14 +131,14 @@ namespace Tizen.TV.Service.CNCapsule
             try
             {
                 Logger.Log("OnMessageReceived");
-                string str1 = null;
-                // TryGetItem leaves str1 null when the item is absent, which is how each key is
+                string llmResponse = null;
+                // TryGetItem leaves llmResponse null when the item is absent, which is how each key is
                 // tested.
-                e.Message?.TryGetItem("LLM_RESPONSE", out str1);
-                if (str1 != null)
+                e.Message?.TryGetItem("LLM_RESPONSE", out llmResponse);
+                if (llmResponse != null)
                 {
-                    Logger.Log("[items] " + str1.ToString());
-                    LLMQAViewPresenter.Instance.SetData(str1);
+                    Logger.Log("[items] " + llmResponse.ToString());
+                    LLMQAViewPresenter.Instance.SetData(llmResponse);
                     // The view opens only when the parsed data has a non-empty question; an empty
                     // question still updates the presenter.
                     if(LLMQAViewPresenter.Instance.cur_QA.question != "")
@@ -149,11 +149,11 @@ namespace Tizen.TV.Service.CNCapsule
                     // view-state reply.
                     return;
                 }
-                string str2 = null;
-                e.Message?.TryGetItem("INIT_LLM_VIEW_STATE", out str2);
-                if (str2 != null)
+                string initLlmViewState = null;
+                e.Message?.TryGetItem("INIT_LLM_VIEW_STATE", out initLlmViewState);
+                if (initLlmViewState != null)
                 {
-                    Logger.Log("[initLLMViewState] " + str2.ToString());
+                    Logger.Log("[initLLMViewState] " + initLlmViewState.ToString());
                     // The value of INIT_LLM_VIEW_STATE is only logged; the reply always carries
                     // the current state from DataManager.
                     SendViewState(DataManager.Instance.strCurrentLLMViewState);
