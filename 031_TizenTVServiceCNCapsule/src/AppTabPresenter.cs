@@ -29,7 +29,7 @@ namespace Tizen.TV.Service.CNCapsule
         /// Set once the file parses to a non-null root. Later calls skip the file and return
         /// isNeed, while the first successful call returns true whatever isNeed is.
         /// </summary>
-        private bool flag = false;
+        private bool appDataLoaded = false;
         public AppTabData appTabData = new AppTabData();
         public AppTabData temporaryTabData;
         public bool isNeed = false;
@@ -43,7 +43,7 @@ namespace Tizen.TV.Service.CNCapsule
         }
         public bool GetAppData()
         {
-            if(flag)
+            if(appDataLoaded)
                 return isNeed;
 
             try
@@ -55,7 +55,7 @@ namespace Tizen.TV.Service.CNCapsule
                 {
                     // Set before the sections are read, so a failure inside a section is not
                     // retried on the next call.
-                    flag = true;
+                    appDataLoaded = true;
                     if(CommonFunctions.IsContainKey(allServicesJObj, "AppDetailList"))
                     {
                         GetAppDataList(allServicesJObj);

@@ -83,20 +83,20 @@ namespace Tizen.TV.Service.CNCapsule
                 // A character that is neither a digit nor a unit throws KeyNotFoundException out
                 // of this method.
                 int section = chineseValue[ch].Value;
-                long value2 = chineseValue[ch].Key;
+                long unitValue = chineseValue[ch].Key;
 
                 // 万 and 亿 close a section: the part so far plus the pending digit is scaled and
                 // moved into ans. Example: 三万五千 → 30000, then 5000 → "35000".
                 if (section == 1)
                 {
                     long pending = (i > 0 && chineseValue.ContainsKey(strNum[i - 1])) ? 0 : step;
-                    part = (part + pending) * value2;
+                    part = (part + pending) * unitValue;
                     ans += part;
                     part = 0;
                 }
                 else
                 {
-                    part += step * value2;
+                    part += step * unitValue;
                 }
 
                 // Resetting step to 1 lets a unit with no digit before it count as one. Example:

@@ -168,16 +168,16 @@ namespace Tizen.TV.Service.CNCapsule
                 // text never does.
                 for (int start = 0; start + plen - 1 < tlen; start++)
                 {
-                    bool flag = true;
+                    bool matched = true;
                     for (int i = 0; i < plen; i++)
                     {
                         if (!MatchList(plist[i], tlist[start + i]))
                         {
-                            flag = false;
+                            matched = false;
                             break;
                         }
                     }
-                    if (flag) return true;
+                    if (matched) return true;
                 }
                 return false;
             }

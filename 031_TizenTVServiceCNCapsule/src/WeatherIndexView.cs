@@ -98,7 +98,7 @@ namespace Tizen.TV.Service.CNCapsule
                     }
                     // Every list entry must be a Dictionary<string, string>. Any other type throws
                     // here, outside the try block.
-                    var item2 = (Dictionary<string, string>)v;
+                    var lifeIndex = (Dictionary<string, string>)v;
                     lifeIndexItemView[i] = new FluxLifeIndexItemView();
                     // A missing key only skips setting this item's resources. The item view is
                     // still added, so later items keep their row positions.
@@ -106,11 +106,11 @@ namespace Tizen.TV.Service.CNCapsule
                     {
                         // The same name replacement as the single-item view, written into the list
                         // entry itself.
-                        if (item2["name"] == "空气污染扩散")
+                        if (lifeIndex["name"] == "空气污染扩散")
                         {
-                            item2["name"] = "空气质量";
+                            lifeIndex["name"] = "空气质量";
                         }
-                        lifeIndexItemView[i].SetCustomResource(item2["icon"], item2["name"], item2["value"], item2["dot_icon"]);
+                        lifeIndexItemView[i].SetCustomResource(lifeIndex["icon"], lifeIndex["name"], lifeIndex["value"], lifeIndex["dot_icon"]);
                     }
                     catch (Exception ex)
                     {
