@@ -32,9 +32,9 @@ namespace Tizen.TV.Service.CNCapsule
         public override bool OnKey(Key key)
         {
             // The key is always reported as unhandled, whatever the base list did with it.
-            bool flag = false;
+            bool handled = false;
             base.OnKey(key);
-            return flag;
+            return handled;
         }
 
         public void AddData(List<object> datas)
@@ -67,9 +67,9 @@ namespace Tizen.TV.Service.CNCapsule
 
         public override bool OnKey(Key key)
         {
-            bool flag = false;
+            bool handled = false;
             base.OnKey(key);
-            return flag;
+            return handled;
         }
 
         public void CreateBridge(List<object> dataList = null)
