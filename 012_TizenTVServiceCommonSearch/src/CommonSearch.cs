@@ -913,8 +913,7 @@ namespace Tizen.TV.Service.CommonSearch
             EventMediator.Trigger(CommonDefine.Event.COMMONSEARCH_CHANGE_LANGUAGE);
 
             // The OSD reverse state is re-read and sent on every language change.
-            var flag = FunctionProvider.Instance.IsOSDReversed();
-            EventMediator.Trigger(CommonDefine.Event.COMMONSEARCH_OSD_REVERSE, flag);
+            EventMediator.Trigger(CommonDefine.Event.COMMONSEARCH_OSD_REVERSE, FunctionProvider.Instance.IsOSDReversed());
         }
 
         private static void Main(string[] args)
