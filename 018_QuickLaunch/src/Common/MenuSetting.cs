@@ -135,17 +135,17 @@ namespace QuickLaunch.Common
                 bool res2 = false;
 
                 string editedvalue = "";
-                string value2 = "";
+                string storedValue = "";
 
                 res1 = Settings.SetItemValue(menuID, value);
                 // The value is read back so that success means the stored value matches the
                 // request.
-                res2 = Settings.GetItemValue(menuID, out editedvalue, out value2);
+                res2 = Settings.GetItemValue(menuID, out editedvalue, out storedValue);
 
-                if (res1 && res2 && value == value2)
+                if (res1 && res2 && value == storedValue)
                     bFlag = true;
 
-                Log.E($" {menuID} result==> {res1}, {res2}, value==> {value}, {value2}");
+                Log.E($" {menuID} result==> {res1}, {res2}, value==> {value}, {storedValue}");
 
             }
             catch (Exception e)
@@ -208,11 +208,11 @@ namespace QuickLaunch.Common
                 }
                 else
                 {
-                    string value1, value2;
-                    GetItemValue(id, out value1, out value2);
+                    string valueName, currentValue;
+                    GetItemValue(id, out valueName, out currentValue);
                     // Only the current value is known at this point. Null enable, visible and
                     // parent flags mean "not queried yet" and are filled in lazily below.
-                    menuStatus = new MenuItemStatus(null, null, null, value2);
+                    menuStatus = new MenuItemStatus(null, null, null, currentValue);
                     m_MenuEnableList.Add(id, menuStatus);
                 }
 
