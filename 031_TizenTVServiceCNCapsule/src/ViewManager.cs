@@ -431,7 +431,7 @@ namespace Tizen.TV.Service.CNCapsule
                 Logger.Log("ClearViewStack");
                 ClearViewStack();
             }
-            if (IsShowLLMQA == false && LLMQAViewPresenter.Instance.Status == 0)
+            if (IsShowLLMQA == false && LLMQAViewPresenter.Instance.Status == LLMQAViewPresenter.QA_STATUS.START)
             {
                 CreateLLMQAView();
                 MessagePortManager.Instance.SendViewState("half");
