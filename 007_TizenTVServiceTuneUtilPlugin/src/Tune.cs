@@ -184,13 +184,13 @@ namespace Tizen.TV.Service.TuneUtilPlugin
             // The viewer is launched inside this block, so the source control is disposed only
             // after the launch request.
             using (var pSourceControl = TVServiceAPI.Instance().CreateSourceControl(Profile.HYBRID, 0)) { 
-                int ntemp = 0;
+                int setSourceResult = 0;
                 if (pSourceControl != null)
                 {
-                    ntemp = pSourceControl.SetSource((Source)CommonFunctions.GetTVSource(), tcServiceID, "");
+                    setSourceResult = pSourceControl.SetSource((Source)CommonFunctions.GetTVSource(), tcServiceID, "");
                 }
 
-                PluginLogger.I(" RF Tune!!!    ret : " + ntemp + " Source : " + CommonFunctions.GetTVSource() + " / TCServiceId : " + tcServiceID);
+                PluginLogger.I(" RF Tune!!!    ret : " + setSourceResult + " Source : " + CommonFunctions.GetTVSource() + " / TCServiceId : " + tcServiceID);
 
                 LaunchTVViewer();
             }
