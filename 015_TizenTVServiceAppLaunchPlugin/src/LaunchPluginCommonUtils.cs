@@ -499,10 +499,10 @@ namespace Tizen.TV.Service.AppLaunchPlugin
                 // Expected shape: an object whose "cloudgamelist" array holds objects with
                 // "app_id" and "app_name". A different shape makes a cast throw, and the catch
                 // below ends the load.
-                JsonObject testObj = (JsonObject)JsonNode.Parse(jsonValue);
-                if (testObj != null && testObj["cloudgamelist"] != null)
+                JsonObject cloudGameInfo = (JsonObject)JsonNode.Parse(jsonValue);
+                if (cloudGameInfo != null && cloudGameInfo["cloudgamelist"] != null)
                 {
-                    JsonArray list = (JsonArray)testObj["cloudgamelist"];
+                    JsonArray list = (JsonArray)cloudGameInfo["cloudgamelist"];
                     LaunchPluginLogger.Log("list = " + list.GetType()?.ToString() + ",list.Count = " + list.Count.ToString());
                     foreach (JsonNode element in list)
                     {
