@@ -86,9 +86,9 @@ namespace Tizen.TV.Service.CNCapsule
             {
                 try
                 {
-                    int num = WeatherViewPresenter.Instance.WeekWeather.Count;
+                    int dayCount = WeatherViewPresenter.Instance.WeekWeather.Count;
                     Dictionary<string, string> d0 = WeatherViewPresenter.Instance.WeekWeather[0] as Dictionary<string, string>;
-                    Dictionary<string, string> d1 = WeatherViewPresenter.Instance.WeekWeather[num - 1] as Dictionary<string, string>;
+                    Dictionary<string, string> d1 = WeatherViewPresenter.Instance.WeekWeather[dayCount - 1] as Dictionary<string, string>;
                     if (d0 != null && d1 != null)
                     {
                         string strforecastDayOfWeek = d0["date"] + "-" + d1["date"];
