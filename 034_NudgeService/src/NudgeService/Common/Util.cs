@@ -1,433 +1,266 @@
 using System;
-using System.Collections.Generic;
 using System.Globalization;
-using System.Linq;  
-using System.Runtime.CompilerServices;
-using Tizen;
+using Tizen.Applications;
+using System.Threading;
 using TextResources;
+using Tizen.TV.FLUX;
+using Tizen.TV.System;
+using NudgeService.Common.Widget;
+using Tizen.TV.Service.Sso;
+using Tizen.TV.System.Information;
 
 namespace NudgeService.Common
 {
-    public class Common_Log
+
+    public class Util
     {
-        public Common_Log() { }
-
-        public static readonly string LOG_TAG = "ACCOUNTNUDGE";
-    }
-
-    /// <summary>
-    /// The compiler fills file, member and line at each call site, so callers pass only the text.
-    /// </summary>
-    public class Logger
-    {
-        public static void Debug(string text,
-            [System.Runtime.CompilerServices.CallerFilePath]string file = "",
-            [System.Runtime.CompilerServices.CallerMemberName] string member = "",
-            [System.Runtime.CompilerServices.CallerLineNumber] int line = 0)
+        public static string GetImageUrlInSSOResource(string filename)
         {
-            InternalLog.Debug(Common_Log.LOG_TAG, text, file, member, line);
+            string imagePath = Tizen.TV.UIFW.UIConfig.ResourceUtility.GetResourcePath(
+                    "org.tizen.sso", filename);
+
+            return imagePath;
         }
 
-        public static void Err(string text,
-            [System.Runtime.CompilerServices.CallerFilePath]string file = "",
-            [System.Runtime.CompilerServices.CallerMemberName] string member = "",
-            [System.Runtime.CompilerServices.CallerLineNumber]int line = 0)
+        public static int GetTimestamp()
         {
-            InternalLog.Error(Common_Log.LOG_TAG, text, file, member, line);
+            // Whole seconds since the Unix epoch in UTC, with the fraction cut off by the int
+            // cast. For example, 90.7 s after the epoch gives 90.
+            int timestamp = (int)DateTime.UtcNow.Subtract(new DateTime(1970, 1, 1)).TotalSeconds;
+            Logger.Info("Time stamp: " + timestamp);
+
+            return timestamp;
         }
 
-        public static void Info(string text,
-            [System.Runtime.CompilerServices.CallerFilePath]string file = "",
-            [System.Runtime.CompilerServices.CallerMemberName] string member = "",
-            [System.Runtime.CompilerServices.CallerLineNumber]int line = 0)
+        public static string GetKPITimeStamp()
         {
-            InternalLog.Info(Common_Log.LOG_TAG, text, file, member, line);
+            // The 's' pattern is the sortable yyyy-MM-ddTHH:mm:ss form with no zone suffix, even
+            // though the source time is UTC.
+            string timestamp = DateTime.UtcNow.GetDateTimeFormats('s')[0].ToString();
+            return timestamp;
         }
 
-        public static void Start(string text = "",
-            [System.Runtime.CompilerServices.CallerFilePath]string file = "",
-            [System.Runtime.CompilerServices.CallerMemberName] string member = "",
-            [System.Runtime.CompilerServices.CallerLineNumber]int line = 0)
+        public static Boolean IsOSDReversed()
         {
-            // Start and End are written at Error level, the same level as Err.
-            InternalLog.Error(Common_Log.LOG_TAG, "[Start]" + text, file, member, line);
+            return SystemProperty.Instance.UIDirection == UIDirection.RTL;
         }
 
-        public static void End(string text = "",
-            [System.Runtime.CompilerServices.CallerFilePath]string file = "",
-            [System.Runtime.CompilerServices.CallerMemberName] string member = "",
-            [System.Runtime.CompilerServices.CallerLineNumber]int line = 0)
+        public static string ConvertBracketIfReverseOSD(string text)
         {
-            InternalLog.Error(Common_Log.LOG_TAG, "[End]" + text, file, member, line);
+            string message = text;
+            // The ampersand is escaped first so the markup shows it literally. This must run
+            // before the entities below are inserted, or their own ampersands would be escaped
+            // too.
+            message = message.Replace("&", "&#38;");
+            if (IsOSDReversed())
+            {
+                // In RTL layout, a left-to-right mark goes before each opening bracket and after
+                // each closing one. This keeps the bidi algorithm from flipping or moving the
+                // bracket.
+                message = message.Replace("(", "&#x200e;(");
+                message = message.Replace(")", ")&#x200e;");
+                message = message.Replace("[", "&#x200e;[");
+                message = message.Replace("]", "]&#x200e;");
+            }
+
+            return message;
         }
-    }
-    
-    /// <summary>
-    /// Screen-reader TTS shared through Instance. If the client cannot be created it stays null,
-    /// and every method then returns early.
-    /// </summary>
-    public class TtsWrapper
-    {
-        public static TtsWrapper Instance
+
+        public static void LaunchSystemToast(string message)
         {
-            get { return instance; }
-        }
-        private Tizen.Uix.Tts.TtsClient client = null;
-        private string strNeedRead = null;
-        /// <summary>
-        /// 1900 marks "not yet read from the client". It is replaced by client.MaxTextSize the
-        /// first time the client is seen Ready.
-        /// </summary>
-        private uint maxTextSize = 1900;
-        private bool bTtsInit = false;
-        
-        private static readonly TtsWrapper instance = new TtsWrapper();
+            Logger.Start();
+            AppControl req = new AppControl();
+            req.ApplicationId = "org.tizen.alert-syspopup";
+            req.Operation = "http://tizen.org/appcontrol/operation/default";
+            req.ExtraData.Add("type", "toast");
+            req.ExtraData.Add("text", message);
+            req.ExtraData.Add("timeout", "4");
+            AppControl.SendLaunchRequest(req);
 
-        public TtsWrapper()
+            // Blocks the calling thread for one second after the launch request is sent.
+            Thread.Sleep(1000);
+            Logger.End();
+        }
+
+        private static bool IsNotPauseSymbol(string s)
         {
-            Logger.Info("new TtsClient start");
-            try
-            {
-                client = new Tizen.Uix.Tts.TtsClient();
-            }
-            catch (Exception e)
-            {
-                Logger.Info("new TtsClient error" + e);
-            }
-            Logger.Info("new TtsClient end");
-            // The callback is registered even if client creation failed.
-            Tizen.TV.System.Vconf.NotifyKeyChanged("db/setting/accessibility/tts", new Tizen.TV.System.Vconf.VconfCallBack(this.ttsChangedCallBack), IntPtr.Zero);            
+            // For these two resource texts, ConcatTtsText joins with a bare comma and no space.
+            return (s == ResourceText.R("COM_IDS_CATEGORY_CALENDAR_BUTTON") || s == ResourceText.R("TV_SID_DISABLED"));
         }
-        public uint GetMaxTextSize()
-        { 
-            return maxTextSize; 
-        }
-        public void Init()
+
+        public static string ConcatTtsText(string s1, string s2)
         {
-            Logger.Info("@jdoe, init in~");
-            if (client == null)
-            {
-                Logger.Info("tts client null");
-                return;
-            }
-            
-            // bTtsInit stops a second Init from subscribing the handlers twice.
-            if(!isTtsOn() || bTtsInit)
-            {
-                Logger.Info("Tts is off");
-                return;
-            }
-            client.CurrentMode = Tizen.Uix.Tts.Mode.ScreenReader;
+            Logger.Info(" ");
+            // An empty first part returns the second unchanged, so no leading comma is spoken. For
+            // example, ("Sign in", "Button") gives "Sign in, Button".
+            if (s1 == "")
+                return s2;
 
-            client.StateChanged += TtsStateChanged;
-            client.ErrorOccurred += ErrorOccuredChanged;
-            
-            // Prepare leaves the client Ready later. TtsStateChanged then plays any text saved
-            // while it was waiting.
-            client.Prepare();
-            bTtsInit = true;
-            Logger.Info("init out");
-        }
-        private void ttsChangedCallBack(IntPtr node, IntPtr userData)
-        { 
-            Logger.Info("tts value changed");
-            bool ttsOn = false;
-            Tizen.TV.System.Vconf.GetBool("db/setting/accessibility/tts", out ttsOn);
-            // Only a switch to on matters here. Turning the setting off does not deinitialize.
-            if(ttsOn && !bTtsInit)
-            {
-                Init();
-                bTtsInit = true;
-            }
-        }
-        private bool getSplitStringArray(string longString, out IEnumerable<String> stringEnumable)
-        {
-            Logger.Info("");
-            stringEnumable = null;
-            if (client == null)
-            {
-                Logger.Err("tts client null");
-                return false;
-            }
-            if (client.CurrentState == Tizen.Uix.Tts.State.Ready && maxTextSize == 1900)
-            {
-                maxTextSize = client.MaxTextSize;
-                Logger.Info("maxTextSize is : " + maxTextSize);
-            }
-            // Chunks are 100 characters under the limit. With 1900, a 4000-character string gives
-            // (4000 + 1799) / 1800 = 3 chunks: 1800, 1800 and 400. An empty string gives none.
-            var chunkSize = (int)maxTextSize - 100;
-            var chunkCount = (longString.Length + chunkSize - 1) / chunkSize;
-            stringEnumable = Enumerable.Range(0, chunkCount).Select(i => longString.Substring(i * chunkSize, Math.Min(chunkSize, longString.Length - i * chunkSize)));
-            return true;
-        }
-
-        private string getMaxText(string srcStr)
-        {
-            Logger.Info("getMaxText!");
-
-            if (client == null)
-            {
-                Logger.Info("tts client null");
-                return "";
-            }
-            if (client.CurrentState == Tizen.Uix.Tts.State.Ready && maxTextSize == 1900)
-            {
-                maxTextSize = client.MaxTextSize;
-                Logger.Info("maxTextSize is : " + maxTextSize);
-            }
-
-            // Text over the limit is cut, not split. With 1900, 2500 characters become the first
-            // 1900.
-            if (srcStr.Length > maxTextSize)
-            {
-                Logger.Info("contents length is too long");
-                srcStr = srcStr.Substring(0, Convert.ToInt32(maxTextSize));
-                Logger.Info("convert contents size is : " + srcStr.Length);
-            }
-
-            Logger.Info("src string length = " + srcStr.Length);
-            return srcStr;
-        }
-
-        public void Deinitialize()
-        {
-            Logger.Info("Deinitialize func in");
-            Tizen.TV.System.Vconf.IgnoreKeyChanged("db/setting/accessibility/tts", new Tizen.TV.System.Vconf.VconfCallBack(this.ttsChangedCallBack));
-            // The client is torn down only if it was initialized and the setting is still on.
-            if (!isTtsOn() || !bTtsInit)
-            {
-                Logger.Info("Tts is off");
-                return;
-            }
-            if (client != null)
-            {
-                client.StateChanged -= TtsStateChanged;
-                client.ErrorOccurred -= ErrorOccuredChanged;
-
-                // A playing or paused client is stopped before Unprepare.
-                if (client.CurrentState == Tizen.Uix.Tts.State.Playing || client.CurrentState == Tizen.Uix.Tts.State.Paused)
-                {
-                    client.Stop();
-                    client.Unprepare();
-                }
-                if (client.CurrentState == Tizen.Uix.Tts.State.Ready)
-                {
-                    client.Unprepare();
-                }
-                client.Dispose();
-                // Null from here on, so later calls on the shared instance return early.
-                client = null;
-            }
-
-        }
-        private bool isTtsOn()
-        {
-            bool ttsOn = false;
-            Tizen.TV.System.Vconf.GetBool("db/setting/accessibility/tts", out ttsOn);
-            Logger.Info("ttsOn is : " + ttsOn);
-            return ttsOn;
-        }
-        public void Stop()
-        {
-            if (client == null)
-            {
-                Logger.Info("tts client null");
-                return;
-            }
-
-            if(!isTtsOn() || !bTtsInit)
-            {
-                Logger.Info("ttsOn is turn off, do not play tts voice, return");
-                return;
-            }
-
-            if (client.CurrentState == Tizen.Uix.Tts.State.Playing)
-            {
-                Logger.Info("stop playing tts");
-                client.Stop();
-                Logger.Info("current state = " + client.CurrentState);
-            }
+            if (IsNotPauseSymbol(s2))
+                return s1 + "," + s2;
             else
-            {
-                Logger.Info("tts is not playing");
-            }
+                return s1 + ", " + s2;
         }
 
-        public void Play(string contents,bool flagHandleLongText = false,bool ifContinue = false)
+        // GetAppVersion
+        // This method  return application version
+        public static String GetAppVersion()
         {
-            // Null or empty text is dropped before the setting is checked.
-            if (string.IsNullOrEmpty(contents))
-            {
-                Logger.Info("tts text is null or empty, return");
-                return;
-            }
-            Logger.Info(" contents.length:" + contents.Length);
-
-            if (!isTtsOn() || !bTtsInit)
-            {
-                Logger.Info("ttsOn is turn off, do not play tts voice, return");
-                return;
-            }
-            Run(contents, flagHandleLongText, ifContinue);
+            string appId = "com.quavilor.tv.AccountNudgeService";
+            Tizen.Applications.PackageInformation pkgInfo = Tizen.Applications.PackageManager.GetPackage(appId);
+            // A null package gives a null version, which GetAppYear treats like an empty one.
+            String ver = pkgInfo?.Version;
+            return ver;
         }
-        private void Run(string contents,bool flagHandlLongText = false,bool ifContinue = false)
+
+        // GetAppYear
+        // This method  return year
+        public static String GetAppYear()
         {
-            if (client == null)
+            string ver = GetAppVersion();
+
+            if (!String.IsNullOrEmpty(ver))
             {
-                Logger.Info("tts client null");
-                return;
+                // Takes the two characters after the first. For example, "125.3.0" gives "25". The
+                // version must have at least three characters, or Substring throws.
+                return ver.Substring(1, 2);
             }
 
-            Logger.Info("Contents.length : " + contents.Length + ",Contents : " + contents);
-            Logger.Info("currentState: " + client.CurrentState);
+            return String.Empty;
+        }
 
-            // Created starts Prepare, and Paused is stopped. In both cases the text is deferred or
-            // played below, depending on the resulting state.
-            switch (client.CurrentState)
+        public static int GetAppYearInt()
+        {
+            string ver = GetAppYear();
+
+            if (!String.IsNullOrEmpty(ver))
             {
-                case Tizen.Uix.Tts.State.Created:
-                    client.Prepare();
+                // Those two characters must be digits, or Int32.Parse throws FormatException.
+                return Int32.Parse(ver, System.Globalization.CultureInfo.InvariantCulture);
+            }
+
+            // With no version, the year defaults to 25, so is25TVOrHigher returns true.
+            return 25; // default
+        }
+
+        public static bool is25TVOrHigher()
+        {
+            return GetAppYearInt() >= 25;
+        }
+
+        // Return true when src text broken with toStartsWith character same.
+        public static Boolean IsTextStartsWithEN(string src, string str)
+        {
+            // A case-sensitive comparison under a fixed en-US culture, so the result does not
+            // depend on the device language set by InitMenuLanguage.
+            CultureInfo ci = new CultureInfo("en-US");
+            return (src.StartsWith(str, false, ci));
+        }
+        public static Boolean GetInternetConnState()
+        {
+            Logger.Start();
+            bool isPingSucceed = false;
+            // The result comes back through the ref argument. If the call leaves it untouched, it
+            // stays false.
+            Tizen.TV.Network.TVConnection.NetworkProfileAPIs.ConnProfileCheckDefaultGateway(ref isPingSucceed);
+            Logger.End();
+
+            return isPingSucceed;
+        }
+
+        /**
+        * @brief Initialize language
+        * reads device language
+        * deliver language code to TextResources/Culture
+        * @return None
+        */
+        public static void InitMenuLanguage()
+        {
+            Logger.Start();
+            SystemSettings.GetValueString(SystemSettingsKey.LocaleLanguage, out string menuLanguage);
+            string language = TizenToDotnetLocale(menuLanguage);
+            Logger.Err("menu language = " + menuLanguage + ", TizenToDotnetLocale(menuLanguage) = " + language);
+            // Resource strings read after this use the device menu language.
+            TextResources.TextResources.Resources.Culture = new System.Globalization.CultureInfo(language);
+            Logger.End();
+        }
+
+        /**
+         * @brief Change Tizen locale to dotnet locale
+         * Consult https://docs.tizen.org/application/csharp/api/6.0.0/namespace_tizen_1_1_locale_1_1_internal.html and https://learn.microsoft.com/en-us/dotnet/api/system.globalization.cultureinfo?view=net-6.0#constructors
+         * for more info
+         * @param locale locale in string format
+         * @return dotnet locale in string format
+         */
+        public static string TizenToDotnetLocale(string locale)
+        {
+            Logger.Err("menu language : " + locale);
+
+            // Remove Charactor encoding 
+            if (locale.Contains("."))
+            {
+                // Drops the encoding suffix. For example, "en_US.UTF-8" becomes "en_US", and
+                // finally "en-US". The locale must not be null.
+                locale = locale.Substring(0, locale.IndexOf('.'));
+            }
+
+            Logger.Err("locale before change : " + locale);
+            // Case labels use the Tizen underscore form, since hyphens are applied only after the
+            // switch. Mapped values such as "ckb_IQ" also become hyphenated, giving "ckb-IQ".
+            switch (locale)
+            {
+                case "az_AZ":
+                    locale = "az";
                     break;
-                case Tizen.Uix.Tts.State.Playing:
-                    Logger.Info("ifContinue22222:" + ifContinue);
-                    // Without ifContinue, the current speech is stopped so the new text replaces
-                    // it.
-                    if (!ifContinue)
-                    {
-                        client.Stop();
-                    }
-                    else
-                    {
-                        Logger.Info("");
-                        if (flagHandlLongText)
-                        {
-                            Logger.Info("flagHandlLongText TRUE");
-                            IEnumerable<String> splitString;
-                            getSplitStringArray(contents, out splitString);
-                            if (splitString != null)
-                            {
-                                foreach (var chunk in splitString)
-                                {
-                                    Logger.Info("---CHUNK[" + chunk + "]CHUNK---");
-                                    client.AddText(chunk, null, 0, 0);
-                                }
-                            }
-                            else
-                            {
-                                Logger.Err("splitString is null");
-                            }
-                        }
-                        else
-                        {
-                            contents = getMaxText(contents);
-                            client.AddText(contents, null, 0, 0);
-                        }
-                        // When playing with ifContinue, text is queued behind the current speech,
-                        // and Play is not needed.
-                        return;
-                    }
+                case "bs_BA":
+                    locale = "bs";
                     break;
-                case Tizen.Uix.Tts.State.Paused:
-                    client.Stop();
+                case "ha_NG":
+                    locale = "ha";
                     break;
-            }
+                case "ks_IN":
+                    locale = "ks";
+                    break;
+                case "ku_TR":
+                    locale = "ku";
+                    break;
+                case "pa_PK":
+                case "pa_IN":
+                    locale = "pa";
+                    break;
+                case "sr_RS":
+                    locale = "sr";
+                    break;
+                case "uz_UZ":
+                case "uz_UZ@cyrillic":
+                    // Both the plain and the @cyrillic Uzbek locale map to the Cyrillic script
+                    // culture.
+                    locale = "uz-Cyrl-UZ";
+                    break;
+                case "ckb_I":
+                    locale = "ckb_IQ";
+                    break;
+                case "kok_I":
+                    locale = "kok_IN";
+                    break;
+                case "mai_I":
+                    locale = "mai_IN";
+                    break;
+                case "mni_I":
+                    locale = "mni_IN";
+                    break;
+                case "sat_I":
+                    locale = "sat_IN";
+                    break;
+                default:
+                    break;
 
-            Logger.Info("current state = " + client.CurrentState);
+            }
+            // Every underscore becomes a hyphen. For example, "pt_BR" becomes "pt-BR".
+            locale = locale.Replace('_', '-');
 
-            try
-            {
-                // Text is played at once only in Ready. Otherwise it waits for TtsStateChanged.
-                if (client.CurrentState == Tizen.Uix.Tts.State.Ready)
-                {
-                    if (flagHandlLongText)
-                    {
-                        IEnumerable<String> splitString;
-                        getSplitStringArray(contents, out splitString);
-                        foreach (var chunk in splitString)
-                        {
-                            Logger.Info("---CHUNK[" + chunk + "]CHUNK---");
-                            client.AddText(chunk, null, 0, 0);
-                        }
-                    }
-                    else
-                    {
-                        contents = getMaxText(contents);
-                        client.AddText(contents, null, 0, 0);
-                    }
-                    client.Play();
-                }
-                else
-                {
-                    Logger.Info("CurrentState is not ready, need to wait state==ready");
-                    // Only the latest deferred text is kept; a later call overwrites it. Deferred
-                    // text is later truncated, never split.
-                    strNeedRead = contents;
-                }
-            }
-            catch (System.Exception e)
-            {
-                Logger.Info(e.Message);
-            }
-        }
-        private void TtsStateChanged(object sender, Tizen.Uix.Tts.StateChangedEventArgs e)
-        {
-            if (client == null)
-            {
-                Logger.Info("tts client null");
-                return;
-            }
-
-            Logger.Info("State Changed, Previous State: " + e.Previous + " /Current State: " + e.Current);
-            if (client.CurrentState == Tizen.Uix.Tts.State.Ready)
-            {
-                // Pending text is played once, then cleared so a later Ready does not repeat it.
-                if (!string.IsNullOrEmpty(strNeedRead))
-                {
-                    strNeedRead = getMaxText(strNeedRead);
-                    client.AddText(strNeedRead, null, 0, 0);
-                    strNeedRead = null;
-                    client.Play();
-                }
-            }
-            else
-            {
-                Logger.Info("");
-            }
-        }
-
-        private void ErrorOccuredChanged(object sender, Tizen.Uix.Tts.ErrorOccurredEventArgs e)
-        {
-            Logger.Info("error occurred, and error=" + e.ErrorMessage);
-        }
-
-    }
-    public class ResourceText
-    {
-        public static string R(string sid, CultureInfo cultureParam = null)
-        {
-            if (cultureParam == null)
-            {
-                cultureParam = TextResources.TextResources.Resources.Culture;
-            }
-
-            // A null culture uses the resources' current Culture. A missing id or resource manager
-            // returns the id itself, never null.
-            return TextResources.TextResources.Resources.ResourceManager?.GetString(sid, cultureParam) ?? sid;
-        }
-    }
-    public static class WizardTypeMode
-    {
-        public static readonly string[] types = {"PNP_SETUP","INITIAL_SETUP","MOBILE_INITIAL_SETUP","SMARTHUB_SETUP","TV_SETUP", "TERMS_SETUP", "HOTPLUG_SETUP", "FULL_SSO_SETUP" };
-        public static bool IsBelong(string key)
-        {
-            Logger.Info(key);
-            // Exact, case-sensitive match against the setup mode names.
-            if (types.Contains(key))
-            {
-                return true;
-            }
-            return false;
+            Logger.Err("locale after change : " + locale);
+            return locale;
         }
     }
 }
