@@ -80,8 +80,7 @@ namespace MultiControlApp.MultiControl
 		{
 			get
 			{
-				bool flag = _instance == null;
-				if (flag)
+				if (_instance == null)
 				{
 					_instance = new LayoutManager();
 				}
@@ -192,8 +191,7 @@ namespace MultiControlApp.MultiControl
 		/// </summary>
 		private LayoutManager()
 		{
-			bool flag = MyselfDeviceInfomation == null;
-			if (flag)
+			if (MyselfDeviceInfomation == null)
 			{
 				this.deviceLayoutScale = DeviceProfile.Instance.MyScale;
 				// Seeds a complete entry from a fixed JSON literal, so members that read
@@ -223,15 +221,15 @@ namespace MultiControlApp.MultiControl
 			int top = 0;
 			int right = DeviceProfile.Instance.VD_Specific_Width;
 			int bottom = DeviceProfile.Instance.VD_Specific_Height;
-			int num = 1;
+			int displayNumber = 1;
 			// This device is always a single display, number 1, with its origin at 0,0.
-			this.MyselfDeviceInfomation = new DeviceInformation(deviceId, deviceType, num, left, top, right, bottom);
+			this.MyselfDeviceInfomation = new DeviceInformation(deviceId, deviceType, displayNumber, left, top, right, bottom);
 
 			int i = EventNotifier.Instance.Proxy.GetOrientationClockwiseDegree();
 			Logger.Info("Clockwise Degree : " + i.ToString());
 			this.MyselfDeviceInfomation.SetClockwiseRotation(i);
 			Logger.Info("111: My Device is " + deviceId + ", Device type is " + deviceType.ToString());
-			Logger.Info(string.Format("111: SetMyDevice >> Display Number = {0}", num));
+			Logger.Info(string.Format("111: SetMyDevice >> Display Number = {0}", displayNumber));
 			Logger.Info(string.Format("111: Left = {0}", left));
 			Logger.Info(string.Format("111: right = {0}", right));
 
@@ -247,8 +245,7 @@ namespace MultiControlApp.MultiControl
 		/// </summary>
 		public void UpdateMyDeviceScreenSize()
 		{
-			bool flag = this.MyselfDeviceInfomation == null || this.MyselfDeviceInfomation.DEVICE_ID == null;
-			if (!flag)
+			if (!(this.MyselfDeviceInfomation == null || this.MyselfDeviceInfomation.DEVICE_ID == null))
 			{
 				Logger.Info(string.Format("sw {0}, sh {1}", DeviceProfile.Instance.ScreenWidth, DeviceProfile.Instance.ScreenHeight));
 				DeviceProfile.Instance.Set_VD_Specific_dimensions();
@@ -491,12 +488,12 @@ namespace MultiControlApp.MultiControl
 				List<DeviceInformation> list = new List<DeviceInformation>();
 				if (deviceInformationList == null)
 				{
-					DeviceInformationList deviceInformationList2 = this.ReadLayoutJsonFile(true);
-					if (deviceInformationList2 == null)
+					DeviceInformationList storedLayout = this.ReadLayoutJsonFile(true);
+					if (storedLayout == null)
 					{
 						return null;
 					}
-					list = deviceInformationList2.DEVICE_LIST;
+					list = storedLayout.DEVICE_LIST;
 				}
 				else
 				{
@@ -509,14 +506,14 @@ namespace MultiControlApp.MultiControl
 					list.RemoveAll((DeviceInformation x) => !x.DEVICE_ID.Equals(this.MyselfDeviceInfomation.DEVICE_ID));
 				}
 				DeviceInformationList removedLayout = null;
-				List<DeviceInformation> list2 = new List<DeviceInformation>();
+				List<DeviceInformation> myDevices = new List<DeviceInformation>();
 				List<DeviceInformation> renewableLayout = new List<DeviceInformation>();
 
 				for (int i = 0; i < list.Count; i++)
 				{
 					if (list[i].DEVICE_ID.Equals(this.MyselfDeviceInfomation.DEVICE_ID))
 					{
-						list2.Add(list[i]);
+						myDevices.Add(list[i]);
 					}
 					else
 					{
@@ -559,19 +556,19 @@ namespace MultiControlApp.MultiControl
 				{
 					// The JSON round trip gives a separate list, so appending below leaves
 					// OrderedSMLayout unchanged.
-					DeviceInformationList deviceInformationList2 = new DeviceInformationList(this.OrderedSMLayout.ToJson());
-					list = deviceInformationList2.DEVICE_LIST;
+					DeviceInformationList orderedLayoutCopy = new DeviceInformationList(this.OrderedSMLayout.ToJson());
+					list = orderedLayoutCopy.DEVICE_LIST;
 				}
 				else
 				{
 					list = StoredList.DEVICE_LIST;
 				}
-				DeviceInformationList deviceInformationList3 = this.ReadLayoutJsonFile(true);
+				DeviceInformationList storedLayout = this.ReadLayoutJsonFile(true);
 				// The stored layout replaces the base only while a device is being added and the
 				// stored layout has more entries.
-				if (deviceInformationList3 != null && deviceInformationList3.DEVICE_LIST.Count > list.Count && deviceInformationList != null)
+				if (storedLayout != null && storedLayout.DEVICE_LIST.Count > list.Count && deviceInformationList != null)
 				{
-					list = deviceInformationList3.DEVICE_LIST;
+					list = storedLayout.DEVICE_LIST;
 				}
 				if (deviceInformationList != null)
 				{
@@ -659,25 +656,25 @@ namespace MultiControlApp.MultiControl
 					// Cleared so the next call does not place another device by the same gesture.
 					McfAgent.Instance.gestureDirection = GestureConnector.GestureDirection.None;
 				}
-				DeviceInformationList deviceInformationList4 = new DeviceInformationList(list, null, null);
+				DeviceInformationList newDeviceInformationList = new DeviceInformationList(list, null, null);
 				// LastLayout is set from the list as built, before SaveLayoutJsonFile returns its
 				// own instance.
-				MultiControlProperty.Instance.LastLayout = deviceInformationList4.ToJson();
+				MultiControlProperty.Instance.LastLayout = newDeviceInformationList.ToJson();
 				if (deviceInformationList == null)
-					deviceInformationList4 = AppDataSerializer.SaveLayoutJsonFile(deviceInformationList4, true, false, false);
+					newDeviceInformationList = AppDataSerializer.SaveLayoutJsonFile(newDeviceInformationList, true, false, false);
 				else
 				{
-					deviceInformationList4 = AppDataSerializer.SaveLayoutJsonFile(deviceInformationList4, true, true, false);
+					newDeviceInformationList = AppDataSerializer.SaveLayoutJsonFile(newDeviceInformationList, true, true, false);
 					this.SetDeviceList(list);
-					deviceInformationList4.From = deviceInformationList.From;
+					newDeviceInformationList.From = deviceInformationList.From;
 				}
-				this.CheckWidthAndHeight(deviceInformationList4.DEVICE_LIST, "newDeviceInformationList");
-				for (int l = 0; l < deviceInformationList4.DEVICE_LIST.Count; l++)
+				this.CheckWidthAndHeight(newDeviceInformationList.DEVICE_LIST, "newDeviceInformationList");
+				for (int l = 0; l < newDeviceInformationList.DEVICE_LIST.Count; l++)
 				{
-					Logger.Info(deviceInformationList4.DEVICE_LIST[l].DEVICE_TYPE.ToString() + " / " + deviceInformationList4.DEVICE_LIST[l].DEVICE_ID + " / TOP - " + deviceInformationList4.DEVICE_LIST[l].TOP.ToString() + " BOTTOM - " + deviceInformationList4.DEVICE_LIST[l].BOTTOM.ToString() + " LEFT - " + deviceInformationList4.DEVICE_LIST[l].LEFT.ToString() + " RIGHT - " + deviceInformationList4.DEVICE_LIST[l].RIGHT.ToString());
+					Logger.Info(newDeviceInformationList.DEVICE_LIST[l].DEVICE_TYPE.ToString() + " / " + newDeviceInformationList.DEVICE_LIST[l].DEVICE_ID + " / TOP - " + newDeviceInformationList.DEVICE_LIST[l].TOP.ToString() + " BOTTOM - " + newDeviceInformationList.DEVICE_LIST[l].BOTTOM.ToString() + " LEFT - " + newDeviceInformationList.DEVICE_LIST[l].LEFT.ToString() + " RIGHT - " + newDeviceInformationList.DEVICE_LIST[l].RIGHT.ToString());
 				}
 
-                return deviceInformationList4;
+                return newDeviceInformationList;
 			}
 			catch (Exception ex)
 			{
@@ -871,22 +868,22 @@ namespace MultiControlApp.MultiControl
 		{
 			DeviceInformationList deviceInformationList = Instance.RearrangeDeviceLayout(readDeviceLayoutList, changedDeviceLayoutList, null);
 			List<string> list = new List<string>();
-			List<int> list2 = new List<int>();
+			List<int> duplicateIndexes = new List<int>();
 			for (int i = 0; i < deviceInformationList.DEVICE_LIST.Count; i++)
 			{
 				string item = deviceInformationList.DEVICE_LIST[i].DEVICE_ID.ToString();
 				if (list.Contains(item))
 				{
-					list2.Add(i);
+					duplicateIndexes.Add(i);
 				}
 				else
 				{
 					list.Add(item);
 				}
 			}
-			for (int j = list2.Count - 1; j >= 0; j--)
+			for (int j = duplicateIndexes.Count - 1; j >= 0; j--)
 			{
-				deviceInformationList.DEVICE_LIST.RemoveAt(list2[j]);
+				deviceInformationList.DEVICE_LIST.RemoveAt(duplicateIndexes[j]);
 			}
 			return deviceInformationList;
 		}
@@ -1018,11 +1015,11 @@ namespace MultiControlApp.MultiControl
 			this.deviceidto_panellength = new Hashtable();
 			// Running start point per direction. Entries 0 and 2 advance along Y and 1 and 3 along
 			// X, so they must be the indices of the vertical-edge and horizontal-edge directions.
-			Point[] array = new Point[4];
-			array[0] = new Point(-60, connectionpanelOffset);
-			array[2] = new Point(landScapeWidth2 - 60, connectionpanelOffset);
-			array[1] = new Point(connectionpanelOffset, -60);
-			array[3] = new Point(connectionpanelOffset, landScapeHeight2 - 60);
+			Point[] crossAreaStart = new Point[4];
+			crossAreaStart[0] = new Point(-60, connectionpanelOffset);
+			crossAreaStart[2] = new Point(landScapeWidth2 - 60, connectionpanelOffset);
+			crossAreaStart[1] = new Point(connectionpanelOffset, -60);
+			crossAreaStart[3] = new Point(connectionpanelOffset, landScapeHeight2 - 60);
 			List<int> panelLengthSum = new List<int>();
 			for (int i = 0; i < crossAreaCount; i++)
 			{
@@ -1058,7 +1055,7 @@ namespace MultiControlApp.MultiControl
 				// keeps the start and panel length of its first one.
 				bool firstAreaOfDevice = !this.deviceidto_crossareastart.ContainsKey(this.crossAreaList[j].deviceID);
 				if (firstAreaOfDevice)
-					this.deviceidto_crossareastart.Add(this.crossAreaList[j].deviceID, array[(int)this.crossAreaList[j].direction]);
+					this.deviceidto_crossareastart.Add(this.crossAreaList[j].deviceID, crossAreaStart[(int)this.crossAreaList[j].direction]);
 				// Example: Right edges of 540 and 1080 with a usable height of 1000 give 333 and
 				// 666, starting at y 40 and 373. Truncation can leave a few pixels unused at the
 				// end.
@@ -1067,14 +1064,14 @@ namespace MultiControlApp.MultiControl
 				if (this.crossAreaList[j].direction == AreaDirection.Right || this.crossAreaList[j].direction == AreaDirection.Left)
 				{
 					panelLength = (int)(propotionPanelLength * landScapeHeight2);
-					array[(int)this.crossAreaList[j].direction].Y = array[(int)this.crossAreaList[j].direction].Y + panelLength;
+					crossAreaStart[(int)this.crossAreaList[j].direction].Y = crossAreaStart[(int)this.crossAreaList[j].direction].Y + panelLength;
 					if (firstAreaOfDevice)
 						this.deviceidto_panellength.Add(this.crossAreaList[j].deviceID, panelLength);
 				}
 				else
 				{
 					panelLength = (int)(propotionPanelLength * landScapeWidth2);
-					array[(int)this.crossAreaList[j].direction].X = array[(int)this.crossAreaList[j].direction].X + panelLength;
+					crossAreaStart[(int)this.crossAreaList[j].direction].X = crossAreaStart[(int)this.crossAreaList[j].direction].X + panelLength;
 					if (firstAreaOfDevice)
 						this.deviceidto_panellength.Add(this.crossAreaList[j].deviceID, panelLength);
 				}
@@ -1284,8 +1281,7 @@ namespace MultiControlApp.MultiControl
 				bool prbuild = list.Count < this.deviceCount;
 				if (prbuild)
 				{
-					bool flag2 = !LayoutManagerUtil.IsAlignedSelectedGrid(devicelist, list, 0.0, 0.0);
-					if (flag2)
+					if (!LayoutManagerUtil.IsAlignedSelectedGrid(devicelist, list, 0.0, 0.0))
 					{
 						return list;
 					}
@@ -1309,9 +1305,7 @@ namespace MultiControlApp.MultiControl
 			{
 				for (int i = 0; i < this.deviceCount; i++)
 				{
-					int num = i;
-					bool flag = num >= this.deviceCount;
-					if (!flag)
+					if (i < this.deviceCount)
 					{
 						var varroul = devicelist.DEVICE_LIST[i].AddAndGetLTRBDouble(OffsetLeft, OffsetTop);
 						double indexgridLeft = varroul.Item1;
@@ -1321,7 +1315,7 @@ namespace MultiControlApp.MultiControl
 
 						for (int j = 0; j < this.deviceCount; j++)
 						{
-							if (num != j)
+							if (i != j)
 							{
 								var varribox = devicelist.DEVICE_LIST[j].GetLTRBDouble();
 								double gridLeft = varribox.Item1;
@@ -2463,10 +2457,10 @@ namespace MultiControlApp.MultiControl
 			int changedRIGHT;
 			int changedTOP;
 			int changedBOTTOM;
-			int frontLEFT2;
-			int frontRIGHT2;
-			int frontTOP2;
-			int frontBOTTOM2;
+			int rearLEFT;
+			int rearRIGHT;
+			int rearTOP;
+			int rearBOTTOM;
 			Logger.Info("");
 			try
 			{
@@ -2792,39 +2786,39 @@ namespace MultiControlApp.MultiControl
 						}
 						Logger.Info("alignedList Count = " + alignedList.Count.ToString());
 						Logger.Info("4");
-						frontLEFT2 = 10000;
-						frontRIGHT2 = -10000;
-						frontTOP2 = 10000;
-						frontBOTTOM2 = -10000;
+						rearLEFT = 10000;
+						rearRIGHT = -10000;
+						rearTOP = 10000;
+						rearBOTTOM = -10000;
 						for (int l2 = 0; l2 < SeparateList[rearDeviceIndex].Count; l2++)
 						{
-							if (frontLEFT2 > readDeviceLayoutList.DEVICE_LIST[SeparateList[rearDeviceIndex][l2]].LEFT)
+							if (rearLEFT > readDeviceLayoutList.DEVICE_LIST[SeparateList[rearDeviceIndex][l2]].LEFT)
 							{
-								frontLEFT2 = readDeviceLayoutList.DEVICE_LIST[SeparateList[rearDeviceIndex][l2]].LEFT;
+								rearLEFT = readDeviceLayoutList.DEVICE_LIST[SeparateList[rearDeviceIndex][l2]].LEFT;
 							}
-							if (frontRIGHT2 < readDeviceLayoutList.DEVICE_LIST[SeparateList[rearDeviceIndex][l2]].RIGHT)
+							if (rearRIGHT < readDeviceLayoutList.DEVICE_LIST[SeparateList[rearDeviceIndex][l2]].RIGHT)
 							{
-								frontRIGHT2 = readDeviceLayoutList.DEVICE_LIST[SeparateList[rearDeviceIndex][l2]].RIGHT;
+								rearRIGHT = readDeviceLayoutList.DEVICE_LIST[SeparateList[rearDeviceIndex][l2]].RIGHT;
 							}
-							if (frontTOP2 > readDeviceLayoutList.DEVICE_LIST[SeparateList[rearDeviceIndex][l2]].TOP)
+							if (rearTOP > readDeviceLayoutList.DEVICE_LIST[SeparateList[rearDeviceIndex][l2]].TOP)
 							{
-								frontTOP2 = readDeviceLayoutList.DEVICE_LIST[SeparateList[rearDeviceIndex][l2]].TOP;
+								rearTOP = readDeviceLayoutList.DEVICE_LIST[SeparateList[rearDeviceIndex][l2]].TOP;
 							}
-							if (frontBOTTOM2 < readDeviceLayoutList.DEVICE_LIST[SeparateList[rearDeviceIndex][l2]].BOTTOM)
+							if (rearBOTTOM < readDeviceLayoutList.DEVICE_LIST[SeparateList[rearDeviceIndex][l2]].BOTTOM)
 							{
-								frontBOTTOM2 = readDeviceLayoutList.DEVICE_LIST[SeparateList[rearDeviceIndex][l2]].BOTTOM;
+								rearBOTTOM = readDeviceLayoutList.DEVICE_LIST[SeparateList[rearDeviceIndex][l2]].BOTTOM;
 							}
 						}
 						Logger.Info(string.Concat(new string[]
 						{
 							"rearLEFT = ",
-							frontLEFT2.ToString(),
+							rearLEFT.ToString(),
 							" / rearRIGHT = ",
-							frontRIGHT2.ToString(),
+							rearRIGHT.ToString(),
 							" / rearTOP = ",
-							frontTOP2.ToString(),
+							rearTOP.ToString(),
 							" / rearBOTTOM = ",
-							frontBOTTOM2.ToString()
+							rearBOTTOM.ToString()
 						}));
 						diffX = 0;
 						diffY = 0;
@@ -2844,36 +2838,35 @@ namespace MultiControlApp.MultiControl
 										// Overlap depth, clamped so the rear group only moves
 										// down. Aligned groups lying wholly above the changed top
 										// are excluded.
-										diffY = changedBOTTOM - frontTOP2;
+										diffY = changedBOTTOM - rearTOP;
 										Logger.Info("diffY = " + diffY.ToString());
-										bool flag = diffY < 0;
-										if (flag)
+										if (diffY < 0)
 										{
 											diffY = 0;
 										}
 										for (int n2 = 0; n2 < alignedList.Count; n2++)
 										{
-											int num = -10000;
+											int groupBottom = -10000;
 											for (int p2 = 0; p2 < SeparateList[alignedList[n2]].Count; p2++)
 											{
-												if (readDeviceLayoutList.DEVICE_LIST[SeparateList[alignedList[n2]][p2]].BOTTOM > num)
+												if (readDeviceLayoutList.DEVICE_LIST[SeparateList[alignedList[n2]][p2]].BOTTOM > groupBottom)
 												{
-													num = readDeviceLayoutList.DEVICE_LIST[SeparateList[alignedList[n2]][p2]].BOTTOM;
+													groupBottom = readDeviceLayoutList.DEVICE_LIST[SeparateList[alignedList[n2]][p2]].BOTTOM;
 												}
 											}
-											if (num < changedTOP)
+											if (groupBottom < changedTOP)
 											{
 												alignedList[n2] = -1;
 											}
 										}
 										for (int q2 = 0; q2 < readDeviceLayoutList.DEVICE_LIST.Count; q2++)
 										{
-											bool flag2 = false;
+											bool inMovedGroup = false;
 											for (int r2 = 0; r2 < SeparateList[rearDeviceIndex].Count; r2++)
 											{
 												if (q2 == SeparateList[rearDeviceIndex][r2])
 												{
-													flag2 = true;
+													inMovedGroup = true;
 													break;
 												}
 											}
@@ -2885,22 +2878,20 @@ namespace MultiControlApp.MultiControl
 													{
 														if (q2 == SeparateList[alignedList[r2]][s2])
 														{
-															flag2 = true;
+															inMovedGroup = true;
 															break;
 														}
 													}
-													if (flag2)
+													if (inMovedGroup)
 													{
 														break;
 													}
 												}
 											}
-											if (flag2)
+											if (inMovedGroup)
 											{
-												DeviceInformation device_LIST = readDeviceLayoutList.DEVICE_LIST[q2];
-												device_LIST.TOP = device_LIST.TOP + diffY;
-												DeviceInformation device_LIST2 = readDeviceLayoutList.DEVICE_LIST[q2];
-												device_LIST2.BOTTOM = device_LIST2.BOTTOM + diffY;
+												readDeviceLayoutList.DEVICE_LIST[q2].TOP = readDeviceLayoutList.DEVICE_LIST[q2].TOP + diffY;
+												readDeviceLayoutList.DEVICE_LIST[q2].BOTTOM = readDeviceLayoutList.DEVICE_LIST[q2].BOTTOM + diffY;
 											}
 										}
 									}
@@ -2911,36 +2902,35 @@ namespace MultiControlApp.MultiControl
 									// Example: changed RIGHT 2000 with rear LEFT 1920 pushes the
 									// rear group and its aligned groups right by 80. A negative
 									// value is clamped to 0.
-									diffX = changedRIGHT - frontLEFT2;
+									diffX = changedRIGHT - rearLEFT;
 									Logger.Info("diffX = " + diffX.ToString());
-									bool flag3 = diffX < 0;
-									if (flag3)
+									if (diffX < 0)
 									{
 										diffX = 0;
 									}
 									for (int t2 = 0; t2 < alignedList.Count; t2++)
 									{
-										int num2 = -10000;
+										int groupRight = -10000;
 										for (int u2 = 0; u2 < SeparateList[alignedList[t2]].Count; u2++)
 										{
-											if (readDeviceLayoutList.DEVICE_LIST[SeparateList[alignedList[t2]][u2]].RIGHT > num2)
+											if (readDeviceLayoutList.DEVICE_LIST[SeparateList[alignedList[t2]][u2]].RIGHT > groupRight)
 											{
-												num2 = readDeviceLayoutList.DEVICE_LIST[SeparateList[alignedList[t2]][u2]].RIGHT;
+												groupRight = readDeviceLayoutList.DEVICE_LIST[SeparateList[alignedList[t2]][u2]].RIGHT;
 											}
 										}
-										if (num2 < changedLEFT)
+										if (groupRight < changedLEFT)
 										{
 											alignedList[t2] = -1;
 										}
 									}
 									for (int v2 = 0; v2 < readDeviceLayoutList.DEVICE_LIST.Count; v2++)
 									{
-										bool flag4 = false;
+										bool inMovedGroup = false;
 										for (int w2 = 0; w2 < SeparateList[rearDeviceIndex].Count; w2++)
 										{
 											if (v2 == SeparateList[rearDeviceIndex][w2])
 											{
-												flag4 = true;
+												inMovedGroup = true;
 												break;
 											}
 										}
@@ -2952,17 +2942,17 @@ namespace MultiControlApp.MultiControl
 												{
 													if (v2 == SeparateList[alignedList[w2]][x2])
 													{
-														flag4 = true;
+														inMovedGroup = true;
 														break;
 													}
 												}
-												if (flag4)
+												if (inMovedGroup)
 												{
 													break;
 												}
 											}
 										}
-										if (flag4)
+										if (inMovedGroup)
 										{
 											readDeviceLayoutList.DEVICE_LIST[v2].LEFT = readDeviceLayoutList.DEVICE_LIST[v2].LEFT + diffX;
 											readDeviceLayoutList.DEVICE_LIST[v2].RIGHT = readDeviceLayoutList.DEVICE_LIST[v2].RIGHT + diffX;
@@ -2975,36 +2965,35 @@ namespace MultiControlApp.MultiControl
 								Logger.Info("TOP");
 								// Clamped so the rear group only moves up, until its bottom meets
 								// the changed top.
-								diffY = changedTOP - frontBOTTOM2;
+								diffY = changedTOP - rearBOTTOM;
 								Logger.Info("diffY = " + diffY.ToString());
-								bool flag5 = diffY > 0;
-								if (flag5)
+								if (diffY > 0)
 								{
 									diffY = 0;
 								}
 								for (int y2 = 0; y2 < alignedList.Count; y2++)
 								{
-									int num3 = 10000;
+									int groupTop = 10000;
 									for (int z = 0; z < SeparateList[alignedList[y2]].Count; z++)
 									{
-										if (readDeviceLayoutList.DEVICE_LIST[SeparateList[alignedList[y2]][z]].TOP < num3)
+										if (readDeviceLayoutList.DEVICE_LIST[SeparateList[alignedList[y2]][z]].TOP < groupTop)
 										{
-											num3 = readDeviceLayoutList.DEVICE_LIST[SeparateList[alignedList[y2]][z]].TOP;
+											groupTop = readDeviceLayoutList.DEVICE_LIST[SeparateList[alignedList[y2]][z]].TOP;
 										}
 									}
-									if (num3 > changedBOTTOM)
+									if (groupTop > changedBOTTOM)
 									{
 										alignedList[y2] = -1;
 									}
 								}
-								for (int num4 = 0; num4 < readDeviceLayoutList.DEVICE_LIST.Count; num4++)
+								for (int deviceIndex = 0; deviceIndex < readDeviceLayoutList.DEVICE_LIST.Count; deviceIndex++)
 								{
-									bool flag6 = false;
+									bool inMovedGroup = false;
 									for (int j3 = 0; j3 < SeparateList[rearDeviceIndex].Count; j3++)
 									{
-										if (num4 == SeparateList[rearDeviceIndex][j3])
+										if (deviceIndex == SeparateList[rearDeviceIndex][j3])
 										{
-											flag6 = true;
+											inMovedGroup = true;
 											break;
 										}
 									}
@@ -3014,22 +3003,22 @@ namespace MultiControlApp.MultiControl
 										{
 											for (int k3 = 0; k3 < SeparateList[alignedList[j3]].Count; k3++)
 											{
-												if (num4 == SeparateList[alignedList[j3]][k3])
+												if (deviceIndex == SeparateList[alignedList[j3]][k3])
 												{
-													flag6 = true;
+													inMovedGroup = true;
 													break;
 												}
 											}
-											if (flag6)
+											if (inMovedGroup)
 											{
 												break;
 											}
 										}
 									}
-									if (flag6)
+									if (inMovedGroup)
 									{
-										readDeviceLayoutList.DEVICE_LIST[num4].TOP = readDeviceLayoutList.DEVICE_LIST[num4].TOP + diffY;
-										readDeviceLayoutList.DEVICE_LIST[num4].BOTTOM = readDeviceLayoutList.DEVICE_LIST[num4].BOTTOM + diffY;
+										readDeviceLayoutList.DEVICE_LIST[deviceIndex].TOP = readDeviceLayoutList.DEVICE_LIST[deviceIndex].TOP + diffY;
+										readDeviceLayoutList.DEVICE_LIST[deviceIndex].BOTTOM = readDeviceLayoutList.DEVICE_LIST[deviceIndex].BOTTOM + diffY;
 									}
 								}
 							}
@@ -3039,36 +3028,35 @@ namespace MultiControlApp.MultiControl
 							Logger.Info("LEFT");
 							// Clamped so the rear group only moves left, until its right meets the
 							// changed left.
-							diffX = changedLEFT - frontRIGHT2;
+							diffX = changedLEFT - rearRIGHT;
 							Logger.Info("diffX = " + diffX.ToString());
-							bool flag7 = diffX > 0;
-							if (flag7)
+							if (diffX > 0)
 							{
 								diffX = 0;
 							}
 							for (int m2 = 0; m2 < alignedList.Count; m2++)
 							{
-								int num5 = 10000;
+								int groupLeft = 10000;
 								for (int l = 0; l < SeparateList[alignedList[m2]].Count; l++)
 								{
-									if (readDeviceLayoutList.DEVICE_LIST[SeparateList[alignedList[m2]][l]].LEFT < num5)
+									if (readDeviceLayoutList.DEVICE_LIST[SeparateList[alignedList[m2]][l]].LEFT < groupLeft)
 									{
-										num5 = readDeviceLayoutList.DEVICE_LIST[SeparateList[alignedList[m2]][l]].LEFT;
+										groupLeft = readDeviceLayoutList.DEVICE_LIST[SeparateList[alignedList[m2]][l]].LEFT;
 									}
 								}
-								if (num5 > changedRIGHT)
+								if (groupLeft > changedRIGHT)
 								{
 									alignedList[m2] = -1;
 								}
 							}
-							for (int num6 = 0; num6 < readDeviceLayoutList.DEVICE_LIST.Count; num6++)
+							for (int deviceIndex = 0; deviceIndex < readDeviceLayoutList.DEVICE_LIST.Count; deviceIndex++)
 							{
-								bool flag8 = false;
+								bool inMovedGroup = false;
 								for (int n3 = 0; n3 < SeparateList[rearDeviceIndex].Count; n3++)
 								{
-									if (num6 == SeparateList[rearDeviceIndex][n3])
+									if (deviceIndex == SeparateList[rearDeviceIndex][n3])
 									{
-										flag8 = true;
+										inMovedGroup = true;
 										break;
 									}
 								}
@@ -3078,22 +3066,22 @@ namespace MultiControlApp.MultiControl
 									{
 										for (int o = 0; o < SeparateList[alignedList[n3]].Count; o++)
 										{
-											if (num6 == SeparateList[alignedList[n3]][o])
+											if (deviceIndex == SeparateList[alignedList[n3]][o])
 											{
-												flag8 = true;
+												inMovedGroup = true;
 												break;
 											}
 										}
-										if (flag8)
+										if (inMovedGroup)
 										{
 											break;
 										}
 									}
 								}
-								if (flag8)
+								if (inMovedGroup)
 								{
-									readDeviceLayoutList.DEVICE_LIST[num6].LEFT = readDeviceLayoutList.DEVICE_LIST[num6].LEFT + diffX;
-									readDeviceLayoutList.DEVICE_LIST[num6].RIGHT = readDeviceLayoutList.DEVICE_LIST[num6].RIGHT + diffX;
+									readDeviceLayoutList.DEVICE_LIST[deviceIndex].LEFT = readDeviceLayoutList.DEVICE_LIST[deviceIndex].LEFT + diffX;
+									readDeviceLayoutList.DEVICE_LIST[deviceIndex].RIGHT = readDeviceLayoutList.DEVICE_LIST[deviceIndex].RIGHT + diffX;
 								}
 							}
 						}
@@ -3120,30 +3108,30 @@ namespace MultiControlApp.MultiControl
 				List<DeviceInformation> list = new List<DeviceInformation>();
 				list = deviceInformationList.DEVICE_LIST;
 				list.RemoveAll((DeviceInformation x) => x.DEVICE_ID.Equals(DEVICE_ID));
-				DeviceInformationList deviceInformationList2 = null;
-				deviceInformationList2 = new DeviceInformationList(list, null, null);
+				DeviceInformationList removedLayout = null;
+				removedLayout = new DeviceInformationList(list, null, null);
 				int totalCount = 0;
 				string targetDeviceId = "";
 				// Counts runs of consecutive IDs, not distinct IDs. A,B,A counts 3.
-				for (int i = 0; i < deviceInformationList2.DEVICE_LIST.Count; i++)
+				for (int i = 0; i < removedLayout.DEVICE_LIST.Count; i++)
 				{
 					if (string.IsNullOrEmpty(targetDeviceId))
 					{
-						targetDeviceId = deviceInformationList2.DEVICE_LIST[i].DEVICE_ID;
+						targetDeviceId = removedLayout.DEVICE_LIST[i].DEVICE_ID;
 						totalCount++;
 					}
-					else if (!targetDeviceId.Equals(deviceInformationList2.DEVICE_LIST[i].DEVICE_ID))
+					else if (!targetDeviceId.Equals(removedLayout.DEVICE_LIST[i].DEVICE_ID))
 					{
-						targetDeviceId = deviceInformationList2.DEVICE_LIST[i].DEVICE_ID;
+						targetDeviceId = removedLayout.DEVICE_LIST[i].DEVICE_ID;
 						totalCount++;
 					}
 				}
 				if (totalCount > 1)
 				{
-					deviceInformationList2 = Instance.RearrangeDeviceLayout(deviceInformationList2, deviceInformationList2, null);
+					removedLayout = Instance.RearrangeDeviceLayout(removedLayout, removedLayout, null);
 				}
-				Logger.Info(deviceInformationList2.ToJson());
-				return deviceInformationList2;
+				Logger.Info(removedLayout.ToJson());
+				return removedLayout;
 			}
 			catch (Exception ex)
 			{
@@ -3852,12 +3840,12 @@ namespace MultiControlApp.MultiControl
 		{
 			try
 			{
-				DeviceInformationList deviceInformationList2 = this.ReadLayoutJsonFile(true);
+				DeviceInformationList storedLayout = this.ReadLayoutJsonFile(true);
 
 				List<DeviceInformation> list = new List<DeviceInformation>();
-				if (deviceInformationList == null && deviceInformationList2 != null)
+				if (deviceInformationList == null && storedLayout != null)
 				{
-					list = deviceInformationList2.DEVICE_LIST;
+					list = storedLayout.DEVICE_LIST;
 				}
 				else
 				{
@@ -3869,15 +3857,15 @@ namespace MultiControlApp.MultiControl
 					list.RemoveAll((DeviceInformation x) => x.DEVICE_ID.Equals(deviceID));
 				}
 
-				DeviceInformationList deviceInformationList3 = null;
+				DeviceInformationList removedLayout = null;
 				if (McfAgent.Instance.connectedDevices.Count == 0)
 				{
 					list.RemoveAll((DeviceInformation x) => !x.DEVICE_ID.Equals(this.MyselfDeviceInfomation.DEVICE_ID));
-					deviceInformationList3 = new DeviceInformationList(list, null, null);
+					removedLayout = new DeviceInformationList(list, null, null);
 				}
 				else
-					deviceInformationList3 = this.RearrangeDeviceLayout(new DeviceInformationList(list, null, null), null, null);
-				return deviceInformationList3;
+					removedLayout = this.RearrangeDeviceLayout(new DeviceInformationList(list, null, null), null, null);
+				return removedLayout;
 			}
 			catch (Exception ex)
 			{
@@ -3967,14 +3955,14 @@ namespace MultiControlApp.MultiControl
 		{
 			try
 			{
-				DeviceInformationList deviceInformationList2 = this.UpdateLayoutFromDisplayInfo(deviceInformationList, null);
-				deviceInformationList2 = AppDataSerializer.SaveLayoutJsonFile(deviceInformationList2, true, SaveOthers, false);
+				DeviceInformationList newDeviceInformationList = this.UpdateLayoutFromDisplayInfo(deviceInformationList, null);
+				newDeviceInformationList = AppDataSerializer.SaveLayoutJsonFile(newDeviceInformationList, true, SaveOthers, false);
 				if (deviceInformationList != null)
-					deviceInformationList2.From = deviceInformationList.From;
+					newDeviceInformationList.From = deviceInformationList.From;
 				if (NeedSetDeviceList)
-					Instance.SetDeviceList(deviceInformationList2.DEVICE_LIST);
-				this.CheckWidthAndHeight(deviceInformationList2.DEVICE_LIST, "newDeviceInformationList");
-				return deviceInformationList2;
+					Instance.SetDeviceList(newDeviceInformationList.DEVICE_LIST);
+				this.CheckWidthAndHeight(newDeviceInformationList.DEVICE_LIST, "newDeviceInformationList");
+				return newDeviceInformationList;
 			}
 			catch (Exception ex)
 			{
@@ -4015,10 +4003,10 @@ namespace MultiControlApp.MultiControl
 							}
 							else
 							{
-								DeviceInformationList deviceInformationList2 = this.ReadLayoutJsonFile(true);
-								if (deviceInformationList2 != null)
+								DeviceInformationList storedLayout = this.ReadLayoutJsonFile(true);
+								if (storedLayout != null)
 								{
-									if (deviceInformationList2.DEVICE_LIST.Exists((DeviceInformation x) => x.DEVICE_ID.Equals(DeviceId)))
+									if (storedLayout.DEVICE_LIST.Exists((DeviceInformation x) => x.DEVICE_ID.Equals(DeviceId)))
 									{
 										isSameString = false;
 									}
@@ -4072,10 +4060,10 @@ namespace MultiControlApp.MultiControl
 				}
 			}
 
-			DeviceInformationList deviceInformationList2 = new DeviceInformationList(list, null, null);
+			DeviceInformationList otherDevicesLayout = new DeviceInformationList(list, null, null);
 			if (list.Count == 0)
-				deviceInformationList2 = null;
-			if (deviceInformationList2 != null)
+				otherDevicesLayout = null;
+			if (otherDevicesLayout != null)
 			{
 				if (readDeviceLayoutList != null)
 				{
@@ -4388,9 +4376,9 @@ namespace MultiControlApp.MultiControl
 		/// Every read passes through CheckHostOrientation, so a stored layout is adjusted to this
 		/// device's current size before use.
 		/// </summary>
-		public DeviceInformationList ReadLayoutJsonFile(bool flag)
+		public DeviceInformationList ReadLayoutJsonFile(bool fileChanged)
 		{
-			DeviceInformationList list = AppDataSerializer.ReadLayoutJsonFile(flag, "");
+			DeviceInformationList list = AppDataSerializer.ReadLayoutJsonFile(fileChanged, "");
 			list = CheckHostOrientation(list);
 			if (list != null)
 				Logger.Info(list.ToJson());
