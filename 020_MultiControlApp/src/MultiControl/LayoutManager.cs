@@ -1850,8 +1850,7 @@ namespace MultiControlApp.MultiControl
 							string debugcomf = "TargetGridList / ";
 							for (int k = 0; k < TargetGridList.Count; k++)
 							{
-								string text = debugcomf;
-								debugcomf = text + k.ToString() + ", " + TargetGridList[k].ToString() + " / ";
+								debugcomf = debugcomf + k.ToString() + ", " + TargetGridList[k].ToString() + " / ";
 							}
 							Logger.Info(debugcomf);
 							bool isOverlapped = false;

@@ -303,10 +303,10 @@ namespace MultiControl
             {
                 var addr = proxy.Split(":");
                 ap.ProxyAddress = addr[0];
-                int num = 0;
-                if (int.TryParse(addr[1], NumberStyles.Any, CultureInfo.InvariantCulture, out num) == true)
+                int proxyPort = 0;
+                if (int.TryParse(addr[1], NumberStyles.Any, CultureInfo.InvariantCulture, out proxyPort) == true)
                 {
-                    ap.ProxyPort = num;
+                    ap.ProxyPort = proxyPort;
                 }
                 else
                 {
