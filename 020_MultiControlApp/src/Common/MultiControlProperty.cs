@@ -89,7 +89,7 @@ namespace MultiControlApp.Common
             set
             {
                 lastLayout = value;
-                var data = (KEY_LAST_LAYOUT, (string)lastLayout);
+                var data = (KEY_LAST_LAYOUT, lastLayout);
                 UpdateProperty (data);
             }
         }
@@ -187,7 +187,7 @@ namespace MultiControlApp.Common
         {
             try
             {
-                Preference.Set(data.key, (object)data.value);
+                Preference.Set(data.key, data.value);
             }
             catch (Exception ex)
             {
@@ -199,7 +199,7 @@ namespace MultiControlApp.Common
         {
             try
             {
-                Preference.Set(data.key, (object)data.value);
+                Preference.Set(data.key, data.value);
             }
             catch (Exception ex)
             {

@@ -32,7 +32,7 @@ namespace MultiControlApp.ExternEvent
             int value = (int)data;
             Common.Logger.Debug($"{value}");
 
-            Vconf.SetInt(VCONF_KEY_CLIPBOARD_INSERTED, (int)value);
+            Vconf.SetInt(VCONF_KEY_CLIPBOARD_INSERTED, value);
         }
         public override void Dispose()
         {

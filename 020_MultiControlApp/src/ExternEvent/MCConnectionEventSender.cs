@@ -28,7 +28,7 @@ namespace MultiControlApp.ExternEvent
             int value = (int)data;
             Common.Logger.Debug($"{value}");
 
-            Vconf.SetInt(VCONF_KEY_MULTIVIEW_INFO, (int)value);
+            Vconf.SetInt(VCONF_KEY_MULTIVIEW_INFO, value);
         }
         public override void Dispose()
         {

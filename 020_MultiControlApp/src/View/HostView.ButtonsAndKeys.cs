@@ -43,10 +43,10 @@ namespace MultiControlApp.View
             foreach (DictionaryEntry pair in connectedDeviceIcons)
             {
                 string deviceId = pair.Key.ToString();
-                float X = (((ImageBox)pair.Value) as ImageBox).Position.X;
-                float Y = (((ImageBox)pair.Value) as ImageBox).Position.Y;
-                float width = (((ImageBox)pair.Value) as ImageBox).SizeWidth;
-                float height = (((ImageBox)pair.Value) as ImageBox).SizeHeight;
+                float X = ((ImageBox)pair.Value).Position.X;
+                float Y = ((ImageBox)pair.Value).Position.Y;
+                float width = ((ImageBox)pair.Value).SizeWidth;
+                float height = ((ImageBox)pair.Value).SizeHeight;
 
                 Tuple<float, float, float, float> temp = new Tuple<float, float, float, float>(X, Y, width, height);
 
