@@ -440,10 +440,10 @@ namespace MultiControlApp.MultiControl
 		/// </summary>
 		public void ConvertToMyScreen(int x, int y, out int cvX, out int cvY)
 		{
-			x = (int)Math.Round((double)((float)x / this.deviceLayoutScale));
-			y = (int)Math.Round((double)((float)y / this.deviceLayoutScale));
-			cvX = x + (int)Math.Round((double)((float)this.diffWithMySelf.X / this.deviceLayoutScale));
-			cvY = y + (int)Math.Round((double)((float)this.diffWithMySelf.Y / this.deviceLayoutScale));
+			x = (int)Math.Round(x / this.deviceLayoutScale);
+			y = (int)Math.Round(y / this.deviceLayoutScale);
+			cvX = x + (int)Math.Round(this.diffWithMySelf.X / this.deviceLayoutScale);
+			cvY = y + (int)Math.Round(this.diffWithMySelf.Y / this.deviceLayoutScale);
 		}
 
 		/// <summary>
@@ -2021,8 +2021,8 @@ namespace MultiControlApp.MultiControl
 							{
 								if (!LayoutManagerUtil.IsOverlapSelectedGrid(devicelist, TargetGridList, this.movePathList[centerOfSelectionIndex].Xdistance, this.movePathList[centerOfSelectionIndex].Ydistance) && LayoutManagerUtil.IsAlignedSelectedGrid(devicelist, TargetGridList, this.movePathList[centerOfSelectionIndex].Xdistance, this.movePathList[centerOfSelectionIndex].Ydistance))
 								{
-									offsetX = (double)this.movePathList[centerOfSelectionIndex].Xdistance;
-									offsetY = (double)this.movePathList[centerOfSelectionIndex].Ydistance;
+									offsetX = this.movePathList[centerOfSelectionIndex].Xdistance;
+									offsetY = this.movePathList[centerOfSelectionIndex].Ydistance;
 									break;
 								}
 							}
@@ -2157,7 +2157,7 @@ namespace MultiControlApp.MultiControl
 									this.moveDistanceLogic2List[j].DeviceIndex[index3]
 								}, this.selectedGridIndexList))
 										{
-											tempMoveDistanceLogic2 = tempMoveDistanceLogic2 + (double)Math.Abs(this.moveDistanceLogic2List[j].Xdistance[index3]) + (double)Math.Abs(this.moveDistanceLogic2List[j].Ydistance[index3]);
+											tempMoveDistanceLogic2 = tempMoveDistanceLogic2 + Math.Abs(this.moveDistanceLogic2List[j].Xdistance[index3]) + Math.Abs(this.moveDistanceLogic2List[j].Ydistance[index3]);
 										}
 									}
 
