@@ -52,7 +52,7 @@ namespace MultiControlApp.View
                 if (bridge.IsValidItemIndex(0, dataList.IndexOf(ItemToFind)))
                 {
                     Common.Logger.Info(dataList.IndexOf(ItemToFind) + "-> Connecting device tag");
-                    dataList[dataList.IndexOf(ItemToFind)].s = Resources.COM_TV_SID_CONNECTING_DOT_KR_BLANK;
+                    dataList[dataList.IndexOf(ItemToFind)].DeviceStatus = Resources.COM_TV_SID_CONNECTING_DOT_KR_BLANK;
                     Tts.Play(Resources.COM_TV_SID_CONNECTING_DOT_KR_BLANK);
                     bridge.NotifyDataChanged(0, dataList.IndexOf(ItemToFind), 1);
                 }
@@ -151,7 +151,7 @@ namespace MultiControlApp.View
                 {
                     Common.Logger.Info(dataList.IndexOf(ItemToFind) + "-> Connected device tag");
 
-                    dataList[dataList.IndexOf(ItemToFind)].s = Resources.COM_SID_CONNECTED;
+                    dataList[dataList.IndexOf(ItemToFind)].DeviceStatus = Resources.COM_SID_CONNECTED;
                     bridge.NotifyDataChanged(0, dataList.IndexOf(ItemToFind), 1);
 
                     // Connected rows come first, then rows are ordered by ordinal comparison of d.
@@ -159,12 +159,12 @@ namespace MultiControlApp.View
                     // disconnected, A connected, C connected] becomes [A, C, B].
                     dataList.Sort((x, y) =>
                     {
-                        if (x.s == Resources.COM_SID_CONNECTED && y.s != Resources.COM_SID_CONNECTED)
+                        if (x.DeviceStatus == Resources.COM_SID_CONNECTED && y.DeviceStatus != Resources.COM_SID_CONNECTED)
                             return -1;
-                        else if (x.s != Resources.COM_SID_CONNECTED && y.s == Resources.COM_SID_CONNECTED)
+                        else if (x.DeviceStatus != Resources.COM_SID_CONNECTED && y.DeviceStatus == Resources.COM_SID_CONNECTED)
                             return 1;
                         else
-                            return string.CompareOrdinal(x.d, y.d);
+                            return string.CompareOrdinal(x.DeviceName, y.DeviceName);
                     });
 
                     // Sorting can move any row, so every index is refreshed, not just the changed
@@ -229,19 +229,19 @@ namespace MultiControlApp.View
                 {
                     Common.Logger.Info(dataList.IndexOf(ItemToFind) + "-> Disconnected device tag");
 
-                    dataList[dataList.IndexOf(ItemToFind)].s = Resources.COM_MIS_TEXT_DISCONNECTED_P;
+                    dataList[dataList.IndexOf(ItemToFind)].DeviceStatus = Resources.COM_MIS_TEXT_DISCONNECTED_P;
                     bridge.NotifyDataChanged(0, dataList.IndexOf(ItemToFind), 1);
 
                     dataList.Sort((x, y) =>
                     {
                         // Check if either item has a "connected" state
-                        if (x.s == Resources.COM_SID_CONNECTED && y.s != Resources.COM_SID_CONNECTED)
+                        if (x.DeviceStatus == Resources.COM_SID_CONNECTED && y.DeviceStatus != Resources.COM_SID_CONNECTED)
                             return -1;
-                        else if (x.s != Resources.COM_SID_CONNECTED && y.s == Resources.COM_SID_CONNECTED)
+                        else if (x.DeviceStatus != Resources.COM_SID_CONNECTED && y.DeviceStatus == Resources.COM_SID_CONNECTED)
                             return 1;
                         else
                             // If both items have the same or no connection state, sort alphabetically
-                            return string.CompareOrdinal(x.d, y.d);
+                            return string.CompareOrdinal(x.DeviceName, y.DeviceName);
                     });
 
                     for (int i = 0; i < dataList.Count; i++)
@@ -279,7 +279,7 @@ namespace MultiControlApp.View
                 // toast then depends on the bridge rejecting that index.
                 if (bridge.IsValidItemIndex(0, dataList.IndexOf(ItemToFind)))
                 {
-                    var osd = OSDTextHelper.DeviceIsDisconnectedText(dataList[dataList.IndexOf(ItemToFind)].d);
+                    var osd = OSDTextHelper.DeviceIsDisconnectedText(dataList[dataList.IndexOf(ItemToFind)].DeviceName);
                     ToastPopup.Instance.Show(osd);
                     Tts.Play(osd);
                 }
@@ -345,7 +345,7 @@ namespace MultiControlApp.View
             {
                 if (ItemToFind != null)
                 {
-                    ItemToFind.s = Resources.COM_MIS_TEXT_DISCONNECTED_P;
+                    ItemToFind.DeviceStatus = Resources.COM_MIS_TEXT_DISCONNECTED_P;
                     bridge.NotifyDataChanged(0, dataList.IndexOf(ItemToFind), 1);
                 }
             }

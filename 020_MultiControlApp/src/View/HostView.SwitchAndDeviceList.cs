@@ -401,7 +401,7 @@ namespace MultiControlApp.View
                             // e.ItemIndex indexes dataList directly, so the list must show one
                             // group in dataList order. Any status other than the disconnected text
                             // is treated as connected and leads to a disconnect.
-                            if (dataList[(int)e.ItemIndex].s == Resources.COM_MIS_TEXT_DISCONNECTED_P)
+                            if (dataList[(int)e.ItemIndex].DeviceStatus == Resources.COM_MIS_TEXT_DISCONNECTED_P)
                             {
                                 // At three or more connected devices, a toast is shown and no
                                 // request is sent.
@@ -412,7 +412,7 @@ namespace MultiControlApp.View
                                 }
 
                                 Logger.Info("Attempting to connect");
-                                McfProxy.Instance.RequestConnection(dataList[(int)e.ItemIndex].a, GestureConnector.GestureDirection.None);
+                                McfProxy.Instance.RequestConnection(dataList[(int)e.ItemIndex].Address, GestureConnector.GestureDirection.None);
                             }
                             else
                             {
@@ -420,7 +420,7 @@ namespace MultiControlApp.View
                                 // Set before Disconnect so later clicks are rejected until the
                                 // flag is reset.
                                 isDisConnectClicked = 1;
-                                McfAgent.Instance.Disconnect(dataList[(int)e.ItemIndex].a);
+                                McfAgent.Instance.Disconnect(dataList[(int)e.ItemIndex].Address);
                             }
                                                        
                         }

@@ -83,7 +83,7 @@ namespace MultiControlApp.View
                     {
                         if (discoveredDeviceTags.ContainsKey(deviceID)){
                             ItemData item = (ItemData)discoveredDeviceTags[deviceID];
-                            name = item.d;
+                            name = item.DeviceName;
                         }
                     }
 

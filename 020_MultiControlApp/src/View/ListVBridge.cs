@@ -8,8 +8,8 @@ using Tizen.TV.FLUX;
 namespace MultiControlApp.View
 {
     /// <summary>
-    /// The constructor stores DeviceName in d, DeviceStatus in s, DeviceType in t and Address in a;
-    /// itemIndex is not stored.
+    /// The constructor stores each argument in the property of the same name; itemIndex is not
+    /// stored.
     /// </summary>
     class ItemData
     {
@@ -20,19 +20,19 @@ namespace MultiControlApp.View
         public bool Disabled { get; set; } = false;
 
         public string TextString { get; set; }
-        public string d { get; set; }
-        public string a { get; set; }
-        public string s { get; set; }
-        public string t { get; set; }
+        public string DeviceName { get; set; }
+        public string Address { get; set; }
+        public string DeviceStatus { get; set; }
+        public string DeviceType { get; set; }
 
         public string ResourceURL { get; private set; }
 
-        public ItemData(int itemIndex, string DeviceName, string DeviceStatus, string DeviceType, string Address)
+        public ItemData(int itemIndex, string deviceName, string deviceStatus, string deviceType, string address)
         {
-            d = DeviceName;
-            s = DeviceStatus;
-            t = DeviceType;
-            a = Address;
+            DeviceName = deviceName;
+            DeviceStatus = deviceStatus;
+            DeviceType = deviceType;
+            Address = address;
         }
     }
 
@@ -84,21 +84,21 @@ namespace MultiControlApp.View
             if (itemView is TextTileSingleLine)
             {
                 ItemData data = mDatas[groupIndex][itemIndex];
-                ((TextTileSingleLine)itemView).MainImageResourceURL = Common.MCResourceManager.Instance.GetDeviceIconPath(data.t);
+                ((TextTileSingleLine)itemView).MainImageResourceURL = Common.MCResourceManager.Instance.GetDeviceIconPath(data.DeviceType);
                 // Names tiles by position, e.g. "Item0-2" for group 0, item 2.
                 itemView.Name = "Item" + groupIndex.ToString() + "-" + itemIndex.ToString();
                 itemView.Focusable = true;
                 ((TextTileSingleLine)itemView).UnitSizeHeight = 10;
                 ((TextTileSingleLine)itemView).LayoutParam.WidthResizePolicy = ResizePolicyTypes.AUTO_FIT;
                 ((TextTileSingleLine)itemView).LayoutParam.HeightResizePolicy = ResizePolicyTypes.LIST;
-                ((TextTileSingleLine)itemView).MainText = data.d;
-                ((TextTileSingleLine)itemView).SubText1 = data.s;
+                ((TextTileSingleLine)itemView).MainText = data.DeviceName;
+                ((TextTileSingleLine)itemView).SubText1 = data.DeviceStatus;
                 if (((TextTileSingleLine)itemView).GetElement("MainImage") is ImageBox)
                 {
                     ((ImageBox)((TextTileSingleLine)itemView).GetElement("MainImage")).ThemeOverlayColorPreset = "CP_Info1100";
                     ((ImageBox)((TextTileSingleLine)itemView).GetElement("MainImage")).UseOverlayColor = true;
                 }
-                // Runs after SubText1 is set, so the colour follows data.s. The connected text
+                // Runs after SubText1 is set, so the colour follows data.DeviceStatus. The connected text
                 // gets the point colour, and every other status gets the info colour.
                 if (((TextTileSingleLine)itemView).GetElement("SubText1") is TextBox t2Box)
                 {
@@ -245,12 +245,12 @@ namespace MultiControlApp.View
                    (ItemData x, ItemData y) =>
                    {
                        // For ordering the item as per connection status, give priority to the connected devices
-                       if (x.s == MultiControlAppResources.TextResources.Resources.COM_SID_CONNECTED && y.s != MultiControlAppResources.TextResources.Resources.COM_SID_CONNECTED)
+                       if (x.DeviceStatus == MultiControlAppResources.TextResources.Resources.COM_SID_CONNECTED && y.DeviceStatus != MultiControlAppResources.TextResources.Resources.COM_SID_CONNECTED)
                            return -1;
-                       else if (x.s != MultiControlAppResources.TextResources.Resources.COM_SID_CONNECTED && y.s == MultiControlAppResources.TextResources.Resources.COM_SID_CONNECTED)
+                       else if (x.DeviceStatus != MultiControlAppResources.TextResources.Resources.COM_SID_CONNECTED && y.DeviceStatus == MultiControlAppResources.TextResources.Resources.COM_SID_CONNECTED)
                            return 1;
                        else
-                           return String.CompareOrdinal(x.d, y.d);
+                           return String.CompareOrdinal(x.DeviceName, y.DeviceName);
                    });
             NotifyDataReset();
         }
