@@ -218,8 +218,8 @@ namespace MultiControlApp.MultiControl
                 LayoutParam = CreateLayoutParam()
             };
 
-            // The 144 here must match widthUnitSize, giving 138 units beside the arrow.
-            int marginTotalWidth = 144-6;
+            // The full width less 6, giving 138 units beside the arrow.
+            int marginTotalWidth = widthUnitSize-6;
             Layout arrowMarginLayout = CreateLayout("ArrowMarginL", marginTotalWidth, heightUnitSize);
 
             switch (connectingDirection)
