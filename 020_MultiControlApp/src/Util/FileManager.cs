@@ -374,10 +374,10 @@ namespace MultiControlApp.Util
 
                 // An exception in the first folder skips this one too, because both share one
                 // catch.
-                DirectoryInfo directory2 = new DirectoryInfo(LocalFolder + "/FileFolder");
-                if (directory2.Exists)
+                DirectoryInfo fileFolder = new DirectoryInfo(LocalFolder + "/FileFolder");
+                if (fileFolder.Exists)
                 {
-                    foreach (FileInfo file in directory2.EnumerateFiles())
+                    foreach (FileInfo file in fileFolder.EnumerateFiles())
                     {
                         if ((DateTime.Now - file.CreationTime).Days > 1)
                         {

@@ -242,18 +242,18 @@ namespace MultiControlApp.View
                 foreach (string key in connected_device_hashmap.Keys)
                 {
                     Logger.Info(connected_device_hashmap[key]?.ToString() + " " + key + " myself connected");
-                    DeviceInfo d2 = McfProxy.Instance.GetConnectedDeviceInfo(key);
+                    DeviceInfo connectedDevice = McfProxy.Instance.GetConnectedDeviceInfo(key);
 
                     // Any exception in this block is logged as "duplicate", including
                     // Hashtable.Add rejecting a DeviceId already present. Because Add comes first,
                     // a rejected device is never added to the list.
                     try
                     {
-                        ItemData itemdata3 = new ItemData(0, d2.Name, TextResources.COM_SID_CONNECTED, d2.Type, d2.Address);
-                        discoveredDeviceTags.Add(d2.DeviceId, itemdata3);
+                        ItemData itemdata = new ItemData(0, connectedDevice.Name, TextResources.COM_SID_CONNECTED, connectedDevice.Type, connectedDevice.Address);
+                        discoveredDeviceTags.Add(connectedDevice.DeviceId, itemdata);
                         // Rows are inserted at index 0, which shifts every other row down by one.
                         // That is why every index is then marked as changed.
-                        bridge.AddData(0, itemdata3);
+                        bridge.AddData(0, itemdata);
                         bridge.NotifyDataAdded(0, 1);
                         listDevice.UpdateLayout();
                         for (int i = 0; i < dataList.Count; i++)
