@@ -572,22 +572,22 @@ namespace MultiControlApp.MultiControl
 				}
 				if (deviceInformationList != null)
 				{
-					GestureConnector.GestureDirection isHorizontalMove = McfAgent.Instance.gestureDirection;
+					GestureConnector.GestureDirection moveDirection = McfAgent.Instance.gestureDirection;
 					Logger.Info(string.Format("last Gesture Direction - {0}", McfAgent.Instance.gestureDirection));
 					// With exactly two connected devices and no gesture, the new device goes to
 					// the side opposite one that already touches this device's right edge.
-					if (McfAgent.Instance.connectedDevices.Count == 2 && isHorizontalMove == GestureConnector.GestureDirection.None)
+					if (McfAgent.Instance.connectedDevices.Count == 2 && moveDirection == GestureConnector.GestureDirection.None)
 					{
 						if (this.CheckConnectedDeviceIsRight(list))
 						{
-							isHorizontalMove = GestureConnector.GestureDirection.Left;
+							moveDirection = GestureConnector.GestureDirection.Left;
 						}
 						else
 						{
-							isHorizontalMove = GestureConnector.GestureDirection.Right;
+							moveDirection = GestureConnector.GestureDirection.Right;
 						}
 					}
-					if (isHorizontalMove == GestureConnector.GestureDirection.None || isHorizontalMove == GestureConnector.GestureDirection.Right)
+					if (moveDirection == GestureConnector.GestureDirection.None || moveDirection == GestureConnector.GestureDirection.Right)
 					{
 						// maxX starts at 0, so base entries whose RIGHT is at or below 0 are never
 						// picked. If all are, the shift is taken from 0,0.
@@ -621,7 +621,7 @@ namespace MultiControlApp.MultiControl
 							list.Add(new DeviceInformation(deviceInformationList.DEVICE_LIST[k], shiftX, shiftY));
 						}
 					}
-					else if (isHorizontalMove == GestureConnector.GestureDirection.Left)
+					else if (moveDirection == GestureConnector.GestureDirection.Left)
 					{
 						int minX = 10000;
 						int minY = 0;
@@ -652,7 +652,7 @@ namespace MultiControlApp.MultiControl
 							list.Add(new DeviceInformation(deviceInformationList.DEVICE_LIST[k], shiftX, shiftY));
 						}
 					}
-					isHorizontalMove = GestureConnector.GestureDirection.None;
+					moveDirection = GestureConnector.GestureDirection.None;
 					// Cleared so the next call does not place another device by the same gesture.
 					McfAgent.Instance.gestureDirection = GestureConnector.GestureDirection.None;
 				}
@@ -1023,8 +1023,8 @@ namespace MultiControlApp.MultiControl
 			List<int> panelLengthSum = new List<int>();
 			for (int i = 0; i < crossAreaCount; i++)
 			{
-				AreaDirection craossAreaDirection2 = this.crossAreaList[i].direction;
-				this.Hashify[(int)craossAreaDirection2]++;
+				AreaDirection crossAreaDirection = this.crossAreaList[i].direction;
+				this.Hashify[(int)crossAreaDirection]++;
 				int offset;
 				if (this.crossAreaList[i].end.Y == this.crossAreaList[i].start.Y)
 				{
@@ -1045,7 +1045,7 @@ namespace MultiControlApp.MultiControl
 				{
 					panelLengthSum.Add(Math.Max(this.crossAreaList[i].end.X - this.crossAreaList[i].start.X, offset));
 				}
-				this.Hash_crossarea_sum[(int)craossAreaDirection2] += panelLengthSum[i];
+				this.Hash_crossarea_sum[(int)crossAreaDirection] += panelLengthSum[i];
 			}
 			for (int j = 0; j < crossAreaCount; j++)
 			{
