@@ -1278,8 +1278,7 @@ namespace MultiControlApp.MultiControl
 						}
 					}
 				}
-				bool prbuild = list.Count < this.deviceCount;
-				if (prbuild)
+				if (list.Count < this.deviceCount)
 				{
 					if (!LayoutManagerUtil.IsAlignedSelectedGrid(devicelist, list, 0.0, 0.0))
 					{
