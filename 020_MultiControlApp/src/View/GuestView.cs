@@ -82,7 +82,7 @@ namespace MultiControlApp.View
         public ButtonBasicText buttonAbout;
         ButtonBasicText buttonOk;
         #endregion // Button
-        Tooltip tooltipArray;
+        Tooltip tooltip;
         bool loginState = false;
         private bool isVoiceGuideForMultiControlButtonEnable = false;
         private UpdatingPopup cancelpopup;
@@ -164,14 +164,14 @@ namespace MultiControlApp.View
                 // values leave the tooltip unchanged. A new Tooltip is built each time.
                 if (iValue == 0)
                 {
-                    tooltipArray = new Tooltip("C_TooltipSingleLine_01", "Sign in");
-                    iconButton.AttachTooltip(tooltipArray, (RTL) ? Tooltip.ArrowImagePosition.LEFT : Tooltip.ArrowImagePosition.RIGHT);
+                    tooltip = new Tooltip("C_TooltipSingleLine_01", "Sign in");
+                    iconButton.AttachTooltip(tooltip, (RTL) ? Tooltip.ArrowImagePosition.LEFT : Tooltip.ArrowImagePosition.RIGHT);
                 }
                 
                 if (iValue == 1)
                 {
-                    tooltipArray = new Tooltip("C_TooltipSingleLine_01", sValue);
-                    iconButton.AttachTooltip(tooltipArray, (RTL) ? Tooltip.ArrowImagePosition.LEFT : Tooltip.ArrowImagePosition.RIGHT);
+                    tooltip = new Tooltip("C_TooltipSingleLine_01", sValue);
+                    iconButton.AttachTooltip(tooltip, (RTL) ? Tooltip.ArrowImagePosition.LEFT : Tooltip.ArrowImagePosition.RIGHT);
                 }
 
             }
@@ -477,8 +477,8 @@ namespace MultiControlApp.View
             }
 
             // The tooltip arrow points left in right-to-left layouts and right otherwise.
-            tooltipArray = new Tooltip("C_TooltipSingleLine_01", iconButton.Name);
-            iconButton.AttachTooltip(tooltipArray, (RTL) ? Tooltip.ArrowImagePosition.LEFT : Tooltip.ArrowImagePosition.RIGHT);
+            tooltip = new Tooltip("C_TooltipSingleLine_01", iconButton.Name);
+            iconButton.AttachTooltip(tooltip, (RTL) ? Tooltip.ArrowImagePosition.LEFT : Tooltip.ArrowImagePosition.RIGHT);
 
             TopComponent = new TextBox("C_TextBoxSingleLine_01")
             {

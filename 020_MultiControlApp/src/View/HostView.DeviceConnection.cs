@@ -360,13 +360,13 @@ namespace MultiControlApp.View
             Common.Logger.Info("status " + status.ToString() + " account " + (string)data);
             if (status == SsoLoginStatus.Logout)
             {
-                tooltipArray = new Tooltip("C_TooltipSingleLine_01", "Sign in");
-                iconButton.AttachTooltip(tooltipArray, RTL ? Tooltip.ArrowImagePosition.RIGHT : Tooltip.ArrowImagePosition.LEFT);
+                tooltip = new Tooltip("C_TooltipSingleLine_01", "Sign in");
+                iconButton.AttachTooltip(tooltip, RTL ? Tooltip.ArrowImagePosition.RIGHT : Tooltip.ArrowImagePosition.LEFT);
             }
             if (status == SsoLoginStatus.Login)
             {
-                tooltipArray = new Tooltip("C_TooltipSingleLine_01", (string)data);
-                iconButton.AttachTooltip(tooltipArray, RTL ? Tooltip.ArrowImagePosition.RIGHT : Tooltip.ArrowImagePosition.LEFT);
+                tooltip = new Tooltip("C_TooltipSingleLine_01", (string)data);
+                iconButton.AttachTooltip(tooltip, RTL ? Tooltip.ArrowImagePosition.RIGHT : Tooltip.ArrowImagePosition.LEFT);
             }
         }
 

@@ -114,10 +114,10 @@ namespace MultiControlApp.View
             iconButton.Name = loginState ? loginId : "Sign in";
             // The tooltip is built from the button name at this point, so it shows the login ID or
             // "Sign in" as resolved above.
-            tooltipArray = new Tooltip("C_TooltipSingleLine_01", iconButton.Name);
+            tooltip = new Tooltip("C_TooltipSingleLine_01", iconButton.Name);
             // In right-to-left layouts the tooltip arrow is placed on the right instead of the
             // left.
-            iconButton.AttachTooltip(tooltipArray, RTL ? Tooltip.ArrowImagePosition.Right : Tooltip.ArrowImagePosition.Left);
+            iconButton.AttachTooltip(tooltip, RTL ? Tooltip.ArrowImagePosition.Right : Tooltip.ArrowImagePosition.Left);
 
             TopComponent = new TextBox("C_TextBoxSingleLine_01")
             {

@@ -117,7 +117,7 @@ namespace MultiControlApp.View
         private Loading loading;
 
         private bool loginState;
-        private Tooltip tooltipArray;
+        private Tooltip tooltip;
         private Tooltip tooltipApplyButton;
         private Tooltip tooltipResetButton;
         private TextBox NoDeviceFound;
