@@ -459,8 +459,8 @@ namespace Tizen.TV.Service.ViewPlugin.Page
                 FSLogger.DebugC($"FinishMoving item={tile?.ID} previous={previousData?.ID}");
                 // The group list is read again on every pass, because each MoveTile changes the
                 // model.
-                List<TileViewModel> list2 = new List<TileViewModel>(GetGroupList());
-                MoveTile(list2[groupIndex].Tile, previousData, tile);
+                List<TileViewModel> groupList = new List<TileViewModel>(GetGroupList());
+                MoveTile(groupList[groupIndex].Tile, previousData, tile);
                 // Each following tile goes right after the one placed before it.
                 previousData = tile;
             }
