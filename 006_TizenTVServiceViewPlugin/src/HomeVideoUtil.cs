@@ -150,9 +150,9 @@ namespace Tizen.TV.Service.ViewPlugin
                     // caught below and also yields false. Invalid means the ATSC 3.0 flag is 1 and
                     // the certificate-valid tag is 0, for example 1 and 0 gives true, 1 and 1
                     // gives false.
-                    bool flag1 = ((int)flagAtsc30 == 1);
-                    bool flag2 = ((int)is30CertValid == 0);
-                    return flag1 && flag2;
+                    bool isAtsc30 = ((int)flagAtsc30 == 1);
+                    bool isCertInvalid = ((int)is30CertValid == 0);
+                    return isAtsc30 && isCertInvalid;
                 }
             }
             catch (Exception e)
