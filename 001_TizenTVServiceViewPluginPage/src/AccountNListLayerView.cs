@@ -373,7 +373,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
             // With no view model or no children, the width is 0.
             if (vm == null || vm.GetTotalChildCount() == 0)
             {
-                return (int)0;
+                return 0;
             }
             return (int)(StyleData.ExpectedWidth + StyleData.ListLeftPadding * 2 + (StyleData.ExpectedWidth + StyleData.ItemGap) * (vm.GetTotalChildCount() - 1));
         }

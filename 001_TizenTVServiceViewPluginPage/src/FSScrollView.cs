@@ -255,7 +255,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
                                                                         j == firstVisibleItemIndex);
                             
 
-                            element.ControlLayer(command, new CommandArgs((bool)(isVisible), showingItem));
+                            element.ControlLayer(command, new CommandArgs(isVisible, showingItem));
 
                             // A layer keeps its real resources only while the view is shown and
                             // the layer is near the focus, among its group's first four items,

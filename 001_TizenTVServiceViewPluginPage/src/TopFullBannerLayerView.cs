@@ -203,7 +203,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
             if (LastFocusItemIndex < tileViewList.Count)
             {
                 LayerFocusGained();
-                Tile_FocusGained(tileViewList[(int)LastFocusItemIndex]);
+                Tile_FocusGained(tileViewList[LastFocusItemIndex]);
             }
         }
 
@@ -211,7 +211,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
         {
             if (LastFocusItemIndex < tileViewList.Count)
             {
-                Tile_FocusLost(tileViewList[(int)LastFocusItemIndex]);
+                Tile_FocusLost(tileViewList[LastFocusItemIndex]);
             }
             // Resetting isFirst makes the next focus gain announce the list again.
             isFirst = true;
@@ -290,11 +290,11 @@ namespace Tizen.TV.Service.ViewPlugin.Page
                 {
                     if (banner.HasFocus())
                     {
-                        Tile_FocusLost(tileViewList[(int)LastFocusItemIndex]);
+                        Tile_FocusLost(tileViewList[LastFocusItemIndex]);
                     }
                     if (DisplayedOnScreen)
                     {
-                        TileViewModel tileViewModel = vm.GetTileViewModel(tileViewList[(int)LastFocusItemIndex].GroupIndex, tileViewList[(int)LastFocusItemIndex].ItemIndex);
+                        TileViewModel tileViewModel = vm.GetTileViewModel(tileViewList[LastFocusItemIndex].GroupIndex, tileViewList[LastFocusItemIndex].ItemIndex);
                         TileVisibilityChanged(tileViewModel?.Tile, false);
                     }
                 }
@@ -305,11 +305,11 @@ namespace Tizen.TV.Service.ViewPlugin.Page
                 {
                     if (banner.HasFocus())
                     {
-                        Tile_FocusGained(tileViewList[(int)LastFocusItemIndex]);
+                        Tile_FocusGained(tileViewList[LastFocusItemIndex]);
                     }
                     if (DisplayedOnScreen)
                     {
-                        TileViewModel tileViewModel = vm.GetTileViewModel(tileViewList[(int)LastFocusItemIndex].GroupIndex, tileViewList[(int)LastFocusItemIndex].ItemIndex);
+                        TileViewModel tileViewModel = vm.GetTileViewModel(tileViewList[LastFocusItemIndex].GroupIndex, tileViewList[LastFocusItemIndex].ItemIndex);
                         TileVisibilityChanged(tileViewModel?.Tile, true);
                     }
                 }
@@ -598,7 +598,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
             // state as its visibility.
             if (result && tileViewList.Count > LastFocusItemIndex)
             {
-                TileViewModel tileViewModel = vm.GetTileViewModel(tileViewList[(int)LastFocusItemIndex].GroupIndex, tileViewList[(int)LastFocusItemIndex].ItemIndex);
+                TileViewModel tileViewModel = vm.GetTileViewModel(tileViewList[LastFocusItemIndex].GroupIndex, tileViewList[LastFocusItemIndex].ItemIndex);
                 TileVisibilityChanged(tileViewModel?.Tile, DisplayedOnScreen);
             }
 
@@ -633,7 +633,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
 
         public override ListViewModel.Position GetListPosition()
         {
-            return new ListViewModel.Position(LastFocusGroupIndex, (int)LastFocusItemIndex, LastFocusOffset);
+            return new ListViewModel.Position(LastFocusGroupIndex, LastFocusItemIndex, LastFocusOffset);
         }
 
         protected override void OnInsertTile(int groupIndex, int itemIndex, TileViewModel tile, bool isPrecreation = false)
