@@ -245,7 +245,7 @@ namespace Tizen.TV.Service.ViewPlugin
             VPATLogger.Info("");
             // France always supports update notifications. Other countries support them only when
             // the config value is "1".
-            if (((string)(Countrycode) == "FR") || (!string.IsNullOrEmpty(IsUpdateNotification) && IsUpdateNotification == "1"))
+            if ((Countrycode == "FR") || (!string.IsNullOrEmpty(IsUpdateNotification) && IsUpdateNotification == "1"))
             {
                 VPATLogger.Info("This country supports UpdateNotification.");
                 return true;
