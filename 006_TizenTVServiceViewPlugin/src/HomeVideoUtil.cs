@@ -205,8 +205,7 @@ namespace Tizen.TV.Service.ViewPlugin
 
                     // Locked only when the mode's numeric value is 1. Every other value counts as
                     // unlocked.
-                    bool ret2 = ((int)isLockedChannel == 1);
-                    return ret2;
+                    return (int)isLockedChannel == 1;
                 }
             }
             catch (Exception e)
