@@ -135,7 +135,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
             {
                 blurViewWrapperLayout.UnitSizeHeight = StyleData.LayerHeight;
                 // This is 0 when there are no children, so an empty list shows no frosted area.
-                blurViewWrapperLayout.UnitSizeWidth = GetBluerWidth();
+                blurViewWrapperLayout.UnitSizeWidth = GetBlurWidth();
                 blurViewWrapperLayout.UpdateLayout();
 
                 blurView = new BlurView(BlurView.BlurViewType.Frosted, BlurView.BlurViewStyle.CarDark);
@@ -155,7 +155,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
             }
             else
             {
-                blurViewWrapperLayout.UnitSizeWidth = GetBluerWidth();
+                blurViewWrapperLayout.UnitSizeWidth = GetBlurWidth();
                 blurViewWrapperLayout.UpdateLayout();
                 blurView.UnitSizeWidth = blurViewWrapperLayout.UnitSizeWidth;
             }
@@ -368,7 +368,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
         /// (105 * 2) = 330. The padding is counted twice because the list uses ListLeftPadding on
         /// both the left and the right.
         /// </summary>
-        private int GetBluerWidth()
+        private int GetBlurWidth()
         {
             // With no view model or no children, the width is 0.
             if (vm == null || vm.GetTotalChildCount() == 0)
