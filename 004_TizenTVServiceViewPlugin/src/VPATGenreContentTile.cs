@@ -75,25 +75,25 @@ namespace Tizen.TV.Service.ViewPlugin
 
             // These ids must match the keys passed to AddToElementTree in the presets below. A
             // missing element leaves its field null, and the later null checks skip it.
-            Layout element1 = (imageCard.GetElement("1-2") as Layout);
-            if (element1 != null)
+            Layout layoutCardBg = (imageCard.GetElement("1-2") as Layout);
+            if (layoutCardBg != null)
             {
-                cardBg = element1;
+                cardBg = layoutCardBg;
             }
-            ImageBox element2 = (imageCard.GetElement("1-2-1") as ImageBox);
-            if (element2 != null)
+            ImageBox imageBoxCard = (imageCard.GetElement("1-2-1") as ImageBox);
+            if (imageBoxCard != null)
             {
-                cardImage = element2;
+                cardImage = imageBoxCard;
             }
-            Layout element3 = (imageCard.GetElement("1-2-2") as Layout);
-            if (element3 != null)
+            Layout layoutTextBg = (imageCard.GetElement("1-2-2") as Layout);
+            if (layoutTextBg != null)
             {
-                textBg = element3;
+                textBg = layoutTextBg;
             }
-            TextBox element4 = (imageCard.GetElement("1-2-2-1") as TextBox);
-            if (element4 != null)
+            TextBox textBoxTitle = (imageCard.GetElement("1-2-2-1") as TextBox);
+            if (textBoxTitle != null)
             {
-                appTitle = element4;
+                appTitle = textBoxTitle;
             }
 
             imageCard.LayoutParam.WidthResizePolicy = ResizePolicyTypes.AllowDownOnly;
@@ -362,7 +362,7 @@ namespace Tizen.TV.Service.ViewPlugin
             {
                 // The base constructor runs first, so the image, text layout and title ("1-2-1",
                 // "1-2-2", "1-2-2-1") are added before their container "1-2".
-                Layout element12 = new Layout(LayoutTypes.FlexLayout)
+                Layout layoutCardBg = new Layout(LayoutTypes.FlexLayout)
                 {
                     UnitSize = new UnitSize(VPATCommonDefine.GENRE_CATEGORY_TILE_W,
                      VPATCommonDefine.GENRE_CATEGORY_TILE_H),
@@ -371,16 +371,16 @@ namespace Tizen.TV.Service.ViewPlugin
                 // either case.
                 if (Position.PivotPointCenter != null)
                 {
-                    element12.PivotPoint = Position.PivotPointCenter;
+                    layoutCardBg.PivotPoint = Position.PivotPointCenter;
                 }
-                element12.ParentOrigin = Position.ParentOriginCenter;
-                element12.PositionUsesPivotPoint = true;
-                element12.LayoutParam.Align = Aligns.MiddleCenter;
+                layoutCardBg.ParentOrigin = Position.ParentOriginCenter;
+                layoutCardBg.PositionUsesPivotPoint = true;
+                layoutCardBg.LayoutParam.Align = Aligns.MiddleCenter;
                 // Leaves 2 units on the left and right, and 2 between the picture and the text
                 // area.
-                element12.LayoutParam.Padding.Left = element12.LayoutParam.Padding.Right = 2;
-                element12.LayoutParam.ItemGap = 2;
-                AddToElementTree("1-2", element12);
+                layoutCardBg.LayoutParam.Padding.Left = layoutCardBg.LayoutParam.Padding.Right = 2;
+                layoutCardBg.LayoutParam.ItemGap = 2;
+                AddToElementTree("1-2", layoutCardBg);
             }
         }
 
@@ -394,39 +394,39 @@ namespace Tizen.TV.Service.ViewPlugin
             /// </summary>
             public CardCustomPresetBase()
             {
-                ImageBox image1 = new ImageBox
+                ImageBox imageBoxCard = new ImageBox
                 {
                     UnitSize = new UnitSize(VPATCommonDefine.GENRE_CATEGORY_IMAGE_W, VPATCommonDefine.GENRE_CATEGORY_IMAGE_H),
                     ScaleType = ImageBox.ScaleTypes.CenterCrop,
                 };
                 // A pressed tile dims its picture to 65% opacity, and the basic state restores it
                 // to full.
-                image1.UpdateStateProperty(StateUtility.Pressed, "Opacity", 0.65f);
-                image1.UpdateStateProperty(StateUtility.Basic, "Opacity", 1.0f);
-                AddToElementTree("1-2-1", image1);
+                imageBoxCard.UpdateStateProperty(StateUtility.Pressed, "Opacity", 0.65f);
+                imageBoxCard.UpdateStateProperty(StateUtility.Basic, "Opacity", 1.0f);
+                AddToElementTree("1-2-1", imageBoxCard);
 
-                Layout layout51 = new Layout(LayoutTypes.FlexLayout)
+                Layout layoutTextBg = new Layout(LayoutTypes.FlexLayout)
                 {
                     UnitSize = new UnitSize(VPATCommonDefine.GENRE_CATEGORY_TEXT_W, VPATCommonDefine.GENRE_CATEGORY_TEXT_H),
                 };
                 // The text area is padded 2 units on the right only, so the title can be cut with
                 // an ellipsis before the edge.
-                layout51.LayoutParam.Padding.Left = 0;
-                layout51.LayoutParam.Padding.Right = 2;
-                AddToElementTree("1-2-2", layout51);
+                layoutTextBg.LayoutParam.Padding.Left = 0;
+                layoutTextBg.LayoutParam.Padding.Right = 2;
+                AddToElementTree("1-2-2", layoutTextBg);
 
-                TextBox textBox1 = new TextBox("C_TextBoxSingleLine_01")
+                TextBox textBoxTitle = new TextBox("C_TextBoxSingleLine_01")
                 {
                     Text = "",
                     UnitSize = new UnitSize(VPATCommonDefine.GENRE_CATEGORY_TEXT_W, VPATCommonDefine.GENRE_CATEGORY_TEXT_H),
                     OverflowOption = TextBox.OverflowOptions.Ellipsize,
                     PointSize = Constant.T24,
                 };
-                textBox1.ThemeColor["TextColor"].ColorPreset = VPATCommonDefine.TEXT_COLOR_PRESET_INFO_1100;
-                textBox1.TextWeight = VPATCommonDefine.FONT_TYPE_600;
-                textBox1.TextWeight = "QuavilorOneUI_600";
+                textBoxTitle.ThemeColor["TextColor"].ColorPreset = VPATCommonDefine.TEXT_COLOR_PRESET_INFO_1100;
+                textBoxTitle.TextWeight = VPATCommonDefine.FONT_TYPE_600;
+                textBoxTitle.TextWeight = "QuavilorOneUI_600";
 
-                AddToElementTree("1-2-2-1", textBox1);
+                AddToElementTree("1-2-2-1", textBoxTitle);
             }
         }
     }

@@ -68,16 +68,16 @@ namespace Tizen.TV.Service.ViewPlugin
                 title.ThemeBackgroundColorPreset = VPATCommonDefine.TEXT_COLOR_PRESET_PLANE_230;
             }
 
-            Layout layout1 = imageCard.GetElement("1-2") as Layout;
-            if (layout1 != null)
+            Layout layoutCardBg = imageCard.GetElement("1-2") as Layout;
+            if (layoutCardBg != null)
             {
-                this.cardBg = layout1;
+                this.cardBg = layoutCardBg;
             }
 
-            ImageBox imageBox1 = imageCard.GetElement("1-2-1") as ImageBox;
-            if (imageBox1 != null)
+            ImageBox imageBoxCard = imageCard.GetElement("1-2-1") as ImageBox;
+            if (imageBoxCard != null)
             {
-                this.cardImage = imageBox1;
+                this.cardImage = imageBoxCard;
             }
 
             Layout layout = imageCard.GetElement("1-2-2") as Layout;
@@ -86,22 +86,22 @@ namespace Tizen.TV.Service.ViewPlugin
                 this.textBg = layout;
             }
 
-            TextBox textBox1 = imageCard.GetElement("1-2-2-1") as TextBox;
-            if (textBox1 != null)
+            TextBox textBoxTitle = imageCard.GetElement("1-2-2-1") as TextBox;
+            if (textBoxTitle != null)
             {
-                this.appTitle = textBox1;
+                this.appTitle = textBoxTitle;
             }
 
-            TextBox textBox2 = imageCard.GetElement("1-2-2-2") as TextBox;
-            if (textBox2 != null)
+            TextBox textBoxDescription = imageCard.GetElement("1-2-2-2") as TextBox;
+            if (textBoxDescription != null)
             {
-                this.appDescription = textBox2;
+                this.appDescription = textBoxDescription;
             }
 
-            TextBox textBox3 = imageCard.GetElement("1-2-2-3") as TextBox;
-            if (textBox3 != null)
+            TextBox textBoxPromotionTimePeriod = imageCard.GetElement("1-2-2-3") as TextBox;
+            if (textBoxPromotionTimePeriod != null)
             {
-                this.promotionTimePeriod = textBox3;
+                this.promotionTimePeriod = textBoxPromotionTimePeriod;
             }
 
             // Fixed policies keep the card at TileSize instead of sizing to its children.
@@ -289,8 +289,8 @@ namespace Tizen.TV.Service.ViewPlugin
         {
             VPATLogger.Error("");
             string timePeriodText = "";
-            string startStr1 = "";
-            string startStr2 = "";
+            string startDateText = "";
+            string endDateText = "";
             // Each key is checked for blankness here only in combination. If one date is missing,
             // ParseExact on null throws inside the try below.
             if (string.IsNullOrWhiteSpace(uiJson["startDate"]?.ToFullString())
@@ -306,16 +306,16 @@ namespace Tizen.TV.Service.ViewPlugin
                 // The input must match "yyyy-MM-dd HH:mm:ss" exactly. The time part is parsed but
                 // dropped by .Date.
                 DateTime startDate = DateTime.ParseExact(uiJson?["startDate"]?.ToFullString(), "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
-                startStr1 = AppsPPUtils.Instance.GetDateWithSIDType(startDate.Date.ToString("yyyy-MM-dd"));
+                startDateText = AppsPPUtils.Instance.GetDateWithSIDType(startDate.Date.ToString("yyyy-MM-dd"));
 
                 DateTime endDate = DateTime.ParseExact(uiJson?["endDate"]?.ToFullString(), "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
-                startStr2 = AppsPPUtils.Instance.GetDateWithSIDType(endDate.Date.ToString("yyyy-MM-dd"));
+                endDateText = AppsPPUtils.Instance.GetDateWithSIDType(endDate.Date.ToString("yyyy-MM-dd"));
             }
             catch (global::System.Exception e)
             {
                 VPATLogger.Error("Exception = " + e.Message);
             }
-            timePeriodText = AppsLanguageResources.GetText("TV_SID_PROMOTION_AVAIALBE_FOR") + " : " + startStr1 + " ~ " + startStr2;
+            timePeriodText = AppsLanguageResources.GetText("TV_SID_PROMOTION_AVAIALBE_FOR") + " : " + startDateText + " ~ " + endDateText;
             VPATLogger.Error("timePeriodText: " + timePeriodText);
             return timePeriodText;
         }
@@ -365,16 +365,16 @@ namespace Tizen.TV.Service.ViewPlugin
             public CardCustomPresetBase()
             {
                 VPATLogger.Error("");
-                ImageBox imageBox1 = new ImageBox()
+                ImageBox imageBoxCard = new ImageBox()
                 {
                     ScaleType = ImageBox.ScaleTypes.ScaleCrop,
                 };
                 // The image dims to 0.3 opacity while pressed and returns to full opacity in the
                 // basic state.
-                imageBox1.UpdateStateProperty(StateUtility.Pressed, "Opacity", 0.3f);
-                imageBox1.UpdateStateProperty(StateUtility.Basic, "Opacity", 1f);
-                imageBox1.ScaleType = ImageBox.ScaleTypes.ScaleCrop;
-                this.AddToElementTree("1-2-1", imageBox1);
+                imageBoxCard.UpdateStateProperty(StateUtility.Pressed, "Opacity", 0.3f);
+                imageBoxCard.UpdateStateProperty(StateUtility.Basic, "Opacity", 1f);
+                imageBoxCard.ScaleType = ImageBox.ScaleTypes.ScaleCrop;
+                this.AddToElementTree("1-2-1", imageBoxCard);
 
                 Layout rectBackgroundBox = new Layout(LayoutTypes.LinearVertical)
                 {
