@@ -60,8 +60,8 @@ namespace Tizen.TV.Service.ViewPlugin.Page
                     return;
                 }
 
-                Assembly assembly1 = AssemblyLoadContext.Default.LoadFromAssemblyPath(basePath + Globals.TEXT_RESOURCE_LOCAL_DLL);
-                if (assembly1 == null)
+                Assembly textResourceAssembly = AssemblyLoadContext.Default.LoadFromAssemblyPath(basePath + Globals.TEXT_RESOURCE_LOCAL_DLL);
+                if (textResourceAssembly == null)
                 {
                     FSLogger.ErrorC("Failed LoadFromAssemblyPath");
                     return;

@@ -70,12 +70,12 @@ namespace Tizen.TV.Service.ViewPlugin.Page
 
             // Defaults apply when the page settings JSON is null or lacks the key.
             int height = JsonMap.ParseGetValueInt(JsonString, "layer_height") ?? 34;
-            int height2 = JsonMap.ParseGetValueInt(JsonString, "portrait_layer_height") ?? 30;
+            int portraitHeight = JsonMap.ParseGetValueInt(JsonString, "portrait_layer_height") ?? 30;
 
             layerBgTop = new Layout()
             {
                 Name = "GameBannerNListLayerViewLayerBGTop",
-                UnitSizeHeight = CurrentState.PortraitMode ? height2 : height,
+                UnitSizeHeight = CurrentState.PortraitMode ? portraitHeight : height,
                 BackgroundColor = Color.Transparent
                 
             };

@@ -437,7 +437,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
             IReadOnlyList<TileViewModel> newGroups = GetVisibleChildren(root, true);
             var newItems = new List<List<TileViewModel>>();
 
-            var newGroups2 = new List<TileViewModel>();
+            var shownGroups = new List<TileViewModel>();
             var fixedPositionViewModel = new List<TileViewModel>();
             for (var i = 0; i < newGroups?.Count; i++)
             {
@@ -492,7 +492,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
             if (fixedPositionViewModel?.Count > 0)
             {
                 GenerateItems(fixedPositionGroup.Tile.ID, fixedPositionViewModel, ref newItems);
-                newGroups2.Add(fixedPositionGroup);
+                shownGroups.Add(fixedPositionGroup);
             }
 
             if (UsingTab && tabLayerViewModel != null) {
@@ -542,7 +542,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
                         }
                         if (currentItemGroups.Count > 0) {
                             GenerateItems(focusedTabRows[i].Tile.ID, currentItemGroups, ref newItems);
-                            newGroups2.Add(focusedTabRows[i]);
+                            shownGroups.Add(focusedTabRows[i]);
                         }
                     }
                     // data reset for checking the start-of-app-indicator-ui
@@ -555,9 +555,9 @@ namespace Tizen.TV.Service.ViewPlugin.Page
 
             }
 
-            FSLogger.InfoC("MaxGroup = {0}, CurrentGroupCount = {1}, visibleGroupCount = {2}", maxGroupCount, newGroups2.Count, newGroups?.Count ?? 0);
+            FSLogger.InfoC("MaxGroup = {0}, CurrentGroupCount = {1}, visibleGroupCount = {2}", maxGroupCount, shownGroups.Count, newGroups?.Count ?? 0);
 
-            return (newGroups2, newItems);
+            return (shownGroups, newItems);
         }
 
         public void Destroy()

@@ -269,7 +269,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
                     }
                     else
                     {
-                        EntirelyVisibleTiles visibleTiles1 = new EntirelyVisibleTiles()
+                        EntirelyVisibleTiles newVisibleTile = new EntirelyVisibleTiles()
                         {
                             VisibleTiles = visibleTile,
                             Groupindex = groupIndex,
@@ -277,7 +277,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
                             Visible = true,
                             HiddenTile = false
                         };
-                        visibleTilesDic.Add(visibleTile, visibleTiles1);
+                        visibleTilesDic.Add(visibleTile, newVisibleTile);
                         ItemVisibilityChanged?.Invoke(visibleTile, groupIndex, itemIndex, true);
                     }
                 }
