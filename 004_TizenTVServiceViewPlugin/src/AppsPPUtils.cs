@@ -122,17 +122,17 @@ namespace Tizen.TV.Service.ViewPlugin
 
         private bool IsBrazilCountry()
         {
-            bool flag=false;
+            bool isBrazil=false;
             if ("BR" == Countrycode)
             {
                 VPATLogger.Info("Countrycode = " + Countrycode);
-                flag= true;
+                isBrazil= true;
             }
             else
             {
-                flag= false;
+                isBrazil= false;
             }
-            return flag;
+            return isBrazil;
         }
 
         private string GetCommonConfigurationInfo(string propertyKey)
