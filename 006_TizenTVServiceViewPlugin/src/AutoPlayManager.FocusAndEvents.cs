@@ -213,8 +213,8 @@ namespace Tizen.TV.Service.ViewPlugin
         /// </summary>
         public int GetLastFocusTime()
         {
-            double val = (lastFocusTime.Year < ProductYear) ? 0 : (DateTime.UtcNow - lastFocusTime).TotalSeconds;
-            return (int)val; // cast double to int
+            double elapsedSeconds = (lastFocusTime.Year < ProductYear) ? 0 : (DateTime.UtcNow - lastFocusTime).TotalSeconds;
+            return (int)elapsedSeconds; // cast double to int
         }
 
         public void ResetTuneFlag()
