@@ -49,7 +49,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
         {
             list = trackingList;
 
-            list.ListEvent += OnList1Event;
+            list.ListEvent += OnListEvent;
 
             // The tick handler returns false unless a retry is pending, so each Start yields one check.
             updateTimer = new Timer(300);
@@ -63,7 +63,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
             updateTimer.Dispose();
 
             visibleTilesDic.Clear();
-            list.ListEvent -= OnList1Event;
+            list.ListEvent -= OnListEvent;
         }
 
         public void NotifyDataChanged()
@@ -79,7 +79,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
             return updateTimer.IsRunning();
         }
 
-        private void OnList1Event(object sender, NList.ListEventArgs e)
+        private void OnListEvent(object sender, NList.ListEventArgs e)
         {
             switch (e.EventType)
             {
