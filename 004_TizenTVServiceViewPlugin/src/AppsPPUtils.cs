@@ -122,17 +122,17 @@ namespace Tizen.TV.Service.ViewPlugin
 
         private bool IsBrazilCountry()
         {
-            bool flag=false;
+            bool isBrazil=false;
             if ("BR" == Countrycode)
             {
                 VPATLogger.Info("Countrycode = " + Countrycode);
-                flag= true;
+                isBrazil= true;
             }
             else
             {
-                flag= false;
+                isBrazil= false;
             }
-            return flag;
+            return isBrazil;
         }
 
         private string GetCommonConfigurationInfo(string propertyKey)
@@ -245,7 +245,7 @@ namespace Tizen.TV.Service.ViewPlugin
             VPATLogger.Info("");
             // France always supports update notifications. Other countries support them only when
             // the config value is "1".
-            if (((string)(Countrycode) == "FR") || (!string.IsNullOrEmpty(IsUpdateNotification) && IsUpdateNotification == "1"))
+            if ((Countrycode == "FR") || (!string.IsNullOrEmpty(IsUpdateNotification) && IsUpdateNotification == "1"))
             {
                 VPATLogger.Info("This country supports UpdateNotification.");
                 return true;
