@@ -17,11 +17,9 @@ namespace Tizen.TV.Service.ViewPlugin.Page
     {
         public string Tag { get; set; } = null;
 
-        // 2022.03.01. Fast Report FR-337320
         private int lastFocusGroupIndex = 0;
         private int lastFocusItemIndex = 0;
 
-        // 2022.02.25. Fast Report FR-322932
         public bool Focused = false;
 
         private FSNListBridge bridge = null;
@@ -249,10 +247,9 @@ namespace Tizen.TV.Service.ViewPlugin.Page
 
                 TileViewModel viewModel = (GetBridge() as FSNListBridge)?.GetDataItem(groupIndex, itemIndex);
 
-                // 2022.03.16. CBA-93819, CBA-94119 - Redraw of loaded item has occurred even though the same tile via Geometry Change.
+                // Redraw of loaded item has occurred even though the same tile via Geometry Change.
                 if (!tile.Dummy && tile == viewModel?.Tile)
                 {
-                    // 2022.03.16. CBA-93819, CBA-94119
                     view.EntirelyVisibilityChanged(tileVisible);
 
                     if (view is TileViewWrapper wrapper)
@@ -289,7 +286,6 @@ namespace Tizen.TV.Service.ViewPlugin.Page
         {
             using (new CheckTime("UpdateResource", "UpdateDummyResource"))
             {
-                // 2022.02.25. Fast Report FR-322932
                 if (Focused || !useNulledResource)
                 {
                     FSLogger.InfoC($"BindingBridge {BindingBridge}");
@@ -343,7 +339,6 @@ namespace Tizen.TV.Service.ViewPlugin.Page
             }
         }
 
-        // 2022.03.01. Fast Report FR-337320
         public void GetCurrentLastFocusIndex(out int groupIndex, out int itemIndex)
         {
             groupIndex = lastFocusGroupIndex;

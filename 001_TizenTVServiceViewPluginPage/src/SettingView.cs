@@ -145,9 +145,9 @@ namespace Tizen.TV.Service.ViewPlugin.Page
                 // Selected new view
                 if (currentPreviewListView == null)
                 {
-                    //CoBA-4660  partiallist와 partialsystemuilist를 전환 시 SmartHubAlert:Child pop down 발생.
+                    //partiallist와 partialsystemuilist를 전환 시 SmartHubAlert:Child pop down 발생.
                     string type = GetLayerType(currentFocusedTile);
-                    //CoBA-9036 Could not find a part that matches LayerView for attr partiallisttype -> Currently, if the mode needs to be changed after the list is destroyed, the next list creation validation has been modified.
+                    //Could not find a part that matches LayerView for attr partiallisttype -> Currently, if the mode needs to be changed after the list is destroyed, the next list creation validation has been modified.
                     LayerView newLayerView = Singleton<LayerTypeManager>.GetInstance().Create(type, listVM);
                     if (newLayerView != null)
                     {
@@ -434,7 +434,6 @@ namespace Tizen.TV.Service.ViewPlugin.Page
             tileCount = vm.FindTileGroupCount(focusTile);
             IReadOnlyList<TileViewModel> groups = vm.GetGroupList();
             FSLogger.DebugC("tileCount = %d1, groups = %d2", tileCount, groups.Count);
-            //CoBA-19293
             if (tileCount >= 0 && tileCount < groups.Count)
             {
                 FSLogger.DebugC("Tile Count %d1",tileCount);
@@ -453,7 +452,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
             {
                 // Sets the vs_hide key before focusing, whichever path is taken.
                 Singleton<Vdb>.GetInstance().SetCustomKey("vs_hide", true);
-                if (curr != null) //CoBA-12258 : setting -> other menu -> setting then prelist focus retry
+                if (curr != null) //setting -> other menu -> setting then prelist focus retry
                 {
                     return TrySetFocus(curr);
                 }

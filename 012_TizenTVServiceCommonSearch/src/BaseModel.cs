@@ -246,7 +246,7 @@ namespace Tizen.TV.Service.CommonSearch
         }
 
         /// <summary>
-        /// [DMS-5246] determine the type of image which would show
+        /// determine the type of image which would show
         /// </summary>
         /// <param name="strWidth">image width</param>
         /// <param name="strHeight">image height</param>
@@ -292,7 +292,7 @@ namespace Tizen.TV.Service.CommonSearch
         }
 
         /// <summary>
-        /// [DMS-5246] determine the type of image which would show
+        /// determine the type of image which would show
         /// </summary>
         /// <param name="imageData">image data with width and height</param>
         protected void CheckImageRatio(SafeJsonElement imageData)

@@ -81,7 +81,7 @@ namespace MultiControlApp.Common
 
             //NUI는 초기화가 완료되기 전에, 디바이스 관련 정보(WindowSize) 수집하면, 
             //      디바이스 방향(portrait, landscape)반대로 뜨는 문제가 있다.
-            // HDR-1031 Debug Logs shows incorrect Window Size, randomly for (VD) after rebooting the TV
+            // Debug Logs shows incorrect Window Size, randomly for (VD) after rebooting the TV
             if (ExternEvent.EventNotifier.Instance.Proxy.GetOrientationState() == OrientationState.Landscape)
             {
                 // In landscape the larger side becomes the width, so a window read as 1080x1920 is
