@@ -84,24 +84,24 @@ namespace Tizen.TV.Service.AppsTab.Widget
           JsonData jsonData = JsonMapper.ToObject(VconfWrapper.GetString(ATWidgetCommonDefine.DB_HOME_CATEGORYINFO, true));
           if (jsonData != null)
           {
-            JsonData jsonData1 = jsonData["category_infos"];
-            if (jsonData1 != null)
+            JsonData categoryItems = jsonData["category_infos"];
+            if (categoryItems != null)
             {
-              ATWidgetLogger.Error("categoryItems.Count = " + (object) jsonData1.Count, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetHomeCategoryInfo),81);
+              ATWidgetLogger.Error("categoryItems.Count = " + (object) categoryItems.Count, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetHomeCategoryInfo),81);
               // category_infos is a JSON object, so each member comes back as a name/value pair.
-              foreach (KeyValuePair<string, JsonData> keyValuePair in (IEnumerable) jsonData1)
+              foreach (KeyValuePair<string, JsonData> keyValuePair in (IEnumerable) categoryItems)
               {
                 string key = keyValuePair.Key;
-                JsonData jsonData2 = keyValuePair.Value;
-                if (jsonData2 != null)
+                JsonData categoryValue = keyValuePair.Value;
+                if (categoryValue != null)
                 {
-                  ATWidgetLogger.Error("categoryKey :" + key + ",categoryValue = " + jsonData2.ToString(), "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetHomeCategoryInfo),88);
+                  ATWidgetLogger.Error("categoryKey :" + key + ",categoryValue = " + categoryValue.ToString(), "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetHomeCategoryInfo),88);
                   HomeCategoryInfo homeCategoryInfo = new HomeCategoryInfo();
                   homeCategoryInfo.CategoryKey = key;
-                  homeCategoryInfo.CategoryName = jsonData2["CategoryName"]?.ToString();
-                  homeCategoryInfo.ProcessName = jsonData2["ProcessName"]?.ToString();
-                  homeCategoryInfo.LauncherVconf = jsonData2["LauncherVconf"]?.ToString();
-                  homeCategoryInfo.TranslatedStr = jsonData2["MenuSID"]?.ToString();
+                  homeCategoryInfo.CategoryName = categoryValue["CategoryName"]?.ToString();
+                  homeCategoryInfo.ProcessName = categoryValue["ProcessName"]?.ToString();
+                  homeCategoryInfo.LauncherVconf = categoryValue["LauncherVconf"]?.ToString();
+                  homeCategoryInfo.TranslatedStr = categoryValue["MenuSID"]?.ToString();
                   // Duplicate CategoryName values collapse into one entry, and the last one read
                   // wins.
                   if (this.HomeCategoryDic.ContainsKey(homeCategoryInfo.CategoryName))
@@ -137,18 +137,18 @@ namespace Tizen.TV.Service.AppsTab.Widget
     {
       try
       {
-      JsonData jsonData1 = JsonMapper.ToObject(VconfWrapper.GetString(ATWidgetCommonDefine.DB_EDEN_CATEGORY_LIST, true));
-      if (jsonData1 != null && jsonData1["categories"] != null)
+      JsonData categoryList = JsonMapper.ToObject(VconfWrapper.GetString(ATWidgetCommonDefine.DB_EDEN_CATEGORY_LIST, true));
+      if (categoryList != null && categoryList["categories"] != null)
       {
-        JsonData jsonData2 = jsonData1["categories"];
-        if (jsonData2 != null)
+        JsonData categories = categoryList["categories"];
+        if (categories != null)
         {
-          for (int index = 0; index < jsonData2.Count; ++index)
+          for (int index = 0; index < categories.Count; ++index)
           {
-            JsonData jsonData3 = jsonData2[index];
-            if (jsonData3 != null && jsonData3["id"] != null)
+            JsonData category = categories[index];
+            if (category != null && category["id"] != null)
             {
-              string key = jsonData3["id"]?.ToString();
+              string key = category["id"]?.ToString();
               // A repeated id collapses into one entry, so the set holds each supported category
               // once.
               if (this.SupportedCateDic.ContainsKey(key))
@@ -309,22 +309,22 @@ namespace Tizen.TV.Service.AppsTab.Widget
         {
           string processName = categoryInfo.ProcessName;
           string categoryName = categoryInfo.CategoryName;
-          Dictionary<string, string> dictionary1 = new Dictionary<string, string>();
-          dictionary1.Add("switch_page", categoryName);
-          string str;
-          Tizen.TV.Service.CoBA.Common.FSConfigAdapter.GetInstance().GetConfigStr(Tizen.TV.Service.CoBA.Common.FSConfigAdapter.StrKey.HOME_ID, out str);
-          ATWidgetLogger.Error("homeId :" + str, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (AddAppToHomeCategory),306);
-          Tizen.TV.Service.CoBA.Core.Util.AppLauncher.LaunchApp(str, dictionary1, false);
-          Dictionary<string, string> dictionary2 = new Dictionary<string, string>();
-          dictionary2.Add("addToHomeType", "app");
-          dictionary2.Add("addToHomeId", appId);
+          Dictionary<string, string> switchPageData = new Dictionary<string, string>();
+          switchPageData.Add("switch_page", categoryName);
+          string homeId;
+          Tizen.TV.Service.CoBA.Common.FSConfigAdapter.GetInstance().GetConfigStr(Tizen.TV.Service.CoBA.Common.FSConfigAdapter.StrKey.HOME_ID, out homeId);
+          ATWidgetLogger.Error("homeId :" + homeId, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (AddAppToHomeCategory),306);
+          Tizen.TV.Service.CoBA.Core.Util.AppLauncher.LaunchApp(homeId, switchPageData, false);
+          Dictionary<string, string> addToHomeData = new Dictionary<string, string>();
+          addToHomeData.Add("addToHomeType", "app");
+          addToHomeData.Add("addToHomeId", appId);
           Tizen.Applications.AppControl appControl = new Tizen.Applications.AppControl();
           appControl.ApplicationId = processName;
           // If ExtraData is null, the request still goes out, but without addToHomeType or
           // addToHomeId.
           if (appControl.ExtraData != null)
           {
-            foreach (KeyValuePair<string, string> keyValuePair in dictionary2)
+            foreach (KeyValuePair<string, string> keyValuePair in addToHomeData)
               appControl.ExtraData.Add(keyValuePair.Key, keyValuePair.Value);
           }
           // No reply callback is given, so success or failure of the add is not reported back
@@ -444,35 +444,35 @@ namespace Tizen.TV.Service.AppsTab.Widget
     {
       try
       {
-        JsonData jsonData1 = JsonMapper.ToObject(homeData);
-        if (jsonData1 != null && jsonData1["app_layer"] != null)
+        JsonData homeJson = JsonMapper.ToObject(homeData);
+        if (homeJson != null && homeJson["app_layer"] != null)
         {
-          JsonData jsonData2 = jsonData1["app_layer"];
-          if (jsonData2 != null && jsonData2["list"] != null)
+          JsonData appLayer = homeJson["app_layer"];
+          if (appLayer != null && appLayer["list"] != null)
           {
-            int count = jsonData2["list"].Count;
+            int count = appLayer["list"].Count;
             ATWidgetLogger.Info("list count = " + (object) count, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (FindAppInHome),462);
             for (int index = 0; index < count; ++index)
             {
-              JsonData jsonData3 = jsonData2["list"][index];
-              if (jsonData3 != null && jsonData3["id"] != null)
+              JsonData appItem = appLayer["list"][index];
+              if (appItem != null && appItem["id"] != null)
               {
-                ATWidgetLogger.Info("id:" + jsonData3["id"]?.ToString(), "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (FindAppInHome),470);
-                if (jsonData3["id"].ToString().Equals(appId))
+                ATWidgetLogger.Info("id:" + appItem["id"]?.ToString(), "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (FindAppInHome),470);
+                if (appItem["id"].ToString().Equals(appId))
                 {
-                  ATWidgetLogger.Info("Find " + appId + " in home, exclusive: " + (jsonData3["exclusive"] != null ? jsonData3["exclusive"]?.ToString() : ""), "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (FindAppInHome),475);
+                  ATWidgetLogger.Info("Find " + appId + " in home, exclusive: " + (appItem["exclusive"] != null ? appItem["exclusive"]?.ToString() : ""), "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (FindAppInHome),475);
                   // A matching id counts as present only when exclusive is "T" or absent. Any
                   // other exclusive value skips that entry and the scan continues.
-                  if (jsonData3["exclusive"] != null)
+                  if (appItem["exclusive"] != null)
                   {
-                    string str = jsonData3["exclusive"]?.ToString();
+                    string str = appItem["exclusive"]?.ToString();
                     if (str != null && str == "T")
                     {
                       ATWidgetLogger.Error("app is exclusive", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (FindAppInHome),480);
                       return true;
                     }
                   }
-                  if (jsonData3["exclusive"] == null)
+                  if (appItem["exclusive"] == null)
                   {
                     ATWidgetLogger.Error("no exclusive parameter", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (FindAppInHome),486);
                     return true;
