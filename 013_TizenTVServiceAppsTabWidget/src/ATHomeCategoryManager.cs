@@ -87,7 +87,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
             JsonData categoryItems = jsonData["category_infos"];
             if (categoryItems != null)
             {
-              ATWidgetLogger.Error("categoryItems.Count = " + (object) categoryItems.Count, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetHomeCategoryInfo),81);
+              ATWidgetLogger.Error("categoryItems.Count = " + categoryItems.Count, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetHomeCategoryInfo),81);
               // category_infos is a JSON object, so each member comes back as a name/value pair.
               foreach (KeyValuePair<string, JsonData> keyValuePair in (IEnumerable) categoryItems)
               {
@@ -113,7 +113,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
                     this.HomeCategoryDic.Add(homeCategoryInfo.CategoryName, homeCategoryInfo);
                 }
               }
-              ATWidgetLogger.Error("HomeCategoryDic = " + (object) this.HomeCategoryDic.Count, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetHomeCategoryInfo),109);
+              ATWidgetLogger.Error("HomeCategoryDic = " + this.HomeCategoryDic.Count, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetHomeCategoryInfo),109);
             }
           }
         }
@@ -122,7 +122,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
       {
         ATWidgetLogger.Error("Exception = " + ex.Message, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetHomeCategoryInfo),116);
       }
-      return (string) null;
+      return null;
     }
 
     private bool IsCategorySupportedOnCurrentModel(string widgetCategory)
@@ -183,7 +183,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
     /// </summary>
     public HomeCategoryInfo GetCategoryInfo(string categoryKey)
     {
-      HomeCategoryInfo homeCategoryInfo = (HomeCategoryInfo) null;
+      HomeCategoryInfo homeCategoryInfo = null;
       if (categoryKey != null && this.HomeCategoryDic.ContainsKey(categoryKey))
         return this.HomeCategoryDic[categoryKey];
       return homeCategoryInfo;
@@ -253,7 +253,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
       }
       catch (Exception ex)
       {
-        ATWidgetLogger.Error("Exception Happen! ex = " + (object) ex, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetTargetCategory),246);
+        ATWidgetLogger.Error("Exception Happen! ex = " + ex, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetTargetCategory),246);
       }
       ATWidgetLogger.Error("finalStr :" + stringBuilder.ToString(), "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetTargetCategory),249);
       return stringBuilder.ToString();
@@ -286,7 +286,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
       }
       catch (Exception ex)
       {
-        ATWidgetLogger.Error("Exception Happen! ex = " + (object) ex, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (IsAvailableAddToCategory),280);
+        ATWidgetLogger.Error("Exception Happen! ex = " + ex, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (IsAvailableAddToCategory),280);
       }
       ATWidgetLogger.Error("end", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (IsAvailableAddToCategory),282);
       return true;
@@ -334,7 +334,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
       }
       catch (Exception ex)
       {
-        ATWidgetLogger.Error("Exception Happen! ex = " + (object) ex, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (AddAppToHomeCategory),330);
+        ATWidgetLogger.Error("Exception Happen! ex = " + ex, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (AddAppToHomeCategory),330);
       }
       ATWidgetLogger.Error("end", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (AddAppToHomeCategory),332);
     }
@@ -346,7 +346,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
     public JsonData GetAppInfo(string appID)
     {
       if (string.IsNullOrEmpty(appID) || appID.Equals("DownloadedOption"))
-        return (JsonData) null;
+        return null;
       ATWidgetLogger.Info(appID, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetAppInfo),346);
       try
       {
@@ -357,61 +357,61 @@ namespace Tizen.TV.Service.AppsTab.Widget
         Tizen.TV.DownloadableApplications.DownloadableApp downloadableApp = appDb.GetDownloadableApp(appID);
         if (downloadableApp != null)
         {
-          jsonData["app_id"] = (JsonData) downloadableApp.StoreId;
-          jsonData["app_title"] = (JsonData) downloadableApp.Title;
-          jsonData["app_installed_path"] = (JsonData) downloadableApp.InstalledPath;
-          jsonData["app_icon_path"] = (JsonData) downloadableApp.IconPath;
-          jsonData["app_panel_icon_path"] = (JsonData) downloadableApp.AppsPanelIconPath;
-          jsonData["app_version"] = (JsonData) downloadableApp.Version;
-          jsonData["install_date"] = (JsonData) downloadableApp.InstallDate;
-          jsonData["app_tizen_id"] = (JsonData) downloadableApp.AppId;
-          jsonData["app_package_name"] = (JsonData) downloadableApp.PackageName;
+          jsonData["app_id"] = downloadableApp.StoreId;
+          jsonData["app_title"] = downloadableApp.Title;
+          jsonData["app_installed_path"] = downloadableApp.InstalledPath;
+          jsonData["app_icon_path"] = downloadableApp.IconPath;
+          jsonData["app_panel_icon_path"] = downloadableApp.AppsPanelIconPath;
+          jsonData["app_version"] = downloadableApp.Version;
+          jsonData["install_date"] = downloadableApp.InstallDate;
+          jsonData["app_tizen_id"] = downloadableApp.AppId;
+          jsonData["app_package_name"] = downloadableApp.PackageName;
           string widgetCategory = downloadableApp.WidgetCategory;
           // An app with no widget category is reported as "d/media.category", so
           // app_widget_category is never empty for a found app.
-          jsonData["app_widget_category"] = (JsonData) (string.IsNullOrEmpty(widgetCategory) ? "d/media.category" : widgetCategory);
-          jsonData["app_runtitle"] = (JsonData) downloadableApp.Runtitle;
-          jsonData["type"] = (JsonData) downloadableApp.Type;
-          jsonData["app_firstscreen_icon_path"] = (JsonData) downloadableApp.FirstscreenIconPath;
-          jsonData["app_size"] = (JsonData) (int) downloadableApp.Size;
-          jsonData["use_count"] = (JsonData) (int) downloadableApp.UseCount;
-          jsonData["app_index"] = (JsonData) downloadableApp.AppIndex;
+          jsonData["app_widget_category"] = (string.IsNullOrEmpty(widgetCategory) ? "d/media.category" : widgetCategory);
+          jsonData["app_runtitle"] = downloadableApp.Runtitle;
+          jsonData["type"] = downloadableApp.Type;
+          jsonData["app_firstscreen_icon_path"] = downloadableApp.FirstscreenIconPath;
+          jsonData["app_size"] = (int) downloadableApp.Size;
+          jsonData["use_count"] = (int) downloadableApp.UseCount;
+          jsonData["app_index"] = downloadableApp.AppIndex;
           Tizen.TV.DownloadableApplications.DownloadableApp.AppsFeature featured = downloadableApp.Featured;
           // app_featured holds the enum's numeric value, while app_type and is_premium_game hold
           // enum names; readers must parse them differently.
-          jsonData["app_featured"] = (JsonData) (int) featured;
+          jsonData["app_featured"] = (int) featured;
           Tizen.TV.DownloadableApplications.DownloadableApp.AppsType appType = downloadableApp.AppType;
-          jsonData["app_type"] = (JsonData) appType.ToString();
-          jsonData["installState"] = (JsonData) downloadableApp.InstallState;
-          jsonData["is_hidden"] = (JsonData) downloadableApp.IsHidden;
-          jsonData["is_support_voice"] = (JsonData) downloadableApp.IsSupportVoice;
-          jsonData["is_support_gesture"] = (JsonData) downloadableApp.IsSupportGesture;
-          jsonData["is_network"] = (JsonData) downloadableApp.IsNetwork;
-          jsonData["is_removable"] = (JsonData) downloadableApp.IsRemovable;
-          jsonData["is_display"] = (JsonData) downloadableApp.IsDisplay;
-          jsonData["is_lock"] = (JsonData) downloadableApp.IsLocked;
+          jsonData["app_type"] = appType.ToString();
+          jsonData["installState"] = downloadableApp.InstallState;
+          jsonData["is_hidden"] = downloadableApp.IsHidden;
+          jsonData["is_support_voice"] = downloadableApp.IsSupportVoice;
+          jsonData["is_support_gesture"] = downloadableApp.IsSupportGesture;
+          jsonData["is_network"] = downloadableApp.IsNetwork;
+          jsonData["is_removable"] = downloadableApp.IsRemovable;
+          jsonData["is_display"] = downloadableApp.IsDisplay;
+          jsonData["is_lock"] = downloadableApp.IsLocked;
           Tizen.TV.DownloadableApplications.DownloadableApp.AppsPremiumGame isPremiumGame = downloadableApp.IsPremiumGame;
-          jsonData["is_premium_game"] = (JsonData) isPremiumGame.ToString();
-          jsonData["is_need_login"] = (JsonData) downloadableApp.IsNeedLogin;
-          jsonData["is_need_update"] = (JsonData) downloadableApp.IsNeedUpdate;
-          jsonData["installed_source_type"] = (JsonData) downloadableApp.InstalledSourceType;
-          jsonData["is_updated"] = (JsonData) downloadableApp.IsUpdated;
-          jsonData["is_ticker"] = (JsonData) downloadableApp.IsTicker;
-          jsonData["is_multi_screen2"] = (JsonData) downloadableApp.IsMultiScreen2;
-          jsonData["is_multi_tasking"] = (JsonData) downloadableApp.IsMultiTasking;
-          jsonData["is_usb_app"] = (JsonData) downloadableApp.IsUSBApp;
-          jsonData["is_age_auth"] = (JsonData) downloadableApp.IsAgeAuth;
-          jsonData["app_age_limit"] = (JsonData) downloadableApp.AgeLimit;
-          jsonData["gamepad"] = (JsonData) downloadableApp.Gamepad;
-          jsonData["is_need_uninstall"] = (JsonData) downloadableApp.IsNeedUninstall;
-          AppsPPUtils.Instance.PrintfWholeStr("GetAppInfo = ", jsonData != null ? jsonData.ToString() : (string) null);
+          jsonData["is_premium_game"] = isPremiumGame.ToString();
+          jsonData["is_need_login"] = downloadableApp.IsNeedLogin;
+          jsonData["is_need_update"] = downloadableApp.IsNeedUpdate;
+          jsonData["installed_source_type"] = downloadableApp.InstalledSourceType;
+          jsonData["is_updated"] = downloadableApp.IsUpdated;
+          jsonData["is_ticker"] = downloadableApp.IsTicker;
+          jsonData["is_multi_screen2"] = downloadableApp.IsMultiScreen2;
+          jsonData["is_multi_tasking"] = downloadableApp.IsMultiTasking;
+          jsonData["is_usb_app"] = downloadableApp.IsUSBApp;
+          jsonData["is_age_auth"] = downloadableApp.IsAgeAuth;
+          jsonData["app_age_limit"] = downloadableApp.AgeLimit;
+          jsonData["gamepad"] = downloadableApp.Gamepad;
+          jsonData["is_need_uninstall"] = downloadableApp.IsNeedUninstall;
+          AppsPPUtils.Instance.PrintfWholeStr("GetAppInfo = ", jsonData != null ? jsonData.ToString() : null);
         }
         return jsonData;
       }
       catch (Exception ex)
       {
-        ATWidgetLogger.Error("GetAppInfo Exception: " + (object) ex, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetAppInfo),406);
-        return (JsonData) null;
+        ATWidgetLogger.Error("GetAppInfo Exception: " + ex, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetAppInfo),406);
+        return null;
       }
     }
 
@@ -451,7 +451,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
           if (appLayer != null && appLayer["list"] != null)
           {
             int count = appLayer["list"].Count;
-            ATWidgetLogger.Info("list count = " + (object) count, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (FindAppInHome),462);
+            ATWidgetLogger.Info("list count = " + count, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (FindAppInHome),462);
             for (int index = 0; index < count; ++index)
             {
               JsonData appItem = appLayer["list"][index];

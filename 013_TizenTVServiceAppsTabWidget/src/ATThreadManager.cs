@@ -94,7 +94,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
     private bool CheckMainThread()
     {
       int managedThreadId = Thread.CurrentThread.ManagedThreadId;
-      ATWidgetLogger.Error("current thread = " + managedThreadId.ToString() + ", main thread = " + (object) this.mainThreadID, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATThreadManager.cs",nameof (CheckMainThread),83);
+      ATWidgetLogger.Error("current thread = " + managedThreadId.ToString() + ", main thread = " + this.mainThreadID, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATThreadManager.cs",nameof (CheckMainThread),83);
       // Returns false when no main id was captured, so every caller would then be treated as a
       // worker thread.
       return this.mainThreadID.HasValue && managedThreadId == this.mainThreadID.Value;

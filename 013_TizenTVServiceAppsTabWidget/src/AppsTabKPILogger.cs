@@ -344,7 +344,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
                 {
                     if (timestamp != 0)
                     {
-                        pageKPIInfo_Tab[eventName]["startTime"] = (long)timestamp;
+                        pageKPIInfo_Tab[eventName]["startTime"] = timestamp;
                     }
                     else
                     {
@@ -442,7 +442,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
                     }
 
                     //set End time
-                    pageKPIInfo_Tab[eventName]["endTime"] = (long)(DateTime.Now.ToUniversalTime()).Ticks / 10000000;
+                    pageKPIInfo_Tab[eventName]["endTime"] = (DateTime.Now.ToUniversalTime()).Ticks / 10000000;
                     ATWidgetLogger.Error("LeavePage temporarily, endTime = " + pageKPIInfo_Tab[eventName]["endTime"]);
 
                     long curDuration = (long)pageKPIInfo_Tab[eventName]["endTime"] - (long)pageKPIInfo_Tab[eventName]["startTime"];
