@@ -1108,9 +1108,9 @@ namespace Tizen.TV.Service.AppsCommon
                     switch (wasWgtCate)
                     {
                         case "d/media.category":
-                            string homeData1 = VconfWrapper.GetString(AppsCommonDefine.DB_EDEN_LAUNCHER_LIST);
-                            Instance.PrintfWholeStr("Media Launcher value :", homeData1);
-                            if (FindAppInHome(appId, homeData1))
+                            string mediaLauncherList = VconfWrapper.GetString(AppsCommonDefine.DB_EDEN_LAUNCHER_LIST);
+                            Instance.PrintfWholeStr("Media Launcher value :", mediaLauncherList);
+                            if (FindAppInHome(appId, mediaLauncherList))
                             {
                                 AppsCommonLogger.Error("Find this app in Media Launcher list");
                                 bAvailable = false;
@@ -1119,9 +1119,9 @@ namespace Tizen.TV.Service.AppsCommon
 
                             break;
                         case "d/work.category":
-                            string homeData2 = VconfWrapper.GetString(AppsCommonDefine.DB_WORKSPACE_LAUNCHER_LIST);
-                            Instance.PrintfWholeStr("WorkSpaceList Launcher value :", homeData2);
-                            if (FindAppInHome(appId, homeData2))
+                            string workSpaceLauncherList = VconfWrapper.GetString(AppsCommonDefine.DB_WORKSPACE_LAUNCHER_LIST);
+                            Instance.PrintfWholeStr("WorkSpaceList Launcher value :", workSpaceLauncherList);
+                            if (FindAppInHome(appId, workSpaceLauncherList))
                             {
                                 AppsCommonLogger.Error("Find this app in Work Space List");
                                 bAvailable = false;
@@ -1131,9 +1131,9 @@ namespace Tizen.TV.Service.AppsCommon
                             break;
                         case "d/game.category":
                         case "d/game.cnaot.category":
-                            string homeData3 = VconfWrapper.GetString(AppsCommonDefine.DB_GAME_HOME_LAUNCHER_LIST);
-                            Instance.PrintfWholeStr("Game Launcher value :", homeData3);
-                            if (FindAppInHome(appId, homeData3))
+                            string gameLauncherList = VconfWrapper.GetString(AppsCommonDefine.DB_GAME_HOME_LAUNCHER_LIST);
+                            Instance.PrintfWholeStr("Game Launcher value :", gameLauncherList);
+                            if (FindAppInHome(appId, gameLauncherList))
                             {
                                 AppsCommonLogger.Error("Find this app in Media Launcher list");
                                 bAvailable = false;
@@ -1143,9 +1143,9 @@ namespace Tizen.TV.Service.AppsCommon
                             break;
                         case "d/lifeplus.category":
                         case "d/lifeplus.aot.category":
-                            string homeData4 = VconfWrapper.GetString(AppsCommonDefine.DB_LifePlus_LAUNCHER_LIST);
-                            Instance.PrintfWholeStr("LifePlusList Launcher value :", homeData4);
-                            if (FindAppInHome(appId, homeData4))
+                            string lifePlusLauncherList = VconfWrapper.GetString(AppsCommonDefine.DB_LifePlus_LAUNCHER_LIST);
+                            Instance.PrintfWholeStr("LifePlusList Launcher value :", lifePlusLauncherList);
+                            if (FindAppInHome(appId, lifePlusLauncherList))
                             {
                                 AppsCommonLogger.Error("Find this app in LifePlusList");
                                 bAvailable = false;
@@ -1154,9 +1154,9 @@ namespace Tizen.TV.Service.AppsCommon
 
                             break;
                         case "d/art.category":
-                            string homeData5 = VconfWrapper.GetString(AppsCommonDefine.DB_AMBIENT_LAUNCHER_LIST);
-                            Instance.PrintfWholeStr("AmbientList Launcher value :", homeData5);
-                            if (FindAppInHome(appId, homeData5))
+                            string ambientLauncherList = VconfWrapper.GetString(AppsCommonDefine.DB_AMBIENT_LAUNCHER_LIST);
+                            Instance.PrintfWholeStr("AmbientList Launcher value :", ambientLauncherList);
+                            if (FindAppInHome(appId, ambientLauncherList))
                             {
                                 AppsCommonLogger.Error("Find this app in AmbientList");
                                 bAvailable = false;
@@ -1518,24 +1518,24 @@ namespace Tizen.TV.Service.AppsCommon
             {
                 AppsCommonLogger.Error("It has already added to home,failed to add to home. ");
 
-                string serviceNameInfo1 = "AppsTabMessageBoxPopupInfo";
+                string serviceNameInfo = "AppsTabMessageBoxPopupInfo";
                 Dictionary<string, string> paramsDict = new Dictionary<string, string>();
                 paramsDict["type"] = ((int)AppsCommonDefine.AppsMsgBoxType.MSG_SERVICE_APP_EXIST_HOME).ToString();
                 paramsDict["command"] = "AppsTabMessageBoxPopupInfo";
                 JsonObject extraParams = new JsonObject();
                 extraParams["appId"] = appId;
                 paramsDict["extraParams"] = extraParams.ToFullString();
-                Singleton<AppsServiceManager>.GetInstance().InvokeService(serviceNameInfo1, paramsDict);
+                Singleton<AppsServiceManager>.GetInstance().InvokeService(serviceNameInfo, paramsDict);
             }
             else if (bReachMax)
             {
                 AppsCommonLogger.Error("It has reached to max count,failed to add to home. ");
 
-                string serviceNameInfo2 = "AppsTabMessageBoxPopupInfo";
+                string serviceNameInfo = "AppsTabMessageBoxPopupInfo";
                 Dictionary<string, string> paramsDict = new Dictionary<string, string>();
                 paramsDict["type"] = ((int)AppsCommonDefine.AppsMsgBoxType.MSG_SERVICE_HOME_MAX).ToString();
                 paramsDict["command"] = "AppsTabMessageBoxPopupInfo";
-                Singleton<AppsServiceManager>.GetInstance().InvokeService(serviceNameInfo2, paramsDict);
+                Singleton<AppsServiceManager>.GetInstance().InvokeService(serviceNameInfo, paramsDict);
             }
             else  //bAvailable == true && bReachMax == false
             {

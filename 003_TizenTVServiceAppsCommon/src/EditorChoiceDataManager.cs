@@ -244,9 +244,9 @@ namespace Tizen.TV.Service.AppsCommon
                     // Rebuilt here for the filter and cleared again by UpdateEditorChoiceData.
                     ExcludedAppManager.Instance.EditorChoiceDisplayDataDictionary.Clear();
 
-                    foreach (object obj1 in serverEditorChoiceData)
+                    foreach (object item in serverEditorChoiceData)
                     {
-                        TileData itemTile = obj1 as TileData;
+                        TileData itemTile = item as TileData;
 
                         // No need to check is_available.
                         if (itemTile != null && ExcludedAppManager.Instance.EditorChoiceAllDataDictionary.ContainsKey(itemTile.extra_app_id))

@@ -176,8 +176,8 @@ namespace Tizen.TV.Service.AppsCommon
 						JData["app_size"] = (int) appInfo.Size;
 						JData["use_count"] = (int) appInfo.UseCount;
 						JData["app_index"] = appInfo.AppIndex;
-						DownloadableApp.AppsFeature feature2 = appInfo.Featured;
-						JData["app_featured"] = (int) feature2;
+						DownloadableApp.AppsFeature featured = appInfo.Featured;
+						JData["app_featured"] = (int) featured;
 						DownloadableApp.AppsType tmpAppType = appInfo.AppType;
 						JData["app_type"] = tmpAppType.ToString();
 						JData["installState"] = appInfo.InstallState;
@@ -249,7 +249,7 @@ namespace Tizen.TV.Service.AppsCommon
 						data["is_lock"] = false;
 						data["is_multi_screen2"] = false;
 						data["is_need_update"] = false;
-						data["is_removable"] = (bool)true;
+						data["is_removable"] = true;
 						data["is_hidden"] = false;
 						data["installed_source_type"] = 0;
 
