@@ -198,16 +198,16 @@ namespace Tizen.TV.Service.CommonStore
                 return;
             }
 
-            List<object> itemData1 = new List<object>();
+            List<object> groupItems = new List<object>();
             // Every element must be a ListItemModel. The cast in foreach throws
             // InvalidCastException for any other type.
             foreach (ListItemModel model in collection)
             {
-                itemData1.Add(model);
+                groupItems.Add(model);
             }
 
             // The whole collection becomes a single group, so group index 0 holds every tile.
-            this.dataList.Add(itemData1);
+            this.dataList.Add(groupItems);
         }
 
 

@@ -238,20 +238,20 @@ namespace Tizen.TV.Service.CommonStore
                         // listHViewList.
                         try
                         {
-                            var listView1 = new MainAppListView("MainView.AppList" + index);
-                            listView1.RenderView(BgLayout, (mainViewModel.GetMainCollection()[index] as BaseCollection)?.GetDataList(), category, index, this.mainViewModel.GetCategoriesList().Count);
-                            this.listHViewList.Add(listView1);
-                            listView1.DisplayListIndex = this.displayListIndex++;
+                            var appListView = new MainAppListView("MainView.AppList" + index);
+                            appListView.RenderView(BgLayout, (mainViewModel.GetMainCollection()[index] as BaseCollection)?.GetDataList(), category, index, this.mainViewModel.GetCategoriesList().Count);
+                            this.listHViewList.Add(appListView);
+                            appListView.DisplayListIndex = this.displayListIndex++;
                             // Only an app row at index 0, or an app row drawn while neither a
                             // promoted nor a popular row is shown, gets OnKeyEvent.
-                            if (listView1.ListHView != null)
+                            if (appListView.ListHView != null)
                             {
-                                listView1.ListHView.KeyEvent += OnWheelEventHandler;
+                                appListView.ListHView.KeyEvent += OnWheelEventHandler;
                                 //Packages/Brands/CustomerReviews list shuold enable key event handle
                                 if (index == 0 || (!promotedShow && !popularShow))
                                 {
                                     AppsLogger.Log("index:" + index + " & promatedShow : " + promotedShow + " & popularShow :" + popularShow);
-                                    listView1.ListHView.KeyEvent += OnKeyEvent;
+                                    appListView.ListHView.KeyEvent += OnKeyEvent;
                                 }
                             }
                         }
@@ -269,20 +269,20 @@ namespace Tizen.TV.Service.CommonStore
                         // lower in listHViewList than its category index.
                         if (downloadlistCnt > 0)
                         {
-                            MainDownloadListView listView2 = new MainDownloadListView(BgLayout, "MainView.DownloadList");
-                            listView2.RenderView(BgLayout, (mainViewModel.GetMainCollection()[index] as MyAppsCollection)?.GetDataList(), category, index, this.mainViewModel.GetCategoriesList().Count);
-                            if (null != listView2.ListHView)
+                            MainDownloadListView mainDownloadListView = new MainDownloadListView(BgLayout, "MainView.DownloadList");
+                            mainDownloadListView.RenderView(BgLayout, (mainViewModel.GetMainCollection()[index] as MyAppsCollection)?.GetDataList(), category, index, this.mainViewModel.GetCategoriesList().Count);
+                            if (null != mainDownloadListView.ListHView)
                             {
-                                listView2.ListHView.Padding = new Extents((ushort)OSDDefines.COMMON_PADDING_LEFT,
+                                mainDownloadListView.ListHView.Padding = new Extents((ushort)OSDDefines.COMMON_PADDING_LEFT,
                                                                           (ushort)OSDDefines.COMMON_PADDING_RIGHT,
                                                                           (ushort)OSDDefines.MAIN_DOWNLOAD_PADDING_TOP,
                                                                           (ushort)OSDDefines.MAIN_DOWNLOAD_PADDING_BOTTOM);
-                                listView2.ListHView.KeyEvent += OnWheelEventHandler;
+                                mainDownloadListView.ListHView.KeyEvent += OnWheelEventHandler;
                             }
 
-                            downloadListView = listView2;
-                            this.listHViewList.Add(listView2);
-                            listView2.DisplayListIndex = this.displayListIndex++;
+                            downloadListView = mainDownloadListView;
+                            this.listHViewList.Add(mainDownloadListView);
+                            mainDownloadListView.DisplayListIndex = this.displayListIndex++;
                         }
                     }
                     break;
@@ -737,25 +737,25 @@ namespace Tizen.TV.Service.CommonStore
                     else
                     {
 
-                        MainListBaseView listView2 = ListHViewList[--curFocusListIdx] as MainListBaseView;
-                        if (listView2 != null && null != listView2.ListHView)
+                        MainListBaseView previousListView = ListHViewList[--curFocusListIdx] as MainListBaseView;
+                        if (previousListView != null && null != previousListView.ListHView)
                         {
-                            AppsLogger.Log("listView.ListHView.Name :" + listView2.ListHView.Name);
+                            AppsLogger.Log("listView.ListHView.Name :" + previousListView.ListHView.Name);
                             //popular list is the first list and promoted list is the second list, when promoted list is hided, need skip it and find next correct list
-                            if (listView2.ListHView.Name == "MainView.PromotedAppsList" && RecommendedAppsCollection.Instance.GetDataList().Count == 0)
+                            if (previousListView.ListHView.Name == "MainView.PromotedAppsList" && RecommendedAppsCollection.Instance.GetDataList().Count == 0)
                             {
                                 AppsLogger.Log("promoted list has been hided, no need set focus on it.");
                                 return true;
                             }
 
-                            ListHBridge bridge = (listView2.ListHView.GetBridge() as ListHBridge);
+                            ListHBridge bridge = (previousListView.ListHView.GetBridge() as ListHBridge);
                             if (bridge != null)
                             {
-                                ContentScrollView.RequestChildOnScreen(listView2.ListHView, true);
+                                ContentScrollView.RequestChildOnScreen(previousListView.ListHView, true);
                                 // Targets the last item of the last group. With 3 groups and 5
                                 // items in the last group, this is group 2, item 4.
-                                listView2.ListHView.ScrollTo(bridge.GetGroupCount() - 1, bridge.GetItemCount(bridge.GetGroupCount() - 1) - 1);
-                                StoreFocusController.SetListFocus(listView2.ListHView, bridge.GetGroupCount() - 1, bridge.GetItemCount(bridge.GetGroupCount() - 1) - 1);
+                                previousListView.ListHView.ScrollTo(bridge.GetGroupCount() - 1, bridge.GetItemCount(bridge.GetGroupCount() - 1) - 1);
+                                StoreFocusController.SetListFocus(previousListView.ListHView, bridge.GetGroupCount() - 1, bridge.GetItemCount(bridge.GetGroupCount() - 1) - 1);
                             }
                         }
                     }
@@ -771,12 +771,12 @@ namespace Tizen.TV.Service.CommonStore
                     else
                     {
                         AppsLogger.Log("move to next list");
-                        MainListBaseView listView3 = ListHViewList[++curFocusListIdx] as MainListBaseView;
-                        if (listView3 != null && null != listView3.ListHView)
+                        MainListBaseView nextListView = ListHViewList[++curFocusListIdx] as MainListBaseView;
+                        if (nextListView != null && null != nextListView.ListHView)
                         {
-                            ContentScrollView.RequestChildOnScreen(listView3.ListHView, true);
-                            listView3.ListHView.ScrollTo(0, 0);
-                            StoreFocusController.SetListFocus(listView3.ListHView, 0, 0);
+                            ContentScrollView.RequestChildOnScreen(nextListView.ListHView, true);
+                            nextListView.ListHView.ScrollTo(0, 0);
+                            StoreFocusController.SetListFocus(nextListView.ListHView, 0, 0);
                         }
 
                     }

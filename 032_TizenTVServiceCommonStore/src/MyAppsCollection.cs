@@ -120,14 +120,14 @@ namespace Tizen.TV.Service.CommonStore
                 data["appList"].SetJsonType(JsonType.Array);
 
                 // Add new items (download app, index:200~299)
-                foreach (JsonData data2 in items)
+                foreach (JsonData item in items)
                 {
                     // Entries without app_id or app_index are dropped only in this branch. The
                     // cached branch keeps entries that lack app_index.
-                    if (data2["app_id"] != null && data2["app_index"] != null)
+                    if (item["app_id"] != null && item["app_index"] != null)
                     {
                         int resultForAppIndex = -1;
-                        int.TryParse(data2["app_index"].ToString(), NumberStyles.Integer, CultureInfo.InvariantCulture, out resultForAppIndex);
+                        int.TryParse(item["app_index"].ToString(), NumberStyles.Integer, CultureInfo.InvariantCulture, out resultForAppIndex);
 
                         // Entries with app_index 200 through 299 come first, then all others, each
                         // group in app list order. int.TryParse leaves 0 for a value that does not
@@ -135,20 +135,20 @@ namespace Tizen.TV.Service.CommonStore
                         // 210, 300, 250 give 210, 250, 5, 300.
                         if (resultForAppIndex >= 200 && resultForAppIndex < 300)
                         {
-                            data["appList"].Add(data2);
+                            data["appList"].Add(item);
                         }
                     }
                 }
                 //add the others , reorder all item by was index
-                foreach (JsonData data3 in items)
+                foreach (JsonData item in items)
                 {
-                    if (data3["app_id"] != null && data3["app_index"] != null)
+                    if (item["app_id"] != null && item["app_index"] != null)
                     {
                         int resultForAppIndex = -1;
-                        int.TryParse(data3["app_index"].ToString(), NumberStyles.Integer, CultureInfo.InvariantCulture, out resultForAppIndex);
+                        int.TryParse(item["app_index"].ToString(), NumberStyles.Integer, CultureInfo.InvariantCulture, out resultForAppIndex);
                         if (resultForAppIndex < 200 || resultForAppIndex >= 300)
                         {
-                            data["appList"].Add(data3);
+                            data["appList"].Add(item);
                         }
                     }
                 }

@@ -773,17 +773,17 @@ namespace Tizen.TV.Service.CommonStore
             }
             AppsLogger.Log("isAvailable :" + isAvailable.ToString()
                 , AppsLogger.LogLevel.LOG_ERROR);
-            ListOption.ItemData itemData2 = new ListOption.ItemData();
+            ListOption.ItemData addToHomeItemData = new ListOption.ItemData();
             if (CommonStatusFunction.IsTheWallSupport())
             {
-                itemData2.MainText = isAvailable ? StoreResources.GetText(StoreResources.STR_ID.WALL_SID_ADD_TO_HOME) : StoreResources.GetText(StoreResources.STR_ID.WALL_SID_ADDED_HOME);
+                addToHomeItemData.MainText = isAvailable ? StoreResources.GetText(StoreResources.STR_ID.WALL_SID_ADD_TO_HOME) : StoreResources.GetText(StoreResources.STR_ID.WALL_SID_ADDED_HOME);
             }
             else
             {
                 AppsLogger.Log("AppWidgeCategory: " + ItemModel.AppWidgeCategory, AppsLogger.LogLevel.LOG_ERROR);
-                itemData2.MainText = HomeCategoryManager.Instance.GetTargetCategoryStr(itemModel.AppWidgeCategory, itemModel.Id);
+                addToHomeItemData.MainText = HomeCategoryManager.Instance.GetTargetCategoryStr(itemModel.AppWidgeCategory, itemModel.Id);
             }
-            optionList.UpdateData(index, itemData2);
+            optionList.UpdateData(index, addToHomeItemData);
             optionList.DisableItem(index, !isAvailable);
         }
 
@@ -1560,7 +1560,7 @@ namespace Tizen.TV.Service.CommonStore
                         return;
                     }
 
-                    JsonData json1 = new JsonData
+                    JsonData pinJson = new JsonData
                     {
                         ["popupType"] = Convert.ToInt32(CommonDefines.PopupType.PinPopup),
                         ["title"] = itemModel.MainText,
@@ -1568,7 +1568,7 @@ namespace Tizen.TV.Service.CommonStore
                         ["limitAge"] = limitAge
                     };
 
-                    PopupController.ShowPopup(CommonDefines.PopupType.PinPopup, currentFocus, json1);
+                    PopupController.ShowPopup(CommonDefines.PopupType.PinPopup, currentFocus, pinJson);
                     // Set after the popup so that OnPinAccepted routes the acceptance to
                     // navigation instead of the lock toggle.
                     isViewDetailItemPress = true;
