@@ -481,7 +481,7 @@ namespace Tizen.TV.Service.CommonStore
 
             // Only 0 and -1 return false here. Every other value goes on to the update-notification
             // check.
-            if ((int)(nAutoUpdate) == -1 || (int)(nAutoUpdate) == 0)
+            if (nAutoUpdate == -1 || nAutoUpdate == 0)
                 return false;
 
             //For FR country,  it's Update notification case. So don't show UpdateAll and AutoUpdate buttons,  default is false.

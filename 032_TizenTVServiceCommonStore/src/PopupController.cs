@@ -842,7 +842,7 @@ namespace Tizen.TV.Service.CommonStore
                         // The exit is deferred to an idle callback, so it runs after this click
                         // handler returns rather than inside it. The touch flag is stored first
                         // because IdleCallbackFunction reads it.
-                        preTouchValue = (string)msgBoxEvent.param["preTouch"]?.ToString();
+                        preTouchValue = msgBoxEvent.param["preTouch"]?.ToString();
                         AppsLogger.Log("preTouchValue " + preTouchValue, AppsLogger.LogLevel.LOG_ERROR);
                         // A false result from AddIdle is only logged, so no exit happens for this
                         // press; a null AppInstant skips the call without any log.
