@@ -14,7 +14,7 @@ namespace Tizen.TV.Service.CommonStore
         public int groupIndex { get; set; }
         public int itemIndex { get; set; }
         public int listIndex = -1;
-        protected AppModel bd;
+        protected AppModel appModel;
         protected ProgressCircle progressBar;
         private string appAge = "";
         public string appID = "";
@@ -46,21 +46,21 @@ namespace Tizen.TV.Service.CommonStore
             if (appID != "")
             {
                 AppsLogger.Log("In SetAppID : Remove previous bind callback.", AppsLogger.LogLevel.LOG_ERROR);
-                // Re-fetches the old model by the old id, because bd may already point at another
+                // Re-fetches the old model by the old id, because appModel may already point at another
                 // model or be null.
-                bd = AppModelContainer.GetAppModel(appID);
-                if (bd != null)
+                appModel = AppModelContainer.GetAppModel(appID);
+                if (appModel != null)
                 {
-                    bd.PropertyChanged -= OnPropertyChanged;
+                    appModel.PropertyChanged -= OnPropertyChanged;
                 }
             }
             appID = appId;
-            bd = AppModelContainer.GetAppModel(appID);
-            if (bd != null)
+            appModel = AppModelContainer.GetAppModel(appID);
+            if (appModel != null)
             {
-                AppsLogger.Log("new AppIconUrl :" + bd.AppIconUrl, AppsLogger.LogLevel.LOG_ERROR);
+                AppsLogger.Log("new AppIconUrl :" + appModel.AppIconUrl, AppsLogger.LogLevel.LOG_ERROR);
                 AppsLogger.Log("Bind callback.", AppsLogger.LogLevel.LOG_ERROR);
-                bd.PropertyChanged += OnPropertyChanged;
+                appModel.PropertyChanged += OnPropertyChanged;
             }
             // Syncs the tile to the new model's current state at once instead of waiting for its
             // next change event.
@@ -73,10 +73,10 @@ namespace Tizen.TV.Service.CommonStore
             if (appID != "")
             {
                 AppsLogger.Log("In DestroyView function : Remove previous bind callback.", AppsLogger.LogLevel.LOG_ERROR);
-                bd = AppModelContainer.GetAppModel(appID);
-                if (bd != null)
+                appModel = AppModelContainer.GetAppModel(appID);
+                if (appModel != null)
                 {
-                    bd.PropertyChanged -= OnPropertyChanged;
+                    appModel.PropertyChanged -= OnPropertyChanged;
                 }
             }
             if (itemType == BasicItemType.Type_C_ImageTileBasic_01_Download || itemType == BasicItemType.Type_C_ImageTileBasic_02_Setting)
@@ -86,7 +86,7 @@ namespace Tizen.TV.Service.CommonStore
             // Clearing appID makes a later SetAppID skip the unsubscribe step, since nothing is
             // bound any more.
             appID = "";
-            bd = null;
+            appModel = null;
             base.DestroyView();
         }
 
@@ -104,7 +104,7 @@ namespace Tizen.TV.Service.CommonStore
             else if (e.PropertyName == "InstallProgress")
             {
                 // A progress of -1 hides the circle instead of showing it.
-                SetProgressValue(bd.InstallProgress);
+                SetProgressValue(appModel.InstallProgress);
             }
             else if (e.PropertyName == "LockStatus" && (itemType == BasicItemType.Type_C_ImageTileBasic_01_Download || itemType == BasicItemType.Type_C_ImageTileBasic_02_Setting))
             {
@@ -119,11 +119,11 @@ namespace Tizen.TV.Service.CommonStore
             else if (e.PropertyName == "AppIconUrl" && (itemType == BasicItemType.Type_C_ImageTileBasic_01_Download || itemType == BasicItemType.Type_C_ImageTileBasic_02_Setting))
             {
                 // Update App Icon & lock status & update status
-                AppsLogger.Log("this.appID :" + appID + ", model.AppIconUrl ==> " + bd.AppIconUrl, AppsLogger.LogLevel.LOG_ERROR);
+                AppsLogger.Log("this.appID :" + appID + ", model.AppIconUrl ==> " + appModel.AppIconUrl, AppsLogger.LogLevel.LOG_ERROR);
                 // An empty URL keeps the image already shown rather than blanking it.
-                if (bd.AppIconUrl != "")
+                if (appModel.AppIconUrl != "")
                 {
-                    base.MainImageResourceURL = bd.AppIconUrl;
+                    base.MainImageResourceURL = appModel.AppIconUrl;
                 }
                 UpdateItemIcons();
             }
@@ -134,24 +134,24 @@ namespace Tizen.TV.Service.CommonStore
         /// </summary>
         protected void UpdateInstallStatus()
         {
-            AppsLogger.Log("model.InstallStatus = " + bd.InstallStatus.ToString(), AppsLogger.LogLevel.LOG_ERROR);
-            if (bd.InstallStatus == AppModel.AppInstallStatus.Status_Installed)
+            AppsLogger.Log("model.InstallStatus = " + appModel.InstallStatus.ToString(), AppsLogger.LogLevel.LOG_ERROR);
+            if (appModel.InstallStatus == AppModel.AppInstallStatus.Status_Installed)
             {
-                AppsLogger.Log("model id ==> " + bd.AppId, AppsLogger.LogLevel.LOG_ERROR);
+                AppsLogger.Log("model id ==> " + appModel.AppId, AppsLogger.LogLevel.LOG_ERROR);
                 HideProgress();
                 UpdateItemContents(true);
             }
-            else if (bd.InstallStatus == AppModel.AppInstallStatus.Status_Installing)
+            else if (appModel.InstallStatus == AppModel.AppInstallStatus.Status_Installing)
             {
-                SetProgressValue(bd.InstallProgress);
+                SetProgressValue(appModel.InstallProgress);
                 UpdateItemContents(false);
             }
-            else if (bd.InstallStatus == AppModel.AppInstallStatus.Status_ReInstalling)
+            else if (appModel.InstallStatus == AppModel.AppInstallStatus.Status_ReInstalling)
             {
-                SetProgressValue(bd.InstallProgress);
+                SetProgressValue(appModel.InstallProgress);
                 UpdateItemContents(true);
             }
-            else if (bd.InstallStatus == AppModel.AppInstallStatus.Status_None)
+            else if (appModel.InstallStatus == AppModel.AppInstallStatus.Status_None)
             {
                 HideProgress();
                 UpdateItemContents(false);
@@ -279,13 +279,13 @@ namespace Tizen.TV.Service.CommonStore
         private void UpdateItemIcons()
         {
             AppsLogger.Log("", AppsLogger.LogLevel.LOG_ERROR);
-            if (bd == null)
+            if (appModel == null)
             {
                 AppsLogger.Log("model is null", AppsLogger.LogLevel.LOG_ERROR);
                 return;
             }
             List<string> iconsList = new List<string>();
-            if (bd.is_need_update)
+            if (appModel.is_need_update)
             {
                 iconsList.Add(ResourceManager.GetCommonResourcePath("i_icon_thumbnailinfo_update"));
             }
@@ -293,19 +293,19 @@ namespace Tizen.TV.Service.CommonStore
             // written into the model, so the checks below use current values.
             if (BrazilLockController.Instance.IsAgeLockSupport())
             {
-                AppsLogger.Log("refresh model.IsLock :" + bd.IsLock.ToString(), AppsLogger.LogLevel.LOG_ERROR);
+                AppsLogger.Log("refresh model.IsLock :" + appModel.IsLock.ToString(), AppsLogger.LogLevel.LOG_ERROR);
                 try
                 {
-                    if (WasWrapper.IsInstalledApp(bd.AppId))
+                    if (WasWrapper.IsInstalledApp(appModel.AppId))
                     {
-                        LitJson.JsonData jsonData = WasWrapper.GetAppInfo(bd.AppId);
+                        LitJson.JsonData jsonData = WasWrapper.GetAppInfo(appModel.AppId);
                         if (jsonData != null)
                         {
                             // bool.Parse throws on anything other than "true" or "false". The
                             // catch below then leaves the model's previous lock values in place.
                             bool isLock = bool.Parse(jsonData["is_lock"].ToString());
-                            bd.IsLock = isLock;
-                            bd.LimitedAge = jsonData["app_age_limit"]?.ToString();
+                            appModel.IsLock = isLock;
+                            appModel.LimitedAge = jsonData["app_age_limit"]?.ToString();
                         }
                     }
                 }
@@ -315,15 +315,15 @@ namespace Tizen.TV.Service.CommonStore
                 }
             }
 
-            AppsLogger.Log(" IsLock :" + bd.IsLock.ToString(), AppsLogger.LogLevel.LOG_ERROR);
+            AppsLogger.Log(" IsLock :" + appModel.IsLock.ToString(), AppsLogger.LogLevel.LOG_ERROR);
             // An age-based lock takes precedence. Otherwise the lock badge is shown only outside
             // hotel mode, for a locked app, while parental lock is on.
-            if (BrazilLockController.Instance.IsNeedShowLockImage(bd.LimitedAge))
+            if (BrazilLockController.Instance.IsNeedShowLockImage(appModel.LimitedAge))
             {
                 AppsLogger.Log("case 1", AppsLogger.LogLevel.LOG_ERROR);
                 iconsList.Add(ResourceManager.GetCommonResourcePath("i_icon_thumbnailinfo_lock"));
             }
-            else if (!DeviceInfo.Instance.IsHotelMode && bd.IsLock)
+            else if (!DeviceInfo.Instance.IsHotelMode && appModel.IsLock)
             {
                 AppsLogger.Log("case 2", AppsLogger.LogLevel.LOG_ERROR);
                 if (!DeviceInfo.Instance.bParentalLock)
@@ -341,11 +341,11 @@ namespace Tizen.TV.Service.CommonStore
                 iconsList.Remove(ResourceManager.GetCommonResourcePath("i_icon_thumbnailinfo_lock"));
             }
 
-            if (bd.is_multi_screen2)
+            if (appModel.is_multi_screen2)
             {
                 iconsList.Add(ResourceManager.GetCommonResourcePath("i_icon_device_m_screenmirroring"));
             }
-            if (bd.IsUsbInstall)
+            if (appModel.IsUsbInstall)
             {
                 iconsList.Add(ResourceManager.GetCommonResourcePath("i_icon_thumbnailinfo_usb"));
             }

@@ -444,7 +444,7 @@ namespace Tizen.TV.Service.CommonStore
             {
                 IsMainImageLoadFail = false;
                 MainImageResourceURL = "";
-                MainImageResourceURL = bd.AppIconUrl;
+                MainImageResourceURL = appModel.AppIconUrl;
                 // URLs containing "images/1080/" are flagged as failed, so focus gain loads the
                 // image again.
                 if (MainImageResourceURL.IndexOf("images/1080/") != -1)

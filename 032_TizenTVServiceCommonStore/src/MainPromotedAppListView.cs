@@ -371,10 +371,10 @@ namespace Tizen.TV.Service.CommonStore
                 string resourceUrl = "";
                 string thumbnailUrl = "";
 
-                AppsLogger.Log("model.AppIconUrl : " + bd.AppIconUrl + ", obj.Icon :" + obj.Icon);
+                AppsLogger.Log("model.AppIconUrl : " + appModel.AppIconUrl + ", obj.Icon :" + obj.Icon);
                 // When user accesses detail page of installed app, change bg image to installed icon path.
                 // If user returns from detailpage of installed app, change bg image to url.                
-                if (bd.AppIconUrl == "")
+                if (appModel.AppIconUrl == "")
                 {
                     // When user accesses recommended list, change bg image to cache path.
                     string iconUrl = CommonFunctions.GetReplacedThumbnailUrl(CommonDefines.ThumbnailType.eRecommendedIcon, obj?.Icon);
@@ -390,7 +390,7 @@ namespace Tizen.TV.Service.CommonStore
                 else
                 {
                     AppsLogger.Log("It's installed app,  use local app icon url.");
-                    resourceUrl = bd.AppIconUrl;
+                    resourceUrl = appModel.AppIconUrl;
                 }
 
                 // Without the MainImage element the tile is marked failed, so focusing it later
@@ -407,7 +407,7 @@ namespace Tizen.TV.Service.CommonStore
                 // a source the flag stays set for a later tile.
                 if (AppController.IsFristThumbnail)
                 {
-                    if (!string.IsNullOrEmpty(thumbnailUrl) || !string.IsNullOrEmpty(bd.AppIconUrl))
+                    if (!string.IsNullOrEmpty(thumbnailUrl) || !string.IsNullOrEmpty(appModel.AppIconUrl))
                     {
                         AppsLogger.Log("First thumbnail and cache exist, handle it as sync loading.");
                         AppController.IsFristThumbnail = false;
