@@ -23,7 +23,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
         protected TapGestureDetector tapGestureDetector;
         protected PopupBase popup;
         protected Timer timer;
-        protected DateTime st;
+        protected DateTime startDateTime;
         protected long startTime;
         protected Dictionary<string, string> _param;
         protected ServiceManager.ReplyCallback _pageCB;
@@ -64,10 +64,10 @@ namespace Tizen.TV.Service.AppsTab.Widget
             {
                 ATWidgetLogger.Error("error is: ", e.Message);
             }
-            st = DateTime.Now;
+            startDateTime = DateTime.Now;
             // Whole seconds in UTC. Both ends are truncated separately, so a 90.7 s display can
             // report 90 or 91.
-            startTime = st.ToUniversalTime().Ticks / TimeSpan.TicksPerSecond;
+            startTime = startDateTime.ToUniversalTime().Ticks / TimeSpan.TicksPerSecond;
         }
 
         private void CreateRootLayout()
@@ -188,13 +188,13 @@ namespace Tizen.TV.Service.AppsTab.Widget
         protected virtual void Destroy()
         {
             ATWidgetLogger.Error("AppsTabPopupEx Destroy");
-            DateTime et = DateTime.Now;
-            long endTime = et.ToUniversalTime().Ticks / TimeSpan.TicksPerSecond;
+            DateTime endDateTime = DateTime.Now;
+            long endTime = endDateTime.ToUniversalTime().Ticks / TimeSpan.TicksPerSecond;
             JsonObject Param = new JsonObject();
             // The "s" format gives a sortable local time with no offset. The duration below comes
             // from the UTC seconds instead.
-            Param["start_time"] = string.Format("{0:s}", st);
-            Param["end_time"] = string.Format("{0:s}", et);
+            Param["start_time"] = string.Format("{0:s}", startDateTime);
+            Param["end_time"] = string.Format("{0:s}", endDateTime);
             Param["duration_time"] = (endTime - startTime).ToString();
             if (kpiPageName == CONTROLLER_SUGGEST_PAGENAME) {
                 Param["prev_group_id"] = (_pre_group_id);
