@@ -336,7 +336,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
                     // Ticks are 100 ns units, so dividing by 10,000,000 gives whole seconds since
                     // 0001-01-01 UTC; 250,000,000 ticks is 25 s. Without consent or a ready
                     // service the start time is left unset.
-                    timestamp = date.Ticks / 10000000;
+                    timestamp = date.Ticks / TimeSpan.TicksPerSecond;
                 }
 
                 
@@ -442,7 +442,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
                     }
 
                     //set End time
-                    pageKPIInfo_Tab[eventName]["endTime"] = (DateTime.Now.ToUniversalTime()).Ticks / 10000000;
+                    pageKPIInfo_Tab[eventName]["endTime"] = (DateTime.Now.ToUniversalTime()).Ticks / TimeSpan.TicksPerSecond;
                     ATWidgetLogger.Error("LeavePage temporarily, endTime = " + pageKPIInfo_Tab[eventName]["endTime"]);
 
                     long curDuration = (long)pageKPIInfo_Tab[eventName]["endTime"] - (long)pageKPIInfo_Tab[eventName]["startTime"];
