@@ -183,10 +183,9 @@ namespace Tizen.TV.Service.AppsTab.Widget
     /// </summary>
     public HomeCategoryInfo GetCategoryInfo(string categoryKey)
     {
-      HomeCategoryInfo homeCategoryInfo = null;
       if (categoryKey != null && this.HomeCategoryDic.ContainsKey(categoryKey))
         return this.HomeCategoryDic[categoryKey];
-      return homeCategoryInfo;
+      return null;
     }
 
     /// <summary>

@@ -17,7 +17,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
     {
       // The main thread id is taken once, at construction. Main-thread checks compare it with the
       // current managed thread id.
-      this.mainThreadID = new int?(BPIFactory.GetInstance().MainThreadID());
+      this.mainThreadID = BPIFactory.GetInstance().MainThreadID();
     }
 
     /// <summary>
