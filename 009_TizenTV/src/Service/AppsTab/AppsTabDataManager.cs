@@ -156,7 +156,7 @@ namespace Tizen.TV.Service.AppsTab
             // System.Timers.Timer repeats by default, so the flag is raised again after every
             // interval, not just once.
             timer = new global::System.Timers.Timer(
-                (double)AppsCommonDefine.TimeOfRefreshAppsTab);
+                AppsCommonDefine.TimeOfRefreshAppsTab);
             timer.Elapsed += TimerTick;
 
             timer.Start();
