@@ -84,24 +84,24 @@ namespace Tizen.TV.Service.AppsTab.Widget
           JsonData jsonData = JsonMapper.ToObject(VconfWrapper.GetString(ATWidgetCommonDefine.DB_HOME_CATEGORYINFO, true));
           if (jsonData != null)
           {
-            JsonData jsonData1 = jsonData["category_infos"];
-            if (jsonData1 != null)
+            JsonData categoryItems = jsonData["category_infos"];
+            if (categoryItems != null)
             {
-              ATWidgetLogger.Error("categoryItems.Count = " + (object) jsonData1.Count, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetHomeCategoryInfo),81);
+              ATWidgetLogger.Error("categoryItems.Count = " + categoryItems.Count, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetHomeCategoryInfo),81);
               // category_infos is a JSON object, so each member comes back as a name/value pair.
-              foreach (KeyValuePair<string, JsonData> keyValuePair in (IEnumerable) jsonData1)
+              foreach (KeyValuePair<string, JsonData> keyValuePair in (IEnumerable) categoryItems)
               {
                 string key = keyValuePair.Key;
-                JsonData jsonData2 = keyValuePair.Value;
-                if (jsonData2 != null)
+                JsonData categoryValue = keyValuePair.Value;
+                if (categoryValue != null)
                 {
-                  ATWidgetLogger.Error("categoryKey :" + key + ",categoryValue = " + jsonData2.ToString(), "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetHomeCategoryInfo),88);
+                  ATWidgetLogger.Error("categoryKey :" + key + ",categoryValue = " + categoryValue.ToString(), "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetHomeCategoryInfo),88);
                   HomeCategoryInfo homeCategoryInfo = new HomeCategoryInfo();
                   homeCategoryInfo.CategoryKey = key;
-                  homeCategoryInfo.CategoryName = jsonData2["CategoryName"]?.ToString();
-                  homeCategoryInfo.ProcessName = jsonData2["ProcessName"]?.ToString();
-                  homeCategoryInfo.LauncherVconf = jsonData2["LauncherVconf"]?.ToString();
-                  homeCategoryInfo.TranslatedStr = jsonData2["MenuSID"]?.ToString();
+                  homeCategoryInfo.CategoryName = categoryValue["CategoryName"]?.ToString();
+                  homeCategoryInfo.ProcessName = categoryValue["ProcessName"]?.ToString();
+                  homeCategoryInfo.LauncherVconf = categoryValue["LauncherVconf"]?.ToString();
+                  homeCategoryInfo.TranslatedStr = categoryValue["MenuSID"]?.ToString();
                   // Duplicate CategoryName values collapse into one entry, and the last one read
                   // wins.
                   if (this.HomeCategoryDic.ContainsKey(homeCategoryInfo.CategoryName))
@@ -113,7 +113,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
                     this.HomeCategoryDic.Add(homeCategoryInfo.CategoryName, homeCategoryInfo);
                 }
               }
-              ATWidgetLogger.Error("HomeCategoryDic = " + (object) this.HomeCategoryDic.Count, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetHomeCategoryInfo),109);
+              ATWidgetLogger.Error("HomeCategoryDic = " + this.HomeCategoryDic.Count, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetHomeCategoryInfo),109);
             }
           }
         }
@@ -122,7 +122,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
       {
         ATWidgetLogger.Error("Exception = " + ex.Message, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetHomeCategoryInfo),116);
       }
-      return (string) null;
+      return null;
     }
 
     private bool IsCategorySupportedOnCurrentModel(string widgetCategory)
@@ -137,18 +137,18 @@ namespace Tizen.TV.Service.AppsTab.Widget
     {
       try
       {
-      JsonData jsonData1 = JsonMapper.ToObject(VconfWrapper.GetString(ATWidgetCommonDefine.DB_EDEN_CATEGORY_LIST, true));
-      if (jsonData1 != null && jsonData1["categories"] != null)
+      JsonData categoryList = JsonMapper.ToObject(VconfWrapper.GetString(ATWidgetCommonDefine.DB_EDEN_CATEGORY_LIST, true));
+      if (categoryList != null && categoryList["categories"] != null)
       {
-        JsonData jsonData2 = jsonData1["categories"];
-        if (jsonData2 != null)
+        JsonData categories = categoryList["categories"];
+        if (categories != null)
         {
-          for (int index = 0; index < jsonData2.Count; ++index)
+          for (int index = 0; index < categories.Count; ++index)
           {
-            JsonData jsonData3 = jsonData2[index];
-            if (jsonData3 != null && jsonData3["id"] != null)
+            JsonData category = categories[index];
+            if (category != null && category["id"] != null)
             {
-              string key = jsonData3["id"]?.ToString();
+              string key = category["id"]?.ToString();
               // A repeated id collapses into one entry, so the set holds each supported category
               // once.
               if (this.SupportedCateDic.ContainsKey(key))
@@ -183,10 +183,9 @@ namespace Tizen.TV.Service.AppsTab.Widget
     /// </summary>
     public HomeCategoryInfo GetCategoryInfo(string categoryKey)
     {
-      HomeCategoryInfo homeCategoryInfo = (HomeCategoryInfo) null;
       if (categoryKey != null && this.HomeCategoryDic.ContainsKey(categoryKey))
         return this.HomeCategoryDic[categoryKey];
-      return homeCategoryInfo;
+      return null;
     }
 
     /// <summary>
@@ -253,7 +252,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
       }
       catch (Exception ex)
       {
-        ATWidgetLogger.Error("Exception Happen! ex = " + (object) ex, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetTargetCategory),246);
+        ATWidgetLogger.Error("Exception Happen! ex = " + ex, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetTargetCategory),246);
       }
       ATWidgetLogger.Error("finalStr :" + stringBuilder.ToString(), "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetTargetCategory),249);
       return stringBuilder.ToString();
@@ -286,7 +285,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
       }
       catch (Exception ex)
       {
-        ATWidgetLogger.Error("Exception Happen! ex = " + (object) ex, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (IsAvailableAddToCategory),280);
+        ATWidgetLogger.Error("Exception Happen! ex = " + ex, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (IsAvailableAddToCategory),280);
       }
       ATWidgetLogger.Error("end", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (IsAvailableAddToCategory),282);
       return true;
@@ -309,22 +308,22 @@ namespace Tizen.TV.Service.AppsTab.Widget
         {
           string processName = categoryInfo.ProcessName;
           string categoryName = categoryInfo.CategoryName;
-          Dictionary<string, string> dictionary1 = new Dictionary<string, string>();
-          dictionary1.Add("switch_page", categoryName);
-          string str;
-          Tizen.TV.Service.CoBA.Common.FSConfigAdapter.GetInstance().GetConfigStr(Tizen.TV.Service.CoBA.Common.FSConfigAdapter.StrKey.HOME_ID, out str);
-          ATWidgetLogger.Error("homeId :" + str, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (AddAppToHomeCategory),306);
-          Tizen.TV.Service.CoBA.Core.Util.AppLauncher.LaunchApp(str, dictionary1, false);
-          Dictionary<string, string> dictionary2 = new Dictionary<string, string>();
-          dictionary2.Add("addToHomeType", "app");
-          dictionary2.Add("addToHomeId", appId);
+          Dictionary<string, string> switchPageData = new Dictionary<string, string>();
+          switchPageData.Add("switch_page", categoryName);
+          string homeId;
+          Tizen.TV.Service.CoBA.Common.FSConfigAdapter.GetInstance().GetConfigStr(Tizen.TV.Service.CoBA.Common.FSConfigAdapter.StrKey.HOME_ID, out homeId);
+          ATWidgetLogger.Error("homeId :" + homeId, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (AddAppToHomeCategory),306);
+          Tizen.TV.Service.CoBA.Core.Util.AppLauncher.LaunchApp(homeId, switchPageData, false);
+          Dictionary<string, string> addToHomeData = new Dictionary<string, string>();
+          addToHomeData.Add("addToHomeType", "app");
+          addToHomeData.Add("addToHomeId", appId);
           Tizen.Applications.AppControl appControl = new Tizen.Applications.AppControl();
           appControl.ApplicationId = processName;
           // If ExtraData is null, the request still goes out, but without addToHomeType or
           // addToHomeId.
           if (appControl.ExtraData != null)
           {
-            foreach (KeyValuePair<string, string> keyValuePair in dictionary2)
+            foreach (KeyValuePair<string, string> keyValuePair in addToHomeData)
               appControl.ExtraData.Add(keyValuePair.Key, keyValuePair.Value);
           }
           // No reply callback is given, so success or failure of the add is not reported back
@@ -334,7 +333,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
       }
       catch (Exception ex)
       {
-        ATWidgetLogger.Error("Exception Happen! ex = " + (object) ex, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (AddAppToHomeCategory),330);
+        ATWidgetLogger.Error("Exception Happen! ex = " + ex, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (AddAppToHomeCategory),330);
       }
       ATWidgetLogger.Error("end", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (AddAppToHomeCategory),332);
     }
@@ -346,7 +345,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
     public JsonData GetAppInfo(string appID)
     {
       if (string.IsNullOrEmpty(appID) || appID.Equals("DownloadedOption"))
-        return (JsonData) null;
+        return null;
       ATWidgetLogger.Info(appID, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetAppInfo),346);
       try
       {
@@ -357,61 +356,61 @@ namespace Tizen.TV.Service.AppsTab.Widget
         Tizen.TV.DownloadableApplications.DownloadableApp downloadableApp = appDb.GetDownloadableApp(appID);
         if (downloadableApp != null)
         {
-          jsonData["app_id"] = (JsonData) downloadableApp.StoreId;
-          jsonData["app_title"] = (JsonData) downloadableApp.Title;
-          jsonData["app_installed_path"] = (JsonData) downloadableApp.InstalledPath;
-          jsonData["app_icon_path"] = (JsonData) downloadableApp.IconPath;
-          jsonData["app_panel_icon_path"] = (JsonData) downloadableApp.AppsPanelIconPath;
-          jsonData["app_version"] = (JsonData) downloadableApp.Version;
-          jsonData["install_date"] = (JsonData) downloadableApp.InstallDate;
-          jsonData["app_tizen_id"] = (JsonData) downloadableApp.AppId;
-          jsonData["app_package_name"] = (JsonData) downloadableApp.PackageName;
+          jsonData["app_id"] = downloadableApp.StoreId;
+          jsonData["app_title"] = downloadableApp.Title;
+          jsonData["app_installed_path"] = downloadableApp.InstalledPath;
+          jsonData["app_icon_path"] = downloadableApp.IconPath;
+          jsonData["app_panel_icon_path"] = downloadableApp.AppsPanelIconPath;
+          jsonData["app_version"] = downloadableApp.Version;
+          jsonData["install_date"] = downloadableApp.InstallDate;
+          jsonData["app_tizen_id"] = downloadableApp.AppId;
+          jsonData["app_package_name"] = downloadableApp.PackageName;
           string widgetCategory = downloadableApp.WidgetCategory;
           // An app with no widget category is reported as "d/media.category", so
           // app_widget_category is never empty for a found app.
-          jsonData["app_widget_category"] = (JsonData) (string.IsNullOrEmpty(widgetCategory) ? "d/media.category" : widgetCategory);
-          jsonData["app_runtitle"] = (JsonData) downloadableApp.Runtitle;
-          jsonData["type"] = (JsonData) downloadableApp.Type;
-          jsonData["app_firstscreen_icon_path"] = (JsonData) downloadableApp.FirstscreenIconPath;
-          jsonData["app_size"] = (JsonData) (int) downloadableApp.Size;
-          jsonData["use_count"] = (JsonData) (int) downloadableApp.UseCount;
-          jsonData["app_index"] = (JsonData) downloadableApp.AppIndex;
+          jsonData["app_widget_category"] = (string.IsNullOrEmpty(widgetCategory) ? "d/media.category" : widgetCategory);
+          jsonData["app_runtitle"] = downloadableApp.Runtitle;
+          jsonData["type"] = downloadableApp.Type;
+          jsonData["app_firstscreen_icon_path"] = downloadableApp.FirstscreenIconPath;
+          jsonData["app_size"] = (int) downloadableApp.Size;
+          jsonData["use_count"] = (int) downloadableApp.UseCount;
+          jsonData["app_index"] = downloadableApp.AppIndex;
           Tizen.TV.DownloadableApplications.DownloadableApp.AppsFeature featured = downloadableApp.Featured;
           // app_featured holds the enum's numeric value, while app_type and is_premium_game hold
           // enum names; readers must parse them differently.
-          jsonData["app_featured"] = (JsonData) (int) featured;
+          jsonData["app_featured"] = (int) featured;
           Tizen.TV.DownloadableApplications.DownloadableApp.AppsType appType = downloadableApp.AppType;
-          jsonData["app_type"] = (JsonData) appType.ToString();
-          jsonData["installState"] = (JsonData) downloadableApp.InstallState;
-          jsonData["is_hidden"] = (JsonData) downloadableApp.IsHidden;
-          jsonData["is_support_voice"] = (JsonData) downloadableApp.IsSupportVoice;
-          jsonData["is_support_gesture"] = (JsonData) downloadableApp.IsSupportGesture;
-          jsonData["is_network"] = (JsonData) downloadableApp.IsNetwork;
-          jsonData["is_removable"] = (JsonData) downloadableApp.IsRemovable;
-          jsonData["is_display"] = (JsonData) downloadableApp.IsDisplay;
-          jsonData["is_lock"] = (JsonData) downloadableApp.IsLocked;
+          jsonData["app_type"] = appType.ToString();
+          jsonData["installState"] = downloadableApp.InstallState;
+          jsonData["is_hidden"] = downloadableApp.IsHidden;
+          jsonData["is_support_voice"] = downloadableApp.IsSupportVoice;
+          jsonData["is_support_gesture"] = downloadableApp.IsSupportGesture;
+          jsonData["is_network"] = downloadableApp.IsNetwork;
+          jsonData["is_removable"] = downloadableApp.IsRemovable;
+          jsonData["is_display"] = downloadableApp.IsDisplay;
+          jsonData["is_lock"] = downloadableApp.IsLocked;
           Tizen.TV.DownloadableApplications.DownloadableApp.AppsPremiumGame isPremiumGame = downloadableApp.IsPremiumGame;
-          jsonData["is_premium_game"] = (JsonData) isPremiumGame.ToString();
-          jsonData["is_need_login"] = (JsonData) downloadableApp.IsNeedLogin;
-          jsonData["is_need_update"] = (JsonData) downloadableApp.IsNeedUpdate;
-          jsonData["installed_source_type"] = (JsonData) downloadableApp.InstalledSourceType;
-          jsonData["is_updated"] = (JsonData) downloadableApp.IsUpdated;
-          jsonData["is_ticker"] = (JsonData) downloadableApp.IsTicker;
-          jsonData["is_multi_screen2"] = (JsonData) downloadableApp.IsMultiScreen2;
-          jsonData["is_multi_tasking"] = (JsonData) downloadableApp.IsMultiTasking;
-          jsonData["is_usb_app"] = (JsonData) downloadableApp.IsUSBApp;
-          jsonData["is_age_auth"] = (JsonData) downloadableApp.IsAgeAuth;
-          jsonData["app_age_limit"] = (JsonData) downloadableApp.AgeLimit;
-          jsonData["gamepad"] = (JsonData) downloadableApp.Gamepad;
-          jsonData["is_need_uninstall"] = (JsonData) downloadableApp.IsNeedUninstall;
-          AppsPPUtils.Instance.PrintfWholeStr("GetAppInfo = ", jsonData != null ? jsonData.ToString() : (string) null);
+          jsonData["is_premium_game"] = isPremiumGame.ToString();
+          jsonData["is_need_login"] = downloadableApp.IsNeedLogin;
+          jsonData["is_need_update"] = downloadableApp.IsNeedUpdate;
+          jsonData["installed_source_type"] = downloadableApp.InstalledSourceType;
+          jsonData["is_updated"] = downloadableApp.IsUpdated;
+          jsonData["is_ticker"] = downloadableApp.IsTicker;
+          jsonData["is_multi_screen2"] = downloadableApp.IsMultiScreen2;
+          jsonData["is_multi_tasking"] = downloadableApp.IsMultiTasking;
+          jsonData["is_usb_app"] = downloadableApp.IsUSBApp;
+          jsonData["is_age_auth"] = downloadableApp.IsAgeAuth;
+          jsonData["app_age_limit"] = downloadableApp.AgeLimit;
+          jsonData["gamepad"] = downloadableApp.Gamepad;
+          jsonData["is_need_uninstall"] = downloadableApp.IsNeedUninstall;
+          AppsPPUtils.Instance.PrintfWholeStr("GetAppInfo = ", jsonData != null ? jsonData.ToString() : null);
         }
         return jsonData;
       }
       catch (Exception ex)
       {
-        ATWidgetLogger.Error("GetAppInfo Exception: " + (object) ex, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetAppInfo),406);
-        return (JsonData) null;
+        ATWidgetLogger.Error("GetAppInfo Exception: " + ex, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetAppInfo),406);
+        return null;
       }
     }
 
@@ -444,35 +443,35 @@ namespace Tizen.TV.Service.AppsTab.Widget
     {
       try
       {
-        JsonData jsonData1 = JsonMapper.ToObject(homeData);
-        if (jsonData1 != null && jsonData1["app_layer"] != null)
+        JsonData homeJson = JsonMapper.ToObject(homeData);
+        if (homeJson != null && homeJson["app_layer"] != null)
         {
-          JsonData jsonData2 = jsonData1["app_layer"];
-          if (jsonData2 != null && jsonData2["list"] != null)
+          JsonData appLayer = homeJson["app_layer"];
+          if (appLayer != null && appLayer["list"] != null)
           {
-            int count = jsonData2["list"].Count;
-            ATWidgetLogger.Info("list count = " + (object) count, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (FindAppInHome),462);
+            int count = appLayer["list"].Count;
+            ATWidgetLogger.Info("list count = " + count, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (FindAppInHome),462);
             for (int index = 0; index < count; ++index)
             {
-              JsonData jsonData3 = jsonData2["list"][index];
-              if (jsonData3 != null && jsonData3["id"] != null)
+              JsonData appItem = appLayer["list"][index];
+              if (appItem != null && appItem["id"] != null)
               {
-                ATWidgetLogger.Info("id:" + jsonData3["id"]?.ToString(), "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (FindAppInHome),470);
-                if (jsonData3["id"].ToString().Equals(appId))
+                ATWidgetLogger.Info("id:" + appItem["id"]?.ToString(), "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (FindAppInHome),470);
+                if (appItem["id"].ToString().Equals(appId))
                 {
-                  ATWidgetLogger.Info("Find " + appId + " in home, exclusive: " + (jsonData3["exclusive"] != null ? jsonData3["exclusive"]?.ToString() : ""), "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (FindAppInHome),475);
+                  ATWidgetLogger.Info("Find " + appId + " in home, exclusive: " + (appItem["exclusive"] != null ? appItem["exclusive"]?.ToString() : ""), "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (FindAppInHome),475);
                   // A matching id counts as present only when exclusive is "T" or absent. Any
                   // other exclusive value skips that entry and the scan continues.
-                  if (jsonData3["exclusive"] != null)
+                  if (appItem["exclusive"] != null)
                   {
-                    string str = jsonData3["exclusive"]?.ToString();
+                    string str = appItem["exclusive"]?.ToString();
                     if (str != null && str == "T")
                     {
                       ATWidgetLogger.Error("app is exclusive", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (FindAppInHome),480);
                       return true;
                     }
                   }
-                  if (jsonData3["exclusive"] == null)
+                  if (appItem["exclusive"] == null)
                   {
                     ATWidgetLogger.Error("no exclusive parameter", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (FindAppInHome),486);
                     return true;

@@ -17,7 +17,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
     {
       // The main thread id is taken once, at construction. Main-thread checks compare it with the
       // current managed thread id.
-      this.mainThreadID = new int?(BPIFactory.GetInstance().MainThreadID());
+      this.mainThreadID = BPIFactory.GetInstance().MainThreadID();
     }
 
     /// <summary>
@@ -94,7 +94,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
     private bool CheckMainThread()
     {
       int managedThreadId = Thread.CurrentThread.ManagedThreadId;
-      ATWidgetLogger.Error("current thread = " + managedThreadId.ToString() + ", main thread = " + (object) this.mainThreadID, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATThreadManager.cs",nameof (CheckMainThread),83);
+      ATWidgetLogger.Error("current thread = " + managedThreadId.ToString() + ", main thread = " + this.mainThreadID, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATThreadManager.cs",nameof (CheckMainThread),83);
       // Returns false when no main id was captured, so every caller would then be treated as a
       // worker thread.
       return this.mainThreadID.HasValue && managedThreadId == this.mainThreadID.Value;
