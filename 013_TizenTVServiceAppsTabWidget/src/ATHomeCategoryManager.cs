@@ -41,7 +41,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
 
     private ATHomeCategoryManager()
     {
-      ATWidgetLogger.Error("", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",".ctor",41);
+      ATWidgetLogger.Error("");
       this.Init();
     }
 
@@ -65,7 +65,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
     {
       if (string.IsNullOrEmpty(VconfWrapper.GetString(ATWidgetCommonDefine.DB_HOME_CATEGORYINFO, true)))
       {
-        ATWidgetLogger.Error("vconf of DB_HOME_CATEGORYINFO doesn't exist or has no value", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (IsHomeCategoryVconfExist),58);
+        ATWidgetLogger.Error("vconf of DB_HOME_CATEGORYINFO doesn't exist or has no value");
         return false;
       }
       return true;
@@ -87,7 +87,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
             JsonData categoryItems = jsonData["category_infos"];
             if (categoryItems != null)
             {
-              ATWidgetLogger.Error("categoryItems.Count = " + categoryItems.Count, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetHomeCategoryInfo),81);
+              ATWidgetLogger.Error("categoryItems.Count = " + categoryItems.Count);
               // category_infos is a JSON object, so each member comes back as a name/value pair.
               foreach (KeyValuePair<string, JsonData> keyValuePair in (IEnumerable) categoryItems)
               {
@@ -95,7 +95,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
                 JsonData categoryValue = keyValuePair.Value;
                 if (categoryValue != null)
                 {
-                  ATWidgetLogger.Error("categoryKey :" + key + ",categoryValue = " + categoryValue.ToString(), "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetHomeCategoryInfo),88);
+                  ATWidgetLogger.Error("categoryKey :" + key + ",categoryValue = " + categoryValue.ToString());
                   HomeCategoryInfo homeCategoryInfo = new HomeCategoryInfo();
                   homeCategoryInfo.CategoryKey = key;
                   homeCategoryInfo.CategoryName = categoryValue["CategoryName"]?.ToString();
@@ -106,21 +106,21 @@ namespace Tizen.TV.Service.AppsTab.Widget
                   // wins.
                   if (this.HomeCategoryDic.ContainsKey(homeCategoryInfo.CategoryName))
                   {
-                    ATWidgetLogger.Error("cur category already exists,just update value.", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetHomeCategoryInfo),99);
+                    ATWidgetLogger.Error("cur category already exists,just update value.");
                     this.HomeCategoryDic[homeCategoryInfo.CategoryName] = homeCategoryInfo;
                   }
                   else
                     this.HomeCategoryDic.Add(homeCategoryInfo.CategoryName, homeCategoryInfo);
                 }
               }
-              ATWidgetLogger.Error("HomeCategoryDic = " + this.HomeCategoryDic.Count, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetHomeCategoryInfo),109);
+              ATWidgetLogger.Error("HomeCategoryDic = " + this.HomeCategoryDic.Count);
             }
           }
         }
       }
       catch (Exception ex)
       {
-        ATWidgetLogger.Error("Exception = " + ex.Message, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetHomeCategoryInfo),116);
+        ATWidgetLogger.Error("Exception = " + ex.Message);
       }
       return null;
     }
@@ -129,7 +129,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
     {
       if (widgetCategory != null && this.SupportedCateDic.ContainsKey(widgetCategory))
         return true;
-      ATWidgetLogger.Error(widgetCategory + " doesn't supported on current model", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (IsCategorySupportedOnCurrentModel),128);
+      ATWidgetLogger.Error(widgetCategory + " doesn't supported on current model");
       return false;
     }
 
@@ -153,7 +153,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
               // once.
               if (this.SupportedCateDic.ContainsKey(key))
               {
-                ATWidgetLogger.Error("cur category already exists,just update value.", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetSupportedCategoryInCurrentModel),149);
+                ATWidgetLogger.Error("cur category already exists,just update value.");
                 this.SupportedCateDic[key] = key;
               }
               else
@@ -165,7 +165,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
       }
       catch (Exception ex)
       {
-        ATWidgetLogger.Error("Exception = " + ex.Message, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetSupportedCategoryInCurrentModel),160);
+        ATWidgetLogger.Error("Exception = " + ex.Message);
       }
     }
 
@@ -173,7 +173,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
     {
       if (widgetCategory != null && this.HomeCategoryDic.ContainsKey(widgetCategory))
         return true;
-      ATWidgetLogger.Error(widgetCategory + " doesn't exist on Home categoryinfo vconf", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (IsCategoryExistOnHomeCatVconf),169);
+      ATWidgetLogger.Error(widgetCategory + " doesn't exist on Home categoryinfo vconf");
       return false;
     }
 
@@ -197,7 +197,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
       string str = "";
       if (appWidgetCategory != null && this.IsCategoryExistOnHomeCatVconf(appWidgetCategory))
         str = this.HomeCategoryDic[appWidgetCategory].TranslatedStr;
-      ATWidgetLogger.Error("translatedStr :" + str, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetTranslatedText),190);
+      ATWidgetLogger.Error("translatedStr :" + str);
       return str;
     }
 
@@ -213,7 +213,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
         return stringBuilder.ToString();
       try
       {
-        ATWidgetLogger.Error("appId :" + appId + ", appWidgetCategory :" + appWidgetCategory, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetTargetCategory),205);
+        ATWidgetLogger.Error("appId :" + appId + ", appWidgetCategory :" + appWidgetCategory);
         // For an installed app, the category stored in the app DB replaces the caller's value
         // whenever it is non-empty and differs.
         if (this.IsInstalledApp(appId))
@@ -224,7 +224,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
             string str = appInfo["app_widget_category"]?.ToString();
             if (!string.IsNullOrEmpty(str) && !appWidgetCategory.Equals(str))
               appWidgetCategory = str;
-            ATWidgetLogger.Error("wasWgtCate :" + str + ", final appWidgetCategory :" + appWidgetCategory, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetTargetCategory),216);
+            ATWidgetLogger.Error("wasWgtCate :" + str + ", final appWidgetCategory :" + appWidgetCategory);
           }
         }
         // The category is named only if the home vconf exists and the model supports the id;
@@ -252,9 +252,9 @@ namespace Tizen.TV.Service.AppsTab.Widget
       }
       catch (Exception ex)
       {
-        ATWidgetLogger.Error("Exception Happen! ex = " + ex, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetTargetCategory),246);
+        ATWidgetLogger.Error("Exception Happen! ex = " + ex);
       }
-      ATWidgetLogger.Error("finalStr :" + stringBuilder.ToString(), "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetTargetCategory),249);
+      ATWidgetLogger.Error("finalStr :" + stringBuilder.ToString());
       return stringBuilder.ToString();
     }
 
@@ -265,7 +265,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
     /// </summary>
     public bool IsAvailableAddToCategory(string appWgtCategory, string appId)
     {
-      ATWidgetLogger.Error("appWgtCategory:" + appWgtCategory, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (IsAvailableAddToCategory),255);
+      ATWidgetLogger.Error("appWgtCategory:" + appWgtCategory);
       if (appId == null || appWgtCategory == null)
         return true;
       try
@@ -278,16 +278,16 @@ namespace Tizen.TV.Service.AppsTab.Widget
           AppsPPUtils.Instance.PrintfWholeStr(appWgtCategory + " Launcher value :", str);
           if (this.FindAppInHome(appId, str))
           {
-            ATWidgetLogger.Error("Find this app in " + appWgtCategory + " Launcher list,  just return!", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (IsAvailableAddToCategory),273);
+            ATWidgetLogger.Error("Find this app in " + appWgtCategory + " Launcher list,  just return!");
             return false;
           }
         }
       }
       catch (Exception ex)
       {
-        ATWidgetLogger.Error("Exception Happen! ex = " + ex, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (IsAvailableAddToCategory),280);
+        ATWidgetLogger.Error("Exception Happen! ex = " + ex);
       }
-      ATWidgetLogger.Error("end", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (IsAvailableAddToCategory),282);
+      ATWidgetLogger.Error("end");
       return true;
     }
 
@@ -298,7 +298,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
     /// </summary>
     public void AddAppToHomeCategory(string appWgtCategory, string appId)
     {
-      ATWidgetLogger.Error("", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (AddAppToHomeCategory),288);
+      ATWidgetLogger.Error("");
       if (appId == null || appWgtCategory == null)
         return;
       try
@@ -312,7 +312,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
           switchPageData.Add("switch_page", categoryName);
           string homeId;
           Tizen.TV.Service.CoBA.Common.FSConfigAdapter.GetInstance().GetConfigStr(Tizen.TV.Service.CoBA.Common.FSConfigAdapter.StrKey.HOME_ID, out homeId);
-          ATWidgetLogger.Error("homeId :" + homeId, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (AddAppToHomeCategory),306);
+          ATWidgetLogger.Error("homeId :" + homeId);
           Tizen.TV.Service.CoBA.Core.Util.AppLauncher.LaunchApp(homeId, switchPageData, false);
           Dictionary<string, string> addToHomeData = new Dictionary<string, string>();
           addToHomeData.Add("addToHomeType", "app");
@@ -333,9 +333,9 @@ namespace Tizen.TV.Service.AppsTab.Widget
       }
       catch (Exception ex)
       {
-        ATWidgetLogger.Error("Exception Happen! ex = " + ex, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (AddAppToHomeCategory),330);
+        ATWidgetLogger.Error("Exception Happen! ex = " + ex);
       }
-      ATWidgetLogger.Error("end", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (AddAppToHomeCategory),332);
+      ATWidgetLogger.Error("end");
     }
 
     /// <summary>
@@ -346,7 +346,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
     {
       if (string.IsNullOrEmpty(appID) || appID.Equals("DownloadedOption"))
         return null;
-      ATWidgetLogger.Info(appID, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetAppInfo),346);
+      ATWidgetLogger.Info(appID);
       try
       {
         Tizen.TV.DownloadableApplications.AppDB appDb = new Tizen.TV.DownloadableApplications.AppDB();
@@ -409,7 +409,7 @@ namespace Tizen.TV.Service.AppsTab.Widget
       }
       catch (Exception ex)
       {
-        ATWidgetLogger.Error("GetAppInfo Exception: " + ex, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (GetAppInfo),406);
+        ATWidgetLogger.Error("GetAppInfo Exception: " + ex);
         return null;
       }
     }
@@ -423,14 +423,14 @@ namespace Tizen.TV.Service.AppsTab.Widget
       try
       {
         JsonData appInfo = this.GetAppInfo(appID);
-        ATWidgetLogger.Error(appID + ": " + ((object) appInfo != null).ToString(), "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (IsInstalledApp),432);
+        ATWidgetLogger.Error(appID + ": " + ((object) appInfo != null).ToString());
         if (appInfo == null || !appInfo.IsObject)
           return false;
         return true;
       }
       catch (Exception ex)
       {
-        ATWidgetLogger.Error("Exception = " + ex.Message, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (IsInstalledApp),444);
+        ATWidgetLogger.Error("Exception = " + ex.Message);
         return false;
       }
     }
@@ -450,16 +450,16 @@ namespace Tizen.TV.Service.AppsTab.Widget
           if (appLayer != null && appLayer["list"] != null)
           {
             int count = appLayer["list"].Count;
-            ATWidgetLogger.Info("list count = " + count, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (FindAppInHome),462);
+            ATWidgetLogger.Info("list count = " + count);
             for (int index = 0; index < count; ++index)
             {
               JsonData appItem = appLayer["list"][index];
               if (appItem != null && appItem["id"] != null)
               {
-                ATWidgetLogger.Info("id:" + appItem["id"]?.ToString(), "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (FindAppInHome),470);
+                ATWidgetLogger.Info("id:" + appItem["id"]?.ToString());
                 if (appItem["id"].ToString().Equals(appId))
                 {
-                  ATWidgetLogger.Info("Find " + appId + " in home, exclusive: " + (appItem["exclusive"] != null ? appItem["exclusive"]?.ToString() : ""), "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (FindAppInHome),475);
+                  ATWidgetLogger.Info("Find " + appId + " in home, exclusive: " + (appItem["exclusive"] != null ? appItem["exclusive"]?.ToString() : ""));
                   // A matching id counts as present only when exclusive is "T" or absent. Any
                   // other exclusive value skips that entry and the scan continues.
                   if (appItem["exclusive"] != null)
@@ -467,13 +467,13 @@ namespace Tizen.TV.Service.AppsTab.Widget
                     string str = appItem["exclusive"]?.ToString();
                     if (str != null && str == "T")
                     {
-                      ATWidgetLogger.Error("app is exclusive", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (FindAppInHome),480);
+                      ATWidgetLogger.Error("app is exclusive");
                       return true;
                     }
                   }
                   if (appItem["exclusive"] == null)
                   {
-                    ATWidgetLogger.Error("no exclusive parameter", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (FindAppInHome),486);
+                    ATWidgetLogger.Error("no exclusive parameter");
                     return true;
                   }
                 }
@@ -481,11 +481,11 @@ namespace Tizen.TV.Service.AppsTab.Widget
             }
           }
         }
-        ATWidgetLogger.Error("Didn't find this app.", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (FindAppInHome),494);
+        ATWidgetLogger.Error("Didn't find this app.");
       }
       catch (Exception ex)
       {
-        ATWidgetLogger.Error("Exception Happen! e = " + ex.Message, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATHomeCategoryManager.cs",nameof (FindAppInHome),498);
+        ATWidgetLogger.Error("Exception Happen! e = " + ex.Message);
       }
       return false;
     }

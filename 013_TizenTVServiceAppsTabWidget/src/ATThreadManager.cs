@@ -28,26 +28,26 @@ namespace Tizen.TV.Service.AppsTab.Widget
     {
       try
       {
-        ATWidgetLogger.Error("", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATThreadManager.cs",nameof (SendTaskToWorkerThread),22);
+        ATWidgetLogger.Error("");
         if (this.CheckMainThread())
         {
-          ATWidgetLogger.Error("main thread, send task to worker thread", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATThreadManager.cs",nameof (SendTaskToWorkerThread),25);
+          ATWidgetLogger.Error("main thread, send task to worker thread");
           FSParallelThread.Task(workerTask.Invoke, obj, false, 5000);
         }
         else
         {
-          ATWidgetLogger.Error("worker thread, Invoke task directly", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATThreadManager.cs",nameof (SendTaskToWorkerThread),30);
+          ATWidgetLogger.Error("worker thread, Invoke task directly");
           // A null task is rejected only on this inline path; on the main-thread path it is passed
           // to FSParallelThread unchecked.
           if (workerTask != null)
             workerTask(obj);
           else
-            ATWidgetLogger.Error("workerTask is empty!!!", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATThreadManager.cs",nameof (SendTaskToWorkerThread),34);
+            ATWidgetLogger.Error("workerTask is empty!!!");
         }
       }
       catch (Exception ex)
       {
-        ATWidgetLogger.Error("Exception e = " + ex.Message, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATThreadManager.cs",nameof (SendTaskToWorkerThread),40);
+        ATWidgetLogger.Error("Exception e = " + ex.Message);
       }
     }
 
@@ -60,41 +60,41 @@ namespace Tizen.TV.Service.AppsTab.Widget
     {
       try
       {
-        ATWidgetLogger.Error("", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATThreadManager.cs",nameof (SendTaskToMainThread),48);
+        ATWidgetLogger.Error("");
         if (this.CheckMainThread())
         {
           // Queuing from the main thread avoids running a long callback inside the current call
           // and blocking the main thread.
           if (bNeedStartAnotherEvent)
           {
-            ATWidgetLogger.Error("Start Another FSEventManager to prevent blocking Main thread issue", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATThreadManager.cs",nameof (SendTaskToMainThread),54);
+            ATWidgetLogger.Error("Start Another FSEventManager to prevent blocking Main thread issue");
             FSEventManager.Send<T>(callback, obj, checkDeadlock, FSEventManager.Priority.NORMAL, "SendTaskToMainThread", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATThreadManager.cs", 55);
           }
           else
           {
-            ATWidgetLogger.Error("main thread, Invoke task directly", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATThreadManager.cs",nameof (SendTaskToMainThread),59);
+            ATWidgetLogger.Error("main thread, Invoke task directly");
             if (callback != null)
               callback(obj);
             else
-              ATWidgetLogger.Error("callback is empty!!!", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATThreadManager.cs",nameof (SendTaskToMainThread),63);
+              ATWidgetLogger.Error("callback is empty!!!");
           }
         }
         else
         {
-          ATWidgetLogger.Error("worker thread, send task to main thread", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATThreadManager.cs",nameof (SendTaskToMainThread),70);
+          ATWidgetLogger.Error("worker thread, send task to main thread");
           FSEventManager.Send<T>(callback, obj, checkDeadlock, FSEventManager.Priority.NORMAL, "SendTaskToMainThread", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATThreadManager.cs", 71);
         }
       }
       catch (Exception ex)
       {
-        ATWidgetLogger.Error("Exception e = " + ex.Message, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATThreadManager.cs",nameof (SendTaskToMainThread),76);
+        ATWidgetLogger.Error("Exception e = " + ex.Message);
       }
     }
 
     private bool CheckMainThread()
     {
       int managedThreadId = Thread.CurrentThread.ManagedThreadId;
-      ATWidgetLogger.Error("current thread = " + managedThreadId.ToString() + ", main thread = " + this.mainThreadID, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.store-0.0.1/AppsTabWidget/Common/ATWidgetModule/ATThreadManager.cs",nameof (CheckMainThread),83);
+      ATWidgetLogger.Error("current thread = " + managedThreadId.ToString() + ", main thread = " + this.mainThreadID);
       // Returns false when no main id was captured, so every caller would then be treated as a
       // worker thread.
       return this.mainThreadID.HasValue && managedThreadId == this.mainThreadID.Value;
