@@ -87,12 +87,12 @@ namespace CSServiceProvider.SrcView
             int imeHeight = IMEHEIGHT_PORTRAIT;
             w = (args?.RotatedUnitSize).Width;
             h = (args?.RotatedUnitSize).Height;
-            SPLog.Info(w + " " + h + " angle : " + args?.Angle, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.CSSP-24.11181/com.quavilor.tv.CSSP/src/view/EntryView.cs", "OnAngleChangeEvent", 132);
+            SPLog.Info(w + " " + h + " angle : " + args?.Angle);
 
             // Equal width and height count as portrait.
             bool isLand = w > h;
             string strIMEGeometry = VconfUtil.GetString(isLand ? "memory/isf/input_panel_land_geometry" : "memory/isf/input_panel_port_geometry");
-            SPLog.Info(strIMEGeometry ?? "", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.CSSP-24.11181/com.quavilor.tv.CSSP/src/view/EntryView.cs", "OnAngleChangeEvent", 137);
+            SPLog.Info(strIMEGeometry ?? "");
             imeHeight = isLand ? IMEHEIGHT_LANDSCAPE : IMEHEIGHT_PORTRAIT;
             // If the geometry string is missing or has fewer than four fields, the fixed landscape
             // or portrait height chosen above is kept.
@@ -107,7 +107,7 @@ namespace CSServiceProvider.SrcView
             // The background grows by the panel height so its content stays above the keyboard.
             // EntryViewSlide applies the same formula when the panel reports its area.
             entryBgLayout.UnitSizeHeight = OSDDefines.Entry_BgLayout_H + imeHeight;
-            SPLog.Info("entryBgLayout.UnitSizeHeight : " + entryBgLayout.UnitSizeHeight, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.CSSP-24.11181/com.quavilor.tv.CSSP/src/view/EntryView.cs", "OnAngleChangeEvent", 145);
+            SPLog.Info("entryBgLayout.UnitSizeHeight : " + entryBgLayout.UnitSizeHeight);
 
             // Set click area to make user scape this scene
             int bottomOffset = GetClickBottomOffset(entryBgLayout.UnitSizeHeight);
@@ -123,7 +123,7 @@ namespace CSServiceProvider.SrcView
             // pixels per unit gives -300, which the callers pass as the third argument of
             // TouchAreaOffset.
             int bottomOffset = (-1) * UIUtil.PIXPERUNIT * offsetBase;
-            SPLog.Info($"bottomOffset: {bottomOffset}", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.CSSP-24.11181/com.quavilor.tv.CSSP/src/view/EntryView.cs", "GetClickBottomOffset", 156);
+            SPLog.Info($"bottomOffset: {bottomOffset}");
             return bottomOffset;
         }
 
@@ -135,7 +135,7 @@ namespace CSServiceProvider.SrcView
         *************************************************************************/
         public void OnAutoHideView(object obj)
         {
-            SPLog.Start("", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.CSSP-24.11181/com.quavilor.tv.CSSP/src/view/EntryView.cs", "OnAutoHideView", 161);
+            SPLog.Start("");
             HideView();
             // Dismissal by touch is reported through SelectCancelAndPressReturnKeyEvent with
             // "FOCUSOUT". Confirm and cancel keys report through ImeEntryViewEventHandler instead,
@@ -155,13 +155,13 @@ namespace CSServiceProvider.SrcView
          *******************************************************************************/
         public void RenderView()
         {
-            SPLog.Info("", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.CSSP-24.11181/com.quavilor.tv.CSSP/src/view/EntryView.cs", "RenderView", 171);
+            SPLog.Info("");
             // maxTextLength must be set before RenderMainView. RenderInputField uses it as the
             // field's input limit and RenderInputCharCounter uses it in the counter's first text.
             maxTextLength = CommonDefines.MAX_TEXT_LEN;
             RenderMainView();
 
-            SPLog.Info("Register mouse touch cb", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.CSSP-24.11181/com.quavilor.tv.CSSP/src/view/EntryView.cs", "RenderView", 175);
+            SPLog.Info("Register mouse touch cb");
             // Set click area to make user scape this scene
             int bottomOffset = GetClickBottomOffset(OSDDefines.IME_ENTRY_H);
             TouchAreaOffset= new Offset(0, 0, bottomOffset, 0);
@@ -185,7 +185,7 @@ namespace CSServiceProvider.SrcView
             // OnFocusGained records.
             if (lastFocusObj != null && lastFocusObj.Equals(inputField))
             {
-                SPLog.Info("window get focus again and set inputField focus", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.CSSP-24.11181/com.quavilor.tv.CSSP/src/view/EntryView.cs", "ResetFocus", 189);
+                SPLog.Info("window get focus again and set inputField focus");
                 FocusManager.Instance.SetCurrentFocusView(lastFocusObj);
             }
         }
@@ -212,7 +212,7 @@ namespace CSServiceProvider.SrcView
          *******************************************************************************/
         public void HideView()
         {
-            SPLog.Start("", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.CSSP-24.11181/com.quavilor.tv.CSSP/src/view/EntryView.cs", "HideView", 203);
+            SPLog.Start("");
             // The input panel is closed before the view is hidden, so the panel is not left open
             // over a hidden view.
             inputField.HideInputPanel();
@@ -336,7 +336,7 @@ namespace CSServiceProvider.SrcView
          *******************************************************************************/
         private void RenderLayouts()
         {
-            SPLog.Start("", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.CSSP-24.11181/com.quavilor.tv.CSSP/src/view/EntryView.cs", "RenderLayouts", 328);
+            SPLog.Start("");
             RenderInputField(hintText, initText);
             RenderInputCharCounter();
 
@@ -355,16 +355,16 @@ namespace CSServiceProvider.SrcView
             this.RaiseToTop();
             Window.Instance.AddLayer(full_screen_layer);
             FocusManager.Instance.SetCurrentFocusView(inputField);
-            SPLog.Info("inputField.ShowInputPanel()", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.CSSP-24.11181/com.quavilor.tv.CSSP/src/view/EntryView.cs", "RenderLayouts", 346);
+            SPLog.Info("inputField.ShowInputPanel()");
             inputField.ShowInputPanel();
             // The text is assigned after RenderInputField has attached the TextChanged handler.
             inputField.Text = initText;
-            SPLog.End("", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.CSSP-24.11181/com.quavilor.tv.CSSP/src/view/EntryView.cs", "RenderLayouts", 349);
+            SPLog.End("");
         }
 
         private void InputField_InputPanelAreaInfoChanged(object sender, Rectangle rectangle)
         {
-            SPLog.Info("rectangle.Height: " + rectangle.Height.ToString(), "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.CSSP-24.11181/com.quavilor.tv.CSSP/src/view/EntryView.cs", "InputField_InputPanelAreaInfoChanged", 357);
+            SPLog.Info("rectangle.Height: " + rectangle.Height.ToString());
 
             // Slide view by rectangle.Height
             EntryViewSlide(rectangle);
@@ -376,14 +376,14 @@ namespace CSServiceProvider.SrcView
             // For example, a limit of 10 gives
             // "entrylimit=10&action=clearall_for_voice_commit&caller=com.quavilor.tv.CSSP".
             specificDataStr = string.Format("entrylimit={0}&action=clearall_for_voice_commit&caller={1}", this.maxTextLength, "com.quavilor.tv.CSSP");
-            SPLog.Info("ResetIME send specificDataStr to ime data : " + specificDataStr, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.CSSP-24.11181/com.quavilor.tv.CSSP/src/view/EntryView.cs", "ResetIME", 374);
+            SPLog.Info("ResetIME send specificDataStr to ime data : " + specificDataStr);
                 inputField.SendSpecificDataToInputPanel(specificDataStr);
         }
 
 
         private void InputField_InputPanelVisibilityChanged(object o, bool visibility)
         {
-            SPLog.Info("Visiblity: " + visibility.ToString(), "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.CSSP-24.11181/com.quavilor.tv.CSSP/src/view/EntryView.cs", "InputField_InputPanelVisibilityChanged", 380);
+            SPLog.Info("Visiblity: " + visibility.ToString());
             // isIMEShow filters repeated notifications, so InputPanelShowStateChangeEvent fires
             // only when visibility actually flips. OnFocusGained also reads this flag to decide
             // whether to open the panel.
@@ -391,7 +391,7 @@ namespace CSServiceProvider.SrcView
             {
                 if (isIMEShow == true)
                 {
-                    SPLog.Info("Ime panel has in visible statue", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.CSSP-24.11181/com.quavilor.tv.CSSP/src/view/EntryView.cs", "InputField_InputPanelVisibilityChanged", 386);
+                    SPLog.Info("Ime panel has in visible statue");
                     return;
                 }
                 isIMEShow = true;
@@ -400,7 +400,7 @@ namespace CSServiceProvider.SrcView
             {
                 if (isIMEShow == false)
                 {
-                    SPLog.Info("Ime panel is not in visible statue, return", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.CSSP-24.11181/com.quavilor.tv.CSSP/src/view/EntryView.cs", "InputField_InputPanelVisibilityChanged", 399);
+                    SPLog.Info("Ime panel is not in visible statue, return");
                     return;
                 }
                 isIMEShow = false;
@@ -413,7 +413,7 @@ namespace CSServiceProvider.SrcView
         {
             try
             {
-                SPLog.Start(text, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.CSSP-24.11181/com.quavilor.tv.CSSP/src/view/EntryView.cs", "InputField_TextChanged", 412);
+                SPLog.Start(text);
                 inputField.Text = text;
                 // The counter shows the current length over the limit, for example 5 typed
                 // characters against a limit of 10 gives "5/10". Length counts UTF-16 chars.
@@ -425,19 +425,19 @@ namespace CSServiceProvider.SrcView
             }
             catch (Exception ex)
             {
-                SPLog.Err(ex.GetType().ToString() + " + :: " + ex.Message, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.CSSP-24.11181/com.quavilor.tv.CSSP/src/view/EntryView.cs", "InputField_TextChanged", 419);
+                SPLog.Err(ex.GetType().ToString() + " + :: " + ex.Message);
             }
         }
 
         private void InputField_MaxLengthReached(object sender, int currentLength)
         {
             InputFieldWide inputfiled = sender as InputFieldWide;
-            SPLog.Info($"Text Length: {currentLength}", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.CSSP-24.11181/com.quavilor.tv.CSSP/src/view/EntryView.cs", "InputField_MaxLengthReached", 426);
+            SPLog.Info($"Text Length: {currentLength}");
         }
 
         private void InputField_InputPanelSpecificCommandReceived(object sender, string command)
         {
-            SPLog.Info(command, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.CSSP-24.11181/com.quavilor.tv.CSSP/src/view/EntryView.cs", "InputField_InputPanelSpecificCommandReceived", 431);
+            SPLog.Info(command);
             // The input panel can ask the client to clear its text. Other commands are only
             // logged.
             if (command == "Clear_current_str")
@@ -448,7 +448,7 @@ namespace CSServiceProvider.SrcView
 
         private void InputField_InputPanelKey(object sender, string keyName)
         {
-            SPLog.Err("keyName = " + keyName, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.CSSP-24.11181/com.quavilor.tv.CSSP/src/view/EntryView.cs", "InputField_InputPanelKey", 441);
+            SPLog.Err("keyName = " + keyName);
             // Select, Return and KP_Enter confirm the entry. The view is hidden first, then the
             // trimmed text is reported.
             if (keyName == "Select" || keyName == "Return" || keyName == "KP_Enter")
@@ -481,7 +481,7 @@ namespace CSServiceProvider.SrcView
 
         private void InputField_OnFocusGained(object sender, EventArgs e)
         {
-            SPLog.Info("", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.CSSP-24.11181/com.quavilor.tv.CSSP/src/view/EntryView.cs", "InputField_OnFocusGained", 467);
+            SPLog.Info("");
             // RenderInputField sets StateEnableAutoInputPanel to false, so focus alone does not
             // open the panel. The postal-code and floating options are sent before ShowInputPanel
             // so the panel opens with them applied.
@@ -495,7 +495,7 @@ namespace CSServiceProvider.SrcView
 
         private void InputField_OnFocusChanged(object sender, bool isFocused)
         {
-            SPLog.Start("[InputField isFocused = ] " + isFocused.ToString(), "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.CSSP-24.11181/com.quavilor.tv.CSSP/src/view/EntryView.cs", "InputField_OnFocusChanged", 478);
+            SPLog.Start("[InputField isFocused = ] " + isFocused.ToString());
             // The title scrolls as a marquee only while the input field has focus, and goes back
             // to no overflow handling when focus leaves.
             if (isFocused)
@@ -519,7 +519,7 @@ namespace CSServiceProvider.SrcView
 
         private bool InputField_KeyEvent(object source, View.KeyEventArgs e)
         {
-            SPLog.Info("", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.CSSP-24.11181/com.quavilor.tv.CSSP/src/view/EntryView.cs", "InputField_KeyEvent", 501);
+            SPLog.Info("");
             if (e.Key.State == Key.StateType.Down)
             {
                 if (e.Key.KeyPressedName == "Up")
@@ -539,7 +539,7 @@ namespace CSServiceProvider.SrcView
         {
             if (e.Key.State == Key.StateType.Down)
             {
-                SPLog.Info("OnKeyEvent, key name: " + e.Key.KeyPressedName, "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.CSSP-24.11181/com.quavilor.tv.CSSP/src/view/EntryView.cs", "OnKeyEvent", 516);
+                SPLog.Info("OnKeyEvent, key name: " + e.Key.KeyPressedName);
                 switch (e.Key.KeyPressedName)
                 {
                     case "XF86Back":
@@ -570,12 +570,12 @@ namespace CSServiceProvider.SrcView
         public void EntryViewSlide(Rectangle rectangle)
         {
             int sliderHeight = rectangle.Height;
-            SPLog.Info("Entry view slide: " + sliderHeight.ToString(), "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.CSSP-24.11181/com.quavilor.tv.CSSP/src/view/EntryView.cs", "EntryViewSlide", 540);
+            SPLog.Info("Entry view slide: " + sliderHeight.ToString());
             // The rectangle height in pixels is converted to units by integer division and added
             // to the base height. For example, with a base of 20 units, a 400-pixel panel at 10
             // pixels per unit gives 60 units.
             entryBgLayout.UnitSizeHeight = OSDDefines.Entry_BgLayout_H + sliderHeight / UIUtil.PIXPERUNIT;
-            SPLog.Info("UnitSizeHeight: " + UnitSizeHeight.ToString(), "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.CSSP-24.11181/com.quavilor.tv.CSSP/src/view/EntryView.cs", "EntryViewSlide", 543);
+            SPLog.Info("UnitSizeHeight: " + UnitSizeHeight.ToString());
             this.UpdateLayout();
         }
 
@@ -587,7 +587,7 @@ namespace CSServiceProvider.SrcView
          *******************************************************************************/
         private bool IsPortraitMode(Rectangle rectangle)
         {
-            SPLog.Start("", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.CSSP-24.11181/com.quavilor.tv.CSSP/src/view/EntryView.cs", "IsPortraitMode", 550);
+            SPLog.Start("");
             // The rectangle's Y is checked against 0 to 1080 and its X against 0 to 1920, bounds
             // included. Any coordinate outside these ranges returns true.
             int screenWidth = 1080;
@@ -609,7 +609,7 @@ namespace CSServiceProvider.SrcView
          *******************************************************************************/
         private void RenderInputField(string hintText, string initText)
         {
-            SPLog.Start("", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.CSSP-24.11181/com.quavilor.tv.CSSP/src/view/EntryView.cs", "RenderInputField", 564);
+            SPLog.Start("");
             inputField = new InputFieldWide("C_InputFieldW_01");
             inputField.LayoutParam.WidthResizePolicy = ResizePolicyTypes.FixedToUnitSize;
             inputField.InputMethodType = imeType;
@@ -661,7 +661,7 @@ namespace CSServiceProvider.SrcView
          *******************************************************************************/
         private void RenderInputCharCounter()
         {
-            SPLog.Start("", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.CSSP-24.11181/com.quavilor.tv.CSSP/src/view/EntryView.cs", "RenderInputCharCounter", 606);
+            SPLog.Start("");
             inputCharCount = new TextBox("C_TextBoxSingleLine_01")
             {
                 Text = "0/" + this.maxTextLength.ToString(),
@@ -680,7 +680,7 @@ namespace CSServiceProvider.SrcView
 
         protected override void Dispose(DisposeTypes type)
         {
-            SPLog.Start("", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.CSSP-24.11181/com.quavilor.tv.CSSP/src/view/EntryView.cs", "Dispose", 628);
+            SPLog.Start("");
             // Dispose runs for both explicit and implicit disposal. Only the explicit branch below
             // clears the events, detaches the input field handlers and releases the layout tree.
             IsEntryShow = false;
@@ -693,7 +693,7 @@ namespace CSServiceProvider.SrcView
             Window.Instance.RemoveLayer(full_screen_layer);
             if (type == DisposeTypes.Explicit)
             {
-                SPLog.Info("remove widget", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.CSSP-24.11181/com.quavilor.tv.CSSP/src/view/EntryView.cs", "Dispose", 637);
+                SPLog.Info("remove widget");
                 InputPanelShowStateChangeEvent = null;
                 ImeEntryViewEventHandler = null;
 
@@ -723,7 +723,7 @@ namespace CSServiceProvider.SrcView
             // The view is removed from the default layer before base disposal.
             Window.Instance.GetDefaultLayer().Remove(this);
             base.Dispose(type);
-            SPLog.End("", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.CSSP-24.11181/com.quavilor.tv.CSSP/src/view/EntryView.cs", "Dispose", 664);
+            SPLog.End("");
         }
 
         /// <summary>
@@ -741,7 +741,7 @@ namespace CSServiceProvider.SrcView
                     {
                         int localX = (int)(e.Touch.GetLocalPosition(0).X/UIUtil.PIXPERUNIT);
                         int localY = (int)(e.Touch.GetLocalPosition(0).Y/UIUtil.PIXPERUNIT);
-                        SPLog.Info($"Unit: {localX} {localY}", "/home/abuild/rpmbuild/BUILD/com.quavilor.tv.CSSP-24.11181/com.quavilor.tv.CSSP/src/view/EntryView.cs", "EntryLayoutTouchEventCB", 675);
+                        SPLog.Info($"Unit: {localX} {localY}");
                         // After an explicit Dispose, entryBgLayout is null. This check stops a
                         // later touch from running OnAutoHideView again on a disposed view.
                         if(entryBgLayout != null)
