@@ -372,7 +372,7 @@ namespace Tizen.TV.Service.AppsCommon
                     }
                 }
 
-                //OXP-375299 for 10.5.3_RC3, Changed scene thumbnail size in License TV 
+                //Changed scene thumbnail size in License TV 
                 if (IsLicenseTVResolution())
                 {
                     iconpath = appIconPath + "104x104.png";
@@ -545,7 +545,7 @@ namespace Tizen.TV.Service.AppsCommon
                 AppsCommonLogger.Error("2K model,  normal image.");
                 switch (thumbnailtype)
                 {
-                    // OXP-373799 Seltop product needs the image of 104x104.
+                    // Seltop product needs the image of 104x104.
                     case AppsCommonDefine.ThumbnailType.eRecommendedIcon:
                     case AppsCommonDefine.ThumbnailType.ePopularThisWeekIcon:
                     case AppsCommonDefine.ThumbnailType.eDownloadedIcon:
@@ -626,7 +626,7 @@ namespace Tizen.TV.Service.AppsCommon
                 }
             }
 
-            //OXP-441579 DTV20.03_URSP_ 15.7 Inch Touch & Sound Seller Bar Screen control not working UI missing
+            //15.7 Inch Touch & Sound Seller Bar Screen control not working UI missing
             if (IsLicenseTVResolution())
             {
                 AppsCommonLogger.Error("Need Update Apps Thumbnail size for License TV resolution.ThumbnailType ：" + thumbnailtype);
@@ -1892,7 +1892,7 @@ namespace Tizen.TV.Service.AppsCommon
             return bDownloadOptionPressed;
         }
 
-        //OXP-512477   [RU] Specific application is blocked on Parental control:
+        //[RU] Specific application is blocked on Parental control:
         public static string GetCommonConfigurationInfo(string propertyKey)
         {
             AppsCommonLogger.Error("propertyKey = " + propertyKey);
