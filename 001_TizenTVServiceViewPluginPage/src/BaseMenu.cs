@@ -754,8 +754,8 @@ namespace Tizen.TV.Service.ViewPlugin.Page
         {
             try
             {
-                FSLogger.ErrorC("itemIndex = %d1, listCount = %d2", e.ItemIndex, dataList.Count);
-                if (dataList.Count > e.ItemIndex)
+                FSLogger.ErrorC("itemIndex = %d1, listCount = %d2", (int)e.ItemIndex, dataList.Count);
+                if (dataList.Count > (int)e.ItemIndex)
                 {
                     skipNeedToUpdateMenu = false;
                     // While quick settings are not ready, a click under the settings zone only
@@ -763,7 +763,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
                     if (ShowPreparingToastPopup())
                         return;
 
-                    if (dataList[e.ItemIndex]?.LaunchNextDepth ?? false)
+                    if (dataList[(int)e.ItemIndex]?.LaunchNextDepth ?? false)
                     {
                         // Entering the second level resets the one-shot tracking that
                         // GetShowLoadingFlag uses at that depth.
@@ -782,50 +782,50 @@ namespace Tizen.TV.Service.ViewPlugin.Page
                             // StartKeyBlock reads SelectLoadingTime when it is called, so both
                             // values must be restored after it, never before. While they are
                             // swapped, the condition below always sees 30 > 0.
-                            var tempState = dataList[e.ItemIndex].State;
-                            var tempSelectLoadingTime = dataList[e.ItemIndex].SelectLoadingTime;
-                            dataList[e.ItemIndex].State = MenuItemData.MenuItemState.CONNECTING;
-                            dataList[e.ItemIndex].SelectLoadingTime = 30;
-                            if (menuItemList.Count > e.ItemIndex)
+                            var tempState = dataList[(int)e.ItemIndex].State;
+                            var tempSelectLoadingTime = dataList[(int)e.ItemIndex].SelectLoadingTime;
+                            dataList[(int)e.ItemIndex].State = MenuItemData.MenuItemState.CONNECTING;
+                            dataList[(int)e.ItemIndex].SelectLoadingTime = 30;
+                            if (menuItemList.Count > (int)e.ItemIndex)
                             {
-                                menuItemList[e.ItemIndex].BindData(dataList[e.ItemIndex]);
+                                menuItemList[(int)e.ItemIndex].BindData(dataList[(int)e.ItemIndex]);
                             }
                             // Loading 화면을 보여주기 위한 keyblock처리
-                            if (dataList[e.ItemIndex]?.SelectLoadingTime > 0 && (dataList[e.ItemIndex]?.Enable ?? false) && !VPGUIConfig.MAINTENANCE_MODE)
+                            if (dataList[(int)e.ItemIndex]?.SelectLoadingTime > 0 && (dataList[(int)e.ItemIndex]?.Enable ?? false) && !VPGUIConfig.MAINTENANCE_MODE)
                             {
                                 StartKeyBlock(e.ItemView, e.GroupIndex, e.ItemIndex);
                             }
-                            dataList[e.ItemIndex].State = tempState;
-                            dataList[e.ItemIndex].SelectLoadingTime = tempSelectLoadingTime;
+                            dataList[(int)e.ItemIndex].State = tempState;
+                            dataList[(int)e.ItemIndex].SelectLoadingTime = tempSelectLoadingTime;
 
                             OnItemClicked?.Invoke();
-                            dataList[e.ItemIndex].Selected?.Invoke();
+                            dataList[(int)e.ItemIndex].Selected?.Invoke();
                         }
                         else if (HasNextDepthItems())
                         {
                             // The second-level entries already exist, so the caller is asked to
                             // rebuild the menu with them.
                             OnItemClicked?.Invoke();
-                            dataList[e.ItemIndex]?.Selected?.Invoke();
+                            dataList[(int)e.ItemIndex]?.Selected?.Invoke();
                             RequestChangeMenu();
                         }
                         else
                         {
-                            if (dataList[e.ItemIndex]?.SelectLoadingTime > 0 && (dataList[e.ItemIndex]?.Enable ?? false) && !VPGUIConfig.MAINTENANCE_MODE)
+                            if (dataList[(int)e.ItemIndex]?.SelectLoadingTime > 0 && (dataList[(int)e.ItemIndex]?.Enable ?? false) && !VPGUIConfig.MAINTENANCE_MODE)
                             {
                                 StartKeyBlock(e.ItemView, e.GroupIndex, e.ItemIndex);
                             }
                             OnItemClicked?.Invoke();
-                            dataList[e.ItemIndex]?.Selected?.Invoke();
+                            dataList[(int)e.ItemIndex]?.Selected?.Invoke();
                         }
                     }
                     else
                     {
-                        if ((dataList[e.ItemIndex]?.IsShowLoading ?? false) && (dataList[e.ItemIndex]?.Enable ?? false) && !VPGUIConfig.MAINTENANCE_MODE)
+                        if ((dataList[(int)e.ItemIndex]?.IsShowLoading ?? false) && (dataList[(int)e.ItemIndex]?.Enable ?? false) && !VPGUIConfig.MAINTENANCE_MODE)
                         {
                             if (isDeviceTile)
                             {
-                                var focusedMenuItem = menuItemList[e.ItemIndex];
+                                var focusedMenuItem = menuItemList[(int)e.ItemIndex];
                                 // 연결된 상태면 로딩화면이 안나오도록 함
                                 if (focusedMenuItem?.GetState() == MenuItemData.MenuItemState.NONE)
                                 {
@@ -839,13 +839,13 @@ namespace Tizen.TV.Service.ViewPlugin.Page
                                 ViewEventHandler.GetInstance().SendViewEvent(ViewEvent.SHOW_LOADING_SCREEN, new ViewEventArgs(SelectedTile, 20));
                             }
                         }
-                        else if (dataList[e.ItemIndex]?.SelectLoadingTime > 0 && (dataList[e.ItemIndex]?.Enable ?? false) && !VPGUIConfig.MAINTENANCE_MODE)
+                        else if (dataList[(int)e.ItemIndex]?.SelectLoadingTime > 0 && (dataList[(int)e.ItemIndex]?.Enable ?? false) && !VPGUIConfig.MAINTENANCE_MODE)
                         {
                             StartKeyBlock(e.ItemView, e.GroupIndex, e.ItemIndex);
                         }
 
                         OnItemClicked?.Invoke();
-                        dataList[e.ItemIndex]?.Selected?.Invoke();
+                        dataList[(int)e.ItemIndex]?.Selected?.Invoke();
 
                         // A launcher menu hands focus back as soon as an item is selected.
                         if (this is LauncherMenu)

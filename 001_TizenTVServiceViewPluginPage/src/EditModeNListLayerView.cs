@@ -1193,7 +1193,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
             // unloaded tile (view == null) falls through to the uptime check.
             if(view != null)
             {
-                if(view.TileType != "WebAppLauncher")
+                if((string)view.TileType != "WebAppLauncher")
                 {
                     FSLogger.InfoC("no webapp");
                     return;
@@ -1344,8 +1344,8 @@ namespace Tizen.TV.Service.ViewPlugin.Page
             TileView tileView = baseList.GetLoadedItemView(groupIndex, itemIndex) as TileView;
             if(tileView != null)
             {
-                if(tileView.TileType == Constant.TileType.SourceLauncherIcon
-                    || tileView.TileType == Constant.TileType.IconTitleLauncher)
+                if((string)tileView.TileType == Constant.TileType.SourceLauncherIcon
+                    || (string)tileView.TileType == Constant.TileType.IconTitleLauncher)
                 {
                     Singleton<TVServiceController>.GetInstance().CurrentSource = (Broadcast.TVService.Types.Source)(-1);
                 }

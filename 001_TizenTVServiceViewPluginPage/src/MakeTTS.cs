@@ -220,7 +220,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
                 if (tile?.CurrentElement?.ContentDetailObject is not null && jsonMap.Parse(tile.CurrentElement.ContentDetailObject))
                 {
                     var titleNode = jsonMap.GetNode("content_title");
-                    string title = jsonMap.GetValueStr(titleNode);
+                    string title = jsonMap.GetValueStr((JsonMapNode)titleNode);
                     if (!string.IsNullOrWhiteSpace(title))
                     {
                         str += $", {title}";
@@ -316,7 +316,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
                 if (tile?.CurrentElement?.ContentDetailObject is not null && jsonMap.Parse(tile.CurrentElement.ContentDetailObject))
                 {
                     var titleNode = jsonMap.GetNode("content_title");
-                    string title = jsonMap.GetValueStr(titleNode);
+                    string title = jsonMap.GetValueStr((JsonMapNode)titleNode);
 
                     if (!string.IsNullOrWhiteSpace(title))
                     {
@@ -452,7 +452,7 @@ namespace Tizen.TV.Service.ViewPlugin.Page
                 if (jsonMap.Parse(tile.CurrentElement.UiExtensionObject))
                 {
                     var node = jsonMap.GetNode("subtitle_tts");
-                    var subtitle = jsonMap.GetValueStr(node);
+                    var subtitle = jsonMap.GetValueStr((JsonMapNode)node);
                     if (!string.IsNullOrEmpty(subtitle))
                     {
                         str = $", {subtitle}";

@@ -140,21 +140,21 @@ namespace Tizen.TV.Service.ViewPlugin.Page
             // plus 5 units past the edge in the key's direction. For a tile at X=0 with width 68,
             // the centre is 34 and a Right probe lands at 34 + 34 + 5 = 73, just inside a
             // neighbour that starts at X=70.
-            int posX = curPos.X + curSize.Width/2;
-            int posY = curPos.Y + curSize.Height/2;
+            int posX = curPos.X + (int)(curSize.Width/2);
+            int posY = curPos.Y + (int)(curSize.Height/2);
             switch(direction)
             {
                 case "Right":
-                    posX += curSize.Width/2 + 5;
+                    posX += (int)(curSize.Width/2) + 5;
                     break;
                 case "Left":
-                    posX -= curSize.Width/2 + 5;
+                    posX -= (int)(curSize.Width/2) + 5;
                     break;
                 case "Up":
-                    posY -= curSize.Height/2 + 5;
+                    posY -= (int)(curSize.Height/2) + 5;
                     break;
                 case "Down":
-                    posY += curSize.Height/2 + 5;
+                    posY += (int)(curSize.Height/2) + 5;
                     break;
             }
             FSLogger.DebugC("Direction :[%s1] >> CheckPoint X :%d1, Y :%d2", posX, posY, direction);

@@ -682,7 +682,7 @@ namespace Tizen.TV.Service.ViewPlugin
                     return false;
                 }
 
-                FSParallelThread.Task(AutoPlayInThread, currentFocusedItem, false, 5000);
+                FSParallelThread.Task(AutoPlayInThread, (object)currentFocusedItem, false, 5000);
             }
             return false;
         }
@@ -694,7 +694,7 @@ namespace Tizen.TV.Service.ViewPlugin
         private object AutoPlayInThread(object obj)
         {
             if (!(obj != null && obj is IAutoPlayable)
-                || obj != currentFocusedItem)
+                || obj != (object)currentFocusedItem)
             {
                 FSLogger.ErrorC("current focused item already changed , ignore");
                 return null;

@@ -635,8 +635,8 @@ namespace Tizen.TV.Service.ViewPlugin
 
                 var colorPreset = new JsonMap();
                 colorPreset.Parse(extension.colorPreset);
-                var bunonBackgroundNode = colorPreset.GetNode(JSON_KEY_BUTTON_BACKGROUND_COLOR_PRESET);
-                var bunonTextNode = colorPreset.GetNode(JSON_KEY_BUTTON_TEXT_COLOR_PRESET);
+                var bunonBackgroundNode = (JsonMapNode)colorPreset.GetNode(JSON_KEY_BUTTON_BACKGROUND_COLOR_PRESET);
+                var bunonTextNode = (JsonMapNode)colorPreset.GetNode(JSON_KEY_BUTTON_TEXT_COLOR_PRESET);
                 // GetNode gives a zero handle when the key is absent. Both keys must exist,
                 // otherwise neither colour from the preset is used.
                 if (bunonBackgroundNode == IntPtr.Zero || bunonTextNode == IntPtr.Zero)

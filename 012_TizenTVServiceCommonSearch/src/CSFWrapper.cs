@@ -385,7 +385,7 @@ namespace Tizen.TV.Service.CommonSearch
                     ExtendDevType.DEVICE_USB,
                     ((csfModel.width * CommonDefine.RESULT_ITEM_UNIT_H * 8) / csfModel.height),
                     CommonDefine.RESULT_ITEM_UNIT_H * 8,
-                    1,
+                    (byte)(1),
                     false,
                     false,
                     savePath,

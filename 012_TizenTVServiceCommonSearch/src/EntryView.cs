@@ -298,7 +298,7 @@ namespace Tizen.TV.Service.CommonSearch
                        || CommonFunction.GetCallerID() == CommonFunction.GetSearchAllAppName()) 
                     {
                         SearchLogger.Log("Move focus down to bgView.");
-                        EventMediator.Trigger(CommonDefine.Event.COMMONSEARCH_TRY_SET_FOCUS, true);
+                        EventMediator.Trigger(CommonDefine.Event.COMMONSEARCH_TRY_SET_FOCUS, (object)true);
                     }
                     return true;
                 }
@@ -742,7 +742,7 @@ namespace Tizen.TV.Service.CommonSearch
                     {
                         SearchLogger.Log("Move focus to no result button.");
                         HideInputPanel();
-                        EventMediator.Trigger(CommonDefine.Event.COMMONSEARCH_TRY_SET_FOCUS, false);
+                        EventMediator.Trigger(CommonDefine.Event.COMMONSEARCH_TRY_SET_FOCUS, (object)false);
                         return;
                     }
                 }
@@ -753,7 +753,7 @@ namespace Tizen.TV.Service.CommonSearch
                     {
                         SearchLogger.Log("Move focus down to landingpage.");
                         HideInputPanel();
-                        EventMediator.Trigger(CommonDefine.Event.COMMONSEARCH_TRY_SET_FOCUS, false);
+                        EventMediator.Trigger(CommonDefine.Event.COMMONSEARCH_TRY_SET_FOCUS, (object)false);
                         return;
                     }
                 }
@@ -789,7 +789,7 @@ namespace Tizen.TV.Service.CommonSearch
                     {
                         SearchLogger.Log("Move focus to no result button.");
                         HideInputPanel();
-                        EventMediator.Trigger(CommonDefine.Event.COMMONSEARCH_TRY_SET_FOCUS, false);
+                        EventMediator.Trigger(CommonDefine.Event.COMMONSEARCH_TRY_SET_FOCUS, (object)false);
                     }
                     else
                     {
@@ -812,7 +812,7 @@ namespace Tizen.TV.Service.CommonSearch
                         {
                             HideInputPanel();
                         }
-                        EventMediator.Trigger(CommonDefine.Event.COMMONSEARCH_TRY_SET_FOCUS, false);
+                        EventMediator.Trigger(CommonDefine.Event.COMMONSEARCH_TRY_SET_FOCUS, (object)false);
                     }
                     break;
                 case "XF86Exit":
@@ -875,7 +875,7 @@ namespace Tizen.TV.Service.CommonSearch
                                || CommonFunction.GetCallerID() == CommonFunction.GetSearchAllAppName())
                             {
                                 SearchLogger.Log("Move focus down to bgView.");
-                                EventMediator.Trigger(CommonDefine.Event.COMMONSEARCH_TRY_SET_FOCUS, true);
+                                EventMediator.Trigger(CommonDefine.Event.COMMONSEARCH_TRY_SET_FOCUS, (object)true);
                             }
                         }
                         else
@@ -908,7 +908,7 @@ namespace Tizen.TV.Service.CommonSearch
                         if(StateMachine.EntryViewState.isIMEShown)
                         {
                             HideInputPanel();
-                            EventMediator.Trigger(CommonDefine.Event.COMMONSEARCH_TRY_SET_FOCUS, false);
+                            EventMediator.Trigger(CommonDefine.Event.COMMONSEARCH_TRY_SET_FOCUS, (object)false);
                             return true;
                         }
                         else if(CommonFunction.GetCallerID() != CommonFunction.GetSearchAllAppName())
@@ -989,7 +989,7 @@ namespace Tizen.TV.Service.CommonSearch
             {
                 //3.Move focus to first result item.
                 SearchLogger.Log("Move focus down to first item of search result.");
-                EventMediator.Trigger(CommonDefine.Event.COMMONSEARCH_TRY_SET_FOCUS, false);
+                EventMediator.Trigger(CommonDefine.Event.COMMONSEARCH_TRY_SET_FOCUS, (object)false);
             }
             else
             {

@@ -504,7 +504,7 @@ namespace Tizen.TV.Service.CommonSearch
                 // Ecs launches ISF whether IME is displayed or not.
                 if(ime_height > 1 && ime_width > 0){
                     // The values of the Inputpanel Width vconf are different at 100,125 resolution.
-                    return CommonDefine.IME_LEFT_PADDING + DisplayMetrics.Instance.PixelToUnit(ime_width);
+                    return CommonDefine.IME_LEFT_PADDING + (int)DisplayMetrics.Instance.PixelToUnit(ime_width);
                 }
                 else{
                     return 0;

@@ -71,7 +71,7 @@ namespace Tizen.TV.Service.MessageBox
             resObj["buttonText"] = (defaultFocus >= 0 && defaultFocus < buttonList.Count) ? buttonList[defaultFocus] : "";
             resObj["eventType"] = CommonDefines.EVENT_MSGBOX_SHOWN;
             resObj["preset"] = preset;
-            MsgBoxCallBack?.Invoke(null, resObj);
+            MsgBoxCallBack?.Invoke((object)null, resObj);
 
             // The popup hides itself after mSeconds unless a focus change restarts the timer.
             StartTimer(mSeconds);
@@ -188,7 +188,7 @@ namespace Tizen.TV.Service.MessageBox
                 resObj["popupType"] = popupType;
                 resObj["eventType"] = CommonDefines.EVENT_MSGBOX_BUTTON_CLICKED;
                 resObj["FocusButtonIndex"] = e.ButtonIndex;
-                MsgBoxCallBack?.Invoke(null, resObj);
+                MsgBoxCallBack?.Invoke((object)null, resObj);
             }
             else if(e.EventType == PopupBase.EventTypes.Focus)
             {
@@ -204,7 +204,7 @@ namespace Tizen.TV.Service.MessageBox
                     resObj["eventType"] = CommonDefines.EVENT_MSGBOX_BUTTON_FOCUS_CHANGED;
                     resObj["buttonText"] = buttonList[e.ButtonIndex];
                     resObj["FocusButtonIndex"] = e.ButtonIndex;
-                    MsgBoxCallBack?.Invoke(null, resObj);
+                    MsgBoxCallBack?.Invoke((object)null, resObj);
                 }
             }
         }
@@ -239,7 +239,7 @@ namespace Tizen.TV.Service.MessageBox
                 JsonObject resObj = new JsonObject();
                 resObj["popupType"] = popupType;
                 resObj["eventType"] = CommonDefines.EVENT_MSGBOX_HIDDEN;
-                MsgBoxCallBack?.Invoke(null, resObj);
+                MsgBoxCallBack?.Invoke((object)null, resObj);
             }
             if(bgView != null){
                 bgView.KeyEvent -= BgViewKeyEventHandler; 

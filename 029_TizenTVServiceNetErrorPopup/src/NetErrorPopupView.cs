@@ -62,7 +62,7 @@ namespace Tizen.TV.Service.NetErrorPopup
 
 			// Throws InvalidCastException if parentView is not a Layout. A null parentView leaves
 			// bgView null, so the popup is never attached.
-			this.bgView = (Layout)parentView;
+			this.bgView = (Layout)(object)parentView;
 			this.callerName = callerID;
 			this.NetErrorCallBack = callback;
 			// Must run before SetParams, which reads the TextResources strings.

@@ -177,7 +177,7 @@ namespace Tizen.TV.Service.CNCapsule
             week.Position = new Position(0, 0, 0);
             week.Size2D = new Size2D(212, 40);
             week.PointSize = 29F;
-            week.TextColor = Utility.Hex2Color(0xf2f2f2, 1);
+            week.TextColor = Utility.Hex2Color((uint)0xf2f2f2, 1);
             week.FontFamily = "QuavilorOneUI_600";
             week.HorizontalAlignment = Tizen.NUI.HorizontalAlignment.Center;
             week.VerticalAlignment = Tizen.NUI.VerticalAlignment.Center;
@@ -200,7 +200,7 @@ namespace Tizen.TV.Service.CNCapsule
             date.Position = new Position(0, 42, 0);
             date.Size2D = new Size2D(212, 40);
             date.PointSize = 25F;
-            date.TextColor = Utility.Hex2Color(0xf2f2f2, 0.6f);
+            date.TextColor = Utility.Hex2Color((uint)0xf2f2f2, 0.6f);
             date.FontFamily = "QuavilorOneUI_600";
             date.HorizontalAlignment = Tizen.NUI.HorizontalAlignment.Center;
             date.VerticalAlignment = Tizen.NUI.VerticalAlignment.Center;
@@ -245,7 +245,7 @@ namespace Tizen.TV.Service.CNCapsule
             temperature.Position = new Position(0, 152, 0);
             temperature.Size2D = new Size2D(212, 40);
             temperature.PointSize = 29F;
-            temperature.TextColor = Utility.Hex2Color(0xf2f2f2, 1);
+            temperature.TextColor = Utility.Hex2Color((uint)0xf2f2f2, 1);
             temperature.FontFamily = "QuavilorOneUI_600";
             temperature.HorizontalAlignment = Tizen.NUI.HorizontalAlignment.Center;
             temperature.VerticalAlignment = Tizen.NUI.VerticalAlignment.Center;
@@ -365,7 +365,7 @@ namespace Tizen.TV.Service.CNCapsule
             value.Position2D = new Position2D(0, 162);
             value.Size2D = new Size2D(229, 60);
             value.PointSize = 38F;
-            value.TextColor = Utility.Hex2Color(0xffffff, 1);
+            value.TextColor = Utility.Hex2Color((uint)0xffffff, 1);
             value.FontFamily = "QuavilorOneUI_600";
             value.HorizontalAlignment = Tizen.NUI.HorizontalAlignment.Center;
             value.VerticalAlignment = Tizen.NUI.VerticalAlignment.Center;
@@ -403,7 +403,7 @@ namespace Tizen.TV.Service.CNCapsule
             name.Position2D =  new Position2D(0, 108);
             name.Size2D = new Size2D(229, 60);
             name.PointSize = 26F;
-            name.TextColor = Utility.Hex2Color(0xffffff, 0.6f);
+            name.TextColor = Utility.Hex2Color((uint)0xffffff, 0.6f);
             name.FontFamily = "QuavilorOneUI_600";
             name.HorizontalAlignment = Tizen.NUI.HorizontalAlignment.Center;
             name.VerticalAlignment = Tizen.NUI.VerticalAlignment.Center;

@@ -187,7 +187,7 @@ namespace MultiControlApp.Common
         {
             try
             {
-                Preference.Set(data.key, data.value);
+                Preference.Set(data.key, (object)data.value);
             }
             catch (Exception ex)
             {
@@ -199,7 +199,7 @@ namespace MultiControlApp.Common
         {
             try
             {
-                Preference.Set(data.key, data.value);
+                Preference.Set(data.key, (object)data.value);
             }
             catch (Exception ex)
             {

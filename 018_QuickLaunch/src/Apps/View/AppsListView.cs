@@ -33,7 +33,7 @@ namespace QuickLaunch.Apps.View
             // the 1.1x focused scale, is not cut off.
             this.ClippingOffset = new Extents(0, 0, 300, 300);
 
-            this.Padding = new Extents((ushort)ViewConstants.PaddingLeft, 0, 0, 0);
+            this.Padding = new Extents((ushort)ViewConstants.PaddingLeft, (ushort)0, (ushort)0, (ushort)0);
             this.ColumnGap = 2;
         }
 

@@ -876,7 +876,7 @@ namespace Tizen.TV.Service.ViewPlugin.Data
             {
                 JsonMap jobj = new JsonMap();
                 jobj.Parse(entity.CurrentElement.UIJson);
-                appID = jobj.GetValueStr(jobj.GetNode(DataDef.BP_ID));
+                appID = (string)jobj.GetValueStr(jobj.GetNode(DataDef.BP_ID));
                 jobj.Dispose();
             }
 
@@ -1287,7 +1287,7 @@ namespace Tizen.TV.Service.ViewPlugin.Data
 
             JsonMap jobj = new JsonMap();
             jobj.Parse(entity.CurrentElement.UIJson);
-            string newFocus = jobj.GetValueStr(jobj.GetNode("extension.default_focus")) ?? "";
+            string newFocus = (string)jobj.GetValueStr(jobj.GetNode("extension.default_focus")) ?? "";
             jobj.Dispose();
             if (!string.IsNullOrEmpty(newFocus))
             {
