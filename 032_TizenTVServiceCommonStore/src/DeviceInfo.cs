@@ -405,8 +405,8 @@ namespace Tizen.TV.Service.CommonStore
                     }
                     // For example, "de_DE.UTF-8" returns "de". A value with neither '.' nor '_' is
                     // returned whole.
-                    strLang = trimmedLang;
                 }
+                strLang = trimmedLang;
             }
 
             AppsLogger.Log("strLang: " + strLang, AppsLogger.LogLevel.LOG_ERROR);
