@@ -82,6 +82,7 @@ namespace Tizen.TV.Service.CommonStore
             if (itemType == BasicItemType.Type_C_ImageTileBasic_01_Download || itemType == BasicItemType.Type_C_ImageTileBasic_02_Setting)
             {
                 EventMediator.Remove("EVENT_PARENTALLOCK_STATUS_CHANGED", OnParentalLockStatusChanged);
+                VconfWrapper.IgnoreKeyChanged(CommonDefines.DB_AGE_LOCK, OnAgeLockChanged);
             }
             // Clearing appID makes a later SetAppID skip the unsubscribe step, since nothing is
             // bound any more.
