@@ -80,6 +80,7 @@ namespace Tizen.TV.Service.CommonStore
             {
                 listHView.ItemClickEvent -= OnListItemPressed;
                 listHView.ListEvent -= OnListEvent;
+                EventMediator.Remove("EVENT_ROTATION_CHANGED", RotateChangeEvent);
 
                 CommonFunctions.ComponentDispose(listHView);
                 listHView = null;
