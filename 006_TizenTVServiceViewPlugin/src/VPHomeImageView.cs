@@ -474,6 +474,7 @@ namespace Tizen.TV.Service.ViewPlugin
             CoBAView.ViewPlugin.EraseUtil.DisposeAndEraseLayout(ref rankImageLayout);
             CoBAView.ViewPlugin.EraseUtil.DisposeAndEraseLayout(ref rankLayout);
             CoBAView.ViewPlugin.EraseUtil.DisposeAndEraseLayout(ref attachLayout);
+            rankNumber = string.Empty;
         }
 
         /// <summary>
