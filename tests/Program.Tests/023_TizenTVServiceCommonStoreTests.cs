@@ -643,6 +643,21 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void AnAgeLockChangeReachesOnlyTheMyAppsTilesStillShown()
+        {
+            using (var server = StoreServerWithMyApps())
+            {
+                var device = Installed("org.example.game");
+                device["db/comss/countrycode"] = "BR";
+                var run = ProgramRun.Start(Part, Assembly, new string[0], "wait 2\nwait 1\nwait 1\nwait 1\nset db/age/lock=18\nwait 1\n", Settings(server, device));
+                string changed = run.Err.Substring(run.Err.IndexOf("I/DEVICE: set db/age/lock=18"));
+                Assert.Contains("OnAgeLockChanged", changed);
+                // A tile the row destroyed (its model released) is no longer called.
+                Assert.DoesNotContain("model is null", changed);
+            }
+        }
+
+        [Fact]
         public void InsufficientLaunchShowsTheSpaceTheAppNeedsAndTerminateQuitsOnAFlipProduct()
         {
             using (var server = StoreServer())
