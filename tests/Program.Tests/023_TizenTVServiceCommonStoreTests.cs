@@ -658,6 +658,17 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void AMappedRegionalTvLanguageIsTheLanguageTheStoreTakes()
+        {
+            using (var server = StoreServer())
+            {
+                var french = new Dictionary<string, string> { ["db/menu/widget/language"] = "fr_CA.UTF-8" };
+                var run = ProgramRun.Start(Part, Assembly, new string[0], "wait 2\n", Settings(server, french));
+                Assert.Contains("> strLang: fr-US\n", run.Err);
+            }
+        }
+
+        [Fact]
         public void InsufficientLaunchShowsTheSpaceTheAppNeedsAndTerminateQuitsOnAFlipProduct()
         {
             using (var server = StoreServer())
