@@ -234,9 +234,9 @@ namespace Tizen.TV.Service.CommonSearch
                 // depending on channeNo.
                 ttschannelnum = channeNo;
 
-                if (model["umd_channels"][0]["channel_name"] != null)
+                if (model["umd_channels"][channelIndex]["channel_name"] != null)
                 {
-                    addtext[0] = ((string)model["umd_channels"][0]["channel_name"]);
+                    addtext[0] = ((string)model["umd_channels"][channelIndex]["channel_name"]);
                     ttschannelname = addtext[0];
                     channelName = addtext[0];
                 }
@@ -266,10 +266,10 @@ namespace Tizen.TV.Service.CommonSearch
                     }
                     ttschannelnum = CommonFunction.TransferMultiLanguage(TextResources.Resources.COM_SID_MIX_CHANNEL, channelNumber, null);
 
-                    if (model["umd_channels"][0]["channel_name"] != null)
+                    if (model["umd_channels"][channelIndex]["channel_name"] != null)
                     {
-                        ttschannelname = ((string)model["umd_channels"][0]["channel_name"]);
-                        displayedNameList[0] = (string)model["umd_channels"][0]["channel_name"];
+                        ttschannelname = ((string)model["umd_channels"][channelIndex]["channel_name"]);
+                        displayedNameList[0] = (string)model["umd_channels"][channelIndex]["channel_name"];
                     }
                     return;
                 }
@@ -290,10 +290,10 @@ namespace Tizen.TV.Service.CommonSearch
                     ++j;
                     ttschannelnum = CommonFunction.TransferMultiLanguage(TextResources.Resources.COM_SID_MIX_CHANNEL, channelNumber, null);
 
-                    if (model["umd_channels"][0]["channel_name"] != null)
+                    if (model["umd_channels"][channelIndex]["channel_name"] != null)
                     {
-                        ttschannelname = ((string)model["umd_channels"][0]["channel_name"]);
-                        displayedNameList[0] = (string)model["umd_channels"][0]["channel_name"];
+                        ttschannelname = ((string)model["umd_channels"][channelIndex]["channel_name"]);
+                        displayedNameList[0] = (string)model["umd_channels"][channelIndex]["channel_name"];
                     }
                 }
 

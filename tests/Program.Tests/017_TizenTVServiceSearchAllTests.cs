@@ -253,6 +253,24 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void ProgramOnAirOnALaterChannelShowsThatChannel()
+        {
+            // Of the programme's channels, only the second is on air: its name is the one shown.
+            string item = "{\"type\": \"umd_movie\", \"domain\": [\"umd_movie\"], \"umd_program\": {\"title\": \"Harbour Lights\"}, \"umd_channels\": ["
+                + "{\"channel_number\": \"5\", \"channel_name\": \"Five\"}, "
+                + "{\"channel_number\": \"7\", \"channel_name\": \"Seven\", \"schedules\": [{\"start_time\": \"2000-01-01T00:00:00Z\", \"end_time\": \"2999-01-01T00:00:00Z\"}]}]}";
+            using (var server = SearchServerHost.Start(item))
+            {
+                var settings = Online(server);
+                settings["memory/tv/channel_type"] = "IP";
+                settings["tvservice/remote_antenna_mode"] = "1";
+                var run = Run("Up\nh\na\nr\nb\no\nu\nr\nwait 2\nwait 1\nwait 1\nReturn\nwait 1\n", settings);
+                Assert.Contains("ChannelThumbView name=\"Harbour Lights\"", run.Out);
+                Assert.Contains("-----Harbour Lights, Seven, umd_channels=", run.Err);
+            }
+        }
+
+        [Fact]
         public void LockedChannelAsksThePinThenTunes()
         {
             using (var server = SearchServer())
