@@ -415,6 +415,7 @@ namespace Tizen.TV.Service.CommonSearch
             }
 
             int onAirChannelCount = 0;
+            string onAirChannelNumber = null;
 
             for (int i = 0; i < model["umd_channels"].Count; ++i)
             {
@@ -440,6 +441,7 @@ namespace Tizen.TV.Service.CommonSearch
 
                         channelIcon = (string)umdChannel["poster"]["images"]["url"];
                         channelIndex = i;
+                        onAirChannelNumber = channelNumber;
 
                         // The scan stops at the second on-air channel, because two are already
                         // enough for MORE_CP_OR_CHANNELS. channelIcon, channelIndex, startTime and
@@ -464,6 +466,7 @@ namespace Tizen.TV.Service.CommonSearch
                     {
                         channelIcon = (string)umdChannel["poster"]["images"]["url"];
                         channelIndex = i;
+                        onAirChannelNumber = channelNumber;
 
                         if (++onAirChannelCount > 1)
                         {
@@ -474,6 +477,7 @@ namespace Tizen.TV.Service.CommonSearch
                     } //end if onAirKnown is true
                 }
             } //end for umd_channels
+            channelNumber = onAirChannelNumber;
 
             SearchLogger.Log("----- umd_channels contains [" + onAirChannelCount + "] on_air channel(s)");
 
