@@ -146,8 +146,10 @@ namespace Com.Quavilor.TV.Home.Sidebar
     {
       if (!String.IsNullOrEmpty(bixbyCategoryId))
       {
-        OpenContentsBrowser();
+        // Cleared before OpenContentsBrowser runs, as for csfs below, so a power state that is
+        // still not ON stores it again.
         bixbyCategoryId = null;
+        OpenContentsBrowser();
       }
 
       if (bixbyOpenCSFS)

@@ -197,7 +197,8 @@ namespace Program.Tests
         public void VoiceContentBrowserWaitsForPowerOn()
         {
             var settings = new Dictionary<string, string>(Home) { ["power/state"] = "STANDBY" };
-            var run = Run("bixby tvLauncher.Open item=ContentsBrowser action=open\nset power/state=ON\n", settings);
+            // A change to another state that is not ON yet keeps the request.
+            var run = Run("bixby tvLauncher.Open item=ContentsBrowser action=open\nset power/state=SUSPEND\nset power/state=ON\n", settings);
             int completed = run.Err.IndexOf("I/BIXBY: complete 1 {\"result_code\":\"SUCCESS\"}");
             int opened = run.Err.IndexOf("extra={contentbrowser=1}");
             Assert.True(completed >= 0 && opened > completed, run.Err);
