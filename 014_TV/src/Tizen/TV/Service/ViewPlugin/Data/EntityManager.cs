@@ -809,7 +809,7 @@ namespace Tizen.TV.Service.ViewPlugin.Data
 			if (childDataList == null || childDataList.Count == 0)
 			{
 				FSLogger.ErrorC("[UpdateEntityChild] No Child PresentationDataBase");
-				RemoveChildrenMap(CCDB.PATH, parentEntity);
+				RemoveChildrenMap(path, parentEntity);
 			}
 			else
 			{
@@ -841,7 +841,7 @@ namespace Tizen.TV.Service.ViewPlugin.Data
 					foreach (CompCSFS comp in deleteList)
 					{
 						FSLogger.InfoC("RemoveItem [%s1]", 0, 0, 0, 0, 0, comp?.ID);
-						RemoveItem(CCDB.PATH, parentEntity, comp, false);
+						RemoveItem(path, parentEntity, comp, false);
 					}
 				}
 			}
@@ -850,7 +850,7 @@ namespace Tizen.TV.Service.ViewPlugin.Data
 			FSLogger.InfoC("Update [%s1][ChildCount-%d1][%s2][%s3]", newChildList?.Count ?? 0, 0, 0, 0, 0, parentEntity?.ID, isAlreadyCreateViewmodel ? "WithVM" : "WithoutVM", path);
 			if (isAlreadyCreateViewmodel)
 			{
-				bool sidebarPopup = CCDB.PATH?.Contains(DataDef.SIDEBAR_PROCESS) ?? false;
+				bool sidebarPopup = path?.Contains(DataDef.SIDEBAR_PROCESS) ?? false;
 				// This is true only once every queue has drained.
 				bool stopTileFlowChange = isAlreadyCreateViewmodel && !CheckAllUnLoadedViewModel();
 				bool AddVM = syncAddEntityList.Contains(parentEntity);
