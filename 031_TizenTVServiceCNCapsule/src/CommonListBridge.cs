@@ -40,6 +40,7 @@ namespace Tizen.TV.Service.CNCapsule
                 mDatas.Clear();
             }
             mDatas = datas;
+            index = 0;
             NotifyDataReset();
         }
 
@@ -90,7 +91,7 @@ namespace Tizen.TV.Service.CNCapsule
         {
             Logger.Log("OnCreateViewHolder... viewType: " + viewType);
             // Ignores viewType and hands out the stored group-0 components in order, one per call.
-            // The counter is never reset here, so calls past the group-0 count throw.
+            // The counter starts again only at ResetData, so calls past the group-0 count throw.
             return mDatas[0][index++];
         }
 
