@@ -234,9 +234,9 @@ namespace Tizen.TV.Service.CommonSearch
                 // depending on channeNo.
                 ttschannelnum = channeNo;
 
-                if (model["umd_channels"][0]["channel_name"] != null)
+                if (model["umd_channels"][channelIndex]["channel_name"] != null)
                 {
-                    addtext[0] = ((string)model["umd_channels"][0]["channel_name"]);
+                    addtext[0] = ((string)model["umd_channels"][channelIndex]["channel_name"]);
                     ttschannelname = addtext[0];
                     channelName = addtext[0];
                 }
@@ -266,10 +266,10 @@ namespace Tizen.TV.Service.CommonSearch
                     }
                     ttschannelnum = CommonFunction.TransferMultiLanguage(TextResources.Resources.COM_SID_MIX_CHANNEL, channelNumber, null);
 
-                    if (model["umd_channels"][0]["channel_name"] != null)
+                    if (model["umd_channels"][channelIndex]["channel_name"] != null)
                     {
-                        ttschannelname = ((string)model["umd_channels"][0]["channel_name"]);
-                        displayedNameList[0] = (string)model["umd_channels"][0]["channel_name"];
+                        ttschannelname = ((string)model["umd_channels"][channelIndex]["channel_name"]);
+                        displayedNameList[0] = (string)model["umd_channels"][channelIndex]["channel_name"];
                     }
                     return;
                 }
@@ -290,10 +290,10 @@ namespace Tizen.TV.Service.CommonSearch
                     ++j;
                     ttschannelnum = CommonFunction.TransferMultiLanguage(TextResources.Resources.COM_SID_MIX_CHANNEL, channelNumber, null);
 
-                    if (model["umd_channels"][0]["channel_name"] != null)
+                    if (model["umd_channels"][channelIndex]["channel_name"] != null)
                     {
-                        ttschannelname = ((string)model["umd_channels"][0]["channel_name"]);
-                        displayedNameList[0] = (string)model["umd_channels"][0]["channel_name"];
+                        ttschannelname = ((string)model["umd_channels"][channelIndex]["channel_name"]);
+                        displayedNameList[0] = (string)model["umd_channels"][channelIndex]["channel_name"];
                     }
                 }
 
@@ -415,6 +415,7 @@ namespace Tizen.TV.Service.CommonSearch
             }
 
             int onAirChannelCount = 0;
+            string onAirChannelNumber = null;
 
             for (int i = 0; i < model["umd_channels"].Count; ++i)
             {
@@ -440,6 +441,7 @@ namespace Tizen.TV.Service.CommonSearch
 
                         channelIcon = (string)umdChannel["poster"]["images"]["url"];
                         channelIndex = i;
+                        onAirChannelNumber = channelNumber;
 
                         // The scan stops at the second on-air channel, because two are already
                         // enough for MORE_CP_OR_CHANNELS. channelIcon, channelIndex, startTime and
@@ -464,6 +466,7 @@ namespace Tizen.TV.Service.CommonSearch
                     {
                         channelIcon = (string)umdChannel["poster"]["images"]["url"];
                         channelIndex = i;
+                        onAirChannelNumber = channelNumber;
 
                         if (++onAirChannelCount > 1)
                         {
@@ -474,6 +477,7 @@ namespace Tizen.TV.Service.CommonSearch
                     } //end if onAirKnown is true
                 }
             } //end for umd_channels
+            channelNumber = onAirChannelNumber;
 
             SearchLogger.Log("----- umd_channels contains [" + onAirChannelCount + "] on_air channel(s)");
 
