@@ -8,7 +8,7 @@ using Logger = MultiControlApp.Common.Logger;
 namespace MultiControlApp.ExternEvent
 {
     /// <summary>
-    /// Grabs the blue key exclusively for the NUI window and forwards key releases as RECALL with
+    /// Grabs the blue key exclusively for the NUI window and forwards its releases as RECALL with
     /// value 0.
     /// </summary>
     internal class RecallEventReceiver : ExternEventReceiver
@@ -47,9 +47,8 @@ namespace MultiControlApp.ExternEvent
         private void Instance_KeyEvent(object? sender, Tizen.NUI.Window.KeyEventArgs e)
         {
             Logger.Debug($"{(int)e.Key.State} dn:{e.Key.DeviceName} kn:{e.Key.KeyPressedName} kc:{e.Key.KeyCode} cls:{e.Key.DeviceClass.ToString()} sub:{e.Key.DeviceSubClass.ToString()}");
-            // Only key-up is forwarded, so one press gives one callback; this fires for any key
-            // the window receives, not just the grabbed one.
-            if (e.Key.State == Tizen.NUI.Key.StateType.Up)
+            // Only the grabbed key's key-up is forwarded, so one press gives one callback.
+            if (e.Key.State == Tizen.NUI.Key.StateType.Up && e.Key.KeyPressedName == "XF86Blue")
                 CallBack(0, string.Empty);
         }
     }
