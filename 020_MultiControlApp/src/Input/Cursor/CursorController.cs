@@ -991,8 +991,9 @@ namespace MultiControlApp.Input.Cursor
         public void SendFocusChangeManually(string deviceId, int x, int y)
         {
             var edge = GetEdgeWindowTemp();
-            // x and y go out unconverted. The direction is taken from the first open edge window.
-            GoOverDirectly(x, y, deviceId, (AreaDirection)edge?.Direction);
+            // x and y go out unconverted. The direction is taken from the first open edge window,
+            // or is Left when no edge window is open.
+            GoOverDirectly(x, y, deviceId, edge?.Direction ?? AreaDirection.Left);
         }
     }
 }
