@@ -276,6 +276,16 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void AWallpaperChangeWithNoImageOfTheGuestUpdatesTheOtherDevices()
+        {
+            var run = Run("wait 1\nmcf peer wait\nwait 3\nDown\nReturn\nwait 2\nmcf peer " + TabletInformation + "\nwait 3\n"
+                + "mcf peer send {\"MSG\":\"WALLPAPER_INFORMATION\",\"PARAM\":{\"WALLPAPER_LIST\":[]},\"FROM\":\"2\"}\nwait 1\n", HostWithTablet(), "mode=CONFIGURATION");
+            Assert.Contains("res/images/SM_Wallpaper.jpg AFTER updating", run.Err);
+            Assert.DoesNotContain("Error in updateWallpapers", run.Err);
+            Assert.Contains("res/images/Tab_Wallpaper.png\" shown", run.Out);
+        }
+
+        [Fact]
         public void ADeviceDraggedOnTheHostScreenIsSentOnApplyAndItsLayoutIsReadBackOnTheNextConnection()
         {
             // A tablet id of its own, so the layout file (the device id's) is this test's alone.

@@ -120,7 +120,8 @@ namespace MultiControlApp.View
         {
             Logger.Debug("");
             // One try wraps the whole loop, so an exception on one device skips every device after
-            // it in the table. Those devices keep their previous wallpaper.
+            // it in the table. Those devices keep their previous wallpaper. A device with no
+            // extracted layout image is passed over and keeps its wallpaper.
             try
             {
                 foreach (DictionaryEntry entry in connectedDeviceIcons)
@@ -137,6 +138,8 @@ namespace MultiControlApp.View
                     else
                     {
                         string extractedImageFilePath = MultiControlApp.Util.AppDataSerializer.LayoutPath + connectedDeviceIconKey + "_1.png";
+                        if (!System.IO.File.Exists(extractedImageFilePath))
+                            continue;
                         string timeStamp = System.DateTime.Now.ToString("yyyyMMddHHmmssffff");
                         extractedImagePath = extractedImageFilePath + "_" + timeStamp + ".png";
                         // A fresh timestamped copy gives each update a file path different from
