@@ -114,24 +114,26 @@ namespace MultiControlApp.Util
         }
 
         /// <summary>
-        /// Marks the first incomplete file of the head unit, which assumes replies arrive in the
-        /// order the files were requested. Its SIZE is added to TransferedSize even when IsFailed
-        /// is set. A drag-and-drop unit raises DroppedFileReceived for failed files too.
+        /// Marks the first incomplete file of the first unit with a requested file still
+        /// incomplete, which assumes replies arrive in the order the files were requested. Its
+        /// SIZE is added to TransferedSize even when IsFailed is set. A drag-and-drop unit raises
+        /// DroppedFileReceived for failed files too.
         /// </summary>
         public void SetCompletedFilePath(string path, bool IsFailed = false)
         {
             Logger.Start("START");
-            if (fileTransferUnits.Count > 0)
+            FileTransferUnit unit = fileTransferUnits.FirstOrDefault(u => u.files.Take(u.current).Any(f => !f.IsCompleted));
+            if (unit != null)
             {
-                bool isDragandDrop = fileTransferUnits.First().type == FileTransferType.DragAndDrop;
-                foreach (FileDataContract file in fileTransferUnits.First().files)
+                bool isDragandDrop = unit.type == FileTransferType.DragAndDrop;
+                foreach (FileDataContract file in unit.files)
                 {
                     if (!file.IsCompleted)
                     {
                         file.PATH = path;
                         file.IsCompleted = true;
                         file.IsFailed = IsFailed;
-                        fileTransferUnits.First().TransferedSize += file.SIZE;
+                        unit.TransferedSize += file.SIZE;
                         if (isDragandDrop) DroppedFileReceived?.Invoke(this, path);
                         break;
                     }
@@ -246,7 +248,7 @@ namespace MultiControlApp.Util
                             if (filecount != 0 && IsanotherProgress == false)
                             {
                                 Logger.Info("Ready to request next file...");
-                                fileTransferUnits.First().current = fileTransferUnits.First().current + 1;
+                                unit.current = unit.current + 1;
                                 IsanotherProgress = true;
                                 anotherfileTransferUnits.Add(unit);
                                 file.IsCompleted = false;
