@@ -379,6 +379,31 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void AnHtmlDragOfTwoFilesGetsItsSecondFileAlsoWhenAClipboardFileComesBetween()
+        {
+            string source = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(source, "picture");
+            try
+            {
+                // The first dragged file is requested, then the clipboard's; once both have come, the second dragged one.
+                var run = RunWithPeer(Ready("db/multicontrol/enable=1"),
+                    "send {\"MSG\":\"DEVICE_LAYOUT_CHANGED\",\"PARAM\":{\"DEVICE_LIST\":[{\"DEVICE_ID\":\"2\",\"DEVICE_TYPE\":4,\"DISPLAY_NUMBER\":1,\"LEFT\":0,\"TOP\":0,\"RIGHT\":1920,\"BOTTOM\":1080,\"ROTATION\":\"0\"},{\"DEVICE_ID\":\"1\",\"DEVICE_TYPE\":1,\"DISPLAY_NUMBER\":1,\"LEFT\":1920,\"TOP\":0,\"RIGHT\":5760,\"BOTTOM\":2160,\"ROTATION\":\"0\"}],\"MC_VERSION_LIST\":null,\"STATUS_LIST\":null},\"FROM\":\"2\"}",
+                    "send {\"MSG\":\"FOCUS_DEVICE_CHANGED\",\"PARAM\":{\"TARGET\":\"1\",\"X\":100,\"Y\":200,\"SEQ\":1},\"FROM\":\"2\"}",
+                    "send {\"MSG\":\"DRAG_DROP\",\"PARAM\":{\"TYPE\":\"HTML\",\"DATA\":\"<img src=\\\"file:///C:/me/a.gif\\\">\",\"THUMBNAIL\":\"\",\"FILES\":[{\"NAME\":\"a\",\"PATH\":\"C:/me/a.gif\",\"SIZE\":7},{\"NAME\":\"b\",\"PATH\":\"C:/me/b.gif\",\"SIZE\":7}]},\"FROM\":\"2\"}",
+                    "send {\"MSG\":\"CLIPBOARD_SYNC\",\"PARAM\":{\"TYPE\":\"Image\",\"CLIP\":\"<img>\",\"FILES\":[{\"NAME\":\"c\",\"PATH\":\"/x/c.png\",\"SIZE\":10}]},\"FROM\":\"2\"}",
+                    "file " + source + " {\"NAME\":\"a\",\"MIMETYPE\":\"image/jpeg\"}",
+                    "file " + source + " {\"NAME\":\"c\",\"MIMETYPE\":\"image/png\"}");
+                string request = "I/MCF: peer received {\"MSG\":\"REQUEST_FILE\",\"PARAM\":{\"FILES\":[{\"IsCompleted\":false,\"IsFailed\":false,\"NAME\":\"";
+                Assert.Equal(2, run.Err.Split(request + "c\"").Length);
+                Assert.Contains(request + "b\"", run.Err);
+            }
+            finally
+            {
+                Remove(source);
+            }
+        }
+
+        [Fact]
         public void ExternalEventsReachTheController()
         {
             var run = Run("wait 1\nset memory/menu/network/screenmirroring/play_status=1\nset systeminfo/display_rotator_orientation=Portrait\n"

@@ -330,12 +330,14 @@ namespace MultiControlApp.Util
                                 // changes to localFileName.
                                 System.IO.File.Move(filePath, draggedDataPath + dragAndDropManager.localFileName);
                             }
+                            FileTransferManager.Instance.SetCompletedFilePath(filePath);
                         }
                         else
                         {
                             string filePath = clipboardDataPath + fileName + e.File.Sequence.ToString() + fileExtention;
                             Logger.Info("File path for clipboard file --->  " + filePath);
                             MultiController.Instance.ReceivedFile(filePath);
+                            FileTransferManager.Instance.SetCompletedFilePath(filePath);
                         }
                         // Both Downloaded and Failed end with CompleteUnit so the transfer manager
                         // can move on to the next unit.
@@ -350,6 +352,7 @@ namespace MultiControlApp.Util
                             iscancelpopupshown = false;
                         }
                         ToastPopup.Instance.Show(Resources.TV_SID_MC_CEJUN_TRANSFER_FAILED + " " + Resources.TV_SID_PLEASE_TRY_AGAIN);
+                        FileTransferManager.Instance.SetCompletedFilePath(string.Empty, true);
                         FileTransferManager.Instance.CompleteUnit();
                     }
                     else if (e.Status == FileStatus.Downloading)
@@ -376,7 +379,10 @@ namespace MultiControlApp.Util
                 {
                     Logger.Info("ex = " + ex.Message + " " + ex.StackTrace);
                     if (unitPending)
+                    {
+                        FileTransferManager.Instance.SetCompletedFilePath(string.Empty, true);
                         FileTransferManager.Instance.CompleteUnit();
+                    }
                 }
             });
         }

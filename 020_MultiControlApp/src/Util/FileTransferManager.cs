@@ -15,8 +15,9 @@ using File = Quavilor.Tizen.Mcf.File;
 namespace MultiControlApp.Util
 {
     /// <summary>
-    /// Single shared instance. Units queue in arrival order, but only the first unit is ever read;
-    /// the others wait until CompleteUnit clears the whole queue.
+    /// Single shared instance. Units queue in arrival order. A unit arriving while a request is
+    /// outstanding has its first file requested at once; the other files are requested one at a
+    /// time from the head unit once no request is outstanding.
     /// </summary>
     internal sealed class FileTransferManager
     {
@@ -41,8 +42,8 @@ namespace MultiControlApp.Util
 
         /// <summary>
         /// Number of file requests sent and not yet completed. RequestFile raises it for each
-        /// request and CompleteUnit lowers it. The queue and clonefiles are cleared only when it
-        /// returns to zero.
+        /// request and CompleteUnit lowers it. When it returns to zero the head unit's next file
+        /// still to transfer is requested; the queue and clonefiles are cleared when none is.
         /// </summary>
         public int filecount = 0;
 
@@ -155,8 +156,8 @@ namespace MultiControlApp.Util
         }
 
         /// <summary>
-        /// The head unit is not dequeued here; it stays at the front until every outstanding
-        /// request has completed.
+        /// With no request outstanding, units whose files are all done leave the queue and the
+        /// head unit's next file is requested; when none is, the whole queue is cleared.
         /// </summary>
         public void CompleteUnit()
         {
@@ -170,8 +171,14 @@ namespace MultiControlApp.Util
                 SetIsTransfering(false);
                 if (filecount == 0)
                 {
-                    fileTransferUnits.Clear();
-                    clonefiles.Clear();
+                    fileTransferUnits.RemoveAll(u => u.files.All(f => f.IsCompleted));
+                    if (fileTransferUnits.Count > 0)
+                        RequestFile();
+                    if (filecount == 0)
+                    {
+                        fileTransferUnits.Clear();
+                        clonefiles.Clear();
+                    }
                 }
             }
             catch (Exception e)
