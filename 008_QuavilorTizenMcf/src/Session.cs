@@ -840,8 +840,12 @@ namespace Quavilor.Tizen.Mcf
                 return;
             }
 
-            // Only the disposed flag is set. The native handle and registered callbacks are left
-            // as they are.
+            // An explicit Dispose closes a session still open, which releases the native handle
+            // and its callbacks. A failed close throws and leaves the session undisposed.
+            if (disposing && _handle != (IntPtr)0)
+            {
+                Close();
+            }
             _disposed = true;
         }
     }

@@ -93,5 +93,20 @@ namespace Program.Tests
                 Assert.Equal(203, pair.SA.AppSpecificFailReason);
             });
         }
+
+        [Fact]
+        public void ADisposedSessionLeavesItsServiceFreeToOpenAnother()
+        {
+            OnLoop(async () =>
+            {
+                using var pair = new Pair();
+                await pair.Start();
+                pair.SA.Dispose();
+
+                var again = new Session();
+                again.Open(pair.A);
+                again.Close();
+            });
+        }
     }
 }
