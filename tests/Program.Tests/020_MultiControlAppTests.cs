@@ -276,6 +276,16 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void AWallpaperChangeWithNoImageOfTheGuestUpdatesTheOtherDevices()
+        {
+            var run = Run("wait 1\nmcf peer wait\nwait 3\nDown\nReturn\nwait 2\nmcf peer " + TabletInformation + "\nwait 3\n"
+                + "mcf peer send {\"MSG\":\"WALLPAPER_INFORMATION\",\"PARAM\":{\"WALLPAPER_LIST\":[]},\"FROM\":\"2\"}\nwait 1\n", HostWithTablet(), "mode=CONFIGURATION");
+            Assert.Contains("res/images/SM_Wallpaper.jpg AFTER updating", run.Err);
+            Assert.DoesNotContain("Error in updateWallpapers", run.Err);
+            Assert.Contains("res/images/Tab_Wallpaper.png\" shown", run.Out);
+        }
+
+        [Fact]
         public void ADeviceDraggedOnTheHostScreenIsSentOnApplyAndItsLayoutIsReadBackOnTheNextConnection()
         {
             // A tablet id of its own, so the layout file (the device id's) is this test's alone.
@@ -365,6 +375,31 @@ namespace Program.Tests
             {
                 Remove(source);
                 Remove(received);
+            }
+        }
+
+        [Fact]
+        public void AnHtmlDragOfTwoFilesGetsItsSecondFileAlsoWhenAClipboardFileComesBetween()
+        {
+            string source = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(source, "picture");
+            try
+            {
+                // The first dragged file is requested, then the clipboard's; once both have come, the second dragged one.
+                var run = RunWithPeer(Ready("db/multicontrol/enable=1"),
+                    "send {\"MSG\":\"DEVICE_LAYOUT_CHANGED\",\"PARAM\":{\"DEVICE_LIST\":[{\"DEVICE_ID\":\"2\",\"DEVICE_TYPE\":4,\"DISPLAY_NUMBER\":1,\"LEFT\":0,\"TOP\":0,\"RIGHT\":1920,\"BOTTOM\":1080,\"ROTATION\":\"0\"},{\"DEVICE_ID\":\"1\",\"DEVICE_TYPE\":1,\"DISPLAY_NUMBER\":1,\"LEFT\":1920,\"TOP\":0,\"RIGHT\":5760,\"BOTTOM\":2160,\"ROTATION\":\"0\"}],\"MC_VERSION_LIST\":null,\"STATUS_LIST\":null},\"FROM\":\"2\"}",
+                    "send {\"MSG\":\"FOCUS_DEVICE_CHANGED\",\"PARAM\":{\"TARGET\":\"1\",\"X\":100,\"Y\":200,\"SEQ\":1},\"FROM\":\"2\"}",
+                    "send {\"MSG\":\"DRAG_DROP\",\"PARAM\":{\"TYPE\":\"HTML\",\"DATA\":\"<img src=\\\"file:///C:/me/a.gif\\\">\",\"THUMBNAIL\":\"\",\"FILES\":[{\"NAME\":\"a\",\"PATH\":\"C:/me/a.gif\",\"SIZE\":7},{\"NAME\":\"b\",\"PATH\":\"C:/me/b.gif\",\"SIZE\":7}]},\"FROM\":\"2\"}",
+                    "send {\"MSG\":\"CLIPBOARD_SYNC\",\"PARAM\":{\"TYPE\":\"Image\",\"CLIP\":\"<img>\",\"FILES\":[{\"NAME\":\"c\",\"PATH\":\"/x/c.png\",\"SIZE\":10}]},\"FROM\":\"2\"}",
+                    "file " + source + " {\"NAME\":\"a\",\"MIMETYPE\":\"image/jpeg\"}",
+                    "file " + source + " {\"NAME\":\"c\",\"MIMETYPE\":\"image/png\"}");
+                string request = "I/MCF: peer received {\"MSG\":\"REQUEST_FILE\",\"PARAM\":{\"FILES\":[{\"IsCompleted\":false,\"IsFailed\":false,\"NAME\":\"";
+                Assert.Equal(2, run.Err.Split(request + "c\"").Length);
+                Assert.Contains(request + "b\"", run.Err);
+            }
+            finally
+            {
+                Remove(source);
             }
         }
 

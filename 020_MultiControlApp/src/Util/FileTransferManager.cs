@@ -15,8 +15,9 @@ using File = Quavilor.Tizen.Mcf.File;
 namespace MultiControlApp.Util
 {
     /// <summary>
-    /// Single shared instance. Units queue in arrival order, but only the first unit is ever read;
-    /// the others wait until CompleteUnit clears the whole queue.
+    /// Single shared instance. Units queue in arrival order. A unit arriving while a request is
+    /// outstanding has its first file requested at once; the other files are requested one at a
+    /// time from the head unit once no request is outstanding.
     /// </summary>
     internal sealed class FileTransferManager
     {
@@ -41,8 +42,8 @@ namespace MultiControlApp.Util
 
         /// <summary>
         /// Number of file requests sent and not yet completed. RequestFile raises it for each
-        /// request and CompleteUnit lowers it. The queue and clonefiles are cleared only when it
-        /// returns to zero.
+        /// request and CompleteUnit lowers it. When it returns to zero the head unit's next file
+        /// still to transfer is requested; the queue and clonefiles are cleared when none is.
         /// </summary>
         public int filecount = 0;
 
@@ -114,24 +115,26 @@ namespace MultiControlApp.Util
         }
 
         /// <summary>
-        /// Marks the first incomplete file of the head unit, which assumes replies arrive in the
-        /// order the files were requested. Its SIZE is added to TransferedSize even when IsFailed
-        /// is set. A drag-and-drop unit raises DroppedFileReceived for failed files too.
+        /// Marks the first incomplete file of the first unit with a requested file still
+        /// incomplete, which assumes replies arrive in the order the files were requested. Its
+        /// SIZE is added to TransferedSize even when IsFailed is set. A drag-and-drop unit raises
+        /// DroppedFileReceived for failed files too.
         /// </summary>
         public void SetCompletedFilePath(string path, bool IsFailed = false)
         {
             Logger.Start("START");
-            if (fileTransferUnits.Count > 0)
+            FileTransferUnit unit = fileTransferUnits.FirstOrDefault(u => u.files.Take(u.current).Any(f => !f.IsCompleted));
+            if (unit != null)
             {
-                bool isDragandDrop = fileTransferUnits.First().type == FileTransferType.DragAndDrop;
-                foreach (FileDataContract file in fileTransferUnits.First().files)
+                bool isDragandDrop = unit.type == FileTransferType.DragAndDrop;
+                foreach (FileDataContract file in unit.files)
                 {
                     if (!file.IsCompleted)
                     {
                         file.PATH = path;
                         file.IsCompleted = true;
                         file.IsFailed = IsFailed;
-                        fileTransferUnits.First().TransferedSize += file.SIZE;
+                        unit.TransferedSize += file.SIZE;
                         if (isDragandDrop) DroppedFileReceived?.Invoke(this, path);
                         break;
                     }
@@ -153,8 +156,8 @@ namespace MultiControlApp.Util
         }
 
         /// <summary>
-        /// The head unit is not dequeued here; it stays at the front until every outstanding
-        /// request has completed.
+        /// With no request outstanding, units whose files are all done leave the queue and the
+        /// head unit's next file is requested; when none is, the whole queue is cleared.
         /// </summary>
         public void CompleteUnit()
         {
@@ -168,8 +171,14 @@ namespace MultiControlApp.Util
                 SetIsTransfering(false);
                 if (filecount == 0)
                 {
-                    fileTransferUnits.Clear();
-                    clonefiles.Clear();
+                    fileTransferUnits.RemoveAll(u => u.files.All(f => f.IsCompleted));
+                    if (fileTransferUnits.Count > 0)
+                        RequestFile();
+                    if (filecount == 0)
+                    {
+                        fileTransferUnits.Clear();
+                        clonefiles.Clear();
+                    }
                 }
             }
             catch (Exception e)
@@ -246,7 +255,7 @@ namespace MultiControlApp.Util
                             if (filecount != 0 && IsanotherProgress == false)
                             {
                                 Logger.Info("Ready to request next file...");
-                                fileTransferUnits.First().current = fileTransferUnits.First().current + 1;
+                                unit.current = unit.current + 1;
                                 IsanotherProgress = true;
                                 anotherfileTransferUnits.Add(unit);
                                 file.IsCompleted = false;
