@@ -254,9 +254,9 @@ namespace Tizen.TV.Service.AppsTab
         {
             AppsCommonLogger.Error("[LauncherMenuLock]");
 
-            this.Enable = AppsCommonFunction.CheckOptionAvailable(AppsCommonFunction.OptionType.LOCK, appId);
-
             GetUIData();
+
+            this.Enable = AppsCommonFunction.CheckOptionAvailable(AppsCommonFunction.OptionType.LOCK, appId);
             var agelockStatus = BrazilLockManager.Instance.IsNeedShowLockImage(appLimitAge);
             AppsCommonLogger.Error($"agelockStatus : {agelockStatus}");
             // An age-restricted app always shows the unlock title, whatever its own lock state.
