@@ -209,9 +209,9 @@ namespace Tizen.TV.Service.AppsCommon
                             InstallingAppManager.Instance.RemoveInstallingApp(storeId);
 
                             break;
-                        case AppManager.CallBackEventType.EventUninstallStart:
-                            // Deletion feedback is given when uninstall starts;
-                            // EventUninstallComplete below does nothing.
+                        case AppManager.CallBackEventType.EventUninstallComplete:
+                            // Deletion feedback is given once the uninstall completes;
+                            // EventUninstallStart below does nothing.
                             EventMediator.Trigger("EVENT_REMOVE_APP_FROM_DOWNLOADED", storeId);
                             DisplayToastWhileDeleted();
                             AppTileDataManager.Instance.UpdateTileProperty(storeId, AppTileDataManager.PropertyType.is_installed, "", false);
@@ -221,7 +221,7 @@ namespace Tizen.TV.Service.AppsCommon
                         case AppManager.CallBackEventType.EventUninstallFaild:
                             DisplayToastWhileDeleteFailed();
                             break;
-                        case AppManager.CallBackEventType.EventUninstallComplete:
+                        case AppManager.CallBackEventType.EventUninstallStart:
                             break;
                         // Update events have no handling of their own and are only logged, like
                         // unknown types.
@@ -343,7 +343,7 @@ namespace Tizen.TV.Service.AppsCommon
         private void DisplayToastWhileDeleted()
         {
             AppsCommonLogger.Error();
-            // Shown as a system-modal toast when uninstall starts.
+            // Shown as a system-modal toast when uninstall completes.
             BPIFactory.GetInstance().ShowToastPopup(new ToastPopup(AppsLanguageResources.GetText("COM_TV_SID_DELETED_SUCCESSFULLY"), ToastPopup.Type.SystemModal));
         }
 

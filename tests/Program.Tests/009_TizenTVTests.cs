@@ -193,7 +193,7 @@ namespace Program.Tests
 
         /// <summary>
         /// Home Media with the apps tab beside the home shell (014) on one IPC folder: the media program's input
-        /// (after its rows are built; "INSTALLING" in it waits until an install is asked of the web-app service, which a
+        /// (after its rows are built; "INSTALLING" in it waits until an install or uninstall is asked of the web-app service, which a
         /// worker thread does), then the shell's keys once its log shows <paramref name="shown"/> (the widget's
         /// popup asked for by the tab); the media program then handles what the shell sent back.
         /// </summary>
@@ -214,7 +214,7 @@ namespace Program.Tests
             var environment = new Dictionary<string, string> { ["COBA_IPC_DIR"] = ipc, ["DOTNET_STARTUP_HOOKS"] = typeof(StartupHook).Assembly.Location };
             var running = System.Threading.Tasks.Task.Run(() => ProgramRun.Start("025_ComQuavilorTVHomeMedia", "Com.Quavilor.TV.Home.Media", new string[0],
                 "wait 1\nsleep 2\nwait 1\nsleep 1\nwait 1\nuntil " + ready + "\n" + mediaInput.Replace("INSTALLING", "until " + installing) + "\nuntil " + done + "\nwait 1\nwait 1\nsleep 1\nwait 2\nwait 1\n",
-                settings, environment: environment, onLog: line => { if (line.StartsWith("WAS: install ")) File.WriteAllText(installing, ""); }));
+                settings, environment: environment, onLog: line => { if (line.StartsWith("WAS: install ") || line.StartsWith("WAS: uninstall ")) File.WriteAllText(installing, ""); }));
             System.Threading.SpinWait.SpinUntil(() => Written(media + "shared/trusted/sqlite.db", "s/terra.bottom@d/apps.tab"), 30000);
             File.WriteAllText("/run/.wm_ready", "");
             // The media program asks once the shell has drawn its page with what the media program wrote; the shell's keys
@@ -261,11 +261,20 @@ namespace Program.Tests
         [Fact]
         public void TheDeleteConfirmedOnTheHomeUninstallsTheApp()
         {
-            var (media, shell) = WithShell("coba menu DOWNLOADED-0-org.example.game ATLauncherMenuDelete", "RegisterWidget AppsTabMessageBoxPopup", "wait 1\nLeft\nReturn");
+            var (media, shell) = WithShell("coba menu DOWNLOADED-0-org.example.game ATLauncherMenuDelete\nINSTALLING\nwait 1", "RegisterWidget AppsTabMessageBoxPopup", "wait 1\nLeft\nReturn");
             Assert.Contains("I/SAFCommonPlugin: SetParams: popupType = 4 ,title = COM_SID_DELETE ,message = COM_TV_SID_MIX_WANT_TO_DLELTE_KR_ITEM,buttonNum = 2", shell.Err);
             Assert.Contains("WAS: uninstall org.example.game", media.Err);
-            // 003's toast when the uninstall starts, shown over the home.
+            // 003's toast when the uninstall completes, shown over the home.
             Assert.Contains("I/TOAST: COM_TV_SID_DELETED_SUCCESSFULLY", shell.Err);
+        }
+
+        [Fact]
+        public void AnUninstallThatFailsAfterItStartedShowsOnlyTheFailure()
+        {
+            // The service takes the app out another way before it gets to it: it reports the uninstall failed.
+            var (media, _) = WithShell("coba menu DOWNLOADED-0-org.example.game ATLauncherMenuDelete\nINSTALLING\nunset package/org.example.game/version\nwait 1\nwait 1", "RegisterWidget AppsTabMessageBoxPopup", "wait 1\nLeft\nReturn");
+            Assert.Contains("I/TOAST: COM_TV_SID_UNABLE_DELETE_TRY_LATER", media.Err);
+            Assert.DoesNotContain("I/TOAST: COM_TV_SID_DELETED_SUCCESSFULLY", media.Err);
         }
 
         [Fact]
@@ -454,7 +463,7 @@ namespace Program.Tests
 
 /// <summary>
 /// Loaded into a program that hosts the apps tab, the home shell beside it, or the store (DOTNET_STARTUP_HOOKS, through StartupHook):
-/// "until PATH" (see below), "apps-refresh MS" sets the tab's 2-hour data refresh to MS milliseconds.
+/// "until PATH" (see below), "apps-refresh MS" sets the tab's 2-hour data refresh to MS milliseconds, "unset KEY" takes a device value out.
 /// </summary>
 internal static class AppsTabHook
 {
@@ -466,6 +475,7 @@ internal static class AppsTabHook
             var waited = System.Diagnostics.Stopwatch.StartNew();
             while (!File.Exists(path) && waited.Elapsed.TotalSeconds < 60) MainLoop.Wait(0);
         });
+        MainLoop.AddCommand("unset", key => DeviceStore.Remove(key));
         MainLoop.AddCommand("apps-refresh", ms =>
         {
             var timer = (System.Timers.Timer)typeof(AppsTabDataManager).GetField("timer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
